@@ -1,0 +1,23 @@
+using System;
+using Dratanor.Analytics;
+using Dratanor.Library.Events.EventArguments;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Behavior.Analytics;
+using Dratanor.Oak.Core.DocumentModel.TransitionStateManagement;
+using Dratanor.Oak.Core.Messaging;
+using Dratanor.Oak.Core.Storage;
+using Dratanor.WebApi.Models.UserGuide;
+using static Dratanor.Analytics.MetricUtilities;
+using System.Collections.Immutable;
+using Dratanor.Oak.Core.Behavior.Analytics.Services;
+
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
+
+public interface IQuantifier
+{
+    /// <summary>
+    /// Emits the new value each time Quantity changes.
+    /// </summary>
+    IObservable<int> QuantityChanged { get; }
+    int              Quantity        { get; }
+}

@@ -1,0 +1,21 @@
+using Dratanor.PowerPoint.Augmentation;
+using System;
+
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
+{
+    /// <summary>
+    /// Resolves stored ids back to live presentation objects.
+    /// </summary>
+    public interface IProxyResolver
+    {
+        ICustomLayout ResolveCustomLayout(Guid customLayoutId);
+
+        IPresentation ResolvePresentation();
+
+        IShape ResolveShape(int slideId, int shapeId);
+
+        ISlide ResolveSlide(int slideId);
+
+        ISlideMaster ResolveSlideMaster(Guid slideMasterId);
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using Dratanor.Logging;
+using Dratanor.Logging.Utilities;
+
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting
+{
+    public interface IExportErrorHandler
+    {
+        /// <summary>
+        /// Runs the action under export error handling.
+        /// </summary>
+        void HandleExportErrors(Action Action);
+        void HandleMailErrors(Action Action);
+    }
+}

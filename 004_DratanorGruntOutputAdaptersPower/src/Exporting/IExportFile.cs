@@ -1,0 +1,7 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting
+{
+    public interface IExportFile
+    {
+        string FilePath { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using Dratanor.Office.Extensibility.Interfaces;
+
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Extensibility
+{
+    public interface IElementFactory<out TElement>
+        where TElement : IElement
+    {
+        /// <summary>
+        /// Each call returns a new element.
+        /// </summary>
+        TElement CreateElement();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
+{
+    public enum AutofitMode
+    {
+        Fixed,
+        GrowWithTextVertical,
+        GrowWithTextHorizontal
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
+{
+   
+   /// <summary>
+   /// Carries no data. It only gives the margin menu button an action to bind.
+   /// </summary>
+   public sealed class MarginMenuCommand
+   {
+   }
+}

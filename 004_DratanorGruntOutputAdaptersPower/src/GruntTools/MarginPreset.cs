@@ -1,0 +1,10 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
+{
+    public enum MarginPreset
+    {
+        None,
+        Narrow,
+        Normal,
+        Wide
+    }
+}

@@ -1,0 +1,61 @@
+using Dratanor.Library.Meta;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Extensibility;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
+using Dratanor.Office.Augmentation.Extensibility;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Elements;
+
+
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
+{
+   /// <summary>
+   /// Builds the Wide margin item. The tip is not derived from s_marginOption, so change both
+   /// together.
+   /// </summary>
+   public sealed class MarginWideCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
+   {
+      private static readonly AbstractIcons s_icon = AbstractIcons.A_C_Wide;
+      private static readonly string s_keyTip = "WD";
+      /// <summary>
+      /// One option instance is shared by every command this factory type creates.
+      /// </summary>
+      private static IMarginOption s_marginOption = new MarginWideOption();
+      private static readonly string s_name = "Wide";
+      private static readonly string s_screenTip = s_name;
+      /// <summary>
+      /// 0.15 in is 10.8 points at 72 points per inch, on all four sides.
+      /// </summary>
+      private static readonly string s_superTip = "Set all margins to 0.38 cm (0.15 in) for selected shapes.";
+
+      private readonly string _id;
+
+      public MarginWideCommandFactory(
+         IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
+      {
+         _id = buttonIdProvider.CreateID<MarginWideCommandFactory>();
+      }
+
+      public UnsizedButtonElement CreateElement()
+      {
+         var displays = RibbonLabelDisplay.Text;
+         var label = new LabelAttributeElement(s_name, displays);
+         var element = UnsizedButtonElement.CreateAction(_id, label, microsoftVisible: true, unsizedVisible: true);
+         return element;
+      }
+
+      public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)
+      {
+         // Each click sends a new command around the shared option.
+         var action = buttonActionFactory.Create(new SetMarginCommand(s_marginOption));
+         return new SimpleRibbonButton(
+            id: _id,
+            name: s_name,
+            action: action,
+            icon: s_icon,
+            screenTip: s_screenTip,
+            superTip: s_superTip,
+            keyTip: s_keyTip
+         );
+      }
+   }
+}

@@ -1,0 +1,8 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
+{
+    public enum Orientation
+    {
+        Vertical,
+        Horizontal
+    }
+}

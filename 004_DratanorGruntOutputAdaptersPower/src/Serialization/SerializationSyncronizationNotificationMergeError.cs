@@ -1,0 +1,21 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
+{
+    /// <summary>
+    /// Notification that describes a merge error
+    /// </summary>
+    public class SerializationSyncronizationNotificationMergeError : ISerializationSyncronizationNotification
+    {
+        /// <summary>
+        /// All merge error notifications are equal, so a set or distinct filter keeps only one.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is SerializationSyncronizationNotificationMergeError;
+        }
+
+        public override int GetHashCode()
+        {
+            return 346324;
+        }
+    }
+}

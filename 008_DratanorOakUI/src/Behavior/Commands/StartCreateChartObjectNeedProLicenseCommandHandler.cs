@@ -1,0 +1,37 @@
+using System;
+using Dratanor.Analytics;
+using Dratanor.Library.Net;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Positioning;
+using Dratanor.Oak.UI.ViewModels;
+
+namespace Dratanor.Oak.UI.Behavior.Commands
+{
+    /// <summary>
+    /// Opens the license upgrade dialog for the chart feature.
+    /// </summary>
+    [TrackMetric("485f0436-f59b-441a-ac49-0d43c19ff845")]
+    public class StartCreateChartObjectNeedProLicenseCommandHandler : ICommandHandler<StartCreateChartObjectNeedProLicenseCommand, ICommandContext>
+    {
+        private readonly IApplicationStateManager _applicationStateManager;
+        private readonly IMetricsTracker _metricsTracker;
+        private readonly IUrlNavigation _urlNavigation;
+
+        public StartCreateChartObjectNeedProLicenseCommandHandler(IApplicationStateManager applicationStateManager,
+            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation)
+        {
+            _applicationStateManager = applicationStateManager ?? throw new ArgumentNullException(nameof(applicationStateManager));
+            _metricsTracker = metricsTracker ?? throw new ArgumentNullException(nameof(metricsTracker));
+            _urlNavigation = urlNavigation ?? throw new ArgumentNullException(nameof(urlNavigation));
+        }
+
+        public void Execute(StartCreateChartObjectNeedProLicenseCommand command, ICommandContext ctx)
+        {
+            // The view model is created lazily by the popup operation, once per run.
+            ctx.UIHandler.Execute(
+                new PopupWindowUiOperation(() => new TrialUpgradeLicenseDialogVM(_applicationStateManager, _metricsTracker,
+                    _urlNavigation, TrialUpgradeLicenseDialogVM.LicenseFunctionality.Chart)));
+        }
+    }
+}

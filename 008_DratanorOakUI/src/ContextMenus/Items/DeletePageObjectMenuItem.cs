@@ -1,0 +1,45 @@
+using System;
+using System.Windows.Input;
+using Dratanor.Foundation;
+using Dratanor.Input;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.UI.Adapters;
+using Dratanor.Oak.UI.Behavior;
+using Dratanor.UI.WpfControls;
+
+namespace Dratanor.Oak.UI.ContextMenus.Items;
+
+/// <summary>
+/// Entry that deletes one page object, showing Delete as its shortcut hint.
+/// </summary>
+public sealed class DeletePageObjectMenuItem : IContextMenuItem
+{
+    private readonly IStatefulCommandHandlerContainer _commands;
+    private readonly PageObjectKey _pageObjectKey;
+
+    public DeletePageObjectMenuItem(
+        IStatefulCommandHandlerContainer commands,
+        PageObjectKey pageObjectKey
+    )
+    {
+        _commands = commands ?? throw new ArgumentNullException(nameof(commands));
+        _pageObjectKey = pageObjectKey;
+    }
+
+    public object CreateMenuItem()
+    {
+        // A new command is baked each time the menu is built, so it reflects the state at that
+        // point.
+        DeletePageObjectCommand command = new(_pageObjectKey);
+
+        return new ExtendedContextMenuItem(
+            new StatefulCommandAdapter(_commands.Bake(command)),
+            "Delete",
+            Library.Meta.AbstractIcons.Close,
+            ModifierKey.None + Key.Delete
+        );
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public enum DataDimensionStructureVisibility
+    {
+        Visible,
+        Hidden
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dratanor.Oak.UI.Controls.DataGridEditor
+{
+    public enum DataGridDimensionType
+    {
+        Embedded,
+        External,
+    }
+}

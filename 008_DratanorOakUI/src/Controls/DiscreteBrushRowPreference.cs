@@ -1,0 +1,8 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public enum DiscreteBrushRowPreference
+    {
+        SingleRow,
+        MultiRow
+    }
+}

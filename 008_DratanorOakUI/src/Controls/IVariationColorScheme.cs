@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Dratanor.Oak.UI.Controls
+{
+    public interface IVariationColorScheme : IColorPickerScheme
+    {
+        IEnumerable<IColorPickerSwatch> Swatches { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public interface IVisualSelectionStateHandler
+    {
+        void SetVisualSelectionState(VisualSelectionState state);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public enum LaneDirection
+    {
+        X, Y
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public enum MoveHandlePlacement
+    {
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
+}

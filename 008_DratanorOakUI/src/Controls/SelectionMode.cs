@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public enum SelectionMode
+    {
+        None,
+        SingleCell,
+        SingleRange,
+        MultiRange
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.UI.Controls
+{
+    public enum ToolType
+    {
+        Blur,
+        Crop,
+        DrawRectangle,
+        NumberCounter
+    }
+}

@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.UI.Design
+{
+  internal sealed class StaticDataServiceTrackerDVM
+  {
+  }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.UI.Enums
+{
+    public enum EditActionResult
+    {
+        Cancel,
+        CommitToSingleCell,
+        CommitToSelectedCells,
+        CommitUsingTab
+    }
+}

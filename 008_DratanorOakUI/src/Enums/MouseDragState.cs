@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.UI.Enums
+{
+    public enum MouseDragState
+    {
+        None,
+        Selecting,
+        Deselecting
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dratanor.Oak.UI.EventArguments
+{
+    public enum StateChangedOrigin
+    {
+        Source,
+        Target
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.UI.Gizmos.Gantt
+{
+    public enum DragDropOperationType
+    {
+        Move,
+        Start,
+        End
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.UI.Gizmos
+{
+    public interface IEditableGizmo
+    {
+        bool IsReadyForEdit();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Dratanor.Oak.UI.Gizmos
+{
+    public interface INodeGizmoSelectionState : IDisposable
+    {
+        bool IsSelected { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.UI
+{
+    public interface IWpfApplication
+    {
+        /// <summary>
+        /// Ends the running application instance.
+        /// </summary>
+        void Shutdown();
+    }
+}

@@ -1,0 +1,9 @@
+using Dratanor.Oak.Core.Modification.Calculation;
+
+namespace Dratanor.Oak.UI.Interfaces
+{
+    public interface ICalculatedValueCriteriaEdit
+    {
+        void Update(ICalculatedValueCriteria criteria);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.UI.Interfaces
+{
+    public interface IDelegatedCommandHost
+    {
+        void OnDelegatedCommandExecuted();
+    }
+}

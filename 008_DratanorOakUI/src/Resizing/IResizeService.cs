@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.UI.Resizing
+{
+    public interface IResizeService
+    {
+        bool HasFocus();
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dratanor.Oak.UI.ViewModels
+{
+    /// <summary>
+    /// States of a data view, from a static connection through fetching to a missing source.
+    /// </summary>
+    public enum DataViewState
+    {
+        StaticConnection,
+        UpToDate,
+        Fetching,
+        NewDataAvailable,
+        SourceNotFound,
+    }
+}

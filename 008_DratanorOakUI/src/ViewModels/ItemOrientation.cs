@@ -1,0 +1,12 @@
+namespace Dratanor.Oak.UI.ViewModels
+{
+    /// <summary>
+    /// Whether items keep their original order or are shown reversed.
+    /// </summary>
+    public enum ItemOrientation
+    {
+        Original, 
+
+        Reversed
+    }
+}

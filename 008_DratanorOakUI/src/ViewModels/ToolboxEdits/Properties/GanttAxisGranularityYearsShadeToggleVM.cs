@@ -1,0 +1,44 @@
+using Dratanor.Library.MVVM;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.UI.Services; 
+
+namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
+{
+    /// <summary>
+    /// Checkmark toggle for shading at the years level. Set supplies the base class with the
+    /// command pair for the key: the first command turns shading on and the second turns it off.
+    /// </summary>
+    public sealed class GanttAxisGranularityYearsShadeToggleVM
+        : SmallCheckmarkToggleVM, IInjectableViewModel, IViewable
+    {
+        private readonly IStatefulCommandHandlerContainer _commands;
+
+        public GanttAxisGranularityYearsShadeToggleVM(
+            IResultInspector resultInspector,
+            IStatefulCommandHandlerContainer commands) : base(resultInspector, "Hide shade", "Show shade")
+        {
+            _commands = commands;
+        }
+
+        public void Set(PageObjectKey pageObjectKey)
+        {
+            Set(
+                pageObjectKey,
+                _commands.Bake(new SetGanttAxisGranularityYearsShadeCommand(shade: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityYearsShadeCommand(shade: false, pageObjectKey)));
+        }
+
+        /// <summary>
+        /// The state is read directly from the years level of the chart structure, never from the
+        /// annotations.
+        /// </summary>
+        protected override bool? UpdateState(GanttObjectResult pageObjectResult)
+        {
+            return pageObjectResult.GanttObject.Structure.DateAxisSettings.Levels.Years.Shade;
+        }
+    }
+}

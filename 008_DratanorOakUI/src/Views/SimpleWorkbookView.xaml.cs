@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using Dratanor.Oak.Core;
+using Dratanor.Wpf;
+using Action = Dratanor.Oak.Core.Action;
+
+namespace Dratanor.Oak.UI.Views
+{
+   using Dratanor.Foundation;
+   using Dratanor.Oak.Chromatics;
+   using Grunt;
+
+   /// <summary>Interaction logic for SimpleWorkbookView.xaml</summary>
+   public partial class SimpleWorkbookView : UserControl
+   {
+      public SimpleWorkbookView()
+              : base()
+      {
+         // Builds the controls declared in the XAML; named elements exist only after this call.
+         InitializeComponent();
+      }
+   }
+}

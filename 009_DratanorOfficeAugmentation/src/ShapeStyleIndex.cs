@@ -1,0 +1,80 @@
+namespace Dratanor.Office.Augmentation
+{
+    /// <summary>
+    /// Shape presets run 1 to 42 and line presets start at 10001, so the two ranges never overlap.
+    /// </summary>
+    public enum ShapeStyleIndex
+    {
+        /// <summary>
+        /// Mixed uses -2 like the other enums here; zero means no preset applies.
+        /// </summary>
+        ShapeStyleMixed = -2,
+        ShapeStyleNotAPreset = 0,
+        ShapeStylePreset1 = 1,
+        ShapeStylePreset2 = 2,
+        ShapeStylePreset3 = 3,
+        ShapeStylePreset4 = 4,
+        ShapeStylePreset5 = 5,
+        ShapeStylePreset6 = 6,
+        ShapeStylePreset7 = 7,
+        ShapeStylePreset8 = 8,
+        ShapeStylePreset9 = 9,
+        ShapeStylePreset10 = 10,
+        ShapeStylePreset11 = 11,
+        ShapeStylePreset12 = 12,
+        ShapeStylePreset13 = 13,
+        ShapeStylePreset14 = 14,
+        ShapeStylePreset15 = 15,
+        ShapeStylePreset16 = 16,
+        ShapeStylePreset17 = 17,
+        ShapeStylePreset18 = 18,
+        ShapeStylePreset19 = 19,
+        ShapeStylePreset20 = 20,
+        ShapeStylePreset21 = 21,
+        ShapeStylePreset22 = 22,
+        ShapeStylePreset23 = 23,
+        ShapeStylePreset24 = 24,
+        ShapeStylePreset25 = 25,
+        ShapeStylePreset26 = 26,
+        ShapeStylePreset27 = 27,
+        ShapeStylePreset28 = 28,
+        ShapeStylePreset29 = 29,
+        ShapeStylePreset30 = 30,
+        ShapeStylePreset31 = 31,
+        ShapeStylePreset32 = 32,
+        ShapeStylePreset33 = 33,
+        ShapeStylePreset34 = 34,
+        ShapeStylePreset35 = 35,
+        ShapeStylePreset36 = 36,
+        ShapeStylePreset37 = 37,
+        ShapeStylePreset38 = 38,
+        ShapeStylePreset39 = 39,
+        ShapeStylePreset40 = 40,
+        ShapeStylePreset41 = 41,
+        ShapeStylePreset42 = 42,
+        /// <summary>
+        /// Line presets are offset by 10000, so LineStylePreset5 is 10005.
+        /// </summary>
+        LineStylePreset1 = 10001,
+        LineStylePreset2 = 10002,
+        LineStylePreset3 = 10003,
+        LineStylePreset4 = 10004,
+        LineStylePreset5 = 10005,
+        LineStylePreset6 = 10006,
+        LineStylePreset7 = 10007,
+        LineStylePreset8 = 10008,
+        LineStylePreset9 = 10009,
+        LineStylePreset10 = 10010,
+        LineStylePreset11 = 10011,
+        LineStylePreset12 = 10012,
+        LineStylePreset13 = 10013,
+        LineStylePreset14 = 10014,
+        LineStylePreset15 = 10015,
+        LineStylePreset16 = 10016,
+        LineStylePreset17 = 10017,
+        LineStylePreset18 = 10018,
+        LineStylePreset19 = 10019,
+        LineStylePreset20 = 10020,
+        LineStylePreset21 = 10021,
+    }
+}

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Dratanor.Events;
+using Dratanor.Library.Events.EventArguments;
+using Dratanor.Office.Primitives;
+using Dratanor.Office.Repurposing;
+using Dratanor.Office.RibbonExtensibility;
+using Dratanor.Office.RibbonExtensibility.Interfaces;
+
+namespace Dratanor.Office.Augmentation {
+
+	/// <summary>
+	/// Adapts host ribbon callbacks (string ids plus a COM context) to the inner handler's typed
+	/// calls, which take a window handle. Every call that reaches the inner handler, except
+	/// GetStructure, first installs the stored synchronization context and the thread context.
+	/// </summary>
+	public abstract class SyncContextRibbonHandler : Dratanor.Office.IRibbonHandler, INativeRepurposedRibbonCommandHandler,
+		INativeCustomRibbonCommandHandler {
+
+		private readonly IRibbonHandler _rootHandler;
+		private readonly SynchronizationContext _syncContext;
+		private readonly IThreadContextGateway _threadDpiContext;
+
+		private EventSource<Dratanor.Office.IRibbonHandler, DataEventArgs<RepurposedCommandID>> _invalidatedMso;
+		private EventSource<Dratanor.Office.IRibbonHandler, DataEventArgs<string>> _invalidated;
+		private EventListener _listener;
+		private EventSource<Dratanor.Office.IRibbonHandler, EventArgs> _ribbonInvalidated;
+
+		public SyncContextRibbonHandler(SynchronizationContext syncContext, IThreadContextGateway threadDpiContext,
+			IRibbonHandler rootHandler) {
+			_syncContext = syncContext ?? throw new ArgumentNullException(nameof(syncContext));
+			_threadDpiContext = threadDpiContext ?? throw new ArgumentNullException(nameof(threadDpiContext));
+			_rootHandler = rootHandler ?? throw new ArgumentNullException(nameof(rootHandler));
+
+			// The inner handler is cast to IRepurposedRibbonCommandHandler with no check, so a
+			// handler that lacks it fails here with InvalidCastException. The same cast is
+			// repeated in every repurposed-command path.
+			_listener.SubscribeWeak<IRepurposedRibbonCommandHandler, DataEventArgs<RepurposedCommandID>>(
+				((IRepurposedRibbonCommandHandler)_rootHandler).RepurposedCommandInvalidated, (_, args) => _invalidatedMso.Raise(this, args));
+			_listener.SubscribeWeak<IRibbonExtensionCommandHandler, DataEventArgs<string>>(
+				_rootHandler.CustomCommandInvalidated, (_, args) => _invalidated.Raise(this, args));
+
+			_listener.SubscribeWeak<IRibbonHandler, EventArgs>(
+				_rootHandler.RibbonInvalidated, (_, __) => _ribbonInvalidated.Raise(this, EventArgs.Empty));
+		}
+
+		public IEvent<INativeCustomRibbonCommandHandler, DataEventArgs<RepurposedCommandID>> InvalidatedMso =>
+			_invalidatedMso.Get();
+
+		public IEvent<INativeCustomRibbonCommandHandler, DataEventArgs<string>> Invalidated => _invalidated.Get();
+
+		public IEvent<Dratanor.Office.IRibbonHandler, EventArgs> RibbonInvalidated => _ribbonInvalidated.Get();
+
+		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		private void SetSynchronizationContext() => SynchronizationContext.SetSynchronizationContext(_syncContext);
+
+		public bool GetEnabled(string id, object com_context) {
+			// A missing COM context yields disabled rather than an exception, and no window is
+			// resolved.
+			if (com_context is null) {
+				return false;
+			}
+
+			// The window is resolved before the contexts are set, so WindowFromContext runs under
+			// whatever context the calling thread already had.
+			var hwnd = WindowFromContext(com_context);
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			// An id that parses as a RepurposedCommandID goes to the repurposed path, and any
+			// other id is treated as a custom button. Enum.TryParse also accepts numeric strings,
+			// so an id made only of digits takes the repurposed path.
+			return Enum.TryParse(id, out RepurposedCommandID mso)
+				? ((IRepurposedRibbonCommandHandler)_rootHandler).GetRepurposedCommandEnabled(mso, hwnd)
+				: _rootHandler.GetCustomButtonEnabled(id, hwnd);
+		}
+
+		public Bitmap GetImage(string id) {
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomButtonImage(id);
+		}
+
+		public string GetKeytip(string id) {
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomButtonKeytip(id);
+		}
+
+		public string GetScreentip(string id) {
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomButtonScreentip(id);
+		}
+
+		public bool GetShowImage(string id) {
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetShowCustomButtonImage(id);
+		}
+
+		/// <summary>
+		/// Unlike the other callbacks, this one does not set the synchronization or thread context.
+		/// </summary>
+		public IEnumerable<IRibbonElement> GetStructure() => _rootHandler.GetStructure();
+
+		public string GetSupertip(string id) {
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomButtonSupertip(id);
+		}
+
+		public void OnButtonPressed(string id, object com_context) {
+			if (com_context is null) {
+				return;
+			}
+
+			var hwnd = WindowFromContext(com_context);
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			_rootHandler.OnCustomButtonPressed(id, hwnd);
+		}
+
+		public void OnDropDownOptionSelected(string id, object com_context, string selectedID, int selectedIndex) {
+			if (com_context is null) {
+				return;
+			}
+
+			var hwnd = WindowFromContext(com_context);
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			_rootHandler.OnCustomDropDownOptionSelected(id, hwnd, selectedID, selectedIndex);
+		}
+
+		public void OnRepurposedButtonPressed(string id, object com_context, out bool cancelDefault) {
+			if (com_context is null) {
+				// The out parameter must be assigned on every path. False leaves the built-in
+				// command to run.
+				cancelDefault = false;
+				return;
+			}
+			
+			var hwnd = WindowFromContext(com_context);
+
+			// A repurposed callback must carry a known command id, so an unknown id throws instead
+			// of falling back to a custom button as GetEnabled does.
+			if (!Enum.TryParse(id, out RepurposedCommandID mso)) {
+				throw new InvalidOperationException("Unknown repurposable command");
+			}
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			((IRepurposedRibbonCommandHandler)_rootHandler).OnRepurposedButtonPressed(mso, hwnd, out cancelDefault);
+		}
+
+		public void OnRepurposedCheckboxToggled(string id, object com_context, bool pressed) {
+			if (com_context is null) {
+				return;
+			}
+			
+			var hwnd = WindowFromContext(com_context);
+
+			if (!Enum.TryParse(id, out RepurposedCommandID mso)) {
+				throw new InvalidOperationException("Unknown repurposable command");
+			}
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			((IRepurposedRibbonCommandHandler)_rootHandler).OnRepurposedCheckboxToggled(mso, hwnd, pressed);
+		}
+
+		public void OnRepurposedToggleButtonToggled(string id, object com_context, bool pressed, out bool cancelDefault) {
+			if (com_context is null) {
+				cancelDefault = false;
+				return;
+			}
+			
+			var hwnd = WindowFromContext(com_context);
+
+			if (!Enum.TryParse(id, out RepurposedCommandID mso)) {
+				throw new InvalidOperationException("Unknown repurposable command");
+			}
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			((IRepurposedRibbonCommandHandler)_rootHandler).OnRepurposedToggleButtonToggled(mso, hwnd, pressed, out cancelDefault);
+		}
+
+		/// <summary>
+		/// Maps a non-null COM context to the host window handle passed to the inner handler.
+		/// </summary>
+		protected abstract int WindowFromContext(object com_context);
+	}
+
+}

@@ -1,0 +1,15 @@
+namespace Dratanor.Office.RibbonExtensibility.Attributes
+{
+    /// <summary>
+    /// Ribbon Control Property boxStyle Type
+    /// http://msdn.microsoft.com/en-us/library/office/ee691824.aspx
+    /// </summary>
+    public enum BoxStyle
+    {
+        /// <summary>
+        /// Layout direction for boxStyle.
+        /// </summary>
+        Vertical,
+        Horizontal
+    }
+}

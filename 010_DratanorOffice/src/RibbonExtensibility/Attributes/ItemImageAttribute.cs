@@ -1,0 +1,12 @@
+namespace Dratanor.Office.RibbonExtensibility.Attributes
+{
+    /// <summary>
+    /// Item images are only ever supplied by a callback.
+    /// </summary>
+    public class ItemImageAttribute : PropertyValueRibbonAttribute
+    {
+        public ItemImageAttribute(Callback callback) : base(callback, "itemImage")
+        {
+        }
+    }
+}

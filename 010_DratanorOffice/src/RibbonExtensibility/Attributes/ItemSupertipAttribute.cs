@@ -1,0 +1,12 @@
+namespace Dratanor.Office.RibbonExtensibility.Attributes
+{
+    /// <summary>
+    /// Item supertips are only ever supplied by a callback.
+    /// </summary>
+    public class ItemSupertipAttribute : PropertyValueRibbonAttribute
+    {
+        public ItemSupertipAttribute(Callback callback) : base(callback, "itemSupertip")
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dratanor.Office.RibbonExtensibility.Attributes
+{
+    /// <summary>
+    /// One name and value pair written onto a ribbon element.
+    /// </summary>
+    public abstract class RibbonAttribute
+    {
+        public abstract string Name { get; }
+
+        public abstract string Value { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dratanor.Office.RibbonExtensibility.Attributes
+{
+    /// <summary>
+    /// The row count is fixed and cannot come from a callback.
+    /// </summary>
+    public class RowsAttribute : PropertyValueRibbonAttribute
+    {
+        public RowsAttribute(Property rows) : base(rows, "rows")
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Dratanor.Office.RibbonExtensibility.Attributes
+{
+    /// <summary>
+    /// The selected item index is only ever supplied by a callback.
+    /// </summary>
+    public class SelectedItemIndexAttribute : PropertyValueRibbonAttribute
+    {
+        public SelectedItemIndexAttribute(Callback callback) : base(callback, "selectedItemIndex")
+        {
+        }
+    }
+}

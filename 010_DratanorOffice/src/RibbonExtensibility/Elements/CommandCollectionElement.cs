@@ -1,0 +1,21 @@
+using System.Linq;
+using Dratanor.Office.RibbonExtensibility.Attributes;
+using Dratanor.Office.RibbonExtensibility.Interfaces;
+
+namespace Dratanor.Office.RibbonExtensibility.Elements
+{
+	/// <summary>
+	/// Represents the xml root element of a collection of commands to hook up to custom Ui
+	/// </summary>
+	public class CommandCollectionElement : ElementChildrenContainer<IChild>, IChild
+	{
+		#region Constructor
+
+		/// <summary>
+		/// Always starts with no attributes and no children; commands are added through Add.
+		/// </summary>
+		public CommandCollectionElement() : base("commands", Enumerable.Empty<RibbonAttribute>(), Enumerable.Empty<IChild>()) { }
+
+		#endregion
+	}
+}

@@ -1,0 +1,24 @@
+using Dratanor.Office.RibbonExtensibility.Attributes;
+using Dratanor.Office.RibbonExtensibility.Interfaces;
+
+namespace Dratanor.Office.RibbonExtensibility.Elements
+{
+    /// <summary>
+    /// An item inside a drop-down or gallery; both its id and its label are fixed values, never
+    /// callbacks.
+    /// </summary>
+    public class SelectionItemElement : RibbonElement, IDropDownChild, IGalleryChild
+    {
+        public SelectionItemElement(IdAttribute id, LabelAttribute label)
+            : base("item", new RibbonAttribute[] { id, label })
+        {
+        }
+
+        public static SelectionItemElement Create(string id, string label)
+        {
+            return new SelectionItemElement(
+                new IdAttribute(new Property(id)),
+                new LabelAttribute(new Property(label)));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Dratanor.Office.RibbonExtensibility.Attributes;
+using Dratanor.Office.RibbonExtensibility.Interfaces;
+using System;
+using System.Collections.Generic;
+
+namespace Dratanor.Office.RibbonExtensibility.Elements
+{
+    /// <summary>
+    /// The container for tabs; it has no attributes, and with no children it renders as a
+    /// self-closing tag.
+    /// </summary>
+    public class TabsElement : ElementChildrenContainer<ITabsChild>, IChild
+    {
+        public TabsElement(IEnumerable<ITabsChild> children)
+            : base("tabs", Array.Empty<RibbonAttribute>(), children)
+        {
+        }
+    }
+}

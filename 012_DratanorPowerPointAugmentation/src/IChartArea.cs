@@ -1,0 +1,13 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    public interface IChartArea
+    {
+        double Height { get; }
+
+        double Left { get; }
+
+        double Top { get; }
+
+        double Width { get; }
+    }
+}

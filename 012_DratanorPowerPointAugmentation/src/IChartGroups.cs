@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Dratanor.PowerPoint.Augmentation
+{
+    public interface IChartGroups : IEnumerable<IChartGroup>
+    {
+        int Count { get; }
+
+        IChartGroup Item(int index);
+    }
+}

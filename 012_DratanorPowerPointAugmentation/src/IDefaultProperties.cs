@@ -1,0 +1,7 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    public interface IDefaultProperties
+    {
+        void SetAsDefault();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    /// <summary>
+    /// Exposes the outline formatting of an object.
+    /// </summary>
+    public interface IFeatureLine
+    {
+        ILineFormat LineFormat { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using Dratanor.Office;
+
+namespace Dratanor.PowerPoint.Augmentation
+{
+    /// <summary>
+    /// An edit state counts as editable when it is either Editable or ReadOnly.
+    /// </summary>
+    public static class PresentationEditStateExtensions
+    {
+        public static bool IsActuallyEditable(this PresentationEditState presentationEditState)
+        {
+            return presentationEditState == PresentationEditState.Editable ||
+                   presentationEditState == PresentationEditState.ReadOnly;
+        }
+    }
+}

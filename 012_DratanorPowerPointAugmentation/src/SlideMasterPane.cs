@@ -1,0 +1,21 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    /// <summary>
+    /// Pane shown while editing the slide master.
+    /// </summary>
+    internal sealed class SlideMasterPane : ActivatablePane, IHandoutMasterPane
+    {
+        #region Public Properties
+
+        public override ViewType ViewType
+            => ViewType.ViewSlideMaster;
+
+        #endregion Public Properties
+
+        /// <summary>
+        /// Matches any SlideMasterPane, never a HandoutMasterPane, despite the shared interface.
+        /// </summary>
+        public override bool IsSamePane( IPaneInternal other )
+            => other is SlideMasterPane ;
+    }
+}

@@ -1,0 +1,20 @@
+using Dratanor.Office;
+
+namespace Dratanor.PowerPoint {
+	/// <summary>
+	/// Gives access to the parts of a chart. ChartType is the only member that can be set.
+	/// </summary>
+	public interface IChart {
+		IAxisCollection Axes { get; }
+
+		IChartArea ChartArea { get; }
+
+		IChartGroups ChartGroups { get; }
+
+		ChartType ChartType { get; set; }
+
+		IPlotArea PlotArea { get; }
+
+		ISeriesCollection SeriesCollection { get; }
+    }
+}

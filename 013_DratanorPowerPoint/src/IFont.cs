@@ -1,0 +1,10 @@
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// Font exposed only by its name.
+    /// </summary>
+    public interface IFont
+    {
+        string Name { get; }
+    }
+}

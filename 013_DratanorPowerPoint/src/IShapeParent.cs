@@ -1,0 +1,7 @@
+namespace Dratanor.PowerPoint
+{
+    public interface IShapeParent
+    {
+        ISlideParent Parent { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using Dratanor.Office;
+using Microsoft.Office.Interop.PowerPoint;
+
+namespace Dratanor.PowerPoint.Internals
+{
+    /// <summary>
+    /// isCaptured reports whether the slide was already wrapped.
+    /// </summary>
+    internal interface ISlideCollectionInternal : ISlideCollection
+    {
+        ISlideInternal GetWrapped(Slide com_slide, out bool captured);
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+
+namespace Dratanor.SelectionSystem
+{
+    /// <summary>
+    /// Selection API typed on ISelection, so callers need not know about nodes.
+    /// </summary>
+    public interface ISimpleSelectionManager : ISelectionEventProvider, ISelectionService
+    {
+        int Count { get; }
+
+        void Deselect();
+
+        void Deselect(IEnumerable<ISelection> selections);
+
+        void Deselect(ISelection selection);
+
+        IEnumerable<T> Get<T>() where T : class, ISelection;
+
+        bool IsSelected(ISelection selection);
+
+        void SelectOnly(IEnumerable<ISelection> selections);
+
+        void SelectOnly(ISelection selection);
+
+        void SelectToggle(IEnumerable<ISelection> selections);
+
+        void SelectToggle(ISelection selection);
+
+        void Select(IEnumerable<ISelection> selections);
+
+        void Select(ISelection selection);
+    }
+}

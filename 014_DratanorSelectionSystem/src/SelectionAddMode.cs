@@ -1,0 +1,9 @@
+namespace Dratanor.SelectionSystem
+{
+    public enum SelectionAddMode
+    {
+        Select,
+        SelectAndRemoveOthers,
+        Toggle
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dratanor.SelectionSystem
+{
+    public enum SelectionStateType
+    {
+        Added,
+        Removed,
+    }
+}

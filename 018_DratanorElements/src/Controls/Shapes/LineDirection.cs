@@ -1,0 +1,11 @@
+namespace Dratanor.Elements.Controls.Shapes
+{
+	/// <summary>
+	/// Direction a line runs in: Increasing or Decreasing.
+	/// </summary>
+	public enum LineDirection
+	{
+		Increasing,
+		Decreasing
+	}
+}

@@ -1,0 +1,12 @@
+namespace Dratanor.Elements
+{
+    /// <summary>
+    /// How the open ends of a stroked line are finished.
+    /// </summary>
+    public enum LineCap
+    {
+        Flat,
+        Square,
+        Round,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Dratanor.Elements.Primitives
+{
+    /// <summary>
+    /// Defines the orientation to dock a user interface element
+    /// </summary>
+    public enum Position
+    {
+        Left,
+        Up,
+        Right,
+        Down
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dratanor.Elements.VectorPath
+{
+    /// <summary>
+    /// How overlapping subpaths decide which areas are inside.
+    /// </summary>
+    public enum FillRule
+    {
+        EvenOdd,
+        Nonzero
+    }
+}

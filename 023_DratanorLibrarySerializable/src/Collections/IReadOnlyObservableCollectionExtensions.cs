@@ -1,0 +1,17 @@
+using Dratanor.Library.Collections;
+
+namespace Dratanor.Library.Serializable.Collections
+{
+    public static class IReadOnlyObservableCollectionExtensions
+    {
+        /// <summary>
+        /// Wraps the source in a read-only view typed as TBase; the view follows the source's later
+        /// changes.
+        /// </summary>
+        public static IReadOnlyObservableCollection<TBase> ToReadOnly<TBase, TDerived>(this IReadOnlyObservableCollection<TDerived> source)
+            where TDerived : class, TBase
+        {
+            return new CastUpReadOnlyRichCollection<TBase, TDerived>(source);
+        }
+    }
+}

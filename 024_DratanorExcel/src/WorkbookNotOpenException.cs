@@ -1,0 +1,12 @@
+using System;
+
+namespace Dratanor.Excel
+{
+    /// <summary>
+    /// Carries no message or inner exception; only a parameterless constructor exists.
+    /// </summary>
+    public class WorkbookNotOpenException : Exception
+    {
+        public WorkbookNotOpenException() { }
+    }
+}

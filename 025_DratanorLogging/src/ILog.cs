@@ -1,0 +1,6 @@
+namespace Dratanor.Logging;
+
+public interface ILog
+{
+    void Write(LogEntryPackage package);
+}

@@ -1,0 +1,7 @@
+namespace Dratanor.Logging;
+
+public interface ILogEntry
+{
+    string Body { get; }
+    string Summary { get; }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Dratanor.Logging
+{
+    public interface ILogger
+    {
+        void Log(Exception exp);
+    }
+}

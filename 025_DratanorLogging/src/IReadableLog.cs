@@ -1,0 +1,6 @@
+namespace Dratanor.Logging;
+
+public interface IReadableLog : ILog
+{
+    bool GetPackage(out LogEntryPackage package);
+}

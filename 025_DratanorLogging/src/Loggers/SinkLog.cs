@@ -1,0 +1,9 @@
+namespace Dratanor.Logging.Loggers
+{
+    public class SinkLog : ILog
+    {
+        public void Write(LogEntryPackage package)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Dratanor.Data.Reading.Excel;
+using Grunt.Office.Augmentation.Excel;
+
+namespace Dratanor.Data.Excel.Readers
+{
+    /// <summary>
+    /// Picks a data reader for a range and a reading instruction.
+    /// </summary>
+    public interface IExcelDataReaderResolver
+    {
+        IExcelDataReader Resolve(RangeDefinition range, ReadingInstruction readingInstructions);
+    }
+}

@@ -1,0 +1,14 @@
+using Dratanor.Data.Infrastructure;
+using Grunt.Office.Augmentation.Excel;
+
+namespace Dratanor.Data.Excel.Services
+{
+    /// <summary>
+    /// Turns a table back into the RangeDefinition it covers.
+    /// </summary>
+    public interface IExcelDataUtility
+    {
+        RangeDefinition ToRangeDefinition<T>(RawData<T> rawData)
+            where T : class;
+    }
+}

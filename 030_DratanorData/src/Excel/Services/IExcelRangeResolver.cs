@@ -1,0 +1,14 @@
+using Dratanor.Data.Excel.Reading;
+using Dratanor.Data.Readers.Excel;
+using Grunt.Office.Augmentation.Excel;
+
+namespace Dratanor.Data.Excel.Services
+{
+    /// <summary>
+    /// Turns an IExcelRange into a concrete address within the workbook, using the given strategy.
+    /// </summary>
+    public interface IExcelRangeResolver
+    {
+        RangeAddressDefinition Resolve(IWorkbook workbook, IExcelRange excelRange, IExcelReadingStrategy excelReadingStrategy);
+    }
+}

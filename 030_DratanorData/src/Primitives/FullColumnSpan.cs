@@ -1,0 +1,19 @@
+using Dratanor.Serialization.Composites;
+
+namespace Dratanor.Data.Primitives;
+
+public sealed class FullColumnSpan : FullSpan, IColumnDimensionSpan
+{
+	/// <summary>
+	/// The number of worksheet columns, so column indices run 1..17,576.
+	/// </summary>
+	protected override int MaxSpan => 17_576;
+
+	public FullColumnSpan() { }
+
+	public class Serializer : CompositeSerializer<FullColumnSpan>
+	{
+		protected override void Configure()
+			=> SkipConstructor = true;
+	}
+}

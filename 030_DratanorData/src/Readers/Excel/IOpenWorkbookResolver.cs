@@ -1,0 +1,10 @@
+using Dratanor.Data.Primitives;
+using System.Collections.Immutable;
+
+namespace Dratanor.Data.Readers.Excel
+{
+    public interface IOpenWorkbookResolver
+    {
+        ImmutableArray<Workbook> GetOpenWorkbooks();
+    }
+}

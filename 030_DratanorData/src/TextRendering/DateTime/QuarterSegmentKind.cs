@@ -1,0 +1,9 @@
+namespace Dratanor.Data.TextRendering.DateTime;
+
+/// <summary>
+/// Only an unpadded digit is supported.
+/// </summary>
+public enum QuarterSegmentKind {
+  None,
+  DigitExcludingLeadingZero
+}

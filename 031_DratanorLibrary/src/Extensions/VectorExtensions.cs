@@ -1,0 +1,14 @@
+using System.Numerics;
+
+using Dratanor.Library.Geometry;
+
+namespace Dratanor.Library.Extensions;
+
+public static class VectorExtensions
+{
+    /// <summary>
+    /// Narrows double components to float, so precision may be lost.
+    /// </summary>
+    public static Vector2 ToVector2(this Dratanor.Library.Geometry.Vector vector)
+        => new((float)vector.X, (float)vector.Y);
+}

@@ -1,0 +1,23 @@
+using Dratanor.Communication;
+using Dratanor.Oak.Communication.DataContracts;
+using Dratanor.Serialization.Communication;
+using Dratanor.Serialization.Composites;
+using Dratanor.Serialization.Packaging;
+
+
+namespace Dratanor.Oak.Communication.ComPackages
+{
+    public class GetClipboardDataRequest : ICommunicationRequest
+    {
+        /// <summary>
+        /// Carries no fields; the request itself asks for the current clipboard data.
+        /// </summary>
+        public sealed class Serializer : CompositeSerializer<GetClipboardDataRequest>
+        {
+            protected override void Configure()
+            {
+                SkipConstructor = true;
+            }
+        }
+    }
+}

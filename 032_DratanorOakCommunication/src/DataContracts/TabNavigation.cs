@@ -1,0 +1,11 @@
+namespace Dratanor.Oak.Communication.DataContracts
+{
+    /// <summary>
+    /// Which tab the navigation targets, modifiers or filters.
+    /// </summary>
+    public enum TabNavigation
+    {
+        Modifiers,
+        Filters
+    }
+}

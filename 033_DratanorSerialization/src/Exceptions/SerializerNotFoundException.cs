@@ -1,0 +1,15 @@
+using System;
+
+namespace Dratanor.Serialization.Exceptions
+{
+    /// <summary>
+    /// The requested type does not exist in a list of known serializers.
+    /// </summary>
+    public sealed class SerializerNotFoundException : Exception
+    {
+        ///<summary>
+        /// The type that was requested, and causes the exception to occur.
+        ///</summary>
+        public Type Type { get; }
+    }
+}

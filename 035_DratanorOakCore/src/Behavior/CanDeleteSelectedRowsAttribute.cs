@@ -1,0 +1,20 @@
+using Dratanor.Oak.Core.Evaluation;
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Behavior;
+
+/// <summary>
+/// Only one per class, and it applies to subclasses too.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+public sealed class CanDeleteSelectedRowsAttribute
+    : EvaluatorAttribute, IEvaluatorAttribute<
+        CanDeleteSelectedRowsAttribute, ICanDeleteSelectedRowsEvaluator>
+{
+    /// <summary>
+    /// The evaluator is returned as is; the attribute only names which evaluator type to use.
+    /// </summary>
+    public ICommandEvaluator Resolve(
+        ICanDeleteSelectedRowsEvaluator factory)
+        => factory;
+}

@@ -1,0 +1,20 @@
+using Dratanor.Oak.Core.Evaluation;
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Behavior;
+
+/// <summary>
+/// Only one per class, and it applies to subclasses too.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+public sealed class CanGotoPageAttribute
+    : EvaluatorAttribute, IEvaluatorAttribute<
+        CanGotoPageAttribute, ICanGotoPageEvaluator>
+{
+    /// <summary>
+    /// The evaluator is returned unchanged as the command check.
+    /// </summary>
+    public ICommandEvaluator Resolve(
+        ICanGotoPageEvaluator factory)
+        => factory;
+}

@@ -1,0 +1,20 @@
+using Dratanor.Oak.Core.Evaluation;
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Behavior;
+
+/// <summary>
+/// Only one per class, and it applies to subclasses too.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+public sealed class HasValidLicenseAttribute
+    : EvaluatorAttribute, IEvaluatorAttribute<
+        HasValidLicenseAttribute, IHasValidLicenseEvaluator>
+{
+    /// <summary>
+    /// The evaluator is returned as is; the attribute only selects its type.
+    /// </summary>
+    public ICommandEvaluator Resolve(
+        IHasValidLicenseEvaluator factory)
+        => factory;
+}

@@ -1,0 +1,17 @@
+namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+{
+    using Processes.PlotDefinitionProcesses;
+    using Processes.ProjectProcesses;
+
+    /// <summary>
+    /// Applies the tickmark position within the given plot definition through
+    /// ChangePlotDefinitionProcess.
+    /// </summary>
+    public sealed class SetCategoryAxisTickmarkPositionHistoryCommandHandler : IHistoryCommandHandler<SetCategoryAxisTickmarkPositionHistoryCommand>
+    {
+        public void Execute(SetCategoryAxisTickmarkPositionHistoryCommand command, IHistoryCommandContext ctx)
+        {
+            ctx.Run(new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetCategoryAxisTickmarkPositionProcess(command.TickmarkPosition)));
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+{
+    using Behavior.Processes;
+
+    using DocumentModel;
+
+    using Processes.ProjectProcesses;
+
+    /// <summary>
+    /// The change is limited to a ChartObject with the given key through ChangePageObjectProcess.
+    /// </summary>
+    public sealed class SetChartObjectFontSizeHistoryCommandHandler : IHistoryCommandHandler<SetChartObjectFontSizeHistoryCommand>
+    {
+        public void Execute(SetChartObjectFontSizeHistoryCommand command, IHistoryCommandContext ctx)
+        {
+            ctx.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey, new SetChartObjectFontSizeProcess(command.FontSize)));
+        }
+    }
+}

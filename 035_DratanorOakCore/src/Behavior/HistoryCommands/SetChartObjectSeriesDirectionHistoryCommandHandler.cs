@@ -1,0 +1,18 @@
+namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+{
+    using DocumentModel;
+
+    using Processes.PageObjectProcesses;
+    using Processes.ProjectProcesses;
+
+    /// <summary>
+    /// The change is limited to a ChartObject with the given key through ChangePageObjectProcess.
+    /// </summary>
+    public sealed class SetChartObjectSeriesDirectionHistoryCommandHandler : IHistoryCommandHandler<SetChartObjectSeriesDirectionHistoryCommand>
+    {
+        public void Execute(SetChartObjectSeriesDirectionHistoryCommand command, IHistoryCommandContext ctx)
+        {
+            ctx.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey, new SetChartObjectSeriesDirectionProcess(command.SeriesDirection)));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+{
+    using Processes.PlotDefinitionProcesses;
+    using Processes.ProjectProcesses;
+
+    /// <summary>
+    /// Applies the colour to the given target only, within the given plot definition.
+    /// </summary>
+    public sealed class SetLabelFontColorHistoryCommandHandler : IHistoryCommandHandler<SetLabelFontColorHistoryCommand>
+    {
+        public void Execute(SetLabelFontColorHistoryCommand command, IHistoryCommandContext ctx)
+        {
+            ctx.Run(new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetLabelFontColorProcess(command.Color, command.Target)));
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Oak.Core.Processes.ValueAxisSettingsProcesses;
+
+namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+{
+    public sealed class SetValueAxisLineThicknessHistoryCommandHandler : IHistoryCommandHandler<SetValueAxisLineThicknessHistoryCommand>
+    {
+        public void Execute(SetValueAxisLineThicknessHistoryCommand command, IHistoryCommandContext ctx)
+        {
+            // Scopes the thickness change to the value axis settings named by the key.
+            var process = new ChangeValueAxisSettingsProcess(command.ValueAxisKey,
+                new SetValueAxisLineThicknessProcess(command.Thickness));
+
+            ctx.Run(process);
+        }
+    }
+}

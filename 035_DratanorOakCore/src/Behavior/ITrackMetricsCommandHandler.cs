@@ -1,0 +1,12 @@
+namespace Dratanor.Oak.Core.Behavior
+{
+    using Dratanor.Oak.Core.Evaluators.Records;
+
+    public interface ITrackMetricsCommandHandler<TCommand, TCommandContext>
+    {
+        /// <summary>
+        /// Runs the command and returns the data recorded about its execution.
+        /// </summary>
+        CommandExecutionData Execute(TCommand command, TCommandContext commandContext);
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Immutable;
+
+using Dratanor.Foundation;
+using Dratanor.Library;
+
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.Resources.ResourceItems;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.SyntaxStructure;
+
+namespace Dratanor.Oak.Core.Behavior.Processes.Agenda;
+
+/// <summary>
+/// Rebuilds the font weight customization stack without entries aimed only at active chapters;
+/// mixed active/inactive targets are narrowed to inactive chapters.
+/// </summary>
+public sealed class PruneActiveFontWeightProcess : IProcess<AgendaMasterResource, AgendaMasterResource>
+{
+	public AgendaMasterResource Resolve(AgendaMasterResource input) =>
+		new StaticCustomizationStack<IFontWeightValue>(input.Style.FontWeight.Customizations.PruneAgendaPropertyStack())
+			.Pipe(input.Style.WithFontWeight)
+			.Pipe(input.WithStaticStyle);
+}

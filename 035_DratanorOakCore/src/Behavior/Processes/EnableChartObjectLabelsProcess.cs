@@ -1,0 +1,44 @@
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
+
+namespace Dratanor.Oak.Core.Behavior.Processes
+{
+    /// <summary>
+    /// Shows series, total, value-axis and category labels on the plot definition behind a chart
+    /// object.
+    /// </summary>
+    public sealed class EnableChartObjectLabelsProcess
+      : IProjectProcess
+    {
+        private readonly PageObjectKey _pageObjectKey;
+        public EnableChartObjectLabelsProcess(PageObjectKey pageObjectKey)
+        {
+            _pageObjectKey = pageObjectKey;
+        }
+
+        public Project ProcessProject(Project project)
+        {
+            // The project comes back unchanged when the key does not resolve to a ChartObject.
+            if (!(project.FindPageObject<ChartObject>(_pageObjectKey) is { HasValue: true } result))
+                return project;
+
+            // The change applies to the shared plot definition, so any other chart using the same
+            // definition is affected too.
+            project = new ChangePlotDefinitionProcess(
+              result.Value.Result.Structure.PlotDefinition.Key,
+              CompositeProcess.Create<IPlotDefinition>(
+                new EnableSeriesLabelsProcess(),
+                new SetLabelVisibilityProcess(true, new AllTotalLabelsCustomizationTarget()),
+                new SetLabelVisibilityProcess(true, new AllValueAxisLabelCustomizationTarget()),
+                new SetLabelVisibilityProcess(true, new AllCategoryLabelCustomizationTarget())
+              )
+            ).ProcessProject(project);
+
+            return project;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+#region Using Directives
+
+using System;
+using Dratanor.Library.Serializable.Typography;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.Processes;
+
+#endregion
+
+namespace Dratanor.Oak.Core.Behavior.Processes;
+
+/// <summary/>
+public sealed class
+    SetTableObjectStaticFontWeightProcess(FontWeight fontWeight, IStaticCustomizationTarget target) : IProcess<
+    TableObject, TableObject> {
+    private readonly FontWeight _fontWeight = fontWeight;
+    /// <summary>
+    /// A null target throws at construction; the font weight is a value and is stored without any
+    /// check.
+    /// </summary>
+    private readonly IStaticCustomizationTarget _target = target ?? throw new ArgumentNullException(nameof(target));
+}

@@ -1,0 +1,76 @@
+using System.Linq;
+using Dratanor.Data.Extensions;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Library.Extensions;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Serialization.Composites;
+
+namespace Dratanor.Oak.Core.Calculations.LabelCalculations
+{
+  /// <summary>
+  /// Total label that sums positive and negative series values separately, for stacks that grow
+  /// both up and down from the axis.
+  /// </summary>
+  public sealed class TotalLabelSplitCalculation : ILabelCalculation
+  {
+    public static TotalLabelSplitCalculation Instance => new TotalLabelSplitCalculation();
+
+    private TotalLabelSplitCalculation() { }
+
+    public ITextContent Calculate(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext,
+      ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+    {
+      // Without an enclosing total label annotation there is nothing to calculate.
+      var result = path.GetClosestAnnotationOfType<TotalLabelSyntaxAnnotation>();
+      if (!result.HasValue)
+        return EmptyRun.Default;
+      double? total = null;
+
+      // Only numeric runs count; sibling series content of any other kind is skipped.
+      var contents = path.GetSiblings<IPlotSeriesAnnotation>()
+                         .Select(x => LabelCalculation.GetContentForPath(x, ambientContext))
+                         .OfType<NumberRun>();
+
+      // For any type other than Positive or Negative, total stays null and the label is empty.
+      // Zero values count toward Positive. For example, 5, -8 and 3 give Positive 8 and Negative
+      // -8.
+      switch (result.Value.Type)
+      {
+        case TotalLabelType.Positive:
+          total = contents.Where(x => x.Number.Value >= 0).SumOfValues();
+          break;
+        case TotalLabelType.Negative:
+          total = contents.Where(x => x.Number.Value < 0).SumOfValues();
+          // A negative sum can only come near zero from tiny values, so it is treated as no
+          // negatives.
+          if (total.HasValue && total.Value.IsCloseTo(0))
+            return EmptyRun.Default; // There's no "negative" value in the group
+          break;
+      }
+      if (!total.HasValue)
+        return EmptyRun.Default;
+      return new NumberRun(new Number(total.Value));
+    }
+
+    public override bool Equals(object obj)
+    {
+      return obj is TotalLabelSplitCalculation;
+    }
+
+    public override int GetHashCode()
+    {
+      return -34269682;
+    }
+
+    public class Serializer : CompositeSerializer<TotalLabelSplitCalculation>
+    {
+      protected override void Configure()
+      {
+        SkipConstructor = true;
+        // Keeps older serialized data readable when it still holds member 0.
+        RegisterObsolete(0u);
+      }
+    }
+  }
+}

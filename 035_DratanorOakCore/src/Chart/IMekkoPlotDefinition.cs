@@ -1,0 +1,83 @@
+using Dratanor.Commons;
+using Dratanor.Commons.Mathematics.Rendering_2D;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Primitives;
+using Dratanor.Elements.Charts;
+using Dratanor.Library.Extensions;
+using Dratanor.Library.Meta;
+using Dratanor.Library.Serializable;
+using Dratanor.Library.Serializable.Common.Settings;
+using Dratanor.Library.Serializable.GenericShapes;
+using Dratanor.Library.Serializable.Renderers;
+using Dratanor.Oak.Core.Attributes;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Commands.RenameLabels;
+using Dratanor.Oak.Core.Data.Clone;
+using Dratanor.Oak.Core.Data.UndoableCommands.Infrastructure;
+using Dratanor.Oak.Core.DocumentModel.Internals;
+using Dratanor.Oak.Core.Equality;
+using Dratanor.Oak.Core.Localization;
+using Dratanor.Oak.Core.Localization.References;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
+using Dratanor.Oak.Core.Modification.Modifiers.Primitives;
+using Dratanor.Oak.Core.Modification.Modifiers.Settings;
+using Dratanor.Oak.Core.Modification.Modifiers.Settings.GenericShapes.Options;
+using Dratanor.Oak.Core.Modification.Modifiers.Settings.TextBoxOptions;
+using Dratanor.Oak.Core.Modification.Modifiers.Utility;
+using Dratanor.Oak.Core.Modification.References;
+using Dratanor.Oak.Core.Modification.Report;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Results;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations.LabelPlacement.Options;
+using Dratanor.Oak.Core.SyntaxStructure.Compound;
+using Dratanor.Oak.Core.SyntaxStructure.Orchestration;
+using Dratanor.Oak.Core.SyntaxStructure.Orchestration.Initialization;
+using Dratanor.Oak.Core.SyntaxStructure.Positioning.SubdivisionStrategies;
+using Dratanor.Oak.Core.SyntaxStructure.Resolvers;
+using Dratanor.Oak.Core.SyntaxStructure.WithKey;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes.Options.Fonts;
+using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes.Text;
+using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes.Options;
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries.Options.Positions;
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries.AuxiliaryTextBoxOptions.Base;
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries.Options;
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations.LabelPlacement;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations.LabelPlacement.Options;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations;
+
+namespace Dratanor.Oak.Core.Chart;
+
+/// <summary>
+/// A Mekko plot holds categories of different sizes.
+/// Each category can in turn be split in to series of values.
+/// </summary>
+[AffectsFingerprint]
+public interface IMekkoPlotDefinition : IPlotDefinition, IStaticStylePlotDefinition, IResourceDependant
+{
+    /// <summary>
+    /// Identifies which dimension is used to create the category sizes.
+    /// </summary>
+    [ApplicationIndependent,
+        Localizable(CommonKeys.Dimension)]
+    DataDimensionKey? CategorySizeDimension { get; }
+
+    /// <summary>
+    /// Creates the data pointer constraint used to identify the mekko category sizes in the data.
+    /// </summary>
+    DataPointerConstraint GetCategorySizeConstraint();
+
+    /// <summary>
+    /// Returns a new definition with the given dimension and leaves this one unchanged; null clears
+    /// the dimension used for category sizes.
+    /// </summary>
+    IMekkoPlotDefinition WithCategorySizeDimension(DataDimensionKey? key);
+}

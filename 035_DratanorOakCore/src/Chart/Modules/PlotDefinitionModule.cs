@@ -1,0 +1,54 @@
+using Grunt.Chromatics;
+using System.Linq;
+
+namespace Dratanor.Oak.Core.Chart.Modules
+{
+	public class PlotDefinitionModule
+	{
+		#region DETERMINE
+
+		/// <summary>
+		/// True for the 100% kinds, whose values are shown as shares of each category's total.
+		/// </summary>
+		public static bool Is100Type(IPlotDefinition plotDefinition)
+		{
+			return plotDefinition is Stacked100AreaPlotDefinition ||
+				   plotDefinition is Stacked100BarPlotDefinition ||
+				   plotDefinition is Stacked100ColumnPlotDefinition ||
+				   plotDefinition is Mekko100PlotDefinition;
+		}
+
+		public static bool IsCombined(IPlotDefinition plotDefinition)
+		{
+			return plotDefinition is StackedBarWithLinePlotDefinition ||
+				   plotDefinition is ClusteredBarWithLinePlotDefinition;
+		}
+
+		public static bool IsContinuous(IPlotDefinition plotDefinition)
+		{
+			if (IsCombined(plotDefinition))
+			{
+				// A combined chart counts as continuous only if every series is drawn as a line;
+				// an empty series list also gives true.
+				return plotDefinition.Series.Items.All(x => x.Settings is CombineAsLinePlotSeriesSettings);
+			}
+			else
+			{
+				return plotDefinition is LinePlotDefinition
+					|| plotDefinition is StackedAreaPlotDefinition
+					|| plotDefinition is Stacked100AreaPlotDefinition;
+			}
+		}
+
+		/// <summary>
+		/// Mekko100PlotDefinition counts here and in Is100Type.
+		/// </summary>
+		public static bool IsMekko(IPlotDefinition plotDefinition)
+		{
+			return plotDefinition is MekkoPlotDefinition
+				|| plotDefinition is Mekko100PlotDefinition;
+		}
+
+		#endregion
+	}
+}

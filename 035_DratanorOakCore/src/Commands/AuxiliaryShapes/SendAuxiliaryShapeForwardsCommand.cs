@@ -1,0 +1,11 @@
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification.Styling;
+
+namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
+
+/// <summary>
+/// The target goes to the process as it is; this record adds no checks.
+/// </summary>
+public record SendAuxiliaryShapeForwardsCommand(
+    PlotDefinitionKey PlotDefinitionKey,
+    IStaticCustomizationTarget Target);

@@ -1,0 +1,16 @@
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Holds the auxiliary that ChangeAuxiliaryProcess applies.
+/// </summary>
+public sealed class ChangeAuxiliaryCommand
+{
+    public ChangeAuxiliaryCommand(IModifierAuxiliary newAuxiliary)
+    {
+        NewAuxiliary = newAuxiliary;
+    }
+
+    public IModifierAuxiliary NewAuxiliary { get; }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Immutable;
+
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification;
+
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Asks to hide these series in the chart on this page object.
+/// </summary>
+public sealed record ChartObjectExcludeSeriesCommand(PageObjectKey PageObjectKey,
+                                                     ImmutableArray<SeriesKey> SeriesKeys);

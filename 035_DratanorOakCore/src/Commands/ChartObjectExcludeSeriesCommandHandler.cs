@@ -1,0 +1,47 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.PageObjectProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.WebApi.Models;
+
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Hides the given series by deriving a new structure from the chart's calculated result and
+/// setting it on the page object.
+/// </summary>
+[VisualizeProgress]
+[TrackMetric("38f499b6-9327-401b-89f9-98076e762467")]
+[RequiredLicenseCapability(LicenseCapability.DesigningReports)]
+[AutoRegister(LifestyleType.Scoped,
+              typeof(ICommandHandlerBase<ChartObjectExcludeSeriesCommand, ICommandContext>),
+              false, "CommandHandlers", null)]
+public sealed class ChartObjectExcludeSeriesCommandHandler : ICommandHandler<ChartObjectExcludeSeriesCommand,
+    ICommandContext>
+{
+    private IResultInspector resultInspector;
+
+    public ChartObjectExcludeSeriesCommandHandler(IResultInspector ResultInspector)
+    {
+        resultInspector = ResultInspector;
+    }
+
+    public void Execute(ChartObjectExcludeSeriesCommand command, ICommandContext commandContext)
+    {
+        var result = resultInspector.FindPageObjectResult<ChartObjectResult>(command.PageObjectKey);
+
+        // Without a calculated chart result there is nothing to derive from, so the command does
+        // nothing.
+        if (result is null) return;
+
+        // The stored chart is not read here; the calculated result's structure is the base.
+        var newStructure = result.Structure.HideSeries(command.SeriesKeys);
+
+        // The whole structure is replaced, scoped to this page object key.
+        commandContext.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey,
+                                                                    new SetChartStructureProcess(newStructure)));
+    }
+}

@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Names the modifier auxiliary whose state is to be inverted.
+/// </summary>
+public sealed record InvertAuxillaryCommand(ModifierAuxiliaryKey AuxiliaryKey);

@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// The positional parameter becomes a property of the same lowercase name.
+/// </summary>
+public sealed record LoadProjectCommand(Project project);

@@ -1,0 +1,43 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
+
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Carries the requested gap and the plot definition it applies to. This command puts no range
+/// check on the gap size.
+/// </summary>
+public sealed class SetClusteredChartGapValueCommand
+{
+    public SetClusteredChartGapValueCommand(double gapSize, PlotDefinitionKey plotDefinitionKey)
+    {
+        this.GapSize = gapSize;
+        this.PlotDefinitionKey = plotDefinitionKey;
+    }
+
+    public double GapSize { get; }
+
+    public PlotDefinitionKey PlotDefinitionKey { get; }
+}
+
+[TrackMetric("346339C7-F7AE-4316-BEAC-07EB4963EB4F")]
+[VisualizeProgress]
+[AutoRegister(typeof(ICommandHandlerBase<SetClusteredChartGapValueCommand, ICommandContext>), LifestyleType.Scoped, Tags = ["CommandHandlers"])]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
+public sealed class SetClusteredChartGapValueCommandHandler : ICommandHandler<SetClusteredChartGapValueCommand, ICommandContext>
+{
+    public void Execute(SetClusteredChartGapValueCommand command, ICommandContext ctx)
+    {
+        // Wrapping the gap process in ChangePlotDefinitionProcess limits the change to the plot
+        // definition named by the key.
+        ctx.Run(
+            new ChangePlotDefinitionProcess(
+                command.PlotDefinitionKey,
+                new SetClusteredChartGapValueProcess(command.GapSize))
+            );
+    }
+}

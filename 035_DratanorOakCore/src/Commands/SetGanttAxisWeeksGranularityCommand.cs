@@ -1,0 +1,37 @@
+using Dratanor.Execution;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.PageObjectProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.WebApi.Models;
+using Grunt.Api.Core;
+
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Command to toggle the display of weeks gradation on a Gantt page object's date axis.
+/// </summary>
+/// <param name="Show"></param>
+/// <param name="PageObjectKey"></param>
+public sealed record SetGanttAxisWeeksGranularityCommand(bool Show, PageObjectKey PageObjectKey);
+
+/// <summary>
+/// Handler for weeks gradation; it has no metric-tracking attribute, unlike the sibling handlers.
+/// </summary>
+[VisualizeProgress]
+[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[AutoRegister(LifestyleType.Scoped)]
+public sealed class SetGanttAxisWeeksGranularityCommandHandler : ICommandHandler<SetGanttAxisWeeksGranularityCommand, ICommandContext>
+{
+    /// <inheritdoc/>
+    public void Execute(SetGanttAxisWeeksGranularityCommand command, ICommandContext ctx)
+    {
+        // Toggling the weeks level restores automatic separator and shade, so they follow the new
+        // level set, as they do for quarters.
+        ctx.Run(ChangePageObjectProcess.Create<GanttObject>(command.PageObjectKey, new SetGanttStructureProcess(new SetGanttDateAxisGranularityLevelsProcess(CompositeProcess.Create([
+            new SetGanttDateAxisWeeksGranularityProcess(command.Show),
+            new SetGanttAxisGranularitySeparatorAutoProcess(),
+            new SetGanttAxisGranularityShadeAutoProcess()])))));
+    }
+}

@@ -1,0 +1,12 @@
+using Dratanor.Library.Serializable.Storage;
+using Grunt.Office.Augmentation.Excel;
+
+namespace Dratanor.Oak.Core.DataImport;
+
+/// <summary>
+/// The resolver is disposable. Whoever gets it from the factory must dispose it.
+/// </summary>
+public interface IExcelImportSessionWorkbookResolver : IDisposable
+{
+	IWorkbook Resolve(IFilePath filePath, CancellationToken cancellationToken);
+}

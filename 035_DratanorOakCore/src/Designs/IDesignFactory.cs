@@ -1,0 +1,11 @@
+using Dratanor.Oak.Core.SyntaxStructure.Compound;
+
+namespace Dratanor.Oak.Core.Designs;
+
+public interface IDesignFactory
+{
+    /// <summary>
+    /// Gives access to the designs for table objects.
+    /// </summary>
+    ITableObjectDesignFactory Table { get; }
+}

@@ -1,0 +1,19 @@
+using Dratanor.Data.Infrastructure;
+using Dratanor.Library.Serializable.Equality;
+using Dratanor.Library.Serializable.ModeList;
+using Dratanor.Oak.Core.Attributes;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Tables;
+
+namespace Dratanor.Oak.Core.DocumentModel;
+
+/// <summary>
+/// Marked so that changes to the agenda object, such as IncludePositioning, change the fingerprint.
+/// </summary>
+[AffectsFingerprint]
+public interface IAgendaPageObject : IPageObject
+{
+    bool IncludePositioning { get; }
+    IAgendaPageObject WithIncludePositioning(bool @new);
+}

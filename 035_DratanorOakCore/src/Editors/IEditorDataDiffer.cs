@@ -1,0 +1,12 @@
+using Dratanor.Data.Infrastructure;
+using Grunt.Office.Augmentation.Excel;
+
+namespace Dratanor.Oak.Core.Editors;
+
+/// <summary>
+/// Brings the workbook in line with the given embedded data.
+/// </summary>
+public interface IEditorDataDiffer
+{
+	void DiffUpdate(IWorkbook workbook, EmbeddedData data);
+}

@@ -1,0 +1,22 @@
+using System;
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Evaluation;
+
+/// <summary>
+/// Evaluates whether the command is executable or not based on the value axis selection. Retusn true if value axis can be reset.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple=false, Inherited=true)]
+public sealed class SelectedValueAxisCanResetScaleAttribute : EvaluatorAttribute, 
+    IEvaluatorAttribute<SelectedValueAxisCanResetScaleAttribute, ISelectedValueAxisCanResetScaleEvaluator>
+{
+    #region Methods
+
+    /// <summary>
+    /// No parameters: the resolved evaluator service itself decides whether the value axis scale
+    /// can be reset.
+    /// </summary>
+    public ICommandEvaluator Resolve(ISelectedValueAxisCanResetScaleEvaluator factory) => factory;
+
+    #endregion
+}

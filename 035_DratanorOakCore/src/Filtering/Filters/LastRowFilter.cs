@@ -1,0 +1,58 @@
+using Dratanor.Library.Meta;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Serialization.Composites;
+
+namespace Dratanor.Oak.Core.Filtering.Filters;
+
+/// <summary>
+/// Filter for the last row. It has no settings besides FilterCore, so every instance shares one
+/// stateless selector.
+/// </summary>
+public sealed record LastRowFilter : IFilter, ISyntaxFilter
+{
+    private static readonly LastRowSelector s_selector = new LastRowSelector();
+
+    private LastRowFilter(FilterCore filterCore)
+    {
+        FilterCore = filterCore;
+    }
+
+    public static LastRowFilter Default { get; } = new LastRowFilter(FilterCore.Default);
+
+    public FilterCore FilterCore { get; init; }
+
+    public AbstractIcons Icon => AbstractIcons.StructureUse;
+
+    public FilterKind Kind => FilterKind.Structure;
+
+    public string Name => "Last row";
+
+    public ISyntaxNodeSelector GetSelector()
+    {
+        return s_selector;
+    }
+
+    public bool IsDataEqual(IFilter other)
+    {
+        // Record equality compares FilterCore, so two instances with different cores are not
+        // data-equal.
+        return Equals(other);
+    }
+
+    public IFilter WithFilterCore(FilterCore filterCore)
+    {
+        return this with { FilterCore = filterCore };
+    }
+
+    public sealed class Serializer : CompositeSerializer<LastRowFilter>
+    {
+        protected override void Configure()
+        {
+            // Loading sets members directly instead of calling the private constructor. The
+            // selector is static, so nothing is lost.
+            SkipConstructor = true;
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
+        }
+    }
+}

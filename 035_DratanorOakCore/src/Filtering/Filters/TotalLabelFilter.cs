@@ -1,0 +1,75 @@
+using Dratanor.Library.Meta;
+using Dratanor.Oak.Core.StructuredText;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Serialization.Composites;
+using Dratanor.Serialization.Composites.Formatting;
+
+namespace Dratanor.Oak.Core.Filtering.Filters;
+
+/// <summary>
+/// Immutable filter for total labels, selecting both the annotated nodes and anything inside them.
+/// </summary>
+[Collectible, NestedComposite]
+public class TotalLabelFilter : IFilter, ISyntaxFilter
+{
+    public static TotalLabelFilter Default { get; } = new(FilterCore.Default);
+
+    public TotalLabelFilter(FilterCore filterCore)
+    {
+        FilterCore = filterCore;
+    }
+
+    public FilterCore FilterCore { get; }
+
+    public AbstractIcons Icon => AbstractIcons.FilterLabels;
+
+    public FilterKind Kind => FilterKind.Domain;
+
+    [Collectible]
+    public string Name => "Total label";
+
+    // This filter's selector is reusable and immutable.
+    private static readonly AnySelector s_selector = AnySelector.Create(
+    [
+        new AnnotationTypeSelector<TotalLabelSyntaxAnnotation>(),
+        new DescendantsOfSelector(new AnnotationTypeSelector<TotalLabelSyntaxAnnotation>())
+    ]);
+
+    /// <summary>
+    /// Shared static selector, valid even when the serializer skips the constructor.
+    /// </summary>
+    public ISyntaxNodeSelector GetSelector() => s_selector;
+
+    public bool IsDataEqual(IFilter other)
+    {
+        if (ReferenceEquals(this, other))
+        {
+            return true;
+        }
+
+        if (other is not TotalLabelFilter filter)
+        {
+            return false;
+        }
+
+        // The core is the only per-instance data, so it alone decides equality.
+        return FilterCore.IsDataEqual(filter.FilterCore);
+    }
+
+    public IFilter WithFilterCore(FilterCore filterCore)
+    {
+        return new TotalLabelFilter(filterCore);
+    }
+
+    [NestedComposite(SkipConstructor = true)]
+    public sealed class Serializer : CompositeSerializer<TotalLabelFilter>
+    {
+        protected override void Configure()
+        {
+            // Only the core is stored; the selector is static.
+            RegisterMember<FilterCore>(0);
+        }
+    }
+}

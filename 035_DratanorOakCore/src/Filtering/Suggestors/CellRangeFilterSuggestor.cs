@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using Dratanor.Foundation;
+using Dratanor.Oak.Core.Filtering.Filters;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.SyntaxStructure;
+
+namespace Dratanor.Oak.Core.Filtering.Suggestors
+{
+	public class CellRangeFilterSuggestor : ISyntaxFilterSuggestor
+	{
+		public IEnumerable<FilterSuggestion> SuggestFilters(IPageObjectSelectionResult pageObjectSelectionResult, InclusionType inclusionType, ISyntaxAmbientContext ambientContext)
+		{
+			if (pageObjectSelectionResult is TableObjectSelectionResult tableSelectionResult)
+			{
+				var structure=tableSelectionResult.TableObjectResult.Structure;
+
+				var selectedKeys=tableSelectionResult.SelectionTable.SelectedCellKeys;
+				// With no selected cells, no suggestion is offered.
+				if (selectedKeys.Count>0)
+				{
+					var filter=SpecificCellsFilter.Default.WithCellKeys(selectedKeys);
+					// Given a penalized priority so that other suggestions can rank above it.
+					var score=new SuggestionScore(1.0, SuggestionPriority.Penalize);
+					yield return FilterSuggestion.CreateSimple(filter, inclusionType, score);
+				}
+			}
+		}
+	}
+}

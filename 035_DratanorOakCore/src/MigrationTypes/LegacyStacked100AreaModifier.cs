@@ -1,0 +1,134 @@
+using System;
+using Dratanor.Oak.Core.Aggregation;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Conventions;
+using Dratanor.Oak.Core.Data;
+using Dratanor.Oak.Core.Diagnostics;
+using Dratanor.Oak.Core.Enums;
+using Dratanor.Oak.Core.Filtering;
+using Dratanor.Oak.Core.Grids;
+using Dratanor.Oak.Core.Localization;
+using Dratanor.Oak.Core.Meta;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Limitations.Implementations;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+using Dratanor.Oak.Core.Modification.Modifiers.Settings;
+using Dratanor.Oak.Core.Painting.Alignments;
+using Dratanor.Oak.Core.PivotTables;
+using Dratanor.Oak.Core.Plotting.PlotSeriesModifTypes;
+using Dratanor.Oak.Core.PlotRendering;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Prototyping;
+using Dratanor.Oak.Core.ReactiveData;
+using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.Shapes.Appearances;
+using Dratanor.Oak.Core.Shapes.Decoration;
+using Dratanor.Oak.Core.ShapeSpecification;
+using Dratanor.Oak.Core.Snapshot;
+using Dratanor.Oak.Core.Storage;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Tables.Selecting;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.TypeConverters;
+using Dratanor.Oak.Core.Validation;
+using Dratanor.Elements.Events;
+using Dratanor.Elements.ExpressingTypes;
+using Dratanor.Elements.Input;
+using Dratanor.Elements.Painting;
+using Dratanor.Elements.Primitives;
+using Dratanor.Elements.Range;
+using Grunt.Chromatics;
+using Dratanor.Library.Geometry;
+using Dratanor.Library.Meta;
+using Dratanor.Serialization.Composites;
+using Dratanor.Data.Infrastructure;
+
+namespace Dratanor.Oak.Core.MigrationTypes;
+
+/// <summary>
+/// Represents a modifier specific for the plot type Stacked 100% area plot.
+/// </summary>
+[Obsolete("This class is kept to support migrations")]
+[SkipResourceRequirement("Legacy type used for migration")]
+public class LegacyStacked100AreaModifier : IChartModifierMigrationType
+{
+    /// <inheritdoc/>
+    IPlotDefinition IPlotDefinitionProvider.PlotDefinition => PlotDefinition;
+
+    /// <summary>
+    /// Gets the category axis settings.
+    /// </summary>
+    public CategoryAxisSettings CategoryAxisSettings { get; }
+
+    /// <summary>
+    /// Gets the modifier core.
+    /// </summary>
+    public ModifierCore ModifierCore { get; }
+
+    /// <summary>
+    /// Gets the plot definition.
+    /// </summary>
+    public Stacked100AreaPlotDefinition PlotDefinition { get; }
+
+    /// <summary>
+    /// Custom serializer for <see cref="LegacyStacked100AreaModifier"/>.
+    /// </summary>
+    public class Serializer : CompositeSerializer<LegacyStacked100AreaModifier>
+    {
+        /// <inheritdoc/>
+        protected override void Configure()
+        {
+            SkipConstructor = true;
+            const uint ModifierCoreIndex = 0;
+            RegisterMember<ModifierCore>(ModifierCoreIndex, nameof(ModifierCore));
+
+            // The axis kind is only migration input. No property keeps it, and Migrate turns it
+            // into CategoryAxisSettings.
+            const uint CategoryAxisKindIndex = 1;
+            RegisterMigration<CategoryAxisKind>(CategoryAxisKindIndex);
+
+            // Index 2 stays registered as obsolete so the slot is never reassigned to another
+            // member.
+            const uint NameIndex = 2;
+            RegisterObsolete(NameIndex);
+
+            const uint PlotDefinitionIndex = 3;
+            RegisterMember<Stacked100AreaPlotDefinition>(PlotDefinitionIndex, nameof(PlotDefinition));
+
+            const uint CategoryAxisSettingsIndex = 4;
+            RegisterMember<CategoryAxisSettings>(CategoryAxisSettingsIndex, nameof(CategoryAxisSettings));
+        }
+
+        /// <inheritdoc/>
+        protected override void Migrate(IMigrationMessage message)
+        {
+            // These must equal the indices registered in Configure. A mismatch would read or
+            // overwrite the wrong member.
+            const uint CategoryAxisKindIndex = 1;
+            const uint CategoryAxisSettingsIndex = 4;
+
+            // Runs only for documents with no settings stored at index 4. Explicitly stored
+            // settings are left as they are.
+            if (!message.IsExplicitlySet(CategoryAxisSettingsIndex))
+            {
+                CategoryAxisKind categoryAxisKind = message.GetMemberValue<CategoryAxisKind>(CategoryAxisKindIndex);
+
+                // Index 3 is the plot definition slot. The explicit cast throws
+                // InvalidCastException if the stored definition has no category axis.
+                CategoryAxisSettings categoryAxisSettings = CategoryAxisSettings.Create(
+                    (IPlotDefinitionWithCategoryAxis)message.GetMemberValue<IPlotDefinition>(3), false);
+
+                // Only Simple shows the axis. Every other kind, including any added later, hides
+                // it.
+                if (categoryAxisKind == CategoryAxisKind.Simple)
+                    categoryAxisSettings = categoryAxisSettings.WithShowAxis(true);
+                else
+                    categoryAxisSettings = categoryAxisSettings.WithShowAxis(false);
+
+                // The derived settings fill the member slot that the document left empty.
+                message.OverwriteValue(CategoryAxisSettingsIndex, categoryAxisSettings);
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using Dratanor.Oak.Core.Filtering;
+using Dratanor.Oak.Core.SyntaxStructure;
+
+namespace Dratanor.Oak.Core.Modification.Contexts
+{
+	/// <summary>
+	/// Filled graphics annotation for an icon bound to data. Producer and data pointer must both be
+	/// non-null.
+	/// </summary>
+	public sealed class IconSyntaxAnnotation : ISyntaxNodeAnnotation, IDataContainer
+	{
+		public IconSyntaxAnnotation(ISyntaxNodeProducer producer, IDataPointer dataPointer)
+		{
+			Producer = producer ?? throw new ArgumentNullException(nameof(producer));
+			DataPointer = dataPointer ?? throw new ArgumentNullException(nameof(dataPointer));
+		}
+
+		public IDataPointer DataPointer { get; }
+		public FilterDomain Domain => FilterDomain.Graphics;
+		public bool IsFilled { get; } = true;
+		public ISyntaxNodeProducer Producer { get; }
+	}
+}

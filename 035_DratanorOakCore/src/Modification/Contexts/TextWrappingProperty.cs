@@ -1,0 +1,15 @@
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Elements.Primitives;
+
+namespace Dratanor.Oak.Core.Modification.Contexts
+{
+    /// <summary>
+    /// Typed key for text wrapping; the private constructor blocks outside instances.
+    /// </summary>
+    public sealed class TextWrappingProperty : ISyntaxProperty<TextWrapping>
+    {
+        private TextWrappingProperty()
+        {
+        }
+    }
+}

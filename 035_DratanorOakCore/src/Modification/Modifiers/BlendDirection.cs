@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.Core.Modification.Modifiers;
+
+public enum BlendDirection
+{
+    Normal,
+    Reversed
+}

@@ -1,0 +1,20 @@
+using Dratanor.Elements;
+using Dratanor.Elements.Text;
+using Dratanor.Oak.Core.Elements;
+using Dratanor.Oak.Core.SyntaxStructure;
+using FlowChildProps = Dratanor.Oak.Core.SyntaxStructure.Properties.TextFlowProperties.FlowChild;
+using FlowLocationProps = Dratanor.Oak.Core.SyntaxStructure.Properties.TextFlowProperties.FlowLocation;
+
+namespace Dratanor.Oak.Core.Modification.Renderers;
+
+/// <summary>
+/// Holds a text measurer for flow layout; the class takes it only through its constructor.
+/// </summary>
+public sealed class TextFlowSyntaxRenderer
+{
+    private readonly ITextMeasurer _textMeasurer;
+    public TextFlowSyntaxRenderer(ITextMeasurer textMeasurer)
+    {
+        _textMeasurer = textMeasurer;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dratanor.Oak.Core.NotificationSystem;
+
+/// <summary>
+/// Information is the default value.
+/// </summary>
+public enum AppNotificationType
+{
+    Information,
+    Warning,
+    Error
+}

@@ -1,0 +1,32 @@
+using System;
+
+namespace Dratanor.Oak.Core.NotificationSystem
+{
+	/// <summary>
+	/// Has no fields, so any two non-null instances compare equal through IEquatable; Object.Equals
+	/// still compares by reference.
+	/// </summary>
+	public sealed class NoAgendaChaptersNotification : IPageObjectNotification, IEquatable<NoAgendaChaptersNotification>
+	{
+		public NotificationSeverity Severity => NotificationSeverity.Warning;
+
+		public bool Equals(NoAgendaChaptersNotification? other)
+		{
+			if (ReferenceEquals(this, other))
+				return true;
+
+			if (other is null)
+				return false;
+
+			return true;
+		}
+
+		public bool Equals(IPageObjectNotification? other)
+		{
+			if (other is not NoAgendaChaptersNotification castedOther)
+				return false;
+
+			return Equals(castedOther);
+		}
+	}
+}

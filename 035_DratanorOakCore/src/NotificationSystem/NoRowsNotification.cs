@@ -1,0 +1,32 @@
+using System;
+
+namespace Dratanor.Oak.Core.NotificationSystem
+{
+	/// <summary>
+	/// Has no fields, so IEquatable treats all non-null instances as equal; Object.Equals is not
+	/// overridden.
+	/// </summary>
+	public sealed class NoRowsNotification : IPageObjectNotification, IEquatable<NoRowsNotification>
+	{
+		public NotificationSeverity Severity => NotificationSeverity.Error;
+
+		public bool Equals(NoRowsNotification? other)
+		{
+			if (ReferenceEquals(this, other))
+				return true;
+
+			if (other is null)
+				return false;
+
+			return true;
+		}
+
+		public bool Equals(IPageObjectNotification? other)
+		{
+			if (other is not NoRowsNotification castedOther)
+				return false;
+
+			return Equals(castedOther);
+		}
+	}
+}

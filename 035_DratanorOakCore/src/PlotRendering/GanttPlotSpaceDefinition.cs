@@ -1,0 +1,21 @@
+using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.Charting;
+using Dratanor.Oak.Core.Elements.Structure;
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.PlotRendering
+{
+    /// <summary>
+    /// Represents a plot space definition for a Gantt plot space.
+    /// </summary>
+    public sealed class GanttPlotSpaceDefinition : IPlotSpaceDefinition
+    {
+	    /// <summary>
+	    /// Creates a new Gantt PlotSpaceDefinition.
+	    /// </summary>
+	    public GanttPlotSpaceDefinition()
+	    {
+
+	    }
+    }
+}

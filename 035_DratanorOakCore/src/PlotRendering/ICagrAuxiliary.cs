@@ -1,0 +1,16 @@
+namespace Dratanor.Oak.Core.PlotRendering;
+
+using Grunt.Chromatics;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
+using Dratanor.Oak.Core.Theming;
+
+/// <summary>
+/// The line color is a resolved Color rather than a color pointer.
+/// </summary>
+public interface ICagrAuxiliary : IPlotAuxiliary
+{
+    Color LineColor { get; }
+    double LineThickness { get; }
+}

@@ -1,0 +1,12 @@
+using Dratanor.Oak.Core.Projection.SelectionQueries;
+
+namespace Dratanor.Oak.Core.PlotRendering
+{
+    /// <summary>
+    /// Creates the visual used to draw the given value axis.
+    /// </summary>
+    public interface IValueAxisVisualDefinition
+    {
+        IValueAxisVisual CreateValueAxisVisual(IValueAxis valueAxis);
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Immutable;
+using System.Text;
+
+using Dratanor.Oak.Core.PlotRendering.Modules;
+
+using Grunt.Chromatics;
+
+namespace Dratanor.Oak.Core.PlotRendering.Mapping;
+
+public sealed record AreaPlotMapElement(
+   ImmutableArray<ImmutableArray<SeriesSegmentData>> Series, 
+   ValuePointContainerStacked<AreaPoint> ValuePoints,
+   Rectangle Bounds)
+   : IRenderableMapElement
+{
+   public Rectangle BoundingBox => Bounds;
+
+   public IEnumerable<Rectangle> Primitives
+   {
+      // Area fills yield no collision primitives, so labels are never pushed away from a fill.
+      get { yield break; }
+   }
+
+   public bool IsSame(ICollidablePlotElement other) => ReferenceEquals(other, this);
+
+   public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds)
+   {
+      // Every segment of every series is drawn as its own filled path with a transparent stroke,
+      // so only the fill is visible.
+      foreach (var series in Series.SelectMany(x => x))
+      {
+         var path = new PathArtifact(
+            Layer: 1,
+            ZOrder: series.Style.ZOrder,
+            Fill: new SolidColorBrush(series.Style.Background),
+            Line: Line.Solid,
+            Stroke: Pen.Create(Colors.Transparent),
+            Points: series.Geometry,
+            StartCap: LineCap.Round,
+            EndCap: LineCap.Round,
+            Origin: Bounds.Point + offset);
+
+         yield return path;
+      }
+   }
+   
+   public override string ToString()
+   {
+      var builder = new StringBuilder();
+      builder.Append("AreaPlotMapElement");
+      builder.Append(" { ");
+      if (PrintMembers(builder))
+         builder.Append(' ');
+      builder.Append('}');
+      return builder.ToString();
+   }
+}

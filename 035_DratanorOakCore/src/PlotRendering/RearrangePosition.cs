@@ -1,0 +1,11 @@
+namespace Dratanor.Oak.Core.PlotRendering;
+
+/// <summary>
+/// Insert before or after the target during reordering.
+/// </summary>
+public enum RearrangePosition
+{
+    Before,
+
+    After,
+}

@@ -1,0 +1,8 @@
+using Dratanor.Library.Geometry;
+using System.Collections.Immutable;
+using Dratanor.Oak.Core.Charting;
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.PlotRendering
+{
+}

@@ -1,0 +1,13 @@
+namespace Dratanor.Oak.Core.Plotting;
+
+/// <summary>
+/// Outside title alignment along the axis.
+/// </summary>
+public enum TitleOutsideLabelAlignment
+{
+    Near,
+
+    Middle,
+
+    Far,
+}

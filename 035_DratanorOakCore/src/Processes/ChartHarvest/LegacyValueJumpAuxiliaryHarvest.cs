@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media;
+using Dratanor.Library.Serializable;
+using Dratanor.Oak.Core.MigrationTypes.LegacyHelpers;
+using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.Modification.Renderers;
+using Dratanor.Oak.Core.PlotRendering;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Library.Extensions;
+
+namespace Dratanor.Oak.Core.Processes.ChartHarvest
+{
+    /// <summary>
+    /// Collects, per vector dimension, the summed values of the from and to categories and emits a
+    /// label showing the jump between them.
+    /// </summary>
+    public sealed class LegacyValueJumpAuxiliaryHarvest : IAuxiliaryHarvest
+    {
+        private sealed class Helper
+        {
+            public SyntaxNodePath FromAuxiliaryNodePath { get; set; }
+            public double FromValue { get; set; }
+            public SyntaxNodePath ToAuxiliaryNodePath { get; set; }
+            public double ToValue { get; set; }
+        }
+        private readonly LegacyStackedValueJumpSyntaxAnnotation _annotation;
+        private readonly int _fromCategoryIndex;
+        private readonly ISyntaxPackageResult _properties;
+        private readonly StructureKeyIndexMap _structureKeyIndexMap;
+        private readonly IModifierSyntaxNodeRenderer<TextFlowSyntaxAnnotation> _textFlowSyntaxRenderer;
+        private readonly int _toCategoryIndex;
+        /// <summary>
+        /// Keyed by vector dimension index; each entry fills in as category results arrive in any
+        /// order.
+        /// </summary>
+        private Dictionary<int, Helper> _cache = new Dictionary<int, Helper>();
+        public LegacyValueJumpAuxiliaryHarvest(LegacyStackedValueJumpSyntaxAnnotation stackedValueJumpSyntaxAnnotation, StructureKeyIndexMap structureKeyIndexMap, IModifierSyntaxNodeRenderer<TextFlowSyntaxAnnotation> textFlowSyntaxRenderer, ISyntaxPackageResult properties)
+        {
+            _annotation = stackedValueJumpSyntaxAnnotation ?? throw new ArgumentNullException(nameof(stackedValueJumpSyntaxAnnotation));
+            _structureKeyIndexMap = structureKeyIndexMap ?? throw new ArgumentNullException(nameof(structureKeyIndexMap));
+            _textFlowSyntaxRenderer = textFlowSyntaxRenderer ?? throw new ArgumentNullException(nameof(textFlowSyntaxRenderer));
+            _properties = properties ?? throw new ArgumentNullException(nameof(properties));
+
+            _fromCategoryIndex = _annotation.FromIndex;
+            _toCategoryIndex = _annotation.ToIndex;
+        }
+        public IAuxiliarySyntaxAnnotation Annotation => _annotation;
+        void IAuxiliaryHarvest.Add(SyntaxNodePath auxiliarySyntaxNodePath, ICategoryInternalResult categoryResult)
+        {
+            // A helper is created on the first result for a dimension, even when that category is
+            // neither the from nor the to index.
+            int dimensionIndex = categoryResult.VectorDimensionIndex;
+            if (!_cache.TryGetValue(dimensionIndex, out Helper helper))
+            {
+                helper = new Helper();
+                _cache.Add(dimensionIndex, helper);
+            }
+
+            // The from and to checks are separate, so equal indices make one result fill both
+            // sides and yield a zero jump.
+            if (categoryResult.CategoryIndex == _fromCategoryIndex)
+            {
+                helper.FromAuxiliaryNodePath = auxiliarySyntaxNodePath;
+                // The value is the sum of every data point in the category; a later result for the
+                // same category replaces it.
+                helper.FromValue = categoryResult.DataPoints.Sum(x => x.DataPoint);
+            }
+
+            if (categoryResult.CategoryIndex == _toCategoryIndex)
+            {
+                helper.ToAuxiliaryNodePath = auxiliarySyntaxNodePath;
+                helper.ToValue = categoryResult.DataPoints.Sum(x => x.DataPoint);
+            }
+        }
+        IEnumerable<AuxiliaryInternalResult> IAuxiliaryHarvest.ToResults(IPlotDefinitionResult plotDefinitionResult)
+        {
+            foreach (KeyValuePair<int, Helper> pair in _cache)
+            {
+                int groupIndex = pair.Key;
+                Helper helper = pair.Value;
+
+                // A dimension that lacks either category gives no auxiliary.
+                if (helper.FromAuxiliaryNodePath == null || helper.ToAuxiliaryNodePath == null)
+                {
+                    continue;
+                }
+
+                // The jump is to minus from, for example from 120 and to 90 gives -30.
+                double difference = helper.ToValue - helper.FromValue;
+                Maybe<ChartLabel> chartLabel =
+                    ChartLabel.Render(helper.FromAuxiliaryNodePath, difference, _textFlowSyntaxRenderer, _properties);
+
+                if (!chartLabel.HasValue)
+                {
+                    // No auxiliary is produced when the label renderer returns nothing.
+                    continue;
+                }
+
+                SyntaxNodeIdentifier auxiliaryIdentifier = new SyntaxNodeIdentifier(_annotation.Producer, helper.FromAuxiliaryNodePath);
+                // The fill is resolved from the from node, which is also where the label is
+                // anchored.
+                Color color = _properties.ResolveValue<Color, FillProperty>(helper.FromAuxiliaryNodePath);
+                LegacyStackedValueJumpAuxiliary plot = new LegacyStackedValueJumpAuxiliary(auxiliaryIdentifier, chartLabel.Value, color, _fromCategoryIndex, _toCategoryIndex);
+                yield return new AuxiliaryInternalResult(_annotation.PlotGroupAnnotation, groupIndex, plot);
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Immutable;
+using Dratanor.Library.Functional;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
+{
+    /// <summary>
+    /// Clears both the exclude set and the series definitions, so no series stays hidden and no
+    /// series settings remain.
+    /// </summary>
+    public sealed class ChartObjectResetAllSeriesProcess : IProcess<ChartObject, ChartObject>
+    {
+        /// <inheritdoc />
+        public ChartObject Resolve(ChartObject input)
+        {
+            return input.Structure
+                .WithExclude(ImmutableHashSet<SeriesKey>.Empty)
+                .WithSeries(ImmutableArray<SeriesDefinition>.Empty)
+                .Pipe(input.WithStructure);
+        }
+    }
+}

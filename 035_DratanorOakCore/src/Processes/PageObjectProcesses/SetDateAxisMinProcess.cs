@@ -1,0 +1,56 @@
+using Dratanor.Foundation;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Enums;
+using Dratanor.Oak.Core.Plotting;
+using System;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
+
+/// <summary>
+/// Sets the lower limit of a chart's date category axis, along with its value mode.
+/// </summary>
+public sealed class SetDateAxisMinProcess : IProcess<ChartObject, ChartObject>
+{
+    public SetDateAxisMinProcess(DateTime minValue, AxisValueMode axisValueMode)
+    {
+        MinValue = minValue;
+        AxisValueMode = axisValueMode;
+    }
+
+    public AxisValueMode AxisValueMode { get; }
+    public DateTime MinValue { get; }
+
+    private ChartObject UpdateChartObjectWithMinValue(ChartObject chartObject, IPlotDefinitionWithCategoryAxis definition, DateCategoryAxisSettings settings)
+    {
+        // The value is stored together with its mode.
+        var newMinValue = Modification.ModableValue<DateTime, AxisValueMode>.Create(MinValue, AxisValueMode);
+        var newAxisSettings = settings with { MinValue = newMinValue };
+        var newDefinition = definition.WithCategoryAxis(newAxisSettings);
+        var newStructure = chartObject.Structure.WithPlotDefinition(newDefinition);
+        return chartObject.WithStructure(newStructure);
+    }
+
+    public ChartObject Resolve(ChartObject input)
+    {
+        if (input.Structure.PlotDefinition is IPlotDefinitionWithCategoryAxis definition)
+        {
+            // An automatic axis becomes a date axis first, so setting the limit also fixes the
+            // axis type to date.
+            if (definition.CategoryAxis is AutomaticCategoryAxisSettings automaticCategoryAxisSettings)
+            {
+                var dateSettings = automaticCategoryAxisSettings.ToDateCategoryAxisSettings();
+
+                return UpdateChartObjectWithMinValue(input, definition, dateSettings);
+            }
+
+            if (definition.CategoryAxis is DateCategoryAxisSettings dateCategoryAxisSettings)
+            {
+                return UpdateChartObjectWithMinValue(input, definition, dateCategoryAxisSettings);
+            }
+        }
+
+        // Charts without a category axis, or with another axis type, are returned unchanged.
+        return input;
+    }
+}

@@ -1,0 +1,16 @@
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
+
+/// <summary>
+/// Turns separators of the month level on or off; shade and show stay as they were.
+/// </summary>
+public sealed class SetGanttAxisGranularityMonthsSeparatorProcess(bool value) : IProcess<DateAxisGranularity, DateAxisGranularity>
+{
+    public bool Value { get; } = value;
+
+    public DateAxisGranularity Resolve(DateAxisGranularity input)
+    {
+        return input with { Months = input.Months with { Separator = Value } };
+    }
+}

@@ -1,0 +1,16 @@
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
+
+/// <summary>
+/// Turns separators of the week level on or off; shade and show stay as they were.
+/// </summary>
+public sealed class SetGanttAxisGranularityWeeksSeparatorProcess(bool value) : IProcess<DateAxisGranularity, DateAxisGranularity>
+{
+    public bool Value { get; } = value;
+
+    public DateAxisGranularity Resolve(DateAxisGranularity input)
+    {
+        return input with { Weeks = input.Weeks with { Separator = Value } };
+    }
+}

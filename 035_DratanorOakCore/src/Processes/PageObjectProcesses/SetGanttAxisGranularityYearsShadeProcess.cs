@@ -1,0 +1,16 @@
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
+
+/// <summary>
+/// Turns shading of the year level on or off; show and separator stay as they were.
+/// </summary>
+public sealed class SetGanttAxisGranularityYearsShadeProcess(bool value) : IProcess<DateAxisGranularity, DateAxisGranularity>
+{
+    public bool Value { get; } = value;
+
+    public DateAxisGranularity Resolve(DateAxisGranularity input)
+    {
+        return input with { Years = input.Years with { Shade = Value } };
+    }
+}

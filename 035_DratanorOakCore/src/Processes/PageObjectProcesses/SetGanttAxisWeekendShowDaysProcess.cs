@@ -1,0 +1,17 @@
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
+
+/// <summary>
+/// Turns the showing of weekend days on the date axis on or off.
+/// </summary>
+public sealed class SetGanttAxisWeekendShowDaysProcess(bool value) : IProcess<DateAxisSettings, DateAxisSettings>
+{
+    public bool Value { get; } = value;
+
+    public DateAxisSettings Resolve(DateAxisSettings input)
+    {
+        return input with {ShowWeekends = Value};
+    }
+}

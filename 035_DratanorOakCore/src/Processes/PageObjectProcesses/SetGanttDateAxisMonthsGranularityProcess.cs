@@ -1,0 +1,16 @@
+using Dratanor.Oak.Core.Plotting;
+
+namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
+
+/// <summary>
+/// Shows or hides the month level; its shade and separator flags are kept as they were.
+/// </summary>
+public sealed class SetGanttDateAxisMonthsGranularityProcess(bool value) : IProcess<DateAxisGranularity, DateAxisGranularity>
+{
+    public bool Value { get; } = value;
+
+    public DateAxisGranularity Resolve(DateAxisGranularity input)
+    {
+        return input with { Months = input.Months with { Show = Value } };
+    }
+}

@@ -1,0 +1,13 @@
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+
+namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
+{
+	/// <summary>
+	/// Declares the step that turns series labels back on.
+	/// </summary>
+	public sealed class EnableSeriesLabelsProcess : IProcess<IPlotDefinition, IPlotDefinition>
+	{
+	}
+}

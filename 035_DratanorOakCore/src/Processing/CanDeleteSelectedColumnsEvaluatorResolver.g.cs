@@ -1,0 +1,24 @@
+using System;
+using System.CodeDom.Compiler;
+using Dratanor.Oak.Core.Evaluation;
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Processing;
+
+[GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
+public sealed class CanDeleteSelectedColumnsEvaluatorResolver: ICommandEvaluatorResolver
+{
+    private readonly ICanDeleteSelectedColumnsEvaluator factory;
+
+    public Type AttributeType { get; } = typeof(CanDeleteSelectedColumnsAttribute);
+
+    public CanDeleteSelectedColumnsEvaluatorResolver(ICanDeleteSelectedColumnsEvaluator factory)
+    {
+        this.factory = factory;
+    }
+
+    private static readonly CanDeleteSelectedColumnsAttribute Instance = new();
+    
+    [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
+    public ICommandEvaluator Resolve(object attribute) => Instance.Resolve(factory);
+}

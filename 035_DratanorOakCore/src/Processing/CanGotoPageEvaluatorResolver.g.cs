@@ -1,0 +1,24 @@
+using System;
+using System.CodeDom.Compiler;
+using Dratanor.Oak.Core.Evaluation;
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Processing;
+
+[GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
+public sealed class CanGotoPageEvaluatorResolver: ICommandEvaluatorResolver
+{
+    private readonly ICanGotoPageEvaluator factory;
+
+    public Type AttributeType { get; } = typeof(CanGotoPageAttribute);
+
+    public CanGotoPageEvaluatorResolver(ICanGotoPageEvaluator factory)
+    {
+        this.factory = factory;
+    }
+
+    private static readonly CanGotoPageAttribute Instance = new();
+    
+    [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
+    public ICommandEvaluator Resolve(object attribute) => Instance.Resolve(factory);
+}

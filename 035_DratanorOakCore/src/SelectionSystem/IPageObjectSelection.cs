@@ -1,0 +1,8 @@
+using Dratanor.Oak.Core.DocumentModel;
+
+namespace Dratanor.Oak.Core.SelectionSystem;
+
+public interface IPageObjectSelection
+{
+    PageObjectKey PageObjectKey { get; }
+}

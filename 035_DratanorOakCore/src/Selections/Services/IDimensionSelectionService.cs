@@ -1,0 +1,34 @@
+using Dratanor.Data;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Foundation.Extensions;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.StructureProcesses;
+using Dratanor.Oak.Core.Reporting;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Tables.DataTable;
+using Dratanor.Oak.Core.Tables.Utility;
+using Dratanor.Oak.Core.UI.Core;
+using Dratanor.Oak.Core.UI.Sorting;
+using Dratanor.Oak.Core.Utility;
+using Dratanor.Oak.Core.UtilityWpf;
+using System.Collections.Immutable;
+
+namespace Dratanor.Oak.Core.Selections.Services
+{
+    /// <summary>
+    /// Holds the selection of some dimension of some <see cref="Structure"/>.
+    /// </summary>
+    public interface IDimensionSelectionService
+    {
+        /// <summary>
+        /// Returns the data keys that are currently selected.
+        /// </summary>
+        ImmutableArray<StructureDimensionResult> GetSelected();
+
+        /// <summary>
+        /// Returns the dimension indices that are currently selected.
+        /// </summary>
+        ImmutableArray<int> GetSelectedIndices();
+    }
+}

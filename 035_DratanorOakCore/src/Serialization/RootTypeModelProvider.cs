@@ -1,0 +1,11 @@
+using Dratanor.Serialization;
+
+namespace Dratanor.Oak.Core.Serialization;
+
+/// <summary>
+/// Exposes a single fixed type model to whatever resolves models through this provider.
+/// </summary>
+public sealed class RootTypeModelProvider(TypeModel typeModel) : ITypeModelProvider
+{
+    public TypeModel Model { get; } = typeModel;
+}

@@ -1,0 +1,5 @@
+namespace Dratanor.Oak.Core.StateMachine.Models;
+
+public sealed class UnloadedLicenseState : ILicenseState
+{
+}

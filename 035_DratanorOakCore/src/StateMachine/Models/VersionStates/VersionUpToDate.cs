@@ -1,0 +1,6 @@
+#nullable enable
+namespace Dratanor.Oak.Core.StateMachine.Models.VersionStates;
+
+public class VersionUpToDate : IVersionUpdateState
+{
+}

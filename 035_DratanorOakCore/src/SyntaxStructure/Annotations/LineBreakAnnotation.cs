@@ -1,0 +1,20 @@
+namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;
+
+using Dratanor.Oak.Core.Filtering;
+using Dratanor.Oak.Core.Filtering.Domains;
+using Dratanor.Oak.Core.Modification.Structure;
+
+/// <summary>
+/// Defines line breaks types for text output.
+/// </summary>
+public sealed class LineBreakAnnotation(ISyntaxNodeProducer producer) : ISyntaxNodeAnnotation
+{
+    /// <inheritdoc/>
+    public ISyntaxNodeProducer Producer { get; } = producer;
+
+    /// <inheritdoc/>
+    public FilterDomain Domain => FilterDomain.Text;
+
+    /// <inheritdoc/>
+    public bool IsFilled { get; } = false;
+}

@@ -1,0 +1,18 @@
+using System.Collections.Immutable;
+using Dratanor.Data;
+using Dratanor.Oak.Core.Filtering;
+using Dratanor.Oak.Core.Memory;
+
+namespace Dratanor.Oak.Core.SyntaxStructure;
+
+/// <summary>
+/// Annotation on a syntax node naming its filter domain and the producer of the node.
+/// </summary>
+public interface ISyntaxNodeAnnotation
+{
+    FilterDomain Domain { get; }
+
+    bool IsFilled { get; }
+
+    ISyntaxNodeProducer Producer { get; }
+}

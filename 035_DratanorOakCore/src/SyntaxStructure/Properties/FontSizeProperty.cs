@@ -1,0 +1,5 @@
+namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
+public sealed class FontSizeProperty : ISyntaxProperty<double>
+{
+    FontSizeProperty() { }
+}

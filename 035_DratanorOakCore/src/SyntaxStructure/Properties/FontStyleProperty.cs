@@ -1,0 +1,8 @@
+using FontStyle = Dratanor.Library.Serializable.Typography.FontStyle;
+
+namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
+
+public sealed class FontStyleProperty : ISyntaxProperty<FontStyle>
+{
+    FontStyleProperty() { }
+}

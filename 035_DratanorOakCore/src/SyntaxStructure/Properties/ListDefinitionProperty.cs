@@ -1,0 +1,8 @@
+using Dratanor.Oak.Core.SyntaxStructure.Values;
+
+namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
+
+public sealed class ListDefinitionProperty : ISyntaxProperty<IListDefinition>
+{
+    ListDefinitionProperty() { }
+}

@@ -1,0 +1,8 @@
+using Dratanor.Elements.Primitives;
+
+namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
+
+public sealed class MarginProperty : ISyntaxProperty<Thickness>
+{
+    MarginProperty() { }
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
+
+/// <summary>
+/// Key for an integer stacking order.
+/// </summary>
+public sealed class ZOrderProperty : ISyntaxProperty<int>
+{
+    ZOrderProperty() { }
+}

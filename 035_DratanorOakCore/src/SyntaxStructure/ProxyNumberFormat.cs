@@ -1,0 +1,14 @@
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.NumberFormatting;
+
+namespace Dratanor.Oak.Core.SyntaxStructure {
+    /// <summary>
+    /// Number format that wraps a composite format so it can be used where an INumberFormat is
+    /// expected.
+    /// </summary>
+    public sealed record ProxyNumberFormat(ICompositeNumberFormat NumberFormat) : INumberFormat
+    {
+        
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.Core.Tables;
+
+/// <summary>
+/// Orientation of a dimension.
+/// </summary>
+public enum DimensionDirection
+{
+    Row,
+    Column
+}

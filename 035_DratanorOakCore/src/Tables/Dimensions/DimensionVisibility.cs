@@ -1,0 +1,11 @@
+namespace Dratanor.Oak.Core.Tables.Dimensions;
+
+/// <summary>
+/// Hidden is the default value.
+/// </summary>
+public enum DimensionVisibility
+{
+	Hidden,
+	Collapsed,
+	Visible
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.Tables;
+
+public interface IDataDimensionTypeInspector
+{
+    /// <summary>
+    /// Null means the dimension has no data dimension type.
+    /// </summary>
+    DimensionType? GetDataDimensionType(StructureDimensionDefinition dimension);
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.Tables;
+
+public interface IVisibilityInspector
+{
+    /// <summary>
+    /// Reports whether a dimension's data is visible.
+    /// </summary>
+    bool IsDataVisible(StructureDimensionDefinition input);
+}

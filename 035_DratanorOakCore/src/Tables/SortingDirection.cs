@@ -1,0 +1,10 @@
+namespace Dratanor.Oak.Core.Tables;
+
+/// <summary>
+/// Sort order.
+/// </summary>
+public enum SortingDirection
+{
+	Ascending,
+	Descending
+}

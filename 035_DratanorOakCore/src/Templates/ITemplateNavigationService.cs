@@ -1,0 +1,11 @@
+namespace Dratanor.Oak.Core.Templates;
+
+/// <summary>
+/// The observable pushes the filter after each update.
+/// </summary>
+public interface ITemplateNavigationService
+{
+	IObservable<ITemplateNavigationFilter> Navigation { get; }
+
+	void UpdateNavigationFilter(ITemplateFilterAdjustment adjustment);
+}

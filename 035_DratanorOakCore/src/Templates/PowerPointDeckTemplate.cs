@@ -1,0 +1,16 @@
+namespace Dratanor.Oak.Core.Templates;
+
+public sealed record PowerPointDeckTemplate (
+    ITemplateKey Key,
+    ITemplatePointer Pointer,
+    int SlideCount,
+    string FilePath
+) : ITemplate
+{
+    /// <summary>
+    /// Falls back to a fresh MissingTemplateMetaData on each read when the pointer carries no
+    /// metadata.
+    /// </summary>
+    public ITemplateMetaData MetaData =>
+        (Pointer as IMetaDataTemplatePointer)?.MetaData ?? new MissingTemplateMetaData();
+}

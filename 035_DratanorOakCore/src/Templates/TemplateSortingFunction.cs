@@ -1,0 +1,12 @@
+namespace Dratanor.Oak.Core.Templates;
+
+/// <summary>
+/// Available sort orders.
+/// </summary>
+public enum TemplateSortingFunction
+{
+    NameAscending,
+    UpdatedAscending,
+    UpdatedDescending,
+    Relevance
+}

@@ -1,0 +1,11 @@
+namespace Dratanor.Oak.Core.Templates;
+
+/// <summary>
+/// Email verification states.
+/// </summary>
+public enum WebAssetsState
+{
+    NoEmail,
+    EmailVerified,
+    EmailNotVerified,
+}

@@ -1,0 +1,18 @@
+using System.Reactive.Concurrency;
+
+namespace Dratanor.Oak.Core.Threading;
+
+/// <summary>
+/// An Rx scheduler that can also run sync or async work, each cancellable.
+/// </summary>
+public interface ISpellCheckScheduler : IScheduler
+{
+	Task InvokeAsync(Func<Task> func, CancellationToken cancellationToken);
+
+	Task<TResult> InvokeAsync<TResult>(Func<Task<TResult>> func, CancellationToken cancellationToken);
+
+	/// <summary>
+	/// Overload for synchronous work that returns a result.
+	/// </summary>
+	Task<TResult> InvokeAsync<TResult>(Func<TResult> func, CancellationToken cancellationToken);
+}

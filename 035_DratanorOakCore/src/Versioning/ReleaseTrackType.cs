@@ -1,0 +1,28 @@
+using System.ComponentModel;
+using Dratanor.Serialization.AttributeBased.Attributes;
+using Dratanor.Serialization.Composites;
+using Dratanor.Serialization.Core;
+using Dratanor.Serialization.Fuzzy;
+using File = System.IO.File;
+using Dratanor.FileIO;
+using Dratanor.FileIO.DotNet;
+using Dratanor.Library.Log;
+using Newtonsoft.Json;
+
+namespace Dratanor.Oak.Core.Versioning
+{
+    /// <summary>
+    /// Values are explicit, so adding a member does not shift existing ones.
+    /// </summary>
+    public enum ReleaseTrackType
+    {
+        /// <summary>
+        /// Developer has no Description, so nothing is shown for it from that attribute.
+        /// </summary>
+        Developer = 10,
+        [Description("Early")]
+        Early = 20,
+        [Description("Stable (default)")]
+        Default = 30,
+    }
+}
