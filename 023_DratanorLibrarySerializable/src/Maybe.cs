@@ -1,9 +1,8 @@
 using System;
-using Dratanor.Serialization.Composites;
 
-namespace Dratanor.Library.Serializable
+namespace Dratanor.Foundation
 {
-    public struct Maybe<T>
+    public partial struct Maybe<T>
         where T: class
     {
         /// <summary>
@@ -30,17 +29,5 @@ namespace Dratanor.Library.Serializable
 
         public override string ToString() =>
             HasValue ? $"{nameof(Maybe<T>)}<{typeof(T)}>: {_value}" : "Empty";
-
-        public sealed class Serializer : CompositeSerializer<Maybe<T>>
-        {
-            protected override void Configure()
-            {
-                // No constructor runs on load, so a stored null value yields Empty without an
-                // exception.
-                SkipConstructor = true;
-
-                RegisterMember<T>(0, nameof(_value));
-            }
-        }
     }
 }

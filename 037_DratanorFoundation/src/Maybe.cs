@@ -1,0 +1,20 @@
+using System.Collections;
+
+namespace Dratanor.Foundation
+{
+    /// <summary>
+    /// A Maybe reads as a sequence of its one value, or of none when empty.
+    /// </summary>
+    public partial struct Maybe<T> : IEnumerable<T>
+    {
+        public IEnumerator<T> GetEnumerator()
+        {
+            if (HasValue)
+            {
+                yield return _value;
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}
