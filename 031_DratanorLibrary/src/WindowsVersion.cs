@@ -6,7 +6,7 @@ namespace Dratanor.Library
     {
         public static WindowsVersion GetCurrent()
         {
-            return new WindowsVersion(Environment.OSVersion.Version);
+            return new WindowsVersion(System.Environment.OSVersion.Version);
         }
 
         /// <summary>

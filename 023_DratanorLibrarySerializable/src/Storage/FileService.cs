@@ -1,7 +1,4 @@
-using Dratanor.Library.BusinessObjects;
 using Dratanor.Library.Meta;
-using Dratanor.Serialization.Json.Converters;
-using Dratanor.Library.Network;
 using Dratanor.Logging;
 using Dratanor.Foundation;
 using System;
