@@ -265,7 +265,7 @@ namespace Dratanor.WebApi
             if (!response.IsSuccessStatusCode)
                 throw new ResponseErrorException("PersistentGrant", response, o, responseContent);
 
-            return new PersistentGrantResult((string)o.key, fingerprint, (string)o.email, (string)o.name);
+            return new PersistentGrantResult((string)o.email, fingerprint, (string)o.key, (string)o.name);
         }
 
         /// <summary>

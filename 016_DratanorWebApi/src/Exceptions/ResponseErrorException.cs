@@ -29,6 +29,13 @@ public sealed class ResponseErrorException : Exception
         this.ResponseStatusCode = (int)response.StatusCode;
     }
 
+    /// <summary>
+    /// The form ApiClient calls: the parsed body is not kept, the raw content becomes the message.
+    /// </summary>
+    public ResponseErrorException(string requestName, HttpResponseMessage response, object body, string content) : this(requestName, response, content)
+    {
+    }
+
     public int ResponseStatusCode { get; }
 
     public override void GetObjectData(SerializationInfo info, StreamingContext context)

@@ -13,7 +13,6 @@ namespace Dratanor.WebApi.Models.Converters {
 	using global::System.Text.Json;
 	using global::System.Text.Json.Nodes;
 	using global::System.Text.Json.Serialization;
-	using global::System.Text.Json.Serialization.Converters;
 	using global::System.Text.Json.Serialization.Metadata;
 	using global::Dratanor.WebApi.Models.Ai;
 	using global::Dratanor.WebApi.Models.Configurations;

@@ -12,7 +12,6 @@ namespace Dratanor.WebApi.Models.Converters
     using global::Dratanor.WebApi.Models.RemoteResources.V1;
     using global::Dratanor.WebApi.Models.StylePreferences;
     using global::Dratanor.WebApi.Models.UserGuide;
-    using global::Dratanor.WebApi.Models.Versions;
     using global::System;
     using global::System.Buffers;
     using global::System.Collections.Immutable;
@@ -21,7 +20,6 @@ namespace Dratanor.WebApi.Models.Converters
     using global::System.Runtime.CompilerServices;
     using global::System.Text.Json;
     using global::System.Text.Json.Serialization;
-    using global::System.Text.Json.Serialization.Converters;
     using global::System.Text.Json.Serialization.Metadata;
 
     public partial class ModelJsonContext : JsonSerializerContext, IJsonTypeInfoResolver

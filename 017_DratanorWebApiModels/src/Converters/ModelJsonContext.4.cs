@@ -138,7 +138,7 @@ namespace Dratanor.WebApi.Models.Converters {
             writer.WritePropertyName(PropName_members);
             // The array is written by its own handler after the property name, so the value
             // directly follows its key.
-            global::Dratanor.WebApi.Models.Converters.ModelJsonContext.ImmutableArrayStringSerializeHandler(writer, value.Members);
+            ImmutableArrayStringSerializeHandler(writer, value.Members);
             // A null OrganizationName is written as a JSON null, not omitted.
             writer.WriteString(PropName_organizationName, value.OrganizationName);
             writer.WriteEndObject();

@@ -219,7 +219,7 @@ namespace Dratanor.WebApi.Models.Converters
             {
                 // ExpandConverter lets a converter factory produce the concrete converter for this
                 // type. A new converter instance is created on each call of this method.
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.Configurations.ConfigurationResult), new global::Dratanor.WebApi.Models.Configurations.ConfigurationResultConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.Configurations.ConfigurationResult), new global::Dratanor.WebApi.Models.Configurations.ConfigurationResultConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.Configurations.ConfigurationResult>(options, converter);
             }
 
@@ -233,7 +233,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResult>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResult> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResult), new global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResultConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResult), new global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResultConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagResult>(options, converter);
             }
 
@@ -245,7 +245,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagState>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagState> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagState), new global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagStateConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagState), new global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagStateConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.FeatureFlags.FeatureFlagState>(options, converter);
             }
 
@@ -262,7 +262,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.ILicenseUnitInformation>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.ILicenseUnitInformation> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.ILicenseUnitInformation), new global::Dratanor.WebApi.Models.LicenseUnitInformationConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.ILicenseUnitInformation), new global::Dratanor.WebApi.Models.Converters.LicenseUnitInformationConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.ILicenseUnitInformation>(options, converter);
             }
 
@@ -278,7 +278,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.IVersionResult>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.IVersionResult> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.IVersionResult), new global::Dratanor.WebApi.Models.VersionResultConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.IVersionResult), new global::Dratanor.WebApi.Models.Converters.VersionResultConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.IVersionResult>(options, converter);
             }
 
@@ -290,7 +290,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.LicenseResult>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.LicenseResult> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.LicenseResult), new global::Dratanor.WebApi.Models.LicenseResultConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.LicenseResult), new global::Dratanor.WebApi.Models.Converters.LicenseResultConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.LicenseResult>(options, converter);
             }
 
@@ -307,7 +307,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.Metrics.ISoftwareMetric>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.Metrics.ISoftwareMetric> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.Metrics.ISoftwareMetric), new global::Dratanor.WebApi.Models.Metrics.SoftwareMetricConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.Metrics.ISoftwareMetric), new global::Dratanor.WebApi.Models.Converters.SoftwareMetricConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.Metrics.ISoftwareMetric>(options, converter);
             }
 
@@ -319,7 +319,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.Metrics.ISoftwareMetricEvent>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.Metrics.ISoftwareMetricEvent> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.Metrics.ISoftwareMetricEvent), new global::Dratanor.WebApi.Models.Metrics.SoftwareMetricEventConverter(), options, isRuntimeSuppliedConverter: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.Metrics.ISoftwareMetricEvent), new global::Dratanor.WebApi.Models.Converters.SoftwareMetricEventConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.Metrics.ISoftwareMetricEvent>(options, converter);
             }
 

@@ -4,7 +4,6 @@ namespace Dratanor.WebApi.Models.Converters
 {
     using global::Dratanor.WebApi.Models;
     using global::Dratanor.WebApi.Models.Ai;
-    using global::Dratanor.WebApi.Models.Caching;
     using global::Dratanor.WebApi.Models.Configurations;
     using global::Dratanor.WebApi.Models.FeatureFlags;
     using global::Dratanor.WebApi.Models.Metrics;
@@ -24,7 +23,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.ReleaseVersion>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.ReleaseVersion> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.ReleaseVersion), new global::Dratanor.WebApi.Models.ReleaseVersionConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.ReleaseVersion), new global::Dratanor.WebApi.Models.Converters.ReleaseVersionConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.ReleaseVersion>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -43,7 +42,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.IRemoteResource>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.IRemoteResource> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.IRemoteResource), new global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.IRemoteResource), new global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.IRemoteResource>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -80,7 +79,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResult>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResult> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResult), new global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResultConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResult), new global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResultConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceQueryResult>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -99,7 +98,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResult>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResult> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResult), new global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResultConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResult), new global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResultConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.RemoteResourceResult>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -212,7 +211,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.V1.Color>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.Color> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.Color), new global::Dratanor.WebApi.Models.RemoteResources.V1.ColorConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.Color), new global::Dratanor.WebApi.Models.RemoteResources.V1.ColorConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.Color>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -231,7 +230,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.V1.IBrush>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.IBrush> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.IBrush), new global::Dratanor.WebApi.Models.RemoteResources.V1.BrushConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.IBrush), new global::Dratanor.WebApi.Models.RemoteResources.V1.BrushConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.IBrush>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -250,7 +249,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContent>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContent> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContent), new global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContentConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContent), new global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContentConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.MediaContent>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;
@@ -269,7 +268,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.RemoteResources.V1.Pen>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.Pen> jsonTypeInfo))
             {
-                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.Pen), new global::Dratanor.WebApi.Models.RemoteResources.V1.PenConverter(), options, isForType: true);
+                JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.RemoteResources.V1.Pen), new global::Dratanor.WebApi.Models.RemoteResources.V1.PenConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.RemoteResources.V1.Pen>(options, converter);
             }
             jsonTypeInfo.OriginatingResolver = this;

@@ -145,7 +145,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<VectorImage>(options, out JsonTypeInfo<VectorImage> jsonTypeInfo))
             {
-                JsonConverter customConverter = ExpandConverter(typeof(VectorImage), new VectorImageConverter(), options, isNonNestedConverter: true);
+                JsonConverter customConverter = ExpandConverter(typeof(VectorImage), new VectorImageConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<VectorImage>(options, customConverter);
             }
 
@@ -162,7 +162,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<VectorUnit>(options, out JsonTypeInfo<VectorUnit> jsonTypeInfo))
             {
-                JsonConverter customConverter = ExpandConverter(typeof(VectorUnit), new VectorUnitConverter(), options, isNonNestedConverter: true);
+                JsonConverter customConverter = ExpandConverter(typeof(VectorUnit), new VectorUnitConverter(), options, true);
                 jsonTypeInfo = JsonMetadataServices.CreateValueInfo<VectorUnit>(options, customConverter);
             }
 

@@ -108,7 +108,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.AutoLoginState>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::Dratanor.WebApi.Models.AutoLoginState> jsonTypeInfo))
             {
-                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.AutoLoginState), new global::Dratanor.WebApi.Models.Converters.AutoLoginStateConverter(), options, isInternalConverter: true);
+                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.AutoLoginState), new global::Dratanor.WebApi.Models.Converters.AutoLoginStateConverter(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.AutoLoginState>(options, converter);
             }
 
@@ -124,7 +124,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.BuildIdentifier>(options, out global::System.Text.Json.Serialization.Metadata.JsonTypeInfo<global::Dratanor.WebApi.Models.BuildIdentifier> jsonTypeInfo))
             {
-                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.BuildIdentifier), new global::Dratanor.WebApi.Models.Converters.BuildIdentifierConverter(), options, isInternalConverter: true);
+                global::System.Text.Json.Serialization.JsonConverter converter = ExpandConverter(typeof(global::Dratanor.WebApi.Models.BuildIdentifier), new global::Dratanor.WebApi.Models.Converters.BuildIdentifierConverter(), options, true);
                 jsonTypeInfo = global::System.Text.Json.Serialization.Metadata.JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.BuildIdentifier>(options, converter);
             }
 

@@ -71,10 +71,10 @@ public sealed class SoftwareMetricEventConverter: JsonConverter<ISoftwareMetricE
                     eventTimeOffset = new TimeSpan(reader.GetInt64());
                     break;
                 case "observations":
-                    observations = reader.ReadDictionary<string>(options);
+                    observations = reader.ReadDictionary<string>(options).ToImmutableDictionary();
                     break;
                 case "measurements":
-                    measurements = reader.ReadDictionary<double>(options);
+                    measurements = reader.ReadDictionary<double>(options).ToImmutableDictionary();
                     break;
                 default:
                     reader.Skip();

@@ -11,6 +11,8 @@ namespace Dratanor.WebApi.Models.StylePreferences
     /// </summary>
     public sealed class BoolStylePreference : IStylePreference
     {
+        internal const string c_type = "bool-preference";
+
         /// <summary>
         /// Name is required, and a null name throws at construction.
         /// </summary>

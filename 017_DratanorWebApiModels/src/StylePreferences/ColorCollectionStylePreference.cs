@@ -13,6 +13,8 @@ namespace Dratanor.WebApi.Models.StylePreferences
     /// </summary>
     public sealed class ColorCollectionStylePreference : IStylePreference
     {
+        internal const string c_type = "colorcollection-preference";
+
         /// <summary>
         /// Unlike the single-value preferences, Name is not null-checked here.
         /// </summary>

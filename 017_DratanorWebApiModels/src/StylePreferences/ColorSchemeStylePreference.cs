@@ -14,6 +14,8 @@ namespace Dratanor.WebApi.Models.StylePreferences
     /// </summary>
     public sealed class ColorSchemeStylePreference : IStylePreference
     {
+        internal const string c_type = "colorscheme-preference";
+
         /// <summary>
         /// Leaves the default unset (null).
         /// </summary>

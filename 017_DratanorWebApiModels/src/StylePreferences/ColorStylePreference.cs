@@ -11,6 +11,8 @@ namespace Dratanor.WebApi.Models.StylePreferences
     /// </summary>
     public sealed class ColorStylePreference : IStylePreference
     {
+        internal const string c_type = "color-preference";
+
         /// <summary>
         /// Name must be non-null. The channels need no checks because byte already bounds them.
         /// </summary>

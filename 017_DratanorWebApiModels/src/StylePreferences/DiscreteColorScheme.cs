@@ -14,6 +14,8 @@ namespace Dratanor.WebApi.Models.StylePreferences
     /// </summary>
     public sealed class DiscreteColorScheme : IColorScheme
     {
+        internal const string c_type = "discrete-colorscheme";
+
         public DiscreteColorScheme(Guid key, string name, ImmutableArray<(byte Red, byte Green, byte Blue, byte Alpha)> colors)
         {
             Key = key;

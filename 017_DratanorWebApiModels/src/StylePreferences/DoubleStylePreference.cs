@@ -11,6 +11,8 @@ namespace Dratanor.WebApi.Models.StylePreferences
     /// </summary>
     public sealed class DoubleStylePreference : IStylePreference
     {
+        internal const string c_type = "double-preference";
+
         public DoubleStylePreference(string name, double value)
         {
             Name = name ?? throw new ArgumentNullException(nameof(name));

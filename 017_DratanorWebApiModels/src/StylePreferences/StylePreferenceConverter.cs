@@ -1,5 +1,4 @@
 using Dratanor.WebApi.Models.Converters;
-using Dratanor.WebApi.Models.StylePreferences.V1;
 using System.Collections.Immutable;
 using System.Text.Json;
 using System.Text.Json.Serialization;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.WebApi.Models.Common;
 using Dratanor.WebApi.Models.Metrics;
 using Dratanor.WebApi.Models.Metrics.v1;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.WebApi.Models.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -11,6 +11,8 @@ namespace Dratanor.WebApi.Models.Metrics.v1
     [Obsolete("Use version 2 of SoftwareMetric instead")]
     public class SoftwareMetric : ISoftwareMetric
     {
+        internal const string c_schema = "urn:schemas-dratanor:metrics.softwaremetric.v1";
+
         public static SoftwareMetric Create(string sessionId, string softwareId, Version version, string? clientId = null, string? userId = null,
             IImmutableList<ISoftwareMetricEvent>? events = null)
         {

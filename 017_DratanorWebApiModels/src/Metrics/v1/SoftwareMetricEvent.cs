@@ -10,6 +10,8 @@ namespace Dratanor.WebApi.Models.Metrics.v1
     /// </summary>
     public class SoftwareMetricEvent : ISoftwareMetricEvent
     {
+        internal const string c_schema = "urn:schemas-dratanor:metrics.softwaremetricevent.v1";
+
         public static SoftwareMetricEvent Create(Guid eventTypeId)
         {
             // Stamps the local time with its offset at the moment Create is called.

@@ -11,6 +11,8 @@ namespace Dratanor.WebApi.Models.Metrics.v2
     /// </summary>
     public class SoftwareMetric : ISoftwareMetric
     {
+        internal const string c_schema = "urn:schemas-dratanor:metrics.softwaremetric.v2";
+
         public static SoftwareMetric Create(string sessionId, string softwareId, ReleaseVersion version, IImmutableList<ISoftwareMetricEvent> events, string? clientId = null, string? userId = null)
         {
             return new(sessionId, softwareId, version, events, clientId, userId);
