@@ -141,6 +141,15 @@ namespace Dratanor.WebApi.Models.Converters
             if (type == typeof(global::Dratanor.WebApi.Models.UserGuide.ITrigger)) return Create_ITrigger(options);
             if (type == typeof(global::Dratanor.WebApi.Models.UserGuide.IWizardStep)) return Create_IWizardStep(options);
             if (type == typeof(global::Dratanor.WebApi.Models.SubscriptionStatus)) return Create_SubscriptionStatus(options);
+            if (type == typeof(string)) return Create_String(options);
+            if (type == typeof(long)) return Create_Int64(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.StylePreferences.IStylePreference)) return Create_IStylePreference(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.AuthenticationIdentity)) return Create_AuthenticationIdentity(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme)) return Create_UnknownColorScheme(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference)) return Create_UnknownStylePreference(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse)) return Create_SlideGenerationResponse(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition)) return Create_MetadataValueCondition(options);
+            if (type == typeof(global::Dratanor.WebApi.Models.UserGuide.NotificationContent)) return Create_NotificationContent(options);
             return null;
         }
 
@@ -276,6 +285,15 @@ namespace Dratanor.WebApi.Models.Converters
         private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.ITrigger>? _ITrigger;
         private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.IWizardStep>? _IWizardStep;
         private JsonTypeInfo<global::Dratanor.WebApi.Models.SubscriptionStatus>? _SubscriptionStatus;
+        private JsonTypeInfo<string>? _String;
+        private JsonTypeInfo<long>? _Int64;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference>? _IStylePreference;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.AuthenticationIdentity>? _AuthenticationIdentity;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme>? _UnknownColorScheme;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference>? _UnknownStylePreference;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse>? _SlideGenerationResponse;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition>? _MetadataValueCondition;
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.NotificationContent>? _NotificationContent;
 
         private static readonly JsonEncodedText PropName_actionMetricId = JsonEncodedText.Encode("actionMetricId");
         private static readonly JsonEncodedText PropName_actionText = JsonEncodedText.Encode("actionText");
@@ -405,6 +423,180 @@ namespace Dratanor.WebApi.Models.Converters
             return jsonTypeInfo;
         }
 
+        public JsonTypeInfo<string> String => _String ??= (JsonTypeInfo<string>)Options.GetTypeInfo(typeof(string));
+
+        private JsonTypeInfo<string> Create_String(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<string>(options, out JsonTypeInfo<string> jsonTypeInfo))
+            {
+                jsonTypeInfo = JsonMetadataServices.CreateValueInfo<string>(options, JsonMetadataServices.StringConverter);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<long> Int64 => _Int64 ??= (JsonTypeInfo<long>)Options.GetTypeInfo(typeof(long));
+
+        private JsonTypeInfo<long> Create_Int64(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<long>(options, out JsonTypeInfo<long> jsonTypeInfo))
+            {
+                jsonTypeInfo = JsonMetadataServices.CreateValueInfo<long>(options, JsonMetadataServices.Int64Converter);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference> IStylePreference => _IStylePreference ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.StylePreferences.IStylePreference));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference> Create_IStylePreference(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference> jsonTypeInfo))
+            {
+                jsonTypeInfo = JsonMetadataServices.CreateValueInfo<global::Dratanor.WebApi.Models.StylePreferences.IStylePreference>(options, ExpandConverter(typeof(global::Dratanor.WebApi.Models.StylePreferences.IStylePreference), new global::Dratanor.WebApi.Models.StylePreferences.StylePreferenceConverter(), options));
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.AuthenticationIdentity> AuthenticationIdentity => _AuthenticationIdentity ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.AuthenticationIdentity>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.AuthenticationIdentity));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.AuthenticationIdentity> Create_AuthenticationIdentity(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.AuthenticationIdentity>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.AuthenticationIdentity> jsonTypeInfo))
+            {
+                var objectInfo = new JsonObjectInfoValues<global::Dratanor.WebApi.Models.AuthenticationIdentity>
+                {
+                    ObjectWithParameterizedConstructorCreator = static args => new global::Dratanor.WebApi.Models.AuthenticationIdentity((string)args[0]),
+                    PropertyMetadataInitializer = _ => new[]
+                    {
+                        Property<global::Dratanor.WebApi.Models.AuthenticationIdentity, string>(options, "AccessToken", static obj => ((global::Dratanor.WebApi.Models.AuthenticationIdentity)obj).AccessToken, "access_token"),
+                    },
+                    ConstructorParameterMetadataInitializer = static () => new[] { Parameter<string>("accessToken", 0) },
+                };
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo(options, objectInfo);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme> UnknownColorScheme => _UnknownColorScheme ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme> Create_UnknownColorScheme(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme> jsonTypeInfo))
+            {
+                var objectInfo = new JsonObjectInfoValues<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme>
+                {
+                    ObjectCreator = static () => new global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme(),
+                    PropertyMetadataInitializer = _ => new[]
+                    {
+                        Property<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme, global::System.Guid>(options, "Key", static obj => ((global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme)obj).Key),
+                        Property<global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme, string>(options, "Name", static obj => ((global::Dratanor.WebApi.Models.StylePreferences.UnknownColorScheme)obj).Name),
+                    },
+                };
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo(options, objectInfo);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference> UnknownStylePreference => _UnknownStylePreference ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference> Create_UnknownStylePreference(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference> jsonTypeInfo))
+            {
+                var objectInfo = new JsonObjectInfoValues<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference>
+                {
+                    ObjectCreator = static () => new global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference(),
+                    PropertyMetadataInitializer = _ => new[]
+                    {
+                        Property<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference, string>(options, "Name", static obj => ((global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference)obj).Name),
+                        Property<global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference, string>(options, "Type", static obj => ((global::Dratanor.WebApi.Models.StylePreferences.UnknownStylePreference)obj).Type),
+                    },
+                };
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo(options, objectInfo);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse> SlideGenerationResponse => _SlideGenerationResponse ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse> Create_SlideGenerationResponse(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse> jsonTypeInfo))
+            {
+                var objectInfo = new JsonObjectInfoValues<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse>
+                {
+                    ObjectWithParameterizedConstructorCreator = static args => new global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse((string)args[0]),
+                    PropertyMetadataInitializer = _ => new[]
+                    {
+                        Property<global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse, string>(options, "Result", static obj => ((global::Dratanor.WebApi.Models.Ai.SlideGenerationResponse)obj).Result),
+                    },
+                    ConstructorParameterMetadataInitializer = static () => new[] { Parameter<string>("result", 0) },
+                };
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo(options, objectInfo);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition> MetadataValueCondition => _MetadataValueCondition ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition> Create_MetadataValueCondition(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition> jsonTypeInfo))
+            {
+                var objectInfo = new JsonObjectInfoValues<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition>
+                {
+                    ObjectWithParameterizedConstructorCreator = static args => new global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition((string)args[0], (string)args[1]),
+                    PropertyMetadataInitializer = _ => new[]
+                    {
+                        Property<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition, string>(options, "Key", static obj => ((global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition)obj).Key),
+                        Property<global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition, string>(options, "Value", static obj => ((global::Dratanor.WebApi.Models.UserGuide.MetadataValueCondition)obj).Value),
+                    },
+                    ConstructorParameterMetadataInitializer = static () => new[] { Parameter<string>("key", 0), Parameter<string>("value", 1) },
+                };
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo(options, objectInfo);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
+        public JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.NotificationContent> NotificationContent => _NotificationContent ??= (JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.NotificationContent>)Options.GetTypeInfo(typeof(global::Dratanor.WebApi.Models.UserGuide.NotificationContent));
+
+        private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.NotificationContent> Create_NotificationContent(JsonSerializerOptions options)
+        {
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.UserGuide.NotificationContent>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.NotificationContent> jsonTypeInfo))
+            {
+                var objectInfo = new JsonObjectInfoValues<global::Dratanor.WebApi.Models.UserGuide.NotificationContent>
+                {
+                    ObjectWithParameterizedConstructorCreator = static args => new global::Dratanor.WebApi.Models.UserGuide.NotificationContent((string)args[0], (string)args[1], (string)args[2]),
+                    PropertyMetadataInitializer = _ => new[]
+                    {
+                        Property<global::Dratanor.WebApi.Models.UserGuide.NotificationContent, string>(options, "ActionText", static obj => ((global::Dratanor.WebApi.Models.UserGuide.NotificationContent)obj).ActionText),
+                        Property<global::Dratanor.WebApi.Models.UserGuide.NotificationContent, string>(options, "ActionUrl", static obj => ((global::Dratanor.WebApi.Models.UserGuide.NotificationContent)obj).ActionUrl),
+                        Property<global::Dratanor.WebApi.Models.UserGuide.NotificationContent, string>(options, "Message", static obj => ((global::Dratanor.WebApi.Models.UserGuide.NotificationContent)obj).Message),
+                    },
+                    ConstructorParameterMetadataInitializer = static () => new[] { Parameter<string>("actionUrl", 0), Parameter<string>("actionText", 1), Parameter<string>("message", 2) },
+                };
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo(options, objectInfo);
+            }
+
+            jsonTypeInfo.OriginatingResolver = this;
+            return jsonTypeInfo;
+        }
+
         private JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.ImageWizardStep> Create_ImageWizardStep(JsonSerializerOptions options)
         {
             if (!TryGetTypeInfoForRuntimeCustomConverter<global::Dratanor.WebApi.Models.UserGuide.ImageWizardStep>(options, out JsonTypeInfo<global::Dratanor.WebApi.Models.UserGuide.ImageWizardStep> jsonTypeInfo))
@@ -504,7 +696,7 @@ namespace Dratanor.WebApi.Models.Converters
             Parameter<global::Dratanor.WebApi.Models.Ai.SlideGenerationModel>("model", 3), Parameter<string>("state", 4), Parameter<string>("data", 5),
         };
 
-        private static JsonPropertyInfo Property<TDeclaring, TValue>(JsonSerializerOptions options, string name, Func<object, TValue> getter)
+        private static JsonPropertyInfo Property<TDeclaring, TValue>(JsonSerializerOptions options, string name, Func<object, TValue> getter, string? jsonName = null)
             => JsonMetadataServices.CreatePropertyInfo(options, new JsonPropertyInfoValues<TValue>
             {
                 IsProperty = true,
@@ -512,6 +704,7 @@ namespace Dratanor.WebApi.Models.Converters
                 DeclaringType = typeof(TDeclaring),
                 Getter = getter,
                 PropertyName = name,
+                JsonPropertyName = jsonName,
             });
 
         private static JsonParameterInfoValues Parameter<T>(string name, int position)

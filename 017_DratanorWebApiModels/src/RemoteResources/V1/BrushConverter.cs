@@ -62,6 +62,13 @@ public sealed class BrushConverter : JsonConverter<IBrush>
 
         // Any type other than "solidcolor" yields UnknownBrush. This matches Write, which writes
         // "unknown" for such brushes.
+        // The rest of the object, whatever it holds, is passed over so the reader ends on its
+        // closing brace.
+        while (reader.Read() && reader.TokenType != JsonTokenType.EndObject)
+        {
+            reader.Read();
+            reader.Skip();
+        }
         return new UnknownBrush();
     }
     
