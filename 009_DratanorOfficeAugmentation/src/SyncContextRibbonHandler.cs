@@ -7,8 +7,8 @@ using Dratanor.Events;
 using Dratanor.Library.Events.EventArguments;
 using Dratanor.Office.Primitives;
 using Dratanor.Office.Repurposing;
-using Dratanor.Office.RibbonExtensibility;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility;
+using Dratanor.Office.Extensibility.Interfaces;
 
 namespace Dratanor.Office.Augmentation {
 

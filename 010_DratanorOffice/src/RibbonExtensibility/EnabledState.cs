@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility
+namespace Dratanor.Office.Extensibility
 {
     /// <summary>
     /// Three states, so a handler can report that it has no answer instead of being forced to say

@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility
+namespace Dratanor.Office.Extensibility
 {
     using System;
     using System.Drawing;

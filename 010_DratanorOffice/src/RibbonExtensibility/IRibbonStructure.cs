@@ -1,10 +1,10 @@
-namespace Dratanor.Office.RibbonExtensibility
+namespace Dratanor.Office.Extensibility
 {
     using System;
     using System.Collections.Immutable;
     using System.Reactive;
 
-    using Dratanor.Office.RibbonExtensibility.Interfaces;
+    using Dratanor.Office.Extensibility.Interfaces;
 
     /// <summary>
     /// Describes the ribbon's tabs and signals when the structure should be rebuilt.

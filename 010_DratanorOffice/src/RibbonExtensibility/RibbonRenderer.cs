@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
-using Dratanor.Office.RibbonExtensibility.Renderers;
+using Dratanor.Office.Extensibility.Interfaces;
+using Dratanor.Office.Extensibility.Renderers;
 
-namespace Dratanor.Office.RibbonExtensibility
+namespace Dratanor.Office.Extensibility
 {
 	/// <summary>
 	/// Turns a sequence of ribbon elements into markup text by walking each element tree depth

@@ -1,6 +1,6 @@
 using System;
 
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     public class BuiltinProperty : IPropertyValue
     {

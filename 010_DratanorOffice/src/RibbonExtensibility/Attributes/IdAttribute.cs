@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// Emits the id attribute, from either a custom value or a built-in one.
@@ -12,5 +12,9 @@ namespace Dratanor.Office.RibbonExtensibility.Attributes
         public IdAttribute(BuiltinProperty property) : base(property, "id")
         {
         }
+
+        public static IdAttribute Custom(string id) => new IdAttribute(new Property(id));
+
+        public static IdAttribute BuiltIn(string idMso) => new IdAttribute(new BuiltinProperty(idMso));
     }
 }

@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// Only built-in values are accepted, so insertAfter always refers to an existing control.

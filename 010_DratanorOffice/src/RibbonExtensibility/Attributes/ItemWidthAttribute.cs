@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// Item width can be a fixed value or come from a callback.

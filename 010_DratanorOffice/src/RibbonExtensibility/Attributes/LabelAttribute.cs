@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// Emits the label attribute from fixed text or a callback.

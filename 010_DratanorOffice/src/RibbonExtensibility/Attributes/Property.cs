@@ -1,6 +1,6 @@
 using System;
 
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// Plain value that keeps the attribute name unchanged. Unlike StringPropertyValue, an empty

@@ -1,9 +1,9 @@
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// One name and value pair written onto a ribbon element.
     /// </summary>
-    public abstract class RibbonAttribute
+    public abstract class RibbonAttribute : IAttribute
     {
         public abstract string Name { get; }
 

@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// The row count is fixed and cannot come from a callback.

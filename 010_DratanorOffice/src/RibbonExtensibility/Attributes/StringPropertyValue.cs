@@ -1,6 +1,6 @@
 using System;
 
-namespace Dratanor.Office.RibbonExtensibility.Attributes
+namespace Dratanor.Office.Extensibility.Attributes
 {
     /// <summary>
     /// Text value that must hold 1 to 1024 characters.

@@ -1,7 +1,7 @@
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
 	public class ButtonElement : RibbonElement, IBoxChild, IGalleryChild
 	{

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
 	/// <summary>
 	/// Represents a combobox that has a specified set of allowed input values

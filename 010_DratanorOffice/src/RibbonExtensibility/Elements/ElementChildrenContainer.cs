@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Dratanor.Foundation;
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// An element that holds typed children; an empty or all-null children list renders as a

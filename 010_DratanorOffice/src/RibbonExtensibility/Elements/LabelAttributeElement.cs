@@ -1,7 +1,7 @@
 using System;
-using Dratanor.Office.RibbonExtensibility.Attributes;
+using Dratanor.Office.Extensibility.Attributes;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// Turns a label plus a display mode into the label text and the showLabel flag that go on a

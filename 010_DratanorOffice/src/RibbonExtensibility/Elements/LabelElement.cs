@@ -1,8 +1,8 @@
 using Dratanor.Foundation;
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// A text-only ribbon control; its showLabel comes from the same LabelAttributeElement as its

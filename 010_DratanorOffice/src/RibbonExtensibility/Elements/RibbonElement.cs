@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Dratanor.Foundation;
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// Base of every ribbon element: a tag name plus the attributes written into its opening tag.

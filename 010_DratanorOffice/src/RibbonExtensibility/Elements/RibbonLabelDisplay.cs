@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     public enum RibbonLabelDisplay
     {

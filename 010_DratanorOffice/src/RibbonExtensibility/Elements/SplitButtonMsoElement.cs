@@ -1,8 +1,8 @@
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 using System.Collections.Generic;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// A split button that reuses a built-in control, so its id is written as idMso.

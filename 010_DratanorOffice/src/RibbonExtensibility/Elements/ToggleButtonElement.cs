@@ -1,13 +1,13 @@
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// A toggle button whose state, action, image and enabled state all come from fixed callback
     /// names on the host.
     /// </summary>
-    public class ToggleButtonElement : RibbonElement, IBoxChild, IGroupChild
+    public class ToggleButtonElement : ElementBase, IBoxChild, IGroupChild
     {
         public static ToggleButtonElement Create(
             string id,
@@ -45,7 +45,7 @@ namespace Dratanor.Office.RibbonExtensibility.Elements
             SizeAttribute size,
             OnActionAttribute onAction,
             SupertipAttribute supertip)
-            : base("toggleButton", new RibbonAttribute[]
+            : base("toggleButton", new IAttribute[]
             {
                 description,
                 enabled,

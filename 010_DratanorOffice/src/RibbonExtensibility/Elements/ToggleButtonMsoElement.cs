@@ -1,26 +1,26 @@
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// A toggle button that reuses a built-in control via idMso; each constructor matches one
     /// Create overload's attribute set.
     /// </summary>
-    public class ToggleButtonMsoElement : RibbonElement, IBoxChild, IGroupChild
+    public class ToggleButtonMsoElement : ElementBase, IBoxChild, IGroupChild
     {
         private ToggleButtonMsoElement(IdAttribute id, LabelAttribute label, SizeAttribute size)
-            : base("toggleButton", new RibbonAttribute[] { id, label, size })
+            : base("toggleButton", new IAttribute[] { id, label, size })
         {
         }
 
         private ToggleButtonMsoElement(IdAttribute id, SizeAttribute size)
-            : base("toggleButton", new RibbonAttribute[] { id, size })
+            : base("toggleButton", new IAttribute[] { id, size })
         {
         }
 
         private ToggleButtonMsoElement(IdAttribute id, SizeAttribute size, ShowLabelAttribute showLabel)
-            : base("toggleButton", new RibbonAttribute[] { id, size, showLabel })
+            : base("toggleButton", new IAttribute[] { id, size, showLabel })
         {
         }
 

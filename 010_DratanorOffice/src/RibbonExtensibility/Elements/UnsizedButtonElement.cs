@@ -1,13 +1,13 @@
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 
-namespace Dratanor.Office.RibbonExtensibility.Elements
+namespace Dratanor.Office.Extensibility.Elements
 {
     /// <summary>
     /// A button without a size attribute, used inside menus, drop-downs and button groups.
     /// </summary>
     public class UnsizedButtonElement
-        : RibbonElement, IDropDownChild, IButtonGroupChild, IMenuChild
+        : ElementBase, IDropDownChild, IButtonGroupChild, IMenuChild
     {
         public static UnsizedButtonElement CreateAction(
             string id,
@@ -42,7 +42,7 @@ namespace Dratanor.Office.RibbonExtensibility.Elements
             SupertipAttribute supertip)
             : base(
                 "button",
-                new RibbonAttribute[] {
+                new IAttribute[] {
                     id,
                     enabled,
                     icon,

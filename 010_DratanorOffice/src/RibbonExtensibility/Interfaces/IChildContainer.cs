@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Interfaces
+namespace Dratanor.Office.Extensibility.Interfaces
 {
     using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-namespace Dratanor.Office.RibbonExtensibility.Interfaces
+namespace Dratanor.Office.Extensibility.Interfaces
 {
     using System.Collections.Generic;
 
@@ -7,9 +7,9 @@ namespace Dratanor.Office.RibbonExtensibility.Interfaces
     /// <summary>
     /// Tag and attributes that together describe one markup element.
     /// </summary>
-    public interface IRibbonElement
+    public interface IElement
     {
-        IEnumerable<RibbonAttribute> Attributes { get; }
+        IEnumerable<IAttribute> Attributes { get; }
         
         string Tag { get; }
     }

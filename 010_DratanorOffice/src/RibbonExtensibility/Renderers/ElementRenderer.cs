@@ -1,10 +1,10 @@
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Interfaces;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Interfaces;
 using System;
 using System.Linq;
 using System.Text;
 
-namespace Dratanor.Office.RibbonExtensibility.Renderers
+namespace Dratanor.Office.Extensibility.Renderers
 {
     /// <summary>
     /// Writes the opening and closing tags of one element; the caller renders the children in
@@ -12,9 +12,9 @@ namespace Dratanor.Office.RibbonExtensibility.Renderers
     /// </summary>
     public class ElementRenderer
     {
-        private readonly IRibbonElement _element;
+        private readonly IElement _element;
 
-        public ElementRenderer(IRibbonElement element)
+        public ElementRenderer(IElement element)
         {
             _element = element ?? throw new ArgumentNullException(nameof(element));
         }
@@ -34,7 +34,7 @@ namespace Dratanor.Office.RibbonExtensibility.Renderers
             builder.Append("<");
             builder.Append(_element.Tag);
 
-            foreach (RibbonAttribute attribute in _element.Attributes)
+            foreach (IAttribute attribute in _element.Attributes)
             {
                 // Values are appended without XML escaping, so a quote or ampersand in a label
                 // goes into the markup as it stands.

@@ -1,0 +1,9 @@
+namespace Dratanor.Office
+{
+    /// <summary>
+    /// The add-in's ribbon as the host loads it; handed to the parts that hold on to it.
+    /// </summary>
+    public interface IRibbon
+    {
+    }
+}
