@@ -17,6 +17,8 @@ namespace Dratanor.Foundation
 
         public bool Value => Volatile.Read(ref _value) != 0;
 
+        public static implicit operator bool(InterlockedBoolean flag) => flag.Value;
+
         /// <summary>
         /// Sets the flag to <paramref name="nonEqualTo"/> unconditionally and returns the value it
         /// held before (an exchange): true means it was already set.
