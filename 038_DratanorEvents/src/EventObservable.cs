@@ -11,7 +11,7 @@ public static class EventObservable
     /// <summary>
     /// Each observer gets its own strong subscription, removed when the observer is disposed.
     /// </summary>
-    public static IObservable<TArgs> From<TSender, TArgs>(IEvent<TSender, TArgs> @event) =>
+    public static IObservable<TArgs> From<TSender, TArgs>(this IEvent<TSender, TArgs> @event) =>
         Observable.Create<TArgs>(observer =>
         {
             EventCallback<TSender, TArgs> callback = (_, args) => observer.OnNext(args);
