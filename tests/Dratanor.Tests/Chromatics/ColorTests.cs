@@ -82,4 +82,16 @@ public class ColorTests
         Assert.Equal(Color.FromArgb(128, 128, 0, 0), default(Color).LerpWithColor(Colors.Red, 0.5f));
         Assert.Equal(Colors.Gold, Colors.Black.LerpWithColor(Colors.Gold, 1f));
     }
+
+    [Fact]
+    public void HsvConvertsToRgbAndNegativeHuesWrap()
+    {
+        // Hashed hues fall anywhere in -359..359, so a negative hue must name the same colour as
+        // that hue plus 360.
+        Assert.Equal(Color.FromRgb(255, 0, 255), new HsvColor(-60, 1, 1).ToRgbColor());
+        Assert.Equal(Color.FromRgb(255, 0, 255), new HsvColor(300, 1, 1).ToRgbColor());
+        Assert.Equal(Color.FromRgb(0, 255, 0), new HsvColor(120, 1, 1).ToRgbColor());
+        Assert.Equal(Color.FromRgb(255, 128, 0), new HsvColor(30, 1, 1).ToRgbColor());
+        Assert.Equal(Color.FromRgb(51, 51, 51), new HsvColor(200, 0, 0.2).ToRgbColor());
+    }
 }
