@@ -1,3 +1,5 @@
+// Office interop stand-in: built in stubs/Dratanor.Stubs.csproj, as the one copy of this Office core enum, with no TypeIdentifier
+// (a referenced assembly's TypeIdentifier types are embedded interop types, which C# cannot use by name).
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Core
@@ -6,7 +8,6 @@ namespace Microsoft.Office.Core
 		/// <summary>
 		/// MsoFillType
 		/// </summary>
-		[TypeIdentifierAttribute("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoFillType")]
 		
 		public enum MsoFillType
 		{

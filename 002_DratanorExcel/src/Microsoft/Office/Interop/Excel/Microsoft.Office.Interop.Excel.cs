@@ -1,3 +1,5 @@
+// Office interop stand-in: built in stubs/Dratanor.Stubs.csproj, as the one copy of these Excel interop types, with no TypeIdentifier
+// (a referenced assembly's TypeIdentifier types are embedded interop types, which C# cannot use by name).
 namespace Microsoft.Office.Interop.Excel
 {
     /// <summary>
@@ -8,7 +10,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
     [System.Runtime.InteropServices.Guid("00024413-0000-0000-C000-000000000046")]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface AppEvents
     {
         /// <summary>
@@ -21,11 +22,8 @@ namespace Microsoft.Office.Interop.Excel
     }
 
     /// <summary>
-    /// TypeIdentifier ties this local delegate to the type library's identity and full name, so it
-    /// is treated as the same type as the one in the interop assembly. Changing either string
-    /// breaks that type equivalence.
+    /// Handler of AppEvents.WorkbookBeforeClose, with the same signature.
     /// </summary>
-    [System.Runtime.InteropServices.TypeIdentifier("00020813-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforeCloseEventHandler")]
     public delegate void AppEvents_WorkbookBeforeCloseEventHandler([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Workbook Wb, [System.Runtime.InteropServices.In] [System.Runtime.InteropServices.Out] ref bool Cancel);
 
     /// <summary>
@@ -35,7 +33,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
     [System.Runtime.InteropServices.Guid("00020878-0000-0000-C000-000000000046")]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface Characters
     {
         /// <summary>
@@ -56,7 +53,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
     [System.Runtime.InteropServices.Guid("00024411-0000-0000-C000-000000000046")]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface DocEvents
     {
         /// <summary>
@@ -72,7 +68,6 @@ namespace Microsoft.Office.Interop.Excel
     /// This delegate must keep the same signature as DocEvents.Change so that event sinks bind to
     /// it correctly.
     /// </summary>
-    [System.Runtime.InteropServices.TypeIdentifier("00020813-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Excel.DocEvents_ChangeEventHandler")]
     public delegate void DocEvents_ChangeEventHandler([System.Runtime.InteropServices.In] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] Range Target);
 
     /// <summary>
@@ -83,7 +78,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
     [System.Runtime.InteropServices.Guid("0002084D-0000-0000-C000-000000000046")]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface Font
     {
         /// <summary>
@@ -126,7 +120,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
     [System.Runtime.InteropServices.Guid("00020870-0000-0000-C000-000000000046")]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface Interior
     {
         /// <summary>
@@ -148,7 +141,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.Guid("000208B9-0000-0000-C000-000000000046")]
     [System.Reflection.DefaultMember("_Default")]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface Name
     {
         /// <summary>
@@ -183,7 +175,6 @@ namespace Microsoft.Office.Interop.Excel
     [System.Runtime.InteropServices.Guid("000208B8-0000-0000-C000-000000000046")]
     [System.Reflection.DefaultMember("_Default")]
     [System.Runtime.InteropServices.InterfaceType((short)2)]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface Names : System.Collections.IEnumerable
     {
         /// <summary>

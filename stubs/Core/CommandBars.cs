@@ -1,0 +1,10 @@
+// Stand-in for Microsoft.Office.Core.CommandBars, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the members the add-in calls.
+
+namespace Microsoft.Office.Core
+{
+    public interface CommandBars
+    {
+        void ExecuteMso(string idMso);
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Microsoft.Office.Core.MsoFontLanguageIndex, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoFontLanguageIndex
+    {
+        msoThemeLatin = 1,
+        msoThemeComplexScript = 2,
+        msoThemeEastAsian = 3,
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Microsoft.Office.Core.MsoLineDashStyle, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoLineDashStyle
+    {
+        msoLineSolid = 1,
+        msoLineDash = 4,
+    }
+}

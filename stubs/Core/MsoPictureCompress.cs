@@ -1,0 +1,10 @@
+// Stand-in for Microsoft.Office.Core.MsoPictureCompress, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoPictureCompress
+    {
+        msoPictureCompressDocDefault = -1,
+    }
+}

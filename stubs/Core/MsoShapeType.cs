@@ -1,0 +1,12 @@
+// Stand-in for Microsoft.Office.Core.MsoShapeType, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoShapeType
+    {
+        msoGroup = 6,
+        msoTable = 19,
+        msoSmartArt = 24,
+    }
+}

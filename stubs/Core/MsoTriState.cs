@@ -1,0 +1,12 @@
+// Stand-in for Microsoft.Office.Core.MsoTriState, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoTriState
+    {
+        msoTrue = -1,
+        msoFalse = 0,
+        msoTriStateMixed = -2,
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.Office.Core.MsoWarpFormat, from the Office core interop assembly (office.dll, shared by the Office hosts):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Core
+{
+    public enum MsoWarpFormat
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.Office.Interop.Outlook.Attachment, from the Outlook interop assembly (Outlook is a host program, not rebuilt):
+// only the members the add-in calls.
+
+namespace Microsoft.Office.Interop.Outlook
+{
+    public interface Attachment
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Microsoft.Office.Interop.PowerPoint.Design, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
+// only the members the add-in calls.
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public interface Design
+    {
+        Master SlideMaster { get; }
+    }
+}

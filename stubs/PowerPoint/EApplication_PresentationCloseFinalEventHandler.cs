@@ -1,0 +1,7 @@
+// Stand-in for Microsoft.Office.Interop.PowerPoint.EApplication_PresentationCloseFinalEventHandler, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
+// only the members the add-in calls.
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public delegate void EApplication_PresentationCloseFinalEventHandler(Presentation Pres);
+}

@@ -1,0 +1,11 @@
+// Stand-in for Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public enum PpSaveAsFileType
+    {
+        ppSaveAsDefault = 11,
+        ppSaveAsPDF = 32,
+    }
+}

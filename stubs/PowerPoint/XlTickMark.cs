@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.Office.Interop.PowerPoint.XlTickMark, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
+// only the values the add-in uses.
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public enum XlTickMark
+    {
+    }
+}
