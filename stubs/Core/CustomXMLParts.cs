@@ -6,8 +6,8 @@ namespace Microsoft.Office.Core
     public interface CustomXMLParts : _CustomXMLParts
     {
         int Count { get; }
-        CustomXMLPart this[object Index] { get; }
         CustomXMLPart SelectByID(string Id);
         CustomXMLParts SelectByNamespace(string NamespaceURI);
+        CustomXMLPart this[object Index] { get; }
     }
 }

@@ -5,7 +5,7 @@ namespace Microsoft.Office.Core
 {
     public interface IRibbonControl
     {
-        string Id { get; }
         object Context { get; }
+        string Id { get; }
     }
 }

@@ -6,8 +6,8 @@ namespace Microsoft.Office.Core
     public interface TextRange2
     {
         ParameterizedProperty<int, int, TextRange2> Characters { get; }
-        TextRange2 get_Characters(int Start = -1, int Length = -1);
         Font2 Font { get; }
+        TextRange2 get_Characters(int Start = -1, int Length = -1);
         TextRange2 InsertAfter(string NewText = "");
         MsoLanguageID LanguageID { get; set; }
         int Length { get; }

@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.Office.Interop.Excel.Application, from the Excel interop assembly (Excel is a host program, not rebuilt):
 // only the members the add-in calls.
+
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Excel

@@ -1,16 +1,18 @@
 // Stand-in for Microsoft.Office.Interop.Excel.Range, from the Excel interop assembly (Excel is a host program, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.Excel
 {
     public interface Range
     {
         void Activate();
-        Microsoft.Office.Core.ParameterizedProperty<object, object, Characters> Characters { get; }
+        ParameterizedProperty<object, object, Characters> Characters { get; }
         int Column { get; }
         Range Columns { get; }
         int Count { get; }
-        Microsoft.Office.Core.ParameterizedProperty<XlDirection, object, Range> End { get; }
+        ParameterizedProperty<XlDirection, object, Range> End { get; }
         Range EntireColumn { get; }
         Range EntireRow { get; }
         Font Font { get; }
@@ -22,7 +24,7 @@ namespace Microsoft.Office.Interop.Excel
         dynamic Name { get; set; }
         dynamic NumberFormat { get; set; }
         dynamic OutlineLevel { get; set; }
-        Microsoft.Office.Core.ParameterizedProperty<object, object, Range> Range { get; }
+        ParameterizedProperty<object, object, Range> Range { get; }
         int Row { get; }
         Range Rows { get; }
         void Select();

@@ -6,8 +6,8 @@ namespace Microsoft.Office.Interop.Excel
     public interface Window
     {
         Application Application { get; }
-        dynamic Parent { get; }
         int Hwnd { get; }
+        dynamic Parent { get; }
         Range RangeSelection { get; }
         bool Visible { get; set; }
     }

@@ -1,6 +1,8 @@
 // Stand-in for Microsoft.Office.Interop.Excel.Worksheet, from the Excel interop assembly (Excel is a host program, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.Excel
 {
     public interface Worksheet : DocEvents_Event
@@ -12,7 +14,7 @@ namespace Microsoft.Office.Interop.Excel
         string Name { get; set; }
         Names Names { get; }
         dynamic Parent { get; }
-        Microsoft.Office.Core.ParameterizedProperty<object, object, Range> Range { get; }
+        ParameterizedProperty<object, object, Range> Range { get; }
         Range Rows { get; }
     }
 }

@@ -7,11 +7,17 @@ namespace Microsoft.Office.Interop.Excel
     {
         Window ActiveWindow { get; }
         Workbook ActiveWorkbook { get; }
+        string Caption { get; set; }
+        XlCutCopyMode CutCopyMode { get; set; }
         bool DisplayAlerts { get; set; }
+        bool EnableEvents { get; set; }
+        int Hwnd { get; }
         object InputBox(string Prompt, object Title = null, object Default = null, object Left = null, object Top = null, object HelpFile = null, object HelpContextID = null, object Type = null);
         void Quit();
         XlReferenceStyle ReferenceStyle { get; set; }
         bool ScreenUpdating { get; set; }
+        int SheetsInNewWorkbook { get; set; }
+        string Version { get; }
         bool Visible { get; set; }
         Workbooks Workbooks { get; }
     }

@@ -1,13 +1,15 @@
 // Stand-in for Microsoft.Office.Interop.PowerPoint.Application, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface Application : EApplication_Event
     {
         DocumentWindow ActiveWindow { get; }
         string Build { get; }
-        Microsoft.Office.Core.CommandBars CommandBars { get; }
+        CommandBars CommandBars { get; }
         Presentations Presentations { get; }
         void StartNewUndoEntry();
         string Version { get; }

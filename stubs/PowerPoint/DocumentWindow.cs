@@ -1,11 +1,13 @@
 // Stand-in for Microsoft.Office.Interop.PowerPoint.DocumentWindow, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface DocumentWindow
     {
-        Microsoft.Office.Core.MsoTriState Active { get; }
+        MsoTriState Active { get; }
         Pane ActivePane { get; }
         int HWND { get; }
         Panes Panes { get; }

@@ -1,12 +1,14 @@
 // Stand-in for Microsoft.Office.Interop.PowerPoint.Master, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface Master
     {
         CustomLayouts CustomLayouts { get; }
         Guides Guides { get; }
-        Microsoft.Office.Core.OfficeTheme Theme { get; }
+        OfficeTheme Theme { get; }
     }
 }

@@ -6,7 +6,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface SectionProperties
     {
         int AddBeforeSlide(int SlideIndex, string sectionName);
-        int AddSection(int sectionIndex, string sectionName = null);
+        int AddSection(int sectionIndex, object sectionName = null);
         int Count { get; }
         void Delete(int sectionIndex, bool deleteSlides);
         int FirstSlide(int sectionIndex);

@@ -1,12 +1,14 @@
 // Stand-in for Microsoft.Office.Interop.PowerPoint.Series, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface Series
     {
         XlAxisGroup AxisGroup { get; set; }
-        Microsoft.Office.Core.XlChartType ChartType { get; set; }
+        XlChartType ChartType { get; set; }
         DataLabels DataLabels(object Index);
         ChartFormat Format { get; }
         bool HasDataLabels { get; set; }

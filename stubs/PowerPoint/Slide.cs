@@ -1,12 +1,14 @@
 // Stand-in for Microsoft.Office.Interop.PowerPoint.Slide, from the PowerPoint interop assembly (PowerPoint is the host, not rebuilt):
 // only the members the add-in calls.
 
+using Microsoft.Office.Core;
+
 namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface Slide
     {
         ShapeRange Background { get; }
-        Microsoft.Office.Core.MsoBackgroundStyleIndex BackgroundStyle { get; set; }
+        MsoBackgroundStyleIndex BackgroundStyle { get; set; }
         CustomLayout CustomLayout { get; set; }
         void Delete();
         SlideRange Duplicate();

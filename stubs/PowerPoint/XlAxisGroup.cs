@@ -6,5 +6,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     public enum XlAxisGroup
     {
         xlPrimary = 1,
+        xlSecondary = 2,
     }
 }

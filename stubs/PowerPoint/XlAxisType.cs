@@ -5,5 +5,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public enum XlAxisType
     {
+        xlCategory = 1,
+        xlValue = 2,
+        xlSeriesAxis = 3,
     }
 }
