@@ -15,5 +15,7 @@ public readonly record struct Point(double X, double Y)
 
     public static Point operator -(Point point, Vector vector) => new(point.X - vector.X, point.Y - vector.Y);
 
+    public static explicit operator Vector(Point point) => new(point.X, point.Y);
+
     public static Vector operator -(Point end, Point start) => new(end.X - start.X, end.Y - start.Y);
 }
