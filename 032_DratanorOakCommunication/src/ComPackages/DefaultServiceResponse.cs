@@ -1,8 +1,6 @@
 using System;
 using Dratanor.Communication;
-using Dratanor.Serialization.Communication;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Packaging;
 
 namespace Dratanor.Oak.Communication.ComPackages
 {

@@ -1,8 +1,6 @@
 using Dratanor.Communication;
 using Dratanor.Oak.Communication.DataContracts;
-using Dratanor.Serialization.Communication;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Packaging;
 
 
 namespace Dratanor.Oak.Communication.ComPackages
