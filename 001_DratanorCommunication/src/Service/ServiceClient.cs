@@ -3,6 +3,7 @@ using Dratanor.Communication.Requests;
 using Dratanor.Communication.Responses;
 using Dratanor.Events;
 using Dratanor.Library.Asynchronous;
+using Dratanor.Foundation;
 using Dratanor.Library.Threading;
 using Dratanor.Serialization;
 using System;

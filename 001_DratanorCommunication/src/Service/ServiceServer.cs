@@ -1,6 +1,7 @@
 using Dratanor.Communication.Requests;
 using Dratanor.Communication.Responses;
 using Dratanor.Library.Asynchronous;
+using Dratanor.Foundation;
 using Dratanor.Library.Threading;
 using Dratanor.Serialization;
 using System;

@@ -1,0 +1,3 @@
+namespace Grunt.Configuration.Preferences;
+
+public sealed record BoolStylePreferenceValue(bool Value) : IStylePreferenceValue;

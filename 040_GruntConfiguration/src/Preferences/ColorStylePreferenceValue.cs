@@ -1,0 +1,5 @@
+using Grunt.Chromatics;
+
+namespace Grunt.Configuration.Preferences;
+
+public sealed record ColorStylePreferenceValue(Color Color) : IStylePreferenceValue;

@@ -1,0 +1,3 @@
+namespace Grunt.Configuration.Preferences;
+
+public sealed record DoubleStylePreferenceValue(double Value) : IStylePreferenceValue;
