@@ -27,6 +27,12 @@ namespace Dratanor.Communication
 
         static CommunicationServer()
         {
+            // Access rules are Windows ACLs; elsewhere the pipe keeps the system's default access.
+            if (!OperatingSystem.IsWindows())
+            {
+                return;
+            }
+
             s_pipeSecurity = new PipeSecurity();
             s_pipeSecurity.AddAccessRule(new PipeAccessRule(
                 new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null),
@@ -73,7 +79,9 @@ namespace Dratanor.Communication
             {
                 cancellationToken.ThrowIfCancellationRequested();
 
-                var pipeServer = new NamedPipeServerStream(_address, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, c_bufferSize, c_bufferSize, s_pipeSecurity);
+                var pipeServer = s_pipeSecurity == null
+                    ? new NamedPipeServerStream(_address, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, c_bufferSize, c_bufferSize)
+                    : NamedPipeServerStreamAcl.Create(_address, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, c_bufferSize, c_bufferSize, s_pipeSecurity);
                 try
                 {
                     await pipeServer.WaitForConnectionAsync(cancellationToken).ConfigureAwait(false);

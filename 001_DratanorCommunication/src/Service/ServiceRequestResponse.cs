@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Communication.Responses;
 using System;
