@@ -31,7 +31,7 @@ public sealed class LocalApiServer : IDisposable
 
     public string Body { get; set; } = "";
 
-    public List<(string Method, string PathAndQuery, string Body, string Authorization, string ApiKey)> Requests { get; } = new();
+    public List<(string Method, string PathAndQuery, string Body, System.Collections.Specialized.NameValueCollection Headers)> Requests { get; } = new();
 
     private async Task Serve()
     {
@@ -48,8 +48,7 @@ public sealed class LocalApiServer : IDisposable
             }
 
             using var reader = new StreamReader(context.Request.InputStream);
-            Requests.Add((context.Request.HttpMethod, context.Request.Url!.PathAndQuery, await reader.ReadToEndAsync(),
-                context.Request.Headers["Authorization"], context.Request.Headers["X-Api-Key"]));
+            Requests.Add((context.Request.HttpMethod, context.Request.Url!.PathAndQuery, await reader.ReadToEndAsync(), context.Request.Headers));
 
             var bytes = Encoding.UTF8.GetBytes(Body);
             context.Response.StatusCode = (int)Status;

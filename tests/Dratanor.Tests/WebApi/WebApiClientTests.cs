@@ -29,7 +29,7 @@ public class WebApiClientTests
         Assert.Equal(new PersonalTrialLicenseUnitInformation(new DateTime(638000000000000000, DateTimeKind.Utc)), license.Unit);
         var request = Assert.Single(server.Requests);
         Assert.Equal("GET", request.Method);
-        Assert.Equal("key-1", request.ApiKey);
+        Assert.Equal("key-1", request.Headers["X-Api-Key"]);
         var query = HttpUtility.ParseQueryString(new Uri("http://h" + request.PathAndQuery).Query);
         Assert.StartsWith("/api/v2/license?", request.PathAndQuery);
         Assert.Equal(("a@b.test", "FP 1", s_version.ToString()), (query["email"], query["fingerprint"], query["versionId"]));
@@ -44,7 +44,7 @@ public class WebApiClientTests
         var grant = await client.PersistentGrant(new AuthenticationIdentity("tok"), "FP");
 
         Assert.Equal(new PersistentGrantResult("a@b.test", "FP", "K42", "Ann"), grant);
-        Assert.Equal("Bearer tok", Assert.Single(server.Requests).Authorization);
+        Assert.Equal("Bearer tok", Assert.Single(server.Requests).Headers["Authorization"]);
     }
 
     [Fact]

@@ -1,0 +1,8 @@
+namespace Grunt.Api.Models.AccessControl;
+
+public enum AccessRole
+{
+    Read,
+    Edit,
+    ShareWithEdit,
+}

@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Ai;
+
+public sealed record SlideSolutionsRequest(string Id);

@@ -1,0 +1,7 @@
+namespace Grunt.Api.Models.Authentication;
+
+public enum AutoLoginStatus
+{
+    Unauthorized,
+    Validated,
+}

@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Authentication;
+
+public sealed record ExchangeTokenRequest(string Token);

@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Configurations;
+
+public sealed record GetConfigurationRequest;

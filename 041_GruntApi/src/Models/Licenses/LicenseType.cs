@@ -1,0 +1,6 @@
+namespace Grunt.Api.Models.Licenses;
+
+public enum LicenseType
+{
+    Tools,
+}

@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Licenses;
+
+public sealed record SwitchLicenseRequest;

@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Logs;
+
+public sealed record LogRequest;

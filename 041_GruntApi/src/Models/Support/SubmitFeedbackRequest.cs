@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Support;
+
+public sealed record SubmitFeedbackRequest;

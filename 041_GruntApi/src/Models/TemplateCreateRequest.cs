@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models;
+
+public sealed record TemplateCreateRequest(string Name);

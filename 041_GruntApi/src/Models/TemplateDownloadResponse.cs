@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models;
+
+public sealed record TemplateDownloadResponse(string BlobId, string SasUrl);

@@ -1,0 +1,8 @@
+namespace Grunt.Api.Models;
+
+public enum TemplateSortField
+{
+    Relevance,
+    Name,
+    UpdatedAt,
+}

@@ -1,0 +1,7 @@
+namespace Grunt.Api.Models;
+
+public enum TemplateSortOrder
+{
+    Ascending,
+    Descending,
+}

@@ -1,0 +1,3 @@
+namespace Grunt.Api.Models.Versions;
+
+public sealed record LatestVersionInfo;
