@@ -4,7 +4,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
     using System.Collections.Immutable;
     using System.Linq;
     using Library.Extensions;
-    using Grunt.Chromatics;
+    using global::Grunt.Chromatics;
     using Foundation;
     using Library.Serializable.Typography;
     using Oak.Core;

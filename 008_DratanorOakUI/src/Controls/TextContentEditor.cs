@@ -484,7 +484,7 @@ namespace Dratanor.Oak.UI.Controls
 
         private SolidColorBrush ResolveBackgroundBrush()
         {
-            Grunt.Chromatics.Color? backgroundColor = TextStyle?.BackgroundColor;
+            global::Grunt.Chromatics.Color? backgroundColor = TextStyle?.BackgroundColor;
             return backgroundColor.HasValue
                 ? new SolidColorBrush(backgroundColor.Value.ToWpf()) : Brushes.White;
         }

@@ -15,12 +15,12 @@ namespace Dratanor.Oak.UI.Design
     /// </summary>
     internal sealed class CreateChartObjectDVM
     {
-        static ImmutableArray<Grunt.Chromatics.Color> s_colors;
+        static ImmutableArray<global::Grunt.Chromatics.Color> s_colors;
         static CreateChartObjectDVM()
         {
             // ConvertFromString returns a WPF colour as an object, and the cast needs a conversion
             // to the aliased colour type.
-            s_colors = ImmutableArray.Create<Grunt.Chromatics.Color>(
+            s_colors = ImmutableArray.Create<global::Grunt.Chromatics.Color>(
                 (Color)ColorConverter.ConvertFromString("#65BBD4"),
                 (Color)ColorConverter.ConvertFromString("#3385B1"),
                 (Color)ColorConverter.ConvertFromString("#172073")
@@ -35,8 +35,8 @@ namespace Dratanor.Oak.UI.Design
         /// </summary>
         public IResourceColorScheme DisabledColorScheme { get; } =
             new GradientColorScheme(ResourceItemKey.CreateUnique(), "", ImmutableArray.Create<GradientColorSchemeDataColor>(
-                new GradientColorSchemeDataColor(Grunt.Chromatics.Colors.DarkGray, 0),
-                new GradientColorSchemeDataColor(Grunt.Chromatics.Colors.LightGray, 0)
+                new GradientColorSchemeDataColor(global::Grunt.Chromatics.Colors.DarkGray, 0),
+                new GradientColorSchemeDataColor(global::Grunt.Chromatics.Colors.LightGray, 0)
                 ));
         public Dratanor.Oak.Core.Chart.PlotType SelectedPlotType { get; }
         public IColorPointerConverter ColorPointerConverter { get; } = new DesignColorPointerConverter();
@@ -54,13 +54,13 @@ namespace Dratanor.Oak.UI.Design
                 return cp.ToColor();
             }
             // Pointers that are not ColorPointer fall back to blue.
-            return Grunt.Chromatics.Colors.Blue;
+            return global::Grunt.Chromatics.Colors.Blue;
         }
 
         public IColorPointer Convert(Color color)
         {
             // The input colour is ignored and the result is always red.
-            return ColorPointer.FromColor(Grunt.Chromatics.Colors.Red);
+            return ColorPointer.FromColor(global::Grunt.Chromatics.Colors.Red);
         }
     }
 }

@@ -14,11 +14,11 @@ namespace Dratanor.Oak.UI.Design
     /// </summary>
     class PlotDefinitonPropertyEditDVM
     {
-        static ImmutableArray<Grunt.Chromatics.Color> s_colors;
+        static ImmutableArray<global::Grunt.Chromatics.Color> s_colors;
         static PlotDefinitonPropertyEditDVM()
         {
             // Same three colours as the chart creation sample, built in a separate static array.
-            s_colors = ImmutableArray.Create<Grunt.Chromatics.Color>(
+            s_colors = ImmutableArray.Create<global::Grunt.Chromatics.Color>(
                 (Color)ColorConverter.ConvertFromString("#65BBD4"),
                 (Color)ColorConverter.ConvertFromString("#3385B1"),
                 (Color)ColorConverter.ConvertFromString("#172073")

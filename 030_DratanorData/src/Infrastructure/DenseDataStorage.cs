@@ -1059,9 +1059,9 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             }
         }
 
-        private static ImmutableArray<Grunt.Chromatics.Color> ReadColors(Serialization.IReader reader)
+        private static ImmutableArray<global::Grunt.Chromatics.Color> ReadColors(Serialization.IReader reader)
         {
-            var colorCount = reader.ReadCount<Grunt.Chromatics.Color>(0, sizeof(int));
+            var colorCount = reader.ReadCount<global::Grunt.Chromatics.Color>(0, sizeof(int));
             if (colorCount == 0)
             {
                 return [];
@@ -1074,7 +1074,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
                 return ImmutableCollectionsMarshal.AsImmutableArray([color]);
             }
 
-            var builder = ImmutableArray.CreateBuilder<Grunt.Chromatics.Color>(colorCount);
+            var builder = ImmutableArray.CreateBuilder<global::Grunt.Chromatics.Color>(colorCount);
             for (var i = 0; i < colorCount; i++)
             {
                 var color = ReadColor(reader);
@@ -1084,11 +1084,11 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             return builder.MoveToImmutable();
         }
 
-        static Grunt.Chromatics.Color ReadColor(Serialization.IReader reader)
+        static global::Grunt.Chromatics.Color ReadColor(Serialization.IReader reader)
         {
             // The format there strores colors uses the same packed format as the colors does
             var packedColorValue = reader.ReadInt32(Serialization.Int32EncodingHint.Compact);
-            return Grunt.Chromatics.Color.FromPacked(packedColorValue);
+            return global::Grunt.Chromatics.Color.FromPacked(packedColorValue);
         }
 
         static void WriteColors(DenseDataSerializationFormat format, Serialization.BinaryWriter writer)
@@ -1100,7 +1100,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             }
         }
 
-        static void WriteColor(Grunt.Chromatics.Color color, Serialization.BinaryWriter writer)
+        static void WriteColor(global::Grunt.Chromatics.Color color, Serialization.BinaryWriter writer)
         {
             // The format there strores colors uses the same packed format as the colors does
             writer.WriteInt32((int)color, Serialization.Int32EncodingHint.Compact);

@@ -20,7 +20,7 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using Dratanor.Serialization.CustomRule;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using System.Collections.Immutable;
 
 #nullable enable

@@ -444,13 +444,13 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
         // Other modes set no fill.
         switch (MarkerColor.Mode) {
             case SettingMode.Automatic:
-                PropertyValueBindingRelativePath<Grunt.Chromatics.Color, FillProperty> value =
-                    PropertyValueBinding.RelativePath<Grunt.Chromatics.Color, FillProperty>(new SiblingRelativeNodePath<PlotSeriesGraphicsAnnotation>());
-                package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(value, seriesTarget);
+                PropertyValueBindingRelativePath<global::Grunt.Chromatics.Color, FillProperty> value =
+                    PropertyValueBinding.RelativePath<global::Grunt.Chromatics.Color, FillProperty>(new SiblingRelativeNodePath<PlotSeriesGraphicsAnnotation>());
+                package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(value, seriesTarget);
                 break;
             case SettingMode.Manual:
                 ColorPropertyValue manualColor = new(MarkerColor.Value, PropertyOrigin.StaticFormatting);
-                package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(manualColor, seriesTarget,
+                package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(manualColor, seriesTarget,
                     new NotificationTrace(plotOwner, "Could not resolve the color"));
                 break;
         }
@@ -645,7 +645,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
             // Migration-only numbers are read by Migrate but not kept on the object.
             RegisterMember<MarkerKind>(0, nameof(MarkerKind));
             RegisterMember<uint>(1, nameof(MarkerSize));
-            RegisterMigration<Grunt.Chromatics.Color>(2);
+            RegisterMigration<global::Grunt.Chromatics.Color>(2);
             RegisterMigration<ValueAxisSettings>(3);
             RegisterMember<SeriesStructure>(4, nameof(Series));
             RegisterMigration<MigrationTypes.ILegacyChartColorKey>(5);
@@ -655,8 +655,8 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
             RegisterMigration<LinePlotLabelSettingContainer>(9);
             RegisterMember<ModableValue<Thickness>>(10, nameof(Margin));
             RegisterMember<ChartDirection>(11, nameof(ChartDirection));
-            RegisterMigration<ModableValue<Grunt.Chromatics.Color>>(12);
-            RegisterMigration<ModableValue<Grunt.Chromatics.Color>>(13);
+            RegisterMigration<ModableValue<global::Grunt.Chromatics.Color>>(12);
+            RegisterMigration<ModableValue<global::Grunt.Chromatics.Color>>(13);
             RegisterMember<double>(14, nameof(LineThickness));
             RegisterMember<ImmutableArray<ValueAxisSettings>>(15, nameof(ValueAxisSettings));
             RegisterMember<ICategoryAxisSettings>(16, nameof(CategoryAxis));
@@ -711,7 +711,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
             
             // Field 12 defaults to automatic, so GetInitialStaticPlotStyle only pushes a line
             // colour for data that stored a manual colour.
-            message.SetMigrationDefaultValue(12, ModableValue<Grunt.Chromatics.Color>.Automatic(Grunt.Chromatics.Color.FromRgb(70, 70, 70)));
+            message.SetMigrationDefaultValue(12, ModableValue<global::Grunt.Chromatics.Color>.Automatic(global::Grunt.Chromatics.Color.FromRgb(70, 70, 70)));
 
             // Migrateable fields
             const uint oldDataColor = 2;
@@ -720,8 +720,8 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
             // An explicitly stored field 13 wins; the old plain colour in field 2 only fills it
             // in, wrapped as a manual setting.
             if (message.IsExplicitlySet(oldDataColor) && !message.IsExplicitlySet(newLineColor)) {
-                Grunt.Chromatics.Color dataColor = message.GetMemberValue<Grunt.Chromatics.Color>(oldDataColor);
-                message.OverwriteValue(newLineColor, ModableValue<Grunt.Chromatics.Color>.Manual(dataColor));
+                global::Grunt.Chromatics.Color dataColor = message.GetMemberValue<global::Grunt.Chromatics.Color>(oldDataColor);
+                message.OverwriteValue(newLineColor, ModableValue<global::Grunt.Chromatics.Color>.Manual(dataColor));
             }
 
             message.SetMigrationDefaultValue(14, 1d);
@@ -748,7 +748,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
                 // top.
                 StaticPlotStyle initialStaticPlotStyle = GetInitialStaticPlotStyle(message.GetMemberValue<ImmutableArray<ValueAxisSettings>>(15),
                     message.GetMemberValueMaybe<LinePlotLabelSettingContainer>(labelSettings),
-                    ColorPointerMigrator.Migrate(message.GetMemberValueMaybe<ModableValue<Grunt.Chromatics.Color>>(lineColor)),
+                    ColorPointerMigrator.Migrate(message.GetMemberValueMaybe<ModableValue<global::Grunt.Chromatics.Color>>(lineColor)),
                     message.GetMemberValue<ICategoryAxisSettings>(16));
                 message.OverwriteValue(staticStyle, initialStaticPlotStyle);
             }
@@ -766,7 +766,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
                 if (!message.IsExplicitlySet(oldBaseColor)) {
                     throw new InvalidOperationException("Cannot migrate without required old field");
                 }
-                ModableValue<IColorPointer> newBaseColor = ColorPointerMigrator.Migrate(message.GetMemberValue<ModableValue<Grunt.Chromatics.Color>>(oldBaseColor));
+                ModableValue<IColorPointer> newBaseColor = ColorPointerMigrator.Migrate(message.GetMemberValue<ModableValue<global::Grunt.Chromatics.Color>>(oldBaseColor));
                 message.OverwriteValue(markerColor, newBaseColor);
             }
 

@@ -10,7 +10,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using Dratanor.Serialization.Composites;
 
 public sealed class PieGaugeDefinition : IGaugeDefinition, IEquatable<PieGaugeDefinition>

@@ -1,3 +1,4 @@
+using Grunt.Chromatics;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

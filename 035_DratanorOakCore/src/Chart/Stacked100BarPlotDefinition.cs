@@ -40,7 +40,7 @@ public sealed class Stacked100BarPlotDefinition
     const PointDistribution c_defaultPointDistributions = PointDistribution.Center;
 
     static readonly ValueAxisSettings s_defaultAxisSettings;
-    static readonly ColorPointer s_defaultBorderColor = ColorPointer.FromColor(Grunt.Chromatics.Colors.Black);
+    static readonly ColorPointer s_defaultBorderColor = ColorPointer.FromColor(global::Grunt.Chromatics.Colors.Black);
     /// <summary>
     /// A 4-unit margin in Inherit mode, so it only takes effect when nothing overrides it.
     /// </summary>
@@ -171,7 +171,7 @@ public sealed class Stacked100BarPlotDefinition
         return package
             .SetProperty<
                 BorderColorProperty,
-                Grunt.Chromatics.Color>(
+                global::Grunt.Chromatics.Color>(
                 borderColorValue,
                 plotSelector,
                 new NotificationTrace(
@@ -714,7 +714,7 @@ public sealed class Stacked100BarPlotDefinition
             RegisterMember<ModableValue<double, SizeSettingMode>>(5, nameof(Height));
             RegisterMigration<Thickness>(6);
             RegisterMigration<Modification.Modifiers.Settings.Stacked100BarLabelSettingsContainer>(7);
-            RegisterMigration<Grunt.Chromatics.Color>(8);
+            RegisterMigration<global::Grunt.Chromatics.Color>(8);
             RegisterMigration<BorderThicknessMode>(9);
             RegisterMember<ModableValue<Thickness>>(10, nameof(Margin));
             RegisterMigration<ImmutableArray<ValueAxisSettings>>(11);
@@ -818,7 +818,7 @@ public sealed class Stacked100BarPlotDefinition
 
             // Old colour values move from slot 8 to 16 and from slot 3 to 17. The migrators are
             // expected to leave the new slots alone when they were already stored.
-            ColorPointerMigrator.Migrate<Grunt.Chromatics.Color, Theming.IColorPointer>(message, 8, 16);
+            ColorPointerMigrator.Migrate<global::Grunt.Chromatics.Color, Theming.IColorPointer>(message, 8, 16);
             ColorSchemePointerMigrator.Migrate<MigrationTypes.ILegacyChartColorKey, IColorSchemePointer>(message, 3, 17);
 
             // The Full series label is given an outside-near placement and then hidden. The

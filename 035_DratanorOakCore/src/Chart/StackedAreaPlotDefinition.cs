@@ -31,7 +31,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using Dratanor.Serialization.Composites;
 using IMessage = Dratanor.Serialization.Composites.IMessage;
 

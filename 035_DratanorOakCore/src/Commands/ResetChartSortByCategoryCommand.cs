@@ -11,7 +11,6 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Analytics;
 using Dratanor.Foundation;
 using Dratanor.WebApi.Models;
-using Grunt.Chromatics.Tabular;
 using Dratanor.Data.Infrastructure.Tabular;
 
 namespace Dratanor.Oak.Core.Commands;

@@ -1,7 +1,7 @@
 namespace Dratanor.Oak.Core.Configuration;
 
 using Dratanor.Oak.Core.Theming;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Fixed plot style overrides for one client, layered over the regular preferences by

@@ -1,7 +1,7 @@
 namespace Dratanor.Oak.Core.Configuration;
 
 using Dratanor.Oak.Core.Theming;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using Grunt.Configuration.Preferences;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;

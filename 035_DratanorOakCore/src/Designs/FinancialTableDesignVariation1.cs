@@ -30,21 +30,21 @@ public sealed class FinancialTableDesignVariation1 : ITableObjectDesign
         builder.SetProperty<FontSizeProperty, double>(10, new TextWithinSelector(new AnnotationTypeSelector<CellSyntaxAnnotation>()));
         builder.SetProperty<FontWeightProperty, FontWeight>(FontWeights.Bold, AnySelector.Create([new RowTypeSelector(DimensionType.Category), new RowTypeSelector(DimensionType.Header), new RowTypeSelector(DimensionType.SubTotal), new RowTypeSelector(DimensionType.Total)]));
         builder.SetProperty<FontStyleProperty, FontStyle>(FontStyles.Italic, new RowTypeSelector(DimensionType.KPI));
-        builder.SetProperty<ForegroundProperty, Grunt.Chromatics.Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Background2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), new RowTypeSelector(DimensionType.Category));
+        builder.SetProperty<ForegroundProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Background2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), new RowTypeSelector(DimensionType.Category));
         // Only current-type columns in non-empty rows get the Background1 fill, leaving spacer
         // rows without a band.
-        builder.SetProperty<FillProperty, Grunt.Chromatics.Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Background1, ThemeVariationIndex.Variation1), PropertyOrigin.Default), AllSelector.Create([new NotSelector(new EmptyDimensionSelector(DimensionDirection.Row)), new ColumnTypeSelector(DimensionType.Current)]));
-        builder.SetProperty<FillProperty, Grunt.Chromatics.Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), AllSelector.Create([new NotSelector(new EmptySelector(DataPointerConstraint.NoConstraint)), new RowTypeSelector(DimensionType.Category)]));
+        builder.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Background1, ThemeVariationIndex.Variation1), PropertyOrigin.Default), AllSelector.Create([new NotSelector(new EmptyDimensionSelector(DimensionDirection.Row)), new ColumnTypeSelector(DimensionType.Current)]));
+        builder.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), AllSelector.Create([new NotSelector(new EmptySelector(DataPointerConstraint.NoConstraint)), new RowTypeSelector(DimensionType.Category)]));
         // Total rows use Accent2 Variation1 with multiply blending, so the fill combines with the
         // colour underneath rather than replacing it; empty cells stay unfilled.
-        builder.SetProperty<FillProperty, Grunt.Chromatics.Color>(new ValidatedBlendedColorValue(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent2, ThemeVariationIndex.Variation1), PropertyOrigin.Default), BlendingModesRepository.MultiplyBlending.Id), AllSelector.Create([new NotSelector(new EmptySelector(DataPointerConstraint.NoConstraint)), new RowTypeSelector(DimensionType.Total)]));
+        builder.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(new ValidatedBlendedColorValue(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent2, ThemeVariationIndex.Variation1), PropertyOrigin.Default), BlendingModesRepository.MultiplyBlending.Id), AllSelector.Create([new NotSelector(new EmptySelector(DataPointerConstraint.NoConstraint)), new RowTypeSelector(DimensionType.Total)]));
 
         // Deviation columns outside category and header rows get smaller, normal-weight Text2
         // text; setting Normal overrides the bold that subtotal and total rows receive above.
         var notabDeviationCurrentsTheseSelector = new TextWithinSelector(AllSelector.Create([new ColumnTypeSelector(DimensionType.Deviation), new NotSelector(new RowTypeSelector(DimensionType.Category)), new NotSelector(new RowTypeSelector(DimensionType.Header))]));
         var text2ColorPropertyValue = new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Text2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default);
         builder.SetProperty<FontSizeProperty, double>(8, notabDeviationCurrentsTheseSelector);
-        builder.SetProperty<ForegroundProperty, Grunt.Chromatics.Color>(text2ColorPropertyValue, notabDeviationCurrentsTheseSelector);
+        builder.SetProperty<ForegroundProperty, global::Grunt.Chromatics.Color>(text2ColorPropertyValue, notabDeviationCurrentsTheseSelector);
         builder.SetProperty<FontWeightProperty, FontWeight>(FontWeights.Normal, notabDeviationCurrentsTheseSelector);
         // Everything except category rows and the header column is right-aligned so figures line
         // up by their last digit.
@@ -65,7 +65,7 @@ public sealed class FinancialTableDesignVariation1 : ITableObjectDesign
         // the default order.
         builder.SetProperty<ZOrderProperty, int>(1, allHorizontalBordersHeadersAndTotals);
         builder.SetProperty<BorderVisibilityProperty, bool>(true, allHorizontalBordersHeadersAndTotals);
-        builder.SetProperty<BorderColorProperty, Grunt.Chromatics.Color>(accent2ColorPropertyValue1, allHorizontalBordersHeadersAndTotals);
+        builder.SetProperty<BorderColorProperty, global::Grunt.Chromatics.Color>(accent2ColorPropertyValue1, allHorizontalBordersHeadersAndTotals);
         builder.SetProperty<BorderThicknessProperty, double>(1, allHorizontalBordersHeadersAndTotals);
 
         ISyntaxNodeSelector borderTotal = AllSelector.Create([new NotSelector(new EmptyDimensionSelector(DimensionDirection.Column)), new RowTypeSelector(DimensionType.Total)]);
@@ -77,7 +77,7 @@ public sealed class FinancialTableDesignVariation1 : ITableObjectDesign
 
         builder.SetProperty<ZOrderProperty, int>(1, allHorizontalBordersTotal);
         builder.SetProperty<BorderVisibilityProperty, bool>(true, allHorizontalBordersTotal);
-        builder.SetProperty<BorderColorProperty, Grunt.Chromatics.Color>(accent2ColorPropertyValue1, allHorizontalBordersTotal);
+        builder.SetProperty<BorderColorProperty, global::Grunt.Chromatics.Color>(accent2ColorPropertyValue1, allHorizontalBordersTotal);
         builder.SetProperty<BorderThicknessProperty, double>(0.45, allHorizontalBordersTotal);
 
         var borderSubtotal = AllSelector.Create([new NotSelector(new EmptyDimensionSelector(DimensionDirection.Column)), new RowTypeSelector(DimensionType.SubTotal)]);
@@ -90,7 +90,7 @@ public sealed class FinancialTableDesignVariation1 : ITableObjectDesign
 
         builder.SetProperty<ZOrderProperty, int>(1, allHorizontalBordersSubtotal);
         builder.SetProperty<BorderVisibilityProperty, bool>(true, allHorizontalBordersSubtotal);
-        builder.SetProperty<BorderColorProperty, Grunt.Chromatics.Color>(accent2ColorPropertyValue1, allHorizontalBordersSubtotal);
+        builder.SetProperty<BorderColorProperty, global::Grunt.Chromatics.Color>(accent2ColorPropertyValue1, allHorizontalBordersSubtotal);
         builder.SetProperty<BorderThicknessProperty, double>(0.45, allHorizontalBordersSubtotal);
 
         // Numbers show at least one decimal, e.g. 12 renders as 12.0.

@@ -40,17 +40,17 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
             new RowTypeSelector(DimensionType.KPI));
         
         // Header / Category Colouring
-        builder.SetProperty<ForegroundProperty, Chromatics.Color>(new ColorPropertyValue(
+        builder.SetProperty<ForegroundProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(
                 new PageColorPointer(ThemeBaseIndex.Background2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), 
                 new RowTypeSelector(DimensionType.Category));
         // Fills non-empty rows in Current-type columns. The next call fills non-empty category
         // cells with Accent3.
-        builder.SetProperty<FillProperty, Chromatics.Color>(new ColorPropertyValue(
+        builder.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(
             new PageColorPointer(ThemeBaseIndex.Background1, ThemeVariationIndex.Variation1), PropertyOrigin.Default), 
             new AllSelector([new NotSelector(new EmptyDimensionSelector(DimensionDirection.Row)), 
                     new ColumnTypeSelector(DimensionType.Current)]
             ));
-        builder.SetProperty<FillProperty, Chromatics.Color>(new ColorPropertyValue(
+        builder.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(
                 new PageColorPointer(ThemeBaseIndex.Accent3, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), 
             new AllSelector([new NotSelector(new EmptySelector(DataPointerConstraint.NoConstraint)), new RowTypeSelector(DimensionType.Category)]
             ));
@@ -65,7 +65,7 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
         // Deviation cells outside category and header rows are shown smaller, in the Text2 colour
         // and not bold. This overrides the 10 size and bold weight set above for those cells.
         builder.SetProperty<FontSizeProperty, double>(8, absBodySelector);
-        builder.SetProperty<ForegroundProperty, Chromatics.Color>(new ColorPropertyValue(
+        builder.SetProperty<ForegroundProperty, global::Grunt.Chromatics.Color>(new ColorPropertyValue(
             new PageColorPointer(ThemeBaseIndex.Text2, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), 
             absBodySelector);
         builder.SetProperty<FontWeightProperty, FontWeight>(FontWeights.Normal, absBodySelector);
@@ -101,7 +101,7 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
         // The two border groups below use the same value, so neither outranks the other.
         builder.SetProperty<ZOrderProperty, int>(1, secondHeaderTopBorderSelector);
         builder.SetProperty<BorderVisibilityProperty, bool>(true, secondHeaderTopBorderSelector);
-        builder.SetProperty<BorderColorProperty, Chromatics.Color>(blackBorderColor, secondHeaderTopBorderSelector);
+        builder.SetProperty<BorderColorProperty, global::Grunt.Chromatics.Color>(blackBorderColor, secondHeaderTopBorderSelector);
         builder.SetProperty<BorderThicknessProperty, double>(1.0, secondHeaderTopBorderSelector);
         
         // Total Borders
@@ -118,7 +118,7 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
         ]);
         builder.SetProperty<ZOrderProperty, int>(1, totalNSBorderSelector);
         builder.SetProperty<BorderVisibilityProperty, bool>(true, totalNSBorderSelector);
-        builder.SetProperty<BorderColorProperty, Chromatics.Color>(blackBorderColor, totalNSBorderSelector);
+        builder.SetProperty<BorderColorProperty, global::Grunt.Chromatics.Color>(blackBorderColor, totalNSBorderSelector);
         // The total and subtotal borders are thinner than the 1.0 header border, so they read as
         // secondary.
         builder.SetProperty<BorderThicknessProperty, double>(0.45, totalNSBorderSelector);
@@ -144,7 +144,7 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
         ]);
         builder.SetProperty<ZOrderProperty, int>(1, subTotalNSBorderSelector);
         builder.SetProperty<BorderVisibilityProperty, bool>(true, subTotalNSBorderSelector);
-        builder.SetProperty<BorderColorProperty, Chromatics.Color>(blackBorderColor, subTotalNSBorderSelector);
+        builder.SetProperty<BorderColorProperty, global::Grunt.Chromatics.Color>(blackBorderColor, subTotalNSBorderSelector);
         builder.SetProperty<BorderThicknessProperty, double>(0.45, subTotalNSBorderSelector);
         
         // The default format for every number run, with one thousands group as requested by the

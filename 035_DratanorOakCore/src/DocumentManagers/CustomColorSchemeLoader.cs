@@ -31,7 +31,7 @@ public sealed class CustomColorSchemeLoader : IColorSchemeLoader, IDisposable {
 	/// Only discrete schemes supply colors. Any other kind gives an empty array and is skipped in
 	/// Load.
 	/// </summary>
-	private System.Collections.Immutable.ImmutableArray<Grunt.Chromatics.Color> ConvertIntoColors(IColorSchemeValue colorScheme) {
+	private System.Collections.Immutable.ImmutableArray<global::Grunt.Chromatics.Color> ConvertIntoColors(IColorSchemeValue colorScheme) {
 		return colorScheme switch {
 			DiscreteColorSchemeValue discreteScheme => discreteScheme.Colors,
 			_ => []

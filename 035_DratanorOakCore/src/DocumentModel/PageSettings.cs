@@ -46,7 +46,7 @@ public sealed class PageSettings : IEquatable<PageSettings>, IDataEquatable<Page
         DefaultFontFamily = FontFamilyKey.Invalid;
         // Ten black colours plus a white entry fill the palette of the empty settings.
         PageColors = (from _ in System.Linq.Enumerable.Range(0, 10)
-                      select comp.Black).ToImmutableArray().Pipe((ImmutableArray<Grunt.Chromatics.Color> x) => new PowerPointThemeBaseColorCollection(comp.White, x));
+                      select comp.Black).ToImmutableArray().Pipe((ImmutableArray<global::Grunt.Chromatics.Color> x) => new PowerPointThemeBaseColorCollection(comp.White, x));
     }
 
     public PageSettings(double width, double height, FontFamilyKey defaultFont,

@@ -9,7 +9,7 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Agenda;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Panel that applies padding and a background colour. Measuring, arranging and background drawing

@@ -18,7 +18,6 @@ using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
-using Grunt.Chromatics.Color;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using System.Collections.Generic;
 using System.Linq;

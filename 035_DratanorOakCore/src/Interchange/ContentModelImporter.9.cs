@@ -19,7 +19,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
-using Grunt.Chromatics.Linq.DataValue;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Dratanor.Elements.Primitives;
 

@@ -8,7 +8,6 @@ using Grunt.Chromatics;
 using System;
 using System.Linq;
 using Dratanor.Foundation.Linq;
-using Grunt.Chromatics.Palette;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Modification.Styling.Plotting;

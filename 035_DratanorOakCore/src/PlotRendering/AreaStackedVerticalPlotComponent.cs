@@ -170,7 +170,7 @@ public sealed class AreaStackedVerticalPlotComponent : IPlotVectorComponent, IPl
         var clipping = x.ClippingLocation;
         var categoryValue = categoryPosition.Position;
 
-        var style = new AreaPlotElementStyle(Grunt.Chromatics.Colors.Transparent, Enums.MarkerKind.None, Grunt.Chromatics.Colors.Transparent, 0);
+        var style = new AreaPlotElementStyle(global::Grunt.Chromatics.Colors.Transparent, Enums.MarkerKind.None, global::Grunt.Chromatics.Colors.Transparent, 0);
 
         // The zero base point has series index -1 and a transparent style, so it forms an
         // invisible first series that the area segments start from. Marker creation skips that

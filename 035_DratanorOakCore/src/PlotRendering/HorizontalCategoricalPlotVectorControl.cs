@@ -11,7 +11,6 @@ using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Grunt.Chromatics.Models;
 using System;
 using System.Collections.Immutable;
 using System.Linq;

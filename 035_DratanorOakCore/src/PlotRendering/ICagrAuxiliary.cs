@@ -1,6 +1,6 @@
 namespace Dratanor.Oak.Core.PlotRendering;
 
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Values;

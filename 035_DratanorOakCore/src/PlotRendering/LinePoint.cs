@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.PlotRendering;
 /// A record, so two styles with the same settings compare equal.
 /// </summary>
 public sealed record LinePlotElementStyle(
-    Grunt.Chromatics.Color LineColor, double LineThickness, MarkerKind MarkerKind, Grunt.Chromatics.Color MarkerFill,
+    global::Grunt.Chromatics.Color LineColor, double LineThickness, MarkerKind MarkerKind, global::Grunt.Chromatics.Color MarkerFill,
     uint MarkerWidth, uint MarkerHeight, Dratanor.Elements.Primitives.Line LineDashStyle, bool SmoothLine,
     int ZOrder = 0) : IChartElementStyle, IMarkerElementStyle;
 

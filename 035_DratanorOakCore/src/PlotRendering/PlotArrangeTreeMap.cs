@@ -151,7 +151,7 @@ public sealed class PlotArrangeTreeMap : IPlotArrangeMap
     {
         return _tree.DebugRender(offset, clipBounds).Append(
             new RectangleArtifact(clipBounds.Inflate(1.5), 999, SolidColorBrush.Transparent,
-                Pen.Create(Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0), 3)))
+                Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0), 3)))
             ;
     }
 

@@ -192,7 +192,7 @@ public sealed class Stacked100AreaVerticalPlotComponent : IPlotVectorComponent, 
         double proportion = categoryTotal.IsCloseTo( 0 ) ? 0 : ( dataPoint / categoryTotal );
         (double xPosition, ClippingLocation valueClipping) = CalculateDataPointLocation( dataPoint, proportion, totalWidth, space, stack );
         var startLocation = new Point( xPosition, categoryPosition.Position );
-        var firstStyle = new AreaPlotElementStyle( Grunt.Chromatics.Colors.Transparent, MarkerKind.None, Grunt.Chromatics.Colors.Transparent, 0, 0, 4 );
+        var firstStyle = new AreaPlotElementStyle( global::Grunt.Chromatics.Colors.Transparent, MarkerKind.None, global::Grunt.Chromatics.Colors.Transparent, 0, 0, 4 );
         // Series index and point index are -1 so this baseline point is not tied to any series;
         // ArrangeMarkers skips the first series for the same reason.
         var first = new AreaPoint( startLocation, firstStyle, null, valueClipping, categoryPosition.ClippingLocation, category.Index, -1, -1, category.DataPoints[0].SeriesSyntaxNodePath, 0 );

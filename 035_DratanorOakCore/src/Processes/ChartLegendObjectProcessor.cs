@@ -41,7 +41,7 @@ public static partial class ChartLegendObjectProcessor
 	public static ISyntaxPackage CreateSyntaxPackage(ChartLegendObject legendObject, Project project,
 		IPageObjectResult referencedResult, ISyntaxExternalReferenceResolver<FontFamilyKey, ImmutableFontFamily> fontResolver,
 		ISyntaxExternalReferenceResolver<IColorSchemePointer, IColorScheme> colorSchemeResolver,
-		ISyntaxExternalReferenceResolver<IExternalColorPointer, Chromatics.Color> colorResolver)
+		ISyntaxExternalReferenceResolver<IExternalColorPointer, global::Grunt.Chromatics.Color> colorResolver)
 	{
 		var builder = new SyntaxPackageBuilder();
 		builder.AddToAmbientContext(fontResolver);
@@ -54,7 +54,7 @@ public static partial class ChartLegendObjectProcessor
 			new DescendantsOfSelector(new AllSelector(Array.Empty<ISyntaxNodeSelector>())));
 		builder.SetProperty<HorizontalAlignmentProperty, HorizontalAlignment>(HorizontalAlignment.Left,
 			new DescendantsOfSelector(new AnnotationTypeSelector<TextFlowSyntaxAnnotation>()));
-		builder.SetProperty<BorderColorProperty, Color>(Chromatics.Colors.Transparent,
+		builder.SetProperty<BorderColorProperty, Color>(global::Grunt.Chromatics.Colors.Transparent,
 			new DescendantsOfSelector(new AnnotationTypeSelector<LegendSeriesGraphicsAnnotation>()));
 		builder.SetProperty<MarginProperty, Thickness>(new Thickness(0, 4, 4, 4),
 			new AllSelector(new ISyntaxNodeSelector[]
@@ -190,11 +190,11 @@ public static partial class ChartLegendObjectProcessor
 					var selectExistingGraphics = new ExactNodeSelector(graphicsNodes);
 					SetFromCommonValue<IPattern, PatternProperty>(builder, legendSourceSyntaxPackage,
 						plotSeriesGraphicsPaths, selectExistingGraphics);
-					SetFromCommonValue<Chromatics.Color, FillProperty>(builder, legendSourceSyntaxPackage,
+					SetFromCommonValue<global::Grunt.Chromatics.Color, FillProperty>(builder, legendSourceSyntaxPackage,
 						plotSeriesGraphicsPaths, selectExistingGraphics);
 					SetFromCommonValue<double, BorderThicknessProperty>(builder, legendSourceSyntaxPackage,
 						plotSeriesGraphicsPaths, selectExistingGraphics);
-					SetFromCommonValue<Chromatics.Color, BorderColorProperty>(builder, legendSourceSyntaxPackage,
+					SetFromCommonValue<global::Grunt.Chromatics.Color, BorderColorProperty>(builder, legendSourceSyntaxPackage,
 						plotSeriesGraphicsPaths, selectExistingGraphics);
 					SetFromCommonValue<double, LineThicknessProperty>(builder, legendSourceSyntaxPackage,
 						plotSeriesGraphicsPaths, selectExistingGraphics);
@@ -209,13 +209,13 @@ public static partial class ChartLegendObjectProcessor
 						// style defined on the radar container node during endpoint reduction.
 						var radarFillPaths = series.NodePaths.SelectMany(x => x.GetDescendents<RadarFillGraphicsAnnotation>()).ToImmutableArray();
 						if (!radarFillPaths.IsEmpty)
-							SetFromCommonValue<Chromatics.Color, FillProperty>(builder, legendSourceSyntaxPackage,
+							SetFromCommonValue<global::Grunt.Chromatics.Color, FillProperty>(builder, legendSourceSyntaxPackage,
 								radarFillPaths, selectExistingGraphics);
 						// Use lower priority for PlotSeriesGraphicsAnnotation fill and border color
 						// Radar container nodes don't have BorderColorProperty set, so inherit is null
 						// giving _setValues=false. The PSGA border color (actual series color with opacity)
 						// should win over the container's Transparent fill.
-						SetFromCommonValue<Chromatics.Color, FillProperty, BorderColorProperty>(builder, legendSourceSyntaxPackage,
+						SetFromCommonValue<global::Grunt.Chromatics.Color, FillProperty, BorderColorProperty>(builder, legendSourceSyntaxPackage,
 							plotSeriesGraphicsPaths, selectExistingGraphics);
 						// RadarFillGraphicsAnnotation inherits properties from PlotSeriesGraphicsAnnotation at
 						// render time, but BorderThicknessProperty and LineThicknessProperty aren't set directly
@@ -232,7 +232,7 @@ public static partial class ChartLegendObjectProcessor
 				if (!plotMarkerGraphicsPaths.IsEmpty)
 				{
 					var selectExistingMarker = new ExactNodeSelector(markerNode);
-					SetFromCommonValue<Chromatics.Color, FillProperty>(builder, legendSourceSyntaxPackage,
+					SetFromCommonValue<global::Grunt.Chromatics.Color, FillProperty>(builder, legendSourceSyntaxPackage,
 						plotMarkerGraphicsPaths, selectExistingMarker);
 					SetFromCommonValue<MarkerKind, MarkerKindProperty>(builder, legendSourceSyntaxPackage,
 						plotMarkerGraphicsPaths, selectExistingMarker);

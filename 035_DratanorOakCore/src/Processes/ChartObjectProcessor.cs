@@ -23,7 +23,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors.AuxiliaryShapes;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Library.Serializable.Typography;

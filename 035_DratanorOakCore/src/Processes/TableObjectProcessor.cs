@@ -37,7 +37,7 @@ public static class TableObjectProcessor
         IStaticTableObjectStyle style,
         ISyntaxExternalReferenceResolver<FontFamilyKey, ImmutableFontFamily> fontResolver,
         ISyntaxExternalReferenceResolver<IColorSchemePointer, IColorScheme> colorSchemeResolver,
-        ISyntaxExternalReferenceResolver<IExternalColorPointer, Grunt.Chromatics.Color> colorResolver,
+        ISyntaxExternalReferenceResolver<IExternalColorPointer, global::Grunt.Chromatics.Color> colorResolver,
         ObjectVersion version,
         TableObjectKind kind,
         DesignKey design,

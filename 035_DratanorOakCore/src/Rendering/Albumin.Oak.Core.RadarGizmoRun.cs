@@ -2,7 +2,7 @@ namespace Dratanor.Oak.Core.Rendering
 {
 	using System.Collections.Immutable;
 	using Dratanor.Library.Geometry;
-	using Grunt.Chromatics;
+	using global::Grunt.Chromatics;
 
 	/// <summary>
 	/// Immutable render object carrying one series run of the polar radar plotter: its

@@ -32,9 +32,9 @@ public static class RemoteResourceConverter
         return new MultiPathGeometry(children, new Size(vectorImage.Width, vectorImage.Height));
     }
 
-    private static Grunt.Chromatics.Color Convert(Dratanor.WebApi.Models.RemoteResources.V1.Color color)
+    private static global::Grunt.Chromatics.Color Convert(Dratanor.WebApi.Models.RemoteResources.V1.Color color)
     {
-        return Grunt.Chromatics.Color.FromArgb(color.A, color.R, color.G, color.B);
+        return global::Grunt.Chromatics.Color.FromArgb(color.A, color.R, color.G, color.B);
     }
 
     /// <summary>

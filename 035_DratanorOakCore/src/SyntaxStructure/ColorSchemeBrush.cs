@@ -1,3 +1,4 @@
+using Grunt.Chromatics;
 using Dratanor.Oak.Core.Theming;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

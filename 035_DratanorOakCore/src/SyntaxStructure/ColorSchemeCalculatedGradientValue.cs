@@ -1,3 +1,4 @@
+using Grunt.Chromatics;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Theming;

@@ -1,3 +1,4 @@
+using Grunt.Chromatics;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Serializable.Typography;

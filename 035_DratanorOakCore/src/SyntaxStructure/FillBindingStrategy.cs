@@ -1,3 +1,4 @@
+using Grunt.Chromatics;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Serialization.Composites;
 

@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
-using Grunt.Chromatics.Communication.Sheets.Serialization;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -17,7 +17,7 @@ public sealed class PlotSeriesBindingStrategy : IColorBindingStrategy, IEquatabl
         return other is PlotSeriesBindingStrategy;
     }
 
-    public Chromatics.Color ResolveColor(ISyntaxAmbientContext ambientContext, ISyntaxNodePath path, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+    public global::Grunt.Chromatics.Color ResolveColor(ISyntaxAmbientContext ambientContext, ISyntaxNodePath path, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
     {
         // A full-series node is matched to the plot series with the same key anywhere in the tree,
         // since it need not sit under that series.
@@ -27,19 +27,19 @@ public sealed class PlotSeriesBindingStrategy : IColorBindingStrategy, IEquatabl
             var seriesPath = path.GetRoot().GetDescendents<PlotSeriesAnnotation>().Where(x => x.Annotation.Key == closestFullSeries.Annotation.Key).FirstOrDefault();
             if (seriesPath is not null)
             {
-                return properties.ResolveValue<Chromatics.Color, FillProperty>(seriesPath, ambientContext, calculations);
+                return properties.ResolveValue<global::Grunt.Chromatics.Color, FillProperty>(seriesPath, ambientContext, calculations);
             }
         }
         var closestSeries = path.GetClosest<IPlotSeriesAnnotation>();
         if (closestSeries is not null)
         {
-            return properties.ResolveValue<Chromatics.Color, FillProperty>(closestSeries, ambientContext, calculations);
+            return properties.ResolveValue<global::Grunt.Chromatics.Color, FillProperty>(closestSeries, ambientContext, calculations);
         }
         // Black is the fallback when no series is found above the path.
-        return Chromatics.Colors.Black;
+        return global::Grunt.Chromatics.Colors.Black;
     }
 
-    public Chromatics.Color ResolveValue(ISyntaxAmbientContext ambientContext, ISyntaxChainedValueResolver<Chromatics.Color> chainedProperty, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+    public global::Grunt.Chromatics.Color ResolveValue(ISyntaxAmbientContext ambientContext, ISyntaxChainedValueResolver<global::Grunt.Chromatics.Color> chainedProperty, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
     {
        return ResolveColor(ambientContext, chainedProperty.Path, properties, calculations);
     }

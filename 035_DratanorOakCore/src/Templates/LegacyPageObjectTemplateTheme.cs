@@ -3,7 +3,7 @@ namespace Dratanor.Oak.Core.Templates;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Theming.Colors;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Presentation-source theme used when opening legacy PowerPoint page object templates.

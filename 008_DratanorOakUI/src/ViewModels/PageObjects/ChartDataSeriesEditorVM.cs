@@ -88,7 +88,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 			if (path == null)
 				return System.Windows.Media.Colors.Transparent;
 
-			return cor.Package.ResolveValue<Grunt.Chromatics.Color, FillProperty>(path).ToWpf();
+			return cor.Package.ResolveValue<global::Grunt.Chromatics.Color, FillProperty>(path).ToWpf();
 		}
 
 		void OnTransposeCommand()

@@ -67,7 +67,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 						.WithActiveDomains(FilterDomain.Cells)
 						.WithShapeType(ShapeType.Rectangle)
 						.WithBorderColor(
-							ModableValue<IColorPointer>.Create(ColorPointer.FromColor(Grunt.Chromatics.Colors.White), SettingMode.Manual))
+							ModableValue<IColorPointer>.Create(ColorPointer.FromColor(global::Grunt.Chromatics.Colors.White), SettingMode.Manual))
 						.WithHeight(ModableValue.Create(40.0, SizeSettingMode.FitToSize))
 						.WithWidth(ModableValue.Create(40.0, SizeSettingMode.FitToSize))
 						.WithMargin(ModableValue.Create(new Thickness(1.0), SettingMode.Manual))

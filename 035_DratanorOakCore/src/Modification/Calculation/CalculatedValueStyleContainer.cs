@@ -65,7 +65,7 @@ public sealed class CalculatedValueStyleContainer : IDataEquatable<CalculatedVal
 		{
 			// Fill is written only for Manual mode; Inherit leaves any existing fill untouched.
 			var fillValue = new ColorPropertyValue(BackgroundColor.Value, PropertyOrigin.Modifier);
-			package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(fillValue, selector, new NotificationTrace(owner, "Could not resolve color", null));
+			package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(fillValue, selector, new NotificationTrace(owner, "Could not resolve color", null));
 		}
 
 		// Font settings go to text inside the selected node, not the node itself, and run whatever

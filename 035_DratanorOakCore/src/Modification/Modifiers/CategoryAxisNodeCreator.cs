@@ -38,7 +38,7 @@ public static class CategoryAxisNodeCreator
         if (categoryAxisConfiguration.LabelColor.Mode == SettingMode.Manual)
         {
             ColorPropertyValue foregroundColorPropertyValue = new(categoryAxisConfiguration.LabelColor.Value, PropertyOrigin.Modifier);
-            package = package.SetProperty<ForegroundProperty, Grunt.Chromatics.Color>(
+            package = package.SetProperty<ForegroundProperty, global::Grunt.Chromatics.Color>(
                 foregroundColorPropertyValue,
                 selector,
                 new NotificationTrace(producer, "Could not resolve color"));
@@ -51,7 +51,7 @@ public static class CategoryAxisNodeCreator
                 ColorPropertyValue fillColorPropertyValue = new(
                     categoryAxisConfiguration.LineColor.Value,
                     PropertyOrigin.Modifier);
-                package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(
+                package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(
                     fillColorPropertyValue,
                     selector,
                     new NotificationTrace(producer, "Could not resolve color"));
@@ -60,8 +60,8 @@ public static class CategoryAxisNodeCreator
             // Binds fill to the resolved foreground, so the line follows the label colour even
             // when that colour is not manual.
             case LinkedColorMode.LinkToLabel:
-                package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(
-                    new PropertyValueBinding<Grunt.Chromatics.Color, ForegroundProperty>(),
+                package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(
+                    new PropertyValueBinding<global::Grunt.Chromatics.Color, ForegroundProperty>(),
                     selector);
 
                 break;

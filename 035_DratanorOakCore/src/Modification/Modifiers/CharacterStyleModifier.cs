@@ -14,7 +14,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 using System;
 
 public sealed class CharacterStyleModifier : IModifier

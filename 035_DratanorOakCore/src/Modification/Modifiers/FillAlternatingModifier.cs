@@ -94,8 +94,8 @@ public sealed class FillAlternatingModifier : IModifier
 		// One trace is shared by both SetProperty calls, so a failure to resolve either color
 		// reports the same context and message.
 		var trace = new NotificationTrace(context, "Failed to get the color referenced");
-		package = package.SetProperty<FillProperty, Chromatics.Color>(firstColorValue, rowSelector, trace);
-		package = package.SetProperty<FillProperty, Chromatics.Color>(secondColorValue, colSelector, trace);
+		package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(firstColorValue, rowSelector, trace);
+		package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(secondColorValue, colSelector, trace);
 
 		return package;
 	}
@@ -227,8 +227,8 @@ public sealed class FillAlternatingModifier : IModifier
 			SkipConstructor = true;
 			RegisterMember<ModifierCore>(0, nameof(ModifierCore));
 			RegisterMember<AlternationMode>(1, nameof(Mode));
-			RegisterMigration<Chromatics.Color>(2);
-			RegisterMigration<Chromatics.Color>(3);
+			RegisterMigration<global::Grunt.Chromatics.Color>(2);
+			RegisterMigration<global::Grunt.Chromatics.Color>(3);
 			RegisterMember<Key>(4, nameof(BlendingModeKey));
 			// Fields 5 and 6 replaced fields 2 and 3. Data saved before them has only the raw
 			// colors, and Migrate fills these fields from them.
@@ -249,7 +249,7 @@ public sealed class FillAlternatingModifier : IModifier
 					throw new InvalidOperationException("Cannot migrate when field 2 is not set");
 				}
 
-				var color = message.GetMemberValue<Chromatics.Color>(2);
+				var color = message.GetMemberValue<global::Grunt.Chromatics.Color>(2);
 				var colorPointer = ColorPointerMigrator.Migrate(color);
 				message.OverwriteValue(5, colorPointer);
 			}
@@ -263,7 +263,7 @@ public sealed class FillAlternatingModifier : IModifier
 					throw new InvalidOperationException("Cannot migrate when field 3 is not set");
 				}
 
-				var color2 = message.GetMemberValue<Chromatics.Color>(3);
+				var color2 = message.GetMemberValue<global::Grunt.Chromatics.Color>(3);
 				var colorPointer2 = ColorPointerMigrator.Migrate(color2);
 				message.OverwriteValue(6, colorPointer2);
 			}

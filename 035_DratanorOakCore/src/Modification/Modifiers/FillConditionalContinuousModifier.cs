@@ -95,7 +95,7 @@ public sealed class FillConditionalContinuousModifier : IModifier, IValueSourceP
 	/// </value>
 	public ValueSource ValueSource { get; }
 
-	private ISyntaxPropertyValidationValue<Chromatics.Color> GenerateBaseBrush(ISyntaxGlobalCalculation<MinMaxSyntaxCalculation.Result> calculation)
+	private ISyntaxPropertyValidationValue<global::Grunt.Chromatics.Color> GenerateBaseBrush(ISyntaxGlobalCalculation<MinMaxSyntaxCalculation.Result> calculation)
 	{
 		// Only the two known fill kinds can produce a brush. Any other IContinuousFillColor throws
 		// during Apply, so a new fill type needs a case here.
@@ -139,7 +139,7 @@ public sealed class FillConditionalContinuousModifier : IModifier, IValueSourceP
 		// sees the final interpolated color.
 		var finalBrush = new ValidatedBlendedColorValue(GenerateBaseBrush(continuousCalculation), BlendingModeKey);
 
-		return package.SetProperty<FillProperty, Chromatics.Color>(finalBrush, selector, new NotificationTrace(modifierOwner, "Could not resolve the color"));
+		return package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(finalBrush, selector, new NotificationTrace(modifierOwner, "Could not resolve the color"));
 	}
 	/// <inheritdoc />
 	public bool Equals(FillConditionalContinuousModifier? other)
@@ -291,8 +291,8 @@ public sealed class FillConditionalContinuousModifier : IModifier, IValueSourceP
 			// must stay reserved.
 			SkipConstructor = true;
 			RegisterMember<ModifierCore>(0, nameof(ModifierCore));
-			RegisterMigration<Chromatics.Color>(1);
-			RegisterMigration<Chromatics.Color>(2);
+			RegisterMigration<global::Grunt.Chromatics.Color>(1);
+			RegisterMigration<global::Grunt.Chromatics.Color>(2);
 			RegisterMember<Key>(3, nameof(BlendingModeKey));
 			RegisterMigration<IColorPointer>(4);
 			RegisterMigration<IColorPointer>(5);
@@ -314,8 +314,8 @@ public sealed class FillConditionalContinuousModifier : IModifier, IValueSourceP
 				// are written to the pointer fields 4 and 5.
 				if (message.IsExplicitlySet(1) && message.IsExplicitlySet(2))
 				{
-					ColorPointerMigrator.Migrate<Chromatics.Color, IColorPointer>(message, 1, 4);
-					ColorPointerMigrator.Migrate<Chromatics.Color, IColorPointer>(message, 2, 5);
+					ColorPointerMigrator.Migrate<global::Grunt.Chromatics.Color, IColorPointer>(message, 1, 4);
+					ColorPointerMigrator.Migrate<global::Grunt.Chromatics.Color, IColorPointer>(message, 2, 5);
 				}
 
 				// At this point both pointer fields must exist, either saved directly or migrated

@@ -89,7 +89,7 @@ public sealed class FillConditionalDiscreteModifier : IModifier, IValueSourcePro
 			// anything outside the targeted objects.
 			var conditionSelector = condition.GetSelector(ValueSource.GetConstraint());
 			var combined = new AllSelector(conditionSelector, selector);
-			package = package.SetProperty<FillProperty, Chromatics.Color>(brush, combined, new NotificationTrace(modifierOwner, "Could not resolve color"));
+			package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(brush, combined, new NotificationTrace(modifierOwner, "Could not resolve color"));
 		}
 
 		return package;
@@ -178,7 +178,7 @@ public sealed class FillConditionalDiscreteModifier : IModifier, IValueSourcePro
 			// Field 4 superseded it, and both numbers must stay reserved.
 			SkipConstructor = true;
 			RegisterMember<ModifierCore>(0, nameof(ModifierCore));
-			RegisterMigration<CalculatedValue<Chromatics.Color>>(1);
+			RegisterMigration<CalculatedValue<global::Grunt.Chromatics.Color>>(1);
 			RegisterMember<Key>(2, nameof(BlendingModeKey));
 			RegisterMember<ValueSource>(3, nameof(ValueSource));
 			RegisterMember<CalculatedValue<IColorPointer>>(4, nameof(CalculatedValue));
@@ -189,7 +189,7 @@ public sealed class FillConditionalDiscreteModifier : IModifier, IValueSourcePro
 		{
 			// Converts field 1 into field 4, turning each raw color in the calculated value into a
 			// color pointer. The migrator handles data that already has field 4.
-			ColorPointerMigrator.Migrate<CalculatedValue<Chromatics.Color>, CalculatedValue<IColorPointer>>(message, 1, 4);
+			ColorPointerMigrator.Migrate<CalculatedValue<global::Grunt.Chromatics.Color>, CalculatedValue<IColorPointer>>(message, 1, 4);
 		}
 	}
 }

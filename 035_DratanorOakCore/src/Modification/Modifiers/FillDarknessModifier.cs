@@ -94,14 +94,14 @@ public sealed class FillDarknessModifier : IModifier, ISyntaxModifier
         // blending mixes about a fifth black into the existing fill. Strength is not clamped here,
         // and the byte cast is unchecked, so values outside 0 to 1 do not give a proportional
         // alpha.
-        Grunt.Chromatics.Color blackColor = Grunt.Chromatics.Color.FromArgb(
+        global::Grunt.Chromatics.Color blackColor = global::Grunt.Chromatics.Color.FromArgb(
                 (byte)(255 * Strength), 0, 0, 0);
         // The blended value carries only the overlay colour and the blending key, so the result
         // depends on whatever fill the node already has when the package is resolved.
-        return package.SetProperty<FillProperty, Grunt.Chromatics.Color>(
+        return package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(
                 new BlendedColorValue(
-                        new PropertyValue<Grunt.Chromatics.Color>(
-                                new TraceableValue<Grunt.Chromatics.Color>(
+                        new PropertyValue<global::Grunt.Chromatics.Color>(
+                                new TraceableValue<global::Grunt.Chromatics.Color>(
                                         blackColor,
                                         PropertyOrigin.Modifier)),
                         blendingModeKey),

@@ -92,14 +92,14 @@ public sealed class FillLightnessModifier : IModifier, ISyntaxModifier
         // Strength becomes the alpha of a white overlay, for example 0.2 gives (byte)51, about a
         // fifth white blended over the current fill. The value is not clamped before the unchecked
         // byte cast.
-        Grunt.Chromatics.Color whiteColor = Grunt.Chromatics.Color.FromArgb(
+        global::Grunt.Chromatics.Color whiteColor = global::Grunt.Chromatics.Color.FromArgb(
                 (byte)(255 * Strength), 255, 255, 255);
         // Only the overlay and the blending key are stored, so the visible result depends on the
         // fill already present when the package is resolved.
-        return package.SetProperty<FillProperty, Grunt.Chromatics.Color>(
+        return package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(
                 new BlendedColorValue(
-                        new PropertyValue<Grunt.Chromatics.Color>(
-                                new TraceableValue<Grunt.Chromatics.Color>(
+                        new PropertyValue<global::Grunt.Chromatics.Color>(
+                                new TraceableValue<global::Grunt.Chromatics.Color>(
                                         whiteColor,
                                         PropertyOrigin.Modifier)),
                         blendingModeKey),

@@ -103,7 +103,7 @@ public sealed class FillModifier : IModifier, ISyntaxModifier
         ModifierContextOwner ctxOwner = new ModifierContextOwner(ModifierCore.Key);
         // The colour goes in as a pointer rather than a resolved colour, so it is looked up when
         // the property is evaluated, and it can fail then.
-        ISyntaxPropertyValidationValue<Grunt.Chromatics.Color> value = new ValidatedBlendedColorValue(
+        ISyntaxPropertyValidationValue<global::Grunt.Chromatics.Color> value = new ValidatedBlendedColorValue(
                 new ColorPropertyValue(Color, PropertyOrigin.Modifier),
                 BlendingModeKey);
         // This trace is passed with the property so that a colour pointer that cannot be resolved
@@ -118,7 +118,7 @@ public sealed class FillModifier : IModifier, ISyntaxModifier
                 ModifierCore.GetSelector(),
                 new NotSelector(
                         new AnnotationTypeSelector<ConnectorAuxiliaryAnnotation>()));
-        return package.SetProperty<FillProperty, Grunt.Chromatics.Color>(value, selector, notification);
+        return package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(value, selector, notification);
     }
 
     //
@@ -209,7 +209,7 @@ public sealed class FillModifier : IModifier, ISyntaxModifier
                     nameof(FillModifier.ModifierCore));
             // Index 1 once held a plain colour. It is kept only as a migration slot so older files
             // can still be read.
-            RegisterMigration<Grunt.Chromatics.Color>(1);
+            RegisterMigration<global::Grunt.Chromatics.Color>(1);
             RegisterMember<Key>(
                     2,
                     nameof(FillModifier.BlendingModeKey));
@@ -225,7 +225,7 @@ public sealed class FillModifier : IModifier, ISyntaxModifier
         {
             // This moves an old colour at index 1 into the pointer member at index 3 when loading
             // older files.
-            ColorPointerMigrator.Migrate<Grunt.Chromatics.Color, IColorPointer>(message, 1, 3);
+            ColorPointerMigrator.Migrate<global::Grunt.Chromatics.Color, IColorPointer>(message, 1, 3);
         }
     }
 }

@@ -78,7 +78,7 @@ public sealed class FontColorConditionalDiscreteModifier :
                 condition.Value,
                 PropertyOrigin.Modifier);
 
-            package = package.SetProperty<ForegroundProperty, Grunt.Chromatics.Color>(
+            package = package.SetProperty<ForegroundProperty, global::Grunt.Chromatics.Color>(
                 foregroundProperty,
                 combinedSelector,
                 new NotificationTrace(context, "Could not resolve color"));
@@ -143,7 +143,7 @@ public sealed class FontColorConditionalDiscreteModifier :
             RegisterMember<ModifierCore>(0, nameof(ModifierCore));
             // Slot 1 holds the older plain color condition format; it is read only so Migrate can
             // convert it into slot 3.
-            RegisterMigration<CalculatedValue<Grunt.Chromatics.Color>>(1);
+            RegisterMigration<CalculatedValue<global::Grunt.Chromatics.Color>>(1);
             RegisterMember<ValueSource>(2, nameof(ValueSource));
             RegisterMember<CalculatedValue<IColorPointer>>(3, nameof(CalculatedValue));
         }
@@ -151,7 +151,7 @@ public sealed class FontColorConditionalDiscreteModifier :
         protected override void Migrate(IMigrationMessage message)
         {
             // Obsolete: unpack color condition messages to a CalculatedValue.
-            Migrators.ColorPointerMigrator.Migrate<CalculatedValue<Grunt.Chromatics.Color>, CalculatedValue<IColorPointer>>(message, 1, 3);
+            Migrators.ColorPointerMigrator.Migrate<CalculatedValue<global::Grunt.Chromatics.Color>, CalculatedValue<IColorPointer>>(message, 1, 3);
         }
     }
 }

@@ -146,7 +146,7 @@ public class FunnelPlotModifier :
         var exactSelector = new ExactNodeSelector(seriesNode);
         var fillColor = new ColorPropertyValue(FillColor, PropertyOrigin.Modifier);
 
-        package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(
+        package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(
             fillColor,
             exactSelector,
             new NotificationTrace(owner, "Could not resolve the color"));
@@ -302,7 +302,7 @@ public class FunnelPlotModifier :
             RegisterMember<ChartDirection>(1, "_chartDirection");
             // Slots 2, 3 and 6 hold the older color, label placement and margin formats, read only
             // so Migrate can convert them.
-            RegisterMigration<Grunt.Chromatics.Color>(2); // Obsolete, keep for migration.
+            RegisterMigration<global::Grunt.Chromatics.Color>(2); // Obsolete, keep for migration.
             RegisterMigration<ILabelPlacementV1>(3); // Obsolete, keep for migration.
             RegisterObsolete(4);
             RegisterObsolete(5);
@@ -341,7 +341,7 @@ public class FunnelPlotModifier :
             const uint newColorIndex = 9u;
             // Moves the old color in slot 2 into the color pointer in slot 9 so older files keep
             // their fill color.
-            Migrators.ColorPointerMigrator.Migrate<Grunt.Chromatics.Color, IColorPointer>(message, colorIndex, newColorIndex);
+            Migrators.ColorPointerMigrator.Migrate<global::Grunt.Chromatics.Color, IColorPointer>(message, colorIndex, newColorIndex);
         }
     }
 

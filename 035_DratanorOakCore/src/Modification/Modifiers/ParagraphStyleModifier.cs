@@ -55,7 +55,7 @@ public sealed class ParagraphStyleModifier : IModifier, ISyntaxModifier
     /// These defaults are all Inherit. They carry a fallback value but change nothing when applied.
     /// Migrate also uses them to fill slots that older saved settings lack.
     /// </summary>
-    private static readonly ModableValue<IColorPointer> s_defaultBulletColor = ModableValue<IColorPointer>.Inherit(ColorPointer.FromColor(Grunt.Chromatics.Colors.Black));
+    private static readonly ModableValue<IColorPointer> s_defaultBulletColor = ModableValue<IColorPointer>.Inherit(ColorPointer.FromColor(global::Grunt.Chromatics.Colors.Black));
     private static readonly ModableValue<double> s_defaultBulletSize = ModableValue<double>.Inherit(100);
     private static readonly ModableValue<double> s_defaultFirstLineIndentation = ModableValue<double>.Inherit(0);
     private static readonly ModableValue<double> s_defaultHangingIndentation = ModableValue<double>.Inherit(0);

@@ -100,7 +100,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
             if (PrimaryColor.Mode != SettingMode.Inherit)
             {
                 var colorValue = new ColorPropertyValue(PrimaryColor.Value, PropertyOrigin.Modifier);
-                package = package.SetProperty<FillProperty, Grunt.Chromatics.Color>(
+                package = package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(
                     colorValue,
                     exactSelector,
                     new NotificationTrace(contextOwner, "Could not resolve the color"));
@@ -109,7 +109,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
             if (SecondaryColor.Mode != SettingMode.Inherit)
             {
                 var colorValue = new ColorPropertyValue(SecondaryColor.Value, PropertyOrigin.Modifier);
-                package = package.SetProperty<SecondaryFillProperty, Grunt.Chromatics.Color>(
+                package = package.SetProperty<SecondaryFillProperty, global::Grunt.Chromatics.Color>(
                     colorValue,
                     exactSelector,
                     new NotificationTrace(contextOwner, "Could not resolve the color"));
@@ -340,8 +340,8 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
         /// </summary>
         public static RatingGaugeModifier CreateDefault(IconKey iconKey) => new(
             ModifierCore.Create(),
-            ModableValue<IColorPointer>.Inherit(ColorPointer.FromColor(Grunt.Chromatics.Colors.Gold)),
-            ModableValue<IColorPointer>.Inherit(ColorPointer.FromColor(Grunt.Chromatics.Colors.LightGray)),
+            ModableValue<IColorPointer>.Inherit(ColorPointer.FromColor(global::Grunt.Chromatics.Colors.Gold)),
+            ModableValue<IColorPointer>.Inherit(ColorPointer.FromColor(global::Grunt.Chromatics.Colors.LightGray)),
             iconKey,
             c_defaultIconCount,
             ModableValue<double>.Automatic(0.0),
@@ -364,16 +364,16 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 // Identifiers 1, 2, 3, 7, 9 and 10 are older layouts kept only so saved rules
                 // still load; Migrate maps them onto the current members and their numbers must
                 // never be reused.
-                RegisterMigration<Grunt.Chromatics.Color>(1);
-                RegisterMigration<Grunt.Chromatics.Color>(2);
+                RegisterMigration<global::Grunt.Chromatics.Color>(1);
+                RegisterMigration<global::Grunt.Chromatics.Color>(2);
                 RegisterMigration<Key>(3);
                 RegisterMember<int>(4, nameof(IconCount));
                 RegisterMember<ModableValue<double>>(5, nameof(Min));
                 RegisterMember<ModableValue<double>>(6, nameof(Max));
                 RegisterMigration<Thickness>(7);
                 RegisterMember<ValueSource>(8, nameof(ValueSource));
-                RegisterMigration<ModableValue<Grunt.Chromatics.Color>>(9);
-                RegisterMigration<ModableValue<Grunt.Chromatics.Color>>(10);
+                RegisterMigration<ModableValue<global::Grunt.Chromatics.Color>>(9);
+                RegisterMigration<ModableValue<global::Grunt.Chromatics.Color>>(10);
                 RegisterMember<ModableValue<Thickness>>(11, nameof(Margin));
                 RegisterMember<ModableValue<HorizontalAlignment>>(12, nameof(HorizontalAlignment));
                 RegisterMember<ModableValue<VerticalAlignment>>(13, nameof(VerticalAlignment));
@@ -399,10 +399,10 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 {
                     var primaryColorUniqueID = 9u;
                     var secondaryColorUniqueId = 10u;
-                    var color = message.GetMemberValue<Grunt.Chromatics.Color>(identifier);
-                    var hoverColor = message.GetMemberValue<Grunt.Chromatics.Color>(hoverColorIdentifier);
-                    message.SetMigrationDefaultValue(primaryColorUniqueID, ModableValue<Grunt.Chromatics.Color>.Manual(color));
-                    message.SetMigrationDefaultValue(secondaryColorUniqueId, ModableValue<Grunt.Chromatics.Color>.Manual(hoverColor));
+                    var color = message.GetMemberValue<global::Grunt.Chromatics.Color>(identifier);
+                    var hoverColor = message.GetMemberValue<global::Grunt.Chromatics.Color>(hoverColorIdentifier);
+                    message.SetMigrationDefaultValue(primaryColorUniqueID, ModableValue<global::Grunt.Chromatics.Color>.Manual(color));
+                    message.SetMigrationDefaultValue(secondaryColorUniqueId, ModableValue<global::Grunt.Chromatics.Color>.Manual(hoverColor));
                 }
 
                 // Margin 7 is read only when 11 was not saved, so a rule that already carries the
@@ -419,8 +419,8 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 message.SetMigrationDefaultValue(13, s_defaultAligmentVertical);
 
                 // migrate colors if not allready done
-                ColorPointerMigrator.Migrate<ModableValue<Grunt.Chromatics.Color>, ModableValue<IColorPointer>>(message, 9, 14);
-                ColorPointerMigrator.Migrate<ModableValue<Grunt.Chromatics.Color>, ModableValue<IColorPointer>>(message, 10, 15);
+                ColorPointerMigrator.Migrate<ModableValue<global::Grunt.Chromatics.Color>, ModableValue<IColorPointer>>(message, 9, 14);
+                ColorPointerMigrator.Migrate<ModableValue<global::Grunt.Chromatics.Color>, ModableValue<IColorPointer>>(message, 10, 15);
 
                 // migrate icon key serialization
                 IconKeyMigrator.MigrateKey(message, 3, 16);

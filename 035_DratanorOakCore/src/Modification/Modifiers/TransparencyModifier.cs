@@ -43,7 +43,7 @@ public sealed class TransparencyModifier : IModifier, ISyntaxModifier
     {
         ISyntaxNodeSelector selector = ModifierCore.GetSelector();
         TransparencyValue value = new TransparencyValue(Transparency, PropertyOrigin.Modifier);
-        return package.SetProperty<FillProperty, Grunt.Chromatics.Color>(value, selector);
+        return package.SetProperty<FillProperty, global::Grunt.Chromatics.Color>(value, selector);
     }
 
     public bool IsDataEqual(IModifier other)

@@ -59,7 +59,7 @@ public sealed class GanttObjectSyntaxRenderer
                 continue;
             }
 
-            var color = properties.ResolveValue<Grunt.Chromatics.Color, BorderColorProperty>(childPath);
+            var color = properties.ResolveValue<global::Grunt.Chromatics.Color, BorderColorProperty>(childPath);
             var line = properties.ResolveValue<Line, LineProperty>(childPath);
             int zOrder = properties.ResolveValue<int, ZOrderProperty>(childPath);
 
@@ -86,7 +86,7 @@ public sealed class GanttObjectSyntaxRenderer
                 continue;
             }
 
-            var color = properties.ResolveValue<Grunt.Chromatics.Color, BorderColorProperty>(childPath);
+            var color = properties.ResolveValue<global::Grunt.Chromatics.Color, BorderColorProperty>(childPath);
             var line = properties.ResolveValue<Line, LineProperty>(childPath);
             int zOrder = properties.ResolveValue<int, ZOrderProperty>(childPath);
             var verticalBorder = (VerticalBorderSyntaxAnnotation) childPath.Current.Annotation;

@@ -12,7 +12,7 @@ using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Draws a row of iconCount equal icons. The first round(value × iconCount) icons use the primary

@@ -7,7 +7,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Wraps the single rendered child in a filled, bordered shape sized by the scale property and the

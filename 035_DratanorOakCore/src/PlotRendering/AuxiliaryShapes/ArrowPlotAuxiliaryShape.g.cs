@@ -6,7 +6,7 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 public record struct ArrowPlotAuxiliaryShape(
       AuxiliaryShapeKey Key

@@ -6,7 +6,7 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Auxiliary shape containing an outlined circle around the shape and expands along with the element contained within it.

@@ -1,3 +1,4 @@
+using Grunt.Chromatics;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 /// <summary>

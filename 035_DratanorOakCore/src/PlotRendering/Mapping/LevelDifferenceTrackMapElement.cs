@@ -22,7 +22,7 @@ public sealed class LevelDifferenceTrackMapElement :
     (Point start,
     Point end,
     int zOrder,
-    Grunt.Chromatics.Color color,
+    global::Grunt.Chromatics.Color color,
     double lineThickness,
     HorizontalPlacementInfo placement)
   {
@@ -47,7 +47,7 @@ public sealed class LevelDifferenceTrackMapElement :
     Point start,
     Point end,
     int zOrder,
-    Grunt.Chromatics.Color color,
+    global::Grunt.Chromatics.Color color,
     double lineThickness,
     VerticalPlacementInfo placement)
   {
@@ -75,7 +75,7 @@ public sealed class LevelDifferenceTrackMapElement :
 
   public Rectangle Bounds => Rectangle.Empty;
   public Size CollisionPadding { get; }
-  public Grunt.Chromatics.Color Color { get; }
+  public global::Grunt.Chromatics.Color Color { get; }
   public Point End { get; }
   public Size Inflate { get; set; }
   public Size LineThicknessPadding { get; }

@@ -68,7 +68,7 @@ public sealed class LinePlotMapElement :
           Space.Bounds.Point + offset,
           1,
           lps.ZOrder,
-          new SolidColorBrush(Grunt.Chromatics.Colors.Transparent),
+          new SolidColorBrush(global::Grunt.Chromatics.Colors.Transparent),
           lps.LineDashStyle,
           Pen.Create(lps.LineColor, lps.LineThickness),
           series.Geometry);

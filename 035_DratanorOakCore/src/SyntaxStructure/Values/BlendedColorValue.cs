@@ -4,7 +4,7 @@ using System;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Blends the colour from the chained property (the top colour) onto the colour of the base brush,

@@ -4,7 +4,7 @@ using System;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Chromatics;
+using global::Grunt.Chromatics;
 
 /// <summary>
 /// Same blend as the plain blended colour value, but the base brush must also pass validation.

@@ -93,7 +93,7 @@ namespace Dratanor.Oak.Core.Theming.Colors
             return new PowerPointThemeBaseColorCollection(backgroundColor, _baseColors);
         }
 
-        public static PowerPointThemeBaseColorCollection Default { get; } = new PowerPointThemeBaseColorCollection(Grunt.Chromatics.Colors.White, DefaultColors());
+        public static PowerPointThemeBaseColorCollection Default { get; } = new PowerPointThemeBaseColorCollection(global::Grunt.Chromatics.Colors.White, DefaultColors());
 
         public sealed class Serializer : CompositeSerializer<PowerPointThemeBaseColorCollection>
         {
@@ -112,7 +112,7 @@ namespace Dratanor.Oak.Core.Theming.Colors
             {
                 // Data saved before member 1 existed loads with a white background, the same as
                 // Default.
-                message.SetMigrationDefaultValue(1, Grunt.Chromatics.Colors.White);
+                message.SetMigrationDefaultValue(1, global::Grunt.Chromatics.Colors.White);
             }
         }
     }

@@ -144,7 +144,7 @@ public sealed class GanttProcessStylePropertyVM : ViewModelBase, IInjectableView
         return "Custom";
     }
 
-    private Grunt.Chromatics.Color ColorFromPointer(IColorPointer colorPointer, IColorSwatchSource colorSource)
+    private global::Grunt.Chromatics.Color ColorFromPointer(IColorPointer colorPointer, IColorSwatchSource colorSource)
     {
         if (colorPointer is ColorPointer color)
         {
@@ -157,7 +157,7 @@ public sealed class GanttProcessStylePropertyVM : ViewModelBase, IInjectableView
         }
 
         // Any other pointer kind is previewed and captioned as transparent.
-        return Grunt.Chromatics.Colors.Transparent;
+        return global::Grunt.Chromatics.Colors.Transparent;
     }
 
     private GanttProcessStyleOption CreateOption(GanttProcessStyle style, IColorSwatchSource colorSource)

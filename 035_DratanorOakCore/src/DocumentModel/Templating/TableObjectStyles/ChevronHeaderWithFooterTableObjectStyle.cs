@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.DocumentModel.Templating.TableObjectStyles
     using Core.Tables;
     using Core.Theming;
     using Dynamic.Settings;
-    using Grunt.Chromatics;
+    using global::Grunt.Chromatics;
 
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace Dratanor.Oak.Core.DocumentModel.Templating.TableObjectStyles
     using Dratanor.Data.Infrastructure;
     using Dratanor.Elements.Primitives;
     using Dratanor.Foundation;
-    using Grunt.Chromatics;
+    using global::Grunt.Chromatics;
     using Library.Serializable.Typography;
     using Core.Filtering;
     using Core.Filtering.Filters;

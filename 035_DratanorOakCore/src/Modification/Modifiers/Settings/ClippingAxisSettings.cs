@@ -63,7 +63,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
             {
                 // The constructor's null checks on colour and key are bypassed on load.
                 SkipConstructor = true;
-                RegisterMigration<Grunt.Chromatics.Color>(0);
+                RegisterMigration<global::Grunt.Chromatics.Color>(0);
                 RegisterMember<Key>(1, nameof(LineTypeKey));
                 RegisterMember<IColorPointer>(2, nameof(LineColor));
                 RegisterMember<double>(3, nameof(LineThickness));
@@ -72,7 +72,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
             protected override void Migrate(IMigrationMessage message)
             {
                 // Converts the old raw colour in slot 0 into the pointer slot 2.
-                ColorPointerMigrator.Migrate<Grunt.Chromatics.Color, IColorPointer>(message, 0, 2);
+                ColorPointerMigrator.Migrate<global::Grunt.Chromatics.Color, IColorPointer>(message, 0, 2);
                 message.SetMigrationDefaultValue(3, 1.0);
             }
         }

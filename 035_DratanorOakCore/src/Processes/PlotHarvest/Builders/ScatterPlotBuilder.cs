@@ -102,7 +102,7 @@ public static class ScatterPlotBuilder
         // ExclusiveOrDefault gives null when there is no graphics child, and the point then falls
         // back to a red fill, transparent border, zero thickness and z-order zero.
         var plotShapeNode = nodePath.GetDirectDescendents<PlotSeriesGraphicsAnnotation>().ExclusiveOrDefault();
-        var elementStyle = plotShapeNode == null ? new ScatterPlotElementStyle(Grunt.Chromatics.Colors.Red, Grunt.Chromatics.Colors.Transparent, 0, 0) : plotShapeNode.Pipe(path => HarvestStyle(path, packageResult));
+        var elementStyle = plotShapeNode == null ? new ScatterPlotElementStyle(global::Grunt.Chromatics.Colors.Red, global::Grunt.Chromatics.Colors.Transparent, 0, 0) : plotShapeNode.Pipe(path => HarvestStyle(path, packageResult));
 
         var plotLabel = ChartLabelModule.HarvestSeriesLabel(nodePath, renderer, properties, SeriesLabelType.ScatterPoint);
 
@@ -112,8 +112,8 @@ public static class ScatterPlotBuilder
     private static ScatterPlotElementStyle HarvestStyle(SyntaxNodePath<PlotSeriesGraphicsAnnotation> nodePath, ISyntaxPackageResult packageResult)
     {
         var zOrder = packageResult.ResolveValue<int, ZOrderProperty>(nodePath);
-        var fillColor = packageResult.ResolveValue<Grunt.Chromatics.Color, FillProperty>(nodePath);
-        var borderColor = packageResult.ResolveValue<Grunt.Chromatics.Color, BorderColorProperty>(nodePath);
+        var fillColor = packageResult.ResolveValue<global::Grunt.Chromatics.Color, FillProperty>(nodePath);
+        var borderColor = packageResult.ResolveValue<global::Grunt.Chromatics.Color, BorderColorProperty>(nodePath);
         var borderThickness = packageResult.ResolveValue<double, BorderThicknessProperty>(nodePath);
 
         return new ScatterPlotElementStyle(fillColor, borderColor, borderThickness, zOrder);

@@ -177,7 +177,7 @@ public static class WaterfallFlexPlotBuilder
 
     private static WaterfallConnectorResult CreateConnectorResult(ISyntaxPropertyResolver properties, WaterfallConnectorData connectorResult)
     {
-        var fillColor = properties.ResolveValue<Grunt.Chromatics.Color, FillProperty>(connectorResult.NodePath);
+        var fillColor = properties.ResolveValue<global::Grunt.Chromatics.Color, FillProperty>(connectorResult.NodePath);
         var zIndex = properties.ResolveValue<int, ZOrderProperty>(connectorResult.NodePath);
         var lineThickness = properties.ResolveValue<double, LineThicknessProperty>(connectorResult.NodePath);
         var line = properties.ResolveValue<Line, LineProperty>(connectorResult.NodePath);

@@ -323,7 +323,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             RegisterMember<bool>(6, nameof(ShowMajorLabels));
             // Slot 7 is only read during migration; its colour moves to slot 15 and then on to
             // slot 19.
-            RegisterMigration<Grunt.Chromatics.Color>(7);          // replaced with  LabelColor
+            RegisterMigration<global::Grunt.Chromatics.Color>(7);          // replaced with  LabelColor
             RegisterMember<Position>(8, nameof(Position));
             RegisterMember<TickmarkPosition>(9, nameof(TickPosition));
             RegisterMember<ModableValue<double, AxisValueMode>>(10, nameof(MinValue));
@@ -331,8 +331,8 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             RegisterMember<ValueAxisKey>(12, nameof(Key));
             RegisterMember<NumberFormatSettingsContainer>(13, nameof(NumberFormatSettings));
             RegisterMember<ClippingAxisSettings>(14, nameof(ClippingSettings));
-            RegisterMigration<ModableValue<Grunt.Chromatics.Color>>(15);          // replaced with LabelColor
-            RegisterMigration<ModableValue<Grunt.Chromatics.Color, LinkedColorMode>>(16);          // replaced with LineColor
+            RegisterMigration<ModableValue<global::Grunt.Chromatics.Color>>(15);          // replaced with LabelColor
+            RegisterMigration<ModableValue<global::Grunt.Chromatics.Color, LinkedColorMode>>(16);          // replaced with LineColor
             RegisterMember<ModableValue<double>>(17, nameof(LineThickness));
             RegisterMember<bool>(18, nameof(AllowOverflow));
             RegisterMember<ModableValue<IColorPointer>>(19, nameof(LabelColor));
@@ -371,7 +371,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             message.SetMigrationDefaultValue(6, false);
             // Old files with no label colour get grey 80,80,80, the same value as DefaultColor, so
             // they render as before.
-            message.SetMigrationDefaultValue(7, Grunt.Chromatics.Color.FromRgb(80, 80, 80));
+            message.SetMigrationDefaultValue(7, global::Grunt.Chromatics.Color.FromRgb(80, 80, 80));
             message.SetMigrationDefaultValue(8, Position.Left);
 
             // The position default has to be set first, so this read falls back to Left when the
@@ -427,23 +427,23 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             // 19.
             if (message.IsExplicitlySet(7) && !message.IsExplicitlySet(15))
             {
-                var c = message.GetMemberValue<Grunt.Chromatics.Color>(7);
+                var c = message.GetMemberValue<global::Grunt.Chromatics.Color>(7);
 
-                var color = ModableValue<Grunt.Chromatics.Color>.Manual(c);
+                var color = ModableValue<global::Grunt.Chromatics.Color>.Manual(c);
 
                 message.OverwriteValue(15, color);
             }
 
             // Old files link the line colour to the label, while new defaults inherit it.
-            message.SetMigrationDefaultValue(16, ModableValue<Grunt.Chromatics.Color, LinkedColorMode>.Create(LinkedColorMode.LinkToLabel));
+            message.SetMigrationDefaultValue(16, ModableValue<global::Grunt.Chromatics.Color, LinkedColorMode>.Create(LinkedColorMode.LinkToLabel));
             message.SetMigrationDefaultValue(17, ModableValue<double>.Inherit());
             message.SetMigrationDefaultValue(18, false);
 
             // Slots 15 and 16 have to be final before this point, because the migrator converts
             // them into the pointer-based slots 19 and 20.
-            ColorPointerMigrator.Migrate<ModableValue<Grunt.Chromatics.Color>, ModableValue<IColorPointer>>(message, 15, 19);
+            ColorPointerMigrator.Migrate<ModableValue<global::Grunt.Chromatics.Color>, ModableValue<IColorPointer>>(message, 15, 19);
             ColorPointerMigrator.Migrate<
-                ModableValue<Grunt.Chromatics.Color, LinkedColorMode>,
+                ModableValue<global::Grunt.Chromatics.Color, LinkedColorMode>,
                 ModableValue<IColorPointer, LinkedColorMode>>(message, 16, 20);
 
             // A stored break setting wins; if there is none, a missing slot 21 is treated as no
