@@ -104,6 +104,18 @@ public class ModelJsonTests
     }
 
     [Fact]
+    public void AnAvailableUpdateKeepsItsVersionAndNotes()
+    {
+        var update = new UpdateVersionInformation(ReleaseVersion.Parse("2024.3-r1-4005"), "https://x.test/a.msi",
+            ImmutableArray.Create(new VersionReleaseNote("2024.3", new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc), "Faster")),
+            "c1", "https://x.test/u.exe", "c2", "run.exe");
+        IVersionResult result = new VersionUpdateAvailableResult(ReleaseTrackType.Early, ReleaseTrackGroupPolicy.Stable, update);
+
+        Assert.Equal(result, RoundTrip(result, ModelJsonContext.Default.IVersionResult));
+        Assert.IsType<VersionUpToDateResult>(JsonSerializer.Deserialize("{\"track\":\"beta\",\"groupPolicy\":\"x\"}", ModelJsonContext.Default.IVersionResult));
+    }
+
+    [Fact]
     public void NewtonsoftConvertersReadWhatTheyWrite()
     {
         var grant = new PersistentGrantResult("a@b.test", "FP", "KEY", "Ann");
