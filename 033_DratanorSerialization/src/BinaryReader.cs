@@ -1,3 +1,4 @@
+using System.IO;
 using System.Buffers;
 using System.Text;
 using Dratanor.Serialization.References;
@@ -299,7 +300,7 @@ namespace Dratanor.Serialization
 
             return _globalPosition <= lengthToken.BlockEnd;
         }
-        public (IBlockReadToken token, ArrayHeader header) ReadArrayBegin()
+        public (IBlockReadToken Token, ArrayHeader Header) ReadArrayBegin()
         {
             var blockRead = ReadBlockBegin();
             var header = ReadArrayHeader(ReadInt32AsVarint());
@@ -695,7 +696,7 @@ namespace Dratanor.Serialization
         /// </summary>
         /// <returns>A token used for variable length blocks to verify they were read correctly.</returns>
         /// <exception cref="InvalidOperationException">The token was invalid.</exception>
-        public (IBlockReadToken OpeningToken, MemberHeader Header) ReadMemberBegin()
+        public (IBlockReadToken Token, MemberHeader Header) ReadMemberBegin()
         {
             _depth++;
 
@@ -720,7 +721,7 @@ namespace Dratanor.Serialization
             _depth--;
         }
 
-        public (IBlockReadToken OpeningToken, ObjectHeader Header) ReadObjectBegin()
+        public (IBlockReadToken Token, ObjectHeader Header) ReadObjectBegin()
         {
             _depth++;
 

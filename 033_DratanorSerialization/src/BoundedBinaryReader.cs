@@ -154,7 +154,7 @@ public sealed class BoundedBinaryReader : IReader, IDisposable
 		Budget.ExitScope();
 	}
 
-	public (IBlockReadToken token, ArrayHeader header) ReadArrayBegin()
+	public (IBlockReadToken Token, ArrayHeader Header) ReadArrayBegin()
 	{
 		const int MaximumSupportedRank = 32;
 		IBlockReadToken token = ReadBlockBegin();
@@ -229,7 +229,7 @@ public sealed class BoundedBinaryReader : IReader, IDisposable
 		Budget.ExitScope();
 	}
 
-	public (IBlockReadToken token, MemberHeader header) ReadMemberBegin()
+	public (IBlockReadToken Token, MemberHeader Header) ReadMemberBegin()
 	{
 		Budget.CountNode();
 		Budget.EnterScope();
@@ -242,7 +242,7 @@ public sealed class BoundedBinaryReader : IReader, IDisposable
 		Budget.ExitScope();
 	}
 
-	public (IBlockReadToken token, ObjectHeader header) ReadObjectBegin()
+	public (IBlockReadToken Token, ObjectHeader Header) ReadObjectBegin()
 	{
 		Budget.CountNode();
 		Budget.EnterScope();

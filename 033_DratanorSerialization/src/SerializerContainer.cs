@@ -111,6 +111,22 @@ internal sealed class SerializerContainer
         RegisterSerializerByType(serializerType, registration);
     }
 
+    /// <summary>
+    /// Registers a serializer as the default one of the type its <see cref="ISerializer{T}"/> names.
+    /// </summary>
+    public void Register<TSerializer>(Func<TSerializer> instanceFactory)
+        where TSerializer : class, ISerializer
+    {
+        ArgumentNullException.ThrowIfNull(instanceFactory);
+        _freezeLock.ThrowIfFrozen();
+
+        var serializerType = typeof(TSerializer);
+        var registration = new FactoryRegistration<TSerializer>(instanceFactory);
+        var concreteType = GetConcreteType(serializerType);
+        RegisterConcreteByType(concreteType, registration);
+        RegisterSerializerByType(serializerType, registration);
+    }
+
     public ISerializer ResolveOrCreate(Type concreteType, Func<Type, ISerializer> factory)
     {
         ArgumentNullException.ThrowIfNull(concreteType);

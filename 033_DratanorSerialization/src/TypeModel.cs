@@ -286,7 +286,7 @@ public sealed class TypeModel : ISerializerRegistration
         _resolverContainer.RegisterBinding<TConcrete, TSerializer>();
     }
 
-    public void RegisterDynamicBindingWithAnalyzer<TConcrete, TTypeAnalyzer>()
+    public void RegisterDynamicBinding<TConcrete, TTypeAnalyzer>()
         where TTypeAnalyzer : ITypeAnalyzer, new()
     {
         _resolverContainer.RegisterDynamicBinding<TConcrete, TTypeAnalyzer>();
@@ -328,6 +328,20 @@ public sealed class TypeModel : ISerializerRegistration
     /// </summary>
     /// <typeparam name="TSerializer"></typeparam>
     /// <typeparam name="T"></typeparam>
+    public void Register<TSerializer>()
+        where TSerializer : class, ISerializer, new()
+    {
+        Register(CreateInstanceFactory<TSerializer>());
+    }
+
+    public void Register<TSerializer>(Func<TSerializer> instanceFactory)
+        where TSerializer : class, ISerializer
+    {
+        ArgumentNullException.ThrowIfNull(instanceFactory);
+
+        _serializerContainer.Register(instanceFactory);
+    }
+
     public void Register<TSerializer, T>()
         where TSerializer : class, ISerializer<T>, new()
     {

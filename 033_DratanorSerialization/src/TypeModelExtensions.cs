@@ -28,13 +28,13 @@ public static class TypeModelExtensions
         {
             // Only required fields are checked; optional fields whose type has no serializer pass
             // validation.
-            uint[] requiredFieldNumbers = format.GetRequiredFieldNumbers();
+            uint[] requiredFieldNumbers = format.GetRequiredFieldNumbers().ToArray();
             foreach (uint fieldNumber in requiredFieldNumbers)
             {
                 Type valueType = format.GetFieldType(fieldNumber);
                 // Throws on the first required field type that cannot be resolved.
                 typeModel.ResolverContainer.GetResolver(valueType)
-                    .Resolve(valueType, throwIfNotFound: true);
+                    .Resolve(valueType, true);
             }
         }
     }

@@ -1,3 +1,4 @@
+using System.IO;
 using Dratanor.Serialization.References;
 
 using GrisuDotNet;

@@ -617,6 +617,24 @@ public abstract class CompositeSerializer<[DynamicallyAccessedMembers(Dynamicall
     /// Registers a number to expect with a migration in a composite serializer.
     /// </summary>
     /// <param name="fieldNumber">Field number.</param>
+    /// <summary>
+    /// Registers a field or property whose type is taken from the member itself.
+    /// </summary>
+    protected void RegisterMember(uint fieldNumber, string memberName)
+    {
+        ArgumentNullException.ThrowIfNull(memberName);
+
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        var memberType = typeof(TSerialize).GetField(memberName, flags)?.FieldType
+                         ?? typeof(TSerialize).GetProperty(memberName, flags)?.PropertyType
+                         ?? throw new ArgumentException($"No member with name '{memberName}' could be found. Did you misspell the member?", nameof(memberName));
+
+        var registerMember = typeof(CompositeSerializer<TSerialize>)
+            .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Single(m => m.Name == nameof(RegisterMember) && m.IsGenericMethodDefinition && m.GetParameters().Length == 2);
+        registerMember.MakeGenericMethod(memberType).Invoke(this, [fieldNumber, memberName]);
+    }
+
     protected void RegisterMigration<TMember>(uint fieldNumber)
     {
         var type = typeof(TMember);

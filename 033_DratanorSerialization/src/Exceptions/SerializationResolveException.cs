@@ -7,6 +7,13 @@ namespace Dratanor.Serialization.Exceptions;
 /// </summary>
 public class SerializationResolveException : Exception
 {
+    public SerializationResolveException(Type type, Type resolver)
+        : base($"The resolver '{resolver}' could not resolve a serializer for the type '{type}'.")
+    {
+        Type = type;
+        Resolver = resolver;
+    }
+
     /// <summary>
     /// The resolver that was asked to resolve the appropriate <see cref="ISerializer"/>. This might be null if the exception is not thrown from known code.
     /// </summary>

@@ -7,6 +7,12 @@ namespace Dratanor.Serialization.Exceptions
     /// </summary>
     public sealed class SerializerNotFoundException : Exception
     {
+        public SerializerNotFoundException(Type type)
+            : base($"No serializer was found for the type '{type}'.")
+        {
+            Type = type;
+        }
+
         ///<summary>
         /// The type that was requested, and causes the exception to occur.
         ///</summary>

@@ -7,6 +7,12 @@ namespace Dratanor.Serialization.Exceptions
     /// </summary>
     public sealed class SpesificSerializerNotFoundException : Exception
     {
+        public SpesificSerializerNotFoundException(Type type)
+            : base($"The serializer '{type}' has not been registered.")
+        {
+            Type = type;
+        }
+
         /// <summary>
         /// The type that was requested, that causes the exception to occur.
         /// </summary>

@@ -1,3 +1,4 @@
+using System.IO;
 using Dratanor.Serialization.MetaObjects;
 using Dratanor.Serialization.Resolvers;
 

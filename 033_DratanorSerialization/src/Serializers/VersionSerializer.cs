@@ -2,9 +2,11 @@ using Dratanor.Serialization.MetaObjects;
 
 namespace Dratanor.Serialization.Serializers;
 
+using Version = System.Version;
+
 public sealed class VersionSerializer : ISerializer<Version>
 {
-    private static readonly ArrayHeader s_arrayHeader = new(4);
+    private static readonly ArrayHeader s_arrayHeader = new(new[] { 4 });
 
     public WireType WireType => WireType.LengthDelimited;
 

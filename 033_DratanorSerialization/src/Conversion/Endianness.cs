@@ -1,0 +1,10 @@
+namespace Dratanor.Serialization.Conversion;
+
+/// <summary>
+/// The byte order of a bit converter.
+/// </summary>
+public enum Endianness
+{
+    LittleEndian,
+    BigEndian,
+}
