@@ -92,7 +92,7 @@ namespace Dratanor.PowerPoint.Augmentation
     public IShape AddPicture(string fileName, float left, float top, float width, float height)
     {
       var rect = new Rectangle();
-      var coreShape = _coreShapes().AddShape(AutoShapeType.Rectangle, left, top, width, height);
+      var coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRectangle, left, top, width, height);
       // The rectangle definition sets up the new core shape before it is wrapped, in the same
       // order as AddShape.
       rect.Initialize(coreShape);
@@ -132,7 +132,7 @@ namespace Dratanor.PowerPoint.Augmentation
       switch (def)
       {
         case Undefined _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Undefined, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUndefined, left, top, width, height);
           break;
 
         // Text boxes need the dedicated AddTextBox call rather than an AutoShapeType.
@@ -141,735 +141,735 @@ namespace Dratanor.PowerPoint.Augmentation
           break;
         
         case Rectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Rectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRectangle, left, top, width, height);
           break;
 
         case Parallelogram _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Parallelogram, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeParallelogram, left, top, width, height);
           break;
 
         case Trapezoid _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Trapezoid, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeTrapezoid, left, top, width, height);
           break;
 
         case Diamond _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Diamond, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDiamond, left, top, width, height);
           break;
 
         case RoundedRectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RoundedRectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRoundedRectangle, left, top, width, height);
           break;
 
         case Octagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Octagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeOctagon, left, top, width, height);
           break;
 
         case IsoscelesTriangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.IsoscelesTriangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeIsoscelesTriangle, left, top, width, height);
           break;
 
         case RightTriangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RightTriangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRightTriangle, left, top, width, height);
           break;
 
         case Oval _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Oval, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeOval, left, top, width, height);
           break;
 
         case Hexagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Hexagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeHexagon, left, top, width, height);
           break;
 
         case Cross _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Cross, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCross, left, top, width, height);
           break;
 
         case RegularPentagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RegularPentagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRegularPentagon, left, top, width, height);
           break;
 
         case Can _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Can, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCan, left, top, width, height);
           break;
 
         case Cube _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Cube, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCube, left, top, width, height);
           break;
 
         case Bevel _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Bevel, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeBevel, left, top, width, height);
           break;
 
         case FoldedCorner _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FoldedCorner, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFoldedCorner, left, top, width, height);
           break;
 
         case SmileyFace _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.SmileyFace, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSmileyFace, left, top, width, height);
           break;
 
         case Donut _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Donut, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDonut, left, top, width, height);
           break;
 
         case NoSymbol _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.NoSymbol, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeNoSymbol, left, top, width, height);
           break;
 
         case BlockArc _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.BlockArc, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeBlockArc, left, top, width, height);
           break;
 
         case Heart _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Heart, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeHeart, left, top, width, height);
           break;
 
         case LightningBolt _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LightningBolt, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLightningBolt, left, top, width, height);
           break;
 
         case Sun _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Sun, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSun, left, top, width, height);
           break;
 
         case Moon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Moon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMoon, left, top, width, height);
           break;
 
         case Arc _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Arc, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeArc, left, top, width, height);
           break;
 
         case DoubleBracket _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DoubleBracket, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDoubleBracket, left, top, width, height);
           break;
 
         case DoubleBrace _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DoubleBrace, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDoubleBrace, left, top, width, height);
           break;
 
         case Plaque _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Plaque, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapePlaque, left, top, width, height);
           break;
 
         case LeftBracket _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftBracket, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftBracket, left, top, width, height);
           break;
 
         case RightBracket _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RightBracket, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRightBracket, left, top, width, height);
           break;
 
         case LeftBrace _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftBrace, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftBrace, left, top, width, height);
           break;
 
         case RightBrace _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RightBrace, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRightBrace, left, top, width, height);
           break;
 
         case RightArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RightArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRightArrow, left, top, width, height);
           break;
 
         case LeftArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftArrow, left, top, width, height);
           break;
 
         case UpArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.UpArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUpArrow, left, top, width, height);
           break;
 
         case DownArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DownArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDownArrow, left, top, width, height);
           break;
 
         case LeftRightArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftRightArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftRightArrow, left, top, width, height);
           break;
 
         case UpDownArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.UpDownArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUpDownArrow, left, top, width, height);
           break;
 
         case QuadArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.QuadArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeQuadArrow, left, top, width, height);
           break;
 
         case LeftRightUpArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftRightUpArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftRightUpArrow, left, top, width, height);
           break;
 
         case BentArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.BentArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeBentArrow, left, top, width, height);
           break;
 
         case UTurnArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.UTurnArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUTurnArrow, left, top, width, height);
           break;
 
         case LeftUpArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftUpArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftUpArrow, left, top, width, height);
           break;
 
         case BentUpArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.BentUpArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeBentUpArrow, left, top, width, height);
           break;
 
         case CurvedRightArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CurvedRightArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCurvedRightArrow, left, top, width, height);
           break;
 
         case CurvedLeftArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CurvedLeftArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCurvedLeftArrow, left, top, width, height);
           break;
 
         case CurvedUpArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CurvedUpArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCurvedUpArrow, left, top, width, height);
           break;
 
         case CurvedDownArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CurvedDownArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCurvedDownArrow, left, top, width, height);
           break;
 
         case StripedRightArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.StripedRightArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeStripedRightArrow, left, top, width, height);
           break;
 
         case NotchedRightArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.NotchedRightArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeNotchedRightArrow, left, top, width, height);
           break;
 
         case Pentagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Pentagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapePentagon, left, top, width, height);
           break;
 
         case Chevron _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Chevron, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeChevron, left, top, width, height);
           break;
 
         case RightArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RightArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRightArrowCallout, left, top, width, height);
           break;
 
         case LeftArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftArrowCallout, left, top, width, height);
           break;
 
         case UpArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.UpArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUpArrowCallout, left, top, width, height);
           break;
 
         case DownArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DownArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDownArrowCallout, left, top, width, height);
           break;
 
         case LeftRightArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftRightArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftRightArrowCallout, left, top, width, height);
           break;
 
         case UpDownArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.UpDownArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUpDownArrowCallout, left, top, width, height);
           break;
 
         case QuadArrowCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.QuadArrowCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeQuadArrowCallout, left, top, width, height);
           break;
 
         case CircularArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CircularArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCircularArrow, left, top, width, height);
           break;
 
         case FlowchartProcess _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartProcess, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartProcess, left, top, width, height);
           break;
 
         case FlowchartAlternateProcess _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartAlternateProcess, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartAlternateProcess, left, top, width, height);
           break;
 
         case FlowchartDecision _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartDecision, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartDecision, left, top, width, height);
           break;
 
         case FlowchartData _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartData, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartData, left, top, width, height);
           break;
 
         case FlowchartPredefinedProcess _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartPredefinedProcess, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartPredefinedProcess, left, top, width, height);
           break;
 
         case FlowchartInternalStorage _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartInternalStorage, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartInternalStorage, left, top, width, height);
           break;
 
         case FlowchartDocument _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartDocument, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartDocument, left, top, width, height);
           break;
 
         case FlowchartMultidocument _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartMultidocument, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartMultidocument, left, top, width, height);
           break;
 
         case FlowchartTerminator _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartTerminator, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartTerminator, left, top, width, height);
           break;
 
         case FlowchartPreparation _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartPreparation, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartPreparation, left, top, width, height);
           break;
 
         case FlowchartManualInput _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartManualInput, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartManualInput, left, top, width, height);
           break;
 
         case FlowchartManualOperation _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartManualOperation, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartManualOperation, left, top, width, height);
           break;
 
         case FlowchartConnector _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartConnector, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartConnector, left, top, width, height);
           break;
 
         case FlowchartOffpageConnector _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartOffpageConnector, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartOffpageConnector, left, top, width, height);
           break;
 
         case FlowchartCard _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartCard, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartCard, left, top, width, height);
           break;
 
         case FlowchartPunchedTape _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartPunchedTape, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartPunchedTape, left, top, width, height);
           break;
 
         case FlowchartSummingJunction _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartSummingJunction, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartSummingJunction, left, top, width, height);
           break;
 
         case FlowchartOr _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartOr, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartOr, left, top, width, height);
           break;
 
         case FlowchartCollate _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartCollate, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartCollate, left, top, width, height);
           break;
 
         case FlowchartSort _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartSort, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartSort, left, top, width, height);
           break;
 
         case FlowchartExtract _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartExtract, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartExtract, left, top, width, height);
           break;
 
         case FlowchartMerge _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartMerge, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartMerge, left, top, width, height);
           break;
 
         case FlowchartStoredData _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartStoredData, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartStoredData, left, top, width, height);
           break;
 
         case FlowchartDelay _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartDelay, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartDelay, left, top, width, height);
           break;
 
         case FlowchartSequentialAccessStorage _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartSequentialAccessStorage, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartSequentialAccessStorage, left, top, width, height);
           break;
 
         case FlowchartMagneticDisk _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartMagneticDisk, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartMagneticDisk, left, top, width, height);
           break;
 
         case FlowchartDirectAccessStorage _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartDirectAccessStorage, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartDirectAccessStorage, left, top, width, height);
           break;
 
         case FlowchartDisplay _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartDisplay, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartDisplay, left, top, width, height);
           break;
 
         case Explosion1 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Explosion1, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeExplosion1, left, top, width, height);
           break;
 
         case Explosion2 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Explosion2, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeExplosion2, left, top, width, height);
           break;
 
         case PointStar4 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar4, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape4pointStar, left, top, width, height);
           break;
 
         case PointStar5 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar5, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape5pointStar, left, top, width, height);
           break;
 
         case PointStar8 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar8, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape8pointStar, left, top, width, height);
           break;
 
         case PointStar16 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar16, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape16pointStar, left, top, width, height);
           break;
 
         case PointStar24 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar24, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape24pointStar, left, top, width, height);
           break;
 
         case PointStar32 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar32, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape32pointStar, left, top, width, height);
           break;
 
         case UpRibbon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.UpRibbon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeUpRibbon, left, top, width, height);
           break;
 
         case DownRibbon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DownRibbon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDownRibbon, left, top, width, height);
           break;
 
         case CurvedUpRibbon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CurvedUpRibbon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCurvedUpRibbon, left, top, width, height);
           break;
 
         case CurvedDownRibbon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CurvedDownRibbon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCurvedDownRibbon, left, top, width, height);
           break;
 
         case VerticalScroll _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.VerticalScroll, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeVerticalScroll, left, top, width, height);
           break;
 
         case HorizontalScroll _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.HorizontalScroll, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeHorizontalScroll, left, top, width, height);
           break;
 
         case Wave _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Wave, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeWave, left, top, width, height);
           break;
 
         case DoubleWave _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DoubleWave, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDoubleWave, left, top, width, height);
           break;
 
         case RectangularCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RectangularCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRectangularCallout, left, top, width, height);
           break;
 
         case RoundedRectangularCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.RoundedRectangularCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRoundedRectangularCallout, left, top, width, height);
           break;
 
         case OvalCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.OvalCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeOvalCallout, left, top, width, height);
           break;
 
         case CloudCallout _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CloudCallout, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCloudCallout, left, top, width, height);
           break;
 
         case LineCallout1 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout1, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout1, left, top, width, height);
           break;
 
         case LineCallout2 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout2, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout2, left, top, width, height);
           break;
 
         case LineCallout3 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout3, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout3, left, top, width, height);
           break;
 
         case LineCallout4 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout4, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout4, left, top, width, height);
           break;
 
         case LineCallout1AccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout1AccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout1AccentBar, left, top, width, height);
           break;
 
         case LineCallout2AccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout2AccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout2AccentBar, left, top, width, height);
           break;
 
         case LineCallout3AccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout3AccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout3AccentBar, left, top, width, height);
           break;
 
         case LineCallout4AccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout4AccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout4AccentBar, left, top, width, height);
           break;
 
         case LineCallout1NoBorder _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout1NoBorder, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout1NoBorder, left, top, width, height);
           break;
 
         case LineCallout2NoBorder _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout2NoBorder, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout2NoBorder, left, top, width, height);
           break;
 
         case LineCallout3NoBorder _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout3NoBorder, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout3NoBorder, left, top, width, height);
           break;
 
         case LineCallout4NoBorder _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout4NoBorder, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout4NoBorder, left, top, width, height);
           break;
 
         case LineCallout1BorderandAccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout1BorderandAccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout1BorderandAccentBar, left, top, width, height);
           break;
 
         case LineCallout2BorderandAccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout2BorderandAccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout2BorderandAccentBar, left, top, width, height);
           break;
 
         case LineCallout3BorderandAccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout3BorderandAccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout3BorderandAccentBar, left, top, width, height);
           break;
 
         case LineCallout4BorderandAccentBar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineCallout4BorderandAccentBar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineCallout4BorderandAccentBar, left, top, width, height);
           break;
 
         case ActionButtonCustom _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonCustom, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonCustom, left, top, width, height);
           break;
 
         case ActionButtonHome _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonHome, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonHome, left, top, width, height);
           break;
 
         case ActionButtonHelp _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonHelp, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonHelp, left, top, width, height);
           break;
 
         case ActionButtonInformation _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonInformation, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonInformation, left, top, width, height);
           break;
 
         case ActionButtonBackorPrevious _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonBackorPrevious, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonBackOrPrevious, left, top, width, height);
           break;
 
         case ActionButtonForwardorNext _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonForwardorNext, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonForwardOrNext, left, top, width, height);
           break;
 
         case ActionButtonBeginning _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonBeginning, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonBeginning, left, top, width, height);
           break;
 
         case ActionButtonEnd _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonEnd, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonEnd, left, top, width, height);
           break;
 
         case ActionButtonReturn _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonReturn, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonReturn, left, top, width, height);
           break;
 
         case ActionButtonDocument _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonDocument, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonDocument, left, top, width, height);
           break;
 
         case ActionButtonSound _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonSound, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonSound, left, top, width, height);
           break;
 
         case ActionButtonMovie _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ActionButtonMovie, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeActionButtonMovie, left, top, width, height);
           break;
 
         case Balloon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Balloon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeBalloon, left, top, width, height);
           break;
 
         case NotPrimitive _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.NotPrimitive, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeNotPrimitive, left, top, width, height);
           break;
 
         case FlowchartOfflineStorage _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.FlowchartOfflineStorage, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFlowchartOfflineStorage, left, top, width, height);
           break;
 
         case LeftRightRibbon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftRightRibbon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftRightRibbon, left, top, width, height);
           break;
         
         case DiagonalStripe _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.DiagonalStripe, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDiagonalStripe, left, top, width, height);
           break;
 
         case Pie _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Pie, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapePie, left, top, width, height);
           break;
 
         case NonIsoscelesTrapezoid _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.NonIsoscelesTrapezoid, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeNonIsoscelesTrapezoid, left, top, width, height);
           break;
 
         case Decagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Decagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDecagon, left, top, width, height);
           break;
 
         case Heptagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Heptagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeHeptagon, left, top, width, height);
           break;
 
         case Dodecagon _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Dodecagon, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeDodecagon, left, top, width, height);
           break;
 
         case PointStar6 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar6, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape6pointStar, left, top, width, height);
           break;
 
         case PointStar7 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar7, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape7pointStar, left, top, width, height);
           break;
 
         case PointStar10 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar10, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape10pointStar, left, top, width, height);
           break;
 
         case PointStar12 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PointStar12, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShape12pointStar, left, top, width, height);
           break;
 
         case Round1Rectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Round1Rectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRound1Rectangle, left, top, width, height);
           break;
 
         case Round2SameRectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Round2SameRectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRound2SameRectangle, left, top, width, height);
           break;
 
         case Round2DiagRectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Round2DiagRectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeRound2DiagRectangle, left, top, width, height);
           break;
 
         case SnipRoundRectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.SnipRoundRectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSnipRoundRectangle, left, top, width, height);
           break;
 
         case Snip1Rectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Snip1Rectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSnip1Rectangle, left, top, width, height);
           break;
 
         case Snip2SameRectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Snip2SameRectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSnip2SameRectangle, left, top, width, height);
           break;
 
         case Snip2DiagRectangle _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Snip2DiagRectangle, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSnip2DiagRectangle, left, top, width, height);
           break;
 
         case Frame _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Frame, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFrame, left, top, width, height);
           break;
 
         case HalfFrame _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.HalfFrame, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeHalfFrame, left, top, width, height);
           break;
 
         case Tear _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Tear, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeTear, left, top, width, height);
           break;
 
         case Chord _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Chord, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeChord, left, top, width, height);
           break;
 
         case Corner _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Corner, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCorner, left, top, width, height);
           break;
 
         case MathPlus _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.MathPlus, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMathPlus, left, top, width, height);
           break;
 
         case MathMinus _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.MathMinus, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMathMinus, left, top, width, height);
           break;
 
         case MathMultiply _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.MathMultiply, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMathMultiply, left, top, width, height);
           break;
 
         case MathDivide _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.MathDivide, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMathDivide, left, top, width, height);
           break;
 
         case MathEqual _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.MathEqual, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMathEqual, left, top, width, height);
           break;
 
         case MathNotEqual _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.MathNotEqual, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeMathNotEqual, left, top, width, height);
           break;
 
         case CornerTabs _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.CornerTabs, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCornerTabs, left, top, width, height);
           break;
 
         case SquareTabs _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.SquareTabs, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSquareTabs, left, top, width, height);
           break;
 
         case PlaqueTabs _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PlaqueTabs, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapePlaqueTabs, left, top, width, height);
           break;
 
         case Gear6 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Gear6, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeGear6, left, top, width, height);
           break;
 
         case Gear9 _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Gear9, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeGear9, left, top, width, height);
           break;
 
         case Funnel _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Funnel, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeFunnel, left, top, width, height);
           break;
 
         case PieWedge _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.PieWedge, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapePieWedge, left, top, width, height);
           break;
 
         case LeftCircularArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftCircularArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftCircularArrow, left, top, width, height);
           break;
 
         case LeftRightCircularArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LeftRightCircularArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLeftRightCircularArrow, left, top, width, height);
           break;
 
         case SwooshArrow _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.SwooshArrow, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeSwooshArrow, left, top, width, height);
           break;
 
         case Cloud _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.Cloud, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeCloud, left, top, width, height);
           break;
 
         case ChartX _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ChartX, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeChartX, left, top, width, height);
           break;
 
         case ChartStar _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ChartStar, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeChartStar, left, top, width, height);
           break;
 
         case ChartPlus _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.ChartPlus, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeChartPlus, left, top, width, height);
           break;
 
         case LineInverse _:
-          coreShape = _coreShapes().AddShape(AutoShapeType.LineInverse, left, top, width, height);
+          coreShape = _coreShapes().AddShape(AutoShapeType.msoShapeLineInverse, left, top, width, height);
           break;
 
         // Reached by an internal definition type that has no case here. Nothing has been created

@@ -46,7 +46,7 @@ namespace Dratanor.PowerPoint {
     /// Wraps the chart's axes; each axis wrapper it hands out is owned by the snapshot collection
     /// and released with it.
     /// </summary>
-    internal sealed class AxisCollection : IAxisCollection {
+    internal sealed class AxisCollection : IAxisCollection, IDisposable {
         private readonly AxisEnumerator _axisEnumerator;
         private readonly Axes _com_axes;
         private readonly Office.InteropServices.IComRelease _comRelease;

@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint {
     /// Each child wrapper is created on first access and owned by this chart, which releases it on
     /// disposal.
     /// </summary>
-    internal sealed class Chart : IChart {
+    internal sealed class Chart : IChart, IDisposable {
         private readonly LazyDisposableComObject<Axes, AxisCollection> _axisCollection;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ChartArea, Dratanor.PowerPoint.ChartArea> _chartArea;
 

@@ -6,7 +6,7 @@ namespace Dratanor.PowerPoint {
     /// <summary>
     /// Read-only view of the chart area's position and size as the host reports them.
     /// </summary>
-    internal sealed class ChartArea : IChartArea {
+    internal sealed class ChartArea : IChartArea, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ChartArea _com_chartArea;
         private readonly Office.InteropServices.IComRelease _comRelease;
         private readonly IDispatcherGuard _dispatcherGuard;

@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint {
     /// Border wrapper with no thread guard at all, so disposal skips the thread check the other
     /// wrappers make.
     /// </summary>
-    internal sealed class ChartBorder : IChartBorder {
+    internal sealed class ChartBorder : IChartBorder, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ChartBorder _com_border;
         private readonly Office.InteropServices.IComRelease _comRelease;
         private readonly Foundation.InterlockedBoolean _isDisposed = new Foundation.InterlockedBoolean(false);

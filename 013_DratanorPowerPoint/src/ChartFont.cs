@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint {
     /// Font properties come back as Object because the host may return a value that is not a single
     /// bool or number, so callers must check the type.
     /// </summary>
-    internal sealed class ChartFont : IChartFont {
+    internal sealed class ChartFont : IChartFont, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ChartFont _com_font;
         private readonly Office.InteropServices.IComRelease _comRelease;
         private readonly IDispatcherGuard _dispatcherGuard;

@@ -6,7 +6,7 @@ namespace Dratanor.PowerPoint {
     /// <summary>
     /// Holds lazily created line and fill wrappers, which this format owns and releases.
     /// </summary>
-    internal sealed class ChartFormat : IChartFormat {
+    internal sealed class ChartFormat : IChartFormat, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ChartFormat _com_format;
         private readonly Office.InteropServices.IComRelease _comRelease;
 

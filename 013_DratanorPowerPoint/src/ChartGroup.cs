@@ -6,7 +6,7 @@ namespace Dratanor.PowerPoint {
     /// <summary>
     /// Read-only view of a chart group's bar spacing values as reported by the host.
     /// </summary>
-    internal sealed class ChartGroup : IChartGroup {
+    internal sealed class ChartGroup : IChartGroup, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ChartGroup _com_chartGroup;
         private readonly Office.InteropServices.IComRelease _comRelease;
         private readonly IDispatcherGuard _dispatcherGuard;

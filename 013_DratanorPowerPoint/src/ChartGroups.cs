@@ -9,7 +9,7 @@ namespace Dratanor.PowerPoint {
     /// Chart groups are reached by index, so this uses the index-based snapshot collection rather
     /// than the enum probing used for axes.
     /// </summary>
-    internal sealed class ChartGroups : IChartGroups {
+    internal sealed class ChartGroups : IChartGroups, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ChartGroups _com_chartGroups;
         private readonly Office.InteropServices.IComRelease _comRelease;
 

@@ -6,7 +6,7 @@ namespace Dratanor.PowerPoint {
     /// <summary>
     /// Only class here left unsealed; a null host colour object is rejected up front.
     /// </summary>
-    internal class ColorFormat : IColorFormat {
+    internal class ColorFormat : IColorFormat, IDisposable {
         private readonly Microsoft.Office.Interop.PowerPoint.ColorFormat _com_color;
         private readonly Office.InteropServices.IComRelease _comRelease;
         private readonly IDispatcherGuard _dispatcherGuard;

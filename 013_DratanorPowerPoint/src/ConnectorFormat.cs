@@ -15,7 +15,7 @@ namespace Dratanor.PowerPoint
         "Microsoft.Design",
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
-    internal class ConnectorFormat : IConnectorFormat
+    internal class ConnectorFormat : IConnectorFormat, System.IDisposable
     {
         private readonly OP.ConnectorFormat _com_connectorFormat;
         private readonly IComRelease _comRelease;

@@ -17,7 +17,7 @@ namespace Dratanor.PowerPoint
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
     internal sealed class CustomLayoutCollection :
-        ICustomLayoutCollection
+        ICustomLayoutCollection, System.IDisposable
     {
         private readonly OP.CustomLayouts _com_customLayouts;
         private readonly IComRelease _comRelease;

@@ -1,4 +1,5 @@
 using System;
+using Dratanor.Office;
 using Microsoft.Office.Core;
 
 using ComCustomXMLPart = Microsoft.Office.Core.CustomXMLPart;

@@ -17,7 +17,7 @@ namespace Dratanor.PowerPoint
 	/// <seealso href="https://msdn.microsoft.com/en-us/library/aa167474.aspx">CustomXMLPart object model reference (schema for Bibliography sources)</seealso>
 	/// <seealso cref="MSO::CustomXMLPart"/>
 	[CLSCompliant(false)]
-	internal sealed class CustomXmlPart : ICustomXmlPart
+	internal sealed class CustomXmlPart : ICustomXmlPart, IDisposable
 	{
 		/// <summary>
 		/// Unlike the other wrappers there is no null check here, so a null part fails only when a

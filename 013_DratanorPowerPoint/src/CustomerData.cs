@@ -15,7 +15,7 @@ namespace Dratanor.PowerPoint
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
     internal sealed partial class CustomerData :
-        ICustomerData
+        ICustomerData, IDisposable
     {
         private readonly OP.CustomerData _com_customerData;
         private readonly IComRelease _comRelease;

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Dratanor.Library.InteropServices;
+using Dratanor.Office.InteropServices;
 using Microsoft.Office.Interop.PowerPoint;
 
 using ComGuid = System.Guid;

@@ -14,7 +14,7 @@ namespace Dratanor.PowerPoint
         "Microsoft.Design",
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
-    internal sealed class DataLabel : IDataLabel
+    internal sealed class DataLabel : IDataLabel, System.IDisposable
     {
         private readonly LazyDisposableComObject<OP.ChartFont, ChartFont> _chartFont;
         private readonly OP.DataLabel _com_dataLabel;

@@ -14,7 +14,7 @@ namespace Dratanor.PowerPoint
         "Microsoft.Design",
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
-    internal sealed class DataLabelCollection : IDataLabelCollection
+    internal sealed class DataLabelCollection : IDataLabelCollection, System.IDisposable
     {
         private readonly OP.DataLabels _com_dataLabels;
         private readonly IComRelease _comRelease;

@@ -14,7 +14,7 @@ namespace Dratanor.PowerPoint
         "Microsoft.Design",
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
-    internal class Design : IDesign
+    internal class Design : IDesign, System.IDisposable
     {
         private readonly LazyDisposableComObject<OP.Master, Master> _slideMaster;
         private readonly OP.Design _com_design;

@@ -15,7 +15,7 @@ namespace Dratanor.PowerPoint
         "Microsoft.Design",
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
-    internal sealed class DesignCollection : IDesignCollection
+    internal sealed class DesignCollection : IDesignCollection, System.IDisposable
     {
         private readonly OP.Designs _com_designs;
         private readonly IComRelease _comRelease;

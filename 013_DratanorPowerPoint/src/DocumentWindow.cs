@@ -10,7 +10,7 @@ namespace Dratanor.PowerPoint
     /// Wraps one presentation window and owns its pane collection, its current selection and a
     /// lazily created view, all released together in Dispose.
     /// </summary>
-    internal sealed class DocumentWindow : IDocumentWindow
+    internal sealed class DocumentWindow : IDocumentWindow, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.DocumentWindow _com_documentWindow;
         private readonly IComRelease _comRelease;

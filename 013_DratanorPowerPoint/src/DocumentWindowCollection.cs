@@ -12,7 +12,7 @@ namespace Dratanor.PowerPoint
     /// Presents the presentation's windows through a snapshot collection that creates one
     /// DocumentWindow wrapper per window handle and disposes those wrappers with the collection.
     /// </summary>
-    internal sealed class DocumentWindowCollection : IDocumentWindowCollection, IEnumerable<DocumentWindow>
+    internal sealed class DocumentWindowCollection : IDocumentWindowCollection, IEnumerable<DocumentWindow>, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.DocumentWindows _com_documentWindows;
         private readonly IComRelease _comRelease;

@@ -12,7 +12,7 @@ namespace Dratanor.PowerPoint
     /// Exposes the extra colours of a presentation as plain integers, so items need no wrapping or
     /// releasing of their own.
     /// </summary>
-    internal sealed class ExtraColors : IExtraColors
+    internal sealed class ExtraColors : IExtraColors, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.ExtraColors _com_extraColors;
         private readonly IComRelease _comRelease;

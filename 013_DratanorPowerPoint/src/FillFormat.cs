@@ -10,7 +10,7 @@ namespace Dratanor.PowerPoint
     /// Wraps a shape's fill; the fore and back colour wrappers are created on first access and
     /// disposed with the fill.
     /// </summary>
-    internal class FillFormat : IFillFormat
+    internal class FillFormat : IFillFormat, IDisposable
     {
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ColorFormat, ColorFormat> _backColor;
         private readonly Microsoft.Office.Interop.PowerPoint.FillFormat _com_fill;

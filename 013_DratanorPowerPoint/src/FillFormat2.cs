@@ -1,12 +1,13 @@
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Core;
 using Dratanor.Office.Exceptions;
 using Dratanor.Office.InteropServices;
 using MSO = Microsoft.Office.Core;
 using System;
 using System.Collections.Immutable;
 
-namespace Dratanor.PowerPoint
+namespace Dratanor.Office
 {
 	/// <summary>
 	/// Wraps <see href="https://msdn.microsoft.com/en-us/library/office/ff861678.aspx?f=255&MSPPError=-2147217396">Microsoft.Office.Core.FillFormat</see>.
@@ -21,14 +22,14 @@ namespace Dratanor.PowerPoint
 		/// Takes ownership of the native fill. Both colour wrappers are created only on first
 		/// access and are disposed with this fill.
 		/// </summary>
-		public FillFormat2(MSO::FillFormat com_fill, ISharedServices services)
+		public FillFormat2(MSO::FillFormat com_fill, IComRelease comRelease, IDispatcherGuard dispatcherGuard)
 		{
 			_com_fill = com_fill ?? throw new ArgumentNullException(nameof(com_fill));
-			_services = services ?? throw new ArgumentNullException(nameof(services));
+			_dispatcherGuard = dispatcherGuard ?? throw new ArgumentNullException(nameof(dispatcherGuard));
 			// Fore and back colours are separate lazy objects, so reading one never fetches the
 			// other from the native side.
-			_foreColor = new LazyDisposableComObject<MSO::ColorFormat, ColorFormat2>(() => _com_fill.ForeColor, n => new ColorFormat2(n, _services), _services.DispatcherGuard);
-			_backColor = new LazyDisposableComObject<MSO::ColorFormat, ColorFormat2>(() => _com_fill.BackColor, n => new ColorFormat2(n, _services), _services.DispatcherGuard);
+			_foreColor = new LazyDisposableComObject<MSO::ColorFormat, ColorFormat>(() => _com_fill.ForeColor, n => new ColorFormat(n, comRelease, dispatcherGuard), _dispatcherGuard);
+			_backColor = new LazyDisposableComObject<MSO::ColorFormat, ColorFormat>(() => _com_fill.BackColor, n => new ColorFormat(n, comRelease, dispatcherGuard), _dispatcherGuard);
 		}
 
 		#region FillFormat2 Members
@@ -184,7 +185,7 @@ namespace Dratanor.PowerPoint
 		{
 			// Checked before the disposed flag, so even a repeat Dispose from the wrong thread
 			// fails here.
-			_services.DispatcherGuard.CheckDispatcher();
+			_dispatcherGuard.CheckDispatcher();
 
 			// Only the first call gets past this check, so nothing below runs twice.
 			if (_isDisposed.CompareExchangeTo(true))
@@ -202,10 +203,10 @@ namespace Dratanor.PowerPoint
 		}
 		#endregion
 
-		readonly LazyDisposableComObject<MSO::ColorFormat, ColorFormat2> _backColor;
+		readonly LazyDisposableComObject<MSO::ColorFormat, ColorFormat> _backColor;
 		readonly MSO::FillFormat _com_fill;
-		readonly LazyDisposableComObject<MSO::ColorFormat, ColorFormat2> _foreColor;
-		readonly ISharedServices _services;
+		readonly LazyDisposableComObject<MSO::ColorFormat, ColorFormat> _foreColor;
+		readonly IDispatcherGuard _dispatcherGuard;
 		readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(false);
 	}
 }

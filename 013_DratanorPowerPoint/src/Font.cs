@@ -9,7 +9,7 @@ namespace Dratanor.PowerPoint
     /// Wraps one font handle and exposes only its name; Dispose releases the handle once, on the
     /// dispatcher thread.
     /// </summary>
-    internal class Font : IFont
+    internal class Font : IFont, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Font _com_font;
         private readonly IComRelease _comRelease;

@@ -6,7 +6,7 @@ using MSO = Microsoft.Office.Core;
 using System;
 using System.Collections.Immutable;
 
-namespace Dratanor.PowerPoint
+namespace Dratanor.Office
 {
 	/// <summary>
 	/// Wraps <see href="https://msdn.microsoft.com/en-us/library/office/ff862932.aspx?f=255&MSPPError=-2147217396">Microsoft.Office.Core.Font2</see>.
@@ -21,11 +21,11 @@ namespace Dratanor.PowerPoint
 		/// Takes ownership of the native font. The fill wrapper is created only on first access and
 		/// is disposed with this font.
 		/// </summary>
-		public Font2(MSO::Font2 com_font, ISharedServices services)
+		public Font2(MSO::Font2 com_font, IComRelease comRelease, IDispatcherGuard dispatcherGuard)
 		{
 			_com_font = com_font ?? throw new ArgumentNullException(nameof(com_font));
-			_services = services ?? throw new ArgumentNullException(nameof(services));
-			_fill = new LazyDisposableComObject<MSO::FillFormat, FillFormat2>(() => _com_font.Fill, n => new FillFormat2(n, _services), _services.DispatcherGuard);
+			_dispatcherGuard = dispatcherGuard ?? throw new ArgumentNullException(nameof(dispatcherGuard));
+			_fill = new LazyDisposableComObject<MSO::FillFormat, FillFormat2>(() => _com_font.Fill, n => new FillFormat2(n, comRelease, dispatcherGuard), _dispatcherGuard);
 		}
 
 		#region Font2 Members
@@ -197,7 +197,7 @@ namespace Dratanor.PowerPoint
 		{
 			// Checked before the disposed flag, so even a repeat Dispose from the wrong thread
 			// fails here.
-			_services.DispatcherGuard.CheckDispatcher();
+			_dispatcherGuard.CheckDispatcher();
 
 			if (_isDisposed.CompareExchangeTo(true))
 			{
@@ -215,6 +215,6 @@ namespace Dratanor.PowerPoint
 		readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(false);
 		readonly LazyDisposableComObject<MSO::FillFormat, FillFormat2> _fill;
 		readonly MSO::Font2 _com_font;
-		readonly ISharedServices _services;
+		readonly IDispatcherGuard _dispatcherGuard;
 	}
 }

@@ -11,7 +11,7 @@ namespace Dratanor.PowerPoint
     /// Lists a presentation's fonts through a snapshot collection that keeps one Font wrapper per
     /// handle and disposes those wrappers with the collection.
     /// </summary>
-    internal sealed class FontCollection : IFontCollection
+    internal sealed class FontCollection : IFontCollection, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Fonts _com_fonts;
         private readonly IComRelease _comRelease;

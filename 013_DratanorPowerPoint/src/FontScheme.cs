@@ -3,7 +3,7 @@ using Dratanor.Foundation;
 using Dratanor.Office;
 using Dratanor.Office.InteropServices;
 
-namespace Dratanor.PowerPoint
+namespace Dratanor.Office
 {
     /// <summary>
     /// Wraps a theme font scheme. Both font collections are created eagerly in the constructor and
@@ -14,17 +14,17 @@ namespace Dratanor.PowerPoint
         private readonly Microsoft.Office.Core.ThemeFontScheme _com_fontScheme;
         private readonly ThemeFontCollection _majorFont;
         private readonly ThemeFontCollection _minorFont;
-        private readonly ISharedServices _services;
+        private readonly IDispatcherGuard _dispatcherGuard;
         private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(false);
 
-        public FontScheme(Microsoft.Office.Core.ThemeFontScheme com_fontScheme, ISharedServices services)
+        public FontScheme(Microsoft.Office.Core.ThemeFontScheme com_fontScheme, IComRelease comRelease, IDispatcherGuard dispatcherGuard)
         {
             _com_fontScheme = com_fontScheme ?? throw new ArgumentNullException(nameof(com_fontScheme));
-            _services = services ?? throw new ArgumentNullException(nameof(services));
+            _dispatcherGuard = dispatcherGuard ?? throw new ArgumentNullException(nameof(dispatcherGuard));
             // Both the major and minor collections are created here, so a failure in either one
             // escapes from the constructor untranslated.
-            _majorFont = new ThemeFontCollection(_com_fontScheme.MajorFont, services);
-            _minorFont = new ThemeFontCollection(_com_fontScheme.MinorFont, services);
+            _majorFont = new ThemeFontCollection(_com_fontScheme.MajorFont, comRelease, dispatcherGuard);
+            _minorFont = new ThemeFontCollection(_com_fontScheme.MinorFont, comRelease, dispatcherGuard);
         }
 
         public IThemeFontCollection MajorFont => _majorFont;
@@ -33,7 +33,7 @@ namespace Dratanor.PowerPoint
 
         public void Dispose()
         {
-            _services.DispatcherGuard.CheckDispatcher();
+            _dispatcherGuard.CheckDispatcher();
 
             if (_isDisposed.CompareExchangeTo(true))
             {

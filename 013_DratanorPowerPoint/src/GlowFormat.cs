@@ -1,11 +1,12 @@
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Core;
 using Dratanor.Office.InteropServices;
 using MSO = Microsoft.Office.Core;
 using System;
 using System.Collections.Immutable;
 
-namespace Dratanor.PowerPoint
+namespace Dratanor.Office
 {
 	/// <summary>
 	/// Wraps <see href="https://msdn.microsoft.com/en-us/library/office/ff861635.aspx?f=255&MSPPError=-2147217396">Microsoft.Office.Core.GlowFormat</see>.
@@ -20,13 +21,13 @@ namespace Dratanor.PowerPoint
 		/// Takes ownership of the native glow. The colour wrapper is created only on first access
 		/// and is disposed with this glow.
 		/// </summary>
-		public GlowFormat(MSO::GlowFormat com_glow, ISharedServices services)
+		public GlowFormat(MSO::GlowFormat com_glow, IComRelease comRelease, IDispatcherGuard dispatcherGuard)
 		{
 			_com_glow = com_glow ?? throw new ArgumentNullException(nameof(com_glow));
-			_services = services ?? throw new ArgumentNullException(nameof(services));
-			// The colour is wrapped as ColorFormatOffice, not ColorFormat2 as the fill colours
+			_dispatcherGuard = dispatcherGuard ?? throw new ArgumentNullException(nameof(dispatcherGuard));
+			// The colour is wrapped as ColorFormat, not ColorFormat as the fill colours
 			// are.
-			_color = new LazyDisposableComObject<MSO::ColorFormat, ColorFormatOffice>(() => _com_glow.Color, n => new ColorFormatOffice(n, _services), _services.DispatcherGuard);
+			_color = new LazyDisposableComObject<MSO::ColorFormat, ColorFormat>(() => _com_glow.Color, n => new ColorFormat(n, comRelease, dispatcherGuard), _dispatcherGuard);
 		}
 
 		#region GlowFormat Members
@@ -98,7 +99,7 @@ namespace Dratanor.PowerPoint
 		{
 			// Checked before the disposed flag, so even a repeat Dispose from the wrong thread
 			// fails here.
-			_services.DispatcherGuard.CheckDispatcher();
+			_dispatcherGuard.CheckDispatcher();
 
 			if (_isDisposed.CompareExchangeTo(true))
 			{
@@ -113,9 +114,9 @@ namespace Dratanor.PowerPoint
 		}
 		#endregion
 
-		readonly LazyDisposableComObject<MSO::ColorFormat, ColorFormatOffice> _color;
+		readonly LazyDisposableComObject<MSO::ColorFormat, ColorFormat> _color;
 		readonly MSO.GlowFormat _com_glow;
-		readonly ISharedServices _services;
+		readonly IDispatcherGuard _dispatcherGuard;
 		readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(false);
 	}
 }

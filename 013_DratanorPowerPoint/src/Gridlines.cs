@@ -9,7 +9,7 @@ namespace Dratanor.PowerPoint
     /// Wraps chart gridlines; the border and format wrappers are created on first access and owned
     /// by this object.
     /// </summary>
-    internal sealed class Gridlines : IGridlines
+    internal sealed class Gridlines : IGridlines, System.IDisposable
     {
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ChartBorder, ChartBorder> _border;
         private readonly Microsoft.Office.Interop.PowerPoint.Gridlines _com_gridlines;

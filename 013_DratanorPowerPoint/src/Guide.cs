@@ -9,7 +9,7 @@ namespace Dratanor.PowerPoint
     /// Wraps one slide guide; Delete removes it from the presentation, while Dispose only releases
     /// the handle.
     /// </summary>
-    internal sealed class Guide : IGuide
+    internal sealed class Guide : IGuide, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Guide _com_guide;
         private readonly IComRelease _comRelease;

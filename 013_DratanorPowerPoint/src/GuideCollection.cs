@@ -11,7 +11,7 @@ namespace Dratanor.PowerPoint
     /// Lists the guides through a snapshot collection and adds new ones, handing each new handle to
     /// the snapshot when it takes ownership.
     /// </summary>
-    internal sealed class GuideCollection : IGuideCollection
+    internal sealed class GuideCollection : IGuideCollection, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Guides _com_guides;
         private readonly IComRelease _comRelease;

@@ -9,7 +9,7 @@ namespace Dratanor.PowerPoint
     /// Wraps a chart interior and exposes only its colour index; Dispose releases the handle once,
     /// on the dispatcher thread.
     /// </summary>
-    internal sealed class Interior : IInterior
+    internal sealed class Interior : IInterior, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Interior _com_interior;
         private readonly IComRelease _comRelease;

@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint
     /// Wraps a PowerPoint line format, mapping every interop failure through ExceptionWrapper and
     /// releasing the underlying object at most once.
     /// </summary>
-    internal class LineFormat : ILineFormat
+    internal class LineFormat : ILineFormat, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.LineFormat _com_line;
         private readonly Dratanor.Office.InteropServices.IComRelease _comRelease;

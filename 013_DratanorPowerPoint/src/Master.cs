@@ -6,7 +6,7 @@ using Dratanor.PowerPoint.Internals;
 
 namespace Dratanor.PowerPoint
 {
-    internal partial class Master : IMaster
+    internal partial class Master : IMaster, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Master _com_master;
         private readonly IComRelease _comRelease;

@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint
     /// Read-only view of slide dimensions; both sizes come directly from the interop page setup on
     /// every read.
     /// </summary>
-    internal sealed class PageSetup : IPageSetup
+    internal sealed class PageSetup : IPageSetup, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.PageSetup _com_pageSetup;
         private readonly IComRelease _comRelease;

@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint
     /// <summary>
     /// Wraps one window pane; the owning document window is required and kept with it.
     /// </summary>
-    internal sealed class Pane : IPane
+    internal sealed class Pane : IPane, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Pane _com_pane;
         private readonly IComRelease                              _comRelease;

@@ -1,12 +1,13 @@
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.Exceptions;
 using Dratanor.Office.InteropServices;
 using MSO = Microsoft.Office.Core;
 using System;
 using System.Collections.Immutable;
 
-namespace Dratanor.PowerPoint
+namespace Dratanor.Office
 {
 	/// <summary>
 	/// Wraps <see href="https://msdn.microsoft.com/en-us/library/office/ff861148.aspx?f=255&MSPPError=-2147217396">Microsoft.Office.Core.ParagraphFormat2</see>.
@@ -21,16 +22,16 @@ namespace Dratanor.PowerPoint
 		/// Takes ownership of the native paragraph format. Bullet and tab stop wrappers are created
 		/// lazily and disposed with it.
 		/// </summary>
-		public ParagraphFormat2(MSO::ParagraphFormat2 com_paragraphFormat, ISharedServices services)
+		public ParagraphFormat2(MSO::ParagraphFormat2 com_paragraphFormat, IComRelease comRelease, IDispatcherGuard dispatcherGuard)
 		{
 			// A null argument raises ArgumentException here, not ArgumentNullException as the
-			// services check below does.
+			// dispatcher guard check below does.
 			_com_paragraphFormat = com_paragraphFormat ?? throw new ArgumentException(nameof(com_paragraphFormat));
-			_services = services ?? throw new ArgumentNullException(nameof(services));
+			_dispatcherGuard = dispatcherGuard ?? throw new ArgumentNullException(nameof(dispatcherGuard));
 			// Fetched only on first access to Bullet, so paragraphs without bullet access make no
 			// extra native call.
-			_bullet = new LazyDisposableComObject<MSO::BulletFormat2, BulletFormat2>(() => _com_paragraphFormat.Bullet, n => new BulletFormat2(n, _services), _services.DispatcherGuard);
-			_tabStopCollection = new LazyDisposableComObject<MSO::TabStops2, TabStopCollection>(() => _com_paragraphFormat.TabStops, n => new TabStopCollection(n, _services), _services.DispatcherGuard);
+			_bullet = new LazyDisposableComObject<MSO::BulletFormat2, BulletFormat2>(() => _com_paragraphFormat.Bullet, n => new BulletFormat2(n, comRelease, dispatcherGuard), _dispatcherGuard);
+			_tabStopCollection = new LazyDisposableComObject<MSO::TabStops2, TabStopCollection>(() => _com_paragraphFormat.TabStops, n => new TabStopCollection(n, comRelease, dispatcherGuard), _dispatcherGuard);
 		}
 
 		#region ParagraphFormat2 Members
@@ -337,7 +338,7 @@ namespace Dratanor.PowerPoint
 		{
 			// Checked before the disposed flag, so even a repeat Dispose from the wrong thread
 			// fails here.
-			_services.DispatcherGuard.CheckDispatcher();
+			_dispatcherGuard.CheckDispatcher();
 
 			// Only the first call gets past this check, so nothing below runs twice.
 			if (_isDisposed.CompareExchangeTo(true))
@@ -356,7 +357,7 @@ namespace Dratanor.PowerPoint
 
 		LazyDisposableComObject<MSO::BulletFormat2, BulletFormat2> _bullet;
 		MSO::ParagraphFormat2 _com_paragraphFormat;
-		ISharedServices _services;
+		IDispatcherGuard _dispatcherGuard;
 		LazyDisposableComObject<MSO::TabStops2, TabStopCollection> _tabStopCollection;
 		readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(false);
 	}

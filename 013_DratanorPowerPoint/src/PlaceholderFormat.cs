@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint
     /// Wraps placeholder details; values are cast straight from the interop enums, so the local
     /// enums must keep matching numbers.
     /// </summary>
-    internal class PlaceholderFormat : IPlaceholderFormat
+    internal class PlaceholderFormat : IPlaceholderFormat, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.PlaceholderFormat _com_placeholderFormat;
         private readonly IComRelease                                           _comRelease;

@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint
     /// Read-only chart plot area geometry; every value is fetched live and interop errors are
     /// mapped to the wrapped exception type.
     /// </summary>
-    internal sealed class PlotArea : IPlotArea
+    internal sealed class PlotArea : IPlotArea, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.PlotArea _com_plotArea;
         private readonly IComRelease _comRelease;

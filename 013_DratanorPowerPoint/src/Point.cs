@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint
     /// Wraps a chart data point; format and interior wrappers are created lazily and owned by this
     /// point.
     /// </summary>
-    internal sealed class Point : IPoint
+    internal sealed class Point : IPoint, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Point _com_point;
         private readonly IComRelease _comRelease;

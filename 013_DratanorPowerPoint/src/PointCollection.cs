@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint
     /// Point wrappers come from a snapshot collection, which owns them and disposes them with this
     /// collection.
     /// </summary>
-    internal sealed class PointCollection : IPointCollection
+    internal sealed class PointCollection : IPointCollection, System.IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.Points _com_points;
         private readonly IComRelease _comRelease;

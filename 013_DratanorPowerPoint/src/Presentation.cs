@@ -1,7 +1,5 @@
 using System.Diagnostics;
-using Dratanor.PowerPoint.ComWrappers;
 using Dratanor.Office;
-using Dratanor.Office.Internals;
 using Dratanor.PowerPoint.Internals;
 using IPPtPresentation = Microsoft.Office.Interop.PowerPoint.Presentation;
 using Microsoft.Office.Core;

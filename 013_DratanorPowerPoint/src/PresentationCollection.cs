@@ -1,4 +1,3 @@
-using Dratanor.PowerPoint.ComWrappers;
 using System;
 using Dratanor.Office;
 using Dratanor.Office.InteropServices;
@@ -12,7 +11,7 @@ namespace Dratanor.PowerPoint
     /// Items are wrapped through a snapshot collection, so asking again for the same automation
     /// object returns the wrapper already made for it.
     /// </summary>
-    internal sealed class PresentationCollection : IPresentationCollection, IOfficeCollection<IPresentation>
+    internal sealed class PresentationCollection : IPresentationCollection, IOfficeCollection<IPresentation>, IDisposable
     {
         private readonly Application _application;
         private readonly Microsoft.Office.Interop.PowerPoint.Presentations _com_presentations;

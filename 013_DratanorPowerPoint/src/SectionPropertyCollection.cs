@@ -1,4 +1,3 @@
-using Dratanor.PowerPoint.ComWrappers;
 using System;
 using Dratanor.Office;
 using Dratanor.Office.InteropServices;
@@ -10,7 +9,7 @@ namespace Dratanor.PowerPoint
     /// A thin wrapper: each method forwards its section index to the automation object unchanged
     /// and wraps any failure.
     /// </summary>
-    internal sealed class SectionPropertyCollection : ISectionPropertyCollection
+    internal sealed class SectionPropertyCollection : ISectionPropertyCollection, IDisposable
     {
         private readonly Microsoft.Office.Interop.PowerPoint.SectionProperties _com_sectionProperties;
         private readonly IComRelease _comRelease;

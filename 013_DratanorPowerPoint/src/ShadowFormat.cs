@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.InteropServices;
 using PPT = Microsoft.Office.Interop.PowerPoint;
 using MO = Microsoft.Office.Core;

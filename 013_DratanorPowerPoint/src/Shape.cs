@@ -5,6 +5,7 @@ using OfficeShape = Microsoft.Office.Interop.PowerPoint.Shape;
 using Microsoft.Office.Interop.PowerPoint;
 using Dratanor.PowerPoint.Services;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.InteropServices;
 using Dratanor.PowerPoint.Internals;
 

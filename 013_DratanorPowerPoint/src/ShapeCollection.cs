@@ -17,7 +17,7 @@ namespace Dratanor.PowerPoint
    /// Wraps a slide's COM shape collection, caching one Shape wrapper per COM shape so repeated
    /// lookups return the same object.
    /// </summary>
-   internal sealed class ShapeCollection : IShapeCollectionInternal
+   internal sealed class ShapeCollection : IShapeCollectionInternal, IDisposable
    {
       private readonly ComShapes _com_shapes;
       private readonly IComRelease _comRelease;

@@ -15,7 +15,7 @@ namespace Dratanor.PowerPoint
    /// <summary>
    /// Wraps the presentation's COM slide collection, keeping one Slide wrapper per COM slide.
    /// </summary>
-   internal sealed class SlideCollection : ISlideCollectionInternal
+   internal sealed class SlideCollection : ISlideCollectionInternal, IDisposable
    {
       private readonly ComSlides _com_slides;
       private readonly IComRelease _comRelease;

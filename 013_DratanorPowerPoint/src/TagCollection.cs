@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint {
     /// Wraps the tag store of a slide or shape. Names and values are read by zero-based index here,
     /// while the COM side counts from 1.
     /// </summary>
-    internal class TagCollection : ITagCollection {
+    internal class TagCollection : ITagCollection, IDisposable {
         readonly Microsoft.Office.Interop.PowerPoint.Tags _com_tags;
         readonly IComRelease _comRelease;
         readonly IDispatcherGuard _dispatcherGuard;

@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.Exceptions;
 using Dratanor.Office.InteropServices;
 
@@ -9,7 +10,7 @@ namespace Dratanor.PowerPoint {
     /// Wraps a text frame. Column and TextRange are made on first use and cached, and they are
     /// disposed together with the frame.
     /// </summary>
-    internal sealed class TextFrame2 : ITextFrame2 {
+    internal sealed class TextFrame2 : ITextFrame2, IDisposable {
         readonly Microsoft.Office.Interop.PowerPoint.TextFrame2 _com_textFrame2;
         readonly IComRelease _comRelease;
         readonly IDispatcherGuard _dispatcherGuard;

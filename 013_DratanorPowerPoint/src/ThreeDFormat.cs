@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint {
     /// <summary>
     /// Holds only the Visible flag of a shape's 3D format and releases the COM object once.
     /// </summary>
-    internal class ThreeDFormat : IThreeDFormat {
+    internal class ThreeDFormat : IThreeDFormat, IDisposable {
         readonly Microsoft.Office.Interop.PowerPoint.ThreeDFormat _com_threeD;
         readonly IComRelease _comRelease;
         readonly IDispatcherGuard _dispatcherGuard;

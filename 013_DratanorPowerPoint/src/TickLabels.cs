@@ -6,7 +6,7 @@ namespace Dratanor.PowerPoint {
 	/// <summary>
 	/// Wraps the tick labels of a chart axis. The font wrapper is made only when first asked for.
 	/// </summary>
-	internal sealed class TickLabels : ITickLabels {
+	internal sealed class TickLabels : ITickLabels, System.IDisposable {
 		readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ChartFont, ChartFont> _chartFont;
 		readonly Microsoft.Office.Interop.PowerPoint.TickLabels _com_tickLabels;
         readonly IComRelease _comRelease;

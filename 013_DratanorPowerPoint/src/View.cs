@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint {
     /// <summary>
     /// Wraps a document view and allows only moving to a slide.
     /// </summary>
-    internal sealed class View : IView {
+    internal sealed class View : IView, IDisposable {
         readonly Microsoft.Office.Interop.PowerPoint.View _com_view;
         readonly IComRelease _comRelease;
         readonly IDispatcherGuard _dispatcherGuard;

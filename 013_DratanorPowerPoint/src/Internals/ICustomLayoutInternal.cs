@@ -8,6 +8,6 @@ namespace Dratanor.PowerPoint.Internals
     /// </summary>
     internal interface ICustomLayoutInternal : IShapeRangeOwner, IShapeParent, ICustomLayout, IDisposable
     {
-        CustomLayout CoreLayout { get; }
+        Microsoft.Office.Interop.PowerPoint.CustomLayout CoreLayout { get; }
     }
 }

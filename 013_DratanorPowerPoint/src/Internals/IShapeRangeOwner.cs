@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint.Internals
     /// </summary>
     internal interface IShapeRangeOwner
     {
-        IShapeRangeInternal GetWrapped(ShapeRange com_shapeRange, out bool isCaptured);
+        IShapeRangeInternal GetWrapped(Microsoft.Office.Interop.PowerPoint.ShapeRange com_shapeRange, out bool isCaptured);
         void NotifyDisposed(IShapeRangeInternal shapeRange);
     }
 }

@@ -8,6 +8,6 @@ namespace Dratanor.PowerPoint.Internals
     /// </summary>
     internal interface ISlideCollectionInternal : ISlideCollection
     {
-        ISlideInternal GetWrapped(Slide com_slide, out bool captured);
+        ISlideInternal GetWrapped(Microsoft.Office.Interop.PowerPoint.Slide com_slide, out bool captured);
     }
 }

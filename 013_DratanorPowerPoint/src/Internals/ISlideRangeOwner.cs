@@ -7,7 +7,7 @@ namespace Dratanor.PowerPoint.Internals
     /// </summary>
     internal interface ISlideRangeOwner
     {
-        ISlideRangeInternal GetWrapped(SlideRange com_slideRange, out bool isCaptured);
+        ISlideRangeInternal GetWrapped(Microsoft.Office.Interop.PowerPoint.SlideRange com_slideRange, out bool isCaptured);
         void NotifyDisposed(ISlideRangeInternal slideRange);
     }
 }

@@ -1,4 +1,4 @@
-namespace Dratanor.Office
+namespace Dratanor.Office.InteropServices
 {
     /// <summary>
     /// Releases a host object that the wrappers hold; anything that is not a COM object is left alone.

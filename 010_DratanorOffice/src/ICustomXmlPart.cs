@@ -1,0 +1,16 @@
+namespace Dratanor.Office
+{
+    /// <summary>
+    /// A custom XML part stored in a document.
+    /// </summary>
+    public interface ICustomXmlPart
+    {
+        string Id { get; }
+
+        string NamespaceUri { get; }
+
+        string Xml { get; }
+
+        void Delete();
+    }
+}

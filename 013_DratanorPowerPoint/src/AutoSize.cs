@@ -1,0 +1,10 @@
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// How a text frame sizes itself to its text, numbered as the host numbers them.
+    /// </summary>
+    public enum AutoSize
+    {
+        AutoSizeNone = 0
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// The kind of a chart, as the host numbers them.
+    /// </summary>
+    public enum ChartType
+    {
+    }
+}

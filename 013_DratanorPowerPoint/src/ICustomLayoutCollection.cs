@@ -1,0 +1,11 @@
+using Dratanor.Office;
+
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// The custom layouts of a slide master.
+    /// </summary>
+    public interface ICustomLayoutCollection : IOfficeCollection<ICustomLayout>
+    {
+    }
+}

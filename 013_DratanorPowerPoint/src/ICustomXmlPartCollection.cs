@@ -1,0 +1,13 @@
+using Dratanor.Office;
+using System.Collections.Generic;
+
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// The custom XML parts of a presentation.
+    /// </summary>
+    public interface ICustomXmlPartCollection : IEnumerable<ICustomXmlPart>
+    {
+        ICustomXmlPart Add();
+    }
+}

@@ -1,0 +1,11 @@
+using Dratanor.Office;
+
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// The designs (slide masters) of a presentation.
+    /// </summary>
+    public interface IDesignCollection : IOfficeCollection<IDesign>
+    {
+    }
+}

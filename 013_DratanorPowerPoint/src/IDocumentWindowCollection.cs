@@ -1,0 +1,11 @@
+using Dratanor.Office;
+
+namespace Dratanor.PowerPoint
+{
+    /// <summary>
+    /// The document windows of a presentation.
+    /// </summary>
+    public interface IDocumentWindowCollection : IOfficeCollection<IDocumentWindow>
+    {
+    }
+}
