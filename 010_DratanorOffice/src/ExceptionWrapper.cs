@@ -19,7 +19,7 @@ namespace Dratanor.Office
         private const int DISP_E_BADINDEX = unchecked((int)0x8002000B);
         private const int TYPE_E_ELEMENTNOTFOUND = unchecked((int)0x8002802B);
 
-        public static Exception WrapException(Exception exception)
+        public static Exception WrapException(this Exception exception)
         {
             if (exception is InvalidComObjectException)
                 return new InvalidObjectException(exception);

@@ -109,7 +109,7 @@ namespace Dratanor.PowerPoint
         public void Dispose()
         {
             _dispatcherGuard.CheckDispatcher();
-            if (_isDisposed.CompareExchangeTo(value: true))
+            if (_isDisposed.CompareExchangeTo(true))
             {
                 return;
             }

@@ -19,7 +19,7 @@ namespace Dratanor.PowerPoint
 	/// <seealso href="https://msdn.microsoft.com/en-us/library/aa167474.aspx">CustomXMLPart object model reference (schema for Bibliography sources)</seealso>
 	/// <seealso cref="MSO::CustomXMLParts"/>
 	[CLSCompliant(false)]
-	internal sealed class CustomXmlPartCollection : ICustomXmlPartCollection, IEnumerable<ICustomXmlPart>
+	internal sealed class CustomXmlPartCollection : ICustomXmlPartCollection, IEnumerable<ICustomXmlPart>, IDisposable
 	{
 		/// <summary>
 		/// Parts are handed out through a snapshot collection, so the same native part should map

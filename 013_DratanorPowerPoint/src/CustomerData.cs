@@ -21,6 +21,7 @@ namespace Dratanor.PowerPoint
         private readonly IComRelease _comRelease;
         private readonly IDispatcherGuard _dispatcherGuard;
         private readonly InterlockedBoolean _isDisposed;
+        private readonly ComSnapshotCollection<OC.CustomXMLPart, CustomXmlPart> _snapshotCollection;
 
         public CustomerData(
             OP.CustomerData com_customerData,
@@ -57,8 +58,8 @@ namespace Dratanor.PowerPoint
 
         CustomXmlPart WrapShape(OC.CustomXMLPart com_customXmlPart)
         {
-            // Parts get no thread guard, because only the release helper is passed to them.
-            return new CustomXmlPart(com_customXmlPart, _comRelease);
+            // Parts get no thread guard; each releases its own native part.
+            return new CustomXmlPart(com_customXmlPart);
         }
 
         public ICustomXmlPart Add()

@@ -14,7 +14,7 @@ namespace Dratanor.PowerPoint
         /// Adds a new XML part and stores the part's own Id inside it as the pid attribute, so the
         /// identifier of the item is the Id of that part.
         /// </summary>
-        private ComGuid CreateNewGuid(CustomerData com_customerData)
+        private ComGuid CreateNewGuid(Microsoft.Office.Interop.PowerPoint.CustomerData com_customerData)
         {
             ComCustomXMLPart com_customXmlPart = com_customerData.Add();
             try
@@ -35,7 +35,7 @@ namespace Dratanor.PowerPoint
             }
         }
 
-        private bool TryGetExistingId(CustomerData com_customerData, out ComGuid guid)
+        private bool TryGetExistingId(Microsoft.Office.Interop.PowerPoint.CustomerData com_customerData, out ComGuid guid)
         {
             // The collection is 1-based, so ind runs from 1 to Count inclusive. Count is read once
             // before the loop.
@@ -68,7 +68,7 @@ namespace Dratanor.PowerPoint
             return false;
         }
 
-        public ComGuid GetOrCreateId(CustomerData com_customerData)
+        public ComGuid GetOrCreateId(Microsoft.Office.Interop.PowerPoint.CustomerData com_customerData)
         {
             // A part is added only when none carries the prefix, so repeat calls return the same
             // GUID.
@@ -78,7 +78,7 @@ namespace Dratanor.PowerPoint
                 return CreateNewGuid(com_customerData);
         }
 
-        public ComGuid GetOrCreateId(CustomLayout com_customLayout)
+        public ComGuid GetOrCreateId(Microsoft.Office.Interop.PowerPoint.CustomLayout com_customLayout)
         {
             if (com_customLayout == null)
                 throw new ArgumentNullException("com_customLayout");
@@ -96,7 +96,7 @@ namespace Dratanor.PowerPoint
             }
         }
 
-        public ComGuid GetOrCreateId(Master com_master)
+        public ComGuid GetOrCreateId(Microsoft.Office.Interop.PowerPoint.Master com_master)
         {
             if (com_master == null)
                 throw new ArgumentNullException("com_master");

@@ -52,7 +52,7 @@ namespace Dratanor.PowerPoint
         {
             get
             {
-                try { return _com_fill.Pattern; }
+                try { return (PatternType)_com_fill.Pattern; }
                 catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
             }
         }
@@ -80,7 +80,7 @@ namespace Dratanor.PowerPoint
         {
             get
             {
-                try { return _com_fill.Type; }
+                try { return (FillType)_com_fill.Type; }
                 catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
             }
         }
@@ -121,7 +121,7 @@ namespace Dratanor.PowerPoint
 
         public void Patterned(PatternType pattern)
         {
-            try { _com_fill.Patterned(pattern); }
+            try { _com_fill.Patterned((Microsoft.Office.Core.MsoPatternType)pattern); }
             catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
         }
 

@@ -10,8 +10,8 @@ namespace Dratanor.PowerPoint
     /// </summary>
     internal interface IIdentifierMapper
     {
-        ComGuid GetOrCreateId(CustomLayout com_customLayout);
+        ComGuid GetOrCreateId(Microsoft.Office.Interop.PowerPoint.CustomLayout com_customLayout);
 
-        ComGuid GetOrCreateId(Master comObject);
+        ComGuid GetOrCreateId(Microsoft.Office.Interop.PowerPoint.Master comObject);
     }
 }

@@ -16,6 +16,7 @@ namespace Dratanor.PowerPoint
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.Guides, GuideCollection> _guideCollection;
         private readonly InterlockedBoolean _isDisposed;
         private readonly IPresentationInternal _presentation;
+        private readonly LazyDisposableComObject<Microsoft.Office.Core.OfficeTheme, Dratanor.Office.Theme> _theme;
 
         /// <summary>
         /// Child wrappers receive the presentation and design so custom layouts can be built with

@@ -30,6 +30,7 @@ namespace Dratanor.PowerPoint
         private readonly IPPtPresentation _com_presentation;
         private readonly IComRelease _comRelease;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.CustomerData, CustomerData> _customerData;
+        private readonly LazyDisposableComObject<CustomXMLParts, CustomXmlPartCollection> _customXmlPartCollection;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.Designs, DesignCollection> _designs;
         private readonly IDispatcherGuard _dispatcherGuard;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ExtraColors, ExtraColors> _extraColors;
@@ -64,60 +65,60 @@ namespace Dratanor.PowerPoint
             // Each factory reads a property of the automation presentation only when GetValue is
             // first called, and the wrapper takes ownership of the object it returns.
             _tagCollection = new LazyDisposableComObject<Tags, TagCollection>(
-                factory: () => _com_presentation.Tags,
-                wrapper: n => new TagCollection(n, comRelease, dispatcherGuard),
+                () => _com_presentation.Tags,
+                n => new TagCollection(n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _sectionProperties = new LazyDisposableComObject<SectionProperties, SectionPropertyCollection>(
-                factory: () => _com_presentation.SectionProperties,
-                wrapper: n => new SectionPropertyCollection(n, comRelease, dispatcherGuard),
+                () => _com_presentation.SectionProperties,
+                n => new SectionPropertyCollection(n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _customXmlPartCollection = new LazyDisposableComObject<CustomXMLParts, CustomXmlPartCollection>(
-                factory: () => _com_presentation.CustomXMLParts, 
-                wrapper: n => new CustomXmlPartCollection(n, comRelease, dispatcherGuard),
+                () => _com_presentation.CustomXMLParts, 
+                n => new CustomXmlPartCollection(n),
                 dispatcherGuard: dispatcherGuard);
 
             _customerData = new LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.CustomerData, CustomerData>(
-                factory: () => _com_presentation.CustomerData,
-                wrapper: n => new CustomerData(n, comRelease, dispatcherGuard),
+                () => _com_presentation.CustomerData,
+                n => new CustomerData(n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             // Designs, slides, windows and page setup also receive this presentation, so their
             // items can reach back to it.
             _designs = new LazyDisposableComObject<Designs, DesignCollection>(
-                factory: () => _com_presentation.Designs,
-                wrapper: n => new DesignCollection(n, this, comRelease, dispatcherGuard),
+                () => _com_presentation.Designs,
+                n => new DesignCollection(n, this, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _slides = new LazyDisposableComObject<Slides, SlideCollection>(
-                factory: () => _com_presentation.Slides,
-                wrapper: n => new SlideCollection(n, this, comRelease, dispatcherGuard),
+                () => _com_presentation.Slides,
+                n => new SlideCollection(n, this, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _windows = new LazyDisposableComObject<DocumentWindows, DocumentWindowCollection>(
-                factory: () => _com_presentation.Windows,
-                wrapper: n => new DocumentWindowCollection(this, n, comRelease, dispatcherGuard),
+                () => _com_presentation.Windows,
+                n => new DocumentWindowCollection(this, n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _pageSetup = new LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.PageSetup, Dratanor.PowerPoint.PageSetup>(
-                factory: () => _com_presentation.PageSetup,
-                wrapper: n => new Dratanor.PowerPoint.PageSetup(this, n, comRelease, dispatcherGuard),
+                () => _com_presentation.PageSetup,
+                n => new Dratanor.PowerPoint.PageSetup(this, n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _guides = new LazyDisposableComObject<Guides, GuideCollection>(
-                factory: () => _com_presentation.Guides,
-                wrapper: n => new GuideCollection(n, comRelease, dispatcherGuard),
+                () => _com_presentation.Guides,
+                n => new GuideCollection(n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _extraColors = new LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ExtraColors, Dratanor.PowerPoint.ExtraColors>(
-                factory: () => _com_presentation.ExtraColors,
-                wrapper: n => new Dratanor.PowerPoint.ExtraColors(n, comRelease, dispatcherGuard),
+                () => _com_presentation.ExtraColors,
+                n => new Dratanor.PowerPoint.ExtraColors(n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _fonts = new LazyDisposableComObject<Fonts, FontCollection>(
-                factory: () => _com_presentation.Fonts,
-                wrapper: n => new FontCollection(n, comRelease, dispatcherGuard),
+                () => _com_presentation.Fonts,
+                n => new FontCollection(n, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
         }
 
@@ -141,7 +142,7 @@ namespace Dratanor.PowerPoint
             {
                 try
                 {
-                    return _com_presentation.DefaultLanguageID;
+                    return (LanguageID)_com_presentation.DefaultLanguageID;
                 }
                 catch (Exception e)
                 {
@@ -153,7 +154,7 @@ namespace Dratanor.PowerPoint
             {
                 try
                 {
-                    _com_presentation.DefaultLanguageID = value;
+                    _com_presentation.DefaultLanguageID = (MsoLanguageID)value;
                 }
                 catch (Exception e)
                 {

@@ -32,7 +32,7 @@ namespace Dratanor.PowerPoint
             // The snapshot collection calls back into GetCount and GetItem to read the live
             // collection.
             _snapshotCollection = new ComSnapshotCollection<Microsoft.Office.Interop.PowerPoint.Presentation, Presentation>(
-                wrapper: Wrap,
+                wrap: Wrap,
                 getCount: GetCount,
                 getItem: GetItem);
         }

@@ -69,7 +69,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					return _com_series.ChartType;
+					return (ChartType)_com_series.ChartType;
 				}
 				catch (Exception ex)
 				{

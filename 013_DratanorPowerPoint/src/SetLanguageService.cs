@@ -158,7 +158,7 @@ namespace Dratanor.PowerPoint
 			{
 				// The default is set first, so the presentation default changes even if the walk
 				// fails later.
-				com_presentation.DefaultLanguageID = language;
+				com_presentation.DefaultLanguageID = (MO.MsoLanguageID)language;
 				com_slides = com_presentation.Slides;
 				VisitSlides(com_slides, language);
 
@@ -357,7 +357,7 @@ namespace Dratanor.PowerPoint
 			MO.TextRange2 com_textRange,
 			LanguageID language)
 		{
-			com_textRange.LanguageID = language;
+			com_textRange.LanguageID = (MO.MsoLanguageID)language;
 		}
 	}
 }

@@ -195,7 +195,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					return _com_shadow.Style;
+					return (ShadowStyle)_com_shadow.Style;
 				}
 				catch (Exception ex)
 				{
@@ -206,7 +206,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					_com_shadow.Style = value;
+					_com_shadow.Style = (MO.MsoShadowStyle)value;
 				}
 				catch (Exception ex)
 				{
@@ -247,7 +247,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					return _com_shadow.Type;
+					return (ShadowType)_com_shadow.Type;
 				}
 				catch (Exception ex)
 				{
@@ -258,7 +258,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					_com_shadow.Type = value;
+					_com_shadow.Type = (MO.MsoShadowType)value;
 				}
 				catch (Exception ex)
 				{

@@ -836,12 +836,15 @@ namespace Dratanor.PowerPoint
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ConnectorFormat, ConnectorFormat> _connectorFormat;
         private readonly IDispatcherGuard _dispatcherGuard;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.FillFormat, FillFormat> _fill;
+        private readonly LazyDisposableComObject<Microsoft.Office.Core.GlowFormat, Dratanor.Office.GlowFormat> _glow;
         private readonly InterlockedBoolean _isDisposed;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.LineFormat, LineFormat> _line;
         private readonly IShapeParent _parent;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.PlaceholderFormat, PlaceholderFormat> _placeholderFormat;
+        private readonly LazyDisposableComObject<Microsoft.Office.Core.ReflectionFormat, Dratanor.Office.ReflectionFormat> _reflection;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ShadowFormat, ShadowFormat> _shadow;
         private readonly IShapeCollectionInternal _shapeCollection;
+        private readonly LazyDisposableComObject<Microsoft.Office.Core.SoftEdgeFormat, Dratanor.Office.SoftEdgeFormat> _softEdge;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.Tags, TagCollection> _tagCollection;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.TextFrame2, TextFrame2> _textFrame2;
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ThreeDFormat, ThreeDFormat> _threeD;

@@ -191,7 +191,7 @@ namespace Dratanor.PowerPoint
          }
          try
          {
-            var com_shape = _com_shapes.AddShape(type, left, top, width, height);
+            var com_shape = _com_shapes.AddShape((Microsoft.Office.Core.MsoAutoShapeType)type, left, top, width, height);
             bool wrapped = false;
             try
             {

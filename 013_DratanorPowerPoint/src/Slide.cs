@@ -79,7 +79,7 @@ namespace Dratanor.PowerPoint
          {
             try
             {
-               return _com_slide.BackgroundStyle;
+               return (BackgroundStyleIndex)_com_slide.BackgroundStyle;
             }
             catch (Exception ex)
             {
@@ -90,7 +90,7 @@ namespace Dratanor.PowerPoint
          {
             try
             {
-               _com_slide.BackgroundStyle = value;
+               _com_slide.BackgroundStyle = (Microsoft.Office.Core.MsoBackgroundStyleIndex)value;
             }
             catch (Exception ex)
             {

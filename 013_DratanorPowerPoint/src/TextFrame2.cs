@@ -32,13 +32,13 @@ namespace Dratanor.PowerPoint {
             // The getter runs on the first call to Column. After that the same wrapper is returned
             // until disposal.
             _column = new LazyDisposableComObject<Microsoft.Office.Core.TextColumn2, Dratanor.Office.TextColumn2>(
-                valueGetter: () => _com_textFrame2.Column,
-                valueCreator: (column) => new Dratanor.Office.TextColumn2(column, comRelease, dispatcherGuard),
+                () => _com_textFrame2.Column,
+                (column) => new Dratanor.Office.TextColumn2(column, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _textRange = new LazyDisposableComObject<Microsoft.Office.Core.TextRange2, Dratanor.Office.TextRange2>(
-                valueGetter: () => _com_textFrame2.TextRange,
-                valueCreator: (textRange) => new Dratanor.Office.TextRange2(textRange, comRelease, dispatcherGuard),
+                () => _com_textFrame2.TextRange,
+                (textRange) => new Dratanor.Office.TextRange2(textRange, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
         }
 

@@ -19,8 +19,8 @@ namespace Dratanor.PowerPoint {
             _dispatcherGuard = dispatcherGuard;
 
 			_chartFont = new LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ChartFont, ChartFont>(
-				valueGetter: () => _com_tickLabels.Font,
-				valueCreator: (font) => new ChartFont(font, comRelease, dispatcherGuard),
+				() => _com_tickLabels.Font,
+				(font) => new ChartFont(font, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
         }
 

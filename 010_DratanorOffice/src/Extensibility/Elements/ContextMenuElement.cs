@@ -27,7 +27,7 @@ namespace Dratanor.Office.Extensibility.Elements
             return new ContextMenuElement(
                 new IAttribute[]
                 {
-                    Attributes.IdAttribute.BuiltIn(idMsoString)
+                    IdAttribute.BuiltIn(idMsoString)
                 },
                 children
             );
