@@ -1,14 +1,14 @@
 using System.Reactive.Subjects;
 using Dratanor.Foundation;
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Elements;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Elements;
 using Xunit;
 
 namespace Dratanor.Tests.Foundation;
 
 public class SequenceTests
 {
-    private sealed class Element(IEnumerable<RibbonAttribute> attributes) : RibbonElement("button", attributes);
+    private sealed class Element(IEnumerable<IAttribute> attributes) : ElementBase("button", attributes);
 
     [Fact]
     public void RibbonElementsDropTheOptionalAttributesLeftOutAndKeepTheOrder()
@@ -16,9 +16,9 @@ public class SequenceTests
         var id = new IdAttribute(new Property("insertChart"));
         var label = new LabelAttribute(new Property("Chart"));
 
-        var element = new Element(new RibbonAttribute[] { id, null, label, null });
+        var element = new Element(new IAttribute[] { id, null, label, null });
 
-        Assert.Equal(new RibbonAttribute[] { id, label }, element.Attributes);
+        Assert.Equal(new IAttribute[] { id, label }, element.Attributes);
     }
 
     [Fact]

@@ -31,6 +31,10 @@ namespace Dratanor.Office.Extensibility.Elements
 
                 // Only toggle buttons, checkboxes and buttons can be taken over; any other type
                 // throws here.
+                // The built-in control keeps its click but asks the add-in whether it is enabled.
+                case Dratanor.Office.Repurposing.RepurposableControlType.DisabledDefaultRibbon:
+                    return new CommandElement(id.ToString(), "RepurposedCommandButtonCallback", "GetEnabled");
+
                 default:
                     throw new InvalidOperationException("Cannot repurpose the given control type");
             }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Dratanor.Office.Extensibility.Elements
 {
-    public class TabsElement : ElementChildrenContainer<ITabsChild>
+    public class TabsElement : ElementChildrenContainer<ITabsChild>, IChild
     {
         /// <summary>
         /// Container for tabs. It carries no attributes of its own.
