@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Threading;
 
 namespace Dratanor.Office
 {
@@ -13,8 +12,9 @@ namespace Dratanor.Office
         /// </summary>
         void CheckDispatcher();
 
+        /// <summary>
+        /// Runs the action later on the owning thread.
+        /// </summary>
         void BeginInvoke(Action action);
-
-        void BeginInvoke(Action action, DispatcherPriority priority);
     }
 }
