@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 
 namespace Dratanor.Library.Serializable

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 
@@ -20,10 +21,12 @@ namespace Dratanor.Library
             PositiveInfinity = 16,
             NegativeInfinity = 32,
             Real = Negative | Positive | Zero,
+            Finite = Real,
+            NotNegative = Positive | Zero,
             Infinity = NegativeInfinity | PositiveInfinity
         }
 
-        public static double ValidateArgument(double value, string name, DoubleValidation validation)
+        public static double ValidateArgument(this double value, string name, DoubleValidation validation)
         {
             // Infinities skip the zero and sign checks, and only the infinity flags decide them.
             if (double.IsInfinity(value))
@@ -63,7 +66,7 @@ namespace Dratanor.Library
         /// <summary>
         /// Null is returned unchecked, whatever the flags.
         /// </summary>
-        public static double? ValidateArgument(double? value, string name, DoubleValidation validation)
+        public static double? ValidateArgument(this double? value, string name, DoubleValidation validation)
         {
             if (value.HasValue)
                 return ValidateArgument(value.Value, name, validation);
@@ -74,7 +77,7 @@ namespace Dratanor.Library
         /// <summary>
         /// Both coordinates must be finite, and the same name is reported for either one.
         /// </summary>
-        public static Point ValidateArgument(Point value, string name)
+        public static Point ValidateArgument(this Point value, [CallerArgumentExpression(nameof(value))] string name = null)
         {
             ValidateArgument(value.X, name, DoubleValidation.Real);
             ValidateArgument(value.Y, name, DoubleValidation.Real);
@@ -85,7 +88,7 @@ namespace Dratanor.Library
         /// <summary>
         /// Errors report the fixed names X, Y, Width and Height, not a name from the caller.
         /// </summary>
-        public static Rectangle ValidateArgument(Rectangle value)
+        public static Rectangle ValidateArgument(this Rectangle value)
         {
             ValidateArgument(value.X, "X", DoubleValidation.Real);
             ValidateArgument(value.Y, "Y", DoubleValidation.Real);
@@ -95,7 +98,7 @@ namespace Dratanor.Library
             return value;
         }
 
-        public static Size ValidateArgument(Size value, string name)
+        public static Size ValidateArgument(this Size value, string name)
         {
             ValidateArgument(value.Width, name, DoubleValidation.Real);
             ValidateArgument(value.Height, name, DoubleValidation.Real);
@@ -103,7 +106,7 @@ namespace Dratanor.Library
             return value;
         }
 
-        public static Vector ValidateArgument(Vector value, string name)
+        public static Vector ValidateArgument(this Vector value, string name)
         {
             ValidateArgument(value.X, name, DoubleValidation.Real);
             ValidateArgument(value.Y, name, DoubleValidation.Real);

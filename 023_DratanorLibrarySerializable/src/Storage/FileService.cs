@@ -175,7 +175,7 @@ public sealed class FileService : IFileService, IPreloadable
                 return directoryName;
             }
         }
-        return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+        return System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
     }
 
     public string SuggestLocalFolderName(string filename)

@@ -4,7 +4,7 @@ namespace Dratanor.Library.Extensions;
 
 public static class RectangleExtensions
 {
-    public static bool CollidesWith(this Rectangle self, Rectangle rect, double tolerance)
+    public static bool CollidesWith(this Rectangle self, Rectangle rect, double tolerance = 0)
     {
         // Two empty rectangles count as colliding, but an empty and a non-empty one never do.
         if (self.IsEmpty || rect.IsEmpty) return self.IsEmpty && rect.IsEmpty;

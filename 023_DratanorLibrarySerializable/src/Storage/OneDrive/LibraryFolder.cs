@@ -1,3 +1,5 @@
+using Dratanor.Foundation;
+
 namespace Dratanor.Library.Serializable.Storage.OneDrive;
 
 /// <summary>

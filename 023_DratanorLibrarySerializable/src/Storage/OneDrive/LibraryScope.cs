@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Foundation;
 
 namespace Dratanor.Library.Serializable.Storage.OneDrive;
 

@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace Dratanor.Library.Extensions;
+
+public static class MemoryStreamExtensions
+{
+    /// <summary>
+    /// The bytes written so far, read in place without a copy; valid until the stream is written
+    /// again.
+    /// </summary>
+    public static ReadOnlySpan<byte> AsSpan(this MemoryStream stream) => stream.GetBuffer().AsSpan(0, (int)stream.Length);
+}
