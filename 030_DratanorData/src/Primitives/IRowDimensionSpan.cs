@@ -1,0 +1,8 @@
+namespace Dratanor.Data.Primitives;
+
+/// <summary>
+/// A span of row numbers.
+/// </summary>
+public interface IRowDimensionSpan : IDimensionSpan
+{
+}
