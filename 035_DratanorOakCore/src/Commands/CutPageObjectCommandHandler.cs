@@ -2,7 +2,6 @@ using System;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using AutoRegistration;
 
 namespace Dratanor.Oak.Core.Commands
 {

@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 [AutoRegister(
 	LifestyleType.Scoped,
 	serviceType: typeof(ICommandHandlerBase<DeleteChartLegendsCommand, ICommandContext>),
-	serviceKey: "CommandHandlers")]
+	registrationGroup: "CommandHandlers")]
 public sealed class DeleteChartLegendsCommandHandler : ICommandHandler<DeleteChartLegendsCommand, ICommandContext>
 {
 	/// <summary>

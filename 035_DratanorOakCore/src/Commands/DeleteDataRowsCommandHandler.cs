@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands;
 [TrackMetric("b17fe347-2b72-4775-b53c-c275a05aae00")]
 [RequiredLicenseCapability(LicenseCapability.PivotTableModification)]
 [AutoRegister(
-	typeof(ICommandHandlerBase<DeleteDataRowsCommand, ICommandContext>)
+	LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteDataRowsCommand, ICommandContext>)
 )]
 public sealed class DeleteDataRowsCommandHandler(IDataBroker dataBroker) :
 	ICommandHandler<DeleteDataRowsCommand, ICommandContext>

@@ -37,7 +37,7 @@ public sealed class DeleteDimensionsCommand
 [TrackMetric("87c44610-c542-4fdb-b2c6-bc92737adafa")]
 [RequiredLicenseCapability(LicenseCapability.PivotTableModification)]
 [AutoRegister(
-	typeof(ICommandHandlerBase<DeleteDimensionsCommand, ICommandContext>)
+	LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteDimensionsCommand, ICommandContext>)
 )]
 public sealed class DeleteDimensionsCommandHandler : ICommandHandler<DeleteDimensionsCommand, ICommandContext>
 {

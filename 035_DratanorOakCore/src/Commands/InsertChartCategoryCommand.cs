@@ -45,7 +45,7 @@ public sealed class InsertChartCategoryCommand
 [TrackMetric("67b274b3-8ba3-43da-9f55-8ff9344286c6")]
 [RequiredLicenseCapability(LicenseCapability.ChartCreation)]
 [AutoRegister(
-	typeof(ICommandHandlerBase<InsertChartCategoryCommand, ICommandContext>)
+	LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertChartCategoryCommand, ICommandContext>)
 )]
 public sealed class InsertChartCategoryCommandHandler(
 	IUniqueKeyGenerator<DataDimensionKey> dataKeyGenerator,

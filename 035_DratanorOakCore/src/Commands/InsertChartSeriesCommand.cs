@@ -45,7 +45,7 @@ public sealed class InsertChartSeriesCommand
 [TrackMetric("952bf012-65c8-49df-a2dc-ab7ed915fb42")]
 [RequiredLicenseCapability(LicenseCapability.ChartCreation)]
 [AutoRegister(
-	typeof(ICommandHandlerBase<InsertChartSeriesCommand, ICommandContext>)
+	LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertChartSeriesCommand, ICommandContext>)
 )]
 public sealed class InsertChartSeriesCommandHandler(
 		IUniqueKeyGenerator<DataDimensionKey> dataKeyGenerator,

@@ -26,7 +26,7 @@ public sealed class SetClusteredChartGapValueCommand
 
 [TrackMetric("346339C7-F7AE-4316-BEAC-07EB4963EB4F")]
 [VisualizeProgress]
-[AutoRegister(typeof(ICommandHandlerBase<SetClusteredChartGapValueCommand, ICommandContext>), LifestyleType.Scoped, Tags = ["CommandHandlers"])]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetClusteredChartGapValueCommand, ICommandContext>), false, "CommandHandlers")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
 public sealed class SetClusteredChartGapValueCommandHandler : ICommandHandler<SetClusteredChartGapValueCommand, ICommandContext>
 {

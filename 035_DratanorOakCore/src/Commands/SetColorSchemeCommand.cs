@@ -28,7 +28,7 @@ public sealed class SetColorSchemeCommand
 
 [TrackMetric("{B450E2D2-7DF6-4029-A517-CD9B802E93C6}")]
 [VisualizeProgress]
-[AutoRegister(typeof(ICommandHandlerBase<SetColorSchemeCommand, ICommandContext>), LifestyleType.Scoped, Tags = ["CommandHandlers"])]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetColorSchemeCommand, ICommandContext>), false, "CommandHandlers")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
 public sealed class SetColorSchemeCommandHandler : ICommandHandler<SetColorSchemeCommand, ICommandContext>
 {

@@ -33,7 +33,7 @@ public sealed class SetColumnTypeCommand
 /// </summary>
 [TrackMetric("c3f41f7b-f932-4a93-a268-1432520beff3")]
 [VisualizeProgress]
-[AutoRegister(typeof(ICommandHandlerBase<SetColumnTypeCommand, ICommandContext>), LifestyleType.Scoped, Tags = ["CommandHandlers"])]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetColumnTypeCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class SetColumnTypeCommandHandler : ICommandHandler<SetColumnTypeCommand, ICommandContext>
 {
     private readonly ISelectionResultInspector _selectionInspector;

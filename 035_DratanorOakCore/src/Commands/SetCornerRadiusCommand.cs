@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetCornerRadiusCommand(Thickness CornerRadius, PlotDefinitionKey PlotDefinitionKey, IStaticCustomizationTarget Target);
 
 [TrackMetric("a41c505e-a108-47ef-9e64-e4ce3392f925")]
-[AutoRegister(typeof(ICommandHandlerBase<SetCornerRadiusCommand, ICommandContext>), LifestyleType.Scoped, Tags = ["CommandHandlers"])]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCornerRadiusCommand, ICommandContext>), false, "CommandHandlers")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
 public sealed class SetCornerRadiusCommandHandler : ICommandHandler<SetCornerRadiusCommand, ICommandContext>
 {

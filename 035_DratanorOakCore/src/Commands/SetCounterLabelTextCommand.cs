@@ -19,7 +19,7 @@ public record struct SetCounterLabelTextCommand(TextContentSetOperation Data, IS
 
 [TrackMetric("0B1A5CC2-56F9-4BA4-ADB8-9FABDD348134")]
 [VisualizeProgress]
-[AutoRegister(typeof(ICommandHandlerBase<SetCounterLabelTextCommand, ICommandContext>), LifestyleType.Scoped, Tags = ["CommandHandlers"])]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCounterLabelTextCommand, ICommandContext>), false, "CommandHandlers")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartManagement)]
 public sealed class SetCounterLabelTextCommandHandler : ICommandHandler<SetCounterLabelTextCommand, ICommandContext>
 {

@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{A1601982-1AAC-4F1B-9027-58812F08D59E}")]
     [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityMonthsSeparatorCommand, ICommandContext>), withRequestContext: false, groupName: "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityMonthsSeparatorCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityMonthsSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityMonthsSeparatorCommand, ICommandContext>
     {
         public void Execute(SetGanttAxisGranularityMonthsSeparatorCommand command, ICommandContext ctx)

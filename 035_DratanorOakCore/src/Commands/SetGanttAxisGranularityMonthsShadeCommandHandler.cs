@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{46D8D62C-0E88-4DC7-A9E5-9E6180BFD697}")]
     [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityMonthsShadeCommand, ICommandContext>), withRequestContext: false, groupName: "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityMonthsShadeCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityMonthsShadeCommandHandler : ICommandHandler<SetGanttAxisGranularityMonthsShadeCommand, ICommandContext>
     {
         public void Execute(SetGanttAxisGranularityMonthsShadeCommand command, ICommandContext ctx)

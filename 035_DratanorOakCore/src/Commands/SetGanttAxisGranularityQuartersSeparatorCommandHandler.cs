@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{C17B3E4F-E8A3-448E-97E0-CD078E439B05}")]
     [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>), withRequestContext: false, groupName: "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityQuartersSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>
     {
         public void Execute(SetGanttAxisGranularityQuartersSeparatorCommand command, ICommandContext ctx)

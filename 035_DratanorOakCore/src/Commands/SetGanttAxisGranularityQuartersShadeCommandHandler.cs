@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{5833D185-EFBC-4181-AB73-99AF45EDABA8}")]
     [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersShadeCommand, ICommandContext>), withRequestContext: false, groupName: "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersShadeCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityQuartersShadeCommandHandler : ICommandHandler<SetGanttAxisGranularityQuartersShadeCommand, ICommandContext>
     {
         public void Execute(SetGanttAxisGranularityQuartersShadeCommand command, ICommandContext ctx)

@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{2256C00A-2B83-49D2-A3EC-65BF69C873FB}")]
     [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityShadeAutoCommand, ICommandContext>), withRequestContext: false, groupName: "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityShadeAutoCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityShadeAutoCommandHandler : ICommandHandler<SetGanttAxisGranularityShadeAutoCommand, ICommandContext>
     {
         public void Execute(SetGanttAxisGranularityShadeAutoCommand command, ICommandContext ctx)

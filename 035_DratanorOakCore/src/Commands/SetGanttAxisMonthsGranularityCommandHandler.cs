@@ -23,7 +23,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{E3ACAE8C-21BD-4D0A-9E58-2ECC5FDFF854}")]
     [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisMonthsGranularityCommand, ICommandContext>), withRequestContext: false, groupName: "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisMonthsGranularityCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisMonthsGranularityCommandHandler : ICommandHandler<SetGanttAxisMonthsGranularityCommand, ICommandContext>
     {
         public void Execute(SetGanttAxisMonthsGranularityCommand command, ICommandContext ctx)

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("{722589A6-1121-451F-809E-38FFA9C9E3C0}")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttDateAxisMinCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateAxisMinCommand, ICommandContext>))]
 public sealed class SetGanttDateAxisMinCommandHandler : ICommandHandler<SetGanttDateAxisMinCommand, ICommandContext>
 {
     public void Execute(SetGanttDateAxisMinCommand command, ICommandContext commandContext)

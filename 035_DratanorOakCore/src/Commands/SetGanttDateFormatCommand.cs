@@ -15,7 +15,7 @@ public record SetGanttDateFormatCommand(DateTimeInvariantFormat DateFormat, Modi
 /// tracked for analytics.
 /// </summary>
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttDateFormatCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateFormatCommand, ICommandContext>))]
 public sealed class SetGanttDateFormatCommandHandler : ICommandHandler<SetGanttDateFormatCommand, ICommandContext>
 {
     public void Execute(SetGanttDateFormatCommand command, ICommandContext ctx)

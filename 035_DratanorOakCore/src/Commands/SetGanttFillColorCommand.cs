@@ -31,7 +31,7 @@ public sealed class SetGanttFillColorCommand
 [VisualizeProgress]
 [TrackMetric("{0E3B02C2-3875-4EB2-8605-A76BE8BDBA14}")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFillColorCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFillColorCommand, ICommandContext>))]
 public sealed class SetGanttFillColorCommandHandler : ICommandHandler<SetGanttFillColorCommand, ICommandContext>
 {
     public void Execute(SetGanttFillColorCommand command, ICommandContext ctx)

@@ -31,7 +31,7 @@ public sealed class SetGanttFontColorCommand
 [VisualizeProgress]
 [TrackMetric("ABE05526-2528-4F6D-8BDD-CEE12B6CB6AB")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFontColorCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontColorCommand, ICommandContext>))]
 public sealed class SetGanttFontColorCommandHandler : ICommandHandler<SetGanttFontColorCommand, ICommandContext>
 {
     public void Execute(SetGanttFontColorCommand command, ICommandContext ctx)

@@ -30,7 +30,7 @@ public sealed class SetGanttFontFamilyCommand
 [VisualizeProgress]
 [TrackMetric("98FC7924-E9CC-489D-B19F-AD0D9CF42845")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFontFamilyCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontFamilyCommand, ICommandContext>))]
 public sealed class SetGanttFontFamilyCommandHandler : ICommandHandler<SetGanttFontFamilyCommand, ICommandContext>
 {
     public void Execute(SetGanttFontFamilyCommand command, ICommandContext ctx)

@@ -32,7 +32,7 @@ public sealed class SetGanttFontSizeCommand
 [VisualizeProgress]
 [TrackMetric("DF3405FE-4F81-4F18-A3A0-52BE33725A10")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFontSizeCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontSizeCommand, ICommandContext>))]
 public sealed class SetGanttFontSizeCommandHandler : ICommandHandler<SetGanttFontSizeCommand, ICommandContext>
 {
     public void Execute(SetGanttFontSizeCommand command, ICommandContext ctx)

@@ -32,7 +32,7 @@ public sealed class SetGanttFontStyleCommand
 [VisualizeProgress]
 [TrackMetric("{40326D1C-4244-4D1D-A018-FC838DD6875B}")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFontStyleCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontStyleCommand, ICommandContext>))]
 public sealed class SetGanttFontStyleCommandHandler : ICommandHandler<SetGanttFontStyleCommand, ICommandContext>
 {
     public void Execute(SetGanttFontStyleCommand command, ICommandContext ctx)

@@ -31,7 +31,7 @@ public sealed class SetGanttFontUnderlineCommand
 [VisualizeProgress]
 [TrackMetric("{88AEF20A-1B81-4D0E-968D-4917B41C866D}")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFontUnderlineCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontUnderlineCommand, ICommandContext>))]
 public sealed class SetGanttFontUnderlineCommandHandler : ICommandHandler<SetGanttFontUnderlineCommand, ICommandContext>
 {
     public void Execute(SetGanttFontUnderlineCommand command, ICommandContext ctx)

@@ -32,7 +32,7 @@ public sealed class SetGanttFontWeightCommand
 [VisualizeProgress]
 [TrackMetric("{656D6584-CBEA-4677-8472-97796EB284A4}")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttFontWeightCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontWeightCommand, ICommandContext>))]
 public sealed class SetGanttFontWeightCommandHandler : ICommandHandler<SetGanttFontWeightCommand, ICommandContext>
 {
     public void Execute(SetGanttFontWeightCommand command, ICommandContext ctx)

@@ -20,7 +20,7 @@ public sealed record SetGanttLabelPlacementCommand(ILabelPlacement LabelPlacemen
 [VisualizeProgress]
 [TrackMetric("F2CEBE7D-7A8F-4FA1-AA05-6615DDF88181")]
 [RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttLabelPlacementCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttLabelPlacementCommand, ICommandContext>))]
 public sealed class SetGanttLabelPlacementCommandHandler : ICommandHandler<SetGanttLabelPlacementCommand, ICommandContext>
 {
     public void Execute(SetGanttLabelPlacementCommand command, ICommandContext ctx)

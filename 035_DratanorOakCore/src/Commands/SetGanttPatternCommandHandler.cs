@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{7AFBEB18-8428-4691-97D5-6BF178505502}")]
     [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
-    [AutoRegister(typeof(ICommandHandlerBase<SetGanttPatternCommand, ICommandContext>), Lifestyle = LifestyleType.Scoped)]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttPatternCommand, ICommandContext>))]
     public sealed class SetGanttPatternCommandHandler : ICommandHandler<SetGanttPatternCommand, ICommandContext>
     {
         public void Execute(SetGanttPatternCommand command, ICommandContext commandContext)

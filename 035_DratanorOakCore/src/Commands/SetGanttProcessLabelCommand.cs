@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("5841eb14-7362-4627-a781-ad5dad5979f6")]
     [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
-    [AutoRegister(typeof(ICommandHandlerBase<SetGanttProcessLabelCommand, ICommandContext>), Lifestyle = LifestyleType.Scoped)]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttProcessLabelCommand, ICommandContext>))]
     public sealed class SetGanttProcessLabelCommandHandler : ICommandHandler<SetGanttProcessLabelCommand, ICommandContext>
     {
         /// <summary>

@@ -21,7 +21,7 @@ public sealed record SetGanttProcessStyleCommand(GanttProcessStyle Style, IStati
 [VisualizeProgress]
 [TrackMetric("{C10E4F6C-8707-43AE-925F-58426A13BE4B}")]
 [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
-[AutoRegister(typeof(ICommandHandlerBase<SetGanttProcessStyleCommand, ICommandContext>), Lifestyle = LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttProcessStyleCommand, ICommandContext>))]
 public sealed class SetGanttProcessStyleCommandHandler : ICommandHandler<SetGanttProcessStyleCommand, ICommandContext>
 {
     public void Execute(SetGanttProcessStyleCommand command, ICommandContext commandContext)

@@ -35,7 +35,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("{F4E10FF5-7710-4316-B25B-31D74C4CF348}")]
     [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
-    [AutoRegister(typeof(ICommandHandlerBase<SetLabelCalculationCommand, ICommandContext>), Lifestyle = LifestyleType.Scoped)]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelCalculationCommand, ICommandContext>))]
     public sealed class SetLabelCalculationCommandHandler : ICommandHandler<SetLabelCalculationCommand, ICommandContext>
     {
         public void Execute(SetLabelCalculationCommand command, ICommandContext commandContext)

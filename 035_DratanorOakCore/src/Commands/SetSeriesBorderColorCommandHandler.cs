@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("17f12a21-4ab2-413d-bcf3-565d6b633039")]
 [RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
-[AutoRegister(typeof(ICommandHandlerBase<SetSeriesBorderColorCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesBorderColorCommand, ICommandContext>))]
 public sealed class SetSeriesBorderColorCommandHandler : ICommandHandler<SetSeriesBorderColorCommand, ICommandContext>
 {
     /// <summary>

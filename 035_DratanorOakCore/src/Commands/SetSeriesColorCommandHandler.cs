@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("C0B6D1FF-2201-4348-86A7-EE9878B50A36")]
 [RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
-[AutoRegister(typeof(ICommandHandlerBase<SetSeriesColorCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesColorCommand, ICommandContext>))]
 public sealed class SetSeriesColorCommandHandler : ICommandHandler<SetSeriesColorCommand, ICommandContext>
 {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("6ac01d3f-e291-43df-a921-4e6eae0b0a51")]
 [RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
-[AutoRegister(typeof(ICommandHandlerBase<SetSeriesLineDashStyleCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesLineDashStyleCommand, ICommandContext>))]
 public sealed class SetSeriesLineDashStyleCommandHandler : ICommandHandler<SetSeriesLineDashStyleCommand, ICommandContext>
 {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("89933a20-da91-47d7-bdbe-95509feed1f2")]
 [RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
-[AutoRegister(typeof(ICommandHandlerBase<SetSeriesMarkerKindCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesMarkerKindCommand, ICommandContext>))]
 public sealed class SetSeriesMarkerKindCommandHandler : ICommandHandler<SetSeriesMarkerKindCommand, ICommandContext>
 {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("afaef8ff-5692-4cbb-9a26-b5ad3bf1cb5b")]
 [RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
-[AutoRegister(typeof(ICommandHandlerBase<SetSeriesMarkerSizeCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesMarkerSizeCommand, ICommandContext>))]
 public sealed class SetSeriesMarkerSizeCommandHandler : ICommandHandler<SetSeriesMarkerSizeCommand, ICommandContext>
 {
     /// <summary>

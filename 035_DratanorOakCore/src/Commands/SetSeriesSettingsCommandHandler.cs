@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress, TrackMetric("{8E36D29D-FC48-40BB-8F97-C62C131F7084}")]
 [RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
-[AutoRegister(typeof(ICommandHandlerBase<SetSeriesSettingsCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesSettingsCommand, ICommandContext>))]
 public sealed class SetSeriesSettingsCommandHandler : ICommandHandler<SetSeriesSettingsCommand, ICommandContext>
 {
     /// <summary>

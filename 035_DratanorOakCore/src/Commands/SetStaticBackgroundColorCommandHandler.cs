@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 [VisualizeProgress]
 [TrackMetric("F11FF492-BC05-4523-97C5-95D01718D8EE")]
 [HasValidLicense]
-[AutoRegister(typeof(ICommandHandlerBase<SetStaticBackgroundColorCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticBackgroundColorCommand, ICommandContext>))]
 public class SetStaticBackgroundColorCommandHandler : ICommandHandler<SetStaticBackgroundColorCommand, ICommandContext>
 {
     /// <summary>

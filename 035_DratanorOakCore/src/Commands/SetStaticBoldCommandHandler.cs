@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 [TrackMetric("638da642-a62a-4dbd-9754-c304428d1b7e")]
 [RequiredSelectedPageObjectQuantity(Quantifier.Equal, 1)]
 [HasValidLicense]
-[AutoRegister(typeof(ICommandHandlerBase<SetBoldCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetBoldCommand, ICommandContext>))]
 public sealed class SetStaticBoldCommandHandler : ICommandHandler<SetBoldCommand, ICommandContext>
 {
     /// <summary>

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("e2eb931c-7ef3-4dc8-9ad2-b74380867097")]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticFontColorCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticFontColorCommand, ICommandContext>), false, "CommandHandlers")]
     public class SetStaticFontColorCommandHandler : ICommandHandler<SetStaticFontColorCommand, ICommandContext>
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands
     [TrackMetric("45a1aa8d-7683-480a-b1e2-6e496738308d")]
     [RequiredSelectedPageObjectQuantity(Quantifier.Equal, 1)]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticFontSizeCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticFontSizeCommand, ICommandContext>), false, "CommandHandlers")]
     public class SetStaticFontSizeCommandHandler : ICommandHandler<SetStaticFontSizeCommand, ICommandContext>
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("96BC8999-97BC-4C44-A7DC-70981A336115")]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsBorderColorCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsBorderColorCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetStaticGraphicsBorderColorCommandHandler : ICommandHandler<SetStaticGraphicsBorderColorCommand, ICommandContext>
     {
         /// <summary>

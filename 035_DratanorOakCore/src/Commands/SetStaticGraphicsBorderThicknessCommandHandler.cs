@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("9E77F970-C52C-4657-8858-A06255170989")]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsBorderThicknessCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsBorderThicknessCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetStaticGraphicsBorderThicknessCommandHandler : ICommandHandler<SetStaticGraphicsBorderThicknessCommand, ICommandContext>
     {
         /// <summary>

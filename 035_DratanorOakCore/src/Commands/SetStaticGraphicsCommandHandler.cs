@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("A1C42F78-D825-4B45-ADDD-C6E999F92CC3")]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetStaticGraphicsCommandHandler : ICommandHandler<SetStaticGraphicsCommand, ICommandContext>
     {
         private readonly IResultInspector _resultInspector;

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("D65121E0-6AA4-4F0D-B942-4AD1D68AFA2F")]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsFlagCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsFlagCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetStaticGraphicsFlagCommandHandler : ICommandHandler<SetStaticGraphicsFlagCommand, ICommandContext>
     {
         private readonly IResultInspector _resultInspector;

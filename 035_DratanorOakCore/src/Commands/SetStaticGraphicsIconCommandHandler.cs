@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands
     [VisualizeProgress]
     [TrackMetric("A7E3B1D4-5F28-4C9A-B6E1-8D2F0A3C7E95")]
     [HasValidLicense]
-    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsIconCommand, ICommandContext>), false, RegistryGroup = "CommandHandlers")]
+    [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticGraphicsIconCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetStaticGraphicsIconCommandHandler : ICommandHandler<SetStaticGraphicsIconCommand, ICommandContext>
     {
         private readonly IResultInspector _resultInspector;

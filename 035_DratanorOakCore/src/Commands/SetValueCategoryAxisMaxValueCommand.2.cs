@@ -32,7 +32,7 @@ public sealed class SetValueCategoryAxisMaxValueCommand
 [VisualizeProgress]
 [TrackMetric("F7140E33-C06D-4007-800C-9D462C6B78CE")]
 [RequiredLicenseCapability(LicenseCapability.ChartDesign)]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueCategoryAxisMaxValueCommand, ICommandContext>),tags: "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueCategoryAxisMaxValueCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class SetValueCategoryAxisMaxValueCommandHandler : ICommandHandler<SetValueCategoryAxisMaxValueCommand, ICommandContext>
 {
     public void Execute(SetValueCategoryAxisMaxValueCommand command, ICommandContext ctx)

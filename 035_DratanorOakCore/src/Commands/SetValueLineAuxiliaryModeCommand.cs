@@ -32,7 +32,7 @@ public sealed class SetValueLineAuxiliaryModeCommand
 /// </summary>
 [VisualizeProgress]
 [RequiredLicenseCapability(LicenseCapability.ChartDesign)]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueLineAuxiliaryModeCommand, ICommandContext>),tags: "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueLineAuxiliaryModeCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class SetValueLineAuxiliaryModeCommandHandler : ICommandHandler<SetValueLineAuxiliaryModeCommand, ICommandContext>
 {
 	public void Execute(SetValueLineAuxiliaryModeCommand command, ICommandContext commandContext)

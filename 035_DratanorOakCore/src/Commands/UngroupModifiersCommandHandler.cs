@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [VisualizeProgress]
 [TrackMetric("b4818b7a-69d8-434d-bab7-864a4463d6fb")]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UngroupModifiersCommand, ICommandContext>), service: "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UngroupModifiersCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class UngroupModifiersCommandHandler : ICommandHandler<UngroupModifiersCommand, ICommandContext>
 {
 	public void Execute(UngroupModifiersCommand command, ICommandContext ctx)

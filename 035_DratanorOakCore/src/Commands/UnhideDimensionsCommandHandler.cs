@@ -44,7 +44,7 @@ namespace Dratanor.Oak.Core.Commands
 	[VisualizeProgress]
 	[TrackMetric("5ef5004e-1bff-498c-ab20-e83731c143d9")]
 	[RequiredLicenseCapability(LicenseCapability.UseTables)]
-	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UnhideDimensionsCommand, ICommandContext>), service: "CommandHandlers")]
+	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UnhideDimensionsCommand, ICommandContext>), false, "CommandHandlers")]
 	public sealed class UnhideDimensionsCommandHandler : ICommandHandler<UnhideDimensionsCommand, ICommandContext>
 	{
 		private readonly IResultInspector _resultInspector;

@@ -18,7 +18,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// Thrown if any required reference fields are null.
 	/// </exception>
 	[CanUnhideSelectedColumns]
-	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UnhideSelectedColumnsCommand, ICommandContext>), service: "CommandHandlers")]
+	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UnhideSelectedColumnsCommand, ICommandContext>), false, "CommandHandlers")]
 	public sealed class UnhideSelectedColumnsCommandHandler : ICommandHandler<UnhideSelectedColumnsCommand, ICommandContext>
 	{
 		private readonly ISelectionPipeline _selectionPipeline;

@@ -26,7 +26,7 @@ public sealed record UpdateSeriesDataKeyCommand( PlotDefinitionKey            Pl
 /// counted in usage statistics.
 /// </summary>
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateSeriesDataKeyCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateSeriesDataKeyCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdateSeriesDataKeyCommandHandler : ICommandHandler<UpdateSeriesDataKeyCommand, ICommandContext>
 {
     public void Execute( UpdateSeriesDataKeyCommand command, ICommandContext ctx )

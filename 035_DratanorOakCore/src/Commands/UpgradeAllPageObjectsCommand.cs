@@ -22,7 +22,7 @@ public sealed record UpgradeAllPageObjectsCommand();
 [VisualizeProgress]
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
 [TrackMetric("{F7CE0543-2BB0-4C22-9073-4814A6623B24}")]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradeAllPageObjectsCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradeAllPageObjectsCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpgradeAllPageObjectsCommandHandler : ICommandHandler<UpgradeAllPageObjectsCommand, ICommandContext>
 {
     private readonly IPageObjectUpgrader _pageObjectUpgrader;

@@ -21,7 +21,7 @@ public sealed record UpgradePageObjectCommand( PageObjectKey PageObjectKey );
 [VisualizeProgress]
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
 [TrackMetric("{9E48F1AF-9BC8-4F00-BC63-31D87BB3AB75}")]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradePageObjectCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradePageObjectCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpgradePageObjectCommandHandler : ICommandHandler<UpgradePageObjectCommand, ICommandContext>
 {
     private readonly IPageObjectUpgrader _pageObjectUpgrader;

@@ -1,8 +1,9 @@
 using System;
+using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Evaluators;
 using Dratanor.WebApi.Models;
 
-namespace Dratanor.Oak.Core.Evaluation;
+namespace Dratanor.Oak.Core.Behavior;
 
 /// <summary>
 /// Requires a certain <see cref="LicenseCapability"/> before executing a command.

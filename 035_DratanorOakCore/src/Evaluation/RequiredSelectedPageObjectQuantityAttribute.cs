@@ -1,7 +1,8 @@
 using System;
+using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Evaluators;
 
-namespace Dratanor.Oak.Core.Evaluation;
+namespace Dratanor.Oak.Core.Behavior;
 
 /// <summary>
 /// Evaluates that the number of selected page objects matches a certain quantity before executing.

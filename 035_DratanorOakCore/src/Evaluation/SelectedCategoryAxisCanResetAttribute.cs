@@ -1,7 +1,8 @@
 using System;
+using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Evaluators;
 
-namespace Dratanor.Oak.Core.Evaluation;
+namespace Dratanor.Oak.Core.Behavior;
 
 /// <summary>
 /// Evaluates whether the command is executable or not based on the category axis selection. Returns true if category axis can be reset.

@@ -1,7 +1,8 @@
 using System;
+using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Evaluators;
 
-namespace Dratanor.Oak.Core.Evaluation;
+namespace Dratanor.Oak.Core.Behavior;
 
 /// <summary>
 /// Evaluates whether the command is executable or not based on the selected label. Retrurns true if the command can be applied to the selected label.

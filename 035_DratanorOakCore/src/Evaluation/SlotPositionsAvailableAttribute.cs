@@ -1,7 +1,8 @@
 using System;
+using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Evaluators;
 
-namespace Dratanor.Oak.Core.Evaluation;
+namespace Dratanor.Oak.Core.Behavior;
 
 /// <summary>
 /// Evaluates whether the command is executable based on the available slot positions. Returns true if there are available legend or chart area positions.

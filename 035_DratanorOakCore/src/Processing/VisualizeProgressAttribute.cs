@@ -1,6 +1,6 @@
 using System;
 
-namespace Dratanor.Oak.Core.Processing;
+namespace Dratanor.Oak.Core.Behavior;
 
 /// <summary>
 /// Marks a command as one that would require DataIO to visualize its progress. Commands without this attribute typically execute almost instantly and do not visualize progress.

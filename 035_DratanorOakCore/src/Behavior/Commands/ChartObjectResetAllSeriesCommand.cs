@@ -18,7 +18,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
         public PageObjectKey PageObjectKey { get; }
     }
 
-    [Oak.Core.VisualizeProgress]
+    [VisualizeProgress]
     [TrackMetric("ed04d808-a982-445c-bbf6-c8d51254ee6b")]
     public sealed class ChartObjectResetAllSeriesCommandHandler : ICommandHandler<ChartObjectResetAllSeriesCommand, ICommandContext>
     {

@@ -13,7 +13,7 @@ public sealed record HarmonizeAgendaObjectModifiersCommand(
 [VisualizeProgress]
 [Analytics.TrackMetric("B811B998-099F-460B-9A9D-33690639EF2E")]
 [RequiredLicenseCapability(LicenseCapability.Esprit)]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<HarmonizeAgendaObjectModifiersCommand, ICommandContext>), Key = "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<HarmonizeAgendaObjectModifiersCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class HarmonizeAgendaObjectModifiersCommandHandler : ICommandHandler<HarmonizeAgendaObjectModifiersCommand, ICommandContext>
 {
     private readonly IUniqueCloner<ModifierCollection> _cloner;

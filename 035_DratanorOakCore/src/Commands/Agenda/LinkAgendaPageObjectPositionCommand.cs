@@ -13,7 +13,7 @@ public sealed record LinkAgendaPageObjectPositionCommand(
 [VisualizeProgress]
 [Analytics.TrackMetric("2ffd3754-e842-492d-818d-f46bb4ba7040")]
 [RequiredLicenseCapability(LicenseCapability.Esprit)]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<LinkAgendaPageObjectPositionCommand, ICommandContext>), Key = "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<LinkAgendaPageObjectPositionCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class LinkAgendaPageObjectPositionCommandHandler : ICommandHandler<LinkAgendaPageObjectPositionCommand, ICommandContext>
 {
     public void Execute(LinkAgendaPageObjectPositionCommand command, ICommandContext ctx)

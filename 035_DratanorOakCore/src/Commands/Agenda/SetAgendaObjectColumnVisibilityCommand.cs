@@ -17,7 +17,7 @@ public sealed record SetAgendaObjectColumnVisibilityCommand(
 [VisualizeProgress]
 [Analytics.TrackMetric("04FB6A08-AD40-4FA5-9256-7C0F03A325BE")]
 [RequiredLicenseCapability(LicenseCapability.Esprit)]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectColumnVisibilityCommand, ICommandContext>), Key = "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectColumnVisibilityCommand, ICommandContext>), false, "CommandHandlers")]
 public class SetAgendaObjectColumnVisibilityCommandHandler : ICommandHandler<SetAgendaObjectColumnVisibilityCommand, ICommandContext>
 {
     public void Execute(SetAgendaObjectColumnVisibilityCommand command, ICommandContext ctx)

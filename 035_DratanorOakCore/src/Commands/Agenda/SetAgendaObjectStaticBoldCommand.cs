@@ -16,7 +16,7 @@ public sealed record SetAgendaObjectStaticBoldCommand(
 [VisualizeProgress]
 [Analytics.TrackMetric("72BD88D0-7991-4F5E-988E-EB69F367AAAB")]
 [RequiredLicenseCapability(LicenseCapability.Esprit)]
-[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectStaticBoldCommand, ICommandContext>), Key = "CommandHandlers")]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectStaticBoldCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed partial class SetAgendaObjectStaticBoldCommandHandler : ICommandHandler<SetAgendaObjectStaticBoldCommand, ICommandContext>
 {
     private readonly IResultInspector _resultInspector;

@@ -11,7 +11,7 @@ public sealed record ChangeAuxiliaryShapeCommand(IAuxiliaryShape NewAuxiliarySha
 [TrackMetric("23ed0fdd-444b-4b2d-9ab7-ec904ec7ef4d")]
 [AutoRegister( LifestyleType.Scoped, 
 	typeof(ICommandHandlerBase<ChangeAuxiliaryShapeCommand, ICommandContext>),
-	condition: "CommandHandlers")]
+	false, "CommandHandlers")]
 public sealed class ChangeAuxiliaryShapeCommandHandler : ICommandHandler<ChangeAuxiliaryShapeCommand, ICommandContext>
 {
 	/// <summary>

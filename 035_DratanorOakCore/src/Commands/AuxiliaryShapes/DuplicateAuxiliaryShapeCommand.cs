@@ -29,7 +29,7 @@ public sealed record DuplicateAuxiliaryShapeCommand(ImmutableHashSet<AuxiliarySh
 [RequiredLicenseCapability(LicenseCapability.WriteFormats)]
 [AutoRegister(LifestyleType.Scoped,
 			  typeof(ICommandHandlerBase<DuplicateAuxiliaryShapeCommand, ICommandContext>),
-			  condition: "CommandHandlers")]
+			  false, "CommandHandlers")]
 public sealed class DuplicateAuxiliaryShapeCommandHandler(IAuxiliaryShapeStyleInspector styleInspector) : ICommandHandler<DuplicateAuxiliaryShapeCommand, ICommandContext>
 {
 	private static KeyBasedAuxiliaryShapeCloner GetCloner(AuxiliaryShapeKey keyToCopy,

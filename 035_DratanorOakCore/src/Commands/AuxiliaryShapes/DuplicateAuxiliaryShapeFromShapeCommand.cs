@@ -19,7 +19,7 @@ public sealed record DuplicateAuxiliaryShapeFromShapeCommand(IAuxiliaryShape Sha
 [RequiredLicenseCapability(LicenseCapability.WriteFormats)]
 [AutoRegister(LifestyleType.Scoped,
 			  typeof(ICommandHandlerBase<DuplicateAuxiliaryShapeFromShapeCommand, ICommandContext>),
-			  condition: "CommandHandlers")]
+			  false, "CommandHandlers")]
 public sealed class DuplicateAuxiliaryShapeFromShapeCommandHandler(IAuxiliaryShapeStyleInspector styleInspector) : ICommandHandler<DuplicateAuxiliaryShapeFromShapeCommand, ICommandContext>
 {
 	private IEnumerable<IProcess<IPlotDefinition, IPlotDefinition>> GetProcesses(DuplicateAuxiliaryShapeFromShapeCommand command)

@@ -7,7 +7,7 @@ using Dratanor.WebApi.Exceptions;
 
 namespace Dratanor.Oak.Core.StateMachine.EffectHandlers;
 
-[AutoRegister(LifestyleType.Transient, typeof(IApplicationStateEffectHandler<SignUpForTrialEffect>), registerTypeName: "IApplicationStateEffectHandler")]
+[AutoRegister(LifestyleType.Transient, typeof(IApplicationStateEffectHandler<SignUpForTrialEffect>), false, "IApplicationStateEffectHandler")]
 public sealed class SignUpForTrialEffectHandler : IApplicationStateEffectHandler<SignUpForTrialEffect>
 {
     private readonly IWebApiClient _client;

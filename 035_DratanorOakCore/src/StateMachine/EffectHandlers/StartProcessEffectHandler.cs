@@ -5,7 +5,7 @@ using Dratanor.Oak.Core.StateMachine.Effects;
 
 namespace Dratanor.Oak.Core.StateMachine.EffectHandlers;
 
-[AutoRegister(LifestyleType.Transient, typeof(IApplicationStateEffectHandler<StartProcessEffect>), registerTypeName: "IApplicationStateEffectHandler")]
+[AutoRegister(LifestyleType.Transient, typeof(IApplicationStateEffectHandler<StartProcessEffect>), false, "IApplicationStateEffectHandler")]
 public sealed class StartProcessEffectHandler : IApplicationStateEffectHandler<StartProcessEffect>
 {
     /// <summary>

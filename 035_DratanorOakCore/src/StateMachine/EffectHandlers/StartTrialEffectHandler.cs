@@ -7,7 +7,7 @@ using Dratanor.WebApi.Exceptions;
 
 namespace Dratanor.Oak.Core.StateMachine.EffectHandlers;
 
-[AutoRegister(LifestyleType.Transient, typeof(IApplicationStateEffectHandler<StartTrialEffect>), registerTypeName: "IApplicationStateEffectHandler")]
+[AutoRegister(LifestyleType.Transient, typeof(IApplicationStateEffectHandler<StartTrialEffect>), false, "IApplicationStateEffectHandler")]
 public sealed class StartTrialEffectHandler : IApplicationStateEffectHandler<StartTrialEffect>
 {
     private readonly IWebApiClient _client;

@@ -1,0 +1,7 @@
+using Dratanor.Oak.Core.Evaluators;
+
+namespace Dratanor.Oak.Core.Behavior;
+
+public interface ISlotPositionsAvailableEvaluator : ICommandEvaluator
+{
+}

@@ -1,0 +1,5 @@
+namespace Dratanor.Oak.Core.Evaluators;
+
+public interface ICanResetSortedSelectedChartEvaluator : ICommandEvaluator
+{
+}
