@@ -3,13 +3,13 @@ using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 
-namespace Dratanor.Library.Serializable
+namespace Dratanor.Foundation
 {
     /// <summary>
     /// Turns sequence lookups on reference types into Maybe values, so a missing element becomes
     /// Empty rather than null.
     /// </summary>
-    public static class IEnumerableExtensions
+    public static partial class IEnumerableExtensions
     {
         public static Maybe<TSource> MaybeExclusive<TSource>(this IEnumerable<TSource> source)
             where TSource : class

@@ -2,7 +2,7 @@ using System;
 
 using Dratanor.Foundation;
 
-namespace Dratanor.Library.Functional
+namespace Dratanor.Foundation
 {
     /// <summary>
     /// Each Pipe variant calls the function only when the source has a value; an empty source gives

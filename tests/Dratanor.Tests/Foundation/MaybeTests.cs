@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using Dratanor.Foundation;
-using Dratanor.Library.Functional;
 using Dratanor.SpreadsheetML;
 using Xunit;
 

@@ -1,14 +1,15 @@
 using System.Reactive.Subjects;
 using Dratanor.Foundation;
-using Dratanor.Office.RibbonExtensibility.Attributes;
-using Dratanor.Office.RibbonExtensibility.Elements;
+using Dratanor.Office.Extensibility.Attributes;
+using Dratanor.Office.Extensibility.Elements;
+using Dratanor.Office.Extensibility.Interfaces;
 using Xunit;
 
 namespace Dratanor.Tests.Foundation;
 
 public class SequenceTests
 {
-    private sealed class Element(IEnumerable<RibbonAttribute> attributes) : RibbonElement("button", attributes);
+    private sealed class Element(IEnumerable<IAttribute> attributes) : ElementBase("button", attributes);
 
     [Fact]
     public void RibbonElementsDropTheOptionalAttributesLeftOutAndKeepTheOrder()
@@ -18,7 +19,7 @@ public class SequenceTests
 
         var element = new Element(new RibbonAttribute[] { id, null, label, null });
 
-        Assert.Equal(new RibbonAttribute[] { id, label }, element.Attributes);
+        Assert.Equal(new IAttribute[] { id, label }, element.Attributes);
     }
 
     [Fact]
