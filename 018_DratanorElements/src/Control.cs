@@ -37,7 +37,7 @@ public class Control : Element
 
     protected virtual (Size size, object? data) ArrangeControl(Size arrangeSize, object? measureData) => (arrangeSize, null);
 
-    protected override (Size size, ImmutableArray<ArrangeResult> arrangeEls, object? data) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
     {
         var (size, controlData) = ArrangeControl(arrangeSize, measureResult.Data);
         // The child gets Children[0] because MeasureOverride adds exactly one result when Child is
@@ -58,7 +58,7 @@ public class Control : Element
         => base.GetNodesReplacedBy(node)
         .Add(node as Node ?? ControlNode);
 
-    protected override (Size size, ImmutableArray<MeasureResult> measureEls, object? data) MeasureOverride(Size availableSize)
+    protected override (Size, ImmutableArray<MeasureResult>, object?) MeasureOverride(Size availableSize)
     {
         var (size, data) = MeasureControl(availableSize);
         ImmutableArray<MeasureResult> els;
@@ -82,7 +82,7 @@ public class Control : Element
     /// Size.
     /// </summary>
     protected virtual (Size size, object? data) MeasureControl(Size availableSize) => default;
-    protected override (Rectangle clip, IEnumerable<IRenderArtifact> artifacts) RenderOverride(Rectangle bounds, object? data) => (bounds, RenderControl(bounds, data));
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object? data) => (bounds, RenderControl(bounds, data));
     protected virtual IEnumerable<IRenderArtifact> RenderControl(Rectangle bounds, object? data) { yield break; }
 
     static Control s_defaultInstance;

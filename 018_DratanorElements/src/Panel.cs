@@ -50,7 +50,7 @@ public abstract class Panel : Element
         return base.GetNodesReplacedBy(node).Add(node as Node ?? PanelNode);
     }
 
-    protected override (Rectangle bounds, IEnumerable<IRenderArtifact> artifacts) RenderOverride(Rectangle bounds, object data)
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object data)
     {
         return (bounds, []);
     }

@@ -2,8 +2,8 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.MathUtility;
-using Dratanor.Library.Validation;
+using static Dratanor.Library.MathUtility;
+using static Dratanor.Library.Validation;
 using System;
 using System.Linq;
 

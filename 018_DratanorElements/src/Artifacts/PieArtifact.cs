@@ -1,7 +1,7 @@
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Validation;
+using static Dratanor.Library.Validation;
 using System;
 
 namespace Dratanor.Elements.Artifacts

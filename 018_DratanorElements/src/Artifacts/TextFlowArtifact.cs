@@ -1,9 +1,9 @@
 using Dratanor.Elements.Text.Results;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.MathUtility;
+using static Dratanor.Library.MathUtility;
 using Dratanor.Library.Serializable.Typography;
-using Dratanor.Library.Validation;
+using static Dratanor.Library.Validation;
 using System;
 using System.Collections.Immutable;
 using System.Linq;

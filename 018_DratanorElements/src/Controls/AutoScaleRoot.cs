@@ -209,7 +209,7 @@ var result = base.GetNodesReplacedBy(node);
 // Keeps this element's root node unless the replacement node is itself a root node.
 return result.Add(node as AutoScaleRoot.Node ?? AutoScaleRootNode);
 }
-protected override (Size DesiredSize, ImmutableArray<MeasureResult> Children, object State) MeasureOverride(Size availableSize)
+protected override (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
 
 {
 if (!Child.HasValue) return (default(Size), ImmutableArray<MeasureResult>.Empty, null);

@@ -48,7 +48,7 @@ public class RatioDecorator : Control
             new Library.Geometry.Size(size.Height * WidthToHeightRatio, size.Height) :
             new Library.Geometry.Size(size.Width, size.Width / WidthToHeightRatio);
 
-    protected override (Library.Geometry.Size, object) ArrangeControl(Library.Geometry.Size arrangeSize, object measureData)
+    protected override (Library.Geometry.Size size, object data) ArrangeControl(Library.Geometry.Size arrangeSize, object measureData)
     {
         // The arranged size is shrunk to fit the ratio inside the space given.
         var size = UseRatio ? ForceDownRatio(arrangeSize) : arrangeSize;

@@ -92,7 +92,7 @@ namespace Dratanor.Elements.Controls
         /// rebuilt from the arrange size in the rotated frame, while the unrotated arrange size is
         /// what gets reported.
         /// </summary>
-        protected override (Size, object) ArrangeControl(Size arrangeSize, object measureData)
+        protected override (Size size, object data) ArrangeControl(Size arrangeSize, object measureData)
         {
             var data = measureData as ArrangeResult
                        ?? throw new InvalidOperationException("No measure data");
@@ -124,7 +124,7 @@ namespace Dratanor.Elements.Controls
         /// Measures in the rotated frame, then rotates the result back, so the reported size is the
         /// bounding box of the rotated text.
         /// </summary>
-        protected override (Size, object) MeasureControl(Size availableSize)
+        protected override (Size size, object data) MeasureControl(Size availableSize)
         {
             // When rotating make sure that we don't flip the aspect ratio of sizes
             availableSize = RotateAvailableSize(availableSize);

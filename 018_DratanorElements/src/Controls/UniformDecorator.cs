@@ -24,7 +24,7 @@ namespace Dratanor.Elements.Controls
         public double DefaultSize => UniformDecoratorNode.DefaultSize;
         internal Node UniformDecoratorNode { get; }
 
-        protected override (Size, object) ArrangeControl(Size arrangeSize, object measureData)
+        protected override (Size size, object data) ArrangeControl(Size arrangeSize, object measureData)
         {
             // Arranges to a square whose side is the shorter side of the arrange size.
             double size = Math.Min(arrangeSize.Width, arrangeSize.Height);

@@ -37,8 +37,7 @@ namespace Dratanor.Elements.Panels
             return 0d;
         }
 
-        protected override (Size Size, ImmutableArray<ArrangeResult> Children, object Tag)
-            ArrangeOverride(
+        protected override (Size, ImmutableArray<ArrangeResult>, object) ArrangeOverride(
                 MeasureResult measureResult, Size arrangeSize)
         {
             var arrangeResults = ImmutableArray.CreateBuilder<ArrangeResult>(measureResult.Children.Length);

@@ -17,7 +17,7 @@ namespace Dratanor.Elements.Panels
         internal Node CanvasNode { get; }
 
         protected override
-            (Size Size, ImmutableArray<ArrangeResult> Children, object Tag) ArrangeOverride(MeasureResult measureResult,
+            (Size, ImmutableArray<ArrangeResult>, object) ArrangeOverride(MeasureResult measureResult,
                 Size arrangeSize)
         {
             var arrangeResults = ImmutableArray.CreateBuilder<ArrangeResult>(measureResult.Children.Length);
@@ -83,7 +83,7 @@ namespace Dratanor.Elements.Panels
         }
 
         protected override
-            (Size Size, ImmutableArray<MeasureResult> Children, object Tag) MeasureOverride(Size availableSize)
+            (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
         {
             var measureChildren = ImmutableArray.CreateBuilder<MeasureResult>(Children.Length);
 

@@ -30,7 +30,7 @@ namespace Dratanor.Elements.Panels
         internal Node DefaultPanelNode { get; }
 
         protected override
-            (Size Size, ImmutableArray<ArrangeResult> Children, object Tag) ArrangeOverride(MeasureResult measureResult,
+            (Size, ImmutableArray<ArrangeResult>, object) ArrangeOverride(MeasureResult measureResult,
                 Size arrangeSize)
         {
             var arrangeResults = ImmutableArray.CreateBuilder<ArrangeResult>(measureResult.Children.Length);
@@ -59,7 +59,7 @@ namespace Dratanor.Elements.Panels
         }
 
         protected override
-            (Size Size, ImmutableArray<MeasureResult> Children, object Tag) MeasureOverride(Size availableSize)
+            (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
         {
             var measureChildren = ImmutableArray.CreateBuilder<MeasureResult>(Children.Length);
             var measureSize     = new Size();

@@ -75,7 +75,7 @@ namespace Dratanor.Elements.Panels
         /// Children are placed in measure order along the stacking axis; the panel always reports
         /// arrangeSize, not the children's total length.
         /// </summary>
-        protected override (Size Size, ImmutableArray<ArrangeResult> ArrangedElements, object? Source) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
+        protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
         {
             bool isHorizontal = this.Orientation == Orientation.Horizontal;
             bool isRightToLeft = this.FlowDirection == FlowDirection.RightToLeft;
@@ -133,7 +133,7 @@ namespace Dratanor.Elements.Panels
             return base.GetNodesReplacedBy(node).Add(node as Node ?? StackPanelNode);
         }
 
-        protected override (Size Size, ImmutableArray<MeasureResult> MeasuredElements, object? Source) MeasureOverride(Size availableSize)
+        protected override (Size, ImmutableArray<MeasureResult>, object?) MeasureOverride(Size availableSize)
         {
             bool isHorizontal = this.Orientation == Orientation.Horizontal;
             var measureSize = availableSize;

@@ -115,7 +115,7 @@ public class VirtualCanvas : AnchoredCanvas
         return new(bounds.X + offsetX, bounds.Y + offsetY, bounds.Width, bounds.Height);
     }
 
-    protected override (Size size, ImmutableArray<ArrangeResult> arrangedChildren, object? tag) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
     {
         var arrangedChildren = ImmutableArray.CreateBuilder<ArrangeResult>(measureResult.Children.Length);
 
@@ -178,7 +178,7 @@ public class VirtualCanvas : AnchoredCanvas
     /// Only anchored-canvas placement is measured; virtual coordinates are not used for the desired
     /// size.
     /// </summary>
-    protected override (Size desiredSize, ImmutableArray<MeasureResult> measureResults, object? tag) MeasureOverride(Size availableSize)
+    protected override (Size, ImmutableArray<MeasureResult>, object?) MeasureOverride(Size availableSize)
     {
         var results = ImmutableArray.CreateBuilder<MeasureResult>(Children.Length);
         var size = Rectangle.Empty;

@@ -126,7 +126,7 @@ public class WrapPanel : Panel
         };
     }
 
-    protected override (Size size, ImmutableArray<ArrangeResult> arrangedChildren, object? tag) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
     {
         // The arrange size can choose a different orientation from the measure size when none is
         // set.
@@ -201,7 +201,7 @@ public class WrapPanel : Panel
         base.GetNodesReplacedBy(node)
         .Add(node as Node ?? WrapPanelNode);
 
-    protected override (Size desiredSize, ImmutableArray<MeasureResult> measureResults, object? tag) MeasureOverride(Size availableSize)
+    protected override (Size, ImmutableArray<MeasureResult>, object?) MeasureOverride(Size availableSize)
     {
         var children = ImmutableArray.CreateBuilder<MeasureResult>(Children.Length);
         var orientation = AutomaticOrientation(availableSize);

@@ -12,6 +12,10 @@ namespace Dratanor.Elements.Text
 {
     public class DefaultTextMeasurer : ITextMeasurer
     {
+        public TextMeasureResult Measure(ReadOnlySpan<char> text, ImmutableFont font) => Measure(text.ToString(), font);
+
+        public Library.Geometry.Size MeasureText(ReadOnlySpan<char> text, ImmutableFont font) => MeasureText(text.ToString(), font);
+
         public TextMeasureResult Measure(string text, ImmutableFont font)
         {
             if (font == null) { throw new ArgumentNullException(nameof(font)); }

@@ -11,6 +11,8 @@ public class QuadraticBezierSegment : ISegment
 {
     public QuadraticBezierSegment(Point startPoint, Point controlPoint, Point endPoint)
     {
+        // All three points must be finite. NaN or Infinity read from path text ends here as
+        // ArgumentException, not FormatException.
         if (Point.IsNaN(startPoint))
         {
             throw new ArgumentException("Cannot be NaN", nameof(startPoint));
@@ -46,6 +48,7 @@ public class QuadraticBezierSegment : ISegment
         EndPoint = endPoint;
     }
 
+    // Get-only properties, so the segment is fixed once built.
     public Point ControlPoint { get; }
 
     public Point EndPoint { get; }

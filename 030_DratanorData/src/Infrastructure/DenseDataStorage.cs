@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Dratanor.Data.Infrastructure.DataLayers;
+using DenseData = Dratanor.Data.Infrastructure.DataLayers.DenseData;
 using Dratanor.Elements.Text;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Serializable.Typography;

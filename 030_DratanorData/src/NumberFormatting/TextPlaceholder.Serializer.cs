@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using Infrastructure.Primitives;
 using Dratanor.Serialization;
 using Library.Serializable;
-using Serialization.Inspection;
 
 
 [DebuggerDisplay("Number placeholder '{Content}' IsVisible: {IsVisible}")]

@@ -48,7 +48,7 @@ public class LineShape : Control
     /// The size runs from the origin to the furthest endpoint, because `Start` and `End` are
     /// offsets into the bounds. Negative coordinates add nothing.
     /// </summary>
-    protected override (Size Size, object MeasureData) MeasureControl(Size availableSize)
+    protected override (Size size, object data) MeasureControl(Size availableSize)
     {
         var width = Math.Max(0, Math.Max(Start.X, End.X));
         var height = Math.Max(0, Math.Max(Start.Y, End.Y));

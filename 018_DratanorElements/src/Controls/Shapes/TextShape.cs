@@ -33,7 +33,7 @@ namespace Dratanor.Elements.Controls.Shapes
 
 		public TextWrapping TextWrapping => TextShapeNode.TextWrapping;
 
-		protected override (Size Size, object data) ArrangeControl( Size arrangeSize, object measureData )
+		protected override (Size size, object data) ArrangeControl( Size arrangeSize, object measureData )
 		{
 			return (arrangeSize, measureData);
 		}
@@ -59,7 +59,7 @@ namespace Dratanor.Elements.Controls.Shapes
 		/// Measurement always passes Ellipsis trimming, whatever TextTrimming holds, so the
 		/// measured size may differ from how the artifact trims when drawn.
 		/// </summary>
-		protected override (Size Size, object data) MeasureControl( Size availableSize )
+		protected override (Size size, object data) MeasureControl( Size availableSize )
 		{
 			var measured = TextShapeNode.TextMeasurer.MeasureText( Text, availableSize, Font, TextWrapping, TextTrimming.Ellipsis );
 			// Only the measured height is carried forward as measure data, because rendering needs

@@ -44,7 +44,7 @@ public sealed class ParsingBuilder : IParsingState
         get => _valueKind;
         private set
         {
-            if (_valueKind is not ValuePlaceholderKind.Empty && _valueKind != value)
+            if (_valueKind is not ValuePlaceholderKind.None && _valueKind != value)
             {
                 throw new InvalidOperationException($"Value kind has already been set to '{_valueKind}' and cannot be changed to '{value}'");
             }
