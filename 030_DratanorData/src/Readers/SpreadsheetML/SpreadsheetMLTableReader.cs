@@ -356,7 +356,7 @@ namespace Dratanor.Data.Readers.SpreadsheetML {
 					// still gets its value.
 					var formula = CreateFormula(smlTable[row, col], readingInstruction);
 					var content = CreateTextContent(smlTable[row, col], textStyles, readingInstruction);
-					sheetBuilder[row, col] = CreateContentCell(smlTable[row, col], content, interiorStyles, formula);
+					sheetBuilder[col, row] = CreateContentCell(smlTable[row, col], content, interiorStyles, formula);
 				}
 			}
 			return sheetBuilder;
