@@ -15,12 +15,13 @@ namespace Dratanor.PowerPoint
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
     internal sealed partial class CustomerData :
-        ICustomerData
+        ICustomerData, IDisposable
     {
         private readonly OP.CustomerData _com_customerData;
         private readonly IComRelease _comRelease;
         private readonly IDispatcherGuard _dispatcherGuard;
         private readonly InterlockedBoolean _isDisposed;
+        private readonly ComSnapshotCollection<OC.CustomXMLPart, CustomXmlPart> _snapshotCollection;
 
         public CustomerData(
             OP.CustomerData com_customerData,
@@ -57,8 +58,8 @@ namespace Dratanor.PowerPoint
 
         CustomXmlPart WrapShape(OC.CustomXMLPart com_customXmlPart)
         {
-            // Parts get no thread guard, because only the release helper is passed to them.
-            return new CustomXmlPart(com_customXmlPart, _comRelease);
+            // Parts get no thread guard; each releases its own native part.
+            return new CustomXmlPart(com_customXmlPart);
         }
 
         public ICustomXmlPart Add()

@@ -6,7 +6,7 @@ namespace Dratanor.PowerPoint {
 	/// <summary>
 	/// Wraps the tick labels of a chart axis. The font wrapper is made only when first asked for.
 	/// </summary>
-	internal sealed class TickLabels : ITickLabels {
+	internal sealed class TickLabels : ITickLabels, System.IDisposable {
 		readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ChartFont, ChartFont> _chartFont;
 		readonly Microsoft.Office.Interop.PowerPoint.TickLabels _com_tickLabels;
         readonly IComRelease _comRelease;
@@ -19,8 +19,8 @@ namespace Dratanor.PowerPoint {
             _dispatcherGuard = dispatcherGuard;
 
 			_chartFont = new LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ChartFont, ChartFont>(
-				valueGetter: () => _com_tickLabels.Font,
-				valueCreator: (font) => new ChartFont(font, comRelease, dispatcherGuard),
+				() => _com_tickLabels.Font,
+				(font) => new ChartFont(font, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
         }
 
