@@ -4,6 +4,13 @@ using Dratanor.StateMachine;
 namespace Dratanor.Oak.Core.StateMachine
 {
     /// <summary>
+    /// An effect of the application state machine; its registered handler runs it.
+    /// </summary>
+    public interface IApplicationEffect : IStateMachineEffect
+    {
+    }
+
+    /// <summary>
     /// Represents an <see cref="IStateMachineEffect"/> that is intended to be used within an <see cref="IApplicationStateMachineEffect{T}"/>.
     /// From an instance of this type, one application message should be returned.
     /// </summary>

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.Licensing.Models
+{
+    /// <summary>
+    /// A state of the licence state machine.
+    /// </summary>
+    public interface ILicenseState
+    {
+    }
+}
