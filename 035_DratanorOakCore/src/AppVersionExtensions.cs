@@ -56,20 +56,20 @@ public static class AppVersionExtensions
     /// <summary>
     /// Same split as ToReleaseVersion, but into the internal API model types.
     /// </summary>
-    public static Grunt.Api.Models.Versions.ReleaseVersion ToApiReleaseVersion(
+    public static global::Grunt.Api.Models.Versions.ReleaseVersion ToApiReleaseVersion(
         this AppVersion version )
     {
-        Grunt.Api.Models.Versions.VersionNumber number =
-            new Grunt.Api.Models.Versions.VersionNumber(
+        global::Grunt.Api.Models.Versions.VersionNumber number =
+            new global::Grunt.Api.Models.Versions.VersionNumber(
                 version.Year,
                 version.Release,
                 version.Type,
                 version.Revision );
-        Grunt.Api.Models.Versions.BuildIdentifier identifier =
-            new Grunt.Api.Models.Versions.BuildIdentifier(
+        global::Grunt.Api.Models.Versions.BuildIdentifier identifier =
+            new global::Grunt.Api.Models.Versions.BuildIdentifier(
                 version.BuildIdentifier );
-        Grunt.Api.Models.Versions.ReleaseVersion releaseVersion =
-            new Grunt.Api.Models.Versions.ReleaseVersion(
+        global::Grunt.Api.Models.Versions.ReleaseVersion releaseVersion =
+            new global::Grunt.Api.Models.Versions.ReleaseVersion(
                 number, identifier );
         return releaseVersion;
     }
@@ -77,21 +77,21 @@ public static class AppVersionExtensions
     /// <summary>
     /// Same split again, into the public API contract types.
     /// </summary>
-    public static Grunt.PublicApi.Contracts.Versions.ReleaseVersion
+    public static global::Grunt.PublicApi.Contracts.Versions.ReleaseVersion
         ToPublicApiReleaseVersion(
             this AppVersion version )
     {
-        Grunt.PublicApi.Contracts.Versions.VersionNumber number =
-            new Grunt.PublicApi.Contracts.Versions.VersionNumber(
+        global::Grunt.PublicApi.Contracts.Versions.VersionNumber number =
+            new global::Grunt.PublicApi.Contracts.Versions.VersionNumber(
                 version.Year,
                 version.Release,
                 version.Type,
                 version.Revision );
-        Grunt.PublicApi.Contracts.Versions.BuildIdentifier identifier =
-            new Grunt.PublicApi.Contracts.Versions.BuildIdentifier(
+        global::Grunt.PublicApi.Contracts.Versions.BuildIdentifier identifier =
+            new global::Grunt.PublicApi.Contracts.Versions.BuildIdentifier(
                 version.BuildIdentifier );
-        Grunt.PublicApi.Contracts.Versions.ReleaseVersion releaseVersion =
-            new Grunt.PublicApi.Contracts.Versions.ReleaseVersion(
+        global::Grunt.PublicApi.Contracts.Versions.ReleaseVersion releaseVersion =
+            new global::Grunt.PublicApi.Contracts.Versions.ReleaseVersion(
                 number, identifier );
         return releaseVersion;
     }

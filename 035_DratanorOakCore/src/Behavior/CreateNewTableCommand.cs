@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using Dratanor.Data;
 using Dratanor.Data.DataServices;
-using Dratanor.Data.DataSource;
 using Dratanor.Data.Extensions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Readers;
@@ -10,7 +9,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.References;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.Processors;
 
 namespace Dratanor.Oak.Core.Behavior
 {

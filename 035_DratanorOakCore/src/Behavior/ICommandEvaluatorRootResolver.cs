@@ -1,8 +1,6 @@
 namespace Dratanor.Oak.Core.Behavior
 {
-    using Dratanor.Oak.Core.Abstract.Behavior;
     using Dratanor.Oak.Core.Evaluators;
-    using Dratanor.Oak.Core.Evaluators.Records;
     using System;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.StatusSystem;
 
 namespace Dratanor.Oak.Core.Behavior
 {

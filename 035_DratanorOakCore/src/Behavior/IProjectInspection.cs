@@ -9,11 +9,8 @@ namespace Dratanor.Oak.Core.Behavior
     using Dratanor.Oak.Core.Modification.Modifiers;
     using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
     using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
-    using Dratanor.Oak.Core.Processes.Description;
     using Dratanor.Oak.Core.Resources;
-    using Dratanor.Oak.Core.Resources.Resources;
     using Dratanor.Oak.Core.Resources.ResourceItems;
-    using Dratanor.Oak.Core.Resources.Resources.Charts;
     using Dratanor.Oak.Core.Chart;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Dratanor.Oak.Core.Behavior
 {
-    using Dratanor.Oak.Core.Evaluators.Records;
 
     public interface ITrackMetricsCommandHandler<TCommand, TCommandContext>
     {

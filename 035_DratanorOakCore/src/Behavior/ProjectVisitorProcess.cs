@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Behavior.Configuration;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
@@ -12,7 +11,6 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Tools.Inventory;
 
 namespace Dratanor.Oak.Core.Behavior
 {

@@ -11,7 +11,6 @@ using Dratanor.Oak.Communication.ComPackages;
 using Dratanor.Oak.Communication.DataContracts;
 using Dratanor.Oak.Core.Communication;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.History.Modifiers;
 using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.Testing;
 using Dratanor.Serialization;

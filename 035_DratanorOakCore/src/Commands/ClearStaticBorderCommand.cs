@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Modules.StaticBorderModule;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;

@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.Oak.Core.Modification.Modifiers;
 
 namespace Dratanor.Oak.Core.Commands;

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.Oak.Core.Tables;
 using System.Collections.Immutable;
 using Dratanor.WebApi.Models;

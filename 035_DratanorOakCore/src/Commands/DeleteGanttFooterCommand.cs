@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.WebApi.Models;
 
 

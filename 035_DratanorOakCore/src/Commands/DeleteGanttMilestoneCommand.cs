@@ -2,8 +2,6 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
-using Dratanor.Oak.Core.Gantt.Modifiers;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using System.Collections.Immutable;

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Tables.Helpers;
 using Dratanor.WebApi.Models;
 using EntryPointGenerator;
 using JetBrains.Annotations;

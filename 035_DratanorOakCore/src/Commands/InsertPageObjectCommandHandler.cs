@@ -1,6 +1,5 @@
 using Dratanor.Analytics;
 using Dratanor.Library;
-using Dratanor.Library.Images;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Data.DataServices;
 using Dratanor.Oak.Core.Chart.Modules;

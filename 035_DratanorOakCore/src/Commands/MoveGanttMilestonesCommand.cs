@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Dratanor.Analytics;
-using Dratanor.Library.Patterns.Attributes;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;

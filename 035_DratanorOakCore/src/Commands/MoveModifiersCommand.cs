@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Analytics;
 using Dratanor.Foundation;
-using Dratanor.Library.Patterns.Attributes;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;

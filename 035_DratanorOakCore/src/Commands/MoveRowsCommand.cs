@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Library.Patterns.Attributes;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Processes;

@@ -1,6 +1,5 @@
 using Dratanor.Analytics;
 using Dratanor.Elements.Primitives;
-using Dratanor.Library.Patterns.Attributes;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;

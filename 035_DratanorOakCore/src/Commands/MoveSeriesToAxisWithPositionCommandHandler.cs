@@ -1,4 +1,3 @@
-using Dratanor.Library.Abstracting;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Duplication;

@@ -1,6 +1,5 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
-using Dratanor.Library.Abstracting;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DataConnections;
 using Dratanor.Oak.Core.DocumentModel;
@@ -8,13 +7,8 @@ using Dratanor.Oak.Core.Behavior;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Resources.ResourceItems;
-using Dratanor.Oak.Core.Resources.Selectors;
-using Dratanor.Oak.Core.Tools;
 using Dratanor.WebApi.Models;
-using Dratanor.Oak.Core.Tools.PlotAreaTools;
-using Dratanor.Oak.Core.Tools.TableTools;
 using Dratanor.Analytics;
-using Dratanor.Oak.Core.DocumentModel.Grids;
 using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Commands;

@@ -1,6 +1,4 @@
 using Dratanor.Analytics;
-using Dratanor.Elements.Structure;
-using Dratanor.Library.Resources;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Dratanor.Analytics;
-using Dratanor.Library.Resources;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;

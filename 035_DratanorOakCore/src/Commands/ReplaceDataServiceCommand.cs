@@ -1,5 +1,4 @@
 using Dratanor.Analytics;
-using Dratanor.Library.Resources;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;

@@ -3,7 +3,6 @@ using System.Threading;
 using Dratanor.Analytics;
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Primitives.SqlDatabase;
-using Dratanor.Library.Resources;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DataServiceManagement;
 using Dratanor.Oak.Core.Exceptions;

@@ -1,6 +1,4 @@
 using Dratanor.Analytics;
-using Dratanor.Elements.Common.TextElements;
-using Dratanor.Library.Resources;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.Modification.Modifiers;

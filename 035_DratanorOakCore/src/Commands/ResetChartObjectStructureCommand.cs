@@ -1,14 +1,9 @@
 using Dratanor.Analytics;
 using Dratanor.Data.DataServices;
-using Dratanor.Elements.Structure;
-using Dratanor.Library.Resources;
-using Dratanor.Library.Results;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DataServiceManagement;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Modification.GraphsCharts;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Prebuilt;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 

@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.PageObjects.ChartObjects;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;

@@ -2,7 +2,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Processes.ValueAxisDefinitionProcesses;
 using Dratanor.Analytics;
 
 namespace Dratanor.Oak.Core.Commands;

@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.EmptyObjectKind;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Modification.Modifiers;

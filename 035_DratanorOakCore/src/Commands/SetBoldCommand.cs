@@ -9,7 +9,6 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.EmptyObjectKind;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Modification.Modifiers;
 

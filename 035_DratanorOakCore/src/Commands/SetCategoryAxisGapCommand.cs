@@ -3,11 +3,9 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Target;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Service;
 using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands

@@ -3,10 +3,8 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Target;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Service;
 using Dratanor.WebApi.Models;
 
 

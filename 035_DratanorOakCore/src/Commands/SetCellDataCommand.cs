@@ -7,9 +7,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.TabularProcesses;
-using Dratanor.Oak.Core.Service;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Technical;
 using Dratanor.WebApi.Models;
 using System.Collections.Immutable;
 

@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.ProcessModel;
 using Dratanor.WebApi.Models;
 using System.Diagnostics.CodeAnalysis;
 

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Validation;
 using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;

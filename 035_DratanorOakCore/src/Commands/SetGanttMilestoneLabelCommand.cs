@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Validation;
 using Dratanor.WebApi.Models;
 using Dratanor.Data.Infrastructure;
 

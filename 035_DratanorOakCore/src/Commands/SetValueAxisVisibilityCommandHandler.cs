@@ -2,15 +2,12 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Common;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Duplication;
-using Dratanor.Oak.Core.Models;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Processes.SeriesProcesses;
 using Dratanor.Oak.Core.SyntaxStructure.Extensions;
 using Dratanor.WebApi.Models;
 

@@ -1,9 +1,7 @@
 using Dratanor.Logging;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Common;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;

@@ -2,11 +2,9 @@ using Dratanor.Logging;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.TagProcesses;
-using Dratanor.Oak.Core.Validators;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dratanor.Library;
-using Dratanor.Library.Serializable.Bounds;
-using Dratanor.Library.Serializable.Compare;
-using Dratanor.Library.Serializable.ModeList;
-using Dratanor.Library.Serializable.Observables;
 using Grunt.Configuration.Preferences;
 
 namespace Dratanor.Oak.Core.Configuration;

@@ -2,8 +2,6 @@ using System.Collections.Immutable;
 using System.Globalization;
 using System.Reactive.Linq;
 using Dratanor.Library;
-using Dratanor.Oak.Core.Equality;
-using Dratanor.Library.Serializable.ModeList;
 
 namespace Dratanor.Oak.Core.Configuration;
 

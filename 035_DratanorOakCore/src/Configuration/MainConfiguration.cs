@@ -3,8 +3,8 @@ namespace Dratanor.Oak.Core.Configuration;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
-using Grunt.Configuration;
-using Grunt.Configuration.Preferences;
+using global::Grunt.Configuration;
+using global::Grunt.Configuration.Preferences;
 
 /// <summary>
 /// Combines multiple configurations in order of precedence to final value:

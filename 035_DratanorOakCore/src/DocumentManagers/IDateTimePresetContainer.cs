@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using System.Globalization;
 using Dratanor.Data.Infrastructure.Primitives;
-using Dratanor.Oak.Core.Extensions;
 
 namespace Dratanor.Oak.Core.DocumentManagers;
 

@@ -21,4 +21,17 @@ public static class KeyValueStoreExtensions
     {
         return store.Get(key);
     }
+
+    /// <summary>
+    /// Null when nothing, or no boolean, is stored under the key.
+    /// </summary>
+    public static bool? GetBool(this IKeyValueStore store, string key)
+    {
+        return bool.TryParse(store.Get(key), out var result) ? result : null;
+    }
+
+    public static void Set(this IKeyValueStore store, string key, bool value)
+    {
+        store.Set(key, value.ToString());
+    }
 }

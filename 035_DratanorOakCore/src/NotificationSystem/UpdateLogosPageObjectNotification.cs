@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Services;
-using Dratanor.Oak.Core.Widgets;
 
 namespace Dratanor.Oak.Core.NotificationSystem;
 

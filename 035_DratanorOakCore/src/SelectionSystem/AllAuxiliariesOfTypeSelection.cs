@@ -1,4 +1,3 @@
-using Dratanor.Elements.ObjectModel;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Elements.ObjectModel;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -6,4 +6,7 @@ namespace Dratanor.Oak.Core.SelectionSystem;
 /// <summary>
 /// Equality covers the key and both endpoints, so swapped From and To differ.
 /// </summary>
-public sealed record ConnectorModifierAuxiliarySelection(ModifierAuxiliaryKey ModifierAuxiliaryKey, DataPointKey FromKey, DataPointKey ToKey) : IAuxiliarySelection;
+public sealed record ConnectorModifierAuxiliarySelection(ModifierAuxiliaryKey ModifierAuxiliaryKey, DataPointKey FromKey, DataPointKey ToKey) : IAuxiliarySelection
+{
+    public IEnumerable<ModifierAuxiliaryKey> ResolveAuxiliaryKeys(Chart.IPlotDefinition? input) => [ModifierAuxiliaryKey];
+}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.IndexBuilding.Strategies;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

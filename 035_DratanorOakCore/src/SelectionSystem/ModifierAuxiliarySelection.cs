@@ -13,4 +13,6 @@ public class ModifierAuxiliarySelection : IAuxiliarySelection
     }
 
     public ModifierAuxiliaryKey ModifierAuxiliaryKey { get; }
+
+    public IEnumerable<ModifierAuxiliaryKey> ResolveAuxiliaryKeys(Chart.IPlotDefinition? input) => [ModifierAuxiliaryKey];
 }

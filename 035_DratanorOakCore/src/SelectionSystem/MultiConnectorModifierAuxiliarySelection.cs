@@ -13,4 +13,6 @@ public sealed record MultiConnectorModifierAuxiliarySelection(ModifierAuxiliaryK
     {
         return new MultiConnectorModifierAuxiliarySelection(modifierAuxiliaryKey, selections.ToImmutableArray());
     }
+
+    public IEnumerable<ModifierAuxiliaryKey> ResolveAuxiliaryKeys(Chart.IPlotDefinition? input) => [ModifierAuxiliaryKey];
 }

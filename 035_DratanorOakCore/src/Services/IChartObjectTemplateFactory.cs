@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Resources.Defaults.PlotDefinitions;
 
 namespace Dratanor.Oak.Core.Services;
 

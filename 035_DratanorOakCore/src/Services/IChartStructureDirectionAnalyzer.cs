@@ -1,5 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Data.Infrastructure.Annotations;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Tables;
 

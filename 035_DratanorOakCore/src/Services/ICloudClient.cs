@@ -76,7 +76,7 @@ public interface ICloudClient
     Task<GetWebUserResponse> GetWebUser();
     Task<IsDomainRegisteredResponse> IsDomainRegistered(string email);
     Task<AccessTokenResponse> GetAccessToken();
-    Task CreateLicense(string email, Grunt.Api.Models.Licenses.LicenseType licenseType, string firstName, string lastName);
+    Task CreateLicense(string email, global::Grunt.Api.Models.Licenses.LicenseType licenseType, string firstName, string lastName);
 
     /// <summary>
     /// State and data are passed as raw JSON elements.

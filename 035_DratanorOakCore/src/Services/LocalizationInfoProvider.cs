@@ -4,9 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Reactive.Disposables;
 using Dratanor.Data.Localization;
-using Dratanor.Extensions;
 using Dratanor.Oak.Core.Configuration;
-using Dratanor.Reactive;
 
 namespace Dratanor.Oak.Core.Services;
 

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using System.IO;
 using Dratanor.Elements;
-using Dratanor.Elements.IO;
 using Dratanor.Elements.Primitives;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Geometry;

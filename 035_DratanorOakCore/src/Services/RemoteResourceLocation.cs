@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.IO;
-using Dratanor.Elements.VectorPath.Builder;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.Oak.Core.Resources;

@@ -1,14 +1,11 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Content;
-using Dratanor.Data.Metadata;
 using Dratanor.Library.Serializable;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Services.Transformation;
-using Dratanor.Oak.Core.Services.Upgrades;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Upgrades;
 

@@ -5,7 +5,6 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Oak.Core.StateMachine.Views;
-using Dratanor.Serialization.Interfaces;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models;
 using Dratanor.WebApi.Models.UserGuide;

@@ -4,9 +4,6 @@ using System.Net.Http.Headers;
 using Dratanor.Communication;
 using Dratanor.Oak.Communication.DataContracts;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Core;
-using Dratanor.Serialization.Fuzzy;
-using Dratanor.Serialization.Primitives;
 
 namespace Dratanor.Oak.Core.Testing
 {

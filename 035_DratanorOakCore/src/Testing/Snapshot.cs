@@ -6,9 +6,6 @@ using Dratanor.Communication;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Core;
-using Dratanor.Serialization.Fuzzy;
-using Dratanor.Serialization.Primitives;
 
 namespace Dratanor.Oak.Core.Testing
 {

@@ -7,8 +7,6 @@ using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.Data.Errors;
-using Dratanor.Oak.Core.Diagnostics;
-using Dratanor.Oak.Core.ProcessSystem;
 
 namespace Dratanor.Oak.Core.Tracking
 {

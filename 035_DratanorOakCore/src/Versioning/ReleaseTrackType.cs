@@ -1,12 +1,6 @@
 using System.ComponentModel;
-using Dratanor.Serialization.AttributeBased.Attributes;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Core;
-using Dratanor.Serialization.Fuzzy;
 using File = System.IO.File;
-using Dratanor.FileIO;
-using Dratanor.FileIO.DotNet;
-using Dratanor.Library.Log;
 using Newtonsoft.Json;
 
 namespace Dratanor.Oak.Core.Versioning

@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Selections;
 using Dratanor.SelectionSystem;

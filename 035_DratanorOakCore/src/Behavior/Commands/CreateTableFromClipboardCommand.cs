@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DataConnections;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
-using Dratanor.Oak.Core.IO.Clipboard;
 using Dratanor.Oak.Core.Services;
 using System;
 

@@ -4,7 +4,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Utility;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Behavior.Commands

@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.Behavior.Commands.Mapping;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;

@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
-using Dratanor.Oak.Core.Processes.TableProcesses;
 using Dratanor.Oak.Core.Selections.Services;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.Tables;

@@ -4,7 +4,6 @@ using Dratanor.History;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Interface;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using System;

@@ -5,7 +5,6 @@ using System.Windows;
 using Dratanor.Analytics;
 using Dratanor.Foundation.Ensure;
 using Dratanor.Library.Serializable.Typography;
-using Dratanor.MeristemPresentation.Interface;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;

@@ -3,7 +3,6 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Selection;
-using Dratanor.MeristemPresentation.Interface;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;

@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.StateMachine;
-using Dratanor.Oak.Core.StateMachine.StateMachines;
 
 namespace Dratanor.Oak.Core.Behavior.Evaluators;
 

@@ -8,11 +8,10 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     using Behavior.Commands;
     using Behavior.Processes;
     using Behavior.Queries;
-    using Modification.SubOptions;
 
     using SelectionSystem;
     using Processes;
-    using Processes.Selection;
+    using Dratanor.Oak.Core.Processes.Selection;
 
     using Tables;
 

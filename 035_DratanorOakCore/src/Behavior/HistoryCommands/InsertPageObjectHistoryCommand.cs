@@ -3,7 +3,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     using System;
     using System.Collections.Immutable;
 
-    using Data.DataServices;
+    using Dratanor.Data.DataServices;
 
     using DocumentModel;
 

@@ -4,7 +4,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     using DocumentModel;
     using HistoryCommands;
     using Behavior.Processes;
-    using Processes.Selection;
+    using Dratanor.Oak.Core.Processes.Selection;
 
     /// <summary>
     /// Inserts a page object, binding data-driven objects to the supplied data service first.

@@ -1,7 +1,7 @@
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
-    using Processes.PlotDefinitionProcesses;
-    using Processes.ProjectProcesses;
+    using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+    using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
     /// <summary>
     /// Removes the auxiliary inside the given plot definition only.

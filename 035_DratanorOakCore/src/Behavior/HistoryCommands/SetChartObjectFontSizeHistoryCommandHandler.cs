@@ -4,7 +4,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 
     using DocumentModel;
 
-    using Processes.ProjectProcesses;
+    using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
     /// <summary>
     /// The change is limited to a ChartObject with the given key through ChangePageObjectProcess.

@@ -2,8 +2,8 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using DocumentModel;
 
-    using Processes.PageObjectProcesses;
-    using Processes.ProjectProcesses;
+    using Dratanor.Oak.Core.Processes.PageObjectProcesses;
+    using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
     /// <summary>
     /// The change is limited to a ChartObject with the given key through ChangePageObjectProcess.

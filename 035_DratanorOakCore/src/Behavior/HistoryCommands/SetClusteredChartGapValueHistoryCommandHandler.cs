@@ -1,7 +1,7 @@
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
-    using Processes.PlotDefinitionProcesses;
-    using Processes.ProjectProcesses;
+    using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+    using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
     /// <summary>
     /// Sets the gap value within the given plot definition through ChangePlotDefinitionProcess.

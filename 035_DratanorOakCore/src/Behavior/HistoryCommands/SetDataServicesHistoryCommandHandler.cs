@@ -2,7 +2,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using System.Collections.Immutable;
 
-    using Data.DataServices;
+    using Dratanor.Data.DataServices;
 
     using DocumentModel;
 

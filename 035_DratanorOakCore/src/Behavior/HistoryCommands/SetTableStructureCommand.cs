@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Tables.Utility;
 using System;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Data.DataSets;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Data.DataRetrieval;
 using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;

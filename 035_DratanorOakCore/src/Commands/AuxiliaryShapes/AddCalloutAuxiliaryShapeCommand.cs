@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using static Dratanor.Oak.Core.Behavior.Processes.AuxiliaryShapes.AddAuxiliaryShapeProcess;
 
 namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 

@@ -4,14 +4,7 @@ using Dratanor.Foundation.Extensions;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
-using Dratanor.Oak.Core.Reporting;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.DataTable;
-using Dratanor.Oak.Core.Tables.Utility;
-using Dratanor.Oak.Core.UI.Core;
-using Dratanor.Oak.Core.UI.Sorting;
-using Dratanor.Oak.Core.Utility;
-using Dratanor.Oak.Core.UtilityWpf;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Selections.Services

@@ -3,10 +3,6 @@ using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Models;
 using WebApi = Dratanor.WebApi;
 using Dratanor.WebApi.Models;
-using Dratanor.WebApi.Models.Announcements;
-using Dratanor.WebApi.Models.Authentication;
-using Dratanor.WebApi.Models.Licensing;
-using Dratanor.WebApi.Models.Tracking;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Services;
@@ -126,7 +122,7 @@ namespace Dratanor.Oak.Core.StateMachine.EffectHandlers
 				if (ex.Message.Contains("403 (Forbidden)"))
 				{
 					//License does not exist. Create the license
-					await _cloudClient.CreateLicense(effect.EmailAddress, Grunt.Api.Models.Licenses.LicenseType.Tools, effect.FirstName, effect.LastName);
+					await _cloudClient.CreateLicense(effect.EmailAddress, global::Grunt.Api.Models.Licenses.LicenseType.Tools, effect.FirstName, effect.LastName);
 					//Retry persistent grant
 					var cloudLoginResponse = await _cloudClient.PersistentGrant(effect.AccessToken, true);
 					var message = new SetUserAccountMessage(
@@ -200,7 +196,7 @@ namespace Dratanor.Oak.Core.StateMachine.EffectHandlers
 		{
 			try
 			{
-				var response = await _cloudClient.RequestEmailLogin(effect.EmailAddress, Grunt.Api.Models.Authentication.EmailLoginContext.Tools);
+				var response = await _cloudClient.RequestEmailLogin(effect.EmailAddress, global::Grunt.Api.Models.Authentication.EmailLoginContext.Tools);
 				var partialToken = response.PartialToken;
 				// A null partial token means the address has no account; this is reported as a
 				// distinct message rather than as an error.

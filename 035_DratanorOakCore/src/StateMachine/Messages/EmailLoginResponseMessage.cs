@@ -1,6 +1,5 @@
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.StateMachine.Effects;
-using Dratanor.Oak.Core.StateMachine.Extensions;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.StateMachine;
 

@@ -1,4 +1,3 @@
-using Dratanor.Serialization.Interfaces;
 
 namespace Dratanor.Oak.Core.StateMachine.Views;
 

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.Environment;
+
+/// <summary>
+/// The version the add-in reports as its own.
+/// </summary>
+public interface IAssemblyVersionProvider
+{
+    Version Version { get; }
+}

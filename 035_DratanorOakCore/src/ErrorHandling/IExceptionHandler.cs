@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.ErrorHandling;
+
+/// <summary>
+/// Deals with an exception no caller handled.
+/// </summary>
+public interface IExceptionHandler
+{
+    void Handle(Exception e);
+}

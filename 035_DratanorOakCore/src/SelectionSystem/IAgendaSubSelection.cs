@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.SelectionSystem;
+
+/// <summary>
+/// What is selected inside an agenda object: chapters or columns.
+/// </summary>
+public interface IAgendaSubSelection;

@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.SelectionSystem;
+
+/// <summary>
+/// A selection of dumbbell connectors.
+/// </summary>
+public interface IDumbbellConnectorSelection;

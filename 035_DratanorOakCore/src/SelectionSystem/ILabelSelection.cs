@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.SelectionSystem;
+
+/// <summary>
+/// A selection of labels within a plot or Gantt object.
+/// </summary>
+public interface ILabelSelection;

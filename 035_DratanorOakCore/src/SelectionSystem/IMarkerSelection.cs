@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.SelectionSystem;
+
+/// <summary>
+/// A selection of series markers within a plot.
+/// </summary>
+public interface IMarkerSelection;

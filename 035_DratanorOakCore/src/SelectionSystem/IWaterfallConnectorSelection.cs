@@ -1,0 +1,6 @@
+namespace Dratanor.Oak.Core.SelectionSystem;
+
+/// <summary>
+/// A selection of waterfall connectors.
+/// </summary>
+public interface IWaterfallConnectorSelection;
