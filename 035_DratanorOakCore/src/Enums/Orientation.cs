@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.Core.Enums;
+
+public enum Orientation
+{
+    Horizontal,
+    Vertical,
+}

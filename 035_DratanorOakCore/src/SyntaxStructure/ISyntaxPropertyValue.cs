@@ -1,0 +1,5 @@
+namespace Dratanor.Oak.Core.SyntaxStructure;
+
+public interface ISyntaxPropertyValue<TValue> : ISyntaxPropertyValueBase<TValue>
+{
+}
