@@ -1,3 +1,5 @@
+using Dratanor.Dynamic.Settings;
+
 namespace Dratanor.Oak.Core.Enums;
 
 public static partial class SettingModeExtensions

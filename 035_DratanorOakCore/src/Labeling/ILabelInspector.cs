@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
-using Dratanor.Oak.Core.Utilities;
 
 /// <summary>
 /// Looks up the label info for a page object, either by a concrete node path or by a selector; the

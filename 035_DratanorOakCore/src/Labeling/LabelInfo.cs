@@ -1,5 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Localization;
+using Dratanor.Oak.UI.Controls;
 
 namespace Dratanor.Oak.Core.Labeling;
 

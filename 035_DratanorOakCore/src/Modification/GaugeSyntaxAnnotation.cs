@@ -2,6 +2,7 @@ using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System;
 using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification
 {

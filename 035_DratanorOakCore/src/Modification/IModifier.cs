@@ -4,7 +4,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Utilities.Extensions;
 
 /// <summary>
 /// Modifiers are compared by data through IDataEquatable and replaced through With methods rather

@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification
 {

@@ -2,6 +2,7 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,3 +1,5 @@
+using Dratanor.Oak.Core.SyntaxStructure.Values;
+
 namespace Dratanor.Oak.Core.SyntaxStructure;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

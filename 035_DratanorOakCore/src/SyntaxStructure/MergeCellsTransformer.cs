@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Modification.Contexts;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Tables;
 using Microsoft.Extensions.DependencyInjection;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

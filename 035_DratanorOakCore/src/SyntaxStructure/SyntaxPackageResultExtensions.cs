@@ -2,6 +2,7 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

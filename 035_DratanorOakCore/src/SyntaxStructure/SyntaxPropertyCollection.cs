@@ -1,6 +1,7 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

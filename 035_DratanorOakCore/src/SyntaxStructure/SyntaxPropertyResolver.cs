@@ -6,6 +6,7 @@ using Dratanor.Foundation;
 using Dratanor.Foundation.Infrastructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 public class SyntaxPropertyResolver : ISyntaxPropertyResolver
 {

@@ -2,6 +2,7 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 

@@ -2,6 +2,7 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Filtering.Naming;
 using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 

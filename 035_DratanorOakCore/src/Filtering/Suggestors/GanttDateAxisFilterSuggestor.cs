@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Filtering.Filters;
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 
 using Processes.Selection;
+using Dratanor.Oak.Core.DocumentModel;
 
 /// <summary>
 /// Suggests the date axis filter whenever the Gantt date axis is selected, at Prioritize.

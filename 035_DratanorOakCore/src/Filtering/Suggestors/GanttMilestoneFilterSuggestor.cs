@@ -6,6 +6,7 @@ namespace Dratanor.Oak.Core.Filtering.Suggestors;
 using System.Collections.Immutable;
 using Dratanor.Foundation;
 using Processes.Selection;
+using Dratanor.Oak.Core.DocumentModel;
 using StringHelper = Library.Helpers.StringHelper;
 
 /// <summary>

@@ -5,6 +5,7 @@ namespace Dratanor.Oak.Core.Filtering.Suggestors;
 
 using System.Collections.Immutable;
 using Dratanor.Foundation;
+using Dratanor.Oak.Core.DocumentModel;
 using StringHelper = Library.Helpers.StringHelper;
 
 /// <summary>

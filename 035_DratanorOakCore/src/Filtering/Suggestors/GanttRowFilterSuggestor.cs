@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.Filtering.Naming;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 

@@ -5,6 +5,7 @@ namespace Dratanor.Oak.Core.Filtering.Suggestors;
 
 using System.Collections.Immutable;
 using Processes.Selection;
+using Dratanor.Oak.Core.DocumentModel;
 
 /// <summary>
 /// Suggests a filter for several plot auxiliaries, from a single table modifier selection or from a

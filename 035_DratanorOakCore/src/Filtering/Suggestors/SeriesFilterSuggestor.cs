@@ -1,3 +1,7 @@
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.SyntaxStructure;
+
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 
 [AutoRegister(LifestyleType.Scoped, typeof(IFilterSuggestor))]

@@ -1,3 +1,8 @@
+using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Selection;
+
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 
 [AutoRegister(LifestyleType.Scoped, typeof(IFilterSuggestor))]

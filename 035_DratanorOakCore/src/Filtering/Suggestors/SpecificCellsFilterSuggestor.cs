@@ -1,3 +1,6 @@
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes.Selection;
+
 namespace Dratanor.Oak.Core.Filtering.Suggestors;
 
 [AutoRegister(LifestyleType.Scoped, typeof(IFilterSuggestor))]

@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification.Contexts
 {

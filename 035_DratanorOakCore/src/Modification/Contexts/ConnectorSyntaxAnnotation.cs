@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification.Contexts
 {

@@ -2,6 +2,7 @@ using System;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification.Contexts
 {

@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SyntaxStructure.Modules;
 
 namespace Dratanor.Oak.Core.Modification.Contexts
 {

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Transformers;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

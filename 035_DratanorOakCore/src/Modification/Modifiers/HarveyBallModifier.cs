@@ -22,6 +22,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 
 using Grunt.Chromatics;
+using Dratanor.Dynamic.Settings;
 
 using HorizontalAlignment=Dratanor.Elements.Primitives.HorizontalAlignment;
 using VerticalAlignment=Dratanor.Elements.Primitives.VerticalAlignment;

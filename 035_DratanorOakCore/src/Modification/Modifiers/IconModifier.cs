@@ -19,6 +19,7 @@ using System.Linq;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using System;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 using HorizontalAlignment = Dratanor.Elements.Primitives.HorizontalAlignment;
 using VerticalAlignment = Dratanor.Elements.Primitives.VerticalAlignment;
 

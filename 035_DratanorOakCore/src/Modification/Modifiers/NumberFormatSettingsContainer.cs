@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

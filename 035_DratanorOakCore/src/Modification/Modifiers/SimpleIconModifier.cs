@@ -17,6 +17,7 @@ using Grunt.Chromatics;
 using System;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

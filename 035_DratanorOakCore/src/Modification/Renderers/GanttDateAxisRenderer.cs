@@ -2,6 +2,7 @@ using System.Linq;
 using Dratanor.Elements;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification.Renderers
 {

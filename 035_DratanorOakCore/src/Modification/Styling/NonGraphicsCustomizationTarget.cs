@@ -1,6 +1,7 @@
 namespace Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 /// <summary>
 /// Targets non-graphics elements (i.e. elements that are not used directly when rendering graphics)

@@ -2,6 +2,7 @@ namespace Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 /// <summary>
 /// Targets all numbers in this chart, including the value numbers as well as connector

@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization.Composites;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 /// <summary>
 /// Targets the origo line separating positive and negetive coords in one or 

@@ -3,6 +3,7 @@ using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 /// <summary>
 /// Targets labels at a specific scatter data point (identified by series key, data point key, and label type).

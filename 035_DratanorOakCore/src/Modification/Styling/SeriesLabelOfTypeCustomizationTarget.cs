@@ -2,6 +2,7 @@ namespace Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 /// <summary>
 /// Targets series labels of a given type

@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Styling.Serializers;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Styling;
 

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Resources.ResourceItems;
+using Dratanor.Oak.Core.Resources;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
 

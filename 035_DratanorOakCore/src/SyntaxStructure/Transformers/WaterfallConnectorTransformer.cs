@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Modification.Contexts;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Transformers;
 

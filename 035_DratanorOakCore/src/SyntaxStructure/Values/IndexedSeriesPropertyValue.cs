@@ -4,6 +4,7 @@ using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using System.Linq;
+using Dratanor.Oak.Core.Modification;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Values;
 

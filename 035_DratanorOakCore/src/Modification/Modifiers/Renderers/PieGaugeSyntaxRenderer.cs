@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Modification.Renderers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Renderers;
 

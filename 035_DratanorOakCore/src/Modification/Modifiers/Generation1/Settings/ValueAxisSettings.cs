@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 

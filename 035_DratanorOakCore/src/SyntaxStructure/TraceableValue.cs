@@ -1,7 +1,6 @@
 using Dratanor.Library.Extensions;
-using Dratanor.Oak.Core.Modification.OakObject;
 
-namespace Dratanor.Oak.Core.PicklingImplementation.LifCommons.ValueCommons
+namespace Dratanor.Oak.Core.SyntaxStructure
 {
   /// <summary>
   /// Immutable pair of a property value and where that value came from.
