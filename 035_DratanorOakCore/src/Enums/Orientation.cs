@@ -1,7 +1,0 @@
-namespace Dratanor.Oak.Core.Enums;
-
-public enum Orientation
-{
-    Horizontal,
-    Vertical,
-}
