@@ -1,6 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Oak.Core.SyntaxStructure.WithKey;
-using Dratanor.Oak.Core.Templates.Attributes;
 
 namespace Dratanor.Oak.Core.Cloning;
 

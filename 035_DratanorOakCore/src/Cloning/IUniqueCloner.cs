@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Oak.Core.Data.Clone;
 
 namespace Dratanor.Oak.Core.Cloning;
 

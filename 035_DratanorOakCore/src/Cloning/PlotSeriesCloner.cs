@@ -1,7 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Series;
 
 namespace Dratanor.Oak.Core.Cloning
 {

@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.SyntaxStructure.Compound;
 
 namespace Dratanor.Oak.Core.Designs;
 

@@ -6,18 +6,12 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Localization;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Dashboards;
-using Dratanor.Oak.Core.Diff;
-using Dratanor.Oak.Core.DocumentModel.Constructs;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Migration;
-using Dratanor.Oak.Core.Migration.MigrationPaths;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.MigrationTypes;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Oak.Core.Styling;
-using Dratanor.Oak.Core.Svg;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization.Composites;
 

@@ -10,7 +10,6 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Chart.Modules;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.Migration;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;

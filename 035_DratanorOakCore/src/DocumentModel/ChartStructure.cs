@@ -9,7 +9,6 @@ using Dratanor.Library.Extensions;
 using Dratanor.Library.Hashing;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Metrics;
 using Dratanor.Oak.Core.Migration;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;

@@ -1,7 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Library.Serializable.Equality;
-using Dratanor.Library.Serializable.ModeList;
-using Dratanor.Oak.Core.Attributes;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;

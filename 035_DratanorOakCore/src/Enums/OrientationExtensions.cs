@@ -1,3 +1,5 @@
+using Dratanor.Elements.Primitives;
+
 namespace Dratanor.Oak.Core.Enums;
 
 public static class OrientationExtensions

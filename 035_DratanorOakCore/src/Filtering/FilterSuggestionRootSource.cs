@@ -11,14 +11,10 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
-using Dratanor.Oak.Core.Processes.StructureProcesses.ChartObjects;
 using Dratanor.Oak.Core.Services;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Structure;
-using Dratanor.Oak.Core.TextFormatting;
-using Dratanor.Oak.Core.Transforming.Filtering;
 
 namespace Dratanor.Oak.Core.Filtering;
 

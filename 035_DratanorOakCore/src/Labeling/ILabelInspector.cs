@@ -2,7 +2,6 @@ namespace Dratanor.Oak.Core.Labeling;
 
 using System.Numerics;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Models;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -1,6 +1,5 @@
     using Dratanor.Data.Exceptions;
     using Dratanor.Data.Infrastructure;
-    using Dratanor.Data.Infrastructure.Serialization;
     using Dratanor.Library;
     using Dratanor.Serialization.Composites;
     using Dratanor.Serialization;

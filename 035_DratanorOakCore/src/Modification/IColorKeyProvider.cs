@@ -1,4 +1,3 @@
-using Dratanor.Elements.Extensibility.Coercions;
 using Dratanor.Library.Serializable.Collections;
 using Dratanor.StateMachine;
 

@@ -7,7 +7,6 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Infrastructure.DataManagement;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;

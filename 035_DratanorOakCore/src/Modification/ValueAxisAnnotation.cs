@@ -1,5 +1,4 @@
 using System;
-using Dratanor.Dynamic.Chart.Concepts;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Filtering;

@@ -4,7 +4,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Infrastructure.DataManagement;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;

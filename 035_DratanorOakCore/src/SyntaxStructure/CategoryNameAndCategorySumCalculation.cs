@@ -3,11 +3,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Diagnostics;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Collections;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Proxies;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Shared;
-using Dratanor.Oak.Core.Stubs;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

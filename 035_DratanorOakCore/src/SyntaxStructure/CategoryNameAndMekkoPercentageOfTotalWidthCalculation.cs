@@ -2,15 +2,9 @@ using System.Linq;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Diagnostics;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Plotting.Metadata;
 using Dratanor.Oak.Core.Plotting.Modules;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Collections;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Proxies;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Shared;
-using Dratanor.Oak.Core.Stubs;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

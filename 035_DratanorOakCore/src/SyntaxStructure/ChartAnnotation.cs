@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.DocumentModel.ChartStructure;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Tables;
 

@@ -1,22 +1,10 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Formulas;
 using Dratanor.Oak.Core.Plotting.Modules;
-using Dratanor.Oak.Core.Serialization.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.SyntaxStructure.Dialogs.Composites;
-using Dratanor.Oak.Core.SyntaxStructure.Dialogs.Eventargs;
-using Dratanor.Oak.Core.SyntaxStructure.Dialogs.Resolvers;
-using Dratanor.Oak.Core.SyntaxStructure.Entities;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Calculations;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Collections;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Proxies;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Shared;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Theming.Colors;
-using Dratanor.Oak.Core.Workspaces.Entities;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

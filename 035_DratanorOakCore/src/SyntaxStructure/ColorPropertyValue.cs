@@ -1,8 +1,4 @@
 using Grunt.Chromatics;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Calculations;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Collections;
-using Dratanor.Oak.Core.SyntaxStructure.Nodes.Proxies;
 using Dratanor.Oak.Core.Theming;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

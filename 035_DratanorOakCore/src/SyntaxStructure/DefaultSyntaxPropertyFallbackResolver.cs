@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Resources.ResourceItems;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Theming.Generation;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Data.Localization;

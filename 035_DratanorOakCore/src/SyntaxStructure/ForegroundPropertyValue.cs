@@ -1,5 +1,4 @@
 using Dratanor.Library.Extensions;
-using Dratanor.Oak.Core.Chart.Properties;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Theming.Colors;
 using Grunt.Chromatics;

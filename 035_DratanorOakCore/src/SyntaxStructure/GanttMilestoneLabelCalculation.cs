@@ -1,6 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
-using Dratanor.Data.Modules;
 using Dratanor.Elements;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Memory;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

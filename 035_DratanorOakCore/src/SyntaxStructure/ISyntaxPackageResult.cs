@@ -7,18 +7,11 @@ using System.Collections.Frozen;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.PieOptions;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes.Dimensions;
 using Dratanor.Library.BlendingModes;
-using Dratanor.Library.Plotting;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.Markers;
-using Dratanor.Library.Plotting.Annotations;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Library.Serializable.Typography;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes.Segments;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Library.Serializable.Structure.Enums;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -5,8 +5,6 @@ using Dratanor.Data.NumberFormatting;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Chart.Auxiliary;
-using Dratanor.Oak.Core.Chart.Series;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

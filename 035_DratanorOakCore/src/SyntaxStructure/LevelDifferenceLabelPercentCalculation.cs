@@ -4,7 +4,6 @@ using Dratanor.Data.NumberFormatting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
-using Dratanor.Oak.Core.SyntaxStructure.Result;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.Patterning;
 
 namespace Dratanor.Oak.Core.SyntaxStructure
 {

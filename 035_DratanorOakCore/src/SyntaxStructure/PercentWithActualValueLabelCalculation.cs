@@ -1,6 +1,4 @@
-using Dratanor.Data.Diagnostics;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.DataGovernance.Extensions;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;

@@ -1,4 +1,3 @@
-using Dratanor.Data.Diagnostics;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

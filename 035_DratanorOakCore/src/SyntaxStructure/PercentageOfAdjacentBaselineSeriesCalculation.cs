@@ -1,4 +1,3 @@
-using Dratanor.Data.Diagnostics;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.NumberFormatting;

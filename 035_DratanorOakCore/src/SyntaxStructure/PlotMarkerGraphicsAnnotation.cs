@@ -1,4 +1,3 @@
-using Dratanor.Data.Graphics;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using System;

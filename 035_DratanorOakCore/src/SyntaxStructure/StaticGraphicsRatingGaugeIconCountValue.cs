@@ -1,8 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Elements.Primitives;
-using Dratanor.Library.Arithmetic;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Prototyping.Primitives;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Grunt.Chromatics;

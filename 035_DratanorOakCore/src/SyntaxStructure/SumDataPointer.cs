@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.NumberFormatting;
-using Dratanor.Oak.Core.DataCollecting;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.DataCollecting;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

@@ -2,7 +2,6 @@ using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.NumberFormatting;
-using Dratanor.Oak.Core.SyntaxStructure.Dependencies.WorkbookData;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

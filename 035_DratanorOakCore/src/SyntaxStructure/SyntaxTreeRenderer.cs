@@ -6,11 +6,9 @@ using Dratanor.Oak.Core.Content;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers.Renderers;
 using Dratanor.Oak.Core.Modification.Renderers;
-using Dratanor.Oak.Core.Modification.Renderers.SyntaxAnnotationVisitors;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotHarvest;
-using Dratanor.Oak.Core.Rendering.Elements.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;

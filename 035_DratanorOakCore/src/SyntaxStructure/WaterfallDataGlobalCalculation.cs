@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Calc.SyntaxBuilding;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;

@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DataConnections;
-using Dratanor.Oak.Core.Printing;
 using System;
 
 namespace Dratanor.Oak.Core.Templates

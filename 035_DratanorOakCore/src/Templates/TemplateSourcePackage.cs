@@ -1,7 +1,6 @@
 namespace Dratanor.Oak.Core.Templates;
 
 using Dratanor.Foundation;
-using Dratanor.Library.Serialization;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 

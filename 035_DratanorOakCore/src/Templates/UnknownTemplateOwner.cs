@@ -3,7 +3,6 @@ namespace Dratanor.Oak.Core.Templates;
 using Dratanor.Foundation;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Dratanor.Library.Serialization;
 
 public sealed record UnknownTemplateOwner(String Id, FunctionalList<ITemplateSourceCrate> Crates) : ITemplateOwner
 {

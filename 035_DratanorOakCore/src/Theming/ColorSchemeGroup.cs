@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Implementations;
 
 namespace Dratanor.Oak.Core.Theming
 {

@@ -1,5 +1,4 @@
 using Dratanor.Library.Serializable.Collections;
-using Dratanor.Library.Serializable.ObjectModel.Metadata;
 using System.Windows.Media;
 
 namespace Dratanor.Oak.Core.Theming

@@ -1,5 +1,4 @@
 using Dratanor.Library.Fonts;
-using Dratanor.Library.Serializable.Data;
 
 namespace Dratanor.Oak.Core.Theming
 {

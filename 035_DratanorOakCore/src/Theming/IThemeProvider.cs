@@ -1,12 +1,5 @@
-using Dratanor.Elements.Extensibility.Coercions;
-using Dratanor.Elements.ObjectModel.Behavior.IamIB.PropertyObservers;
-using Dratanor.Elements.ObjectModel.Metadata;
 using Dratanor.Foundation.Extensions;
-using Dratanor.Library.ExtensionMethods;
-using Dratanor.Library.Linq;
-using Dratanor.Library.Serializable.ObjectModel.Metadata;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.History.Commands;
 using Dratanor.Oak.Core.Modification;
 using System.Collections.Immutable;
 using System.Windows.Media;

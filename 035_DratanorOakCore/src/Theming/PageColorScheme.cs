@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using Dratanor.Oak.Chart;
 
 namespace Dratanor.Oak.Core.Theming
 {

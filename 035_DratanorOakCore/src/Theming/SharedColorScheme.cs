@@ -7,7 +7,6 @@ using Dratanor.Library;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Implementations;
 
 namespace Dratanor.Oak.Core.Theming
 {

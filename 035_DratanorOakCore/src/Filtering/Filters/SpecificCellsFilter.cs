@@ -1,13 +1,10 @@
 using System.Collections.Immutable;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
-using Dratanor.Serialization.Provisioning.Building;
 
 namespace Dratanor.Oak.Core.Filtering.Filters;
 

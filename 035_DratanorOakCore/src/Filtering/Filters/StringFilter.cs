@@ -2,11 +2,9 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
 
 namespace Dratanor.Oak.Core.Filtering.Filters;
 

@@ -1,7 +1,5 @@
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Library.Meta;

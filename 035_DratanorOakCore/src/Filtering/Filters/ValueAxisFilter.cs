@@ -1,10 +1,8 @@
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
 
 namespace Dratanor.Oak.Core.Filtering.Filters;
 

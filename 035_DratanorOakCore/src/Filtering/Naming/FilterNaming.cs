@@ -1,6 +1,5 @@
 using Dratanor.Data.Helpers;
 using Dratanor.Foundation;
-using Dratanor.Library.Algorithms;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Gantt;

@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.Decoration;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Modification;

@@ -1,6 +1,5 @@
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.Decoration;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Modification;

@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Library;
-using Dratanor.Oak.Core.Modification.Engine;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 

@@ -1,7 +1,6 @@
 using System;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Modification.LegacyXml;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.SyntaxStructure;
@@ -9,7 +8,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Model.Legacy;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Modification.Calculation;

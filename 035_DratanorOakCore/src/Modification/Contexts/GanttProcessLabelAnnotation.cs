@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Processes.TableProcesses;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Modification.Contexts

@@ -3,7 +3,6 @@ using System.Linq;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Orthogonal.External;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 

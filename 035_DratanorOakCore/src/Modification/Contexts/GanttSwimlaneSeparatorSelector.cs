@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Orthogonal.External;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 

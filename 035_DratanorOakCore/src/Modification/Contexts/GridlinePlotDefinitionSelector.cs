@@ -1,5 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Library.Extensions.IEnumerable;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification.Modifiers;

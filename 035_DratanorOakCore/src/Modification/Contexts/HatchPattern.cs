@@ -1,5 +1,4 @@
 using Dratanor.Elements.Primitives;
-using Dratanor.Serialization.Attributes;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.Modification.Contexts

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Resources.ResourceItems;
-using Dratanor.Oak.Core.Resources.Storages;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Modification.Contexts

@@ -1,7 +1,6 @@
 using Dratanor.Elements;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Modification.CalculationPhases;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,11 +1,9 @@
 using System;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Library.Extensions.IEnumerable;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Orthogonal.External;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using SyntaxAnnotation = Dratanor.Oak.Core.SyntaxStructure.Annotations.SyntaxAnnotation;

@@ -5,7 +5,6 @@ using System.Collections.Immutable;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.SyntaxStructure;
 
-using Dratanor.Oak.Core.SimpleSyntaxStructures;
 
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.Infrastructure;

@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.Types;
 using DynamicData;
 
 namespace Dratanor.Oak.Core.Modification.Contexts

@@ -15,7 +15,6 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Transform;
 using Grunt.Chromatics;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;

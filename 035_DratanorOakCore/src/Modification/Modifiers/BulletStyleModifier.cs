@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Transform;
 using Grunt.Chromatics;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;

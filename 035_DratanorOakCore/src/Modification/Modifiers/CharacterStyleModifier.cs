@@ -3,7 +3,6 @@ namespace Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
-using Dratanor.Library.Serializable.Colors;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Enums;

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Modification.Modifiers.Data;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;

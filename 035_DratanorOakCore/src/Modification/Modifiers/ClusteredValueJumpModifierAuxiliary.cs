@@ -1,7 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Diagramming.Coordinates;
-using Dratanor.Oak.Core.Diagramming.Transforms;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;

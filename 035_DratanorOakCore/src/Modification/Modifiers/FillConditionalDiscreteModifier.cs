@@ -11,7 +11,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Contracts;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

@@ -6,7 +6,6 @@ using Dratanor.Library.Serializable;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.OptionProviders;
-using Dratanor.Oak.Core.Serializers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;

@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.OptionProviders;
-using Dratanor.Oak.Core.Serializers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;

@@ -6,7 +6,6 @@ using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Serializers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;

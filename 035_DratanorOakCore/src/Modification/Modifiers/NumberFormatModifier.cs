@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Primitives;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

@@ -6,7 +6,6 @@ using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
-using Dratanor.Oak.Core.Modification.Serializers;
 using Dratanor.Oak.Core.Filtering;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;

@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Modification.Serializers;
 using Dratanor.Oak.Core.Filtering;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;

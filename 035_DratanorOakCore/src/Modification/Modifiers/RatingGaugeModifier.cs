@@ -11,7 +11,6 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
-using Dratanor.Oak.Core.SyntaxStructure.SyntaxProducers;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.Migrators;

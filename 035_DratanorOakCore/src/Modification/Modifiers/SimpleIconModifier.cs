@@ -1,6 +1,5 @@
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.Compiling;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
@@ -10,7 +9,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
-using Dratanor.Oak.Core.TextFormatting;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;

@@ -1,5 +1,4 @@
 using System;
-using Dratanor.Elements.Appearance.Interfaces;
 using Dratanor.Elements.Primitives;
 using Grunt.Chromatics;
 using Grunt.Interchange;
@@ -9,13 +8,11 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Projections;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
-using Dratanor.Oak.Core.Values;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

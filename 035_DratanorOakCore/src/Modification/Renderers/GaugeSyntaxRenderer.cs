@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification.Renderers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Reflection;
 
 namespace Dratanor.Oak.Core.Modification.Renderers;
 

@@ -6,7 +6,6 @@ namespace Dratanor.Oak.Core.Modification.Styling
     using Dratanor.Oak.Core.SyntaxStructure.Selectors;
     using Dratanor.Oak.Core.Tables;
     using Dratanor.Serialization.Composites;
-    using Dratanor.Serialization.Composites.Schema;
     using System;
     using System.Collections.Immutable;
 

@@ -2,7 +2,6 @@ namespace Dratanor.Oak.Core.Modification.Styling;
 
 using System;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.Texts;
 using Dratanor.Oak.Core.Theming;
 
 /// <summary>

@@ -6,7 +6,6 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.Texts;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
 

@@ -3,7 +3,6 @@ namespace Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.Tables;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
 

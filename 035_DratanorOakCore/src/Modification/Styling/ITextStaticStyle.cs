@@ -1,7 +1,6 @@
 namespace Dratanor.Oak.Core.Modification.Styling;
 
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.Texts;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 /// <summary>

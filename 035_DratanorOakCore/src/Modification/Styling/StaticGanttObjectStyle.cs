@@ -1,10 +1,8 @@
 using Dratanor.Data.Infrastructure.Primitives;
-using Dratanor.Elements.BasicValues;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Migrators;
-using Dratanor.Oak.Core.Modification.Styling.Serializers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Values;

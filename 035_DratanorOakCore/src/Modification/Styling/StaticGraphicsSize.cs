@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Modification.Styling.Serializers;
 using Dratanor.Serialization.Composites;
 using Dratanor.Dynamic.Settings;
 

@@ -1,8 +1,6 @@
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Filtering.Domains;
-using Dratanor.Oak.Core.Modification.Structure;
 
 /// <summary>
 /// Defines line breaks types for text output.

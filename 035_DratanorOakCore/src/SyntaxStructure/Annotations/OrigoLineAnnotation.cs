@@ -1,7 +1,5 @@
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Filtering.Domains;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Structure;
 using Dratanor.Oak.Core.Plotting;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -1,4 +1,3 @@
-using Dratanor.Elements.Styles;
 using Dratanor.Oak.Core.Filtering;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations

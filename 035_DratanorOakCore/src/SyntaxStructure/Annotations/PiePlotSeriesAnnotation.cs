@@ -1,6 +1,4 @@
-using Dratanor.Oak.Core.Calculation;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Filtering.Domains;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Tables;
 

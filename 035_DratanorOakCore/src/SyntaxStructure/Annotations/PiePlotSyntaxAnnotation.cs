@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Structure;
 using Dratanor.Oak.Core.Plotting;
 using System.Collections.Immutable;
 

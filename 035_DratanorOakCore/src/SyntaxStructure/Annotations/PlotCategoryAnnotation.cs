@@ -1,6 +1,4 @@
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Filtering.Domains;
-using Dratanor.Oak.Core.Modification.Structure;
 using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -1,8 +1,6 @@
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Filtering.Domains;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Structure;
 using Dratanor.Oak.Core.Plotting;
 using System.Collections.Immutable;
 

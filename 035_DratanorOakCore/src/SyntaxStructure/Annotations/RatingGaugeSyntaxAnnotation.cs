@@ -1,7 +1,4 @@
-using Dratanor.Oak.Core.CalculationEngine.Token.Designations;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Filtering.Domains;
-using Dratanor.Oak.Core.Modification.Structure;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Tables;
 

@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.SyntaxStructure.Auxiliaries;
 using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Modules;

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.SyntaxStructure.Auxiliaries;
 using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Modules;

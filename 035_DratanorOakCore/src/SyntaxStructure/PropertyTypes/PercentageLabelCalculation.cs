@@ -1,6 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.Modification.Contexts.Custom.Labeling;
-using Dratanor.Oak.Framework.Dratanor.Oak.Core.Tables.View.Filter.SyntaxStructure;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.PropertyTypes

@@ -1,5 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Library.Extensions.OptionExtensions;
 using Dratanor.Oak.Core.Content;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;

@@ -1,4 +1,3 @@
-using Dratanor.Library.Extensions.IEnumerableExtensions;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;

@@ -1,4 +1,3 @@
-using Dratanor.Library.Extensions.OptionExtensions;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

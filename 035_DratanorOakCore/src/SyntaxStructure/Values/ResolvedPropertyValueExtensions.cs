@@ -1,5 +1,3 @@
-using Dratanor.Oak.Core.SyntaxStructure.Modules.Trial;
-using Dratanor.Oak.Core.SyntaxStructure.Values.Types;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Values;
 

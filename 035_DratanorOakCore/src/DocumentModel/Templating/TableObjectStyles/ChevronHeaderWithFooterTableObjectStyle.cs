@@ -1,6 +1,5 @@
 namespace Dratanor.Oak.Core.DocumentModel.Templating.TableObjectStyles
 {
-    using Library.Fonts.Styling;
     using Library.Serializable.Typography;
     using System.Collections.Immutable;
     using Dratanor.Data;
@@ -11,14 +10,11 @@ namespace Dratanor.Oak.Core.DocumentModel.Templating.TableObjectStyles
     using Dratanor.Foundation;
     using Dratanor.Foundation.Coding;
     using Dratanor.Library.Serializable.References;
-    using Core.Extensions;
     using Core.Filtering;
     using Core.Filtering.Filters;
-    using Core.Formulas.Functions.Controls;
     using Core.Modification;
     using Core.Modification.Modifiers;
     using Core.Modification.Modifiers.Settings;
-    using Core.Primitives;
     using Core.Tables;
     using Core.Theming;
     using Dynamic.Settings;

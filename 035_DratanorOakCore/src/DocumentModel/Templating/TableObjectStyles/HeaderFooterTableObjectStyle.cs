@@ -9,7 +9,6 @@ using Dratanor.Library.Serializable.References;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Filtering.Filters;
-using Dratanor.Oak.Core.Filtering.Predicates;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;

@@ -5,7 +5,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Filtering.Filters;
-using Dratanor.Oak.Core.Filtering.Predicates;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Tables;

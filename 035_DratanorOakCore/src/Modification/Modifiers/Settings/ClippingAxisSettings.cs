@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.Migrators;
-using Dratanor.Oak.Core.Modification.Modifiers.Composites.Dirty;
 using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Settings

@@ -13,7 +13,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Serialization.Primitives.Types;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;

@@ -3,11 +3,8 @@ using System.Linq;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Models.LineSeries;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
-using Dratanor.Oak.Core.Utility;
-using Dratanor.Oak.Core.Utility.SpreadSheetML;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Settings;

@@ -1,11 +1,9 @@
     using Dratanor.Data.Infrastructure;
     using Dratanor.Oak.Core.Filtering;
     using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
-    using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes.ParsedContent;
     using Dratanor.Oak.Core.PlotRendering;
     using Dratanor.Oak.Core.Plotting;
     using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-    using Dratanor.Oak.Core.SyntaxStructure.Conversion;
 
     namespace Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes;
 

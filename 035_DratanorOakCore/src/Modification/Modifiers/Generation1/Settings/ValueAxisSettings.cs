@@ -4,7 +4,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Migrators;
-using Dratanor.Oak.Core.Modification.Modifiers.Composites.Dirty;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
