@@ -1,5 +1,3 @@
-using Grunt.CalculationEngine;
-
 namespace Dratanor.Oak.Core.SyntaxStructure;
 
 using Dratanor.Foundation;
