@@ -1,7 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Modification.Objects;
 
 namespace Dratanor.Oak.Core.Agenda;
 

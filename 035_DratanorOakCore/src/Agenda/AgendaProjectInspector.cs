@@ -2,7 +2,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Objects;
 using Grunt.Api.Models;
 using Grunt.Communication;
 using System.Collections.Immutable;

@@ -19,7 +19,6 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.CustomRule;
 using global::Grunt.Chromatics;
 using System.Collections.Immutable;
 

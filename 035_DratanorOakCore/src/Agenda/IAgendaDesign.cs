@@ -4,17 +4,12 @@ namespace Dratanor.Oak.Core.Agenda
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using Dratanor.Elements;
-    using Dratanor.Elements.Abstract;
-    using Dratanor.Elements.Clipping;
     using Dratanor.Oak.Core.SyntaxStructure.Annotations;
     using Dratanor.Library.Geometry;
     using Dratanor.Oak.Core.Modification.Renderers;
-    using Dratanor.Oak.Core.Modification.Renderers.Text;
     using Dratanor.Oak.Core.Processes;
-    using Dratanor.Oak.Core.Processes.Description;
     using Dratanor.Oak.Core.Resources;
     using Dratanor.Oak.Core.Resources.ResourceItems;
-    using Dratanor.Oak.Core.Resources.References.Artefacts;
     using Dratanor.Oak.Core.SyntaxStructure;
     using Dratanor.Oak.Core.SyntaxStructure.Annotations;
     using Dratanor.Oak.Core.Theming;

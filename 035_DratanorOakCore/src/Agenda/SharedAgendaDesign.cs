@@ -2,7 +2,6 @@ namespace Dratanor.Oak.Core.Agenda;
 
 using Dratanor.Data.NumberFormatting;
 using Dratanor.Serialization;
-using Dratanor.Serialization.CustomRule;
 using System.Globalization;
 
 public static class SharedAgendaDesign {

@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using Dratanor.Elements;
-using Dratanor.Oak.Core.Configuration.GeneralAppearance;
-using Dratanor.Oak.Core.Localized.Elements;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
 // ReSharper disable MemberCanBePrivate.Global

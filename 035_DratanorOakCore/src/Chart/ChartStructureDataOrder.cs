@@ -4,7 +4,6 @@ using System.Linq;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Tabular;
 using Dratanor.Oak.Core.CalcEngine;
-using Dratanor.Oak.Core.DocumentModel.ChartStructure;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;

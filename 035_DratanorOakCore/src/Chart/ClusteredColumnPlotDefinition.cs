@@ -24,7 +24,6 @@ using Dratanor.Serialization;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.MigrationTypes;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Primitives;
 
 namespace Dratanor.Oak.Core.Chart;
 

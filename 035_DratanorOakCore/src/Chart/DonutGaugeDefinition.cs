@@ -1,7 +1,6 @@
 using Dratanor.Elements.Primitives;
 using Dratanor.Library;
 using Dratanor.Library.Meta;
-using Dratanor.Library.Serializable.Primitives;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Migrators;

@@ -1,6 +1,5 @@
 using System;using System.Buffers;using System.Collections.Generic;using System.Collections.Immutable;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Meta;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;

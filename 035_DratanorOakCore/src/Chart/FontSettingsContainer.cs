@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Media;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Data.Utilities;
 using Dratanor.Dynamic.Settings;
 using Dratanor.Foundation;
 using Dratanor.Foundation.Automation;
-using Dratanor.Library.Foundation;
 using Dratanor.Library.Serializable;
 using Dratanor.Library.Serializable.Collections;
 using Dratanor.Library.Serializable.References;
@@ -14,11 +12,8 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Foundation;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Converters;
-using Dratanor.Serialization.Converters.IntermediateModels;
 using SettingMode = Dratanor.Dynamic.Settings.SettingMode;
 
 namespace Dratanor.Oak.Core.Chart

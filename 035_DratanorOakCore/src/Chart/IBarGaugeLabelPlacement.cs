@@ -2,7 +2,6 @@ namespace Dratanor.Oak.Core.Chart
 {
     using System;
     using System.Reactive.Subjects;
-    using Dratanor.Oak.Core.Processes.Description;
     using Dratanor.Oak.Core.SyntaxStructure;
 
     /// <summary>

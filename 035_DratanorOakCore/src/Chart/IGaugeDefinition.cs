@@ -2,7 +2,6 @@ namespace Dratanor.Oak.Core.Chart
 {
     using Dratanor.Data.Infrastructure;
     using Dratanor.Oak.Core.Modification;
-    using Dratanor.Oak.Core.Processes.Description;
     using Dratanor.Oak.Core.SyntaxStructure;
     using Dratanor.Oak.Core.Theming;
     using Dratanor.Library.Meta;

@@ -3,7 +3,6 @@ namespace Dratanor.Oak.Core.Chart
     using Dratanor.Data.Infrastructure;
     using Dratanor.Oak.Core.DocumentModel;
     using Dratanor.Oak.Core.Modification;
-    using Dratanor.Oak.Core.Modification.Modifiers.StandardModifiers.Charts.Settings;
     using Dratanor.Oak.Core.Plotting;
     using Dratanor.Oak.Core.Resources;
     using Dratanor.Oak.Core.Resources.ResourceItems;

@@ -1,8 +1,5 @@
-using Dratanor.Oak.Core.Commands.TotalLabels;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.LabelPlacement.Options;
-using Dratanor.Oak.Core.SyntaxStructure.Compound;
 
 namespace Dratanor.Oak.Core.Chart;
 

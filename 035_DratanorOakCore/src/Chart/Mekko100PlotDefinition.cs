@@ -1,6 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
-using Dratanor.Elements.Collections;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
@@ -23,9 +22,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Theming.ColorSchemes;
-using Dratanor.Oak.Core.Theming.ColorSchemes.Resources;
-using Dratanor.Serialization.Attributes;
 using Dratanor.Serialization.Composites;
 using System.Buffers;
 using System.Collections.Immutable;

@@ -4,7 +4,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Calculation;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Enums;
@@ -14,7 +13,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Structures.Chart;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Theming;
 

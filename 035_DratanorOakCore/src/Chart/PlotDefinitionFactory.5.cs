@@ -1,12 +1,8 @@
 using System;
 
-using Dratanor.Oak.Core.Chart.Axis;
-using Dratanor.Oak.Core.Chart.Elements;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Observables;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Communication.SyncResponses;
 
 using Dratanor.Foundation;
 using TextIdentifier = Dratanor.Oak.Core.Chart.Elements.TextIdentifier;

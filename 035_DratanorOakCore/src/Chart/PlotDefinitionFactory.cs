@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Modifiers.Settings.Internal;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;

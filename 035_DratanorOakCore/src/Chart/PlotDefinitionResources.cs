@@ -5,7 +5,6 @@ using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Serializable.Typography;
-using Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;

@@ -1,4 +1,3 @@
-using Dratanor.Library.Serializable.GenericShapes;
 using Dratanor.Oak.Core.Processes;
 
 namespace Dratanor.Oak.Core.Chart;

@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Modifiers.Types;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.MigrationTypes;
 using Dratanor.Oak.Core.Plotting;

@@ -18,7 +18,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers.Primitives;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Modifiers.Types;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.MigrationTypes;
 using Dratanor.Oak.Core.Plotting;

@@ -21,7 +21,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers.Primitives;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Modification.Styling.Properties;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Serialization;

@@ -27,7 +27,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Serialization.Abstractions.Primitives;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 

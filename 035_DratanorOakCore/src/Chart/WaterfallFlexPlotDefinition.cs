@@ -4,10 +4,7 @@ using Dratanor.Library.Meta;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Collections;
-using Dratanor.Oak.Core.Common;
-using Dratanor.Oak.Core.Contract.Exceptions;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.ChartStructure;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Plotting;
@@ -107,8 +104,8 @@ public sealed partial class WaterfallFlexPlotDefinition :
         ICategoryAxisSettings categoryAxis, bool useSmoothLines,
         ImmutableHashSet<WaterfallConnectorDefinition> customConnectors,
         ImmutableHashSet<WaterfallConnectorDefinition> deletedConnectors,
-        ImmutableHashSet<SegmentKey> disabledGlue,
-        ImmutableHashSet<SegmentKey> forcedGravity
+        ImmutableHashSet<WaterfallSegmentKey> disabledGlue,
+        ImmutableHashSet<WaterfallSegmentKey> forcedGravity
     )
     {
         Key = key;
@@ -164,8 +161,8 @@ public sealed partial class WaterfallFlexPlotDefinition :
     }
 
     public ImmutableHashSet<WaterfallConnectorDefinition> DeletedConnectors { get; }
-    public ImmutableHashSet<SegmentKey> DisabledGlue { get; }
-    public ImmutableHashSet<SegmentKey> ForcedGravity { get; }
+    public ImmutableHashSet<WaterfallSegmentKey> DisabledGlue { get; }
+    public ImmutableHashSet<WaterfallSegmentKey> ForcedGravity { get; }
 
     public AbstractIcons Icon => ChartDirection == ChartDirection.Horizontal ? AbstractIcons.Waterfall_H : AbstractIcons.Waterfall;
 
@@ -336,7 +333,7 @@ public sealed partial class WaterfallFlexPlotDefinition :
         {
             //Add node to all categories
             var categorySelector = new AllSelector(plotNodeSelector, new DescendantOfCategorySelector(categoryKey));
-            var segmentKey = new SegmentKey(categoryKey, series.Key);
+            var segmentKey = new WaterfallSegmentKey(categoryKey, series.Key);
 
             // Glueing is on by default and off only for segments listed in the disabled glue set;
             // gravity is off unless the segment is in the forced gravity set.
@@ -796,14 +793,14 @@ public sealed partial class WaterfallFlexPlotDefinition :
             UseSmoothLines, CustomConnectors, updated, DisabledGlue, ForcedGravity);
     }
 
-    public WaterfallFlexPlotDefinition WithDisabledGlue(ImmutableHashSet<SegmentKey> updated) =>
+    public WaterfallFlexPlotDefinition WithDisabledGlue(ImmutableHashSet<WaterfallSegmentKey> updated) =>
         new(
             Key, ColorKey, BorderColor, BorderThickness,
             WaterfallDirection, ValueAxisSettings,
             Series, Auxiliaries, AuxiliaryShapes, Width, Margin, Style, ChartDirection, CategoryAxis,
             UseSmoothLines, CustomConnectors, DeletedConnectors, updated, ForcedGravity);
 
-    public WaterfallFlexPlotDefinition WithForcedGravity(ImmutableHashSet<SegmentKey> updated) =>
+    public WaterfallFlexPlotDefinition WithForcedGravity(ImmutableHashSet<WaterfallSegmentKey> updated) =>
         new(
             Key, ColorKey, BorderColor, BorderThickness,
             WaterfallDirection, ValueAxisSettings,
@@ -982,8 +979,8 @@ public sealed partial class WaterfallFlexPlotDefinition :
             base.RegisterMember<ImmutableArray<IModifierAuxiliary>>(11U, "Auxiliaries");
             base.RegisterMember<ImmutableHashSet<WaterfallConnectorDefinition>>(12U, "CustomConnectors");
             base.RegisterMember<ImmutableHashSet<WaterfallConnectorDefinition>>(13U, "DeletedConnectors");
-            base.RegisterMember<ImmutableHashSet<SegmentKey>>(14u, "DisabledGlue");
-            base.RegisterMember<ImmutableHashSet<SegmentKey>>(15u, "ForcedGravity");
+            base.RegisterMember<ImmutableHashSet<WaterfallSegmentKey>>(14u, "DisabledGlue");
+            base.RegisterMember<ImmutableHashSet<WaterfallSegmentKey>>(15u, "ForcedGravity");
             base.RegisterMember<ImmutableArray<IAuxiliaryShape>>(16u, "AuxiliaryShapes");
 
             // Ids from 101 upward are kept apart from the shared waterfall block 0 to 16, so

@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Library.Serializable.Containers;
 
 namespace Dratanor.Oak.Core.Dimensions;
 

@@ -1,13 +1,10 @@
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Controls;
-using Dratanor.Elements.Dispatching;
-using Dratanor.Elements.Interchange;
 using Dratanor.Elements.Primitives;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Eventing.Elements;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Api.Models.Cell;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Dratanor.Elements.Controls;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Eventing.Elements;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Generic;
 

@@ -1,8 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.MigrationTypes;
 using Dratanor.Data.Migrators;
-using Dratanor.Elements.Infrastructure;
-using Dratanor.Elements.Parsers.MarkupLanguage.Gantt;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Serializable.Migrators;
 using Dratanor.Oak.Core.Tables;

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Foundation;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Extensions;
 
 namespace Dratanor.Oak.Core.Gantt;
 

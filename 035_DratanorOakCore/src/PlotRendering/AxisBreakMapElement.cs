@@ -3,7 +3,6 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Oak.Core.Rendering.Pipeline;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using System.Collections.Immutable;

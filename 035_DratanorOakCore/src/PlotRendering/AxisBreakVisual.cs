@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.SyntaxStructure.Primitives.V2;
 namespace Dratanor.Oak.Core.PlotRendering;
 
 /// <summary>

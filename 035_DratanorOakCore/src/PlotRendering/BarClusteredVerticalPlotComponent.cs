@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Plotting.LabelPlacement;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Oak.Core.ComplexLabels;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

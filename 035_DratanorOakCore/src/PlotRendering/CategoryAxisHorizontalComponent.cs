@@ -12,7 +12,6 @@ using Dratanor.Oak.Core.PlotRendering.Components;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
-using Dratanor.Oak.Core.PlotRendering.Vectors;
 using Dratanor.Oak.Core.Rendering;
 using static Dratanor.Foundation.IEnumerableExtensions;
 

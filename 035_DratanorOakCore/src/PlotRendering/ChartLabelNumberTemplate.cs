@@ -2,8 +2,6 @@ using System.Linq;
 
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
-using Dratanor.Library.Language;
-using Dratanor.Oak.Core.Modification.Annotations;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;

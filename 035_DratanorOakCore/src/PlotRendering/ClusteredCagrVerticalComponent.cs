@@ -1,9 +1,7 @@
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.PlotRendering.Layout.Arranging.PlotArrange;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
-using Dratanor.Serialization.Serialization;
 using Grunt.Chromatics;
 using System.Linq;
 using static Dratanor.Oak.Core.PlotRendering.Mapping.MapZIndexUtility;

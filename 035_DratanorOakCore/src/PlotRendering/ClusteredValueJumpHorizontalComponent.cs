@@ -1,9 +1,7 @@
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.PlotRendering.Layout.Arranging.PlotArrange;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Serialization.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

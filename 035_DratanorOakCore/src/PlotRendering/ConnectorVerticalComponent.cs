@@ -1,5 +1,4 @@
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Plotting.Modules;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryComponents;

@@ -1,13 +1,10 @@
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Serializable;
-using Dratanor.Library.Serializable.Builtin;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Plotting.Axes.Category;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Messages;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Data.Helpers.Periods;
 using Dratanor.Data.Localization;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;

@@ -2,8 +2,6 @@ using System.Collections.Immutable;
 using System.Reactive;
 using Grunt.Chromatics;
 using System.Xml.Serialization;
-using Dratanor.Elements.ValueConversion;
-using Dratanor.Elements.Types;
 using Dratanor.Elements.Primitives;
 using Dratanor.Spreadsheets;
 using Grunt.ResourceTransformer;

@@ -1,6 +1,4 @@
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Charting;
-using Dratanor.Oak.Core.Elements.Structure;
 using Dratanor.Oak.Core.Plotting;
 
 namespace Dratanor.Oak.Core.PlotRendering

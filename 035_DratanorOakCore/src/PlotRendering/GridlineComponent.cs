@@ -1,8 +1,6 @@
 using System.Linq;
 
 using Dratanor.Library.Extensions;
-using Dratanor.Library.Extensions.NumeralExtensions;
-using Dratanor.Oak.Core.Primitives.Arranging;
 
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;

@@ -1,6 +1,5 @@
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
-using Dratanor.Elements.Customizers;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;

@@ -1,10 +1,8 @@
 using System;
 using Dratanor.Foundation.Ranges;
-using Dratanor.Library.Range;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.StateMachine.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.ModelOld;
 
 namespace Dratanor.Oak.Core.PlotRendering
 {

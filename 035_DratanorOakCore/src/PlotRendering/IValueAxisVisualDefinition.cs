@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.Projection.SelectionQueries;
 
 namespace Dratanor.Oak.Core.PlotRendering
 {

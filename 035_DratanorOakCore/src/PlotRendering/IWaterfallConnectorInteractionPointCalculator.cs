@@ -16,7 +16,7 @@ public interface IWaterfallConnectorInteractionPointCalculator
 
     ImmutableArray<WaterfallGlueInteractionSlot> CalculateAllGravityPoints();
 
-    ImmutableArray<IStackletInteraction> CalculateAllStackletInteractions(SegmentKey segmentKey);
+    ImmutableArray<IStackletInteraction> CalculateAllStackletInteractions(WaterfallSegmentKey segmentKey);
 
-    Rectangle CalculateSegmentBounds(SegmentKey segmentKey);
+    Rectangle CalculateSegmentBounds(WaterfallSegmentKey segmentKey);
 }

@@ -1,10 +1,8 @@
 using Dratanor.Library.Serializable;
-using Dratanor.Library.Serializable.Builtin;
 using Dratanor.Library.Serializable.Migrators;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Messages;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

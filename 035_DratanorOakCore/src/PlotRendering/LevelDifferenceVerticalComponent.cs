@@ -5,8 +5,6 @@ using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Geometry.Direction;
-using Dratanor.Library.Support;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.PlotRendering.Mapping;

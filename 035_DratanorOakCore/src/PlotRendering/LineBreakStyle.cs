@@ -1,9 +1,7 @@
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Extension;
 using Dratanor.Oak.Core.SyntaxStructure.Extensions;
-using Dratanor.Oak.Core.SyntaxStructure.Styles.LineBreakStyle;
 using Grunt.Chromatics;
 namespace Dratanor.Oak.Core.PlotRendering;
 

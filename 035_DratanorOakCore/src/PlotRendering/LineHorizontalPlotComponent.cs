@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.Plotting.LabelPlacement;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryComponents;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
-using Dratanor.Oak.Core.PlotRendering.Matrices;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 
 namespace Dratanor.Oak.Core.PlotRendering;

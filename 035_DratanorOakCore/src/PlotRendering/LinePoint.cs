@@ -1,7 +1,6 @@
 using System;
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.ChartElements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Immutable;
 using Dratanor.Library.Extensions;
-using Dratanor.Oak.Core.ChartElements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Modules;

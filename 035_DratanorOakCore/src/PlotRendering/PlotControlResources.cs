@@ -3,7 +3,6 @@ namespace Dratanor.Oak.Core.PlotRendering
     using Dratanor.Foundation;
     using Dratanor.Library;
     using Dratanor.Library.Extensions;
-    using Dratanor.Oak.Core.Dataset;
     using Dratanor.Oak.Core.Plotting;
 
     using System;

@@ -1,7 +1,6 @@
 namespace Dratanor.Oak.Core.PlotRendering
 {
     using Dratanor.Library.Extensions;
-    using Dratanor.Oak.Core.Dataset;
     using Dratanor.Oak.Core.Plotting;
 
     using System;

@@ -6,13 +6,13 @@ using Chart;
 /// <summary>
 /// Describes a clickable rearrange-button interaction item.
 /// </summary>
-/// <param name="Segment">The <see cref="SegmentKey"/> of the stacklet whose position this button rearranges.</param>
+/// <param name="Segment">The <see cref="WaterfallSegmentKey"/> of the stacklet whose position this button rearranges.</param>
 /// <param name="Position">Which endpoint of the stacklet the button applies to.</param>
 /// <param name="Start">The start point of the line where the button is placed.</param>
 /// <param name="End">The end point of the line where the button is placed.</param>
 /// <param name="IsAvailable">When <c>true</c>, this action can currently be invoked by the user.</param>
 public sealed record RearrangeAction(
-    SegmentKey Segment,
+    WaterfallSegmentKey Segment,
     RearrangePosition Position,
     Point Start,
     Point End,

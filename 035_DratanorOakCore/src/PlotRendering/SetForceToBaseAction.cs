@@ -6,14 +6,14 @@ using Chart;
 /// <summary>
 /// Describes a clickable interaction item that toggles the force-to-base setting for an open-ended stacklet.
 /// </summary>
-/// <param name="AnchorKey">The <see cref="SegmentKey"/> of the stacklet.
+/// <param name="AnchorKey">The <see cref="WaterfallSegmentKey"/> of the stacklet.
 /// Serves as the unique identity of this interaction item.</param>
 /// <param name="ColumnStart">The upper anchor point of the graph-column area, above which the hit target region extends.</param>
 /// <param name="ColumnEnd">The lower anchor point of the graph-column area, below which the hit target region extends (aligned to the stacklet's lowest y-point).</param>
 /// <param name="ForceToBaseState">When <c>true</c>, force-to-base is currently on for this stacklet.</param>
 /// <param name="IsAvailable">When <c>true</c>, this action can currently be invoked by the user.</param>
 public sealed record SetForceToBaseAction(
-    SegmentKey AnchorKey,
+    WaterfallSegmentKey AnchorKey,
     Point ColumnStart,
     Point ColumnEnd,
     bool ForceToBaseState,

@@ -1,6 +1,5 @@
 using Dratanor.Library.Geometry;
 using System.Collections.Immutable;
-using Dratanor.Oak.Core.Charting;
 using Dratanor.Oak.Core.Plotting;
 
 namespace Dratanor.Oak.Core.PlotRendering

@@ -2,7 +2,6 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryShapes;
-using Dratanor.Oak.Core.PlotRendering.AuxiliaryShapes.Components;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Immutable;

@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.Resources.Validation;
 using Dratanor.StateMachine;
 using System;
 using System.Collections.Concurrent;

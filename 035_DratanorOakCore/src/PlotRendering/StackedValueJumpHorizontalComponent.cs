@@ -3,9 +3,7 @@ using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Serializable;
-using Dratanor.Oak.Core.Collections.Immutable;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
@@ -15,7 +13,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Reactive;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.PlotRendering

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Extensions;
-using Dratanor.Oak.Core.SyntaxStructure.Extension;
 namespace Dratanor.Oak.Core.PlotRendering;
 
 public static class ValueAxisExtensions

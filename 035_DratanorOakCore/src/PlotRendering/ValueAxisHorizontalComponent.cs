@@ -5,8 +5,6 @@ using System.Linq;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Expressions.Parsing;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -3,7 +3,6 @@ using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Serializable;
-using Dratanor.Oak.Core.Collections.Immutable;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
@@ -11,7 +10,6 @@ using Dratanor.Oak.Core.Plotting;
 using Grunt.Chromatics;
 using System.Diagnostics.CodeAnalysis;
 using System.Reactive;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.PlotRendering

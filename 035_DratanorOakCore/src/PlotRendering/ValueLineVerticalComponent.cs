@@ -1,6 +1,5 @@
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
-using Dratanor.Library.Extensions.Maps;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Plotting;

@@ -1,7 +1,5 @@
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.PlotRendering.AuxiliaryData;
 using Dratanor.Oak.Core.PlotRendering.Components;
-using Dratanor.Oak.Core.PlotRendering.Components.Auxiliaries;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.Plotting;

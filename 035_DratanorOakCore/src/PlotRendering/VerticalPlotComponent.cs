@@ -3,10 +3,8 @@ using Dratanor.Foundation;
 using Dratanor.Foundation.Ranges;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Range;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.StateMachine.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering
 {

@@ -14,7 +14,6 @@ using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Utilities.Geometry;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

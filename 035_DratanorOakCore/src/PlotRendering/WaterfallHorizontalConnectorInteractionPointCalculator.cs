@@ -84,7 +84,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         }
     }
 
-    private void AddForceToBaseActionsToBuilder(SegmentKey segmentKey, ImmutableArray<IStackletInteraction>.Builder builder)
+    private void AddForceToBaseActionsToBuilder(WaterfallSegmentKey segmentKey, ImmutableArray<IStackletInteraction>.Builder builder)
     {
         var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey).ToImmutableArray();
         var force = CalculateForceToBaseInteraction(categoryStacks);
@@ -134,7 +134,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         foreach (var stacklet in stack.PositiveStack.Stacklets)
         {
             var seriesKey = stacklet.Stacklet.StackletData.SeriesKey;
-            var target = new WaterfallAtSegment(new SegmentKey(categoryKey, seriesKey));
+            var target = new WaterfallAtSegment(new WaterfallSegmentKey(categoryKey, seriesKey));
             double topY = stacklet.Bounds.Top;
 
             // The first column has nothing to its left, so it gets no To slot. The last column has
@@ -162,7 +162,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         foreach (var stacklet in stack.NegativeStack.Stacklets)
         {
             var seriesKey = stacklet.Stacklet.StackletData.SeriesKey;
-            var target = new WaterfallAtSegment(new SegmentKey(categoryKey, seriesKey));
+            var target = new WaterfallAtSegment(new WaterfallSegmentKey(categoryKey, seriesKey));
             // Negative stacklets hang below the base, so their outer edge is the bottom.
             // Connectors attach there instead of at the top.
             double bottomY = stacklet.Bounds.Bottom;
@@ -201,7 +201,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         AddBaseTargetsToBuilder(builder, stack, firstStacklet, categoryKey, categoryIndex, maxCategoryIndex);
     }
 
-    private static void AddRearrangeInteractionsForNegativeStackToBuilder(SegmentKey currentSegment,
+    private static void AddRearrangeInteractionsForNegativeStackToBuilder(WaterfallSegmentKey currentSegment,
         WaterfallValueStack<ValueYCoordinate> stack, ImmutableArray<IStackletInteraction>.Builder builder)
     {
         var stacklets = stack.NegativeStack.Stacklets;
@@ -212,7 +212,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
             var stacklet = stacklets[i];
             var isCurrent = stacklet.Stacklet.StackletData.SeriesKey == currentSegment.SeriesKey;
             var isFirstStacklet = i == 0;
-            var segmentKey = new SegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
+            var segmentKey = new WaterfallSegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
 
             if (isFirstStacklet)
             {
@@ -226,7 +226,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         }
     }
 
-    private static void AddRearrangeInteractionsForPositiveStackToBuilder(SegmentKey currentSegment,
+    private static void AddRearrangeInteractionsForPositiveStackToBuilder(WaterfallSegmentKey currentSegment,
         WaterfallValueStack<ValueYCoordinate> stack, ImmutableArray<IStackletInteraction>.Builder builder)
     {
         var stacklets = stack.PositiveStack.Stacklets;
@@ -235,7 +235,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
             var stacklet = stacklets[i];
             var isCurrent = stacklet.Stacklet.StackletData.SeriesKey == currentSegment.SeriesKey;
             var isFirstStacklet = i == 0;
-            var segmentKey = new SegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
+            var segmentKey = new WaterfallSegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
 
             if (isFirstStacklet)
             {
@@ -249,7 +249,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         }
     }
 
-    private void AddRearrangeInteractionsForStackToBuilder(SegmentKey currentSegmentKey,
+    private void AddRearrangeInteractionsForStackToBuilder(WaterfallSegmentKey currentSegmentKey,
         WaterfallValueStack<ValueYCoordinate> stack, ImmutableArray<IStackletInteraction>.Builder builder)
     {
         var dataPoint =
@@ -275,7 +275,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         foreach (var stacklet in stack.PositiveStack.Stacklets)
         {
             var seriesKey = stacklet.Stacklet.StackletData.SeriesKey;
-            var segmentKey = new SegmentKey(categoryKey, seriesKey);
+            var segmentKey = new WaterfallSegmentKey(categoryKey, seriesKey);
             double bottomY = stacklet.Bounds.Bottom;
 
             var leftPoint = new Point(stacklet.Bounds.Left, bottomY);
@@ -337,7 +337,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         double originY = _origoPosition.Position;
         var leftPoint = new Point(bottomStacklet.Bounds.Left, originY);
         var rightPoint = new Point(bottomStacklet.Bounds.Right, originY);
-        return new SetForceToBaseAction(new SegmentKey(currentStack.CategoryKey,
+        return new SetForceToBaseAction(new WaterfallSegmentKey(currentStack.CategoryKey,
             bottomStacklet!.Stacklet.StackletData.SeriesKey), leftPoint, rightPoint,
             !bottomStacklet.Stacklet.StackletData.HasForceToBase, true);
     }
@@ -375,7 +375,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
     }
 
     private static RearrangeAction CreateNegativeStackAfterSlotRearrangeAction(int i, bool isCurrent, StackletInfo<ValueYCoordinate> stacklet,
-        ImmutableArray<StackletInfo<ValueYCoordinate>> stacklets, SegmentKey currentSegment, SegmentKey segmentKey)
+        ImmutableArray<StackletInfo<ValueYCoordinate>> stacklets, WaterfallSegmentKey currentSegment, WaterfallSegmentKey segmentKey)
     {
         // Dropping a segment right after itself, or right before its own next position, leaves the
         // order unchanged. Both slots are therefore marked as not candidates.
@@ -393,7 +393,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
     }
 
     private static RearrangeAction CreateNegativeStackBeforeSlotRearrangeAction(bool isCurrent,
-        StackletInfo<ValueYCoordinate> stacklet, SegmentKey segmentKey)
+        StackletInfo<ValueYCoordinate> stacklet, WaterfallSegmentKey segmentKey)
     {
         var isCandidateSegment = !isCurrent;
         
@@ -409,7 +409,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
     }
 
     private static RearrangeAction CreatePositiveStackAfterSlotRearrangeAction(int i, bool isCurrent, StackletInfo<ValueYCoordinate> stacklet,
-        ImmutableArray<StackletInfo<ValueYCoordinate>> stacklets, SegmentKey currentSegment, SegmentKey segmentKey)
+        ImmutableArray<StackletInfo<ValueYCoordinate>> stacklets, WaterfallSegmentKey currentSegment, WaterfallSegmentKey segmentKey)
     {
         var nextStackletBelongsToCurrentSegment =
             i + 1 < stacklets.Length && stacklets[i + 1].Stacklet.StackletData.SeriesKey == currentSegment.SeriesKey;
@@ -425,7 +425,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
     }
 
     private static RearrangeAction CreatePositiveStackBeforeSlotRearrangeAction(bool isCurrent,
-        StackletInfo<ValueYCoordinate> stacklet, SegmentKey segmentKey)
+        StackletInfo<ValueYCoordinate> stacklet, WaterfallSegmentKey segmentKey)
     {
         var isCandidateSegment = !isCurrent;
         
@@ -476,7 +476,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
             var bottomStacklet = stack.GetBottomMostStacklet();
             if (bottomStacklet is not null)
             {
-                var segmentKey = new SegmentKey(stack.CategoryKey, bottomStacklet.Stacklet.StackletData.SeriesKey);
+                var segmentKey = new WaterfallSegmentKey(stack.CategoryKey, bottomStacklet.Stacklet.StackletData.SeriesKey);
                 AddForceToBaseActionsToBuilder(segmentKey, builder);
             }
         }
@@ -496,7 +496,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         return builder.ToImmutable();
     }
 
-    public ImmutableArray<IStackletInteraction> CalculateAllStackletInteractions(SegmentKey segmentKey)
+    public ImmutableArray<IStackletInteraction> CalculateAllStackletInteractions(WaterfallSegmentKey segmentKey)
     {
         var builder =
             ImmutableArray.CreateBuilder<IStackletInteraction>();
@@ -513,6 +513,6 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         return builder.ToImmutable();
     }
 
-    public Rectangle CalculateSegmentBounds(SegmentKey segmentKey) =>
+    public Rectangle CalculateSegmentBounds(WaterfallSegmentKey segmentKey) =>
         _valueStacks.GetStacklet(segmentKey.CategoryKey, segmentKey.SeriesKey).Bounds;
 }

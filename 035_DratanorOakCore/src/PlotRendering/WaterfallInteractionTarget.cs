@@ -47,10 +47,10 @@ public sealed record WaterfallAtStackBase(StructureDimensionKey CategoryKey) : I
 }
 
 /// <summary>
-/// Interaction target for the slot identified by a full <see cref="SegmentKey"/>.
+/// Interaction target for the slot identified by a full <see cref="WaterfallSegmentKey"/>.
 /// </summary>
-/// <param name="Key">The <see cref="SegmentKey"/> identifying the slot.</param>
-public sealed record WaterfallAtSegment(SegmentKey Key) : IWaterfallInteractionTarget
+/// <param name="Key">The <see cref="WaterfallSegmentKey"/> identifying the slot.</param>
+public sealed record WaterfallAtSegment(WaterfallSegmentKey Key) : IWaterfallInteractionTarget
 {
     /// <summary>
     /// This exposes the category so that targets of different kinds can be ordered by category
@@ -97,8 +97,8 @@ public sealed record WaterfallAtSegment(SegmentKey Key) : IWaterfallInteractionT
         protected override void Configure()
         {
             SkipConstructor = true;
-            // Slot 0 holds the full SegmentKey; changing the slot or the type breaks stored data.
-            RegisterMember<SegmentKey>(0, nameof(Key));
+            // Slot 0 holds the full WaterfallSegmentKey; changing the slot or the type breaks stored data.
+            RegisterMember<WaterfallSegmentKey>(0, nameof(Key));
         }
     }
 }

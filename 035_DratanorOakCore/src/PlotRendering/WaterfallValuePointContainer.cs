@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.PlotRendering;
 /// </summary>
 public sealed class WaterfallValuePointContainer : IValuePointContainer<BarPoint>
 {
-    private readonly Dictionary<SegmentKey, BarPoint> _cache = new();
+    private readonly Dictionary<WaterfallSegmentKey, BarPoint> _cache = new();
     private readonly ValuePointContainer<BarPoint> _inner;
 
     public WaterfallValuePointContainer(ValuePointOrderingMode orderingMode = ValuePointOrderingMode.Category)
@@ -26,7 +26,7 @@ public sealed class WaterfallValuePointContainer : IValuePointContainer<BarPoint
 
     public void Add(StructureDimensionKey categoryKey, SeriesKey seriesKey, BarPoint valuePoint)
     {
-        var key = new SegmentKey(categoryKey, seriesKey);
+        var key = new WaterfallSegmentKey(categoryKey, seriesKey);
         // Adding the same key again replaces the lookup entry but appends to the inner container a
         // second time.
         _cache[key] = valuePoint;
@@ -37,7 +37,7 @@ public sealed class WaterfallValuePointContainer : IValuePointContainer<BarPoint
 
     public bool TryGetByKey(StructureDimensionKey categoryKey, SeriesKey seriesKey, [NotNullWhen(true)] out BarPoint point)
     {
-        var key = new SegmentKey(categoryKey, seriesKey);
+        var key = new WaterfallSegmentKey(categoryKey, seriesKey);
         // When this returns false, point is default. The attribute only promises non-null when it
         // returns true.
         return _cache.TryGetValue(key, out point!);

@@ -99,7 +99,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
     }
 
     private void AddForceToBaseActionsToBuilder(
-        SegmentKey segmentKey,
+        WaterfallSegmentKey segmentKey,
         ImmutableArray<IStackletInteraction>.Builder builder)
     {
         var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey).ToImmutableArray();
@@ -128,7 +128,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         // The action toggles: it carries the opposite of the stacklet's current force-to-base
         // flag.
         var forceToBaseAction = new SetForceToBaseAction(
-                     new SegmentKey(firstStack.CategoryKey, currentStack.Stacklet.StackletData.SeriesKey),
+                     new WaterfallSegmentKey(firstStack.CategoryKey, currentStack.Stacklet.StackletData.SeriesKey),
                      interactionTopPoint,
                      interactionBottomPoint,
                      !currentStack.Stacklet.StackletData.HasForceToBase,
@@ -185,7 +185,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         foreach (var stacklet in stack.PositiveStack.Stacklets)
         {
             var seriesKey = stacklet.Stacklet.StackletData.SeriesKey;
-            var targetAtSegment = new WaterfallAtSegment(new SegmentKey(categoryKey, seriesKey));
+            var targetAtSegment = new WaterfallAtSegment(new WaterfallSegmentKey(categoryKey, seriesKey));
             var x = stacklet.Bounds.Right;
 
             if (categoryIndex > 0)
@@ -210,7 +210,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         foreach (var stacklet in stack.NegativeStack.Stacklets)
         {
             var seriesKey = stacklet.Stacklet.StackletData.SeriesKey;
-            var targetAtSegment = new WaterfallAtSegment(new SegmentKey(categoryKey, seriesKey));
+            var targetAtSegment = new WaterfallAtSegment(new WaterfallSegmentKey(categoryKey, seriesKey));
             var x = stacklet.Bounds.Left;
 
             if (categoryIndex > 0)
@@ -249,7 +249,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
     /// right edge and After on the left.
     /// </summary>
     private static void AddRearrangeInteractionsForNegativeStackToBuilder(
-            SegmentKey currentSegment,
+            WaterfallSegmentKey currentSegment,
             WaterfallValueStack<ValueXCoordinate> stack,
             ImmutableArray<IStackletInteraction>.Builder builder)
     {
@@ -262,7 +262,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
             var stacklet = stacklets[i];
             var isCurrentStacklet = stacklet.Stacklet.StackletData.SeriesKey == currentSegment.SeriesKey;
             var isFirstStacklet = i == 0;
-            var segmentKey = new SegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
+            var segmentKey = new WaterfallSegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
 
             if (isFirstStacklet)
             {
@@ -289,7 +289,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
     }
 
     private static void AddRearrangeInteractionsForPositiveStackToBuilder(
-            SegmentKey currentSegment,
+            WaterfallSegmentKey currentSegment,
             WaterfallValueStack<ValueXCoordinate> stack,
             ImmutableArray<IStackletInteraction>.Builder builder)
     {
@@ -302,7 +302,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
             var stacklet = stacklets[i];
             var isCurrentStacklet = stacklet.Stacklet.StackletData.SeriesKey == currentSegment.SeriesKey;
             var isFirstStacklet = i == 0;
-            var segmentKey = new SegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
+            var segmentKey = new WaterfallSegmentKey(stack.CategoryKey, stacklet.Stacklet.StackletData.SeriesKey);
 
             if (isFirstStacklet)
             {
@@ -330,7 +330,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
     /// counts as positive. That one side is used for every stack in the category.
     /// </summary>
     private void AddRearrangeInteractionsForStackToBuilder(
-        SegmentKey currentSegmentKey,
+        WaterfallSegmentKey currentSegmentKey,
         WaterfallValueStack<ValueXCoordinate> stack,
         ImmutableArray<IStackletInteraction>.Builder builder)
     {
@@ -362,7 +362,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
             var x = stacklet.Bounds.Left;
             var yStart = stacklet.Bounds.Top;
             var yEnd = stacklet.Bounds.Bottom;
-            var currentSegment = new SegmentKey(categoryKey, seriesKey);
+            var currentSegment = new WaterfallSegmentKey(categoryKey, seriesKey);
             var topPoint = new Point(x, yStart);
             var bottomPoint = new Point(x, yEnd);
             var revealStartMark = true;
@@ -477,7 +477,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
             var bottomStack = categoryStacks.GetBottomMostStacklet();
             if (bottomStack != null)
             {
-                var segmentKey = new SegmentKey(categoryStacks.CategoryKey, bottomStack.Stacklet.StackletData.SeriesKey);
+                var segmentKey = new WaterfallSegmentKey(categoryStacks.CategoryKey, bottomStack.Stacklet.StackletData.SeriesKey);
                 AddForceToBaseActionsToBuilder(segmentKey, builder);
             }
         }
@@ -500,7 +500,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
     /// <summary>
     /// Gathers rearrange slots over every stack in the dragged segment's category.
     /// </summary>
-    public ImmutableArray<IStackletInteraction> CalculateAllStackletInteractions(SegmentKey segmentKey)
+    public ImmutableArray<IStackletInteraction> CalculateAllStackletInteractions(WaterfallSegmentKey segmentKey)
     {
         var builder = ImmutableArray.CreateBuilder<IStackletInteraction>();
         var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey).ToImmutableArray();
@@ -513,7 +513,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         return builder.ToImmutable();
     }
 
-    public Rectangle CalculateSegmentBounds(SegmentKey segmentKey)
+    public Rectangle CalculateSegmentBounds(WaterfallSegmentKey segmentKey)
     {
         return _valueStacks.GetStacklet(segmentKey.CategoryKey, segmentKey.SeriesKey).Bounds;
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
 namespace Dratanor.Oak.Core.Plotting;
 

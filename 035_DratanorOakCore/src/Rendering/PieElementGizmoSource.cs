@@ -1,7 +1,5 @@
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Plotting.Entities;
-using Dratanor.Oak.Core.Plotting.Layout;
 using Dratanor.Oak.Core.SyntaxStructure;
 namespace Dratanor.Oak.Core.Rendering;
 

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.Rendering.Fields;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Elements.Primitives;
 

@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Rendering.Fields;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Rendering;

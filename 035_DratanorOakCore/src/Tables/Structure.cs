@@ -18,7 +18,6 @@ using Dratanor.Oak.Core.MigrationTypes;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Tables.Dimensions;
-using Dratanor.Oak.Core.Tables.Dimensions.SortingProcesses;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.Tables;

@@ -1,5 +1,4 @@
 using Dratanor.Library.Extensions;
-using Dratanor.Library.Extensions.System;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Plotting.Modules;
-using Dratanor.Oak.Core.Plotting.Styling;
 
 namespace Dratanor.Oak.Core.PlotRendering.AuxiliaryComponents;
 

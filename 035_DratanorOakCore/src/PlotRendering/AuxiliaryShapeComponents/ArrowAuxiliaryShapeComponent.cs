@@ -2,7 +2,6 @@ using System.Numerics;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.Modification.Modifiers.Elements.Plots;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryShapes;
 using Dratanor.Oak.Core.PlotRendering.Mapping.AuxiliaryShapes;

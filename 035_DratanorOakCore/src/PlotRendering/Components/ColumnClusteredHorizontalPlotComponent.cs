@@ -7,18 +7,15 @@ using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.Diagnostics;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Plotting.LabelPlacement;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.Components;
-using Dratanor.Oak.Core.PlotRendering.Components.Hierarchy;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tokens.Value;
 
 namespace Dratanor.Oak.Core.PlotRendering.Components;
 

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.ElementList;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering;

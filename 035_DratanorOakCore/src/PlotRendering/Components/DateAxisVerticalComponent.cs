@@ -7,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
-using Dratanor.Library.Elements;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;

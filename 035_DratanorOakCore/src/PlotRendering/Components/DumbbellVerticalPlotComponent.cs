@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.VisualSystem;
 
 namespace Dratanor.Oak.Core.PlotRendering.Components;
 

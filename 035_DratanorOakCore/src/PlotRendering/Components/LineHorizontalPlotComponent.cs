@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryComponents;
-using Dratanor.Oak.Core.PlotRendering.Interfaces;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;

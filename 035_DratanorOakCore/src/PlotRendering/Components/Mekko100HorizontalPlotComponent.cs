@@ -6,8 +6,6 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
-using Dratanor.Oak.Core.PlotRendering.Mapping.Factories;
-using Dratanor.Oak.Core.PlotRendering.Rendering;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.SyntaxStructure;

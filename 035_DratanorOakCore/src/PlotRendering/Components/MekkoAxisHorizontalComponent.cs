@@ -8,14 +8,11 @@ using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.OakCommand;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
-using Dratanor.Oak.Core.PlotRendering.UIModel;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Oak.Core.Text;
 
 namespace Dratanor.Oak.Core.PlotRendering.Components
 {

@@ -1,20 +1,13 @@
 using System.Collections.Immutable;
 using Dratanor.Foundation;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Charting;
-using Dratanor.Oak.Core.Charting.Categories;
-using Dratanor.Oak.Core.Charting.ChartLabels;
-using Dratanor.Oak.Core.Charting.SeriesData;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.Legacy;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
-using Dratanor.Oak.Core.PlotRendering.Mapping.Auxiliaries;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Oak.Core.Structure;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 

@@ -7,7 +7,6 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
-using Dratanor.Oak.Core.PlotRendering.Providers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
 

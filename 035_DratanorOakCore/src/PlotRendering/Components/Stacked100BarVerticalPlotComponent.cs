@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Library.Collections.Generic;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using static System.Math;

@@ -21,13 +21,9 @@ using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.Modification.Labels;
-using Dratanor.Oak.Core.Modification.Colors;
-using Dratanor.Oak.Core.Diagnostics.Cache;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using System.Runtime.CompilerServices;
 using Point = Dratanor.Library.Geometry.Point;
-using Dratanor.Oak.Core.Diagnostics;
 using Dratanor.Oak.Core.Enums;
 
 /***********************************************************/

@@ -6,7 +6,6 @@ using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Foundation;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Implementations.DataTable;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.PlotRendering.Plots;

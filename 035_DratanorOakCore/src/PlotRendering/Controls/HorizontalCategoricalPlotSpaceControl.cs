@@ -4,9 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Geometry.Exceptions;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.Modification.Modifiers.Plots.Series;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 

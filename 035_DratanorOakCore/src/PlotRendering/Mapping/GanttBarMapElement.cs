@@ -9,9 +9,7 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Validation;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.Theming.Primitives;
 #endregion
 
 /// <summary>

@@ -11,7 +11,6 @@ using Dratanor.Elements.VectorPath;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Validation;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.SyntaxStructure;
 #endregion

@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Elements;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.ArrangeObjects;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Microsoft.Extensions.DependencyInjection;

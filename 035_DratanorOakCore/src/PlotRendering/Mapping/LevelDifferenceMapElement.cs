@@ -4,7 +4,6 @@ using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.PlotRendering.Modules;
-using Dratanor.Oak.Core.Plotting.Operations;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

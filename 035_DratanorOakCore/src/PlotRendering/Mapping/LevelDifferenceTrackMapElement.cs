@@ -9,7 +9,6 @@ using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.TemplateModel;
 
 using Pen = Dratanor.Elements.Primitives.Pen;
 

@@ -42,9 +42,9 @@ public record LineMarkerMapElement(
   public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds)
   {
 
-    // NoMarker gives an empty artifact list, though the bounds still reserve the marker's size.
+    // None gives an empty artifact list, though the bounds still reserve the marker's size.
     var artifacts =
-      Style.MarkerKind == MarkerKind.NoMarker ?
+      Style.MarkerKind == MarkerKind.None ?
       new() :
       MarkerRenderingResource.RenderMarker(
         Style.MarkerKind,

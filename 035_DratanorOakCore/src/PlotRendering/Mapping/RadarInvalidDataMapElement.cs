@@ -4,7 +4,6 @@ using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Rendering.Helpers;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -3,11 +3,8 @@ using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Agents;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.PlotRendering.v2;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Oak.Core.Rendering.Scaffolding;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -1,13 +1,9 @@
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Primitives;
-using Dratanor.Library.Extensions.DoubleExtensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Validation;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Axes.ValueAxes;
-using Dratanor.Oak.Core.SyntaxStructure.Axes.ValueAxesVisual;
 using System.Collections.Generic;
 using ChartDirection = Dratanor.Oak.Core.Plotting.ChartDirection;
 

@@ -1,7 +1,6 @@
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Validation;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Grunt.Chromatics;
 using System;

@@ -1,8 +1,6 @@
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
-using Dratanor.Library.Extensions.RectangleExtensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Validation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;

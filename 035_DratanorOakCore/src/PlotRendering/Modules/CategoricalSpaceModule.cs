@@ -5,8 +5,6 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Axes;
-using Dratanor.Oak.Core.PlotRendering.PlotSpace.Categorical;
-using Dratanor.Oak.Core.PlotRendering.PlotVector.Categorical;
 using Dratanor.Oak.Core.Plotting;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Dratanor.Elements.Geometry;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules
 {

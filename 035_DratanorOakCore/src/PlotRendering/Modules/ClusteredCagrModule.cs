@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Library.Collections.Extensions;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Library.Extensions;
-using Dratanor.Oak.Core.Models.Events.PlotElements;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.WebApi.Models.Plots.PlotElements;
 using Grunt.Diagnostics.Functions;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;

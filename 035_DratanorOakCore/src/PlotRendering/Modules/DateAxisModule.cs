@@ -3,7 +3,6 @@
 using Dratanor.Data.Localization;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
-using Dratanor.Library.Geometry.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering.Axes;

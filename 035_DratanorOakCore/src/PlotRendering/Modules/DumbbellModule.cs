@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Geometry.Extensions;
 using Dratanor.Oak.Core.PlotRendering.ChartElementStyles;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 

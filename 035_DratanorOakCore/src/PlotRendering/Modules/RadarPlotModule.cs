@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Memoization;
 using Dratanor.Oak.Core.Rendering;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dratanor.Elements;
-using Dratanor.Elements.Panels.AnchoredCanvas;
 
 namespace Dratanor.Oak.Core.Plotting.Aggregation;
 

@@ -5,7 +5,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Excel.Augmentation;
-using Dratanor.Excel.Augmentation.Extensions;
 
 namespace Dratanor.Oak.Core.Tables.Naming {
     public sealed class DimensionNaming : IDimensionNaming {

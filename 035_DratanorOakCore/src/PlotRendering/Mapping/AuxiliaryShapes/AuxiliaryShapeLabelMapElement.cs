@@ -7,9 +7,7 @@ using Dratanor.Elements.Controls;
 using Dratanor.Foundation.Mathematics;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryShapes;
-using Dratanor.Oak.Core.PlotRendering.Mapping.MicaAutoLayout;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping.AuxiliaryShapes;

@@ -8,10 +8,7 @@ using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation.Mathematics;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Geometry.Exceptions;
-using Dratanor.Library.ValueTypes;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryShapes;
-using Dratanor.Oak.Core.PlotRendering.Mapping.MicaAutoLayout;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping.AuxiliaryShapes;

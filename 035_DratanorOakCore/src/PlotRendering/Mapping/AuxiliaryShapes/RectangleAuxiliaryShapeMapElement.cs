@@ -5,14 +5,11 @@ using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.ValueTypes;
-using Dratanor.Oak.Core.Events;
 using System.Numerics;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryShapes;
-using Dratanor.Oak.Core.PlotRendering.Mapping.MicaAutoLayout;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping.AuxiliaryShapes;
