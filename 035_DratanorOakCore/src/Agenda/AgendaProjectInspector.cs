@@ -3,7 +3,6 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Grunt.Api.Models;
-using Grunt.Communication;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Agenda;

@@ -10,6 +10,8 @@ public readonly record struct AgendaStructureChapterKey(Guid Id)
 {
     public static AgendaStructureChapterKey CreateFrom(PageObjectKey pageObjectKey) => new(pageObjectKey.Id);
 
+    public PageObjectKey ToPageObjectKey() => PageObjectKey.Create(Id);
+
     public sealed class Serializer : CompositeSerializer<AgendaStructureChapterKey>
     {
         protected override void Configure()

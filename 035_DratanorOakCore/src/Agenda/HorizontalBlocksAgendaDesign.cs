@@ -45,20 +45,20 @@ public sealed class HorizontalBlocksAgendaDesign : IAgendaDesign, IEquatable<Hor
 		builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.BaseColor)), AgendaChapterStateSelector.Active);
 	}
 
-	public (Size size, ImmutableArray<ArrangeResult>, Object? data) ArrangeChapter(
+	public (Size Size, ImmutableArray<ArrangeResult> Children, Object? Context) ArrangeChapter(
 		MeasureResult measureResult, Rectangle finalBounds, ImmutableArray<Element> children,
 		IAgendaStructureResult structureResult) {
 		// Measure produced exactly one child, the grid, so only index 0 is arranged.
 		var result = measureResult.Children[0];
 		var arrangedResult = result.Element.Arrange(result, finalBounds);
 
-		return (arrangedResult.ActualBounds.Size, [arrangedResult], Data: null);
+		return (arrangedResult.ActualBounds.Size, [arrangedResult], Context: null);
 	}
 
-	public (Rectangle bounds, IEnumerable<IRenderArtifact>) DrawChapterObjectBackground(
+	public (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) DrawChapterObjectBackground(
 		Rectangle bounds, IAgendaStructureResult structureResult, object data) => (bounds, []);
 
-	public (Rectangle bounds, IEnumerable<IRenderArtifact>) DrawChapterBackground(
+	public (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) DrawChapterBackground(
 		Rectangle bounds, IAgendaStructureResult structureResult, object data) => (bounds, []);
 
 	/// <summary>
@@ -88,7 +88,7 @@ public sealed class HorizontalBlocksAgendaDesign : IAgendaDesign, IEquatable<Hor
 			agendaItemNodes.ToImmutableList());
 	}
 
-	public (Size, ImmutableArray<MeasureResult>, Object? data) MeasureChapter(Size availableSize, ImmutableArray<Element> children,
+	public (Size Size, ImmutableArray<MeasureResult> Children, Object? Context) MeasureChapter(Size availableSize, ImmutableArray<Element> children,
 		IAgendaStructureResult structureResult) {
 		var levelColumnWidth = 50d;
 
@@ -108,7 +108,7 @@ public sealed class HorizontalBlocksAgendaDesign : IAgendaDesign, IEquatable<Hor
 
 		// The block is never smaller than the available size or the level column's minimum width.
 		// With 30 wide available and a 20 wide desire, the result is 50 wide.
-		return (Size.Max(Size.Max(measureResult.DesiredSize, availableSize), new Size(levelColumnWidth, 0)), [measureResult], Data: null);
+		return (Size.Max(Size.Max(measureResult.DesiredSize, availableSize), new Size(levelColumnWidth, 0)), [measureResult], Context: null);
 	}
 
 	public Element RenderChapterObject(ISyntaxNodePath path, AgendaPageObjectAnnotation annotation,

@@ -28,20 +28,20 @@ namespace Dratanor.Oak.Core.Agenda
         /// </summary>
         void ApplyProperties(SyntaxPackageBuilder builder);
 
-        (Size Size, ImmutableArray<ArrangeResult> ChildResults, object Data) ArrangeChapter(
+        (Size Size, ImmutableArray<ArrangeResult> Children, object? Context) ArrangeChapter(
             MeasureResult measureResult,
             Rectangle finalBounds,
             ImmutableArray<Element> children,
             IAgendaStructureResult structureResult);
 
-        (Rectangle Size, IEnumerable<IRenderArtifact> Artifacts) DrawChapterBackground
+        (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) DrawChapterBackground
         (
             Rectangle bounds,
             IAgendaStructureResult structureResult,
             object data
         );
 
-        (Rectangle Size, IEnumerable<IRenderArtifact> Artifacts) DrawChapterObjectBackground(
+        (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) DrawChapterObjectBackground(
             Rectangle bounds,
             IAgendaStructureResult structureResult,
             object data);
@@ -53,7 +53,7 @@ namespace Dratanor.Oak.Core.Agenda
             DocumentModel.IAgendaPageObject source,
             IAgendaStructureResult structure);
 
-        (Size, ImmutableArray<MeasureResult>, object Data) MeasureChapter(
+        (Size Size, ImmutableArray<MeasureResult> Children, object? Context) MeasureChapter(
             Size availableSize,
             ImmutableArray<Element> children,
             IAgendaStructureResult structureResult);

@@ -19,7 +19,6 @@ using static Dratanor.Oak.Core.DocumentModel.AgendaChapterObject;
 using static Dratanor.Oak.Core.SyntaxStructure.Selectors.AgendaColumnSelector;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
-using Grunt.PublicApi.Contracts.Agenda.Structure;
 using Dratanor.Elements;
 using Dratanor.Elements.Controls;
 using Dratanor.Elements.Panels;
@@ -73,7 +72,7 @@ public sealed class VerticalListAgendaDesign : IAgendaDesign, IEquatable<Vertica
         builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.Variation5)), activeAgendaColumnSelector);
     }
 
-    public (Size Size, ImmutableArray<ArrangeResult> Arrangements, object? Data) ArrangeChapter(MeasureResult measureResult, Rectangle finalBounds, ImmutableArray<Element> children, IAgendaStructureResult structureResult)
+    public (Size Size, ImmutableArray<ArrangeResult> Children, object? Context) ArrangeChapter(MeasureResult measureResult, Rectangle finalBounds, ImmutableArray<Element> children, IAgendaStructureResult structureResult)
     {
         // Only the first measured child is arranged. MeasureChapter always returns exactly one
         // child, the grid panel.
@@ -123,7 +122,7 @@ public sealed class VerticalListAgendaDesign : IAgendaDesign, IEquatable<Vertica
     /// </summary>
     public override int GetHashCode() => 1;
 
-    public (Size Size, ImmutableArray<MeasureResult> Children, object? Data) MeasureChapter(Size availableSize, ImmutableArray<Element> children, IAgendaStructureResult structureResult)
+    public (Size Size, ImmutableArray<MeasureResult> Children, object? Context) MeasureChapter(Size availableSize, ImmutableArray<Element> children, IAgendaStructureResult structureResult)
     {
         var verticalLineHeight = 2d;
         var columnDefinitions = CreateGridColumns(structureResult).ToImmutableArray();

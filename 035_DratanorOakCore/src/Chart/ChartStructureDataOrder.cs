@@ -1,3 +1,4 @@
+using static Dratanor.Oak.Core.DocumentModel.ChartStructure;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;

@@ -1,3 +1,4 @@
+using static Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Dratanor.Commons;

@@ -1,3 +1,4 @@
+using static Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 using System.Buffers;
 
 using Dratanor.Data.Infrastructure;

@@ -1,3 +1,4 @@
+using static Dratanor.Oak.Core.DocumentModel.ChartStructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Meta;

@@ -208,7 +208,7 @@ public class AdornedControl : Control {
     private static bool OnEdge(AdornerVerticalPosition position)
         => position == AdornerVerticalPosition.TopEdge || position == AdornerVerticalPosition.BottomEdge;
 
-    protected override (Size Size, ImmutableArray<ArrangeResult> Children, object? Context) ArrangeOverride(
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(
         MeasureResult measureResult, Size arrangeSize) {
         // Results are added child first, then adorner, matching the order MeasureOverride
         // produces.
@@ -250,7 +250,7 @@ public class AdornedControl : Control {
     /// The base uses this hook to build a new instance from a changed node stack, which keeps the
     /// control immutable.
     /// </summary>
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new AdornedControl(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new AdornedControl(arg);
 
     /// <summary>
     /// A replacement of another node type leaves the current adorner settings in place.
@@ -263,7 +263,7 @@ public class AdornedControl : Control {
     /// The reported size adds that space back, so a 30 wide Left adorner with PushHorizontal
     /// reports the child width plus 30.
     /// </summary>
-    protected override (Size Size, ImmutableArray<MeasureResult> Children, object? Context) MeasureOverride(
+    protected override (Size, ImmutableArray<MeasureResult>, object?) MeasureOverride(
         Size availableSize) {
         double addedWidth = 0, addedHeight = 0;
         Size childSize = default;

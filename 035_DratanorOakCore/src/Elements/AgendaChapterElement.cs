@@ -1,3 +1,4 @@
+using Dratanor.Elements.Results;
 using System.Linq;
 
 namespace Dratanor.Oak.Core.Elements;
@@ -51,7 +52,7 @@ public sealed class AgendaChapterElement : Panel {
         );
     }
 
-    protected override (Size Size, ImmutableArray<ArrangeResult> Children, object? Context) ArrangeOverride(
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(
         MeasureResult measureResult, Size arrangeSize) {
         var bounds = new Rectangle(arrangeSize);
         var deflated = HelperDeflateRect(bounds, Padding);
@@ -61,7 +62,7 @@ public sealed class AgendaChapterElement : Panel {
         return (arrangeSize, arrangeResult.Children, arrangeResult.Context);
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new AgendaChapterElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new AgendaChapterElement(arg);
 
     /// <summary>
     /// A replacement of another node type keeps the current chapter data node.
@@ -69,7 +70,7 @@ public sealed class AgendaChapterElement : Panel {
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node)
         => base.GetNodesReplacedBy(node).Add(node as DataNode ?? Node);
 
-    protected override (Size Size, ImmutableArray<MeasureResult> Children, object? Context) MeasureOverride(
+    protected override (Size, ImmutableArray<MeasureResult>, object?) MeasureOverride(
         Size availableSize) {
         var deflatedSize = HelperDeflateSize(availableSize, Padding);
         var measureResult = Structure.Master.Design.MeasureChapter(deflatedSize, Children, Structure);
@@ -77,7 +78,7 @@ public sealed class AgendaChapterElement : Panel {
         return (measureResult.Size, measureResult.Children, measureResult.Context);
     }
 
-    protected override (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) RenderOverride(Rectangle bounds, object? data) {
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object? data) {
         var designResult = Structure.Master.Design.DrawChapterBackground(bounds, Structure, data);
         // The background rectangle covers the full bounds, padding included, and is drawn with a
         // zero width transparent pen so no outline shows.

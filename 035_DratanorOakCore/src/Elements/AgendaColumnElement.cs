@@ -48,7 +48,7 @@ public sealed class AgendaColumnElement : Panel
   /// Every child is arranged over the full arrange rectangle, so children overlap rather than being
   /// laid out side by side.
   /// </summary>
-  protected override (Size DesiredSize, ImmutableArray<ArrangeResult> ChildrenArrangeResults, object ResultContent) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
+  protected override (Size, ImmutableArray<ArrangeResult>, object) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
   {
     var childrenArrangeResults = ImmutableArray.CreateBuilder<ArrangeResult>(Children.Length);
     foreach (var child in measureResult.Children)
@@ -61,7 +61,7 @@ public sealed class AgendaColumnElement : Panel
     return (arrangeSize, childrenArrangeResults.MoveToImmutable(), null);
   }
 
-  protected override T CreateInstance<T>(ElementNodeArgument arg)
+  protected internal override T CreateInstance<T>(ElementNodeArgument arg)
   {
     return (T)(Element)new AgendaColumnElement(arg);
   }
@@ -77,7 +77,7 @@ public sealed class AgendaColumnElement : Panel
   /// Each child gets the whole available size; the desired size is the per-axis maximum, e.g.
   /// children of 100x20 and 60x40 give 100x40.
   /// </summary>
-  protected override (Size DesiredSize, ImmutableArray<MeasureResult> ChildrenMeasureResults, object ResultContent) MeasureOverride(Size availableSize)
+  protected override (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
   {
     var childrenResults = ImmutableArray.CreateBuilder<MeasureResult>(Children.Length);
     var totalDesiredSize = default(Size);

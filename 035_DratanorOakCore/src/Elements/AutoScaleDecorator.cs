@@ -39,7 +39,7 @@ public class AutoScaleDecorator : Control
 
   public ModableLength ModableWidth => AutoScaleDecoratorNode.ModableWidth;
 
-  protected override T CreateInstance<T>(ElementNodeArgument arg)
+  protected internal override T CreateInstance<T>(ElementNodeArgument arg)
   {
     return (T)(Element)new AutoScaleDecorator(arg);
   }
@@ -49,7 +49,7 @@ public class AutoScaleDecorator : Control
     return base.GetNodesReplacedBy(node).Add((node as Node) ?? AutoScaleDecoratorNode);
   }
 
-  protected override (Size DesiredSize, ImmutableArray<MeasureResult> ChildrenMeasureResults, object ResultContent) MeasureOverride(Size availableSize)
+  protected override (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
   {
     if (Child == null)
     {

@@ -212,7 +212,7 @@ public class AutoScaleRoot : Control
     throw new NotSupportedException($"Unknown element type [{node.GetType()}]. Iteration cannot continue");
   }
 
-  protected override (Size DesiredSize, ImmutableArray<ArrangeResult> ChildrenArrangeResults, object ResultContent)
+  protected override (Size, ImmutableArray<ArrangeResult>, object)
     ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
   {
     ImmutableArray<ArrangeResult> childrenArrangeResults;
@@ -232,7 +232,7 @@ public class AutoScaleRoot : Control
     return (arrangeSize, childrenArrangeResults, null);
   }
 
-  protected override T CreateInstance<T>(ElementNodeArgument arg)
+  protected internal override T CreateInstance<T>(ElementNodeArgument arg)
   {
     return (T)(Element)new AutoScaleRoot(arg);
   }
@@ -242,7 +242,7 @@ public class AutoScaleRoot : Control
     return base.GetNodesReplacedBy(node).Add((node as Node) ?? AutoScaleRootNode);
   }
 
-  protected override (Size DesiredSize, ImmutableArray<MeasureResult> ChildrenMeasureResults, object ResultContent)
+  protected override (Size, ImmutableArray<MeasureResult>, object)
     MeasureOverride(Size availableSize)
   {
     if (Child == null)

@@ -222,11 +222,7 @@ public class BarGaugeElement : Control, IRectangleGizmoElement {
     }
 
     /// <inheritdoc />
-    protected override (
-        Size Size,
-        ImmutableArray<ArrangeResult> ChildArrangements,
-        object? Data
-    ) ArrangeOverride(
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(
         MeasureResult measureResult,
         Size arrangeSize
     ) {
@@ -263,7 +259,7 @@ public class BarGaugeElement : Control, IRectangleGizmoElement {
 
 
     /// <inheritdoc/>
-    protected override T CreateInstance<T>(ElementNodeArgument arg)
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg)
         => (T)(object)new BarGaugeElement(arg);
 
 
@@ -275,10 +271,7 @@ public class BarGaugeElement : Control, IRectangleGizmoElement {
         .Add((node as Node) ?? BarGaugeElementNode);
 
     /// <inheritdoc/>
-    protected override (
-    Rectangle RenderBounds,
-    IEnumerable<IRenderArtifact> Artifacts
-     ) RenderOverride(
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(
         Rectangle bounds,
         object? data
     ) {

@@ -44,7 +44,7 @@ public class ChartLabelElement : Control,
         return Arrange(measureResult, bounds);
     }
 
-    protected override (Size Size, ImmutableArray<ArrangeResult> ChildArrangements, object? Data) ArrangeOverride(MeasureResult measureResult,
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(MeasureResult measureResult,
         Size arrangeSize)
     {
         var arrangeResult = base.ArrangeOverride(measureResult, arrangeSize);
@@ -53,7 +53,7 @@ public class ChartLabelElement : Control,
         return (arrangeResult.Size, arrangeResult.ChildArrangements, arrangeResult.ChildArrangements);
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ChartLabelElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ChartLabelElement(arg);
 
     /// <summary>
     /// A replacement node of another type keeps the current label node, so the stack always holds

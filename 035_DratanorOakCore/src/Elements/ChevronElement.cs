@@ -39,7 +39,7 @@ public class ChevronElement : Shape
         bool flat
     ) => DefaultStack.Add(Node.Create(nodePath, direction, skew, flat));
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ChevronElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ChevronElement(arg);
 
     protected override ElementNodeArgument GetNodesReplacedBy(
         IElementNode node

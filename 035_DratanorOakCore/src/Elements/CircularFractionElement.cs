@@ -24,7 +24,7 @@ public class CircularFractionElement : EllipseShape,
     public ISyntaxNodePath NodePath => CircularFractionElementNode.NodePath;
     internal Node CircularFractionElementNode { get; }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new CircularFractionElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new CircularFractionElement(arg);
 
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) => 
         base.GetNodesReplacedBy(node).Add(node as Node ?? CircularFractionElementNode);

@@ -52,7 +52,7 @@ public class DonutGaugeElement : DonutShape,
         return Rectangle.From([pa, pb, pc, pd, pe]);
     }
 
-    protected override T CreateInstance<T>(
+    protected internal override T CreateInstance<T>(
         ElementNodeArgument arg
     ) => (T)(object)new DonutGaugeElement(arg);
 

@@ -247,7 +247,7 @@ public class GanttElement : Panel, IPlotContainingElement
             .ToArray());
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GanttElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GanttElement(arg);
 
     /// <summary>
     /// If the replacement is not a Gantt node, the current node is kept, so the element always has
@@ -279,7 +279,7 @@ public class GanttElement : Panel, IPlotContainingElement
         return (gridResult.DesiredSize, [gridResult], measuredGanttData);
     }
 
-    protected override (Rectangle, IEnumerable<IRenderArtifact>) RenderOverride(Rectangle bounds, object? data)
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object? data)
     {
         // Without measure or arrange data, nothing is drawn and the bounds are returned unchanged.
         if (data is null)

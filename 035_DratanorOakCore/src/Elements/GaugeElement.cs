@@ -53,7 +53,7 @@ public class GaugeElement : Shape
     /// <summary>
     ///     Creates an instance of the element.
     /// </summary>
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GaugeElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GaugeElement(arg);
 
     /// <summary>
     ///     Replaces the node.

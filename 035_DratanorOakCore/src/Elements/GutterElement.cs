@@ -34,7 +34,7 @@ public sealed class GutterElement : Control
                                                                                       Size arrangeSize) =>
         (arrangeSize, ImmutableArray<ArrangeResult>.Empty, null);
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GutterElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GutterElement(arg);
 
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) =>
         base.GetNodesReplacedBy(node).Add(node as DataNode ?? Node);

@@ -101,7 +101,7 @@ public class HeaderUnderlinedElement : Shape
     /// <summary>
     ///     Creates an instance of the element.
     /// </summary>
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new HeaderUnderlinedElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new HeaderUnderlinedElement(arg);
 
     /// <summary>
     ///     Replaces the node.

@@ -55,7 +55,7 @@ public class ImageShapeElement : Shape, IRectangleGizmoElement
     /// <summary>
     ///     Creates an instance of the element.
     /// </summary>
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ImageShapeElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ImageShapeElement(arg);
 
     /// <summary>
     ///     Replaces the node.

@@ -42,7 +42,7 @@ public class LegendElement : Panel
         return (arrangeSize, results.MoveToImmutable(), null);
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new LegendElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new LegendElement(arg);
 
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) =>
         base.GetNodesReplacedBy(node).Add(node as Node ?? LegendElementNode);

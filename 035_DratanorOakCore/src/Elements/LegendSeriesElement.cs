@@ -28,7 +28,7 @@ public sealed class LegendSeriesElement : Control, INodePathElement
     private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath) =>
         DefaultStack.Add(Node.Create(nodePath));
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) =>
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
          (T)(object)new LegendSeriesElement(arg);
 
     /// <summary>

@@ -26,7 +26,7 @@ public class MultiPathDataShapeElement : Shape, IRectangleGizmoElement
     private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, MultiPathData pathData) =>
         DefaultStack.Add(new Node(nodePath, pathData));
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) =>
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
         (T)(object)new MultiPathDataShapeElement(arg);
 
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) =>

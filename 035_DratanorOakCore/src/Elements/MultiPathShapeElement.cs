@@ -26,7 +26,7 @@ public class MultiPathShapeElement : Shape, IRectangleGizmoElement
     private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, MultiPathGeometry pathGeometry) =>
         DefaultStack.Add(new Node(nodePath, pathGeometry));
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) =>
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
         (T)(object)new MultiPathShapeElement(arg);
 
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) =>

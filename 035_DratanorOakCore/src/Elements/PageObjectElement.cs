@@ -46,7 +46,7 @@ public sealed class PageObjectElement : Control
     /// Arranges the single optional child at the given size; the result grows to the child's bounds
     /// if the child ends up larger.
     /// </summary>
-    protected override (Size ArrangeSize, ImmutableArray<ArrangeResult> ChildArrangeResults, object? FinalizeInfo) ArrangeOverride(
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(
         MeasureResult measureResult,
         Size arrangeSize)
     {
@@ -72,7 +72,7 @@ public sealed class PageObjectElement : Control
         return (finalArrangeSize, childArrangeResults, null);
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) =>
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
         (T)(object)new PageObjectElement(arg);
 
     /// <summary>

@@ -31,7 +31,7 @@ public sealed class PageObjectErrorElement : Control
 
     internal Node PageObjectErrorElementNode { get; }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) =>
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
         (T)(object)new PageObjectErrorElement(arg);
 
     /// <summary>

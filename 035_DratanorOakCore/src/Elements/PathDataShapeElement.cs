@@ -32,7 +32,7 @@ public class PathDataShapeElement : Dratanor.Elements.Controls.Shape, IRectangle
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, PathData pathData) => DefaultStack.Add(new Node(nodePath, pathData));
 
-	protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathDataShapeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathDataShapeElement(arg);
 
 
 	/// <summary>

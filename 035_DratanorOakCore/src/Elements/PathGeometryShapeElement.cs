@@ -32,7 +32,7 @@ public class PathGeometryShapeElement : Dratanor.Elements.Controls.Shape, IRecta
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, PathGeometry pathGeometry) => DefaultStack.Add(new Node(nodePath, pathGeometry));
 
-	protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathGeometryShapeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathGeometryShapeElement(arg);
 
 
 	/// <summary>

@@ -51,7 +51,7 @@ public class PathShapeElement : Shape
         DefaultStack.Add(Node.Create(nodePath, pathGeometry));
 
     /// <inheritdoc/>
-    protected override T CreateInstance<T>(ElementNodeArgument arg) =>
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
         (T)(IElement)new PathShapeElement(arg);
 
     /// <inheritdoc/>

@@ -81,7 +81,7 @@ public class ShapeElement : Shape, IRectangleGizmoElement
         return DefaultStack.Add(new Node(shapeType, nodePath));
     }
     
-    protected override T CreateInstance<T>(ElementNodeArgument arg)
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg)
     {
         return (new ShapeElement(arg) as T)!;
     }

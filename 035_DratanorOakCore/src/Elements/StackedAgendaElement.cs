@@ -93,7 +93,7 @@ public sealed class StackedAgendaElement : Panel
             arrangeSize, results.MoveToImmutable(), null);
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg)
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg)
     {
         return (new StackedAgendaElement(arg) as T)!;
     }
@@ -168,7 +168,7 @@ public sealed class StackedAgendaElement : Panel
         return new ValueTuple<Size, ImmutableArray<MeasureResult>, object?>(desired, results.MoveToImmutable(), null);
     }
 
-    protected override (Rectangle, IEnumerable<IRenderArtifact>) RenderOverride(Rectangle bounds, object? data)
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object? data)
     {
         // The plain background rectangle is placed first in the sequence, ahead of the design's
         // chapter artifacts.

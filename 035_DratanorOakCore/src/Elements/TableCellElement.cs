@@ -31,7 +31,7 @@ namespace Dratanor.Oak.Core.Elements
         /// Rebuilds always yield a TableCellElement; the double cast fails at run time if T is not
         /// a type this class converts to.
         /// </summary>
-        protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new TableCellElement(arg);
+        protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new TableCellElement(arg);
 
         /// <summary>
         /// When replacing, the incoming node is kept only if it is a Node; any other node type is

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Extensions;
 
 namespace Dratanor.Oak.Core.Gantt;
 
@@ -152,10 +151,11 @@ public sealed record GanttStructure(
     public override int GetHashCode()
     {
         var hash = new HashCode();
-        hash.AddRange(Columns);
-        hash.AddRange(Swimlanes);
-        hash.AddRange(Milestones);
-        hash.AddRange(Brackets);
+        foreach (var item in Columns.Cast<object>().Concat(Swimlanes).Concat(Milestones).Concat(Brackets))
+        {
+            hash.Add(item);
+        }
+
         hash.Add(DateAxisSettings);
         return hash.ToHashCode();
     }

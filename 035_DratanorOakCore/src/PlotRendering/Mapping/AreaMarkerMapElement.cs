@@ -1,3 +1,6 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.SyntaxStructure;
 using System.Text;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -1,3 +1,5 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
 using System.Collections.Immutable;
 using System.Text;
 

@@ -1,3 +1,5 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Controls.Shapes;
 

@@ -1,3 +1,7 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Rendering;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

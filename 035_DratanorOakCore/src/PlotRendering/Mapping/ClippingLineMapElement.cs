@@ -1,3 +1,6 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Chromatics;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

@@ -1,3 +1,6 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Plotting;
 using System.Collections.Immutable;

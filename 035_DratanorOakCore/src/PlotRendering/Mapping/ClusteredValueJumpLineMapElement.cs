@@ -1,3 +1,6 @@
+using Dratanor.Elements;
+using Dratanor.Elements.VectorPath;
+using Dratanor.Library.Geometry;
 using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;

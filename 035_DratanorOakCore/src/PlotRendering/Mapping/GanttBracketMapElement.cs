@@ -1,3 +1,6 @@
+using Dratanor.Elements;
+using Dratanor.Elements.VectorPath;
+using Dratanor.Library.Geometry;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping {
     /// <summary>
     /// RENDERABLE: Bounds = Primary bracket line, Primitives = Bounds

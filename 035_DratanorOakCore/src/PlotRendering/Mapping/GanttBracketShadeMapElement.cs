@@ -1,3 +1,5 @@
+using Dratanor.Elements;
+using Dratanor.Library.Geometry;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping {
     /// <summary>
     /// RENDERABLE: bracket area shading

@@ -1,3 +1,8 @@
+using Dratanor.Elements;
+using Dratanor.Elements.Primitives;
+using Dratanor.Elements.VectorPath;
+using Dratanor.Foundation;
+using Dratanor.Library.Geometry;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping {
     /// <summary>
     /// RENDERABLE - Line segments for basic line, straight or broken, Bounds = outer bounds = encompasses all segments

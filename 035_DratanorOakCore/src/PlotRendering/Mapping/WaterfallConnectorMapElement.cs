@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Library.Geometry;

@@ -1,3 +1,4 @@
+using Dratanor.Library.Geometry;
 using Dratanor.Data.TextRendering;
 using Dratanor.Library;
 using Dratanor.Library.Collections;
