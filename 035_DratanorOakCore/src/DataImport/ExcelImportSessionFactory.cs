@@ -1,5 +1,6 @@
 using Grunt.Office.Augmentation.Core.Threading;
 using Grunt.Sources.Excel;
+using Dratanor.Office.Augmentation.Threading;
 
 namespace Dratanor.Oak.Core.DataImport;
 

@@ -1,5 +1,6 @@
 using Dratanor.Library.Serializable.Storage;
 using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
 

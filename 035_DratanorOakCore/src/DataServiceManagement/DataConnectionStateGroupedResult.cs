@@ -19,6 +19,14 @@ public sealed partial record DataConnectionStateGroupedResult : IDataConnectionS
 
 	public IEnumerable<Exception> Exceptions => _results.SelectMany(x => x.Exceptions);
 
+	public bool IsEmpty => _results.IsEmpty;
+
+	public void Cancel()
+	{
+		foreach (var result in _results)
+			result.Cancel();
+	}
+
 	/// <summary>
 	/// Precedence is IsFetching, then Faulted, then all-Cancelled, then NewDataAvailable, else
 	/// UpToDate. For example, {Faulted, IsFetching} gives IsFetching and {Cancelled, UpToDate}

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.Threading;
 using Dratanor.Events;
+using System.IO;
 
 namespace Dratanor.Oak.Core.IO;
 

@@ -2,6 +2,7 @@ using Dratanor.Library.IO;
 using Dratanor.Serialization;
 using System.Collections.Immutable;
 using System.Text;
+using System.IO;
 
 namespace Dratanor.Oak.Core.IO;
 

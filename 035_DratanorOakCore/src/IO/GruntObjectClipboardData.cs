@@ -10,12 +10,12 @@ namespace Dratanor.Oak.Core.IO
     {
         public const string GruntDataFormat = "GruntObject";
 
-        public GruntObjectClipboardData(IGruntClipboardData gruntClipboardData)
+        public GruntObjectClipboardData(IResourceData gruntClipboardData)
         {
             ClipboardData = gruntClipboardData ?? throw new ArgumentNullException(nameof(gruntClipboardData));
         }
         
-        public IGruntClipboardData ClipboardData { get; }
+        public IResourceData ClipboardData { get; }
         
         public sealed class Serializer : CompositeSerializer<GruntObjectClipboardData>
         {
@@ -26,7 +26,7 @@ namespace Dratanor.Oak.Core.IO
                 SkipConstructor = true;
                 // Member id 0 is part of the serialized layout; changing it would break reading
                 // stored data.
-                RegisterMember<IGruntClipboardData>(0, "ClipboardData");
+                RegisterMember<IResourceData>(0, "ClipboardData");
             }
         }
     }

@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.IO;
 /// </summary>
 public class ResourceDataPackage
 {
-    public class Serializer : Serialization.Composites.CompositeSerializer<ResourceDataPackage>
+    public class Serializer : Dratanor.Serialization.Composites.CompositeSerializer<ResourceDataPackage>
     {
         protected override void Configure()
         {

@@ -22,7 +22,7 @@ using Dratanor.Serialization.Json;
 using Grunt.Interchange.V1.Content.Definitions;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Interchange.V1.Structure.Definitions;
-using PolarCoordinate = Grunt.Interchange.V1.ContentModel.Definitions.PolarCoordinate;
+using PolarCoordinate = global::Grunt.Interchange.V1.ContentModel.Definitions.PolarCoordinate;
 
 namespace Dratanor.Oak.Core.Interchange;
 

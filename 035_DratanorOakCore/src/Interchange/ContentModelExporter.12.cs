@@ -29,14 +29,14 @@ public sealed partial class ContentModelExporter
 	/// exclude targets resolved through the context. The mode and direction are then always
 	/// written, even when they are defaults.
 	/// </summary>
-	static Grunt.Interchange.V1.ContentModel.Definitions.MergeRule ExportMergeRule(Dratanor.Oak.Core.Modification.Modifiers.MergeCellModifier merge, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule ExportMergeRule(Dratanor.Oak.Core.Modification.Modifiers.MergeCellModifier merge, RuleExportContext ctx)
 	{
-		Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule = new Grunt.Interchange.V1.ContentModel.Definitions.MergeRule();
+		global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule();
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = merge.ModifierCore;
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
-		Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule2 = mergeRule;
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule2 = mergeRule;
 		Dratanor.Oak.Core.Modification.Modifiers.MergeMode mode = merge.Mode;
 		string mode2;
 		switch (mode)
@@ -56,7 +56,7 @@ public sealed partial class ContentModelExporter
 			break;
 		}
 		mergeRule2.Mode = mode2;
-		Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule3 = mergeRule;
+		global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule3 = mergeRule;
 		Dratanor.Oak.Core.Modification.Modifiers.PrimaryMergeDirection direction = merge.Direction;
 		string direction2;
 		switch (direction)
@@ -83,7 +83,7 @@ public sealed partial class ContentModelExporter
 		return mergeRule;
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule ExportAlignmentRule(Dratanor.Oak.Core.Modification.Modifiers.AlignmentModifier alignment, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule ExportAlignmentRule(Dratanor.Oak.Core.Modification.Modifiers.AlignmentModifier alignment, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = alignment.ModifierCore;
 		// Only a Manual setting is exported; automatic alignment becomes null and is left out. An
@@ -104,24 +104,24 @@ public sealed partial class ContentModelExporter
 			Dratanor.Elements.Primitives.VerticalAlignment.Stretch => "stretch", 
 			_ => null, 
 		}));
-		Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule alignmentRule = new Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule();
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		global::Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule alignmentRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule();
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		alignmentRule.Horizontal = horizontal;
 		alignmentRule.Vertical = vertical;
 		return alignmentRule;
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.MarginRule ExportMarginRule(Dratanor.Oak.Core.Modification.Modifiers.MarginModifier margin, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule ExportMarginRule(Dratanor.Oak.Core.Modification.Modifiers.MarginModifier margin, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = margin.ModifierCore;
 		// Margins have no Manual check, so all four sides are always written.
 		Dratanor.Elements.Primitives.Thickness value = margin.Margin.Value;
-		Grunt.Interchange.V1.ContentModel.Definitions.MarginRule marginRule = new Grunt.Interchange.V1.ContentModel.Definitions.MarginRule();
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule marginRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule();
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		marginRule.Left = value.Left;
 		marginRule.Top = value.Top;
 		marginRule.Right = value.Right;
@@ -129,12 +129,12 @@ public sealed partial class ContentModelExporter
 		return marginRule;
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule ExportCharacterStyleRule(Dratanor.Oak.Core.Modification.Modifiers.CharacterStyleModifier charStyle, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule ExportCharacterStyleRule(Dratanor.Oak.Core.Modification.Modifiers.CharacterStyleModifier charStyle, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = charStyle.ModifierCore;
 		// A colour that is not Manual becomes null. A manual colour goes through ExportColor, just
 		// as the font family uses its invariant name.
-		Grunt.Interchange.V1.ContentModel.Definitions.RuleColor color = ((charStyle.Color.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ExportColor(charStyle.Color.Value) : null);
+		global::Grunt.Interchange.V1.ContentModel.Definitions.RuleColor color = ((charStyle.Color.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ExportColor(charStyle.Color.Value) : null);
 		string fontFamily = ((charStyle.FontKey.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? charStyle.FontKey.Value.InvariantName : null);
 		double? fontSize = ((charStyle.FontSize.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? new double?(charStyle.FontSize.Value) : ((double?)null));
 		bool? bold = default(bool?);
@@ -155,10 +155,10 @@ public sealed partial class ContentModelExporter
 			underline = ((!value.Underline) ? ((bool?)null) : new bool?(true));
 			strikethrough = ((!value.Strikethrough) ? ((bool?)null) : new bool?(true));
 		}
-		Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule characterStyleRule = new Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule();
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		global::Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule characterStyleRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule();
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
+		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		characterStyleRule.Color = color;
 		characterStyleRule.FontFamily = fontFamily;
 		characterStyleRule.FontSize = fontSize;
@@ -169,7 +169,7 @@ public sealed partial class ContentModelExporter
 		return characterStyleRule;
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.ParagraphStyleRule ExportParagraphStyleRule(Dratanor.Oak.Core.Modification.Modifiers.ParagraphStyleModifier paragraphStyle, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.ParagraphStyleRule ExportParagraphStyleRule(Dratanor.Oak.Core.Modification.Modifiers.ParagraphStyleModifier paragraphStyle, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = paragraphStyle.ModifierCore;
 		// Paragraph alignment reuses the cell alignment names, with the same null for automatic or
@@ -209,7 +209,7 @@ public sealed partial class ContentModelExporter
 		double? rightInd = ((paragraphStyle.RightIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.RightIndentation.Value));
 		double? firstLineInd = ((paragraphStyle.FirstLineIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.FirstLineIndentation.Value));
 		double? hangingInd = ((paragraphStyle.HangingIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.HangingIndentation.Value));
-		return new Grunt.Interchange.V1.ContentModel.Definitions.ParagraphStyleRule
+		return new global::Grunt.Interchange.V1.ContentModel.Definitions.ParagraphStyleRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
 			Include = ExportRuleTargets(modifierCore.Include, ctx),
@@ -228,7 +228,7 @@ public sealed partial class ContentModelExporter
 		};
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.NumberFormatRule ExportNumberFormatRule(Dratanor.Oak.Core.Modification.Modifiers.NumberFormatModifier numFormat, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.NumberFormatRule ExportNumberFormatRule(Dratanor.Oak.Core.Modification.Modifiers.NumberFormatModifier numFormat, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = numFormat.ModifierCore;
 		Dratanor.Oak.Core.Modification.Modifiers.NumberFormatSettingsContainer settings = numFormat.NumberFormatSettings;
@@ -259,7 +259,7 @@ public sealed partial class ContentModelExporter
 			ZeroDisplayMode.Dash => "dash", 
 			_ => null, 
 		}));
-		return new Grunt.Interchange.V1.ContentModel.Definitions.NumberFormatRule
+		return new global::Grunt.Interchange.V1.ContentModel.Definitions.NumberFormatRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
 			Include = ExportRuleTargets(modifierCore.Include, ctx),
@@ -310,10 +310,10 @@ public sealed partial class ContentModelExporter
 		_ => "absolute", 
 	};
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.FillRule ExportFillRule(Dratanor.Oak.Core.Modification.Modifiers.FillModifier fill, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.FillRule ExportFillRule(Dratanor.Oak.Core.Modification.Modifiers.FillModifier fill, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = fill.ModifierCore;
-		return new Grunt.Interchange.V1.ContentModel.Definitions.FillRule
+		return new global::Grunt.Interchange.V1.ContentModel.Definitions.FillRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
 			Include = ExportRuleTargets(modifierCore.Include, ctx),
@@ -323,10 +323,10 @@ public sealed partial class ContentModelExporter
 		};
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteRule ExportFillConditionalDiscreteRule(Dratanor.Oak.Core.Modification.Modifiers.FillConditionalDiscreteModifier fillCond, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteRule ExportFillConditionalDiscreteRule(Dratanor.Oak.Core.Modification.Modifiers.FillConditionalDiscreteModifier fillCond, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = fillCond.ModifierCore;
-		return new Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteRule
+		return new global::Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
 			Include = ExportRuleTargets(modifierCore.Include, ctx),
@@ -337,7 +337,7 @@ public sealed partial class ContentModelExporter
 		};
 	}
 
-	static List<Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition> ExportFillConditionalDiscreteConditions(Dratanor.Oak.Core.Modification.Calculation.CalculatedValue<Dratanor.Oak.Core.Theming.IColorPointer> calculatedValue)
+	static List<global::Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition> ExportFillConditionalDiscreteConditions(Dratanor.Oak.Core.Modification.Calculation.CalculatedValue<Dratanor.Oak.Core.Theming.IColorPointer> calculatedValue)
 	{
 		// A default ImmutableArray must not be enumerated or have Length read. This guard covers
 		// both the default and the empty case, and returns null so that no Conditions field is
@@ -346,10 +346,10 @@ public sealed partial class ContentModelExporter
 		{
 			return null;
 		}
-		List<Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition> list = new List<Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition>(calculatedValue.Conditions.Length);
+		List<global::Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition> list = new List<global::Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition>(calculatedValue.Conditions.Length);
 		foreach (CalculatedValueCondition<Dratanor.Oak.Core.Theming.IColorPointer> condition in calculatedValue.Conditions)
 		{
-			list.Add(new Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition
+			list.Add(new global::Grunt.Interchange.V1.ContentModel.Definitions.FillConditionalDiscreteCondition
 			{
 				Criteria = ExportCriteria(condition.Criteria),
 				Color = ExportColor(condition.Value)
@@ -361,10 +361,10 @@ public sealed partial class ContentModelExporter
 		return list.Count > 0 ? list : null;
 	}
 
-	static Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteRule ExportFontColorConditionalDiscreteRule(Dratanor.Oak.Core.Modification.Modifiers.FontColorConditionalDiscreteModifier fontColorCond, RuleExportContext ctx)
+	static global::Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteRule ExportFontColorConditionalDiscreteRule(Dratanor.Oak.Core.Modification.Modifiers.FontColorConditionalDiscreteModifier fontColorCond, RuleExportContext ctx)
 	{
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = fontColorCond.ModifierCore;
-		return new Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteRule
+		return new global::Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
 			Include = ExportRuleTargets(modifierCore.Include, ctx),
@@ -374,7 +374,7 @@ public sealed partial class ContentModelExporter
 		};
 	}
 
-	static List<Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition> ExportFontColorConditionalDiscreteConditions(Dratanor.Oak.Core.Modification.Calculation.CalculatedValue<Dratanor.Oak.Core.Theming.IColorPointer> calculatedValue)
+	static List<global::Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition> ExportFontColorConditionalDiscreteConditions(Dratanor.Oak.Core.Modification.Calculation.CalculatedValue<Dratanor.Oak.Core.Theming.IColorPointer> calculatedValue)
 	{
 		// Same guard as in the fill variant: a default or empty condition array gives null rather
 		// than an empty list.
@@ -382,10 +382,10 @@ public sealed partial class ContentModelExporter
 		{
 			return null;
 		}
-		List<Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition> list = new List<Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition>(calculatedValue.Conditions.Length);
+		List<global::Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition> list = new List<global::Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition>(calculatedValue.Conditions.Length);
 		foreach (CalculatedValueCondition<Dratanor.Oak.Core.Theming.IColorPointer> condition in calculatedValue.Conditions)
 		{
-			list.Add(new Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition
+			list.Add(new global::Grunt.Interchange.V1.ContentModel.Definitions.FontColorConditionalDiscreteCondition
 			{
 				Criteria = ExportCriteria(condition.Criteria),
 				Color = ExportColor(condition.Value)

@@ -16,7 +16,7 @@ using DocColor = Dratanor.Oak.Core.PlotRendering.Color;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Theming;
 using ChartEnums = Dratanor.Analytics.Charts.Enums;
-using InterchangeColor = Grunt.Interchange.V1.Common.Color;
+using InterchangeColor = global::Grunt.Interchange.V1.Common.Color;
 using Dratanor.Oak.Core.Verticals.Types;
 using Grunt.Chromatics;
 using Grunt.Interchange.V1;

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Testing;
 namespace Dratanor.Oak.Core.Interchange;
 
 using System;

@@ -13,6 +13,7 @@ using Grunt.Configuration;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Interchange;
 
@@ -88,7 +89,7 @@ public sealed partial class ContentModelExporter
 	/// <summary>
 	/// Exports a chart object to V2 format.
 	/// </summary>
-	public Grunt.Interchange.V1.ContentModel.Definitions.Chart ExportChart(
+	public global::Grunt.Interchange.V1.ContentModel.Definitions.Chart ExportChart(
 		Dratanor.Oak.Core.DocumentModel.ChartObject chartObject,
 		Rectangle? bounds = null,
 		ResourceCollection resources = null,
@@ -99,7 +100,7 @@ public sealed partial class ContentModelExporter
 		_resources = resources;
 
 		// 1. Export workbook containing only the chart's raw data rows
-		Grunt.Interchange.V1.ContentModel.Definitions.Workbook workbook = null;
+		global::Grunt.Interchange.V1.ContentModel.Definitions.Workbook workbook = null;
 		var rawData = chartObject.Data;
 		// A workbook is only built when the raw data has at least one column and one row;
 		// otherwise Workbook stays null.
@@ -112,7 +113,7 @@ public sealed partial class ContentModelExporter
 				rawData.Rows.Length,
 				(c, r) => new CellDataKey(rawData.Columns[c].Key, rawData.Rows[r].Key),
 				key => rawData.TryGetCell(key));
-			workbook = new Grunt.Interchange.V1.ContentModel.Definitions.Workbook
+			workbook = new global::Grunt.Interchange.V1.ContentModel.Definitions.Workbook
 			{
 				Sheets = [new Spreadsheet { Cells = cells }],
 			};
@@ -123,8 +124,8 @@ public sealed partial class ContentModelExporter
 		var structure = chartObject.Structure;
 		var plotDef = structure.PlotDefinition;
 		var seriesDir = structure.SeriesDirection == DimensionDirection.Column
-			? Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection.Column
-			: Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection.Row;
+			? global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection.Column
+			: global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection.Row;
 
 		// Create processed data once and build the structure snapshot from it
 		var pipelineData = new PipelineData(rawData);
@@ -178,7 +179,7 @@ public sealed partial class ContentModelExporter
 
 		// Keys use the "N" format, which gives 32 hex digits with no hyphens, matching the table
 		// keys.
-		return new Grunt.Interchange.V1.ContentModel.Definitions.Chart
+		return new global::Grunt.Interchange.V1.ContentModel.Definitions.Chart
 		{
 			Key = chartObject.Key.Id.ToString("N"),
 			Locale = chartObject.LocalizationInfo.Language,

@@ -10,7 +10,7 @@ using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
-using HexColor = Grunt.Interchange.V1.ContentModel.Definitions.HexColor;
+using HexColor = global::Grunt.Interchange.V1.ContentModel.Definitions.HexColor;
 using TickmarkPosition = Dratanor.Oak.Core.Enums.TickmarkPosition;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 
@@ -336,10 +336,10 @@ public sealed partial class ContentModelExporter
                 Visible = va.TickPosition != TickmarkPosition.None,
                 Position = va.TickPosition switch
                 {
-                    TickmarkPosition.Inside => Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Inside,
-                    TickmarkPosition.Outside => Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside,
-                    TickmarkPosition.Cross => Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Cross,
-                    _ => Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside,
+                    TickmarkPosition.Inside => global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Inside,
+                    TickmarkPosition.Outside => global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside,
+                    TickmarkPosition.Cross => global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Cross,
+                    _ => global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside,
                 },
             },
             Scale = new LinearScale

@@ -80,6 +80,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Serialization;
 using Dratanor.StateMachine;
+using Microsoft.Office.Interop.PowerPoint;
 
 namespace Dratanor.Oak.Core.Interchange;
 
@@ -287,12 +288,12 @@ public sealed partial class ContentModelExporter
     // SRA-1.6.3a: Waterfall-specific PlotWaterfall record.
     private static PlotWaterfall ExportWaterfallPlot(
         Dratanor.Oak.Core.Chart.WaterfallFlexPlotDefinition wf,
-        Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection seriesDir,
-        Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinition seriesDef,
-        Grunt.Interchange.V1.ContentModel.Definitions.CategoryDefinition categories,
-        System.Collections.Generic.List<Grunt.Interchange.V1.ContentModel.Definitions.ChartAnnotation> annotations,
-        Grunt.Interchange.V1.ContentModel.Definitions.PrimaryOrientation orientation,
-        Grunt.Interchange.V1.ContentModel.Definitions.DataLabels? dataLabels,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection seriesDir,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinition seriesDef,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.CategoryDefinition categories,
+        System.Collections.Generic.List<global::Grunt.Interchange.V1.ContentModel.Definitions.ChartAnnotation> annotations,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.PrimaryOrientation orientation,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.DataLabels? dataLabels,
         Dratanor.Data.Infrastructure.EmbeddedOverridableData chartData,
         Dratanor.Oak.Core.DocumentModel.ChartStructure? chartStructure = null,
         string? colorScheme = null,

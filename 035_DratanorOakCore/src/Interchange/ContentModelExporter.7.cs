@@ -22,10 +22,10 @@ using ElementsAdvanced = Dratanor.Elements.Advanced;
 using ElementsPri = Dratanor.Elements.Primitives;
 using ElementsTbl = Dratanor.Elements.Tables;
 using OakData = Dratanor.Data;
-using AxisNumberFormat = Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat;
-using GridLength = Grunt.Interchange.V1.ContentModel.Definitions.GridLength;
-using NegativeDisplayMode = Grunt.Interchange.V1.ContentModel.Definitions.NegativeDisplayMode;
-using ZeroDisplayMode = Grunt.Interchange.V1.ContentModel.Definitions.ZeroDisplayMode;
+using AxisNumberFormat = global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat;
+using GridLength = global::Grunt.Interchange.V1.ContentModel.Definitions.GridLength;
+using NegativeDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.NegativeDisplayMode;
+using ZeroDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.ZeroDisplayMode;
 
 namespace Dratanor.Oak.Core.Interchange;
 
@@ -38,7 +38,7 @@ public sealed partial class ContentModelExporter
     /// Only settings in Manual mode are exported. The method returns null when nothing was set
     /// manually, so callers can leave the property out entirely.
     /// </summary>
-    private static Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat? ExportAxisNumberFormat(Dratanor.Oak.Core.Modification.Modifiers.NumberFormatSettingsContainer nfs)
+    private static global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat? ExportAxisNumberFormat(Dratanor.Oak.Core.Modification.Modifiers.NumberFormatSettingsContainer nfs)
     {
         if (nfs == null)
         {
@@ -104,7 +104,7 @@ public sealed partial class ContentModelExporter
             return null;
         }
 
-        return new Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat
+        return new global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat
         {
             ThousandSeparator = thousandSeparator,
             DecimalSymbol = decimalSymbol,

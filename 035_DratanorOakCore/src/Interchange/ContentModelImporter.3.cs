@@ -18,9 +18,9 @@ using Grunt.Interchange.V1.ContentModel.Modifiers;
 using Grunt.Interchange.V1.ContentModel.Styling;
 using System.Collections.Immutable;
 
-using ContentPlotAxis = Grunt.Interchange.V1.ContentModel.Definitions.PlotAxis;
-using ContentDim = Grunt.Interchange.V1.ContentModel.Definitions.DataDimension;
-using ContentPlotStandard = Grunt.Interchange.V1.ContentModel.Definitions.PlotStandard;
+using ContentPlotAxis = global::Grunt.Interchange.V1.ContentModel.Definitions.PlotAxis;
+using ContentDim = global::Grunt.Interchange.V1.ContentModel.Definitions.DataDimension;
+using ContentPlotStandard = global::Grunt.Interchange.V1.ContentModel.Definitions.PlotStandard;
 
 namespace Dratanor.Oak.Core.Interchange;
 
@@ -39,7 +39,7 @@ public sealed partial class ContentModelImporter
     {
         // Only the Horizontal value selects horizontal factories. Any other orientation, including
         // an unset one, produces the vertical variant.
-        var isHorizontal = std.PrimaryOrientation == Grunt.Interchange.V1.ContentModel.Definitions.PrimaryOrientation.Horizontal;
+        var isHorizontal = std.PrimaryOrientation == global::Grunt.Interchange.V1.ContentModel.Definitions.PrimaryOrientation.Horizontal;
         // Only the first group's mode is used. It is null when Groups is null or empty, which the
         // switches below treat as "no grouping".
         var groupMode    = std.Groups?.FirstOrDefault()?.Mode;
@@ -50,29 +50,29 @@ public sealed partial class ContentModelImporter
         // depends on the default type alone and can never match.
         bool hasBarPerSeries  = false;
         bool hasLinePerSeries = false;
-        if (std.Series is Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinitionExplicit ctSeries)
+        if (std.Series is global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinitionExplicit ctSeries)
         {
             // Only an explicit Line type counts here. An untyped series does not inherit a Line
             // default, unlike the Bar check below, because a Line default is handled by its own
             // branch further down.
             hasLinePerSeries = ctSeries.Items.Any(s =>
-                s.SeriesType == Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Line);
+                s.SeriesType == global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Line);
             // A series without its own type inherits the default series type.
             hasBarPerSeries  = ctSeries.Items.Any(s =>
-                s.SeriesType == Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Bar ||
+                s.SeriesType == global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Bar ||
                 (s.SeriesType is null
-                 && defaultType == Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Bar));
+                 && defaultType == global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Bar));
         }
 
         // Bars mixed with explicit line series become a bar-with-line chart.
-        if ((defaultType == Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Bar && hasLinePerSeries)
+        if ((defaultType == global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Bar && hasLinePerSeries)
             || (hasBarPerSeries && hasLinePerSeries))
         {
             // Only Stacked and Stacked100 give the stacked combination. Clustered, any other mode
             // and a null mode (no groups at all) all give the clustered bar-with-line chart.
             return groupMode switch
             {
-                Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked or Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked100
+                global::Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked or global::Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked100
                     => isHorizontal
                         ? StackedBarWithLinePlotDefinition.CreateHorizontal(color, axisKeys)
                         : StackedBarWithLinePlotDefinition.CreateVertical(color, axisKeys),
@@ -88,18 +88,18 @@ public sealed partial class ContentModelImporter
         // or null, reaches the group-mode arms.
         return std.DefaultSeriesType switch
         {
-            Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Connector =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Connector =>
                 isHorizontal
                     ? DumbbellPlotDefinition.CreateHorizontal(color, axisKeys)
                     : DumbbellPlotDefinition.CreateVertical(color, axisKeys),
 
-            Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Line =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Line =>
                 isHorizontal
                     ? LinePlotDefinition.CreateHorizontal(color, axisKeys)
                     : LinePlotDefinition.CreateVertical(color, axisKeys),
 
-            Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Area =>
-                groupMode == Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked100
+            global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Area =>
+                groupMode == global::Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked100
                     ? (isHorizontal
                         ? Stacked100AreaPlotDefinition.CreateHorizontal(color, axisKeys)
                         : Stacked100AreaPlotDefinition.CreateVertical(color, axisKeys))
@@ -109,15 +109,15 @@ public sealed partial class ContentModelImporter
 
             _ when groupMode is not null => groupMode switch
             {
-                Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked
+                global::Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked
                     => isHorizontal
                         ? StackedBarWithLinePlotDefinition.CreateHorizontal(color, axisKeys)
                         : StackedBarWithLinePlotDefinition.CreateVertical(color, axisKeys),
-                Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Clustered
+                global::Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Clustered
                     => isHorizontal
                         ? ClusteredBarWithLinePlotDefinition.CreateHorizontal(color, axisKeys)
                         : ClusteredBarWithLinePlotDefinition.CreateVertical(color, axisKeys),
-                Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked100
+                global::Grunt.Interchange.V1.ContentModel.Definitions.GroupMode.Stacked100
                     => isHorizontal
                         ? Stacked100ColumnPlotDefinition.CreateDefault(color, axisKeys)
                         : Stacked100BarPlotDefinition.CreateDefault(color, axisKeys),
@@ -152,7 +152,7 @@ public sealed partial class ContentModelImporter
     /// Sub-plots that do not implement <see cref="ILabelPlotDefinition"/> or
     /// <see cref="ITotalLabelPlotDefinition"/> skip those settings silently.
     /// </remarks>
-    private static IPlotDefinition ApplyDataLabels(Grunt.Interchange.V1.ContentModel.Definitions.Plot plot, IPlotDefinition plotDef)
+    private static IPlotDefinition ApplyDataLabels(global::Grunt.Interchange.V1.ContentModel.Definitions.Plot plot, IPlotDefinition plotDef)
     {
         var cdlAnnotation = plot.DataLabels;
 
@@ -420,7 +420,7 @@ public sealed partial class ContentModelImporter
     /// <c>RecordIndex</c> is out of range are skipped.
     /// </remarks>
     private static IPlotDefinition ApplyPerSeriesLabels(
-        Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinitionExplicit explicitSeries,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinitionExplicit explicitSeries,
         ImmutableArray<DataDimensionDefinition> seriesDimensions,
         IPlotDefinition plotDef)
     {

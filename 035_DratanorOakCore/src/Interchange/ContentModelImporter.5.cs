@@ -29,16 +29,16 @@ public sealed partial class ContentModelImporter
     /// </summary>
     private static ValueAxisSettings ApplyLinearAxisScale(
         ValueAxisSettings settings,
-        Grunt.Interchange.V1.ContentModel.Definitions.LinearAxis axis)
+        global::Grunt.Interchange.V1.ContentModel.Definitions.LinearAxis axis)
     {
         // min / max bounds
-        if (axis.Scale.Minimum is Grunt.Interchange.V1.ContentModel.Definitions.AxisExtentFixed minFixed)
+        if (axis.Scale.Minimum is global::Grunt.Interchange.V1.ContentModel.Definitions.AxisExtentFixed minFixed)
             settings = settings.WithMinValue(ModableValue<double, AxisValueMode>.Create(minFixed.Value, AxisValueMode.Manual));
-        if (axis.Scale.Maximum is Grunt.Interchange.V1.ContentModel.Definitions.AxisExtentFixed maxFixed)
+        if (axis.Scale.Maximum is global::Grunt.Interchange.V1.ContentModel.Definitions.AxisExtentFixed maxFixed)
             settings = settings.WithMaxValue(ModableValue<double, AxisValueMode>.Create(maxFixed.Value, AxisValueMode.Manual));
 
         // major tick interval
-        if (axis.Scale.MajorTick is Grunt.Interchange.V1.ContentModel.Definitions.TickIntervalFixed majorFixed)
+        if (axis.Scale.MajorTick is global::Grunt.Interchange.V1.ContentModel.Definitions.TickIntervalFixed majorFixed)
             settings = settings.WithMajorValue(ModableValue<double>.Manual(majorFixed.Step));
 
         // show gridlines — only apply when true
@@ -46,7 +46,7 @@ public sealed partial class ContentModelImporter
             settings = settings.WithShowGridlines(true);
 
         // axis number format override
-        if (axis.NumberFormat is Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat axf)
+        if (axis.NumberFormat is global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat axf)
             settings = settings.WithNumberFormatSettings(ImportAxisNumberFormat(axf, settings.NumberFormatSettings));
 
         // axis breaks
@@ -87,7 +87,7 @@ public sealed partial class ContentModelImporter
     /// only overrides the fields it names.
     /// </summary>
     private static NumberFormatSettingsContainer ImportAxisNumberFormat(
-        Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat nf,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat nf,
         NumberFormatSettingsContainer existing)
         => new(
             thousandSeparator: nf.ThousandSeparator is not null
@@ -112,10 +112,10 @@ public sealed partial class ContentModelImporter
     /// direction string other than the two known values keeps the current flow direction.
     /// </summary>
     private static IPlotDefinition ApplyWaterfallProperties(
-        Grunt.Interchange.V1.ContentModel.Definitions.Plot plot, IPlotDefinition plotDef)
+        global::Grunt.Interchange.V1.ContentModel.Definitions.Plot plot, IPlotDefinition plotDef)
     {
         if (plotDef is not WaterfallFlexPlotDefinition wf) return plotDef;
-        if (plot is not Grunt.Interchange.V1.ContentModel.Definitions.PlotWaterfall pw) return plotDef;
+        if (plot is not global::Grunt.Interchange.V1.ContentModel.Definitions.PlotWaterfall pw) return plotDef;
         if (pw.Direction == "rightToLeft")
             wf = wf.WithChartFlowDirection(ModableValue<ChartFlowDirection>.Manual(ChartFlowDirection.RightToLeft));
         else if (pw.Direction == "leftToRight")
@@ -137,7 +137,7 @@ public sealed partial class ContentModelImporter
     /// </summary>
     private static WaterfallFlexPlotDefinition ApplyWaterfallConnectors(
         WaterfallFlexPlotDefinition wf,
-        Grunt.Interchange.V1.ContentModel.Definitions.PlotWaterfall pw,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.PlotWaterfall pw,
         EmbeddedOverridableData data,
         DimensionDirection direction)
     {
@@ -266,13 +266,13 @@ public sealed partial class ContentModelImporter
     /// </summary>
     private static ChartObject ReapplyRadarStartAngleWithResolvedData(
         ChartObject chartObject,
-        Grunt.Interchange.V1.ContentModel.Definitions.Chart chartDef,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.Chart chartDef,
         EmbeddedData externalData)
     {
         if (chartObject.Structure.PlotDefinition is not RadarPlotDefinition radar) return chartObject;
         // Only the first radar plot in the definition supplies the angle. A null plot list or a
         // missing angle leaves the chart untouched.
-        double? startAngle = chartDef.Plots?.OfType<Grunt.Interchange.V1.ContentModel.Definitions.PlotRadar>().FirstOrDefault()?.StartAngle;
+        double? startAngle = chartDef.Plots?.OfType<global::Grunt.Interchange.V1.ContentModel.Definitions.PlotRadar>().FirstOrDefault()?.StartAngle;
         if (startAngle is null) return chartObject;
         // Combines the external data with the chart's own data. The snapshot then counts the
         // categories the chart will actually show, not just the embedded ones.
@@ -282,7 +282,7 @@ public sealed partial class ContentModelImporter
     }
 
     private static IWaterfallInteractionTarget? ImportConnectorTarget(
-        Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget target,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget target,
         StructureDimensionKey categoryKey,
         SeriesKey seriesKey)
     {
@@ -292,15 +292,15 @@ public sealed partial class ContentModelImporter
         // then skips the connector.
         return target switch
         {
-            Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackBase =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackBase =>
                 new WaterfallAtStackBase(categoryKey),
-            Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackTop =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackTop =>
                 new WaterfallAtStackTop(categoryKey),
-            Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackBottom =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackBottom =>
                 new WaterfallAtStackBottom(categoryKey),
-            Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackNet =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackNet =>
                 new WaterfallAtStackNet(categoryKey),
-            Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.Segment when seriesKey.Id != Guid.Empty =>
+            global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.Segment when seriesKey.Id != Guid.Empty =>
                 new WaterfallAtSegment(new SegmentKey(categoryKey, seriesKey)),
             _ => null
         };
@@ -311,7 +311,7 @@ public sealed partial class ContentModelImporter
     /// </summary>
     private static ChartStructure ConvertChartSeriesDefinitions(
         ChartStructure structure,
-        Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinitionExplicit explicitSeries,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinitionExplicit explicitSeries,
         ImmutableArray<DataDimensionDefinition> seriesDimensions,
         IPlotDefinition plotDef)
     {
@@ -340,7 +340,7 @@ public sealed partial class ContentModelImporter
                 : primaryAxisKey;
 
             ModableValue<IColorPointer> color;
-            if (item.Color is Grunt.Interchange.V1.ContentModel.Definitions.SeriesColorSingle colorSingle)
+            if (item.Color is global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesColorSingle colorSingle)
                 color = ModableValue<IColorPointer>.Manual(ParseHexColorPointer(colorSingle.Color));
             else
                 color = ModableValue<IColorPointer>.Automatic();
@@ -351,7 +351,7 @@ public sealed partial class ContentModelImporter
             // "If plot is not a combo plot then series type is ignored", implying combo
             // plots use SeriesType to disambiguate bar items from line items.
             if (item.PlotType == "line" ||
-                (item.SeriesType == Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Line &&
+                (item.SeriesType == global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesType.Line &&
                  plotDef is StackedBarWithLinePlotDefinition or ClusteredBarWithLinePlotDefinition))
             {
                 plotSeriesSettings = CombineAsLinePlotSeriesSettings.Create();
@@ -390,7 +390,7 @@ public sealed partial class ContentModelImporter
     /// </summary>
     private static ChartStructure ApplyExplicitCategories(
         ChartStructure structure,
-        Grunt.Interchange.V1.ContentModel.Definitions.CategoryDefinitionExplicit explicitCategories,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.CategoryDefinitionExplicit explicitCategories,
         EmbeddedOverridableData data,
         DimensionDirection direction)
     {

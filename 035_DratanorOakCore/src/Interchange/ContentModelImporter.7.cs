@@ -54,8 +54,10 @@ using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Styling;
 using Grunt.Styling.Visuals;
+using Dratanor.Dynamic.Settings;
+using Dratanor.Input;
 
-using ContentModelDto = Grunt.Interchange.V1.ContentModel.Definitions.ContentModel;
+using ContentModelDto = global::Grunt.Interchange.V1.ContentModel.Definitions.ContentModel;
 
 namespace Dratanor.Oak.Core.Interchange;
 

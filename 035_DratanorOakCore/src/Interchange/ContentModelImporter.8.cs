@@ -15,7 +15,8 @@ using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Dratanor.Library.Serializable.Units;
-using SourceIconStyle = Grunt.Interchange.V1.ContentModel.Definitions.IconStyle;
+using Dratanor.Input;
+using SourceIconStyle = global::Grunt.Interchange.V1.ContentModel.Definitions.IconStyle;
 using StringComparisonOperator = Dratanor.Oak.Core.Enums.StringComparisonOperator;
 using NumberValueFilterOperator = Dratanor.Oak.Core.Enums.NumberValueFilterOperator;
 
@@ -134,7 +135,7 @@ public sealed partial class ContentModelImporter
 		_ => CalculationValueMode.Automatic,
 		};
 
-	private static ValueSource ConvertValueSource(Grunt.Interchange.V1.ContentModel.Definitions.IconValueSource vs, ImmutableArray<DataDimensionDefinition> dataRows, ImmutableArray<DataDimensionDefinition> dataColumns)
+	private static ValueSource ConvertValueSource(global::Grunt.Interchange.V1.ContentModel.Definitions.IconValueSource vs, ImmutableArray<DataDimensionDefinition> dataRows, ImmutableArray<DataDimensionDefinition> dataColumns)
 		{
 		// Indices here are positions in the data arrays, not keys. An index past the end gives an
 		// Automatic source rather than throwing. For example, Column = 5 with 3 data columns stays

@@ -107,9 +107,9 @@ public sealed partial class ContentModelImporter
                 {
                     var tickMarkPosition = tickmarks.Position switch
                     {
-                        Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Inside => Enums.TickmarkPosition.Inside,
-                        Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside => Enums.TickmarkPosition.Outside,
-                        Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Cross => Enums.TickmarkPosition.Cross,
+                        global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Inside => Enums.TickmarkPosition.Inside,
+                        global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside => Enums.TickmarkPosition.Outside,
+                        global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Cross => Enums.TickmarkPosition.Cross,
                         _ => Enums.TickmarkPosition.Outside
                     };
 

@@ -28,9 +28,9 @@ public sealed partial class ContentModelImporter
   /// plus an embedded <see cref="Dratanor.Data.DataServices.IDataService"/>, ready to hydrate.
   /// </summary>
   public (ChartObject Chart, Dratanor.Data.DataServices.IDataService? DataService) ConvertChartWithDataConnection(
-    Grunt.Interchange.V1.ContentModel.Definitions.Chart chartDef,
-    IReadOnlyList<Grunt.Interchange.V1.ContentModel.Definitions.Workbook>? canvasWorkbooks,
-    IReadOnlyList<Grunt.Interchange.V1.ContentModel.Definitions.ColorSchemeDefinition>? canvasColorSchemes = null)
+    global::Grunt.Interchange.V1.ContentModel.Definitions.Chart chartDef,
+    IReadOnlyList<global::Grunt.Interchange.V1.ContentModel.Definitions.Workbook>? canvasWorkbooks,
+    IReadOnlyList<global::Grunt.Interchange.V1.ContentModel.Definitions.ColorSchemeDefinition>? canvasColorSchemes = null)
   {
     // Stored in a field so that the scheme lookups made during ConvertChart can use it without
     // passing it through every converter.
@@ -40,7 +40,7 @@ public sealed partial class ContentModelImporter
     if (chartDef.DataConnection is null)
       return (result, null);
 
-    if (chartDef.DataConnection is Grunt.Interchange.V1.ContentModel.Definitions.WorkbookDataConnection wbConn
+    if (chartDef.DataConnection is global::Grunt.Interchange.V1.ContentModel.Definitions.WorkbookDataConnection wbConn
         && canvasWorkbooks is not null)
     {
       // When several workbooks share a key, the first match wins.
@@ -58,8 +58,8 @@ public sealed partial class ContentModelImporter
 
       // Only the first sheet is read, and only when it is a spreadsheet with dense cells; in every
       // other case the chart is returned with no data service.
-      var firstSheet = targetWorkbook.Sheets.FirstOrDefault() as Grunt.Interchange.V1.ContentModel.Definitions.Spreadsheet;
-      if (firstSheet?.Cells is not Grunt.Interchange.V1.ContentModel.Definitions.DenseCells dense)
+      var firstSheet = targetWorkbook.Sheets.FirstOrDefault() as global::Grunt.Interchange.V1.ContentModel.Definitions.Spreadsheet;
+      if (firstSheet?.Cells is not global::Grunt.Interchange.V1.ContentModel.Definitions.DenseCells dense)
         return (result, null);
 
       // The chart's own columns and rows come from ConvertChart and shape how the dense cells map
@@ -85,7 +85,7 @@ public sealed partial class ContentModelImporter
   }
 
   private IColorSchemePointer ResolveCanvasColorScheme(string? colorSchemeId,
-    IReadOnlyList<Grunt.Interchange.V1.ContentModel.Definitions.ColorSchemeDefinition>? canvasColorSchemes = null)
+    IReadOnlyList<global::Grunt.Interchange.V1.ContentModel.Definitions.ColorSchemeDefinition>? canvasColorSchemes = null)
   {
     canvasColorSchemes ??= _canvasColorSchemes;
     // A null pointer is returned on purpose so that callers can fall back with ??;
@@ -105,7 +105,7 @@ public sealed partial class ContentModelImporter
       return new CustomColorSchemePointer(schemeKey);
     }
 
-    if (canvasScheme is Grunt.Interchange.V1.ContentModel.Definitions.GradientColorSchemeDefinition gradient)
+    if (canvasScheme is global::Grunt.Interchange.V1.ContentModel.Definitions.GradientColorSchemeDefinition gradient)
     {
       var schemeColors = gradient.Colors
         .Select(s => new GradientColorSchemeDataColor(Color.FromString(s.Color), s.Offset))
@@ -118,11 +118,11 @@ public sealed partial class ContentModelImporter
     return null!;
   }
 
-  private IColorSchemePointer ResolvePlotColorScheme(Grunt.Interchange.V1.ContentModel.Definitions.Plot plot) =>
+  private IColorSchemePointer ResolvePlotColorScheme(global::Grunt.Interchange.V1.ContentModel.Definitions.Plot plot) =>
     ResolveCanvasColorScheme(plot.ColorSchemeId) ?? PageColorSchemePointer.Create();
 
   private (IPlotDefinition Plot, DimensionDirection Direction) ConvertPlot(
-    Grunt.Interchange.V1.ContentModel.Definitions.Plot plot)
+    global::Grunt.Interchange.V1.ContentModel.Definitions.Plot plot)
   {
     var colorScheme = ResolvePlotColorScheme(plot);
     // Both key generators are created fresh for each plot, so the axis and auxiliary keys are

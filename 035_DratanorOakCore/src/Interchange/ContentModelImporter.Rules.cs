@@ -24,7 +24,7 @@ public sealed partial class ContentModelImporter
     /// DonutGaugeDefinition.Create() and GaugeModifier.Create(). The targeting core is attached
     /// last.
     /// </summary>
-    private static GaugeModifier ConvertDonutGaugeRule(Grunt.Interchange.V1.ContentModel.Definitions.DonutGaugeRule rule, RuleConversionContext ctx)
+    private static GaugeModifier ConvertDonutGaugeRule(global::Grunt.Interchange.V1.ContentModel.Definitions.DonutGaugeRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -227,7 +227,7 @@ public sealed partial class ContentModelImporter
     /// Builds a funnel plot modifier. The orientation is chosen first because the remaining
     /// settings are layered onto that preset.
     /// </summary>
-    private static FunnelPlotModifier ConvertFunnelPlotRule(Grunt.Interchange.V1.ContentModel.Definitions.FunnelPlotRule rule, RuleConversionContext ctx)
+    private static FunnelPlotModifier ConvertFunnelPlotRule(global::Grunt.Interchange.V1.ContentModel.Definitions.FunnelPlotRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -271,7 +271,7 @@ public sealed partial class ContentModelImporter
     /// Builds a chevron modifier from ChevronModifier.Default. Properties that are absent from the
     /// rule keep their defaults.
     /// </summary>
-    private static ChevronModifier ConvertChevronRule(Grunt.Interchange.V1.ContentModel.Definitions.ChevronRule rule, RuleConversionContext ctx)
+    private static ChevronModifier ConvertChevronRule(global::Grunt.Interchange.V1.ContentModel.Definitions.ChevronRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -421,7 +421,7 @@ public sealed partial class ContentModelImporter
     /// Color, line style and thickness are always taken from the rule, unlike the optional
     /// properties of the other rules.
     /// </summary>
-    private static BorderModifier ConvertBorderRule(Grunt.Interchange.V1.ContentModel.Definitions.BorderRule rule, RuleConversionContext ctx)
+    private static BorderModifier ConvertBorderRule(global::Grunt.Interchange.V1.ContentModel.Definitions.BorderRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -447,7 +447,7 @@ public sealed partial class ContentModelImporter
     /// Builds a merge modifier. A missing or unknown mode falls back to ByTarget, and a missing or
     /// unknown direction falls back to RowsThenColumns.
     /// </summary>
-    private static MergeCellModifier ConvertMergeRule(Grunt.Interchange.V1.ContentModel.Definitions.MergeRule rule, RuleConversionContext ctx)
+    private static MergeCellModifier ConvertMergeRule(global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -474,7 +474,7 @@ public sealed partial class ContentModelImporter
             .WithModifierCore(core);
     }
 
-    private static AlignmentModifier ConvertAlignmentRule(Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule rule, RuleConversionContext ctx)
+    private static AlignmentModifier ConvertAlignmentRule(global::Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -513,7 +513,7 @@ public sealed partial class ContentModelImporter
         return modifier.WithModifierCore(core);
     }
 
-    private static MarginModifier ConvertMarginRule(Grunt.Interchange.V1.ContentModel.Definitions.MarginRule rule, RuleConversionContext ctx)
+    private static MarginModifier ConvertMarginRule(global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);
@@ -528,7 +528,7 @@ public sealed partial class ContentModelImporter
             .WithModifierCore(core);
     }
 
-    private static CharacterStyleModifier ConvertCharacterStyleRule(Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule rule, RuleConversionContext ctx)
+    private static CharacterStyleModifier ConvertCharacterStyleRule(global::Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule rule, RuleConversionContext ctx)
     {
         var includeFilters = ConvertRuleTargets(rule.Include, ctx);
         var excludeFilters = ConvertRuleTargets(rule.Exclude, ctx);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Media;
 using System.Collections.Immutable;
 using System;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.OptionProviders
 {

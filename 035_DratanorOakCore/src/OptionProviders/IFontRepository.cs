@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Media;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.OptionProviders
 {

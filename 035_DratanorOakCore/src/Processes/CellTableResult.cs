@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Processes;
 

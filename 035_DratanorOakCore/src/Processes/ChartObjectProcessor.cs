@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Testing;
 namespace Dratanor.Oak.Core.Processes;
 
 using Dratanor.Data.Infrastructure.Primitives;

@@ -16,6 +16,8 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Elements;
+using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

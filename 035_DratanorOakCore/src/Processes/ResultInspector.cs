@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Data.DataServices;
+using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

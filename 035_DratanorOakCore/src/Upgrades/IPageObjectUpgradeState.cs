@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Upgrades;

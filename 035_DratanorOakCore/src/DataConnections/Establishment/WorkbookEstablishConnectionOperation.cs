@@ -3,6 +3,8 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Data;
 using Grunt.Office.Augmentation.Excel;
 using Grunt.Sources.Excel;
+using Dratanor.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;
 

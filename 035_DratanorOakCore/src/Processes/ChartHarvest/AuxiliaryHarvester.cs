@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.PlotRendering;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

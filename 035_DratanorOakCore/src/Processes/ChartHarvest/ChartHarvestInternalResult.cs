@@ -3,6 +3,7 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Color = System.Windows.Media.Color;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.ReportRendering;
 using Dratanor.Oak.Core.SyntaxStrategy;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.Modification.Renderers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.Tables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using System;
 using System.Collections.Generic;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest

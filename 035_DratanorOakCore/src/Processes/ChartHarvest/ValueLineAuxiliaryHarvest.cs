@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

@@ -15,12 +15,6 @@ using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Processes.Highlighting;
 
-public interface IHighlight
-{
-    PageObjectKey PageObjectKey { get; }
-    bool IsHighlighted(PageObjectKey pageObjectKey, ISyntaxNodePath nodePath, ISyntaxAmbientContext ambientContext, ISyntaxPropertyResolver propertyResolver);
-}
-
 /// <summary>
 /// Recomputes highlight results whenever either the project result or the selection changes, always
 /// combining the latest of both.

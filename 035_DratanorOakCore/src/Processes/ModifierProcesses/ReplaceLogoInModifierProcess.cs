@@ -16,6 +16,7 @@ using Dratanor.Oak.Core.Structure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables.Nodes;
 using Grunt.Chromatics;
+using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.ModifierProcesses;
 

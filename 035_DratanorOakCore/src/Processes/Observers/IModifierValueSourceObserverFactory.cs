@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers;
 

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Services;
+using Dratanor.Input;
 
 #endregion
 

@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.Modification;
 
 using System;
 using System.Reactive.Linq;
+using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers;
 

@@ -4,6 +4,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Tables;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

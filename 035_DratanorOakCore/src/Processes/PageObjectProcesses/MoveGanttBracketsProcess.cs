@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Keys;
 using Dratanor.Oak.Core.Gantt;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

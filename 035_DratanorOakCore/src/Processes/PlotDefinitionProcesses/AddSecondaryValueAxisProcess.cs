@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Diagnostics.CodeAnalysis;
+using Dratanor.Oak.Core.Chart;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {

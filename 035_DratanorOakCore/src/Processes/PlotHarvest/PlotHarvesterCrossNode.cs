@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.Modification.Contexts;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest;
 /// <summary>

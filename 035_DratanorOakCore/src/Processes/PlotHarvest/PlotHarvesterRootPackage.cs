@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Foundation;
 using System;
 using System.Collections.Generic;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest
 {

@@ -1,3 +1,6 @@
+using Dratanor.Input;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using Dratanor.Oak.Core.DocumentModel;
+using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 /// <summary>

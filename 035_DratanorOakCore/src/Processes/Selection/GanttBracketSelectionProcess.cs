@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel.Keys;
+using Dratanor.Oak.Core.SelectionSystem;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.SelectionSystem;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Gantt;
+using Dratanor.Oak.Core.SelectionSystem;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

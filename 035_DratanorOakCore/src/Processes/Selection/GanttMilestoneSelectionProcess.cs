@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Gantt;
+using Dratanor.Oak.Core.SelectionSystem;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

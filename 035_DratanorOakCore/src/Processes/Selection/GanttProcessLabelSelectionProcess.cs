@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.SelectionSystem;
 namespace Dratanor.Oak.Core.Processes.Selection;
 
 /// <summary>

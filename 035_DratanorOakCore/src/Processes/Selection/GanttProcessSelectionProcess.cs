@@ -2,6 +2,7 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.SelectionSystem;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

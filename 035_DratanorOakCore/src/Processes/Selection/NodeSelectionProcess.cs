@@ -1,3 +1,7 @@
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.SyntaxStructure;
+using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.Processes.Selection;
 
 /// <summary>

@@ -1,3 +1,6 @@
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.SelectionSystem;
+using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.Processes.Selection;
 
 /// <summary>

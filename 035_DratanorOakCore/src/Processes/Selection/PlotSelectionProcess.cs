@@ -1,3 +1,5 @@
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.SelectionSystem;
 namespace Dratanor.Oak.Core.Processes.Selection;
 
 public class PlotSelectionProcess : ISelectionProcess

@@ -1,3 +1,8 @@
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Processes.Results;
+using Dratanor.Oak.Core.SelectionSystem;
+using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.Processes.Selection;
 
 /// <summary>

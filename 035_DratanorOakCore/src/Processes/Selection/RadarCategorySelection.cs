@@ -1,3 +1,6 @@
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.Tables;
 namespace Dratanor.Oak.Core.Processes.Selection;
 
 /// <summary>

@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modifiers;
+using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

@@ -2,6 +2,7 @@ using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using System.Diagnostics.CodeAnalysis;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 

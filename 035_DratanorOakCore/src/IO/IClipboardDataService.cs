@@ -1,0 +1,14 @@
+using System.Globalization;
+
+namespace Dratanor.Oak.Core.IO;
+
+/// <summary>
+/// Turns clipboard data into cell content.
+/// </summary>
+public interface IClipboardDataService
+{
+    /// <summary>
+    /// Whether the clipboard holds data that parses to text content in <paramref name="culture"/>.
+    /// </summary>
+    Task<bool> CanParseClipboardDataToTextContentAsync(CultureInfo culture);
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.IO;
+
+/// <summary>
+/// Writes GRT files (saved page objects with their resources).
+/// </summary>
+public interface IGrtFileWriter
+{
+    void Write(string path, GrtFileMeta meta, ResourceDataPackage resourceDataPackage);
+}
