@@ -11,6 +11,10 @@ namespace Dratanor.Oak.Core.MigrationTypes;
 [Obsolete("This class is kept to support migrations")]
 public sealed partial class LegacyLabelPlacementBase : ILabelPlacement
 {
+    public string Description => "Base";
+
+    public bool IsDataEqual(ILabelPlacement other) => other is LegacyLabelPlacementBase;
+
     /// <inheritdoc />
     public class Serializer : CompositeSerializer<LegacyLabelPlacementBase>
     {
@@ -27,6 +31,10 @@ public sealed partial class LegacyLabelPlacementBase : ILabelPlacement
 [Obsolete("This class is kept to support migrations")]
 public sealed partial class LegacyLabelPlacementEnd : ILabelPlacement
 {
+    public string Description => "End";
+
+    public bool IsDataEqual(ILabelPlacement other) => other is LegacyLabelPlacementEnd;
+
     /// <inheritdoc />
     public class Serializer : CompositeSerializer<LegacyLabelPlacementEnd>
     {
@@ -43,6 +51,10 @@ public sealed partial class LegacyLabelPlacementEnd : ILabelPlacement
 [Obsolete("This class is kept to support migrations")]
 public sealed partial class LegacyLabelPlacementCenter : ILabelPlacement
 {
+    public string Description => "Center";
+
+    public bool IsDataEqual(ILabelPlacement other) => other is LegacyLabelPlacementCenter;
+
     /// <inheritdoc />
     public class Serializer : CompositeSerializer<LegacyLabelPlacementCenter>
     {

@@ -486,7 +486,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
                 return new GanttBarPreviewStyle(
                     style.FillColor,
                     style.BorderColor,
-                    style.LineStyle,
+                    style.Line,
                     activity.StructureKey);
             }
 
@@ -502,7 +502,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
                     ? new GanttBarPreviewStyle(
                         autoStyle.FillColor,
                         autoStyle.BorderColor,
-                        autoStyle.LineStyle,
+                        autoStyle.Line,
                         activity.StructureKey)
                     : new GanttBarPreviewStyle(
                         ResolvedColorPointer.ThemeLowContrast(PageColorStyleMethod.ThemeAccent),
@@ -638,7 +638,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
             return new GanttProcessPreviewStyle(
                 style.FillColor,
                 style.BorderColor,
-                style.LineStyle,
+                style.Line,
                 activity.StructureKey);
         }
     }
