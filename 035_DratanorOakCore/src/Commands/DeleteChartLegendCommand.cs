@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.Oak.Core.Modification.Modifiers;
 
 namespace Dratanor.Oak.Core.Commands;
@@ -15,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands;
 [AutoRegister(
 	LifestyleType.Scoped,
 	serviceType: typeof(ICommandHandlerBase<DeleteChartLegendsCommand, ICommandContext>),
-	serviceKey: "CommandHandlers")]
+	registrationGroup: "CommandHandlers")]
 public sealed class DeleteChartLegendsCommandHandler : ICommandHandler<DeleteChartLegendsCommand, ICommandContext>
 {
 	/// <summary>

@@ -2,11 +2,9 @@ using Dratanor.Logging;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Validators;
 
 
 namespace Dratanor.Oak.Core.Commands;
@@ -21,7 +19,7 @@ public sealed record UpdatePageObjectTemplateConnectionCommand( PageObjectKey   
 
 [TrackMetric("{8B82AF94-9B63-48A0-9447-987509614DAF}")]
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdatePageObjectTemplateConnectionCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdatePageObjectTemplateConnectionCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdatePageObjectTemplateConnectionCommandHandler : ICommandHandler<UpdatePageObjectTemplateConnectionCommand, ICommandContext>
 {
     /// <summary>

@@ -1,9 +1,7 @@
 using Dratanor.Logging;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Common;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
@@ -26,7 +24,7 @@ public sealed record UpdateSeriesDataKeyCommand( PlotDefinitionKey            Pl
 /// counted in usage statistics.
 /// </summary>
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateSeriesDataKeyCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateSeriesDataKeyCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdateSeriesDataKeyCommandHandler : ICommandHandler<UpdateSeriesDataKeyCommand, ICommandContext>
 {
     public void Execute( UpdateSeriesDataKeyCommand command, ICommandContext ctx )

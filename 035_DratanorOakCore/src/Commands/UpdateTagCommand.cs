@@ -2,11 +2,9 @@ using Dratanor.Logging;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.TagProcesses;
-using Dratanor.Oak.Core.Validators;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -19,7 +17,7 @@ public sealed record UpdateTagCommand( PageObjectKey   PageObjectKey
 
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
 [TrackMetric("{2B81E30B-AC4A-4A70-B3AC-8973D2AE30B8}")]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateTagCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateTagCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdateTagCommandHandler : ICommandHandler<UpdateTagCommand, ICommandContext>
 {
     /// <summary>

@@ -2,11 +2,9 @@ using Dratanor.Logging;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Upgrades;
-using Dratanor.Oak.Core.Validators;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -22,7 +20,7 @@ public sealed record UpgradeAllPageObjectsCommand();
 [VisualizeProgress]
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
 [TrackMetric("{F7CE0543-2BB0-4C22-9073-4814A6623B24}")]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradeAllPageObjectsCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradeAllPageObjectsCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpgradeAllPageObjectsCommandHandler : ICommandHandler<UpgradeAllPageObjectsCommand, ICommandContext>
 {
     private readonly IPageObjectUpgrader _pageObjectUpgrader;

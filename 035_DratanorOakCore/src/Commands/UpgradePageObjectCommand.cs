@@ -2,11 +2,9 @@ using Dratanor.Logging;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Upgrades;
-using Dratanor.Oak.Core.Validators;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -21,7 +19,7 @@ public sealed record UpgradePageObjectCommand( PageObjectKey PageObjectKey );
 [VisualizeProgress]
 [RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
 [TrackMetric("{9E48F1AF-9BC8-4F00-BC63-31D87BB3AB75}")]
-[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradePageObjectCommand, ICommandContext> ), false, AutoRegistration.CommandHandlers )]
+[AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradePageObjectCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpgradePageObjectCommandHandler : ICommandHandler<UpgradePageObjectCommand, ICommandContext>
 {
     private readonly IPageObjectUpgrader _pageObjectUpgrader;

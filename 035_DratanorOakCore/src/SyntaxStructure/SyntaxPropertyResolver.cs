@@ -1,11 +1,10 @@
-using Grunt.CalculationEngine;
-
 namespace Dratanor.Oak.Core.SyntaxStructure;
 
 using Dratanor.Foundation;
 using Dratanor.Foundation.Infrastructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 public class SyntaxPropertyResolver : ISyntaxPropertyResolver
 {

@@ -2,6 +2,7 @@ using System.Reactive.Subjects;
 using Dratanor.Foundation;
 using Dratanor.Office.Extensibility.Attributes;
 using Dratanor.Office.Extensibility.Elements;
+using Dratanor.Office.Extensibility.Interfaces;
 using Xunit;
 
 namespace Dratanor.Tests.Foundation;
@@ -16,7 +17,7 @@ public class SequenceTests
         var id = new IdAttribute(new Property("insertChart"));
         var label = new LabelAttribute(new Property("Chart"));
 
-        var element = new Element(new IAttribute[] { id, null, label, null });
+        var element = new Element(new RibbonAttribute[] { id, null, label, null });
 
         Assert.Equal(new IAttribute[] { id, label }, element.Attributes);
     }
