@@ -359,7 +359,7 @@ namespace Dratanor.Excel
             {
                 // The last argument is 8, the InputBox type code for a range reference. A
                 // cancelled prompt yields no range and leads to the null return below.
-                range = _com_application.InputBox(prompt, title, @default, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 8);
+                range = _com_application.InputBox(prompt, title, @default, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 8) as Excel.Range;
             }
             catch (Exception e)
             {

@@ -11,7 +11,7 @@ namespace Dratanor.Excel
     /// Wraps a run of characters. The font is created lazily and released together with this
     /// object.
     /// </summary>
-    internal class Characters : ICharacters
+    internal class Characters : ICharacters, System.IDisposable
     {
         private readonly ICharactersOwner _charactersOwner;
         private readonly Excel.Characters _com_characters;

@@ -1,5 +1,7 @@
 namespace Dratanor.Excel
 {
+    using CoreRangeDefinition = Dratanor.Office.RangeDefinition;
+
     /// <summary>
     /// Disposal is split in two. DisposeChildren releases wrappers handed out for workbooks and
     /// ranges, and DisposeApplication releases the application object itself.

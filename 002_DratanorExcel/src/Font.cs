@@ -11,7 +11,7 @@ namespace Dratanor.Excel
     /// Read-only wrapper over a font. Every getter returns object because COM can report a mixed
     /// value when a range has mixed formatting.
     /// </summary>
-    internal sealed class Font : IFont
+    internal sealed class Font : IFont, System.IDisposable
     {
         private readonly Excel.Font _com_font;
         private readonly IComRelease _comRelease;

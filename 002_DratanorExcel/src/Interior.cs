@@ -11,7 +11,7 @@ namespace Dratanor.Excel
     /// Read-only wrapper over a cell fill. Its values are returned as the untyped objects COM
     /// supplies.
     /// </summary>
-    internal sealed class Interior : IInterior
+    internal sealed class Interior : IInterior, System.IDisposable
     {
         private readonly Excel.Interior _com_interior;
         private readonly IComRelease _comRelease;

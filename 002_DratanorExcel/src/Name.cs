@@ -11,7 +11,7 @@ namespace Dratanor.Excel
     /// Wraps a defined name. Its parent and referred-to range are created lazily and owned by this
     /// object.
     /// </summary>
-    internal sealed class Name : IName, IRangeOwner
+    internal sealed class Name : IName, IRangeOwner, System.IDisposable
     {
         private readonly Excel.Name _com_name;
         private readonly IComRelease _comRelease;

@@ -13,7 +13,7 @@ namespace Dratanor.Excel
     /// Indexes and looks up names through a snapshot collection that wraps and caches the Name
     /// objects it hands out.
     /// </summary>
-    internal sealed class NameCollection : INameCollection
+    internal sealed class NameCollection : INameCollection, System.IDisposable
     {
         private readonly Excel.Names _com_names;
         private readonly IComRelease _comRelease;

@@ -30,7 +30,7 @@ namespace Dratanor.Excel
     private readonly LazyDisposableComObject<Microsoft.Office.Interop.Excel.Name, Name> _name;
     private readonly IRangeOwner _rangeOwner;
     private readonly LazyDisposableComObject<Microsoft.Office.Interop.Excel.Range, Range> _rows;
-    private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(isTrue: false);
+    private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(initialValue: false);
     private readonly IThreadContextGateway _threadContextGateway;
     private readonly LazyDisposableComObject<Microsoft.Office.Interop.Excel.Worksheet, Worksheet> _worksheet;
 

@@ -9,11 +9,11 @@ namespace Dratanor.Excel
   /// <summary>
   /// Owns one COM window reference, which it releases once on the first Dispose.
   /// </summary>
-  internal sealed class Window : IWindow
+  internal sealed class Window : IWindow, System.IDisposable
   {
     private readonly Microsoft.Office.Interop.Excel.Window _com_window;
     private readonly IComRelease _comRelease;
-    private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(isTrue: false);
+    private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(initialValue: false);
 
     public Window(Microsoft.Office.Interop.Excel.Window com_window, IComRelease comRelease)
     {

@@ -15,12 +15,12 @@ namespace Dratanor.Excel
   /// </summary>
   [DebuggerDisplay("Count = {Count}")]
   [DebuggerTypeProxy(typeof(OfficeCollectionDebugView<IWindow>))]
-  internal sealed class WindowCollection : IWindowCollection
+  internal sealed class WindowCollection : IWindowCollection, System.IDisposable
   {
     private readonly Microsoft.Office.Interop.Excel.Windows _com_windows;
     private readonly IComRelease _comRelease;
     private readonly ComSnapshotCollection<Microsoft.Office.Interop.Excel.Window, Window> _windows;
-    private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(isTrue: false);
+    private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean(initialValue: false);
 
     public WindowCollection(Microsoft.Office.Interop.Excel.Windows com_windows, IComRelease comRelease)
     {

@@ -33,25 +33,25 @@ namespace Dratanor.Excel
 			_comRelease = comRelease;
 
 			_worksheets = new LazyDisposableComObject<Excel.Sheets, WorksheetCollection>(
-				getFunc: () => com_workbook.Worksheets,
-				wrapFunc: n => new WorksheetCollection(n, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_workbook.Worksheets,
+				wrap: n => new WorksheetCollection(n, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			_application = new LazyDisposableComObject<Excel.Application, Application>(
-				getFunc: () => com_workbook.Application,
-				wrapFunc: n => new Application(n, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_workbook.Application,
+				wrap: n => new Application(n, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			_names = new LazyDisposableComObject<Excel.Names, NameCollection>(
-				getFunc: () => com_workbook.Names,
-				wrapFunc: n => new NameCollection(n, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_workbook.Names,
+				wrap: n => new NameCollection(n, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			// This getter reads the field rather than the constructor parameter; both refer to the
 			// same object because the field is assigned first.
 			_windows = new LazyDisposableComObject<Excel.Windows, WindowCollection>(
-				getFunc: () => _com_workbook.Windows,
-				wrapFunc: n => new WindowCollection(n, comRelease),
+				getter: () => _com_workbook.Windows,
+				wrap: n => new WindowCollection(n, comRelease),
 				dispatcherGuard: dispatcherGuard);
 
 			// Built once here so every subscriber to BeforeClose shares one observable rather than

@@ -12,7 +12,7 @@ namespace Dratanor.Excel
 	/// Wraps the workbooks collection; item wrappers are held by a snapshot collection so a given
 	/// workbook is wrapped and released through one owner.
 	/// </summary>
-	internal sealed class WorkbookCollection : IWorkbookCollection
+	internal sealed class WorkbookCollection : IWorkbookCollection, System.IDisposable
 	{
 		private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean();
 

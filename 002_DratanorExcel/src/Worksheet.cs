@@ -11,6 +11,7 @@ namespace Dratanor.Excel
 	using System.Runtime.InteropServices;
 
 	using Excel = Microsoft.Office.Interop.Excel;
+	using CoreRangeDefinition = Dratanor.Office.RangeDefinition;
 
 	/// <summary>
 	/// Wraps one worksheet and also acts as owner for the ranges it creates, so those ranges can be
@@ -39,25 +40,25 @@ namespace Dratanor.Excel
 			_dispatcherGuard = dispatcherGuard;
 
 			_columns = new LazyDisposableComObject<Excel.Range, Range>(
-				getFunc: () => com_worksheet.Columns,
-				wrapFunc: r => new Range(this, r, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_worksheet.Columns,
+				wrap: r => new Range(this, r, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			_names = new LazyDisposableComObject<Excel.Names, NameCollection>(
-				getFunc: () => com_worksheet.Names,
-				wrapFunc: n => new NameCollection(n, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_worksheet.Names,
+				wrap: n => new NameCollection(n, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			// The parent is typed as object by the interop layer and cast to a workbook when
 			// wrapped; a parent of another kind would fail that cast.
 			_parent = new LazyDisposableComObject<object, Workbook>(
-				getFunc: () => com_worksheet.Parent,
-				wrapFunc: p => new Workbook((Excel.Workbook)p, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_worksheet.Parent,
+				wrap: p => new Workbook((Excel.Workbook)p, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			_rows = new LazyDisposableComObject<Excel.Range, Range>(
-				getFunc: () => com_worksheet.Rows,
-				wrapFunc: r => new Range(this, r, threadContextGateway, comRelease, dispatcherGuard),
+				getter: () => com_worksheet.Rows,
+				wrap: r => new Range(this, r, threadContextGateway, comRelease, dispatcherGuard),
 				dispatcherGuard: dispatcherGuard);
 
 			_changeObservable = this.CreateChangeObservable();
@@ -147,6 +148,33 @@ namespace Dratanor.Excel
 				 x => new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Excel.DocEvents_Event), "Change").AddEventHandler(_com_worksheet, x),
 				 x => new System.Runtime.InteropServices.ComAwareEventInfo(typeof(Excel.DocEvents_Event), "Change").RemoveEventHandler(_com_worksheet, x));
 		}
+		/// <summary>
+		/// The range at an address on this sheet, such as "B3:D4"; the sheet owns it until it is
+		/// disposed.
+		/// </summary>
+		public IRange Range(object address)
+		{
+			Excel.Range com_range = null;
+			var success = false;
+
+			try
+			{
+				com_range = _com_worksheet.Range[address];
+				var range = new Range(this, com_range, _threadContextGateway, _comRelease, _dispatcherGuard);
+				_cachedRanges.Add(range);
+				success = true;
+				return range;
+			}
+			catch (Exception exception)
+			{
+				throw ExceptionWrapper.WrapException(exception);
+			}
+			finally
+			{
+				if (!success) _comRelease.IfComObjectThenRelease(com_range);
+			}
+		}
+
 		void IRangeOwner.NotifyDisposed(Range range)
 		{
 			// Ranges remove themselves here on dispose so the cache only holds live ranges.

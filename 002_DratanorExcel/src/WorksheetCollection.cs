@@ -12,7 +12,7 @@ namespace Dratanor.Excel
 	/// Wraps the sheets collection; items can be looked up by position or by name, with wrappers
 	/// owned by one snapshot collection.
 	/// </summary>
-	public sealed class WorksheetCollection : IWorksheetCollection
+	public sealed class WorksheetCollection : IWorksheetCollection, System.IDisposable
 	{
 		private readonly InterlockedBoolean _isDisposed = new InterlockedBoolean();
 
@@ -33,7 +33,7 @@ namespace Dratanor.Excel
 				wrap: this.Wrap,
 				getCount: this.GetCount,
 				getItemByIndex: this.GetItemByIndex,
-				getItemByName: this.GetItemByName);
+				getItemByString: this.GetItemByName);
 		}
 
 		public int Count
