@@ -14,6 +14,13 @@ namespace Dratanor.Office.Augmentation
 		private          EventListener                          _listener;
 		private readonly Dictionary<Hotkey, IHotkeyCommand>     _hotkeyCommands;
 
+		public HotkeyCommandListener(IHotkeyListener hotkeyListener, IEnumerable<IHotkeyCommand> hotkeyCommands)
+		{
+			_hotkeyListener = hotkeyListener;
+			_hotkeyCommands = hotkeyCommands.ToDictionary(x => x.Hotkey);
+			_listener.SubscribeWeak<IHotkeyListener, HotkeyPressedEventArgs>(_hotkeyListener.HotkeyPressed, HotkeyListenerOnKeyPressed);
+		}
+
 		public IEvent<HotkeyCommandListener, HotkeyCommandEventArgs> HotkeyPressed => _hotkeyPressed.Get();
 
 		private void HotkeyListenerOnKeyPressed(IHotkeyListener sender, HotkeyPressedEventArgs args)

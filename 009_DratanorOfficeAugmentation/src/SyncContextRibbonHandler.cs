@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reactive;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Dratanor.Events;
@@ -24,35 +25,25 @@ namespace Dratanor.Office.Augmentation {
 		private readonly SynchronizationContext _syncContext;
 		private readonly IThreadContextGateway _threadDpiContext;
 
-		private EventSource<Dratanor.Office.IRibbonHandler, DataEventArgs<RepurposedCommandID>> _invalidatedMso;
-		private EventSource<Dratanor.Office.IRibbonHandler, DataEventArgs<string>> _invalidated;
-		private EventListener _listener;
-		private EventSource<Dratanor.Office.IRibbonHandler, EventArgs> _ribbonInvalidated;
 
 		public SyncContextRibbonHandler(SynchronizationContext syncContext, IThreadContextGateway threadDpiContext,
 			IRibbonHandler rootHandler) {
 			_syncContext = syncContext ?? throw new ArgumentNullException(nameof(syncContext));
 			_threadDpiContext = threadDpiContext ?? throw new ArgumentNullException(nameof(threadDpiContext));
 			_rootHandler = rootHandler ?? throw new ArgumentNullException(nameof(rootHandler));
-
-			// The inner handler is cast to IRepurposedRibbonCommandHandler with no check, so a
-			// handler that lacks it fails here with InvalidCastException. The same cast is
-			// repeated in every repurposed-command path.
-			_listener.SubscribeWeak<IRepurposedRibbonCommandHandler, DataEventArgs<RepurposedCommandID>>(
-				((IRepurposedRibbonCommandHandler)_rootHandler).RepurposedCommandInvalidated, (_, args) => _invalidatedMso.Raise(this, args));
-			_listener.SubscribeWeak<IRibbonExtensionCommandHandler, DataEventArgs<string>>(
-				_rootHandler.CustomCommandInvalidated, (_, args) => _invalidated.Raise(this, args));
-
-			_listener.SubscribeWeak<IRibbonHandler, EventArgs>(
-				_rootHandler.RibbonInvalidated, (_, __) => _ribbonInvalidated.Raise(this, EventArgs.Empty));
 		}
 
-		public IEvent<INativeCustomRibbonCommandHandler, DataEventArgs<RepurposedCommandID>> InvalidatedMso =>
-			_invalidatedMso.Get();
+		// The inner handler is cast to IRepurposedRibbonCommandHandler with no check, so a handler
+		// that lacks it fails with InvalidCastException. The same cast is repeated in every
+		// repurposed-command path.
+		public IObservable<RepurposedCommandID> RepurposedCommandInvalidated =>
+			((IRepurposedRibbonCommandHandler)_rootHandler).RepurposedCommandInvalidated;
 
-		public IEvent<INativeCustomRibbonCommandHandler, DataEventArgs<string>> Invalidated => _invalidated.Get();
+		public IObservable<string> RibbonButtonInvalidated => _rootHandler.RibbonButtonInvalidated;
 
-		public IEvent<Dratanor.Office.IRibbonHandler, EventArgs> RibbonInvalidated => _ribbonInvalidated.Get();
+		public IObservable<string> RibbonToggleButtonInvalidated => _rootHandler.RibbonToggleButtonInvalidated;
+
+		public IObservable<Unit> RibbonInvalidated => _rootHandler.RibbonInvalidated;
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		private void SetSynchronizationContext() => SynchronizationContext.SetSynchronizationContext(_syncContext);
@@ -78,39 +69,77 @@ namespace Dratanor.Office.Augmentation {
 				: _rootHandler.GetCustomButtonEnabled(id, hwnd);
 		}
 
-		public Bitmap GetImage(string id) {
+		public Bitmap GetImage(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
 			SetSynchronizationContext();
 			_threadDpiContext.SetThreadContext();
-			return _rootHandler.GetCustomButtonImage(id);
+			return _rootHandler.GetCustomButtonImage(id, hwnd);
 		}
 
-		public string GetKeytip(string id) {
+		public string GetKeytip(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
 			SetSynchronizationContext();
 			_threadDpiContext.SetThreadContext();
-			return _rootHandler.GetCustomButtonKeytip(id);
+			return _rootHandler.GetCustomButtonKeytip(id, hwnd);
 		}
 
-		public string GetScreentip(string id) {
+		public string GetScreentip(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
 			SetSynchronizationContext();
 			_threadDpiContext.SetThreadContext();
-			return _rootHandler.GetCustomButtonScreentip(id);
+			return _rootHandler.GetCustomButtonScreentip(id, hwnd);
 		}
 
-		public bool GetShowImage(string id) {
+		public bool GetShowImage(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
 			SetSynchronizationContext();
 			_threadDpiContext.SetThreadContext();
-			return _rootHandler.GetShowCustomButtonImage(id);
+			return _rootHandler.GetShowCustomButtonImage(id, hwnd);
 		}
 
 		/// <summary>
 		/// Unlike the other callbacks, this one does not set the synchronization or thread context.
 		/// </summary>
-		public IEnumerable<IRibbonElement> GetStructure() => _rootHandler.GetStructure();
+		public IEnumerable<IElement> GetStructure() => _rootHandler.GetStructure();
 
-		public string GetSupertip(string id) {
+		public bool GetGroupIsVisible(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
 			SetSynchronizationContext();
 			_threadDpiContext.SetThreadContext();
-			return _rootHandler.GetCustomButtonSupertip(id);
+			return _rootHandler.GetGroupIsVisible(id, hwnd);
+		}
+
+		public string GetLabel(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomButtonLabel(id, hwnd);
+		}
+
+		public bool GetToggleButtonPressed(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomToggleButtonPressed(id, hwnd);
+		}
+
+		public void OnToggleButtonPressed(string id, object com_context, bool isPressed) {
+			if (com_context is null) {
+				return;
+			}
+
+			var hwnd = WindowFromContext(com_context);
+
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			_rootHandler.OnCustomToggleButtonPressed(id, hwnd, isPressed);
+		}
+
+		public string GetSupertip(string id, object com_context) {
+			var hwnd = HwndFromContext(com_context);
+			SetSynchronizationContext();
+			_threadDpiContext.SetThreadContext();
+			return _rootHandler.GetCustomButtonSupertip(id, hwnd);
 		}
 
 		public void OnButtonPressed(string id, object com_context) {
@@ -190,6 +219,11 @@ namespace Dratanor.Office.Augmentation {
 			_threadDpiContext.SetThreadContext();
 			((IRepurposedRibbonCommandHandler)_rootHandler).OnRepurposedToggleButtonToggled(mso, hwnd, pressed, out cancelDefault);
 		}
+
+		/// <summary>
+		/// The window of the context, or none when the host passes no context.
+		/// </summary>
+		private IntPtr? HwndFromContext(object com_context) => com_context is null ? null : WindowFromContext(com_context);
 
 		/// <summary>
 		/// Maps a non-null COM context to the host window handle passed to the inner handler.

@@ -47,7 +47,7 @@ namespace Dratanor.Office.InteropServices
         /// </summary>
         /// <param name="o">The specified object</param>
         /// <returns>the ref count of the RCW*, see MSDN:  System.Runtime.InteropServices.Marshal.ReleaseComObject; -2 otherwise</returns>
-        public static int IfComObjectThenRelease(object o)
+        public static int IfComObjectThenRelease(this object o)
         {
             // Null and non-COM objects both return -2, so callers such as Dispose can pass any
             // value without checking first.
