@@ -10,7 +10,7 @@ namespace Dratanor.Excel.Augmentation {
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     private IName Search(string searchString, Scope scope) {
       foreach (var item in _coreNameCollection) {
-        var name = new Name(_application, item);
+        IName name = new Name(_application, item);
         if (name.Name == searchString && name.Scope == scope) return name;
       }
       return null;

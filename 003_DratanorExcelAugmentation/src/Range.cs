@@ -215,7 +215,7 @@ namespace Dratanor.Excel.Augmentation
             {
                 // Moving right stops at the edge of a block of filled cells, in the same way as
                 // moving down.
-                var coreCell = _coreRange.End(Direction.Right);
+                var coreCell = _coreRange.End(Direction.ToRight);
                 return new Cell(new Range(_application, coreCell));
             }
         }

@@ -58,7 +58,7 @@ namespace Dratanor.Excel.Augmentation
 		{
 			var count = _coreWorkbook.Worksheets.Count;
 			var lastSheet = _coreWorkbook.Worksheets[count];
-			var worksheet = _coreWorkbook.Worksheets.Add(lastSheet, 1, SheetType.Worksheet);
+			var worksheet = _coreWorkbook.Worksheets.Add(lastSheet, 1, SheetType.xlWorksheet);
 			// Naming happens after insertion, so a rejected name leaves an added sheet with its
 			// default name.
 			worksheet.Name = name;

@@ -86,7 +86,7 @@ namespace Dratanor.Excel.Augmentation.Session
                     return Maybe<Microsoft.Office.Interop.Excel.Application>.Empty;
                 }
 
-                var window = (Window)objectPointer;
+                var window = (Microsoft.Office.Interop.Excel.Window)objectPointer;
                 return new Maybe<Microsoft.Office.Interop.Excel.Application>(window.Application);
             }
             catch
@@ -123,7 +123,7 @@ namespace Dratanor.Excel.Augmentation.Session
                 .Select(GetApplicationFromChildWindow)
                 .NonEmpty()
                 .MaybeFirst()
-                .PipeMaybe(x => new Application(x, _comRelease, dispatcherGuard))
+                .PipeMaybe(x => new ApplicationFactory(_comRelease, dispatcherGuard).Create(x))
                 .As<IApplication>();
         }
 

@@ -1,4 +1,4 @@
-using Dratanor.Library.InteropServices;
+using Dratanor.Office.InteropServices;
 using Dratanor.Office;
 
 namespace Dratanor.Excel.Augmentation.Session

@@ -1,0 +1,11 @@
+namespace Dratanor.Excel.Augmentation
+{
+    /// <summary>
+    /// A run of characters in a cell and its font.
+    /// </summary>
+    public interface ICharacters
+    {
+        int Count { get; }
+        IFont Font { get; }
+    }
+}

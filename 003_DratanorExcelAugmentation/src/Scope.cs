@@ -1,0 +1,11 @@
+namespace Dratanor.Excel.Augmentation
+{
+    /// <summary>
+    /// What a defined name belongs to.
+    /// </summary>
+    public enum Scope
+    {
+        Workbook,
+        Worksheet
+    }
+}
