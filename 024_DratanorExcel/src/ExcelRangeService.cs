@@ -4,7 +4,7 @@ namespace Dratanor.Excel {
     using System.Threading.Tasks;
     using System.Collections.Immutable;
     using Microsoft.Office.Interop.Excel;
-    using Marshal = Dratanor.Library.InteropServices.Marshal;
+    using Marshal = Dratanor.Office.InteropServices.Marshal;
     using Dratanor.Excel.DTO;
     using Dratanor.ManagedWin32;
     using Dratanor.Data.Primitives;

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Logger = Dratanor.Logging.Logger;
-using Dratanor.Library.InteropServices;
+using Dratanor.Office.InteropServices;
 using Dratanor.Library.Serializable.Storage;
 using Microsoft.Office.Interop.Excel;
 using Dratanor.Data.Readers.Excel.Exceptions;
@@ -11,11 +11,13 @@ using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.ManagedWin32;
 using Dratanor.Data.Excel;
-using Range = Microsoft.Office.Interop.Excel.Range;
 using XlReferenceStyle = Dratanor.Data.Primitives.Excel.XlReferenceStyle;
 
 namespace Dratanor.Excel.Services
 {
+	using Name = Microsoft.Office.Interop.Excel.Name;
+	using Range = Microsoft.Office.Interop.Excel.Range;
+
 	/// <summary>
 	/// Brings the workbook's first window forward, preselects a remembered range and shows Excel's
 	/// range prompt. The workbook must already be open in a running Excel process; it is rented for

@@ -4,17 +4,19 @@ using Logger = Dratanor.Logging.Logger;
 
 using Microsoft.Office.Interop.Excel;
 
-using Dratanor.Library.InteropServices;
+using Dratanor.Office.InteropServices;
 
 using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.Data.Readers.Excel.Exceptions;
 
-using Range = Microsoft.Office.Interop.Excel.Range;
 
 namespace Dratanor.Excel.Services
 {
+	using Name = Microsoft.Office.Interop.Excel.Name;
+	using Range = Microsoft.Office.Interop.Excel.Range;
+
 	/// <summary>
 	/// Converts between Excel COM ranges and names and the library's range types. Every COM object
 	/// it gets is released before returning.
