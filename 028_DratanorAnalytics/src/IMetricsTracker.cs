@@ -11,7 +11,8 @@ namespace Dratanor.Analytics
         /// Post a metrics event to the metrics queue for asynchronous write to event log.
         /// </summary>
         /// <param name="metricsData">Instance of a metric data object</param>
-        void PostEvent(IMetricsData metricsData);
+        /// <remarks>Unless a tracker queues by itself, this starts <see cref="SendEvent"/> without waiting for it.</remarks>
+        void PostEvent(IMetricsData metricsData) => _ = SendEvent(metricsData);
 
         /// <summary>
         /// Synchronously sends a metrics event to the server for real-time processing

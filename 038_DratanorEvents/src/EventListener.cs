@@ -15,16 +15,16 @@ public struct EventListener
         _subscriptions = new Subscriptions();
     }
 
-    public IEventSubscriptionToken SubscribeWeak<TSender, TArgs>(IEvent<TSender, TArgs> @event,
+    public IEventSubscriptionToken SubscribeWeak<TSender, TArgs>(IEvent<TSender, TArgs> eventSource,
         EventCallback<TSender, TArgs> callback) =>
-        GetSubscriptions().Subscribe(@event, callback, weak: true, once: false);
+        GetSubscriptions().Subscribe(eventSource, callback, weak: true, once: false);
 
-    public IEventSubscriptionToken SubscribeStrong<TSender, TArgs>(IEvent<TSender, TArgs> @event,
+    public IEventSubscriptionToken SubscribeStrong<TSender, TArgs>(IEvent<TSender, TArgs> eventSource,
         EventCallback<TSender, TArgs> callback) =>
-        GetSubscriptions().Subscribe(@event, callback, weak: false, once: false);
+        GetSubscriptions().Subscribe(eventSource, callback, weak: false, once: false);
 
-    public void Unsubscribe<TSender, TArgs>(IEvent<TSender, TArgs> @event, EventCallback<TSender, TArgs> callback) =>
-        Volatile.Read(ref _subscriptions)?.Unsubscribe(@event, callback);
+    public void Unsubscribe<TSender, TArgs>(IEvent<TSender, TArgs> eventSource, EventCallback<TSender, TArgs> callback) =>
+        Volatile.Read(ref _subscriptions)?.Unsubscribe(eventSource, callback);
 
     internal Subscriptions GetSubscriptions()
     {

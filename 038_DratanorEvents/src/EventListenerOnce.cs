@@ -13,10 +13,10 @@ public sealed class EventListenerOnce
         _subscriptions = listener.GetSubscriptions();
     }
 
-    public IEventSubscriptionToken SubscribeStrong<TSender, TArgs>(IEvent<TSender, TArgs> @event,
+    public IEventSubscriptionToken SubscribeStrong<TSender, TArgs>(IEvent<TSender, TArgs> eventSource,
         EventCallback<TSender, TArgs> callback) =>
-        _subscriptions.Subscribe(@event, callback, weak: false, once: true);
+        _subscriptions.Subscribe(eventSource, callback, weak: false, once: true);
 
-    public void Unsubscribe<TSender, TArgs>(IEvent<TSender, TArgs> @event, EventCallback<TSender, TArgs> callback) =>
-        _subscriptions.Unsubscribe(@event, callback);
+    public void Unsubscribe<TSender, TArgs>(IEvent<TSender, TArgs> eventSource, EventCallback<TSender, TArgs> callback) =>
+        _subscriptions.Unsubscribe(eventSource, callback);
 }
