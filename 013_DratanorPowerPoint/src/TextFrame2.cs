@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.Exceptions;
 using Dratanor.Office.InteropServices;
 
@@ -9,7 +10,7 @@ namespace Dratanor.PowerPoint {
     /// Wraps a text frame. Column and TextRange are made on first use and cached, and they are
     /// disposed together with the frame.
     /// </summary>
-    internal sealed class TextFrame2 : ITextFrame2 {
+    internal sealed class TextFrame2 : ITextFrame2, IDisposable {
         readonly Microsoft.Office.Interop.PowerPoint.TextFrame2 _com_textFrame2;
         readonly IComRelease _comRelease;
         readonly IDispatcherGuard _dispatcherGuard;
@@ -31,13 +32,13 @@ namespace Dratanor.PowerPoint {
             // The getter runs on the first call to Column. After that the same wrapper is returned
             // until disposal.
             _column = new LazyDisposableComObject<Microsoft.Office.Core.TextColumn2, Dratanor.Office.TextColumn2>(
-                valueGetter: () => _com_textFrame2.Column,
-                valueCreator: (column) => new Dratanor.Office.TextColumn2(column, comRelease, dispatcherGuard),
+                () => _com_textFrame2.Column,
+                (column) => new Dratanor.Office.TextColumn2(column, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
 
             _textRange = new LazyDisposableComObject<Microsoft.Office.Core.TextRange2, Dratanor.Office.TextRange2>(
-                valueGetter: () => _com_textFrame2.TextRange,
-                valueCreator: (textRange) => new Dratanor.Office.TextRange2(textRange, comRelease, dispatcherGuard),
+                () => _com_textFrame2.TextRange,
+                (textRange) => new Dratanor.Office.TextRange2(textRange, comRelease, dispatcherGuard),
                 dispatcherGuard: dispatcherGuard);
         }
 

@@ -4,17 +4,12 @@ namespace Dratanor.Oak.Core.Agenda
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using Dratanor.Elements;
-    using Dratanor.Elements.Abstract;
-    using Dratanor.Elements.Clipping;
     using Dratanor.Oak.Core.SyntaxStructure.Annotations;
     using Dratanor.Library.Geometry;
     using Dratanor.Oak.Core.Modification.Renderers;
-    using Dratanor.Oak.Core.Modification.Renderers.Text;
     using Dratanor.Oak.Core.Processes;
-    using Dratanor.Oak.Core.Processes.Description;
     using Dratanor.Oak.Core.Resources;
     using Dratanor.Oak.Core.Resources.ResourceItems;
-    using Dratanor.Oak.Core.Resources.References.Artefacts;
     using Dratanor.Oak.Core.SyntaxStructure;
     using Dratanor.Oak.Core.SyntaxStructure.Annotations;
     using Dratanor.Oak.Core.Theming;
@@ -33,20 +28,20 @@ namespace Dratanor.Oak.Core.Agenda
         /// </summary>
         void ApplyProperties(SyntaxPackageBuilder builder);
 
-        (Size Size, ImmutableArray<ArrangeResult> ChildResults, object Data) ArrangeChapter(
+        (Size Size, ImmutableArray<ArrangeResult> Children, object? Context) ArrangeChapter(
             MeasureResult measureResult,
             Rectangle finalBounds,
             ImmutableArray<Element> children,
             IAgendaStructureResult structureResult);
 
-        (Rectangle Size, IEnumerable<IRenderArtifact> Artifacts) DrawChapterBackground
+        (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) DrawChapterBackground
         (
             Rectangle bounds,
             IAgendaStructureResult structureResult,
             object data
         );
 
-        (Rectangle Size, IEnumerable<IRenderArtifact> Artifacts) DrawChapterObjectBackground(
+        (Rectangle Bounds, IEnumerable<IRenderArtifact> Artifacts) DrawChapterObjectBackground(
             Rectangle bounds,
             IAgendaStructureResult structureResult,
             object data);
@@ -58,7 +53,7 @@ namespace Dratanor.Oak.Core.Agenda
             DocumentModel.IAgendaPageObject source,
             IAgendaStructureResult structure);
 
-        (Size, ImmutableArray<MeasureResult>, object Data) MeasureChapter(
+        (Size Size, ImmutableArray<MeasureResult> Children, object? Context) MeasureChapter(
             Size availableSize,
             ImmutableArray<Element> children,
             IAgendaStructureResult structureResult);
