@@ -9,6 +9,7 @@ using Dratanor.Data.Readers.Excel;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Helpers.Exceptions;
 using Dratanor.SpreadsheetML;
+using Workbook = Dratanor.Data.Primitives.Workbook;
 #pragma warning restore SS102
 
 using System.Collections.Immutable;

@@ -3,7 +3,6 @@ using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.Localization;
 using Dratanor.Data.MigrationTypes;
 using Dratanor.Data.NumberFormatting;
-using Dratanor.Data.Runtime;
 using Dratanor.Data.TextRendering;
 using Dratanor.Serialization.Composites;
 

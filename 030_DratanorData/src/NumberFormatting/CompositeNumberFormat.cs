@@ -28,27 +28,27 @@ namespace Dratanor.Data.NumberFormatting
 
 				// Members 0 to 2 are only read by Migrate to upgrade old streams; they are never
 				// stored on the new type.
-				RegisterMigration< NumberFormat >(version: 0);
-				RegisterMigration< NumberFormat >(version: 1);
-				RegisterMigration< NumberFormat >(version: 2);
+				RegisterMigration< NumberFormat >(0);
+				RegisterMigration< NumberFormat >(1);
+				RegisterMigration< NumberFormat >(2);
 
-				RegisterMember< NumberFormatSection >( member: 3, name: "PositiveFormat" );
-				RegisterMember< NumberFormatSection >( member: 4, name: "NegativeFormat" );
+				RegisterMember< NumberFormatSection >( 3, "PositiveFormat" );
+				RegisterMember< NumberFormatSection >( 4, "NegativeFormat" );
 				// Member 5 is likewise migration-only; its value ends up in ZeroFormat (member 7).
-				RegisterMigration< Foundation.Maybe< NumberFormatSection > >( version: 5 );
-				RegisterMember< NumberFormatLocalizationInfo >( member: 6, name: "LocalizationInfo" );
-				RegisterMember< NumberFormatSection >( member: 7, name: "ZeroFormat" );
+				RegisterMigration< Foundation.Maybe< NumberFormatSection > >( 5 );
+				RegisterMember< NumberFormatLocalizationInfo >( 6, "LocalizationInfo" );
+				RegisterMember< NumberFormatSection >( 7, "ZeroFormat" );
 			}
 
 			protected override void Migrate( IMigrationMessage message )
 			{
 				// Only streams that still hold the old format and lack localization info are
 				// upgraded, so an already migrated stream is not rebuilt twice.
-				if ( message.IsExplicitlySet( member: 0 ) && !message.IsExplicitlySet( member: 6 ) )
+				if ( message.IsExplicitlySet( 0 ) && !message.IsExplicitlySet( 6 ) )
 				{
-					var oldFormat = message.GetMemberValue<NumberFormat>( member: 0 );
-					var oldNegativeFormat = message.GetMemberValue<NumberFormat>( member: 1 );
-					var oldZeroFormat = message.GetMemberValue<NumberFormat>( member: 2 );
+					var oldFormat = message.GetMemberValue<NumberFormat>( 0 );
+					var oldNegativeFormat = message.GetMemberValue<NumberFormat>( 1 );
+					var oldZeroFormat = message.GetMemberValue<NumberFormat>( 2 );
 
 					string groupSeparator;
 
@@ -79,19 +79,19 @@ namespace Dratanor.Data.NumberFormatting
 					// below turns into a null ZeroFormat.
 					var zeroSection = oldZeroFormat != null ? ExcelNumberFormatConverter.CreateSectionFromExcel( oldZeroFormat.Entities, oldZeroFormat.Scale, oldZeroFormat.GroupSeparator != null ) : Foundation.Maybe< NumberFormatSection >.Empty;
 
-					message.OverwriteValue( member: 3, value: positiveSection );
-					message.OverwriteValue( member: 4, value: negativeSection );
-					message.OverwriteValue( member: 5, value: zeroSection );
-					message.OverwriteValue( member: 6, value: localizationInfo );
+					message.OverwriteValue( 3, positiveSection );
+					message.OverwriteValue( 4, negativeSection );
+					message.OverwriteValue( 5, zeroSection );
+					message.OverwriteValue( 6, localizationInfo );
 				}
 
 				// Runs after the first block on purpose, so a zero section written there in member
 				// 5 is copied into member 7 in the same pass.
-				if ( message.IsExplicitlySet( member: 5 ) && !message.IsExplicitlySet( member: 7 ) )
+				if ( message.IsExplicitlySet( 5 ) && !message.IsExplicitlySet( 7 ) )
 				{
-					var zeroSection = message.GetMemberValue< Foundation.Maybe< NumberFormatSection > >( member: 5 ).GetValueOrDefault();
+					var zeroSection = message.GetMemberValue< Foundation.Maybe< NumberFormatSection > >( 5 ).GetValueOrDefault();
 
-					message.OverwriteValue( member: 7, value: zeroSection );
+					message.OverwriteValue( 7, zeroSection );
 				}
 			}
 		}
@@ -180,7 +180,7 @@ namespace Dratanor.Data.NumberFormatting
 			var generalSegment = new NumberFormatGeneralSegment();
 			// The negative section prints its own minus sign, so the general segment is expected
 			// to render the magnitude.
-			var minusSegment = new NumberFormatTextSegment("-", hideWhenEmpty: true);
+			var minusSegment = new NumberFormatTextSegment("-", true);
 
 			return new CompositeNumberFormat(
 				new NumberFormatSection( ImmutableArray.Create< INumberFormatSegment >( generalSegment ), decimals: 0 ),
@@ -191,7 +191,7 @@ namespace Dratanor.Data.NumberFormatting
 		public static CompositeNumberFormat CreateInvariantDefault()
 		{
 			var generalSegment = new NumberFormatGeneralSegment();
-			var minusSegment = new NumberFormatTextSegment("-", hideWhenEmpty: true);
+			var minusSegment = new NumberFormatTextSegment("-", true);
 
 			return new CompositeNumberFormat(
 				new NumberFormatSection( ImmutableArray.Create< INumberFormatSegment >( generalSegment ), decimals: 0 ),
@@ -257,8 +257,8 @@ namespace Dratanor.Data.NumberFormatting
 		public static CompositeNumberFormat CreateSignedDefault( CultureInfo cultureInfo )
 		{
 			var generalSegment = new NumberFormatGeneralSegment();
-			var minusSegment = new NumberFormatTextSegment("-", hideWhenEmpty: true);
-			var plusSegment = new NumberFormatTextSegment("+", hideWhenEmpty: true);
+			var minusSegment = new NumberFormatTextSegment("-", true);
+			var plusSegment = new NumberFormatTextSegment("+", true);
 
 			return new CompositeNumberFormat(
 				new NumberFormatSection( ImmutableArray.Create< INumberFormatSegment >( plusSegment, generalSegment ), decimals: 0 ),

@@ -45,7 +45,7 @@ namespace Dratanor.Data.NumberFormatting
             return $"'{Placeholder}'  " +
                    $"Kind: ValuePlaceholder  " +
                    $"Visibility: {Visibility}  " +
-                   $"Repeatability: {EntityRepeatability.NotRepeatable}";
+                   $"Repeatability: {EntityRepeatability.Single}";
         }
 
         #endregion

@@ -68,8 +68,8 @@ namespace Dratanor.Data.NumberFormatting
                 // base FormattingEntity serializer.
                 SkipConstructor = true;
 
-                RegisterMember< EntityRepeatability >( member: 0, name: "Repeatability" );
-                RegisterMember< string >( member: 1, name: "Content" );
+                RegisterMember< EntityRepeatability >( 0, "Repeatability" );
+                RegisterMember< string >( 1, "Content" );
             }
         }
 

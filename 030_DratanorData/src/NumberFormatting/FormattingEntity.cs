@@ -104,7 +104,7 @@ namespace Dratanor.Data.NumberFormatting
 			{
 				SkipConstructor = true;
 
-				RegisterMember< EntityVisibility >( member: 0, name: "Visibility" );
+				RegisterMember< EntityVisibility >( 0, "Visibility" );
 			}
 		}
 

@@ -45,7 +45,7 @@ namespace Dratanor.Data.NumberFormatting
 			return $"'{Placeholder}'  " +
                    $"Kind: ValuePlaceholder  " +
                    $"Visibility: {Visibility}  " +
-                   $"Repeatability: {EntityRepeatability.NotRepeatable}";
+                   $"Repeatability: {EntityRepeatability.Single}";
 		}
 
 		#endregion
@@ -59,7 +59,7 @@ namespace Dratanor.Data.NumberFormatting
 				// Only Placeholder is registered here; Visibility comes from the base serializer.
 				SkipConstructor = true;
 
-				RegisterMember< EntityNumberPlaceholder >( member: 0, name: "Placeholder");
+				RegisterMember< EntityNumberPlaceholder >( 0, "Placeholder");
 			}
 		}
 

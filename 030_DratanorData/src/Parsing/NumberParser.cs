@@ -772,8 +772,8 @@ public static class NumberParser
                 return false;
             }
 
-            // preserve: true keeps the sign character literally in the generated format.
-            var segment = new NumberFormatTextSegment(character.ToString(), preserve: true);
+            // A visible text segment keeps the sign character literally in the generated format.
+            var segment = new NumberFormatTextSegment(character.ToString(), true);
             _segments.Add(segment);
 
             return true;
@@ -878,7 +878,7 @@ public static class NumberParser
             }
 
             int length = index - start + 1;
-            var segment = new NumberFormatTextSegment(pattern.Slice(start, length).ToString(), preserve: true);
+            var segment = new NumberFormatTextSegment(pattern.Slice(start, length).ToString(), true);
             _segments.Add(segment);
 
             index += 1;

@@ -1,5 +1,6 @@
 using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
+using Range = Dratanor.Data.Primitives.Excel.Range;
 using Grunt.Office.Augmentation.Excel;
 
 namespace Dratanor.Data.Excel.Extensions

@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Text.Json;
 using Dratanor.Data.Api.V1;
 using Dratanor.Data.Primitives.Json;

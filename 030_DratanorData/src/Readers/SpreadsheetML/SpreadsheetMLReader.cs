@@ -7,6 +7,7 @@ using Dratanor.Data.Readers.Excel;
 using Dratanor.Data.Reading.Excel;
 using Dratanor.Foundation;
 using Dratanor.SpreadsheetML;
+using Workbook = Dratanor.SpreadsheetML.Workbook;
 
 namespace Dratanor.Data.Readers.SpreadsheetML;
 

@@ -1,0 +1,45 @@
+using System.Globalization;
+using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.TextRendering.NumberSegments;
+using Dratanor.Data.TextRendering;
+using Xunit;
+
+namespace Dratanor.Tests.Data;
+
+public sealed class NumberFormatTests
+{
+    private static string RenderInvariant(double value, string pattern, string culture = "") =>
+        new NumberInvariantTextRenderer().Render(
+            new NumberInvariant(value, new NumberInvariantFormat(pattern)),
+            LocalizationInfoFactory.CreateFromCulture(CultureInfo.GetCultureInfo(culture)));
+
+    [Theory]
+    [InlineData(1234.567, "#,##0.00", "1,234.57")]
+    [InlineData(0.256, "0%", "26%")]
+    [InlineData(-1.5, "0.0;(0.0)", "(1.5)")]
+    [InlineData(12, "0 \"kg\"", "12 kg")]
+    [InlineData(7, "000", "007")]
+    [InlineData(0, "0.0;(0.0);\"zero\"", "zero")]
+    public void An_invariant_number_pattern_is_applied_to_a_value(double value, string pattern, string expected)
+    {
+        Assert.Equal(expected, RenderInvariant(value, pattern));
+    }
+
+    [Fact]
+    public void Separators_come_from_the_culture()
+    {
+        Assert.Equal("1.234,57", RenderInvariant(1234.567, "#,##0.00", "de-DE"));
+    }
+
+    [Fact]
+    public void A_fraction_pattern_writes_the_remainder_as_a_fraction()
+    {
+        Assert.Equal("1 1/2", RenderInvariant(1.5, "# ?/?"));
+    }
+
+    [Fact]
+    public void An_unclosed_bracket_is_refused()
+    {
+        Assert.ThrowsAny<Exception>(() => RenderInvariant(1, "0["));
+    }
+}
