@@ -1,5 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Upgrades;
+using Dratanor.Oak.Core.Migration;
 
 namespace Dratanor.Oak.Core.Chart;
 

@@ -247,6 +247,59 @@ public class GanttElement : Panel, IPlotContainingElement
             .ToArray());
     }
 
+    /// <summary>
+    /// Arranges the grid, sizes the processes of each indentation level from the height of their
+    /// rows, and arranges the plot. A second pass grows each activity row by the padding its labels
+    /// and milestones needed in the first, and arranges the plot again on the grown grid.
+    /// </summary>
+    protected override (Size, ImmutableArray<ArrangeResult>, object?) ArrangeOverride(MeasureResult measureResult, Size arrangeSize)
+    {
+        var gridMeasureResult = measureResult.Children[0];
+        var gridArrangeResult = gridMeasureResult.Element.Arrange(gridMeasureResult, new Rectangle(arrangeSize));
+        if (gridArrangeResult.Data is not GridPanel.ArrangeData gridData)
+        {
+            return (arrangeSize, [gridArrangeResult], null);
+        }
+
+        var matrixInfo = new MatrixInfoProvider(gridData);
+        if (measureResult.Data is not GanttMeasureData measureData || Plots.IsEmpty)
+        {
+            return (arrangeSize, [gridArrangeResult], new ArrangeData(matrixInfo, new PlotArrangeData(PlotArrangeMap.Empty, ImmutableDictionary<PlotArrangeData.CombinedPlotKey, IPlotControlArrangeData>.Empty), ImmutableDictionary<int, double>.Empty));
+        }
+
+        var plot = Plots[0];
+        var dominantFontSize = DominantFontSize();
+        // Line i sits in grid row i + 1, below the axis row.
+        var processSize = measureData.ProcessSize.ToImmutableDictionary(
+            x => x.Key,
+            x => measureData.Lines
+                .Select((line, i) => (line, i))
+                .Where(l => l.line.Indentation == x.Key)
+                .Select(l => ProcessSizeFromRowSize(matrixInfo.GetRowHeight(l.i + 1), dominantFontSize))
+                .DefaultIfEmpty(x.Value)
+                .Min()
+                .Pipe(size => Math.Max(size, x.Value)));
+
+        if (ArrangePlot(plot, matrixInfo, null, processSize) is not { } firstPass)
+        {
+            return (arrangeSize, [gridArrangeResult], null);
+        }
+
+        var rows = ToRowDefinitions(measureData.AxisHeight,
+            measureData.Lines.Zip(firstPass.Lines, (line, arranged) => line.MinSize + arranged.PaddingAbove + arranged.PaddingBelow).ToImmutableArray(),
+            measureData.GlobalHeight);
+        var grownGrid = GridPanel.Create()
+            .WithColumns(ToDefinitions(ColumnDimensions))
+            .WithRows(rows)
+            .WithChildren(this.Children);
+        var grownMeasureResult = grownGrid.Measure(arrangeSize);
+        var finalPass = ArrangeMapPlot(plot, grownGrid, grownMeasureResult, arrangeSize, firstPass, firstPass.ProcessSize) ?? firstPass;
+        var grownArrangeResult = grownGrid.Arrange(grownMeasureResult, new Rectangle(arrangeSize));
+        var finalInfo = grownArrangeResult.Data is GridPanel.ArrangeData grownData ? new MatrixInfoProvider(grownData) : matrixInfo;
+
+        return (arrangeSize, [grownArrangeResult], new ArrangeData(finalInfo, PlotArrangeData.Create(plot, finalPass), finalPass.ProcessSize));
+    }
+
     protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GanttElement(arg);
 
     /// <summary>

@@ -442,7 +442,7 @@ namespace Dratanor.Oak.Core.PlotRendering
         }
 
         /// <inheritdoc />
-        public (double min, double max) CalculateMinMax(ICategoricalPlotVector vector)
+        public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
         {
             return PlotComponentResources.CalculateStackedMinMax(vector);
         }

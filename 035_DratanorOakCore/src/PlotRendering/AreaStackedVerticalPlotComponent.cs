@@ -64,7 +64,7 @@ public sealed class AreaStackedVerticalPlotComponent : IPlotVectorComponent, IPl
         return vectorPackage with { ArrangeMap = arrangeMap };
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         return PlotComponentResources.CalculateStackedMinMax(vector);
     }

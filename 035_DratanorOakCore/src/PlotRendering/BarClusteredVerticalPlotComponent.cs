@@ -92,7 +92,7 @@ public sealed class BarClusteredVerticalPlotComponent : IPlotVectorComponent, IA
 
     #region IPlotComponent
 
-    public (double Lower, double Upper) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         return PlotComponentResources.CalculateClusteredMinMax(vector);
     }

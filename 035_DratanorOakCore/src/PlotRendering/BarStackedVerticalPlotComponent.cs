@@ -365,7 +365,7 @@ public sealed class BarStackedVerticalPlotComponent : IPlotVectorComponent, IAux
         }
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
         => PlotComponentResources.CalculateStackedMinMax(vector);
 
     private const double AutomaticRelative = 0.75;

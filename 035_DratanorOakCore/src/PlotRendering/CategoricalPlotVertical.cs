@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.PlotRendering;
 /// <summary>
 /// A <see cref="IPlot{T}" /> of categorical type in vertical orientation.
 /// </summary>
-public sealed class CategoricalPlotVertical(ValueAxisKey valueAxisKey, ImmutableArray<PlotVectorVertical> vectors, CategoricalPlotSpaceDefinition spaceDefinition, PlotDefinitionProducer contextOwner, bool useConfidence) : ICategoricalPlot
+public sealed class CategoricalPlotVertical(ValueAxisKey valueAxisKey, ImmutableArray<PlotVectorVertical> vectors, CategoricalPlotSpaceDefinition spaceDefinition, PlotDefinitionProducer contextOwner, bool useConfidence) : IPlot<CategoricalPlotSpaceDefinition, PlotVectorVertical>, ICategoricalPlot
 {
     /// <summary>
     /// Retained only to supply the plot definition key and to be passed on to merged plots.

@@ -290,7 +290,7 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
     /// Returns the first and last indices whose dates are inside the manual bounds; null entries
     /// are skipped, and the result is (null, null) when nothing qualifies.
     /// </summary>
-    public ( int? Min, int? Max ) GetMinAndMaxCategoryIndexInRange() {
+    public (int? min, int? max) GetMinAndMaxCategoryIndexInRange() {
         if (!CategoryValues.Any()) {
             return (null, null);
         }

@@ -138,7 +138,7 @@ public sealed class HorizontalCategoricalPlotVectorControl : ICategoricalArranga
             ? provider.CalculateAxisBreak(PlotVector, resolution, info, dataMinValue, dataMaxValue)
             : null;
     }
-    public (double min, double max) CalculateMinMax()
+    public (double minValue, double maxValue) CalculateMinMax()
     {
         // Parts that give no values report a range of (0, 0).
         return _component is IPlotValueProvider provider

@@ -37,7 +37,7 @@ namespace Dratanor.Oak.Core.PlotRendering
             return (_seriesComponent as IAxisBreakProviderHorizontal)?.CalculateAxisBreak(vector, resolution, matrixInfoProvider, dataMinValue, dataMaxValue);
         }
 
-        public (double Minimum, double Maximum) CalculateMinMax(ICategoricalPlotVector vector)
+        public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
         {
             return (_seriesComponent as IPlotValueProvider)?.CalculateMinMax(vector) ?? (0, 0);
         }

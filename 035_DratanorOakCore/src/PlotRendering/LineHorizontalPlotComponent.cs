@@ -386,7 +386,7 @@ public sealed class LineHorizontalPlotComponent : IPlotVectorComponent, IAuxilia
 		return null;
 	}
 
-	public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector) =>
+	public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) =>
 		PlotComponentResources.CalculateClusteredMinMax(vector);
 
 	private IPlotArrangeMap LayoutFullSeriesLabels(

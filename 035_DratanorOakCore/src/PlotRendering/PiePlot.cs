@@ -44,4 +44,12 @@ public sealed class PiePlot : IPlot<SingleSpaceDefinition, SingleSpaceVector>
     public SingleSpaceDefinition SpaceDefinition { get; }
 
     public ImmutableArray<SingleSpaceVector> Vectors { get; }
+
+    /// <summary>
+    /// A pie stands alone; like scatter plots it merges with no other plot.
+    /// </summary>
+    public IPlot Merge(IPlot plot)
+    {
+        throw new NotSupportedException();
+    }
 }

@@ -1,3 +1,4 @@
+using Vector = Dratanor.Library.Geometry.Vector;
 using System.Collections.Immutable;
 using System.Numerics;
 using Dratanor.Elements;

@@ -213,7 +213,7 @@ public sealed class Stacked100AreaHorizontalPlotComponent : IPlotVectorComponent
     }
 
     /// <inheritdoc />
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         double max = 0;
         double min = 0;

@@ -356,7 +356,7 @@ public sealed class Stacked100BarVerticalPlotComponent : IPlotVectorComponent, I
     /// Range is stated as a fraction of each category's spread. The seeds -1 and 1 are overridden
     /// by any real category. With no categories at all, the result is the inverted pair (1, -1).
     /// </summary>
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         double maxValueEmpiric = -1;
         double minValueEmpiric = 1;

@@ -342,7 +342,7 @@ public sealed class Stacked100ColumnHorizontalPlotComponent : IPlotVectorCompone
     /// Returns the union of the per-category ranges as fractions of each category's spread. With no
     /// categories the result is the inverted pair (1, -1).
     /// </summary>
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         double maxValueEmpiric = -1;
         double minValueEmpiric = 1;

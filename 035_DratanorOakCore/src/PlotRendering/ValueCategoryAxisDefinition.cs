@@ -94,7 +94,7 @@ public sealed class ValueCategoryAxisDefinition : IAdjustableRangeCategoryAxisDe
     /// Finds the first index not below a manual minimum and the last index not above a manual
     /// maximum; with automatic bounds these are the first and last indices.
     /// </summary>
-    public (int? FirstIndex, int? LastIndex) GetMinAndMaxCategoryIndexInRange()
+    public (int? min, int? max) GetMinAndMaxCategoryIndexInRange()
     {
         // An empty list gives no indices.
         if (CategoryValues.Any() == false)

@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Enums;

@@ -592,7 +592,7 @@ public sealed class WaterfallFlexHorizontalPlotComponent : IPlotVectorComponent,
 
     #region Implementation of IPlotValueProvider
 
-    public (double minimum, double maximum) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         // Non-waterfall vectors report a range of (0, 0).
         if (vector.Categories.FirstOrDefault() is not WaterfallFlexCategory category)

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Reactive.Subjects;
 
 using Dratanor.Elements;

@@ -1,3 +1,4 @@
+using System.IO;
 using Dratanor.Diagnostics;
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;

@@ -426,5 +426,5 @@ public sealed class AreaStackedHorizontalPlotComponent : IPlotVectorComponent, I
         return new AuxiliarySpacing(bottom, top);
     }
 
-    public (double MinValue, double MaxValue) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateStackedMinMax(vector);
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateStackedMinMax(vector);
 }

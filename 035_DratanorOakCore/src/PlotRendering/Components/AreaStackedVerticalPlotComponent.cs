@@ -67,7 +67,7 @@ public sealed class AreaStackedVerticalPlotComponent : IPlotVectorComponent, IPl
         return vectorPackage with { ArrangeMap = arrangeMap };
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector) 
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) 
         => PlotComponentResources.CalculateStackedMinMax(vector);
 
     private static ValuePointContainerStacked<AreaPoint> CalculateAllDataPoints(PlotVectorVertical vector, VerticalCategoricalPlotSpace space, IMatrixInfoProvider info)

@@ -85,7 +85,7 @@ public sealed class BarStackedVerticalPlotComponent : IPlotVectorComponent, IAux
     return (container, clippingTracker);
   }
 
-  public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateStackedMinMax(vector);
+  public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateStackedMinMax(vector);
 
   public AuxiliarySpacing CalculateAuxiliaryWidth(PlotVectorVertical vector, IValueAxis axis)
   {

@@ -434,6 +434,6 @@ public sealed class ColumnClusteredHorizontalPlotComponent : IPlotVectorComponen
         }
     }
 
-    public (double MinValue, double MaxValue) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
         => PlotComponentResources.CalculateClusteredMinMax(vector);
 }

@@ -205,7 +205,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
 
   #region IValueProvider
 
-  public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+  public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
   {
     return vector.CalculateStackedMinMax();
   }

@@ -290,5 +290,5 @@ public sealed class DumbbellVerticalPlotComponent : IPlotVectorComponent, IAuxil
         }
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateDumbbellMinMax(vector);
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateDumbbellMinMax(vector);
 }

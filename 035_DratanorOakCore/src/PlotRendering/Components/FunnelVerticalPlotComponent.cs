@@ -124,5 +124,5 @@ public sealed class FunnelVerticalPlotComponent : IPlotVectorComponent, IPlotVal
         return vectorPackage with { ArrangeMap = arrangeMap };
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateStackedMinMax(vector);
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) => PlotComponentResources.CalculateStackedMinMax(vector);
 }

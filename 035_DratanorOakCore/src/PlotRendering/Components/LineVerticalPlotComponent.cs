@@ -242,7 +242,7 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
         }
     }
 
-    public (double Minimum, double Maximum) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         return PlotComponentResources.CalculateClusteredMinMax(vector);
     }

@@ -310,7 +310,7 @@ public sealed class Stacked100AreaVerticalPlotComponent : IPlotVectorComponent, 
 		return vectorPackage with { ArrangeMap = labelMap };
 	}
 
-	public (double min, double max) CalculateMinMax(ICategoricalPlotVector vector)
+	public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
 	{
 		double maxValue = 0;
 		double minValue = 0;

@@ -316,7 +316,7 @@ public sealed class Stacked100BarVerticalPlotComponent : IPlotVectorComponent, I
         return null;
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         // The bounds start inverted so that the first category replaces them. With no categories
         // the result keeps these starting values.

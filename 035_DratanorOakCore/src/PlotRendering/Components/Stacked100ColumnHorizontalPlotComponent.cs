@@ -448,7 +448,7 @@ public sealed class Stacked100ColumnHorizontalPlotComponent
 	/// <returns>
 	/// A tuple containing the minimum and maximum values across all categories in the vector.
 	/// </returns>
-	public (double Min, double Max) CalculateMinMax(
+	public (double minValue, double maxValue) CalculateMinMax(
 		ICategoricalPlotVector vector
 	)
 	{

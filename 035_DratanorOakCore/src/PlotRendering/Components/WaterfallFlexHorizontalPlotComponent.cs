@@ -608,7 +608,7 @@ public sealed class WaterfallFlexHorizontalPlotComponent : IPlotVectorComponent,
     }
 
     /// <inheritdoc />
-    public (double min, double max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         if (vector.Categories.FirstOrDefault() is not WaterfallFlexCategory vectorCategory)
         {

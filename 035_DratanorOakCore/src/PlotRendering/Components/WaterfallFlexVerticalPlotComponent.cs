@@ -508,7 +508,7 @@ public sealed class WaterfallFlexVerticalPlotComponent : IPlotVectorComponent,
         return null;
     }
 
-    public (double min, double max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         // The value range comes from the waterfall data of the first category only; with no
         // waterfall category the range is zero to zero.

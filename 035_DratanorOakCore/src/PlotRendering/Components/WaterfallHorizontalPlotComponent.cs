@@ -506,7 +506,7 @@ public sealed class WaterfallHorizontalPlotComponent
         }
     }
 
-    public (double min, double max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         // Both bounds start at zero, so the value range always includes zero.
         double min = 0;

@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Chart;
@@ -39,7 +40,7 @@ public sealed class RadarPlotControl : IPlotControl
         return new PlotControlArrangeData(
             _vectors.Select(x => x.Arrange(new PlotArrangePackage(_plot, info), PlotVectorArrangePackage.Create(
                     space: geometry,
-                    vector: (RadarPlotVector)x.PlotVector)))
+                    plotVector: (RadarPlotVector)x.PlotVector)))
                 .ToImmutableArray());
     }
 

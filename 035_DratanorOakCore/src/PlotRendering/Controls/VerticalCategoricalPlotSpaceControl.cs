@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using System.Collections.Generic;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.PlotRendering.Modules;

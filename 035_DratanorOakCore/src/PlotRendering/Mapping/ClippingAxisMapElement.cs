@@ -29,6 +29,8 @@ public sealed class ClippingAxisMapElement : IRenderableMapElement
 
     public Rectangle BoundingBox { get; }
 
+    public Rectangle Bounds => BoundingBox;
+
     public ClippingAxisStyle ClippingAxisStyle { get; }
 
     public Point End { get; }

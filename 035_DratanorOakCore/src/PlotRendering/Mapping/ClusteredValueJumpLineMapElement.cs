@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Elements;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Geometry;
@@ -53,6 +54,8 @@ public sealed class ClusteredValueJumpLineMapElement : IBreakableLineMapElement
     public Orientation AuxiliaryOrientation { get; }
     public IValueJumpAuxiliary Auxiliary { get; }
     public Rectangle BoundingBox => Bounds;
+
+    public IEnumerable<Rectangle> Primitives => [Bounds];
     public Rectangle Bounds { get; }
     public Point End { get; }
     public Orientation Orientation { get; }

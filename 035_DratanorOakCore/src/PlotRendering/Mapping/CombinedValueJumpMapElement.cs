@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using System.Collections.Immutable;
 using Dratanor.Elements;
 using Dratanor.Elements.VectorPath;
@@ -104,6 +105,8 @@ public sealed class CombinedValueJumpMapElement : IBreakableLineMapElement, ICol
     public Orientation AuxiliaryOrientation { get; }
 
     public Rectangle BoundingBox => Bounds;
+
+    public IEnumerable<Rectangle> Primitives => [Bounds];
 
     public Rectangle Bounds { get; }
 

@@ -8,9 +8,8 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
-public interface IArrangeMapProcessor
+public partial interface IArrangeMapProcessor
 {
-    ArrangeMap Process(ArrangeMap arrangeMap);
 }
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Foundation;
 using Dratanor.Library.Geometry;

@@ -1,3 +1,4 @@
+using Vector = Dratanor.Library.Geometry.Vector;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Chart;

@@ -20,6 +20,8 @@ public sealed class OriginLineMapElement : IRenderableMapElement, ICollidablePlo
 
    public Rectangle BoundingBox => Rectangle.From(Start, End);
 
+   public Rectangle Bounds => BoundingBox;
+
    public Point End { get; }
 
    public Line Line { get; }

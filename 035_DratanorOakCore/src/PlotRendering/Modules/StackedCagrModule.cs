@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
 

@@ -1,3 +1,4 @@
+using Vector = Dratanor.Library.Geometry.Vector;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,3 +1,4 @@
+using Vector = Dratanor.Library.Geometry.Vector;
 using Grunt.Chromatics;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,9 @@
+namespace Dratanor.Oak.Core.PlotRendering;
+
+/// <summary>
+/// A plot vector drawn in one kind of plot space.
+/// </summary>
+public interface IPlotVector<TSpace> : IPlotVector
+    where TSpace : IPlotSpaceDefinition
+{
+}
