@@ -17,7 +17,7 @@ namespace Dratanor.PowerPoint
         "CA1063:ImplementIDisposableCorrectly",
         Justification = "Sealed class with no inheritance")]
     internal sealed class CustomLayoutCollection :
-        ICustomLayoutCollection
+        ICustomLayoutCollection, System.IDisposable
     {
         private readonly OP.CustomLayouts _com_customLayouts;
         private readonly IComRelease _comRelease;
@@ -109,7 +109,7 @@ namespace Dratanor.PowerPoint
         public void Dispose()
         {
             _dispatcherGuard.CheckDispatcher();
-            if (_isDisposed.CompareExchangeTo(value: true))
+            if (_isDisposed.CompareExchangeTo(true))
             {
                 return;
             }
