@@ -57,7 +57,7 @@ public sealed class JsonImporter : IJsonImporter
     /// Reads the same way as ImportData, then builds a table page object together with its JSON
     /// data service, so both come from one read.
     /// </summary>
-    public async Task<(IPageObject pageObject, IDataService dataService)> ImportObject(IJsonImportDefinition definition,
+    public async Task<(IPageObject PageObject, IDataService DataService)> ImportObject(IJsonImportDefinition definition,
         CancellationToken cancellationToken)
     {
         var jsonData = await ReadData(definition, cancellationToken);

@@ -16,7 +16,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Remoting;
 using Dratanor.Oak.Core.Remoting.ContentModel;
-using Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Tables.Structure;
 using Grunt.Interchange.V1;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;

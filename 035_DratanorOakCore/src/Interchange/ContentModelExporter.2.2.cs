@@ -4,7 +4,7 @@ namespace Dratanor.Oak.Core.Interchange;
 using System;
 using System.Collections.Generic;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.DocumentModel.ChartStructure;
+using static Dratanor.Oak.Core.DocumentModel.ChartStructure;
 
 public sealed partial class ContentModelExporter
 {

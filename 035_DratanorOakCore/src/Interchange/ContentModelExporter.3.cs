@@ -8,7 +8,7 @@ using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Tables.Structure;
 using Grunt.Configuration;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;

@@ -1,7 +1,7 @@
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 using System.Linq;

@@ -3,7 +3,7 @@ using System.Linq;
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.ChartStructure;
+using static Dratanor.Oak.Core.DocumentModel.ChartStructure;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.SyntaxStructure;

@@ -28,7 +28,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Tables.Structure;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Theming.Colors;
 using Grunt.Chromatics;
