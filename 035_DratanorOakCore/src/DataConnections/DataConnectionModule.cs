@@ -2,7 +2,6 @@ using System.Linq;
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Readers.Excel;
-using Dratanor.Data.Readers.Powerpoint;
 using Dratanor.Oak.Core.Cloning;
 
 // ReSharper disable All

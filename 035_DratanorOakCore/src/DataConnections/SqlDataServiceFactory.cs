@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Dratanor.Data.DataConnections;
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.SqlDatabase;

@@ -6,9 +6,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Tools.Import;
-using Dratanor.Oak.Core.Tools.Import.Excel;
-using Dratanor.Oak.Core.Tools.Inventory;
 
 namespace Dratanor.Oak.Core.DataImport
 {

@@ -8,7 +8,6 @@ using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.Processes;
 
 namespace Dratanor.Oak.Core.DataServiceManagement;

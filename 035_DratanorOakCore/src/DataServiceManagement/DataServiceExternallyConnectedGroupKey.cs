@@ -4,11 +4,9 @@ using Dratanor.Library;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Library.Extensions;
-using Dratanor.Oak.Core.DataModel;
 using Dratanor.Data;
 using Dratanor.Data.DataServices;
 using Grunt.Api.Models;
-using Dratanor.Oak.Domain.DataProviderServices;
 using Dratanor.Library.Serializable.Storage;
 
 namespace Dratanor.Oak.Core.DataServiceManagement

@@ -1,7 +1,6 @@
 using System;
 using Dratanor.Commons;
 using Dratanor.Commons.Diagnostics.Attributes;
-using Dratanor.Commons.Extensions;
 using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.DataServiceManagement;

@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using Dratanor.Elements.Basemodels;
 using Dratanor.Oak.Core.Configuration;
 
 namespace Dratanor.Oak.Core.Decorators;

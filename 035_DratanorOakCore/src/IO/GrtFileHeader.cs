@@ -1,5 +1,3 @@
-using Dratanor.Serialization.Composites.PropertySerializers.Collections;
-using Dratanor.Serialization.Composites.PropertySerializers.Primitives;
 using Dratanor.Serialization.Composites;
 using Dratanor.Serialization;
 using System.Collections.Immutable;

@@ -1,4 +1,3 @@
-using Dratanor.Serialization.Composites.PropertySerializers.Collections;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.IO;

@@ -1,4 +1,3 @@
-using Dratanor.Serialization.Composites.PropertySerializers.Primitives;
 using Dratanor.Serialization.Composites;
 using Dratanor.Serialization;
 

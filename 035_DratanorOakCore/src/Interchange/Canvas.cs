@@ -1,8 +1,5 @@
-using Dratanor.Data.DataHierarchy;
 using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.DataServices;
-using Dratanor.Oak.Core.DataServices.DataOriginAspects;
 using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Interchange;

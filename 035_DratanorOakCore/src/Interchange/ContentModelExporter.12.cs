@@ -1,22 +1,17 @@
 using System.Collections.Generic;
 using Dratanor.Data.NumberFormatting;
-using Dratanor.Elements.Colors;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Serializable;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Interchange.Formulas;
-using Dratanor.Oak.Core.Interchange.ValueSources;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Calculation;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Containers;
-using Dratanor.Oak.Core.Tables.Reports;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 

@@ -1,16 +1,11 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Diagnostics;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Tables;
 using Grunt.Chromatics;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Dratanor.Oak.Core.Modification.Modifiers.Crevasses;
-using Dratanor.Oak.Core.Modification.Modifiers.Rules;
-using Dratanor.Oak.Core.Modification.Modifiers.Rules.Filters;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Modifiers.Transforms;
 using Dratanor.Foundation.Fields.Strings;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;

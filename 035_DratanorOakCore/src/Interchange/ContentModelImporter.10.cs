@@ -1,18 +1,15 @@
 using System.Collections.Immutable;
 
-using Dratanor.Data.Definitions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Interchange.Mappings;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.StateMachine.TaskResults;
 
 using Grunt.Interchange.Abstractions;
 using Grunt.Interchange.Expressions;

@@ -1,5 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Elements.Data.Models;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
@@ -7,7 +6,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Modifiers.Transforms;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;

@@ -6,9 +6,7 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Providers;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Transformers;
 using Dratanor.Elements.Primitives;
 
 using Grunt.Chromatics;

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Library.Serializable.Text;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Elements;
 using Dratanor.Elements.Primitives;

@@ -5,32 +5,20 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Configuration;
-using Dratanor.Oak.Core.Elements.Content;
-using Dratanor.Oak.Core.Elements.Shapes;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.AuxiliaryShapes;
-using Dratanor.Oak.Core.Modification.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Factories;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.Modification.GeneralModifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
-using Dratanor.Oak.Core.Modification.Modifiers.Data;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation3.Families;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Pointers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Services;
-using Dratanor.Oak.Core.Page;
-using Dratanor.Oak.Core.Resources.Images;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Text;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Underline;
 using Dratanor.Oak.Core.Upgrades;
 using Grunt.Chromatics;
 using Grunt.Interchange;
@@ -43,7 +31,6 @@ using Grunt.Interchange.V1.DataModel.Schema;
 
 using TickmarkPosition = Dratanor.Oak.Core.Enums.TickmarkPosition;
 
-using Dratanor.Oak.Core.Theming.Factories;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -2,14 +2,11 @@ using System.Collections.Immutable;
 using System.Globalization;
 using System.Text;
 using Dratanor.Data;
-using Dratanor.Data.DataRepresentation;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
-using Dratanor.Data.NumberFormatting.Calendars;
 using Dratanor.Data.Parsing;
 using Dratanor.Data.Primitives;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.DataServices.DataOriginAspects;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 
 namespace Dratanor.Oak.Core.Interchange;

@@ -3,7 +3,6 @@ using Dratanor.Foundation;
 using Dratanor.Library.Serializable;
 using Dratanor.Library.Serializable.Immutability;
 using Dratanor.Library.Serializable.References;
-using Dratanor.Oak.Core.Backing;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Serialization.Composites;
 

@@ -1,27 +1,19 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
-using Dratanor.Library.Expressing.Type;
 using Dratanor.Library.Meta;
-using Dratanor.Library.Reflection;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Common;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Providing;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Project.Contributors;
-using Dratanor.Oak.Core.Project.JsonConverters;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization;
-using Grunt.Api.Client.Core;
 using Grunt.Chromatics;
-using Grunt.Configuration.Providing;
 using System;
 using System.Collections.Immutable;
 

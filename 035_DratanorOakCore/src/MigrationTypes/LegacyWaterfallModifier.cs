@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using Dratanor.Data.Guards;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;

@@ -1,9 +1,5 @@
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Foundation;
-using Dratanor.Library.Serializable.Identifiers;
-using Dratanor.Library.Serializable.Members;
-using Dratanor.Library.Serializable.Stubs;
-using Dratanor.Library.Text;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.Migrators;

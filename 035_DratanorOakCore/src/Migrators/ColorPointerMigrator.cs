@@ -1,6 +1,3 @@
-using Dratanor.Library.Serializable.Identifiers;
-using Dratanor.Library.Serializable.Stubs;
-using Dratanor.Library.Text;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -10,8 +7,6 @@ using System.Linq;
 using Dratanor.Foundation.Linq;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Modification.Styling.Plotting;
-using Dratanor.Library.Serializable.Members;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Modification.Calculation;

@@ -3,11 +3,9 @@ using System.Globalization;
 
 using Dratanor.Data.Localization;
 using Dratanor.Data.MigrationTypes;
-using Dratanor.Oak.Core.Data.Series.ValueType.Types;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Library.Serializable.Stubs;
 
 namespace Dratanor.Oak.Core.Migrators;
 

@@ -2,8 +2,6 @@ using System.Linq;
 
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.MigrationTypes;
-using Dratanor.Oak.Core.Report.VirtualColumns;
-using Dratanor.Oak.Core.SortingSettingsProviders;
 using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.Migrators;

@@ -6,11 +6,9 @@ using System;
 using System.Text;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Library.Serializable.Members;
 using Dratanor.Serialization.Composites;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Modification.Calculation;
-using Dratanor.Oak.Core.Modification.Styling.Plotting;
 
 namespace Dratanor.Oak.Core.Migrators;
 

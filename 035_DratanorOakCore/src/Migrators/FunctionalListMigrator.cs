@@ -3,9 +3,7 @@ using System.Collections.Immutable;
 
 using Dratanor.Foundation;
 using Dratanor.Foundation.Linq;
-using Dratanor.Library.Serializable.Members;
 using Dratanor.Oak.Core.MigrationTypes;
-using Dratanor.Library.Serializable.Stubs;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.Migrators;

@@ -2,9 +2,7 @@ using System;
 
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Diagnostics;
-using Dratanor.Library.Serializable.Members;
 using Dratanor.Serialization.Composites;
-using Dratanor.Library.Serializable.Stubs;
 
 namespace Dratanor.Oak.Core.Migrators;
 

@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.OptionProviders;
-using Dratanor.Oak.Core.PowerPoint;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization.Composites;
 using System.Collections.Immutable;

@@ -1,5 +1,4 @@
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.SyntaxStructure.Foundation;
 using Dratanor.Serialization.Composites;
 using System.Diagnostics.CodeAnalysis;
 using System;

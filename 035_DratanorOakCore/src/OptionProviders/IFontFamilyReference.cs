@@ -2,7 +2,6 @@ namespace Dratanor.Oak.Core.OptionProviders;
 
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Annotations.Texts;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 public interface IFontFamilyReference

@@ -12,7 +12,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.Processes.Helpers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Resources;
@@ -31,7 +30,6 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Services;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Migration;
-using Dratanor.Oak.Core.SyntaxStructure.PlotGeometry;
 
 public static class ChartObjectProcessor
 {

@@ -7,7 +7,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.Localization;
 using Dratanor.Diagnostics;
-using Dratanor.Diagnostics.Logging;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Typography;

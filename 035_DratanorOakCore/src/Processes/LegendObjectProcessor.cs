@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Primitives;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
@@ -16,7 +15,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Data.Infrastructure;
 using Grunt.Chromatics;
-using Grunt.Foundation;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes;

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Windows.Media;
 using System.Xml.Linq;
-using Dratanor.ReflectXml;
 
 namespace Dratanor.Oak.Core.ReflectConverters
 {

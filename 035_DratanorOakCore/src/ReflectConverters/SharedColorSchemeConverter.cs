@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using Dratanor.ReflectXml;
 
 namespace Dratanor.Oak.Core.ReflectConverters
 {

@@ -1,8 +1,4 @@
-using Dratanor.Primitives;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Core;
-using Dratanor.Serialization.Fuzzy;
-using Dratanor.Serialization.Primitives;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -3,7 +3,6 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Migration;
-using Dratanor.Oak.Core.Modification.Modifiers.Categories;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Immutable;
 using System.Linq;

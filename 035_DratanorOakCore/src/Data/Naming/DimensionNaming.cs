@@ -8,7 +8,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Time;
 using static Dratanor.Oak.Core.Tables.DimensionDirection;
 
 namespace Dratanor.Oak.Core.Data.Naming;

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 
 using Dratanor.Oak.Core.Collections;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Syntaxes;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.Prediction;
-using Dratanor.Oak.Core.Reports;
-using Dratanor.Oak.Core.ReportRendering;
-using Dratanor.Oak.Core.SyntaxStrategy;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

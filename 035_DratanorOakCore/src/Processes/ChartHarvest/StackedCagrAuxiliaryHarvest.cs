@@ -3,7 +3,6 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Functional;
-using Dratanor.Library.Mathematics;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Renderers;
 using Dratanor.Oak.Core.PlotRendering;

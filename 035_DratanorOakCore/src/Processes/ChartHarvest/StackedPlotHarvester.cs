@@ -4,7 +4,6 @@ using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Functional;
-using Dratanor.Library.Mathematics;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Renderers;

@@ -3,8 +3,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.Structure;
-using Dratanor.Oak.Core.Tables.Nodes;
 
 namespace Dratanor.Oak.Core.Processes.DataServiceProcesses;
 

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Nodes;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Processes.Highlighting;

@@ -3,14 +3,12 @@ using Dratanor.Data.DataServices;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Filters;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Nodes;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Processes.Highlighting;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Filters;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

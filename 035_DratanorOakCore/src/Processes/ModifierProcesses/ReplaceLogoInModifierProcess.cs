@@ -8,13 +8,10 @@ using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Calculation;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Selectors;
 using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Serialization;
-using Dratanor.Oak.Core.Structure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
-using Dratanor.Oak.Core.Tables.Nodes;
 using Grunt.Chromatics;
 using Dratanor.Input;
 

@@ -2,7 +2,6 @@ using System;
 using Dratanor.Analytics;
 using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
-using Dratanor.Analytics.Extensions;
 using Dratanor.Library.Asynchronous;
 using Dratanor.Oak.Core.Behavior;
 

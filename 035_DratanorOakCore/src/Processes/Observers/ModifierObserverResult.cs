@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.NotificationSystem;
-using Dratanor.Oak.Core.ProcessSystem;
 
 namespace Dratanor.Oak.Core.Processes.Observers
 {

@@ -1,5 +1,4 @@
 using System;
-using Dratanor.Elements.Processes.PageObject;
 using Dratanor.Elements.Results;
 using Dratanor.Foundation;
 using Dratanor.Library.Threading;

@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Oak.Core.Processes.TableProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Data.Infrastructure;
 

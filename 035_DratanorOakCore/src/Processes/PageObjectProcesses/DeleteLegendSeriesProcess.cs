@@ -1,7 +1,6 @@
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Table;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;

@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Oak.Core.Modules.ProjectVisitorModule;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Input;

@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Oak.Core.Modules.ProjectVisitorModule;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 

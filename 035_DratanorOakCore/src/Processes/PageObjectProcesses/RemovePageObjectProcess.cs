@@ -1,7 +1,6 @@
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Oak.Core.Modules.ProjectVisitorModule;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Resources.ResourceItems;

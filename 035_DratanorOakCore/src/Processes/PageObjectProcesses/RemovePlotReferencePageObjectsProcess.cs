@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Oak.Core.Modules.ProjectVisitorModule;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

@@ -1,5 +1,4 @@
 using Dratanor.Elements.Primitives;
-using Dratanor.Elements.ElementLayout;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification;

@@ -3,7 +3,6 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.SyntaxStructure.Modules.Text;
 using Dratanor.Oak.Core.Theming;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses

@@ -1,4 +1,3 @@
-using Dratanor.Data.ColumnCollection;
 using Dratanor.Data.NumberFormatting;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
@@ -6,7 +5,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Modules.NumberFormat;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {

@@ -7,9 +7,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Oak.Core.Processes.StringFormatting;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Data;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 

@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Extensions;
-using Dratanor.Oak.Core.SyntaxStructure.Graph;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {

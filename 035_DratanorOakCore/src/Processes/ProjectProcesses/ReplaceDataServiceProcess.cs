@@ -1,7 +1,6 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.ProcessSystem;
 
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses
 {

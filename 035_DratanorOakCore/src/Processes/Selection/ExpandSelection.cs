@@ -8,8 +8,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
-using Dratanor.Oak.Core.Processes.Selection.SelectionResults;
-using Dratanor.Oak.Core.Processes.SelectionResult;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SelectionSystem.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;

@@ -4,7 +4,6 @@ using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
-using Dratanor.Oak.Core.ProcessSystem;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.Tables;
 

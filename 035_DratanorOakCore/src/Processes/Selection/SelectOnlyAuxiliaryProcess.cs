@@ -1,12 +1,10 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.TableObjectsOperations;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.SyntaxStructure.Modifiers;
 using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;

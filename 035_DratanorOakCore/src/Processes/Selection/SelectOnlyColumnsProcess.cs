@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.TableObjectsOperations;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.SelectionSystem;
 

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Chartification;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;

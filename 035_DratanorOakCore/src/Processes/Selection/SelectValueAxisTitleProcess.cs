@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Selection;
-using Dratanor.Oak.Core.SelectionCollections;
 using Dratanor.Oak.Core.SelectionSystem;
 
 namespace Dratanor.Oak.Core.Processes.Selection;

@@ -1,7 +1,6 @@
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Preview;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SyntaxStructure;

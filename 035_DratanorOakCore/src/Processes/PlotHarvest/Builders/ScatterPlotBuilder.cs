@@ -1,7 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Elements;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.ChartMaps;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Plotting;

@@ -1,6 +1,5 @@
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.ChartMaps;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;

@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
-using Dratanor.Oak.Core.SyntaxStructure.Values.Primitives;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
