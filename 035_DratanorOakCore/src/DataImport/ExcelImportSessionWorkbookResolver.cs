@@ -10,7 +10,6 @@ using Grunt.Office.Augmentation.Excel.Session;
 using Grunt.Office.Interop.Core.Exceptions;
 using Grunt.Sources.Excel;
 using Dratanor.Data.Readers.Excel;
-using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
 

@@ -6,7 +6,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Grunt.Office.Augmentation.Excel;
 using Grunt.Sources.Excel;
-using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
 

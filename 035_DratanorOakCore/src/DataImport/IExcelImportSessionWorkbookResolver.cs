@@ -1,6 +1,5 @@
 using Dratanor.Library.Serializable.Storage;
 using Grunt.Office.Augmentation.Excel;
-using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
 

@@ -2,7 +2,6 @@ using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Grunt.Office.Augmentation.Excel;
-using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
 

@@ -15,7 +15,6 @@ using static Dratanor.Oak.Core.Tables.Structure;
 using Grunt.Interchange.V1;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Interchange;
 

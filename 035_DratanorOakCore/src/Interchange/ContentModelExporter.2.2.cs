@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.Testing;
 namespace Dratanor.Oak.Core.Interchange;
 
 using System;

@@ -13,7 +13,6 @@ using Grunt.Configuration;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Chromatics;
-using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -55,7 +55,6 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.StateMachine;
-using Microsoft.Office.Interop.PowerPoint;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -16,7 +16,6 @@ using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Tables;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Oak.Core.Interchange;
 

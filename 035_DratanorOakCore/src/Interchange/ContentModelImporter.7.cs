@@ -13,8 +13,6 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Dratanor.Dynamic.Settings;
-using Dratanor.Input;
 
 using ContentModelDto = global::Grunt.Interchange.V1.ContentModel.Definitions.ContentModel;
 

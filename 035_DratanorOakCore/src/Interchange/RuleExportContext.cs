@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Reactive.Linq;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

@@ -5,7 +5,6 @@ using static Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Processes;
 

@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.Testing;
 namespace Dratanor.Oak.Core.Processes;
 
 using Dratanor.Data.Infrastructure.Primitives;

@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.DocumentModel.Templating;
-using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Processes;
 

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Input;
 using PlotDefinitionUniqueCloner = Dratanor.Oak.Core.Cloning.PlotDefinitionUniqueCloner;
 
 namespace Dratanor.Oak.Core.Processes

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.Observers;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes
 {

@@ -13,7 +13,6 @@ using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

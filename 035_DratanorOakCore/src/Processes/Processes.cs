@@ -19,7 +19,6 @@ using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

@@ -17,7 +17,6 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Elements;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

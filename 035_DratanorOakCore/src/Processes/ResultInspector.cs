@@ -15,7 +15,6 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Data.DataServices;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes;
 

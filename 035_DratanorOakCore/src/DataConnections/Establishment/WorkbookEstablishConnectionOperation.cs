@@ -3,8 +3,6 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Data;
 using Grunt.Office.Augmentation.Excel;
 using Grunt.Sources.Excel;
-using Dratanor.Excel;
-using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;
 

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.DataImport;
 using Grunt.Office.Augmentation.Excel;
 using Grunt.Sources.Excel;
-using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;
 

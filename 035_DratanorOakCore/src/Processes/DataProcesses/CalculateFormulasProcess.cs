@@ -1,7 +1,6 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.CalcEngine;
-using Dratanor.SpreadsheetML;
 
 namespace Dratanor.Oak.Core.Processes.DataProcesses
 {

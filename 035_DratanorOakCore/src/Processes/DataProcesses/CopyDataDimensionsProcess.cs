@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.SpreadsheetML;
 
 namespace Dratanor.Oak.Core.Processes.DataProcesses;
 

@@ -1,6 +1,5 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
-using Dratanor.SpreadsheetML;
 
 namespace Dratanor.Oak.Core.Processes.DataProcesses;
 

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Processes.DataProcesses;
-using Dratanor.SpreadsheetML;
 
 namespace Dratanor.Oak.Core.Processes.DataServiceProcesses;
 

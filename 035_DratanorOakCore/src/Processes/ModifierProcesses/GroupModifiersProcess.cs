@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.ModifierProcesses;
 

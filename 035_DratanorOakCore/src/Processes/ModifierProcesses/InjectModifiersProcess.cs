@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modules;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.ModifierProcesses;
 

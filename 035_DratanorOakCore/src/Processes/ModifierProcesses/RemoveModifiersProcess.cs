@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.ModifierProcesses;
 

@@ -13,7 +13,6 @@ using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Grunt.Chromatics;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.ModifierProcesses;
 

@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Calculation;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using System;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers
 {

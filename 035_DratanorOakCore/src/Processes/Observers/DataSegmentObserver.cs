@@ -3,7 +3,6 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using System;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers
 {

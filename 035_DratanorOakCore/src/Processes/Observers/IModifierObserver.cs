@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.NotificationSystem;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers;
 

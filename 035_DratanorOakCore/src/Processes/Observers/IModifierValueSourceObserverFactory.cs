@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers;
 

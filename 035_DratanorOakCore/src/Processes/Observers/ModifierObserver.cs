@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Services;
-using Dratanor.Input;
 
 #endregion
 

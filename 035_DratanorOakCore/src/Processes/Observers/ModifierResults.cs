@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Services;
 
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers;
 

@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Modification;
 
 using System;
 using System.Reactive.Linq;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Observers;
 

@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

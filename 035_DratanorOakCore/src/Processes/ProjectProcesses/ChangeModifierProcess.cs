@@ -1,4 +1,3 @@
-using Dratanor.Input;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;

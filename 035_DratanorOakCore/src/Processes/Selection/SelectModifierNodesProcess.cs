@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using System.Collections.Immutable;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.SelectionSystem;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 

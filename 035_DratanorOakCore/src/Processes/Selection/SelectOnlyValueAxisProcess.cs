@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SelectionSystem;
 using System.Collections.Immutable;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 
