@@ -57,4 +57,18 @@ public sealed class UniformMatrixInfoProvider : IMatrixInfoProvider
     {
         return [];
     }
+
+    // Positions are measured from the grid's start, as for grid-arranged matrices; every cell has
+    // the same size.
+    public double GetColumnLeft(int index) => index * _size.Width;
+
+    public double GetColumnRight(int index) => (index + 1) * _size.Width;
+
+    public double GetColumnWidth(int column) => _size.Width;
+
+    public double GetRowTop(int index) => index * _size.Height;
+
+    public double GetRowBottom(int index) => (index + 1) * _size.Height;
+
+    public double GetRowHeight(int index) => _size.Height;
 }

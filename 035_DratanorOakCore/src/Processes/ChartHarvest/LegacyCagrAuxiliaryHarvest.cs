@@ -48,7 +48,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
             _toCategoryIndex = _annotation.ToIndex;
         }
         public IAuxiliarySyntaxAnnotation Annotation => _annotation;
-        void IAuxiliaryHarvest.Add(SyntaxNodePath auxiliarySyntaxNodePath, ICategoryInternalResult categoryResult)
+        void IAuxiliaryHarvest.Add(ISyntaxNodePath auxiliarySyntaxNodePath, ICategoryInternalResult categoryResult)
         {
             // A helper is created on the first result for a dimension, whether or not that
             // category is the from or the to index.

@@ -14,4 +14,10 @@ public sealed class SetExcelDataServiceReadingInstructionProcess : IProcess<Exce
     {
         _readingInstruction = readingInstruction;
     }
+
+    public ExcelDataService Resolve(ExcelDataService input)
+    {
+        // Only the reading instruction changes; the rest of the import definition is kept.
+        return input.WithDefinition(input.Definition.WithReadingInstruction(_readingInstruction));
+    }
 }

@@ -2,6 +2,8 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
 using System;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Chart;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
@@ -18,4 +20,14 @@ public sealed class SetChartObjectStaticFontStyleProcess : IProcess<ChartObject,
 
     public FontStyle FontStyle { get; }
     public IStaticCustomizationTarget Target { get; }
+
+    public ChartObject Resolve(ChartObject input)
+    {
+        // Plots without a static style have nothing to customize and are returned unchanged.
+        if (input.Structure.PlotDefinition is not IStaticStylePlotDefinition plotDefinition)
+            return input;
+
+        var style = plotDefinition.Style.WithFontStyle(plotDefinition.Style.FontStyle.Push(Target, new ActualFontStyleValue(FontStyle)));
+        return input.WithStructure(input.Structure.WithPlotDefinition(plotDefinition.WithStyle(style)));
+    }
 }

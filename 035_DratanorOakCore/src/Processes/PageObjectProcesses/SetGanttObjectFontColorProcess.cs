@@ -19,4 +19,12 @@ public sealed class SetGanttObjectFontColorProcess : IProcess<GanttObject,GanttO
         // The pointer is wrapped once here, so each later use reads the same value object.
         _fontColorValue = new ActualFontColorValue(fontColor);
     }
+
+    public GanttObject Resolve(GanttObject input)
+    {
+        // The text setters return ITextStaticStyle; the Gantt style is cast back so the object
+        // keeps its Gantt-specific style.
+        var style = (IStaticGanttObjectStyle)input.Style.WithFontColor(input.Style.FontColor.Push(_target, _fontColorValue));
+        return input.WithStyle(style);
+    }
 }

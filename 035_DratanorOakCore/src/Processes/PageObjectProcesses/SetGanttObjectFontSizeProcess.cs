@@ -21,4 +21,12 @@ public sealed class SetGanttObjectFontSizeProcess : IProcess<GanttObject,GanttOb
     /// </summary>
     public IFontSizeValue FontSize => _fontSize;
     public IStaticCustomizationTarget Target => _target;
+
+    public GanttObject Resolve(GanttObject input)
+    {
+        // The text setters return ITextStaticStyle; the Gantt style is cast back so the object
+        // keeps its Gantt-specific style.
+        var style = (IStaticGanttObjectStyle)input.Style.WithFontSize(input.Style.FontSize.Push(_target, _fontSize));
+        return input.WithStyle(style);
+    }
 }

@@ -1,6 +1,7 @@
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
@@ -19,4 +20,12 @@ public sealed class SetGanttObjectFontStyleProcess : IProcess<GanttObject,GanttO
     /// </summary>
     public FontStyle FontStyle { get; }
     public IStaticCustomizationTarget Target { get; }
+
+    public GanttObject Resolve(GanttObject input)
+    {
+        // The text setters return ITextStaticStyle; the Gantt style is cast back so the object
+        // keeps its Gantt-specific style.
+        var style = (IStaticGanttObjectStyle)input.Style.WithFontStyle(input.Style.FontStyle.Push(Target, new ActualFontStyleValue(FontStyle)));
+        return input.WithStyle(style);
+    }
 }

@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
@@ -19,4 +20,12 @@ public sealed class SetGanttObjectFontUnderlineProcess : IProcess<GanttObject,Ga
     /// </summary>
     public bool IsUnderline { get; }
     public IStaticCustomizationTarget Target { get; }
+
+    public GanttObject Resolve(GanttObject input)
+    {
+        // The text setters return ITextStaticStyle; the Gantt style is cast back so the object
+        // keeps its Gantt-specific style.
+        var style = (IStaticGanttObjectStyle)input.Style.WithFontUnderline(input.Style.FontUnderline.Push(Target, new ActualFontUnderlineValue(IsUnderline)));
+        return input.WithStyle(style);
+    }
 }

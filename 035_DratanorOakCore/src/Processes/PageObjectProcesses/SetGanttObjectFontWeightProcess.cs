@@ -1,6 +1,7 @@
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
@@ -20,4 +21,12 @@ public sealed class SetGanttObjectFontWeightProcess : IProcess<GanttObject,Gantt
     /// </summary>
     public FontWeight FontWeight { get; }
     public IStaticCustomizationTarget Target { get; }
+
+    public GanttObject Resolve(GanttObject input)
+    {
+        // The text setters return ITextStaticStyle; the Gantt style is cast back so the object
+        // keeps its Gantt-specific style.
+        var style = (IStaticGanttObjectStyle)input.Style.WithFontWeight(input.Style.FontWeight.Push(Target, new ActualFontWeightValue(FontWeight)));
+        return input.WithStyle(style);
+    }
 }

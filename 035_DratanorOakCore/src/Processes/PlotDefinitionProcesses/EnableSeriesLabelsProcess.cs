@@ -9,5 +9,11 @@ namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 	/// </summary>
 	public sealed class EnableSeriesLabelsProcess : IProcess<IPlotDefinition, IPlotDefinition>
 	{
+		public IPlotDefinition Resolve(IPlotDefinition input)
+		{
+			return new SetLabelVisibilityProcess(true,
+					new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default))
+				.Resolve(input);
+		}
 	}
 }

@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {
@@ -27,6 +28,14 @@ namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
                 ?? throw new ArgumentNullException(nameof(color));
             _target = target
                 ?? throw new ArgumentNullException(nameof(target));
+        }
+
+        public IPlotDefinition Resolve(IPlotDefinition input)
+        {
+            // Definitions without static styling pass through unchanged.
+            if (input is not IStaticStylePlotDefinition staticLabel) return input;
+
+            return staticLabel.WithStyle(staticLabel.Style.WithFontColor(staticLabel.Style.FontColor.Push(_target, new ActualFontColorValue(_color))));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {
@@ -24,6 +25,14 @@ namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
             // A null target throws at construction.
             _target = target
                 ?? throw new ArgumentNullException(nameof(target));
+        }
+
+        public IPlotDefinition Resolve(IPlotDefinition input)
+        {
+            // Definitions without static styling pass through unchanged.
+            if (input is not IStaticStylePlotDefinition staticLabel) return input;
+
+            return staticLabel.WithStyle(staticLabel.Style.WithFontSize(staticLabel.Style.FontSize.Push(_target, new ActualFontSizeValue(_size))));
         }
     }
 }
