@@ -11,9 +11,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
-using Dratanor.Oak.Core.Elements.Modules;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.PlotRendering.Artifacts;
 using Dratanor.Oak.Core.PlotRendering.Controls;
 using Dratanor.Oak.Core.PlotRendering.Plots;
 using Dratanor.Oak.Core.SyntaxStructure;
@@ -249,7 +247,7 @@ public class GanttElement : Panel, IPlotContainingElement
             .ToArray());
     }
 
-    protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GanttElement(arg);
+    protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new GanttElement(arg);
 
     /// <summary>
     /// If the replacement is not a Gantt node, the current node is kept, so the element always has
@@ -281,7 +279,7 @@ public class GanttElement : Panel, IPlotContainingElement
         return (gridResult.DesiredSize, [gridResult], measuredGanttData);
     }
 
-    protected override (Rectangle, IEnumerable<IRenderArtifact>) RenderOverride(Rectangle bounds, object? data)
+    protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object? data)
     {
         // Without measure or arrange data, nothing is drawn and the bounds are returned unchanged.
         if (data is null)

@@ -1,6 +1,5 @@
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.Compiling;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
@@ -10,13 +9,13 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
-using Dratanor.Oak.Core.TextFormatting;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using System;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 
