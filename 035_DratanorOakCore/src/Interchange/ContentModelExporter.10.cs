@@ -1,7 +1,5 @@
 using Dratanor.Data;
-using Dratanor.Data.Factories;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Data.Infrastructure.Addresses;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Diagnostics;
@@ -11,16 +9,12 @@ using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Calculation;
-using Dratanor.Oak.Core.Modification.Filters;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;
-using Dratanor.Oak.Core.Remoting;
-using Dratanor.Oak.Core.Remoting.ContentModel;
-using Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Tables.Structure;
 using Grunt.Interchange.V1;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Dratanor.Oak.Core.Testing;
 
 namespace Dratanor.Oak.Core.Interchange;
 
