@@ -4,6 +4,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using Dratanor.Library.Meta;
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.Behavior.Commands;
+    using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 
     /// <summary>
     /// Ribbon command that refreshes every data source. It builds the command from the session's

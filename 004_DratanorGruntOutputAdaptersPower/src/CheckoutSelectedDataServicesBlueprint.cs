@@ -5,6 +5,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.Behavior.Commands;
     using Dratanor.Oak.Core.Selections;
+    using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 
     /// <summary>
     /// Shared factory for the refresh-selected buttons. The subclasses differ only in their

@@ -1,4 +1,5 @@
 using Dratanor.PowerPoint.Augmentation;
+using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 {

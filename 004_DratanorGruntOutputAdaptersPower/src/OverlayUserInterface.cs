@@ -3,6 +3,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
+    using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
     using System.Reactive.Concurrency;
     using System.Threading;
     using System.Windows;

@@ -6,6 +6,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using Dratanor.Oak.Core;
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.PowerPoint.Augmentation;
+    using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 
     /// <summary>
     /// Ribbon paste command, bound to the document window given in the factory arguments.

@@ -21,6 +21,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Library.Collections;
 using Dratanor.Library.Events.EventArguments;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 /// <summary>
 /// Creates one session and binder per open presentation and keeps them in step as presentations are

@@ -17,6 +17,7 @@ using Dratanor.Office.Extensibility.Elements;
 using Dratanor.Office.Extensibility.Interfaces;
 using Dratanor.Office.Primitives;
 using Dratanor.Office.Repurposing;
+using Dratanor.Office;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 {

@@ -7,6 +7,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using Dratanor.Oak.Core.Behavior.Commands;
 
     using System;
+    using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 
     /// <summary>
     /// One instance exists per font option. The key chooses the font family the command applies.

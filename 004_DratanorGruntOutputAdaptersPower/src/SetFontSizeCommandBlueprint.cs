@@ -4,6 +4,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using Dratanor.Library.Meta;
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.Behavior.Commands;
+    using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 
     /// <summary>
     /// One instance exists per fixed font size. The size is passed through to the command without

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.WebApi.Models;
 using Dratanor.Events;
 using System.Reactive.Disposables;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -4,6 +4,7 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.PowerPoint.Augmentation;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -3,6 +3,7 @@ using Dratanor.Library.Context.MVVM;
 using Dratanor.Oak.Core;
 using Dratanor.PowerPoint.Augmentation;
 using System;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

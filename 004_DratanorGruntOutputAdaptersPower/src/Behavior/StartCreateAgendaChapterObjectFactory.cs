@@ -7,6 +7,7 @@ using Dratanor.Office.Extensibility.Elements;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.UI.Commands;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

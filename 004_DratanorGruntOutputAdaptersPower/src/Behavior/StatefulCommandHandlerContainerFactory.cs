@@ -22,6 +22,7 @@ using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.UI.Commands;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.WebApi.Models;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -28,6 +28,7 @@ using Dratanor.Oak.Output;
 using Dratanor.PowerPoint.Augmentation;
 using static Dratanor.Foundation.ObjectExtensions;
 using static Dratanor.Library.Extensions.RectangleExtensions;
+using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     public class BinderFactory : IBinderFactory {

@@ -1,5 +1,6 @@
 using Dratanor.PowerPoint.Augmentation;
 using System;
+using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

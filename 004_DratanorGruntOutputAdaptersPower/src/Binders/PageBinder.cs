@@ -16,7 +16,8 @@ using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.PowerPoint.Augmentation.EventArguments;
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using IShape = Dratanor.PowerPoint.IShape;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 
 public sealed class PageBinder : IPageBinder

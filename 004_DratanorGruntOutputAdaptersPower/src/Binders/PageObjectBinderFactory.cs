@@ -27,6 +27,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
     using Dratanor.PowerPoint.Augmentation.Assembly;
 
     using Logger = Dratanor.Logging.Logger;
+    using IShape = Dratanor.PowerPoint.IShape;
 
     public class PageObjectBinderFactory : IPageObjectBinderFactory
     {

@@ -3,9 +3,10 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Extraction;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System;
 using System.Linq;
+using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

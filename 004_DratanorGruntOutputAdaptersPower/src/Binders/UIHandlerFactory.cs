@@ -17,6 +17,7 @@ using Dratanor.Oak.UI.Gizmos;
 using Dratanor.Oak.UI.Services;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.UI.WindowOverlay;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

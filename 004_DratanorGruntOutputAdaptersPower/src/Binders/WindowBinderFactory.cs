@@ -34,6 +34,7 @@ using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Transactions;
 using Dratanor.WebApi.Models;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

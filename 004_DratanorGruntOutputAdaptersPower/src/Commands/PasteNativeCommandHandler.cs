@@ -2,6 +2,7 @@ using System;
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 {

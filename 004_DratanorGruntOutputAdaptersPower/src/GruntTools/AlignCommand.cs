@@ -14,6 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     using System.Linq;
     using UI.Interaction;
     using Commands;
+    using Dratanor.Analytics;
 
     /// <summary>
     ///     A command to align selected objects as a group or individually.

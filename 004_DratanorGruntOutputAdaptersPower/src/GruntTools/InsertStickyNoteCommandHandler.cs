@@ -5,12 +5,13 @@ using Dratanor.Office.Augmentation;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
+using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 {

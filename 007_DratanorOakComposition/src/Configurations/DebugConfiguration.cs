@@ -1,7 +1,8 @@
-using Dratanor.Oak.Core;
-
 namespace Dratanor.Oak.Composition.Configurations
 {
+    // Inside the namespace, so that IConfiguration is the core's switch set and not Composition's.
+    using Dratanor.Oak.Core;
+
     /// <summary>
     /// Debug build settings: forwards every switch to a private release set except the few
     /// overridden here, so a switch added to release reaches debug unchanged unless overridden.

@@ -1,7 +1,8 @@
-using Dratanor.Oak.Core;
-
 namespace Dratanor.Oak.Composition.Configurations
 {
+    // Inside the namespace, so that IConfiguration is the core's switch set and not Composition's.
+    using Dratanor.Oak.Core;
+
     /// <summary>
     /// Integration-test settings: release values except CheckVersion, DebugEnvironment,
     /// IntegrationTestHost, LocalWebServer and MetricsTracking.

@@ -1,7 +1,8 @@
-using Dratanor.Oak.Core;
-
 namespace Dratanor.Oak.Composition.Configurations
 {
+    // Inside the namespace, so that IConfiguration is the core's switch set and not Composition's.
+    using Dratanor.Oak.Core;
+
     /// <summary>
     /// Baseline switch values; debug and integration-test settings delegate to this for every
     /// switch they do not override.

@@ -4,10 +4,12 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
-using Dratanor.Oak.Core;
 
 namespace Dratanor.Oak.Composition.Configurations
 {
+    // Inside the namespace, so that IConfiguration is the core's switch set and not Composition's.
+    using Dratanor.Oak.Core;
+
     /// <summary>
     /// Settings read from XML; after loading, every IConfiguration switch has an entry, taken from
     /// the file or else from the fallback.

@@ -11,6 +11,7 @@ using Dratanor.WebApi.Models.RemoteResources.Primitives;
 using Dratanor.WebApi.Models.UserGuide;
 using HttpResponse = System.Net.Http.HttpResponseMessage;
 using Url = System.Net.HttpStatusCode;
+using Dratanor.WebApi.Models.Ai;
 
 namespace Dratanor.Oak.Composition.Decorators
 {
@@ -41,7 +42,7 @@ namespace Dratanor.Oak.Composition.Decorators
         public Task<AutoLoginResult> CheckAutoLogin(PartialPasswordToken token)
             => _innerClient.CheckAutoLogin(token);
 
-        public Task<IVersionResult> CheckVersion(string fingerprint, Version version, string architecture, string email)
+        public Task<IVersionResult> CheckVersion(string fingerprint, ReleaseVersion version, string architecture, string email)
             => _innerClient.CheckVersion(fingerprint, version, architecture, email);
 
         public Task CreateReaderLicense(string email, string fingerprint)
@@ -53,7 +54,7 @@ namespace Dratanor.Oak.Composition.Decorators
         public Task<PartialPasswordToken> CreateTrialLicense(string email, string firstName = null, string lastName = null)
             => _innerClient.CreateTrialLicense(email, firstName, lastName);
 
-        public Task<RemoteResourceQueryResult> FindRemoteResources(string email, Version version,
+        public Task<RemoteResourceQueryResult> FindRemoteResources(string email, ReleaseVersion version,
             string fingerprint, string searchTerm, RemoteResourceType resourceType)
         {
             // NextDouble returns a value in [0, 1), so the call goes through only when the draw
@@ -66,13 +67,13 @@ namespace Dratanor.Oak.Composition.Decorators
             throw new ResponseErrorException("https://grunt.test.chaos.monkey", new HttpResponse((Url)424), "chaos reigns");
         }
 
-        public Task<ConfigurationResult> GetConfigurations(string email, string fingerprint, Version version)
+        public Task<ConfigurationResult> GetConfigurations(string email, string fingerprint, ReleaseVersion version)
             => _innerClient.GetConfigurations(email, fingerprint, version);
 
-        public Task<LicenseResult> GetLicense(string email, string fingerprint, Version version)
+        public Task<LicenseResult> GetLicense(string email, string fingerprint, ReleaseVersion version)
             => _innerClient.GetLicense(email, fingerprint, version);
 
-        public Task<RemoteResourceResult> GetRemoteResource(string email, Version version, string fingerprint, string identifier)
+        public Task<RemoteResourceResult> GetRemoteResource(string email, ReleaseVersion version, string fingerprint, string identifier)
         {
             // Same even-odds rule as the search lookup, with an independent draw per call.
             if (_rand.NextDouble() > .5)
@@ -82,7 +83,7 @@ namespace Dratanor.Oak.Composition.Decorators
             throw new ResponseErrorException("https://grunt.test.chaos.monkey", new HttpResponse(Url.NotFound), "chaos reigns");
         }
 
-        public Task<UserGuideResult> GetUserGuide(string email, string fingerprint, Version version)
+        public Task<UserGuideResult> GetUserGuide(string email, string fingerprint, ReleaseVersion version)
             => _innerClient.GetUserGuide(email, fingerprint, version);
 
         public Task<PersistentGrantResult> PersistentGrant(AuthenticationIdentity identity, string fingerprint)
@@ -94,14 +95,23 @@ namespace Dratanor.Oak.Composition.Decorators
         public Task<PartialPasswordToken> RequestEmailLogin(string emailAddress)
             => _innerClient.RequestEmailLogin(emailAddress);
 
-        public Task ScoreRemoteResource(string email, Version version, string fingerprint,
+        public Task<PartialPasswordToken> RequestTokenLogin(string email, string fingerprint)
+            => _innerClient.RequestTokenLogin(email, fingerprint);
+
+        public Task<string> GenerateSlide(string email, ReleaseVersion version, string fingerprint, SlideGenerationModel model, string state, string data)
+            => _innerClient.GenerateSlide(email, version, fingerprint, model, state, data);
+
+        public Task<DateTime> AvailabilityCheck()
+            => _innerClient.AvailabilityCheck();
+
+        public Task ScoreRemoteResource(string email, ReleaseVersion version, string fingerprint,
             string identifier, IDictionary<string, string> metadata)
             => _innerClient.ScoreRemoteResource(email, version, fingerprint, identifier, metadata);
 
-        public Task SendFeedback(Feedback feedback, string email, Version version)
+        public Task SendFeedback(Feedback feedback, string email, ReleaseVersion version)
             => _innerClient.SendFeedback(feedback, email, version);
 
-        public Task SendLog(string body, string stacktrace, Version version, string summary = null,
+        public Task SendLog(string body, string stacktrace, ReleaseVersion version, string summary = null,
             string user = null, string architecture = null, string sessionId = null, string logType = null,
             string clientId = null)
             => _innerClient.SendLog(body, stacktrace, version, summary, user,

@@ -8,6 +8,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Library.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands
 {

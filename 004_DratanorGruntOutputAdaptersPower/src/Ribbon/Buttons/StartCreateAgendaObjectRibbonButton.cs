@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Office.Augmentation.Extensibility;
 using Dratanor.WebApi.Models;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon.Buttons
 {

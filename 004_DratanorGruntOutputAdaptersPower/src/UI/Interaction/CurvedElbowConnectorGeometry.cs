@@ -1,6 +1,6 @@
 using System;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Shapes.Lines;
+using static Dratanor.PowerPoint.Augmentation.Shapes.Lines;
 using System.Windows;
 using System.Windows.Media;
 

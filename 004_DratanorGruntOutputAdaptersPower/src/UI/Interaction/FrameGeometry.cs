@@ -1,5 +1,5 @@
 using System;
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System.Windows;
 using System.Windows.Media;
 

@@ -2,7 +2,7 @@ using System;
 using Dratanor.Events;
 using Dratanor.Library.Events.EventArguments;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Shapes.Lines;
+using static Dratanor.PowerPoint.Augmentation.Shapes.Lines;
 using Dratanor.Logging;
 using System.Windows;
 using X=System.Windows.Media;

@@ -1,5 +1,5 @@
 using Dratanor.Library.Extensions;
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System;
 using System.Windows;
 using System.Windows.Media;

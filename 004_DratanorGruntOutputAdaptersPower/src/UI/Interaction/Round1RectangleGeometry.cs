@@ -1,4 +1,4 @@
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System;
 using System.Windows;
 using System.Windows.Media;

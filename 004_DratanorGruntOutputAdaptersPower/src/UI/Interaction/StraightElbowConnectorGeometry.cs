@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Shapes.Lines;
+using static Dratanor.PowerPoint.Augmentation.Shapes.Lines;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
 {
