@@ -1,13 +1,10 @@
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Controls;
-using Dratanor.Elements.Dispatching;
-using Dratanor.Elements.Interchange;
 using Dratanor.Elements.Primitives;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Eventing.Elements;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Api.Models.Cell;
 using System.Collections.Generic;
@@ -35,7 +32,7 @@ public class PathGeometryShapeElement : Dratanor.Elements.Controls.Shape, IRecta
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, PathGeometry pathGeometry) => DefaultStack.Add(new Node(nodePath, pathGeometry));
 
-	protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathGeometryShapeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathGeometryShapeElement(arg);
 
 
 	/// <summary>

@@ -4,11 +4,11 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Migrators;
-using Dratanor.Oak.Core.Modification.Modifiers.Composites.Dirty;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 
