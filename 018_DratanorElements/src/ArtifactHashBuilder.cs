@@ -24,7 +24,8 @@ public class ArtifactHashBuilder : IDisposable
     {
         _ms = new MemoryStream();
         _writer = new BinaryWriter(_ms, Encoding.UTF8);
-        // Stored but not read by any of the writers here; points are written exactly as given.
+        // Points and rectangles are written relative to it, so the same artifact drawn at another
+        // offset hashes alike.
         _offset = (Vector)offset;
     }
 
@@ -242,6 +243,20 @@ public class ArtifactHashBuilder : IDisposable
     {
         Write(pen.Color);
         Write(pen.Thickness);
+    }
+
+    public void Write(Point value)
+    {
+        var local = value - _offset;
+        Write(local.X);
+        Write(local.Y);
+    }
+
+    public void Write(Rectangle value)
+    {
+        Write(new Point(value.X, value.Y));
+        Write(value.Width);
+        Write(value.Height);
     }
 
     public void Write(ReadOnlySpan<byte> value)

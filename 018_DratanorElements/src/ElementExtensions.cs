@@ -9,6 +9,12 @@ namespace Dratanor.Elements;
 /// left as is.
 /// </summary>
 public static class ElementExtensions {
+    /// <summary>
+    /// A new element of the receiver's type with the node replaced.
+    /// </summary>
+    public static T WithNode<T>(this T self, IElementNode node) where T : Element =>
+        self.WithNode<T>(node);
+
     public static T WithAlignment<T>(this T self, HorizontalAlignment horizontalAlignment,
                                      VerticalAlignment verticalAlignment) where T : Element =>
         self.WithNode<T>(

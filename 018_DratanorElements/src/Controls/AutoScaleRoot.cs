@@ -212,10 +212,10 @@ return result.Add(node as AutoScaleRoot.Node ?? AutoScaleRootNode);
 protected override (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
 
 {
-if (!Child.HasValue) return (default(Size), ImmutableArray<MeasureResult>.Empty, null);
+if (Child is null) return (default(Size), ImmutableArray<MeasureResult>.Empty, null);
 int i = 0;
 MeasureResult measureResult;
-var child = Child.Value;
+var child = Child;
 do
 
 {

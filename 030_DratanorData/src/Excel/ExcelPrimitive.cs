@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Dratanor.Types;
 
 namespace Dratanor.Data.Excel;
 

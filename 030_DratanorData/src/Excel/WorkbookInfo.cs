@@ -1,4 +1,3 @@
-using Dratanor.Types;
 
 namespace Dratanor.Data.Excel;
 

@@ -1,6 +1,8 @@
 using System.Collections.Immutable;
+using Dratanor.Data.Dsl;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Data.Infrastructure.Coordinators;
 using Dratanor.Data.Migrators;
 using Dratanor.Data.MigrationTypes;
 using Dratanor.Foundation;

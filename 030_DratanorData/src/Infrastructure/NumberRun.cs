@@ -3,6 +3,7 @@ using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.Localization;
 using Dratanor.Data.MigrationTypes;
 using Dratanor.Data.NumberFormatting;
+using Dratanor.Data.Runtime;
 using Dratanor.Data.TextRendering;
 using Dratanor.Serialization.Composites;
 

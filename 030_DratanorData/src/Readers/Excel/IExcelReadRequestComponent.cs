@@ -1,5 +1,4 @@
 using Dratanor.Data.Reading.Excel;
-using Dratanor.RawData;
 using System.Collections.Immutable;
 
 namespace Dratanor.Data.Readers.Excel
