@@ -10,7 +10,7 @@ namespace Dratanor.PowerPoint
     /// Wraps a shape's fill; the fore and back colour wrappers are created on first access and
     /// disposed with the fill.
     /// </summary>
-    internal class FillFormat : IFillFormat
+    internal class FillFormat : IFillFormat, IDisposable
     {
         private readonly LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ColorFormat, ColorFormat> _backColor;
         private readonly Microsoft.Office.Interop.PowerPoint.FillFormat _com_fill;
@@ -52,7 +52,7 @@ namespace Dratanor.PowerPoint
         {
             get
             {
-                try { return _com_fill.Pattern; }
+                try { return (PatternType)_com_fill.Pattern; }
                 catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
             }
         }
@@ -80,7 +80,7 @@ namespace Dratanor.PowerPoint
         {
             get
             {
-                try { return _com_fill.Type; }
+                try { return (FillType)_com_fill.Type; }
                 catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
             }
         }
@@ -121,7 +121,7 @@ namespace Dratanor.PowerPoint
 
         public void Patterned(PatternType pattern)
         {
-            try { _com_fill.Patterned(pattern); }
+            try { _com_fill.Patterned((Microsoft.Office.Core.MsoPatternType)pattern); }
             catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
         }
 

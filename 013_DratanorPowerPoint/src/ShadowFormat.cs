@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.InteropServices;
 using PPT = Microsoft.Office.Interop.PowerPoint;
 using MO = Microsoft.Office.Core;
@@ -194,7 +195,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					return _com_shadow.Style;
+					return (ShadowStyle)_com_shadow.Style;
 				}
 				catch (Exception ex)
 				{
@@ -205,7 +206,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					_com_shadow.Style = value;
+					_com_shadow.Style = (MO.MsoShadowStyle)value;
 				}
 				catch (Exception ex)
 				{
@@ -246,7 +247,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					return _com_shadow.Type;
+					return (ShadowType)_com_shadow.Type;
 				}
 				catch (Exception ex)
 				{
@@ -257,7 +258,7 @@ namespace Dratanor.PowerPoint
 			{
 				try
 				{
-					_com_shadow.Type = value;
+					_com_shadow.Type = (MO.MsoShadowType)value;
 				}
 				catch (Exception ex)
 				{

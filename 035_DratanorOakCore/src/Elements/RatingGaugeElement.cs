@@ -4,7 +4,6 @@ using Dratanor.Elements.Controls;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.Eventing.Elements;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Generic;
 
@@ -25,7 +24,7 @@ public class RatingGaugeElement : Dratanor.Elements.Controls.Shape, IRectangleGi
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath) => DefaultStack.Add(Node.Create(nodePath));
 
-	protected override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new RatingGaugeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new RatingGaugeElement(arg);
 
 	/// <summary>
 	/// When the replacement is not this element's own node type, the current node is carried over,

@@ -2,9 +2,7 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
 using Dratanor.Data.Parsing;
 using Dratanor.Elements.Primitives;
-using Dratanor.Elements.Tables;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Addressing;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
@@ -22,10 +20,10 @@ using ElementsAdvanced = Dratanor.Elements.Advanced;
 using ElementsPri = Dratanor.Elements.Primitives;
 using ElementsTbl = Dratanor.Elements.Tables;
 using OakData = Dratanor.Data;
-using AxisNumberFormat = Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat;
-using GridLength = Grunt.Interchange.V1.ContentModel.Definitions.GridLength;
-using NegativeDisplayMode = Grunt.Interchange.V1.ContentModel.Definitions.NegativeDisplayMode;
-using ZeroDisplayMode = Grunt.Interchange.V1.ContentModel.Definitions.ZeroDisplayMode;
+using AxisNumberFormat = global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat;
+using GridLength = global::Grunt.Interchange.V1.ContentModel.Definitions.GridLength;
+using NegativeDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.NegativeDisplayMode;
+using ZeroDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.ZeroDisplayMode;
 
 namespace Dratanor.Oak.Core.Interchange;
 
@@ -38,7 +36,7 @@ public sealed partial class ContentModelExporter
     /// Only settings in Manual mode are exported. The method returns null when nothing was set
     /// manually, so callers can leave the property out entirely.
     /// </summary>
-    private static Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat? ExportAxisNumberFormat(Dratanor.Oak.Core.Modification.Modifiers.NumberFormatSettingsContainer nfs)
+    private static global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat? ExportAxisNumberFormat(Dratanor.Oak.Core.Modification.Modifiers.NumberFormatSettingsContainer nfs)
     {
         if (nfs == null)
         {
@@ -104,7 +102,7 @@ public sealed partial class ContentModelExporter
             return null;
         }
 
-        return new Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat
+        return new global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat
         {
             ThousandSeparator = thousandSeparator,
             DecimalSymbol = decimalSymbol,

@@ -2,12 +2,10 @@ namespace Dratanor.Oak.Core.Labeling;
 
 using System.Numerics;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Models;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
-using Dratanor.Oak.Core.Utilities;
 
 /// <summary>
 /// Looks up the label info for a page object, either by a concrete node path or by a selector; the

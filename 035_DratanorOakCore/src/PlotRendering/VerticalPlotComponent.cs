@@ -3,10 +3,8 @@ using Dratanor.Foundation;
 using Dratanor.Foundation.Ranges;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Range;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.StateMachine.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering
 {
@@ -41,7 +39,7 @@ namespace Dratanor.Oak.Core.PlotRendering
             return (_seriesComponent as IAxisBreakProviderVertical)?.CalculateAxisBreak(vector, resolution, matrixInfoProvider, dataMinValue, dataMaxValue);
         }
 
-        public (double Minimum, double Maximum) CalculateMinMax(ICategoricalPlotVector vector)
+        public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
         {
             return (_seriesComponent as IPlotValueProvider)?.CalculateMinMax(vector) ?? (0, 0);
         }

@@ -16,6 +16,7 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Elements;
 
 namespace Dratanor.Oak.Core.Processes;
 

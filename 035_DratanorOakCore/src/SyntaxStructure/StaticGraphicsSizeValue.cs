@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Immutable;
 using Dratanor.Elements.Primitives;
-using Dratanor.Library.Arithmetic;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Prototyping.Primitives;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Grunt.Chromatics;
@@ -13,6 +11,7 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Tables;
 using Microsoft.Extensions.DependencyInjection;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -3,7 +3,6 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Functional;
-using Dratanor.Library.Mathematics;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Renderers;
 using Dratanor.Oak.Core.PlotRendering;
@@ -12,6 +11,7 @@ using Dratanor.Oak.Core.Tables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {

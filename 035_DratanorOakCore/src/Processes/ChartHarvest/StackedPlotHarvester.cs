@@ -4,7 +4,6 @@ using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Functional;
-using Dratanor.Library.Mathematics;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Renderers;
@@ -13,6 +12,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {
