@@ -1,6 +1,7 @@
 using System;
 
 using Dratanor.Serialization.Composites;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core;
 
@@ -12,7 +13,11 @@ public sealed record AppVersion(int Year, int Release, string Type, int Revision
     : IComparable<AppVersion>
 {
     public int CompareTo(AppVersion other) =>
-        other is null ? 1 : this.ToReleaseVersion().CompareTo(other.ToReleaseVersion());
+        other is null ? 1 : ToRelease(this).CompareTo(ToRelease(other));
+
+    private static ReleaseVersion ToRelease(AppVersion version) =>
+        new(new VersionNumber(version.Year, version.Release, version.Type, version.Revision),
+            new BuildIdentifier(version.BuildIdentifier));
 
     public override string ToString() => $"{Year}.{Release}-{Type}{Revision}+{BuildIdentifier}";
 

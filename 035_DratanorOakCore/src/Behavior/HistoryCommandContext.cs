@@ -4,6 +4,7 @@ using Dratanor.History.Transitions;
 using Dratanor.Library.Threading;
 using Dratanor.Oak.Core.History;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Behavior
 {

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<AddLogoToModifierCommand, ICommandContext>), false, "CommandHandlers", null)]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.UndoEdits)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [Dratanor.Analytics.TrackMetric("585d34dc-6d7f-4a1a-8d23-80f9a56a8763")]
 public sealed class AddLogoToModifierCommandHandler
     : ICommandHandler<AddLogoToModifierCommand, ICommandContext>

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<AddLogosToModifierCommand, ICommandContext>), false, "CommandHandlers", null)]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.UndoEdits)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [Dratanor.Analytics.TrackMetric("59dba8a9-eb14-4f93-b2cf-21dac4cd04d8")]
 public sealed class AddLogosToModifierCommandHandler
     : ICommandHandler<AddLogosToModifierCommand, ICommandContext>

@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("ec147d6f-b7ec-468b-a9c6-e9c25f47e8c3")]
-[RequiredLicenseCapability(LicenseCapability.PresentationForm)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<AddPrimaryValueAxisCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class AddPrimaryValueAxisCommandHandler : ICommandHandler<AddPrimaryValueAxisCommand, ICommandContext>
 {

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("917d3f5a-c8eb-43a9-b2cf-ac430f148d7a")]
-[RequiredLicenseCapability(LicenseCapability.PresentationForm)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<AddSecondaryValueAxisCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class AddSecondaryValueAxisCommandHandler : ICommandHandler<AddSecondaryValueAxisCommand, ICommandContext>
 {

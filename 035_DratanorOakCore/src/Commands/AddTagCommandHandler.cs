@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.TagProcesses;
 using Dratanor.WebApi.Models;
-using CodeGeneration;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -18,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// Adds a tag built from cloned include and exclude filters to one page object, and requires the
 /// Data license capability.
 /// </summary>
-[RequiredLicenseCapability(LicenseCapability.Data)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<AddTagCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class AddTagCommandHandler : ICommandHandler<AddTagCommand, ICommandContext>
 {

@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
-using CodeGeneration;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -16,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [TrackMetric("4E942FC6-5984-4899-AE76-69A06B473098")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Data)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<AgendaUpdateChapterLevelCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class AgendaUpdateChapterLevelCommandHandler : ICommandHandler<AgendaUpdateChapterLevelCommand, ICommandContext>
 {

@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.Templates;
 using Dratanor.WebApi.Models;
-using CodeGeneration;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -11,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// Breaks the connection between the project and the given templates, then re-checks template
 /// synchronization.
 /// </summary>
-[RequiredLicenseCapability(LicenseCapability.Data)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<BreakTemplateConnectionCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class BreakTemplateConnectionCommandHandler : ICommandHandler<BreakTemplateConnectionCommand, ICommandContext>
 {

@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
-using CodeGeneration;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{5B50D35C-8146-4CCD-95DE-4FAA5DE5C74D}")]
-    [RequiredLicenseCapability(LicenseCapability.LogarithmicScale)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ChangeAxisBreakCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class ChangeAxisBreakCommandHandler : ICommandHandler<ChangeAxisBreakCommand, ICommandContext>
     {

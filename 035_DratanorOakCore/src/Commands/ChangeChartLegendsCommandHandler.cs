@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Upgrades;
 using Dratanor.WebApi.Models;
-using CodeGeneration;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -10,7 +10,7 @@ using Dratanor.Oak.Core.Services;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.ChartDesigner)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 public sealed class ChangeChartTypeCommandHandler : ICommandHandler<ChangeChartTypeCommand, ICommandContext>
 {
 	private readonly IChartObjectConverterFactory _chartObjectConverterFactory;

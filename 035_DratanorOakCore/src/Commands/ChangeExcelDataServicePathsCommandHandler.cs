@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [TrackMetric("04414BE5-09FA-481A-80CB-215F1C6FCE79")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.ChartDesigner)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 public sealed class ChangeExcelDataServicePathsCommandHandler : ICommandHandler<ChangeExcelDataServicePathsCommand, ICommandContext>
 {
 	private readonly IDataRequestService _dataRequestService;

@@ -5,7 +5,7 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.ChartDesigner)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("3e0fb800-73f9-4a3c-9076-76c7d1be6837")]
 public sealed class ChangeLogoInModifierCommandHandler : ICommandHandler<ChangeLogoInModifierCommand, ICommandContext>

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 public sealed record ChartObjectDeleteSeriesCommand(PageObjectKey PageObjectKey, ImmutableHashSet<SeriesKey> SeriesKeys);
 
-[VisualizeProgress, TrackMetric("e0fece59-ce3b-4cf2-b55f-28f68a771d60"), RequiredLicenseCapability(LicenseCapability.FullFeature), AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ChartObjectDeleteSeriesCommand, ICommandContext>), false, "CommandHandlers", null)]
+[VisualizeProgress, TrackMetric("e0fece59-ce3b-4cf2-b55f-28f68a771d60"), RequiredLicenseCapability(LicenseCapability.Edit), AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ChartObjectDeleteSeriesCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class ChartObjectDeleteSeriesCommandHandler : ICommandHandler<ChartObjectDeleteSeriesCommand, ICommandContext>
 {
     private IResultInspector inspector;

@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("e0fece59-ce3b-4cf2-b55f-28f68a771d60")]
-[RequiredLicenseCapability(LicenseCapability.DesigningReports)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped,
               typeof(ICommandHandlerBase<ChartObjectExcludeCategoriesCommand, ICommandContext>),
               false, "CommandHandlers", null)]

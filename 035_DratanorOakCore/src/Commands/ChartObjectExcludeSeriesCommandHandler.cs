@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("38f499b6-9327-401b-89f9-98076e762467")]
-[RequiredLicenseCapability(LicenseCapability.DesigningReports)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped,
               typeof(ICommandHandlerBase<ChartObjectExcludeSeriesCommand, ICommandContext>),
               false, "CommandHandlers", null)]

@@ -2,13 +2,15 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Analytics;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
 [VisualizeProgress]
 [TrackMetric("38f499b6-9327-401b-89f9-98076e762467")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ChartObjectIncludeSeriesCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.FlexibleCharts)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class ChartObjectIncludeSeriesCommandHandler : ICommandHandler<ChartObjectIncludeSeriesCommand, ICommandContext>
 {
 	private IResultInspector resultInspector;

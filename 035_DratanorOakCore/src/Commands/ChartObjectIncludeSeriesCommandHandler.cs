@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("9ad37f5f-e811-45d4-a762-ceb975344033")]
-[RequiredLicenseCapability(LicenseCapability.DesigningReports)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped,
               typeof(ICommandHandlerBase<ChartObjectIncludeSeriesCommand, ICommandContext>),
               false, "CommandHandlers", null)]

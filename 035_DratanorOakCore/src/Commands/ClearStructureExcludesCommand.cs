@@ -6,11 +6,12 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Processes.TabularProcesses;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ClearStructureExcludesCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.DataImportExport)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 public sealed class ClearStructureExcludesCommandHandler : ICommandHandler<ClearStructureExcludesCommand, ICommandContext>
 {
 	public ClearStructureExcludesCommandHandler

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Analytics;
 
 namespace Dratanor.Oak.Core.Commands;
 

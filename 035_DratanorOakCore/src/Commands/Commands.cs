@@ -114,7 +114,7 @@ public sealed class SetStaticLineColorCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("5e79b249-eab6-4b63-9f80-0788986e861e")]
-[RequiredLicenseCapability(LicenseCapability.CustomPlotColors)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetStaticLineColorCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetStaticLineColorCommandHandler : ICommandHandler<SetStaticLineColorCommand, ICommandContext>
 {

@@ -29,7 +29,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// collisions. All data and selection state for the inserted dimensions are updated accordingly. This handler is
 /// typically used as part of a command processing pipeline in table editing scenarios.</remarks>
 [TrackMetric("2e36c179-e4bd-42e7-ab91-5c52a387878a")]
-[RequiredLicenseCapability(LicenseCapability.Advanced)]
+[RequiredLicenseCapability(LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<CopyDimensionsCommand, ICommandContext>))]
 public sealed class CopyDimensionsCommandHandler : ICommandHandler<CopyDimensionsCommand, ICommandContext>
 {

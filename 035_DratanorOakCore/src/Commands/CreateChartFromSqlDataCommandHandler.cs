@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 namespace Dratanor.Oak.Core.Commands;
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.WorkspaceInformationChart)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [HasActivePage]
 [AutoRegister(
     LifestyleType.Scoped,

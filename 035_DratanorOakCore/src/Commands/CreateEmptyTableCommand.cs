@@ -17,7 +17,7 @@ public sealed record CreateEmptyTableCommand(int Columns, int Rows);
 
 [VisualizeProgress]
 [TrackMetric("234423b2-0042-4890-9c23-0ad496653a53")]
-[RequiredLicenseCapability(LicenseCapability.CanCreateTable)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [HasActivePage]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class CreateEmptyTableCommandHandler(

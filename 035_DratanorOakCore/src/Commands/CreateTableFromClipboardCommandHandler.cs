@@ -21,7 +21,7 @@ using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.PastingDataIntoOak)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [TrackMetric("0d873369-beb3-4f5f-817e-3e1b31c4f6d9")]
 [HasActivePage]
 [SuppressMessage("ReSharper", "InconsistentNaming")]

@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands;
 public record CreateTableFromJsonDefinitionCommand(IJsonImportDefinition Definition);
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.PastingDataIntoOak)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [TrackMetric("B8B8618E-92A9-4D07-99BB-77B3DCB39F19")]
 [HasActivePage]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<CreateTableFromJsonDefinitionCommand, ICommandContext>), false, "CommandHandlers", null)]

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record CreateTableFromSqlDataCommand(ISqlImportDefinition Definition);
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.PastingDataIntoOak)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [HasActivePage]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<CreateTableFromSqlDataCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed record CreateTableFromSqlDataCommandHandler(ISqlDataServiceFactory DataServiceFactory, ITableObjectTemplateFactory TableObjectTemplateFactory, IUniqueCloner<IPageObject> PageObjectUniqueCloner) : IAsyncCommandHandler<CreateTableFromSqlDataCommand, ICommandContext>

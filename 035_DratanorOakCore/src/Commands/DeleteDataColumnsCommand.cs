@@ -31,7 +31,7 @@ public sealed class DeleteDataColumnsCommand
 
 [VisualizeProgress]
 [TrackMetric("dad094d0-6e14-42b5-aec5-4ca3449b678b")]
-[RequiredLicenseCapability(LicenseCapability.DevelopmentAssetEdit)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteDataColumnsCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class DeleteDataColumnsCommandHandler :
     ICommandHandler<DeleteDataColumnsCommand, ICommandContext>

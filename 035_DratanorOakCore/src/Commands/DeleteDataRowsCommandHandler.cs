@@ -20,7 +20,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("b17fe347-2b72-4775-b53c-c275a05aae00")]
-[RequiredLicenseCapability(LicenseCapability.PivotTableModification)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [AutoRegister(
 	LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteDataRowsCommand, ICommandContext>)
 )]

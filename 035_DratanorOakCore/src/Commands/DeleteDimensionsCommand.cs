@@ -35,7 +35,7 @@ public sealed class DeleteDimensionsCommand
 
 [VisualizeProgress]
 [TrackMetric("87c44610-c542-4fdb-b2c6-bc92737adafa")]
-[RequiredLicenseCapability(LicenseCapability.PivotTableModification)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(
 	LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteDimensionsCommand, ICommandContext>)
 )]

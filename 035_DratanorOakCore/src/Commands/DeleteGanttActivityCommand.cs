@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttActivityCommand, ICommandContext>))]
 [TrackMetric("8163655B-3377-478A-A879-B8D704EBCF6B")]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttActivityCommandHandler : ICommandHandler<DeleteGanttActivityCommand, ICommandContext>
 {

@@ -19,7 +19,7 @@ public sealed record DeleteGanttBracketCommand(
 /// </summary>
 [TrackMetric("{F85C4EE2-3998-4FFB-84A0-32F6DD57E776}")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttBracketCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttBracketCommandHandler: ICommandHandler<DeleteGanttBracketCommand, ICommandContext>
 {

@@ -16,7 +16,7 @@ public record DeleteGanttFooterCommand(PageObjectKey PageObjectKey);
 /// </summary>
 [TrackMetric("{A284FD7B-4B66-4FCC-B083-2D908E393193}")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttFooterCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttFooterCommandHandler : ICommandHandler<DeleteGanttFooterCommand, ICommandContext>
 {

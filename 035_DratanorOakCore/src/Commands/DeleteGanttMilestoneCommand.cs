@@ -19,7 +19,7 @@ public sealed record DeleteGanttMilestoneCommand(
 /// </summary>
 [TrackMetric("561C6BEC-49C2-422D-B752-C9B4341F9788")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttMilestoneCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttMilestoneCommandHandler : ICommandHandler<DeleteGanttMilestoneCommand, ICommandContext>
 {

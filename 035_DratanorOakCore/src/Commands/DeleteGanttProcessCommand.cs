@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttProcessCommand, ICommandContext>))]
 [TrackMetric("80358B0B-A178-46F1-9EDE-9AF129DF4D3E")]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttProcessCommandHandler : ICommandHandler<DeleteGanttProcessCommand, ICommandContext>
 {

@@ -30,7 +30,7 @@ public sealed class DeleteLegendSeriesCommand(PageObjectKey pageObjectKey, Immut
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("508aa46e-5ff9-4813-a1c0-2289acf08684")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.UseAdminFeatures)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteLegendSeriesCommand, ICommandContext>))]
 public sealed class DeleteLegendSeriesCommandHandler : ICommandHandler<DeleteLegendSeriesCommand, ICommandContext>
 {

@@ -22,7 +22,7 @@ public sealed record DeleteSelectedColumnsCommand(PageObjectKey TableObjectKey);
 /// <summary>
 /// Command handler to delete selected columns of a table object.
 /// </summary>
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.TablesAndCharts)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Restructure)]
 [CanDeleteSelectedColumns]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteSelectedColumnsCommand, ICommandContext>))]
 public sealed class DeleteSelectedColumnsCommandHandler(

@@ -19,7 +19,7 @@ using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.NonReadOnlyMode)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [CanDeleteSelectedRows]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteSelectedRowsCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class DeleteSelectedRowsCommandHandler(

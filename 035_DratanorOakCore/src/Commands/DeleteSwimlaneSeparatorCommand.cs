@@ -27,7 +27,7 @@ public sealed class DeleteSwimlaneSeparatorCommand(PageObjectKey pageObjectKey, 
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("2132BE82-9BE0-4E5A-B7E3-466EE798A44F")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.UseAdminFeatures)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteSwimlaneSeparatorCommand, ICommandContext>))]
 public sealed class DeleteSwimlaneSeparatorCommandHandler : ICommandHandler<DeleteSwimlaneSeparatorCommand, ICommandContext>
 {

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// <summary>
 /// Needs the history capability, unlike the row and column commands, which need non-read-only mode.
 /// </summary>
-[RequiredLicenseCapability(LicenseCapability.HistoryMode)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteValueAxisCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class DeleteValueAxisHistoryCommandHandler : ICommandHandler<DeleteValueAxisCommand, ICommandContext>
 {

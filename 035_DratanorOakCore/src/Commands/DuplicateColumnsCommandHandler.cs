@@ -25,7 +25,7 @@ public sealed record DuplicateColumnsCommand(
     PageObjectKey TableObjectKey,
     Ordering Ordering);
 
-[RequiredLicenseCapability(LicenseCapability.NonReadOnlyMode)]
+[RequiredLicenseCapability(LicenseCapability.Duplication)]
 [VisualizeProgress]
 [TrackMetric("92867697-8da5-4025-b164-3716ef7c916a")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DuplicateColumnsCommand, ICommandContext>), false, "CommandHandlers", null)]

@@ -20,7 +20,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("35EA40D9-291C-4CE6-80BD-CAFF3E64420D")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Gantt_CanEdit)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DuplicateGanttBracketsCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class DuplicateGanttBracketsCommandHandler(
    ISelectionPipeline selectionPipeline,

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("1f8d7584-d3b2-46f4-bf51-9fa7f60e7efe")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Gantt_CanEdit)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DuplicateGanttMilestonesCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class DuplicateGanttMilestonesCommandHandler(
    IUniqueCloner<GanttMilestone> ganttMilestoneUniqueCloner,

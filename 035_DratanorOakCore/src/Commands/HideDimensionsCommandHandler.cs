@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.Selections.Services;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.WebApi.Models;
-using EntryPointGenerator;
 using JetBrains.Annotations;
 
 namespace Dratanor.Oak.Core.Commands;
@@ -22,7 +21,7 @@ namespace Dratanor.Oak.Core.Commands;
 [PublicAPI]
 [TrackMetric("1460241a-8126-4b17-b3b4-109804784e42")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.HideRemove)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<HideDimensionsCommand, ICommandContext>))]
 public sealed class HideDimensionsCommandHandler : ICommandHandler<HideDimensionsCommand, ICommandContext>
 {

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
-using EntryPointGenerator;
 using JetBrains.Annotations;
 
 namespace Dratanor.Oak.Core.Commands;
@@ -17,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands;
 [PublicAPI]
 [TrackMetric("{DB143E49-451C-433D-B4A0-7F26742FD5FE}")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Charts)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<HideScatterDataPointsCommand, ICommandContext>))]
 public sealed class HideScatterDataPointsCommandHandler : ICommandHandler<HideScatterDataPointsCommand, ICommandContext>
 {

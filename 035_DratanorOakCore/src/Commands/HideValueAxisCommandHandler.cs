@@ -7,13 +7,12 @@ using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Extensions;
 using Dratanor.WebApi.Models;
-using EntryPointGenerator;
 
 namespace Dratanor.Oak.Core.Commands;
 
 [TrackMetric("{9946C09C-BA12-43B4-94BC-2B58E649274E}")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Charts)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<HideValueAxisCommand, ICommandContext>))]
 public sealed class HideValueAxisCommandHandler : ICommandHandler<HideValueAxisCommand, ICommandContext>
 {

@@ -43,7 +43,7 @@ public sealed class InsertChartCategoryCommand
 
 [VisualizeProgress]
 [TrackMetric("67b274b3-8ba3-43da-9f55-8ff9344286c6")]
-[RequiredLicenseCapability(LicenseCapability.ChartCreation)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [AutoRegister(
 	LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertChartCategoryCommand, ICommandContext>)
 )]

@@ -43,7 +43,7 @@ public sealed class InsertChartSeriesCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("952bf012-65c8-49df-a2dc-ab7ed915fb42")]
-[RequiredLicenseCapability(LicenseCapability.ChartCreation)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [AutoRegister(
 	LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertChartSeriesCommand, ICommandContext>)
 )]

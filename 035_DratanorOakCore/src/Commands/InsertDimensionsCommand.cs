@@ -26,7 +26,7 @@ public sealed record InsertDimensionsCommand(
     "CommandHandlers", null)]
 [VisualizeProgress]
 [TrackMetric("0991ac14-b0b2-4c70-9890-bbc9d470c7a3")]
-[RequiredLicenseCapability(LicenseCapability.Table)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 public sealed class InsertDimensionsCommandHandler(
     IUniqueKeyGenerator<DataDimensionKey> UniqueKeyGenerator,
     IResultInspector ResultInspector,

@@ -19,7 +19,7 @@ public sealed record InsertGanttActivityCommand(
     "CommandHandlers", null)]
 [VisualizeProgress]
 [TrackMetric("40378183-11b2-4741-85c1-3eead492fbfd")]
-[RequiredLicenseCapability(LicenseCapability.Gantt)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 public sealed class InsertGanttActivityCommandHandler(
     IUniqueKeyGenerator<StructureDimensionKey> keyGenerator,
     ISelectionPipeline selectionPipeline,

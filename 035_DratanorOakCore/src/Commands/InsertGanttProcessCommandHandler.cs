@@ -19,7 +19,7 @@ namespace Dratanor.Oak.Core.Commands
   /// </summary>
   [VisualizeProgress]
   [TrackMetric("354c07bc-2185-47c3-976e-1a247b221dc4")]
-  [RequiredLicenseCapability(LicenseCapability.GanttProcessActivity)]
+  [RequiredLicenseCapability(LicenseCapability.Create)]
   [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertGanttProcessCommand, ICommandContext>), false, "CommandHandlers", null)]
   public sealed class InsertGanttProcessCommandHandler :
     ICommandHandler<InsertGanttProcessCommand, ICommandContext>

@@ -9,7 +9,7 @@ using Dratanor.Oak.Core.Resources.ResourceItems;
 
 namespace Dratanor.Oak.Core.Commands
 {
-  [RequiredLicenseCapability(LicenseCapability.DataExtensibility)]
+  [RequiredLicenseCapability(LicenseCapability.EditData)]
   [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertPageObjectFromResourceDataCommand, ICommandContext>), false, "CommandHandlers", null)]
   public sealed class InsertPageObjectFromResourceDataCommandHandler : ICommandHandler<InsertPageObjectFromResourceDataCommand, ICommandContext>
   {

@@ -1,6 +1,10 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.Templates)]
+[RequiredLicenseCapability(LicenseCapability.Create)]
 [VisualizeProgress]
 [TrackMetric("1f051855-4144-4ed7-ba3e-449a5e07d6e2")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<InsertPageObjectTemplateCommand, ICommandContext>))]

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using Dratanor.Oak.Core.Behavior;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -1,6 +1,8 @@
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.AdvancedTables)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveColumnsCommand, ICommandContext>))]
 public sealed class MoveColumnsCommandHandler : ICommandHandler<MoveColumnsCommand, ICommandContext>
 {

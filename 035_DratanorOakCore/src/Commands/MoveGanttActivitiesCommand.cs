@@ -20,7 +20,7 @@ public sealed record MoveGanttActivitiesCommand(
 
 [VisualizeProgress]
 [TrackMetric("B6E65A7A-E9BE-4F46-895E-B77BA53C632A")]
-[RequiredLicenseCapability(LicenseCapability.EditingDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveGanttActivitiesCommand, ICommandContext>))]
 public sealed class MoveGanttActivitiesCommandHandler : ICommandHandler<MoveGanttActivitiesCommand, ICommandContext>
 {

@@ -24,7 +24,7 @@ public sealed record MoveGanttBracketsCommand(
 
 [VisualizeProgress]
 [TrackMetric("69847EDD-B2D7-49AD-A9EC-AD5651EF0788")]
-[RequiredLicenseCapability(LicenseCapability.EditingDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveGanttBracketsCommand, ICommandContext>))]
 public sealed class MoveGanttBracketsCommandHandler : ICommandHandler<MoveGanttBracketsCommand, ICommandContext>
 {

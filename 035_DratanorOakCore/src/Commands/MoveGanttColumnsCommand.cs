@@ -20,7 +20,7 @@ public sealed record MoveGanttColumnsCommand(
 
 [VisualizeProgress]
 [TrackMetric("5b8ba6a6-cd26-42e5-b520-a6020e77c851")]
-[RequiredLicenseCapability(LicenseCapability.EditingDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveGanttColumnsCommand, ICommandContext>))]
 public sealed class MoveGanttColumnsCommandHandler : ICommandHandler<MoveGanttColumnsCommand, ICommandContext>
 {

@@ -19,10 +19,10 @@ public sealed record MoveGanttElementsCommand(
     int DeltaActivityIndex
 );
 
-[Register(typeof(ICommandHandlerBase<MoveGanttElementsCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveGanttElementsCommand, ICommandContext>))]
 [VisualizeProgress]
 [TrackMetric("19c97ed2-6073-4adf-8425-88ce02b482c9")]
-[RequiredLicenseCapability(LicenseCapability.AdvancedPagebuilder)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 public sealed class MoveGanttElementsCommandHandler : ICommandHandler<MoveGanttElementsCommand, ICommandContext>
 {
     private readonly ISelectionPipeline _selectionPipeline;

@@ -20,10 +20,10 @@ public sealed record MoveGanttMilestonesCommand(
     int DeltaActivityIndex
 );
 
-[Register(typeof(ICommandHandlerBase<MoveGanttMilestonesCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveGanttMilestonesCommand, ICommandContext>))]
 [VisualizeProgress]
 [TrackMetric("9AF1FB66-370A-4E45-AA75-D269C44EAC25")]
-[RequiredLicenseCapability(LicenseCapability.AdvancedPagebuilder)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 public sealed class MoveGanttMilestonesCommandHandler : ICommandHandler<MoveGanttMilestonesCommand, ICommandContext>
 {
     private readonly ISelectionPipeline _selectionPipeline;

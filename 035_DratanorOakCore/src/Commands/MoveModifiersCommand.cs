@@ -25,7 +25,7 @@ public sealed class MoveModifiersCommand(ImmutableArray<ModifierKey> modifierKey
     public ModifierKey? ToGroup { get; } = toGroup;
 }
 
-[Register(typeof(ICommandHandlerBase<MoveModifiersCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveModifiersCommand, ICommandContext>))]
 [VisualizeProgress]
 [TrackMetric("BB948A2A-C131-459B-B27B-AF89223FC85F")]
 public sealed class MoveModifiersCommandHandler : ICommandHandler<MoveModifiersCommand, ICommandContext>

@@ -16,8 +16,8 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 public sealed record MoveRowsCommand(PageObjectKey PageObjectKey, ImmutableHashSet<StructureDimensionKey> FromIndices, StructureDimensionKey ToIndex, Ordering Ordering);
 
-[Register(typeof(ICommandHandlerBase<MoveRowsCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.AdvancedPagebuilder)]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveRowsCommand, ICommandContext>))]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 public sealed class MoveRowsCommandHandler : ICommandHandler<MoveRowsCommand, ICommandContext>
 {
     private IResultInspector ResultInspector;

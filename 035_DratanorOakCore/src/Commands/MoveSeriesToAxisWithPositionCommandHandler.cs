@@ -19,8 +19,8 @@ namespace Dratanor.Oak.Core.Commands
     #region New system
     [VisualizeProgress]
     [TrackMetric("{E4A8A469-58ED-4994-BF03-337700F9A97C}")]
-    [RequiredLicenseCapability(LicenseCapability.MoveSeriesToAxisWithPosition)]
-    [Register(LifestyleType.Scoped)]
+    [RequiredLicenseCapability(LicenseCapability.Manipulation)]
+    [AutoRegister(LifestyleType.Scoped)]
     public sealed class MoveSeriesToAxisWithPositionCommandHandler(IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator, ICustomizationDuplication customizationDuplication, IResultInspector resultInspector)
         : ICommandHandler<MoveSeriesToAxisWithPositionCommand, ICommandContext>
     {

@@ -25,7 +25,7 @@ public sealed record PastePageObjectCommand(
 [HasValidLicense]
 [HasActivePage]
 [VisualizeProgress]
-[Register(LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped)]
 public sealed class PastePageObjectCommandHandler(IUniqueCloner<IPageObject> UniqueCloner) 
         : ICommandHandler<PastePageObjectCommand, ICommandContext>
 {

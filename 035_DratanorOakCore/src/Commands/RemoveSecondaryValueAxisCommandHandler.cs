@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [TrackMetric("07d6ec9d-3678-4518-bb57-7a87650b4ed3")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.AdvancedChartFormatting)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<RemoveSecondaryValueAxisCommand, ICommandContext>))]
 public sealed class RemoveSecondaryValueAxisCommandHandler :
         ICommandHandler<RemoveSecondaryValueAxisCommand, ICommandContext>

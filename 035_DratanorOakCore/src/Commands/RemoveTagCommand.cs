@@ -39,7 +39,7 @@ namespace Dratanor.Oak.Core.Commands
     /// <summary>
     /// Handles the removal of a tag from a page object.
     /// </summary>
-    [RequiredLicenseCapability(LicenseCapability.AdvancedChartFormatting)]
+    [RequiredLicenseCapability(LicenseCapability.EditData)]
     [TrackMetric("047e2ff0-990d-4c59-a17b-43f4c33ca621")]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<RemoveTagCommand, ICommandContext>))]
     public sealed class RemoveTagCommandHandler : ICommandHandler<RemoveTagCommand, ICommandContext>

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("ed04d808-a982-445c-bbf6-c8d51254ee6b")]
-[RequiredLicenseCapability(LicenseCapability.GuidedTools)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [CanResetAllSeries]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class ResetChartObjectStructureCommandHandler :

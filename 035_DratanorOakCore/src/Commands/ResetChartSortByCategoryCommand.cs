@@ -25,7 +25,7 @@ public sealed record ResetChartSortByCategoryCommand();
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("6ef5d9bc-bead-4675-a2f4-810de8cae3ae")]
-[RequiredLicenseCapability(LicenseCapability.GraphicalReport)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [CanResetSortedSelectedChart]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class ResetChartSortByCategoryCommandHandler :

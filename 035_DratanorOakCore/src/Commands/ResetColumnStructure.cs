@@ -18,7 +18,7 @@ public sealed class ResetColumnStructureCommand(
 
 [VisualizeProgress]
 [TrackMetric("c776b225-7006-4430-aafb-c864ef9fca25")]
-[RequiredLicenseCapability(LicenseCapability.GraphicalReport)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class ResetColumnStructureCommandHandler :
     ICommandHandler<ResetColumnStructureCommand, ICommandContext>

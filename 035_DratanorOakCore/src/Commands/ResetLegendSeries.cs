@@ -20,7 +20,7 @@ public sealed class ResetLegendSeriesCommand(
 
 [VisualizeProgress]
 [TrackMetric("230cf6da-6e2a-496a-9f5b-473d9432a8b3")]
-[RequiredLicenseCapability(LicenseCapability.GuidedTools)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class ResetLegendSeriesCommandHandler :
     ICommandHandler<ResetLegendSeriesCommand, ICommandContext>

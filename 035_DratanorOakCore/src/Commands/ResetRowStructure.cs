@@ -20,7 +20,7 @@ public sealed class ResetRowStructureCommand(
 
 [VisualizeProgress]
 [TrackMetric("24da8172-c011-4eee-a429-e6d046fee07d")]
-[RequiredLicenseCapability(LicenseCapability.GraphicalReport)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class ResetRowStructureCommandHandler :
     ICommandHandler<ResetRowStructureCommand, ICommandContext>

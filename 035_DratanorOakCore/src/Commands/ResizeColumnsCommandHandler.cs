@@ -9,7 +9,7 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.EditDocument)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ResizeColumnsCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class ResizeColumnsCommandHandler : ICommandHandler<ResizeColumnsCommand, ICommandContext>
 {

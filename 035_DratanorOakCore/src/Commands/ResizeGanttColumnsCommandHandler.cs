@@ -8,7 +8,7 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.EditDocument)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ResizeGanttColumnsCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class ResizeGanttColumnsCommandHandler : ICommandHandler<ResizeGanttColumnsCommand, ICommandContext>
 {

@@ -9,7 +9,7 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.EditDocument)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ResizeRowsCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class ResizeRowsCommandHandler : ICommandHandler<ResizeRowsCommand, ICommandContext>
 {

@@ -4,7 +4,7 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[RequiredLicenseCapability(LicenseCapability.EditDocument)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SanitizeProjectCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SanitizeProjectCommandHandler : ICommandHandler<SanitizeProjectCommand, ICommandContext>
 {

@@ -17,7 +17,7 @@ public sealed record SelectGanttActivitiesCommand(
 
 [VisualizeProgress]
 [TrackMetric("32623d3b-39f9-49f8-98b4-54d580c727f3")]
-[RequiredLicenseCapability(LicenseCapability.UseSelectionSystem)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SelectGanttActivitiesCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SelectGanttActivitiesCommandHandler(
 	ISelectionPipeline selectionPipeline)

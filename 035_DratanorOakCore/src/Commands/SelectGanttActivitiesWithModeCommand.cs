@@ -18,7 +18,7 @@ public sealed record SelectGanttActivitiesWithModeCommand(
 
 [VisualizeProgress]
 [TrackMetric("32623d3b-39f9-49f8-98b4-54d580c727f3")]
-[RequiredLicenseCapability(LicenseCapability.UseSelectionSystem)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SelectGanttActivitiesWithModeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SelectGanttActivitiesWithModeCommandHandler(
 	ISelectionPipeline selectionPipeline)

@@ -18,7 +18,7 @@ public sealed record SelectGanttColumnCommand(
 
 [VisualizeProgress]
 [TrackMetric("B4EB4947-6B92-44A2-BB5C-482FA8FBF0D1")]
-[RequiredLicenseCapability(LicenseCapability.UseSelectionSystem)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SelectGanttColumnCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SelectGanttColumnCommandHandler(
 	ISelectionPipeline selectionPipeline)

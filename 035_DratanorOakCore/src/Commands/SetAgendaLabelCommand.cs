@@ -20,7 +20,7 @@ public sealed record SetAgendaLabelCommand(
 /// Command handler for the <see cref="SetAgendaLabelCommand"/>
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.UseSelectionSystem)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("{E8248879-EDA1-43A4-B1BC-0D533D81CED8}")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaLabelCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetAgendaLabelCommandHandler : ICommandHandler<SetAgendaLabelCommand, ICommandContext>

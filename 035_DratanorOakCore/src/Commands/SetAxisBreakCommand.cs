@@ -30,7 +30,7 @@ namespace Dratanor.Oak.Core.Commands
 
 	[VisualizeProgress]
 	[TrackMetric("826a696a-0458-4629-930c-1fb6603fc4de")]
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisBreakCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisBreakCommandHandler(IConfiguration configuration) : ICommandHandler<SetAxisBreakCommand, ICommandContext>
 	{

@@ -26,7 +26,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// Scoped registration gives a fresh handler per scope; the licence attribute gates the command
 	/// on the plotting-axis capability.
 	/// </summary>
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisMajorTickCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisMajorTickCommandHandler : ICommandHandler<SetAxisMajorTickCommand, ICommandContext>
 	{

@@ -27,7 +27,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// Requires the plotting-axis capability; registered scoped under the shared "CommandHandlers"
 	/// group like the other axis handlers.
 	/// </summary>
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisMaxValueCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisMaxValueCommandHandler : ICommandHandler<SetAxisMaxValueCommand, ICommandContext>
 	{

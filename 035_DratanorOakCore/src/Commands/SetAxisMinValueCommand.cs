@@ -26,7 +26,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// <summary>
 	/// Same licence gate and scoped registration as the maximum handler.
 	/// </summary>
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisMinValueCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisMinValueCommandHandler : ICommandHandler<SetAxisMinValueCommand, ICommandContext>
 	{

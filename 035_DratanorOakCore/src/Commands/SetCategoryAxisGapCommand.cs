@@ -30,7 +30,7 @@ namespace Dratanor.Oak.Core.Commands
         public ModableValue<double, SizeSettingMode> Value { get; }
     }
 
-    [RequiredLicenseCapability(LicenseCapability.ModifyWithStyle)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCategoryAxisGapCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetCategoryAxisGapCommandHandler
         : ICommandHandler<SetCategoryAxisGapCommand, ICommandContext>

@@ -30,7 +30,7 @@ namespace Dratanor.Oak.Core.Commands
     /// Requires the ModifyWithStyle capability. It reports under its own metric id and shows
     /// progress.
     /// </summary>
-    [TrackMetric("211a87dd-92fb-4999-b5b7-06e4c4ed21bd"), RequiredLicenseCapability(LicenseCapability.ModifyWithStyle), VisualizeProgress]
+    [TrackMetric("211a87dd-92fb-4999-b5b7-06e4c4ed21bd"), RequiredLicenseCapability(LicenseCapability.Edit), VisualizeProgress]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCategoryAxisTickmarkPositionCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetCategoryAxisTickmarkPositionCommandHandler
         : ICommandHandler<SetCategoryAxisTickmarkPositionCommand, ICommandContext>

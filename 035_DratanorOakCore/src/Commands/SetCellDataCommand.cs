@@ -19,7 +19,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     public record SetCellDataCommand(PageObjectKey PageObjectKey, ImmutableHashSet<CellStructureKey> Cells, TextContentSetOperation Value, bool PreserveNumberFormat = false);
 
-    [RequiredLicenseCapability(LicenseCapability.ModifyWithStyle)]
+    [RequiredLicenseCapability(LicenseCapability.EditData)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCellDataCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetCellDataCommandHandler(IResultInspector resultInspector, IDataBroker dataBroker) : ICommandHandler<SetCellDataCommand, ICommandContext>
     {

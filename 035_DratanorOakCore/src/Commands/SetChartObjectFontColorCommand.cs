@@ -27,7 +27,7 @@ namespace Dratanor.Oak.Core.Commands
     /// <summary>
     /// Requires ModifyWithStyle, reports under its own metric id and shows progress.
     /// </summary>
-    [TrackMetric("78964A6A-4CA7-455E-9F4D-B2BCF272FD0C"), RequiredLicenseCapability(LicenseCapability.ModifyWithStyle), VisualizeProgress]
+    [TrackMetric("78964A6A-4CA7-455E-9F4D-B2BCF272FD0C"), RequiredLicenseCapability(LicenseCapability.Edit), VisualizeProgress]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetChartObjectFontColorCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetChartObjectFontColorCommandHandler : ICommandHandler<SetChartObjectFontColorCommand, ICommandContext>
     {

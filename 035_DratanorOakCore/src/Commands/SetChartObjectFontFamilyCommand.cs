@@ -27,7 +27,7 @@ namespace Dratanor.Oak.Core.Commands
     /// <summary>
     /// Requires ModifyWithStyle, reports under its own metric id and shows progress.
     /// </summary>
-    [TrackMetric("1E3363D0-FD0C-40A9-9A8E-DE6F290D908A"), RequiredLicenseCapability(LicenseCapability.ModifyWithStyle), VisualizeProgress]
+    [TrackMetric("1E3363D0-FD0C-40A9-9A8E-DE6F290D908A"), RequiredLicenseCapability(LicenseCapability.Edit), VisualizeProgress]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetChartObjectFontFamilyCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetChartObjectFontFamilyCommandHandler : ICommandHandler<SetChartObjectFontFamilyCommand, ICommandContext>
     {

@@ -27,7 +27,7 @@ namespace Dratanor.Oak.Core.Commands
     /// <summary>
     /// Requires ModifyWithStyle, reports under its own metric id and shows progress.
     /// </summary>
-    [TrackMetric("B0C9B97A-DFC0-48ED-A89E-04214EA1E06D"), RequiredLicenseCapability(LicenseCapability.ModifyWithStyle), VisualizeProgress]
+    [TrackMetric("B0C9B97A-DFC0-48ED-A89E-04214EA1E06D"), RequiredLicenseCapability(LicenseCapability.Edit), VisualizeProgress]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetChartObjectFontSizeCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetChartObjectFontSizeCommandHandler : ICommandHandler<SetChartObjectFontSizeCommand, ICommandContext>
     {

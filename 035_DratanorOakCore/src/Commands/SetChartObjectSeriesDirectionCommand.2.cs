@@ -27,7 +27,7 @@ public sealed class SetChartObjectSeriesDirectionCommand
 
 [VisualizeProgress]
 [TrackMetric( "044e6f32-2f7b-4506-a798-225540a30aa9" )]
-[RequiredLicenseCapability( LicenseCapability.EditDocuments )]
+[RequiredLicenseCapability( LicenseCapability.Edit )]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetChartObjectSeriesDirectionCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetChartObjectSeriesDirectionCommandHandler :
 	ICommandHandler<SetChartObjectSeriesDirectionCommand, ICommandContext>

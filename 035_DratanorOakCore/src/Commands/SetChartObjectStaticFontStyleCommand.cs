@@ -30,7 +30,7 @@ public sealed class SetChartObjectStaticFontStyleCommand
 
 [VisualizeProgress]
 [TrackMetric( "B9BF2F10-BD6A-4020-B8C2-A6FDC5335718" )]
-[RequiredLicenseCapability( LicenseCapability.EditDocuments )]
+[RequiredLicenseCapability( LicenseCapability.Edit )]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetChartObjectStaticFontStyleCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetChartObjectStaticFontStyleCommandHandler :
 	ICommandHandler<SetChartObjectStaticFontStyleCommand, ICommandContext>

@@ -29,7 +29,7 @@ public sealed class SetChartObjectStaticFontUnderlineCommand
 
 [VisualizeProgress]
 [TrackMetric( "093F2E46-C040-4D65-B919-38FEE5B624BE" )]
-[RequiredLicenseCapability( LicenseCapability.EditDocuments )]
+[RequiredLicenseCapability( LicenseCapability.Edit )]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetChartObjectStaticFontUnderlineCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetChartObjectStaticFontUnderlineCommandHandler :
 	ICommandHandler<SetChartObjectStaticFontUnderlineCommand, ICommandContext>

@@ -30,7 +30,7 @@ public sealed class SetChartObjectStaticFontWeightCommand
 
 [VisualizeProgress]
 [TrackMetric( "6A4A53A4-1410-4A3E-8F6D-BF2B97CF05A2" )]
-[RequiredLicenseCapability( LicenseCapability.EditDocuments )]
+[RequiredLicenseCapability( LicenseCapability.Edit )]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetChartObjectStaticFontWeightCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetChartObjectStaticFontWeightCommandHandler :
 	ICommandHandler<SetChartObjectStaticFontWeightCommand, ICommandContext>

@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetClippingLineColorCommand( ValueAxisKey ValueAxisKey, IColorPointer Color );
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetClippingLineColorCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetClippingLineColorCommandHandler : ICommandHandler<SetClippingLineColorCommand, ICommandContext>
 {

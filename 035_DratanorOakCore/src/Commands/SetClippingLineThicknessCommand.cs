@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetClippingLineThicknessCommand( ValueAxisKey ValueAxisKey, double LineThickness );
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetClippingLineThicknessCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetClippingLineThicknessCommandHandler : ICommandHandler<SetClippingLineThicknessCommand, ICommandContext>
 {

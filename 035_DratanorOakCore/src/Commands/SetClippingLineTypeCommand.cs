@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetClippingLineTypeCommand( ValueAxisKey ValueAxisKey, Key LineTypeKey );
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetClippingLineTypeCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetClippingLineTypeCommandHandler : ICommandHandler<SetClippingLineTypeCommand, ICommandContext>
 {

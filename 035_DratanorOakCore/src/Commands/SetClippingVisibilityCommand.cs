@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetClippingVisibilityCommand( ValueAxisKey ValueAxisKey, ClippingVisibility Visibility );
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditDocuments)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<SetClippingVisibilityCommand, ICommandContext> ), false, "CommandHandlers", null )]
 public sealed class SetClippingVisibilityCommandHandler : ICommandHandler<SetClippingVisibilityCommand, ICommandContext>
 {

@@ -27,7 +27,7 @@ public sealed class SetClusteredChartGapValueCommand
 [TrackMetric("346339C7-F7AE-4316-BEAC-07EB4963EB4F")]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetClusteredChartGapValueCommand, ICommandContext>), false, "CommandHandlers")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 public sealed class SetClusteredChartGapValueCommandHandler : ICommandHandler<SetClusteredChartGapValueCommand, ICommandContext>
 {
     public void Execute(SetClusteredChartGapValueCommand command, ICommandContext ctx)

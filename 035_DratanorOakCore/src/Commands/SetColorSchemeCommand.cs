@@ -29,7 +29,7 @@ public sealed class SetColorSchemeCommand
 [TrackMetric("{B450E2D2-7DF6-4029-A517-CD9B802E93C6}")]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetColorSchemeCommand, ICommandContext>), false, "CommandHandlers")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 public sealed class SetColorSchemeCommandHandler : ICommandHandler<SetColorSchemeCommand, ICommandContext>
 {
     public void Execute(SetColorSchemeCommand command, ICommandContext ctx)

@@ -22,7 +22,7 @@ public sealed record SetConnectorsEnabledCommand(bool Enabled, PlotDefinitionKey
 [TrackMetric("{1C0D5E2A-4F3B-4A6E-8D9C-2B7F1E6A3D45}")]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetConnectorsEnabledCommand, ICommandContext>), false, "CommandHandlers")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 public sealed class SetConnectorsEnabledCommandHandler : ICommandHandler<SetConnectorsEnabledCommand, ICommandContext>
 {
     public void Execute(SetConnectorsEnabledCommand command, ICommandContext ctx)

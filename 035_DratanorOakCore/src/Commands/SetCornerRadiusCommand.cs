@@ -15,7 +15,7 @@ public sealed record SetCornerRadiusCommand(Thickness CornerRadius, PlotDefiniti
 
 [TrackMetric("a41c505e-a108-47ef-9e64-e4ce3392f925")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCornerRadiusCommand, ICommandContext>), false, "CommandHandlers")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartEditing)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 public sealed class SetCornerRadiusCommandHandler : ICommandHandler<SetCornerRadiusCommand, ICommandContext>
 {
     public void Execute(SetCornerRadiusCommand command, ICommandContext ctx)

@@ -20,7 +20,7 @@ public record struct SetCounterLabelTextCommand(TextContentSetOperation Data, IS
 [TrackMetric("0B1A5CC2-56F9-4BA4-ADB8-9FABDD348134")]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCounterLabelTextCommand, ICommandContext>), false, "CommandHandlers")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChartManagement)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 public sealed class SetCounterLabelTextCommandHandler : ICommandHandler<SetCounterLabelTextCommand, ICommandContext>
 {
     public void Execute(SetCounterLabelTextCommand command, ICommandContext ctx)

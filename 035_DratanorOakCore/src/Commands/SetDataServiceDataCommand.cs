@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Commands;
 

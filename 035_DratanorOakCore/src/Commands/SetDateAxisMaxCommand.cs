@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.WebApi.Models;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -17,7 +18,7 @@ public sealed record SetDateAxisMaxCommand(PageObjectKey PageObjectKey, DateTime
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{EF851766-EEE8-46A6-BE52-3C5ABC65FCFE}")]
-[RequiredLicenseCapability(LicenseCapability.BasicFeatures)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetDateAxisMaxCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetDateAxisMaxCommandHandler : ICommandHandler<SetDateAxisMaxCommand, ICommandContext>
 {

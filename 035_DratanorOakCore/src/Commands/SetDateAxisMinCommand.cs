@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -17,7 +18,7 @@ public sealed record SetDateAxisMinCommand(PageObjectKey PageObjectKey, DateTime
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{09E07075-882A-4DB8-8368-B55DED93B4FB}")]
-[RequiredLicenseCapability(LicenseCapability.BasicFeatures)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetDateAxisMinCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetDateAxisMinCommandHandler : ICommandHandler<SetDateAxisMinCommand, ICommandContext>
 {

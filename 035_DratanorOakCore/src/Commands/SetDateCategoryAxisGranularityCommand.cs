@@ -26,7 +26,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// </summary>
 	[VisualizeProgress]
 	[TrackMetric("{3D4829D6-77D6-45A0-AF16-D0B869560F6F}")]
-	[RequiredLicenseCapability(LicenseCapability.Editing)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetDateCategoryAxisGranularityCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetDateCategoryAxisGranularityCommandHandler : ICommandHandler<SetDateCategoryAxisGranularityCommand, ICommandContext>
 	{

@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{A1601982-1AAC-4F1B-9027-58812F08D59E}")]
-    [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityMonthsSeparatorCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityMonthsSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityMonthsSeparatorCommand, ICommandContext>
     {

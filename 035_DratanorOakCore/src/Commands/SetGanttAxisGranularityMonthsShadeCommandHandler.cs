@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{46D8D62C-0E88-4DC7-A9E5-9E6180BFD697}")]
-    [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityMonthsShadeCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityMonthsShadeCommandHandler : ICommandHandler<SetGanttAxisGranularityMonthsShadeCommand, ICommandContext>
     {

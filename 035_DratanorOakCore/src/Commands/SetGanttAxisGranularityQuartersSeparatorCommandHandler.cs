@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{C17B3E4F-E8A3-448E-97E0-CD078E439B05}")]
-    [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityQuartersSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>
     {

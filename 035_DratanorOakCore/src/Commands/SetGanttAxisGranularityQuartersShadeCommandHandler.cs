@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{5833D185-EFBC-4181-AB73-99AF45EDABA8}")]
-    [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersShadeCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityQuartersShadeCommandHandler : ICommandHandler<SetGanttAxisGranularityQuartersShadeCommand, ICommandContext>
     {

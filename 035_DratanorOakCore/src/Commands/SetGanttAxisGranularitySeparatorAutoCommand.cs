@@ -18,7 +18,7 @@ public sealed record SetGanttAxisGranularitySeparatorAutoCommand(bool Auto,
 
 [VisualizeProgress]
 [TrackMetric("{C842A057-01EB-4D1F-935F-E95529D29A6B}")]
-[RequiredLicenseCapability(LicenseCapability.Professional)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped,
    typeof(ICommandHandlerBase<SetGanttAxisGranularitySeparatorAutoCommand, ICommandContext>),
    false, "CommandHandlers", null)]

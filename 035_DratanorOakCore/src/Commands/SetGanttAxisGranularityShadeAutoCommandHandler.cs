@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{2256C00A-2B83-49D2-A3EC-65BF69C873FB}")]
-    [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityShadeAutoCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityShadeAutoCommandHandler : ICommandHandler<SetGanttAxisGranularityShadeAutoCommand, ICommandContext>
     {

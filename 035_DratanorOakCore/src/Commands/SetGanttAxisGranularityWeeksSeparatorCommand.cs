@@ -20,7 +20,7 @@ public sealed record SetGanttAxisGranularityWeeksSeparatorCommand(bool ShowSepar
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("{FD7AB3A1-0A66-42D2-86ED-FE1CD0F005D6}")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisGranularityWeeksSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityWeeksSeparatorCommand, ICommandContext>
 {

@@ -21,7 +21,7 @@ public sealed record SetGanttAxisGranularityWeeksShadeCommand(bool ShowShade, Pa
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("{A27D637C-EF33-4D89-B322-51EC35BC6CB2}")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisGranularityWeeksShadeCommandHandler : ICommandHandler<SetGanttAxisGranularityWeeksShadeCommand, ICommandContext>
 {

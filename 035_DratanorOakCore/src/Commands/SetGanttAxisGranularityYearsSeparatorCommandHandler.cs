@@ -19,7 +19,7 @@ public sealed record SetGanttAxisGranularityYearsSeparatorCommand(bool ShowSepar
 /// </summary>
 [VisualizeProgress]
 [Dratanor.Analytics.TrackMetric("{BDEA334A-1BA8-4576-A301-D235778C2901}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChangeProject)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityYearsSeparatorCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttAxisGranularityYearsSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityYearsSeparatorCommand, ICommandContext>
 {

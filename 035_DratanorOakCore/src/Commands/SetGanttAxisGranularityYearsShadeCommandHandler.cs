@@ -18,7 +18,7 @@ public sealed record SetGanttAxisGranularityYearsShadeCommand(bool ShowShade, Pa
 /// </summary>
 [VisualizeProgress]
 [Dratanor.Analytics.TrackMetric("{740FD446-C028-4291-AB62-BE0F307253E4}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChangeProject)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityYearsShadeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttAxisGranularityYearsShadeCommandHandler : ICommandHandler<SetGanttAxisGranularityYearsShadeCommand, ICommandContext>
 {

@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{E3ACAE8C-21BD-4D0A-9E58-2ECC5FDFF854}")]
-    [RequiredLicenseCapability(LicenseCapability.AdvancedStructure)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisMonthsGranularityCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisMonthsGranularityCommandHandler : ICommandHandler<SetGanttAxisMonthsGranularityCommand, ICommandContext>
     {

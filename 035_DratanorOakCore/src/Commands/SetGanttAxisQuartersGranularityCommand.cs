@@ -21,7 +21,7 @@ public sealed record SetGanttAxisQuartersGranularityCommand(bool Show, PageObjec
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("{4D8F3454-D36B-48E7-A446-1BAB95B15E23}")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisQuartersGranularityCommandHandler : ICommandHandler<SetGanttAxisQuartersGranularityCommand, ICommandContext>
 {

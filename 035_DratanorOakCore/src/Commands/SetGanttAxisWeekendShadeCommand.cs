@@ -21,7 +21,7 @@ public sealed record SetGanttAxisWeekendShadeCommand(bool ShowShade, PageObjectK
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("18778eb5-5f32-4b9b-9c78-f3cd73d10a30")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisWeekendShadeCommandHandler : ICommandHandler<SetGanttAxisWeekendShadeCommand, ICommandContext>
 {

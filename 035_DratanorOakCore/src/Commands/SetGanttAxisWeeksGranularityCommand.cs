@@ -19,7 +19,7 @@ public sealed record SetGanttAxisWeeksGranularityCommand(bool Show, PageObjectKe
 /// Handler for weeks gradation; it has no metric-tracking attribute, unlike the sibling handlers.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisWeeksGranularityCommandHandler : ICommandHandler<SetGanttAxisWeeksGranularityCommand, ICommandContext>
 {

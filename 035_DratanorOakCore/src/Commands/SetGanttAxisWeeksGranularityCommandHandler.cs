@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [Dratanor.Analytics.TrackMetric("{29F406F9-F659-4660-BE83-3DC34201BC53}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChangeProject)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisWeeksGranularityCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttAxisWeeksGranularityCommandHandler : ICommandHandler<SetGanttAxisWeeksGranularityCommand, ICommandContext>
 {

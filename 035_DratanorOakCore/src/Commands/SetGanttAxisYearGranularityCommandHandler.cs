@@ -18,7 +18,7 @@ public sealed record SetGanttAxisYearGranularityCommand(bool Show, PageObjectKey
 /// </summary>
 [VisualizeProgress]
 [Dratanor.Analytics.TrackMetric("{686BB782-7209-424E-BDC8-633BEB161E3D}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChangeProject)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisYearGranularityCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttAxisYearGranularityCommandHandler : ICommandHandler<SetGanttAxisYearGranularityCommand, ICommandContext>
 {

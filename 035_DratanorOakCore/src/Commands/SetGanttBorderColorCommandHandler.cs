@@ -16,7 +16,7 @@ public sealed record SetGanttBorderColorCommand(IColorPointer Value, IStaticCust
 
 [VisualizeProgress]
 [Dratanor.Analytics.TrackMetric("{EB35764E-7889-4739-BFEB-8E93C557640D}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.ChangeProject)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttBorderColorCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttBorderColorCommandHandler : ICommandHandler<SetGanttBorderColorCommand, ICommandContext>
 {

@@ -19,7 +19,7 @@ public sealed record SetGanttBorderStyleCommand(Line BorderStyle, IStaticCustomi
 }
 
 [TrackMetric("{EF6107B9-4A23-49F0-934D-B50F7169A479}")]
-[RequiredLicenseCapability(LicenseCapability.DocumentEdit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttBorderStyleCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttBorderStyleCommandHandler : ICommandHandler<SetGanttBorderStyleCommand, ICommandContext>

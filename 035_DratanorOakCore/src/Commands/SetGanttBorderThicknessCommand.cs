@@ -19,7 +19,7 @@ public sealed record SetGanttBorderThicknessCommand(double Thickness, IStaticCus
 }
 
 [TrackMetric("{3DF4D3A3-143E-4FF5-B499-D7F29F82A845}")]
-[RequiredLicenseCapability(LicenseCapability.DocumentEdit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttBorderThicknessCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttBorderThicknessCommandHandler : ICommandHandler<SetGanttBorderThicknessCommand, ICommandContext>

@@ -15,7 +15,7 @@ public sealed record SetGanttBracketLabelCommand(PageObjectKey PageObjectKey, Ga
 }
 
 [TrackMetric("{3A973CE2-C68B-4EFC-AC49-BCEA39C75EE8}")]
-[RequiredLicenseCapability(LicenseCapability.DocumentEdit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttBracketLabelCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttBracketLabelCommandHandler : ICommandHandler<SetGanttBracketLabelCommand, ICommandContext>

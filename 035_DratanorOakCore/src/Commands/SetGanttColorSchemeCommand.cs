@@ -40,7 +40,7 @@ public sealed class SetGanttColorSchemeCommand
 /// Unlike the other Gantt commands, this metric id has no surrounding braces.
 /// </summary>
 [TrackMetric("E6D1527D-851C-462A-AA1B-2CBED2849FAE")]
-[RequiredLicenseCapability(LicenseCapability.DocumentEdit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttColorSchemeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttColorSchemeCommandHandler : ICommandHandler<SetGanttColorSchemeCommand, ICommandContext>

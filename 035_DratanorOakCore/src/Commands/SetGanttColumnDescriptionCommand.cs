@@ -19,7 +19,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetGanttColumnDescriptionCommand(PageObjectKey PageObjectKey, StructureDimensionKey ColumnKey, TextContentSetOperation Value) ;
 
 [TrackMetric("50DF770A-5A9D-40CD-A611-409F60F71934")]
-[RequiredLicenseCapability(LicenseCapability.DocumentEdit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttColumnDescriptionCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttColumnDescriptionCommandHandler : ICommandHandler<SetGanttColumnDescriptionCommand, ICommandContext>

@@ -16,7 +16,7 @@ public sealed record SetGanttColumnVisibilityCommand(PageObjectKey PageObjectKey
 
 [VisualizeProgress]
 [Analytics.TrackMetric("261e1b2d-d3ff-499b-893d-7d96ebcf2938")]
-[RequiredLicenseCapability(LicenseCapability.ObjectTableAccess)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [CanHideSelectedGanttColumn]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttColumnVisibilityCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttColumnVisibilityCommandHandler : ICommandHandler<SetGanttColumnVisibilityCommand, ICommandContext>

@@ -14,7 +14,7 @@ public sealed record SetGanttDateAxisAutomaticCommand(PageObjectKey PageObjectKe
 
 [VisualizeProgress]
 [Analytics.TrackMetric("4fcfe467-bf39-4422-8125-ea2b03101f69")]
-[RequiredLicenseCapability(LicenseCapability.ObjectTableAccess)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateAxisAutomaticCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttDateAxisAutomaticCommandHandler : ICommandHandler<SetGanttDateAxisAutomaticCommand, ICommandContext>
 {

@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetGanttDateAxisCommand(object Command);
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.ObjectTableAccess)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateAxisCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttDateAxisCommandHandler : ICommandHandler<SetGanttDateAxisCommand, ICommandContext>
 {

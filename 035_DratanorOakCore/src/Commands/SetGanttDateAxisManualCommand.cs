@@ -15,7 +15,7 @@ public sealed record SetGanttDateAxisManualCommand(PageObjectKey PageObjectKey, 
 
 [VisualizeProgress]
 [Analytics.TrackMetric("{C2BB2EF9-5A9C-4463-ADC6-EE6830948132}")]
-[RequiredLicenseCapability(LicenseCapability.ObjectTableAccess)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateAxisManualCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttDateAxisManualCommandHandler : ICommandHandler<SetGanttDateAxisManualCommand, ICommandContext>
 {

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{722589A6-1121-451F-809E-38FFA9C9E3C0}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateAxisMinCommand, ICommandContext>))]
 public sealed class SetGanttDateAxisMinCommandHandler : ICommandHandler<SetGanttDateAxisMinCommand, ICommandContext>
 {

@@ -14,7 +14,7 @@ public record SetGanttDateFormatCommand(DateTimeInvariantFormat DateFormat, Modi
 /// Unlike the other Gantt handlers, this one carries no progress or metric attribute, so it is not
 /// tracked for analytics.
 /// </summary>
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateFormatCommand, ICommandContext>))]
 public sealed class SetGanttDateFormatCommandHandler : ICommandHandler<SetGanttDateFormatCommand, ICommandContext>
 {

@@ -30,7 +30,7 @@ public sealed class SetGanttFillColorCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{0E3B02C2-3875-4EB2-8605-A76BE8BDBA14}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFillColorCommand, ICommandContext>))]
 public sealed class SetGanttFillColorCommandHandler : ICommandHandler<SetGanttFillColorCommand, ICommandContext>
 {

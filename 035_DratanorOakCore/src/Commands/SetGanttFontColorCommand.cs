@@ -30,7 +30,7 @@ public sealed class SetGanttFontColorCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("ABE05526-2528-4F6D-8BDD-CEE12B6CB6AB")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontColorCommand, ICommandContext>))]
 public sealed class SetGanttFontColorCommandHandler : ICommandHandler<SetGanttFontColorCommand, ICommandContext>
 {

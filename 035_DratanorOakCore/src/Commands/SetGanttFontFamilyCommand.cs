@@ -29,7 +29,7 @@ public sealed class SetGanttFontFamilyCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("98FC7924-E9CC-489D-B19F-AD0D9CF42845")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontFamilyCommand, ICommandContext>))]
 public sealed class SetGanttFontFamilyCommandHandler : ICommandHandler<SetGanttFontFamilyCommand, ICommandContext>
 {

@@ -31,7 +31,7 @@ public sealed class SetGanttFontSizeCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("DF3405FE-4F81-4F18-A3A0-52BE33725A10")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontSizeCommand, ICommandContext>))]
 public sealed class SetGanttFontSizeCommandHandler : ICommandHandler<SetGanttFontSizeCommand, ICommandContext>
 {

@@ -31,7 +31,7 @@ public sealed class SetGanttFontStyleCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{40326D1C-4244-4D1D-A018-FC838DD6875B}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontStyleCommand, ICommandContext>))]
 public sealed class SetGanttFontStyleCommandHandler : ICommandHandler<SetGanttFontStyleCommand, ICommandContext>
 {

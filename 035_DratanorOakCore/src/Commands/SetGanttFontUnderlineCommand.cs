@@ -30,7 +30,7 @@ public sealed class SetGanttFontUnderlineCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{88AEF20A-1B81-4D0E-968D-4917B41C866D}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontUnderlineCommand, ICommandContext>))]
 public sealed class SetGanttFontUnderlineCommandHandler : ICommandHandler<SetGanttFontUnderlineCommand, ICommandContext>
 {

@@ -31,7 +31,7 @@ public sealed class SetGanttFontWeightCommand
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{656D6584-CBEA-4677-8472-97796EB284A4}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttFontWeightCommand, ICommandContext>))]
 public sealed class SetGanttFontWeightCommandHandler : ICommandHandler<SetGanttFontWeightCommand, ICommandContext>
 {

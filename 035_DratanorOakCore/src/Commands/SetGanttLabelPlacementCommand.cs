@@ -19,7 +19,7 @@ public sealed record SetGanttLabelPlacementCommand(ILabelPlacement LabelPlacemen
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("F2CEBE7D-7A8F-4FA1-AA05-6615DDF88181")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Vinear)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttLabelPlacementCommand, ICommandContext>))]
 public sealed class SetGanttLabelPlacementCommandHandler : ICommandHandler<SetGanttLabelPlacementCommand, ICommandContext>
 {

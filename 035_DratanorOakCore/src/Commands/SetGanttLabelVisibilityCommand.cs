@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("{072C800E-1FBA-479A-A52E-BEE85B5E4B1C}")]
-    [RequiredLicenseCapability(LicenseCapability.Gantt)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttLabelVisibilityCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetGanttLabelVisibilityCommandHandler
         : ICommandHandler<SetGanttLabelVisibilityCommand, ICommandContext>

@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("{17F5AF1D-7E43-473F-A6D3-B54A05C4A3F2}")]
-    [RequiredLicenseCapability(LicenseCapability.Gantt)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttLineThicknessCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetGanttLineThicknessCommandHandler
         : ICommandHandler<SetGanttLineThicknessCommand, ICommandContext>

@@ -26,7 +26,7 @@ public sealed class SetGanttMarkerShapeCommand(
 
 [VisualizeProgress]
 [TrackMetric("17E8DE0F-D97E-455D-A9AB-7E1FFF1C2988")]
-[RequiredLicenseCapability(LicenseCapability.Gantt)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttMarkerShapeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttMarkerShapeCommandHandler : ICommandHandler<SetGanttMarkerShapeCommand, ICommandContext>
 {

@@ -13,7 +13,7 @@ public sealed record SetGanttDateAxisMaxCommand(PageObjectKey PageObjectKey, Dat
 
 [VisualizeProgress]
 [Analytics.TrackMetric("{810AF4DA-6FDE-4620-88AE-715A977FE6A0}")]
-[RequiredLicenseCapability(LicenseCapability.ObjectTableAccess)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttDateAxisMaxCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttDateAxisMaxCommandHandler : ICommandHandler<SetGanttDateAxisMaxCommand, ICommandContext>
 {

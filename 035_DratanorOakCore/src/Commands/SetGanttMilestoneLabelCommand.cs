@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("{9D0DF50C-1320-4B5E-98C3-91BB00D68355}")]
-    [RequiredLicenseCapability(LicenseCapability.Gantt)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttMilestoneLabelCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetGanttMilestoneLabelCommandHandler
         : ICommandHandler<SetGanttMilestoneLabelCommand, ICommandContext>

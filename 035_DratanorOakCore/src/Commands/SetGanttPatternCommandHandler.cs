@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     [VisualizeProgress]
     [TrackMetric("{7AFBEB18-8428-4691-97D5-6BF178505502}")]
-    [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttPatternCommand, ICommandContext>))]
     public sealed class SetGanttPatternCommandHandler : ICommandHandler<SetGanttPatternCommand, ICommandContext>
     {

@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("5841eb14-7362-4627-a781-ad5dad5979f6")]
-    [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttProcessLabelCommand, ICommandContext>))]
     public sealed class SetGanttProcessLabelCommandHandler : ICommandHandler<SetGanttProcessLabelCommand, ICommandContext>
     {

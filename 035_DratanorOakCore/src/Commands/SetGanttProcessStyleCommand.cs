@@ -20,7 +20,7 @@ public sealed record SetGanttProcessStyleCommand(GanttProcessStyle Style, IStati
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{C10E4F6C-8707-43AE-925F-58426A13BE4B}")]
-[RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttProcessStyleCommand, ICommandContext>))]
 public sealed class SetGanttProcessStyleCommandHandler : ICommandHandler<SetGanttProcessStyleCommand, ICommandContext>
 {

@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("{E9DDD4CA-B99E-4CF6-9A24-BF6C4D87340A}")]
-    [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttSeparatorForActivitiesCommand, ICommandContext>))]
     public sealed class SetGanttSeparatorForActivitiesCommandHandler : ICommandHandler<SetGanttSeparatorForActivitiesCommand, ICommandContext>
     {

@@ -34,7 +34,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("{F4E10FF5-7710-4316-B25B-31D74C4CF348}")]
-    [RequiredLicenseCapability(LicenseCapability.TableObjectEditing)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelCalculationCommand, ICommandContext>))]
     public sealed class SetLabelCalculationCommandHandler : ICommandHandler<SetLabelCalculationCommand, ICommandContext>
     {

@@ -35,7 +35,7 @@ public sealed record SetLabelDecimalsCommand(int decimals, PlotDefinitionKey Plo
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelDecimalsCommand, ICommandContext>), false, "CommandHandlers", null)]
 [TrackMetric("{37B8E313-A056-46D4-A2AB-B983500121DC}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.EditFormatting)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [VisualizeProgress]
 public sealed class SetLabelDecimalsCommandHandler(
     IResultInspector resultInspector,

@@ -40,7 +40,7 @@ public sealed class SetLabelFontColorCommand
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelFontColorCommand, ICommandContext>), false, "CommandHandlers", null)]
 [TrackMetric("DDF46604-2E1E-4955-B94E-8206930B23A3")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.EditFormatting)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [VisualizeProgress]
 public sealed class SetLabelFontColorCommandHandler : ICommandHandler<SetLabelFontColorCommand, ICommandContext>
 {

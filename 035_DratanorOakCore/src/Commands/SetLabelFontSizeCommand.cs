@@ -37,7 +37,7 @@ public sealed class SetLabelFontSizeCommand
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelFontSizeCommand, ICommandContext>), false, "CommandHandlers", null)]
 [TrackMetric("e887ff82-a41f-44e3-9ca6-71192f607e10")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.EditFormatting)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [VisualizeProgress]
 public sealed class SetLabelFontSizeCommandHandler : ICommandHandler<SetLabelFontSizeCommand, ICommandContext>
 {

@@ -33,7 +33,7 @@ public sealed record SetLabelMagnitudeCommand(int Magnitude, PlotDefinitionKey P
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelMagnitudeCommand, ICommandContext>), false, "CommandHandlers", null)]
 [TrackMetric("{D0E9E012-1935-48D4-8E8B-F9A3EDC5F43A}")]
-[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.EditFormatting)]
+[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.Edit)]
 [VisualizeProgress]
 public sealed class SetLabelMagnitudeCommandHandler(
     IResultInspector resultInspector,

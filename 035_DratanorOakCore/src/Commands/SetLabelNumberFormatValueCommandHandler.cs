@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Commands;
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelNumberFormatValueCommand, ICommandContext>))]
 [Oa::TrackMetric("75a5f9d7-7f93-4563-ad60-331bdfee455c")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.SetLabels)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class SetLabelNumberFormatValueCommandHandler : ICommandHandler<SetLabelNumberFormatValueCommand, ICommandContext>
 {
     private readonly IResultInspection _resultInspection;

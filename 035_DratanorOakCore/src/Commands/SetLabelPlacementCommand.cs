@@ -32,7 +32,7 @@ public sealed class SetLabelPlacementCommand
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelPlacementCommand, ICommandContext>))]
 [Oa::TrackMetric("3aa410d4-1635-4f53-be4d-997fce619e6f")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.SetLabels)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class SetLabelPlacementCommandHandler : ICommandHandler<SetLabelPlacementCommand, ICommandContext>
 {
     /// <summary>

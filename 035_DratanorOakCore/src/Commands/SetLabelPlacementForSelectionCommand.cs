@@ -30,7 +30,7 @@ public sealed class SetLabelPlacementForSelectionCommand
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelPlacementForSelectionCommand, ICommandContext>))]
 [Oa::TrackMetric("3aa410d4-1635-4f53-be4d-997fce619e6f")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.SetLabels)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [SelectedLabelCanPlace]
 public sealed class SetLabelPlacementForSelectionCommandHandler : ICommandHandler<SetLabelPlacementForSelectionCommand, ICommandContext>
 {

@@ -30,7 +30,7 @@ public sealed class SetLabelRotationCommand
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelRotationCommand, ICommandContext>))]
 [Oa::TrackMetric("7168f9f9-89ce-416e-9699-4e850533755d")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.SetLabels)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class SetLabelRotationCommandHandler : ICommandHandler<SetLabelRotationCommand, ICommandContext>
 {
     /// <summary>

@@ -23,7 +23,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// Handles show/hide of chart labels; radar value-axis labels and date-axis levels are routed to
 /// their own processes, everything else goes through GetPlotDefinitionProcess.
 /// </summary>
-[RequiredLicenseCapability(LicenseCapability.Editing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("{9F17F0EF-57F5-4CBC-9F59-68A095C3D589}")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLabelVisibilityCommand, ICommandContext>), false, "CommandHandlers", null)]

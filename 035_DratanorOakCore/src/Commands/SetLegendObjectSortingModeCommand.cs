@@ -17,7 +17,7 @@ public sealed class SetLegendObjectSortingModeCommand(LegendSortingMode sortingM
     public LegendSortingMode SortingMode { get; } = sortingMode;
 }
 
-[RequiredLicenseCapability(LicenseCapability.Editing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("1e7c3d18-85c3-46cb-9031-152d30970065")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLegendObjectSortingModeCommand, ICommandContext>), false, "CommandHandlers", null)]

@@ -24,7 +24,7 @@ public sealed class SetLineThicknessCommand
     public PlotDefinitionKey PlotDefinitionKey { get; }
 }
 
-[RequiredLicenseCapability(LicenseCapability.Editing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("8daa1d29-ed72-4327-a8f1-97cf4de67165")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetLineThicknessCommand, ICommandContext>), false, "CommandHandlers", null)]

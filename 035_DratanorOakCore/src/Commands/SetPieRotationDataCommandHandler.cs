@@ -15,10 +15,9 @@ using System.Linq;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[Group(CommandHandlers.Name)]
-[AutoRegister(LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped, registrationGroup: "CommandHandlers")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.AdvancedChartEditing)]
+[RequiredLicenseCapability(LicenseCapability.EditData)]
 [TrackMetric("{41D5CE10-960B-49DA-AD03-E6B19C248C11}")]
 public sealed class SetPieRotationDataCommandHandler(IResultInspector resultInspector) : ICommandHandler<SetPieRotationDataCommand, ICommandContext>
 {

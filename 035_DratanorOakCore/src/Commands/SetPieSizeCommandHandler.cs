@@ -7,10 +7,9 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[Group(CommandHandlers.Name)]
-[AutoRegister(LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped, registrationGroup: "CommandHandlers")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.AdvancedChartEditing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("{9BC18879-75EC-4EB5-B2D4-777EE8342385}")]
 public sealed class SetPieSizeCommandHandler : ICommandHandler<SetPieSizeCommand, ICommandContext>
 {

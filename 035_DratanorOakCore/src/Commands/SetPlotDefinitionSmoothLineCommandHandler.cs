@@ -7,10 +7,9 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[Group(CommandHandlers.Name)]
-[AutoRegister(LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped, registrationGroup: "CommandHandlers")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.AdvancedChartEditing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("c29315b7-6962-4a59-9853-2f4026154e58")]
 public sealed class SetPlotDefinitionSmoothLineCommandHandler : ICommandHandler<SetPlotDefinitionSmoothLineCommand, ICommandContext>
 {

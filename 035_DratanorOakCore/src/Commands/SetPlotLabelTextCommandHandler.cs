@@ -14,11 +14,10 @@ using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Commands;
 
-[Group(CommandHandlers.Name)]
-[AutoRegister(LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped, registrationGroup: "CommandHandlers")]
 [VisualizeProgress]
 [TrackMetric("b9329ae3-9fed-4fd1-a973-55846dd8f913")]
-[RequiredLicenseCapability(LicenseCapability.AllStyling)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class SetPlotLabelTextCommandHandler : ICommandHandler<SetPlotLabelTextCommand, ICommandContext>
 {
     /// <summary>

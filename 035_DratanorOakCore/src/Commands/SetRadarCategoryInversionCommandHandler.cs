@@ -11,10 +11,9 @@ namespace Dratanor.Oak.Core.Commands;
 /// Registered scoped and gated on advanced chart editing, the same as the pie and smooth line
 /// handlers.
 /// </summary>
-[Group(CommandHandlers.Name)]
-[AutoRegister(LifestyleType.Scoped)]
+[AutoRegister(LifestyleType.Scoped, registrationGroup: "CommandHandlers")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.AdvancedChartEditing)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("5F4572FB-F7F2-433E-9684-4742CA703370")]
 public sealed class SetRadarCategoryInversionCommandHandler : ICommandHandler<SetRadarCategoryInversionCommand, ICommandContext>
 {

@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>
@@ -12,7 +15,7 @@ public sealed record SetRadarStartAngleCommand(
 /// Resolved per scope from the container; needs the radar license capability before it runs.
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetRadarStartAngleCommand, ICommandContext>), false, "CommandHandlers", null)]
-[RequiredLicenseCapability(LicenseCapability.Radar)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("9C4F2A81-7D3E-4B56-A0F8-1E6D3B9C24A7")]
 public sealed class SetRadarStartAngleCommandHandler : ICommandHandler<SetRadarStartAngleCommand, ICommandContext>

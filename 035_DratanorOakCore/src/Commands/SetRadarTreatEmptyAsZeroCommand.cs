@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>
@@ -8,7 +11,7 @@ public sealed record SetRadarTreatEmptyAsZeroCommand(
 	Modification.Modifiers.PlotDefinitionKey PlotDefinitionKey);
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetRadarTreatEmptyAsZeroCommand, ICommandContext>), false, "CommandHandlers", null)]
-[RequiredLicenseCapability(LicenseCapability.Radar)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("3B7E1D02-6C48-4A9F-B15E-2D9A7C4E8F03")]
 public sealed class SetRadarTreatEmptyAsZeroCommandHandler : ICommandHandler<SetRadarTreatEmptyAsZeroCommand, ICommandContext>

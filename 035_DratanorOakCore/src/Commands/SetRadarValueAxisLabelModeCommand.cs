@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>
@@ -9,7 +12,7 @@ public sealed record SetRadarValueAxisLabelModeCommand(
 	Modification.Modifiers.PlotDefinitionKey PlotDefinitionKey);
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetRadarValueAxisLabelModeCommand, ICommandContext>), false, "CommandHandlers", null)]
-[RequiredLicenseCapability(LicenseCapability.Radar)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("7F2C9A14-3E5B-4D68-9C21-8A0F5B6E12D4")]
 public sealed class SetRadarValueAxisLabelModeCommandHandler : ICommandHandler<SetRadarValueAxisLabelModeCommand, ICommandContext>

@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
 namespace Dratanor.Oak.Core.Commands;
 
 public record SetRowTypeCommand(PageObjectKey PageObjectKey, DimensionType DimensionType);

@@ -1,3 +1,5 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>
@@ -21,7 +24,7 @@ public sealed class SetScatterSizeFactorCommand
 /// Requires the radar license capability although it targets scatter plots.
 /// </summary>
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetScatterSizeFactorCommand, ICommandContext>), false, "CommandHandlers", null)]
-[RequiredLicenseCapability(LicenseCapability.Radar)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [VisualizeProgress]
 [TrackMetric("{1E6E2530-AB02-441F-B1AE-121EF4EC80B4}")]
 public sealed class SetScatterSizeFactorCommandHandler : ICommandHandler<SetScatterSizeFactorCommand, ICommandContext>

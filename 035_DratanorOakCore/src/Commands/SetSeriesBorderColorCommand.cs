@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.Theming;
 
 namespace Dratanor.Oak.Core.Commands;
 

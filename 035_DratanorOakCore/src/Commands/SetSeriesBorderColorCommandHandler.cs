@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("17f12a21-4ab2-413d-bcf3-565d6b633039")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesBorderColorCommand, ICommandContext>))]
 public sealed class SetSeriesBorderColorCommandHandler : ICommandHandler<SetSeriesBorderColorCommand, ICommandContext>
 {

@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("c740f2e3-43f2-4dbf-819a-b234ce71009b")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesBorderThicknessCommand, ICommandContext>))]
 public sealed class SetSeriesBorderThicknessCommandHandler : ICommandHandler<SetSeriesBorderThicknessCommand, ICommandContext>
 {

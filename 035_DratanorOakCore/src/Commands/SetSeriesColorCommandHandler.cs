@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("C0B6D1FF-2201-4348-86A7-EE9878B50A36")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesColorCommand, ICommandContext>))]
 public sealed class SetSeriesColorCommandHandler : ICommandHandler<SetSeriesColorCommand, ICommandContext>
 {

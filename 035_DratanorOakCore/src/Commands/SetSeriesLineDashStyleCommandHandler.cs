@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("6ac01d3f-e291-43df-a921-4e6eae0b0a51")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesLineDashStyleCommand, ICommandContext>))]
 public sealed class SetSeriesLineDashStyleCommandHandler : ICommandHandler<SetSeriesLineDashStyleCommand, ICommandContext>
 {

@@ -27,7 +27,7 @@ namespace Dratanor.Oak.Core.Commands
         public double Thickness { get; }
     }
 
-    [RequiredLicenseCapability(LicenseCapability.ChangeLine)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     [Analytics.TrackMetric("8daa1d29-ed72-4327-a8f1-97cf4de67165")]
     [VisualizeProgress]
     public sealed class SetSeriesLineThicknessCommandHandler

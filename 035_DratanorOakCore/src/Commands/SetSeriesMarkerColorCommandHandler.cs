@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("842b1845-1f25-4e35-ac94-92a88065ef18")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesMarkerColorCommand, ICommandContext>))]
 public sealed class SetSeriesMarkerColorCommandHandler : ICommandHandler<SetSeriesMarkerColorCommand, ICommandContext>
 {

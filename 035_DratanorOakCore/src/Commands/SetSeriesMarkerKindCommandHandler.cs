@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("89933a20-da91-47d7-bdbe-95509feed1f2")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesMarkerKindCommand, ICommandContext>))]
 public sealed class SetSeriesMarkerKindCommandHandler : ICommandHandler<SetSeriesMarkerKindCommand, ICommandContext>
 {

@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("afaef8ff-5692-4cbb-9a26-b5ad3bf1cb5b")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesMarkerSizeCommand, ICommandContext>))]
 public sealed class SetSeriesMarkerSizeCommandHandler : ICommandHandler<SetSeriesMarkerSizeCommand, ICommandContext>
 {

@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// registration behaviour as the other handlers.
 /// </summary>
 [VisualizeProgress, TrackMetric("{8E36D29D-FC48-40BB-8F97-C62C131F7084}")]
-[RequiredLicenseCapability(WebApi.Models.LicenseCapability.EditStyleProperty)]
+[RequiredLicenseCapability(WebApi.Models.LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetSeriesSettingsCommand, ICommandContext>))]
 public sealed class SetSeriesSettingsCommandHandler : ICommandHandler<SetSeriesSettingsCommand, ICommandContext>
 {

@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands
 {
     [VisualizeProgress]
     [TrackMetric("fc576f3b-5b30-49f0-8c80-2e3c2a7cbe76")]
-    [RequiredLicenseCapability(LicenseCapability.ModifyChart)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     public sealed class SetSeriesValueAxisKeyCommandHandler : ICommandHandler<SetSeriesValueAxisKeyCommand, ICommandContext>
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("5BD558B7-1F86-4877-B1A7-2A98A947B8C9")]
-[RequiredLicenseCapability(LicenseCapability.UseAdvancedCharting)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueAxisTickmarkPositionCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetValueAxisTickmarkPositionCommandHandler
     : ICommandHandler<SetValueAxisTickmarkPositionCommand, ICommandContext>

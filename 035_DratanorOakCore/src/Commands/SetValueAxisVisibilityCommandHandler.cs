@@ -19,7 +19,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{F8319E02-72EE-429A-A041-BD5EF1E1086E}")]
-[RequiredLicenseCapability(LicenseCapability.UseAdvancedCharting)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueAxisVisibilityCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetValueAxisVisibilityCommandHandler(
     IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator,

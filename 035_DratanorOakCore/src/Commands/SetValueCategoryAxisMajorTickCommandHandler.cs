@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [VisualizeProgress]
 [TrackMetric("DACA9325-C52F-452E-A573-9C8B4A776462")]
-[RequiredLicenseCapability(LicenseCapability.UseAdvancedCharting)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueCategoryAxisMajorTickCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetValueCategoryAxisMajorTickCommandHandler
     : ICommandHandler<SetValueCategoryAxisMajorTickCommand, ICommandContext>

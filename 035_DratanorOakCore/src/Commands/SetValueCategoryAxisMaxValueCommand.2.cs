@@ -31,7 +31,7 @@ public sealed class SetValueCategoryAxisMaxValueCommand
 
 [VisualizeProgress]
 [TrackMetric("F7140E33-C06D-4007-800C-9D462C6B78CE")]
-[RequiredLicenseCapability(LicenseCapability.ChartDesign)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueCategoryAxisMaxValueCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class SetValueCategoryAxisMaxValueCommandHandler : ICommandHandler<SetValueCategoryAxisMaxValueCommand, ICommandContext>
 {

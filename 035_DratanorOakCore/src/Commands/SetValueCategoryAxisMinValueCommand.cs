@@ -31,7 +31,7 @@ public sealed class SetValueCategoryAxisMinValueCommand
 
 [VisualizeProgress]
 [TrackMetric("77BCD714-C7E1-488B-9A0A-0333C81E6094")]
-[RequiredLicenseCapability(LicenseCapability.ChartDesign)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueCategoryAxisMinValueCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class SetValueCategoryAxisMinValueCommandHandler : ICommandHandler<SetValueCategoryAxisMinValueCommand, ICommandContext>
 {

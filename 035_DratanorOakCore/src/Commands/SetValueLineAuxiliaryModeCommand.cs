@@ -31,7 +31,7 @@ public sealed class SetValueLineAuxiliaryModeCommand
 /// reported for it.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.ChartDesign)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueLineAuxiliaryModeCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class SetValueLineAuxiliaryModeCommandHandler : ICommandHandler<SetValueLineAuxiliaryModeCommand, ICommandContext>
 {

@@ -18,7 +18,7 @@ public sealed record ShowDeleteValueAxisCommand(bool Show, PlotDefinitionKey Plo
 
 [VisualizeProgress]
 [TrackMetric("{47801AE0-B30B-47A6-8BA1-103AE6865623}")]
-[RequiredLicenseCapability(LicenseCapability.ChartDesign)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ShowDeleteValueAxisCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class ShowDeleteValueAxisCommandHandler : ICommandHandler<ShowDeleteValueAxisCommand, ICommandContext>
 {

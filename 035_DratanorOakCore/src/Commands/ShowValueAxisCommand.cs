@@ -27,7 +27,7 @@ public sealed class ShowValueAxisCommand
 
 [VisualizeProgress]
 [TrackMetric("5391ddd3-10df-438b-9721-fada615e325c")]
-[RequiredLicenseCapability(LicenseCapability.ChartDesign)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ShowValueAxisCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class ShowValueAxisCommandHandler : ICommandHandler<ShowValueAxisCommand, ICommandContext>
 {

@@ -25,7 +25,7 @@ public sealed record ShowValueAxisWithPositionCommand(ValueAxisKey? ValueAxisKey
 
 [VisualizeProgress]
 [TrackMetric("{FFD562B2-BD09-478F-96F0-2EA331649CDC}")]
-[RequiredLicenseCapability(LicenseCapability.ChartDesign)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<ShowValueAxisWithPositionCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class ShowValueAxisWithPositionCommandHandler : ICommandHandler<ShowValueAxisWithPositionCommand, ICommandContext>
 {

@@ -20,7 +20,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("879ead34-bb55-4830-91ba-72609032ce85")]
-    [RequiredLicenseCapability(LicenseCapability.Sorting)]
+    [RequiredLicenseCapability(LicenseCapability.Restructure)]
     [CanSortSelectedColumn]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SortBySelectedColumnCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SortBySelectedColumnCommandHandler(
@@ -73,7 +73,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("e8655772-348d-4596-8564-1913630ce4cd")]
-    [RequiredLicenseCapability(LicenseCapability.Sorting)]
+    [RequiredLicenseCapability(LicenseCapability.Restructure)]
     [CanSortSelectedRow]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SortBySelectedRowCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SortBySelectedRowCommandHandler(
@@ -124,7 +124,7 @@ namespace Dratanor.Oak.Core.Commands
 
     [VisualizeProgress]
     [TrackMetric("ef58ca2c-9da6-4f7e-86bb-f07b05e31c4c")]
-    [RequiredLicenseCapability(LicenseCapability.Sorting)]
+    [RequiredLicenseCapability(LicenseCapability.Restructure)]
     [CanSortSelectedChartByCategory]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SortChartCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SortChartCommandHandler(

@@ -43,7 +43,7 @@ namespace Dratanor.Oak.Core.Commands
 
 	[VisualizeProgress]
 	[TrackMetric("5ef5004e-1bff-498c-ab20-e83731c143d9")]
-	[RequiredLicenseCapability(LicenseCapability.UseTables)]
+	[RequiredLicenseCapability(LicenseCapability.Restructure)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<UnhideDimensionsCommand, ICommandContext>), false, "CommandHandlers")]
 	public sealed class UnhideDimensionsCommandHandler : ICommandHandler<UnhideDimensionsCommand, ICommandContext>
 	{

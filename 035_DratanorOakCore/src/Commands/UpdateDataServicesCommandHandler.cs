@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands
 
 	[VisualizeProgress]
 	[TrackMetric("53D62CE2-C4C2-468B-A264-47161EE1BB07")]
-	[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.DataValidation)]
+	[RequiredLicenseCapability(Dratanor.WebApi.Models.LicenseCapability.EditData)]
 	
 	public sealed class UpdateDataServicesCommandHandler(IProgressRecorder ProgressRecorder, IDataBroker DataBroker) : IAsyncCommandHandler<UpdateDataServicesCommand, ICommandContext>
     {

@@ -18,7 +18,7 @@ public sealed record UpdatePageObjectTemplateConnectionCommand( PageObjectKey   
                                                               );
 
 [TrackMetric("{8B82AF94-9B63-48A0-9447-987509614DAF}")]
-[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
+[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.Edit )]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdatePageObjectTemplateConnectionCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdatePageObjectTemplateConnectionCommandHandler : ICommandHandler<UpdatePageObjectTemplateConnectionCommand, ICommandContext>
 {

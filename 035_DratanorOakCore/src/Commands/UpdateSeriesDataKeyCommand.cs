@@ -23,7 +23,7 @@ public sealed record UpdateSeriesDataKeyCommand( PlotDefinitionKey            Pl
 /// Unlike the other handlers here, this one carries no TrackMetric attribute, so its runs are not
 /// counted in usage statistics.
 /// </summary>
-[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
+[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.EditData )]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateSeriesDataKeyCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdateSeriesDataKeyCommandHandler : ICommandHandler<UpdateSeriesDataKeyCommand, ICommandContext>
 {

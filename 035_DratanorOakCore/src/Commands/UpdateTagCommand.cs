@@ -15,7 +15,7 @@ public sealed record UpdateTagCommand( PageObjectKey   PageObjectKey
                                      , Tag             Tag
                                      );
 
-[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
+[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.EditData )]
 [TrackMetric("{2B81E30B-AC4A-4A70-B3AC-8973D2AE30B8}")]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpdateTagCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpdateTagCommandHandler : ICommandHandler<UpdateTagCommand, ICommandContext>

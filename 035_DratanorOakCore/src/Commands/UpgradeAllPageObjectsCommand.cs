@@ -18,7 +18,7 @@ public sealed record UpgradeAllPageObjectsCommand();
 /// element.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
+[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.Edit )]
 [TrackMetric("{F7CE0543-2BB0-4C22-9073-4814A6623B24}")]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradeAllPageObjectsCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpgradeAllPageObjectsCommandHandler : ICommandHandler<UpgradeAllPageObjectsCommand, ICommandContext>

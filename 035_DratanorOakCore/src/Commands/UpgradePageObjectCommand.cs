@@ -17,7 +17,7 @@ public sealed record UpgradePageObjectCommand( PageObjectKey PageObjectKey );
 /// Marked to show progress like the upgrade-all command.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.ModifyComposition )]
+[RequiredLicenseCapability( Dratanor.WebApi.Models.LicenseCapability.Edit )]
 [TrackMetric("{9E48F1AF-9BC8-4F00-BC63-31D87BB3AB75}")]
 [AutoRegister( LifestyleType.Scoped, typeof( ICommandHandlerBase<UpgradePageObjectCommand, ICommandContext> ), false, "CommandHandlers" )]
 public sealed class UpgradePageObjectCommandHandler : ICommandHandler<UpgradePageObjectCommand, ICommandContext>

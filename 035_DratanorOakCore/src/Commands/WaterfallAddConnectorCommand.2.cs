@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("09B1A4CC-EE24-4A87-A2BD-49B828861237")]
-[RequiredLicenseCapability(LicenseCapability.Advanced)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class WaterfallAddConnectorCommandHandler : ICommandHandler<WaterfallAddConnectorCommand, ICommandContext>
 {
     /// <summary>

@@ -21,7 +21,7 @@ public sealed record WaterfallSetGlueStateCommand(
 
 [VisualizeProgress]
 [TrackMetric("A708CA9F-E576-40AB-A2AB-89B9E2371B5A")]
-[RequiredLicenseCapability(LicenseCapability.GeneratePPT)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<WaterfallSetGlueStateCommand, ICommandContext>))]
 public sealed class WaterfallSetGlueStateCommandHandler : ICommandHandler<WaterfallSetGlueStateCommand, ICommandContext>
 {

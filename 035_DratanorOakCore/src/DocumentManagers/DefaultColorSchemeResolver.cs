@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.DocumentManagers;
 

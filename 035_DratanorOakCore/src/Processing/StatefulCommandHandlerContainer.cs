@@ -3,6 +3,7 @@ using Dratanor.Analytics;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Evaluators;
 using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.Behavior;
 
 namespace Dratanor.Oak.Core.Processing;
 

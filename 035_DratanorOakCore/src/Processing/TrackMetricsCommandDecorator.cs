@@ -1,5 +1,6 @@
 using System;
 using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
 
 namespace Dratanor.Oak.Core.Processing;
 

@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.StateMachine.Views;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models;
 using Dratanor.WebApi.Models.UserGuide;
-using Grunt.Api.Models.Licensing;
 
 namespace Dratanor.Oak.Core.StateMachine
 {

@@ -5,6 +5,7 @@ using Dratanor.Events;
 using Dratanor.Library.Threading;
 using Dratanor.Oak.Core.Exceptions;
 using System.Threading.Tasks;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Versioning
 {

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Exceptions;
 using Dratanor.WebApi;
 using Dratanor.WebApi.Models;
 using System.Threading.Tasks;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Versioning
 {

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands;
 
 [VisualizeProgress]
 [TrackMetric("ce2e70b6-3947-4168-a892-8e10b31f3c77")]
-[RequiredLicenseCapability(LicenseCapability.Gantt)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisWeekendShowDaysCommand, SyntaxStructure.ICommandContext>))]
 public sealed class SetGanttAxisWeekendShowDaysCommandHandler : ICommandHandler<SetGanttAxisWeekendShowDaysCommand, ICommandContext>
 {

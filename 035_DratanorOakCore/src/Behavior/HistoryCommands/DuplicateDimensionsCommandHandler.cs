@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {

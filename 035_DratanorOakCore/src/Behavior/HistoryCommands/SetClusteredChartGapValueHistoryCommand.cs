@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modification;
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using Dynamic.Settings;

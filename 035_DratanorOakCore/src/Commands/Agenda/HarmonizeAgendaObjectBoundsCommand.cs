@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.Commands.Agenda;
 public sealed record HarmonizeAgendaObjectBoundsCommand(PageObjectKey SourceKey);
 
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Agenda)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [TrackMetric("90797C9B-7426-435D-BF65-5202077594FC")]
 public sealed class HarmonizeAgendaObjectBoundsCommandHandler : ICommandHandler<HarmonizeAgendaObjectBoundsCommand, ICommandContext>
 {

@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands.Agenda;
 
@@ -12,7 +13,7 @@ public sealed record HarmonizeAgendaObjectModifiersCommand(
 
 [VisualizeProgress]
 [Analytics.TrackMetric("B811B998-099F-460B-9A9D-33690639EF2E")]
-[RequiredLicenseCapability(LicenseCapability.Esprit)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<HarmonizeAgendaObjectModifiersCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class HarmonizeAgendaObjectModifiersCommandHandler : ICommandHandler<HarmonizeAgendaObjectModifiersCommand, ICommandContext>
 {

@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Agenda;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands.Agenda;
 
@@ -12,7 +13,7 @@ public sealed record LinkAgendaPageObjectPositionCommand(
 
 [VisualizeProgress]
 [Analytics.TrackMetric("2ffd3754-e842-492d-818d-f46bb4ba7040")]
-[RequiredLicenseCapability(LicenseCapability.Esprit)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<LinkAgendaPageObjectPositionCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed class LinkAgendaPageObjectPositionCommandHandler : ICommandHandler<LinkAgendaPageObjectPositionCommand, ICommandContext>
 {

@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes.Agenda;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands.Agenda;
 
@@ -16,7 +17,7 @@ public sealed record SetAgendaObjectColumnVisibilityCommand(
 
 [VisualizeProgress]
 [Analytics.TrackMetric("04FB6A08-AD40-4FA5-9256-7C0F03A325BE")]
-[RequiredLicenseCapability(LicenseCapability.Esprit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectColumnVisibilityCommand, ICommandContext>), false, "CommandHandlers")]
 public class SetAgendaObjectColumnVisibilityCommandHandler : ICommandHandler<SetAgendaObjectColumnVisibilityCommand, ICommandContext>
 {

@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands.Agenda;
 
@@ -15,7 +16,7 @@ public sealed record SetAgendaObjectStaticBoldCommand(
 
 [VisualizeProgress]
 [Analytics.TrackMetric("72BD88D0-7991-4F5E-988E-EB69F367AAAB")]
-[RequiredLicenseCapability(LicenseCapability.Esprit)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectStaticBoldCommand, ICommandContext>), false, "CommandHandlers")]
 public sealed partial class SetAgendaObjectStaticBoldCommandHandler : ICommandHandler<SetAgendaObjectStaticBoldCommand, ICommandContext>
 {

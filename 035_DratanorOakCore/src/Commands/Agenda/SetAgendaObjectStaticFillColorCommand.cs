@@ -27,7 +27,7 @@ public sealed record SetAgendaObjectStaticFillColorCommand(
 /// to the agenda master.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Core)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("EAA4D438-1819-499D-B227-155C2D450F24")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectStaticFillColorCommand, ICommandContext>), false, "CommandHandlers", null)]
 public class SetAgendaObjectStaticFillColorCommandHandler(

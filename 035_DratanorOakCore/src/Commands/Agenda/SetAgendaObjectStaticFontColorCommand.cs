@@ -24,7 +24,7 @@ public sealed record SetAgendaObjectStaticFontColorCommand(
 /// Handler for <see cref="SetAgendaObjectStaticFontColorCommand"/>.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Core)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("0D3DD516-6B44-457E-8F43-4DFF549D716A")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectStaticFontColorCommand, ICommandContext>), false, "CommandHandlers", null)]
 public class SetAgendaObjectStaticFontColorCommandHandler(

@@ -23,7 +23,7 @@ public sealed record SetAgendaObjectStaticFontSizeCommand(
 /// Handler for <see cref="SetAgendaObjectStaticFontSizeCommand"/>.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.Core)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("C121FF28-F080-451B-A2AB-C12694D508ED")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAgendaObjectStaticFontSizeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public partial class SetAgendaObjectStaticFontSizeCommandHandler(

@@ -17,7 +17,7 @@ public sealed record SetAgendaObjectStaticItalicCommand(
 
 [AutoRegister(LifestyleType.Scoped)]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditSingleReport)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("62285022-F871-455C-8E4F-EBCD5944DDE0")]
 public sealed partial class SetAgendaObjectStaticItalicCommandHandler(IResultInspector resultInspector)
 	: ICommandHandler<SetAgendaObjectStaticItalicCommand, ICommandContext>

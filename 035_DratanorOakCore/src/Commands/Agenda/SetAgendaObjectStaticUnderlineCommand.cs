@@ -16,7 +16,7 @@ public sealed record SetAgendaObjectStaticUnderlineCommand(
 
 [AutoRegister(LifestyleType.Scoped)]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditSingleReport)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("78DFB3C0-5998-4FED-8B2F-8529581EDBFA")]
 public sealed class SetAgendaObjectStaticUnderlineCommandHandler(IResultInspector resultInspector)
 	: ICommandHandler<SetAgendaObjectStaticUnderlineCommand, ICommandContext>

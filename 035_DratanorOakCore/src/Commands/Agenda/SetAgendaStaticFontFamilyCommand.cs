@@ -15,7 +15,7 @@ public sealed record SetAgendaStaticFontFamilyCommand(
 
 [AutoRegister(LifestyleType.Scoped)]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.EditSingleReport)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [TrackMetric("{67ECE073-1183-4374-8B2B-C26CFEBAA856}")]
 public class SetAgendaStaticFontFamilyCommandHandler : ICommandHandler<SetAgendaStaticFontFamilyCommand, ICommandContext>
 {

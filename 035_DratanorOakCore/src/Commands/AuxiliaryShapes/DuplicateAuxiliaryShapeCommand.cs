@@ -26,7 +26,7 @@ public sealed record DuplicateAuxiliaryShapeCommand(ImmutableHashSet<AuxiliarySh
 
 [VisualizeProgress]
 [TrackMetric("595CB357-C0A3-41D3-B7B7-131A9D1AF90A")]
-[RequiredLicenseCapability(LicenseCapability.WriteFormats)]
+[RequiredLicenseCapability(LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped,
 			  typeof(ICommandHandlerBase<DuplicateAuxiliaryShapeCommand, ICommandContext>),
 			  false, "CommandHandlers")]

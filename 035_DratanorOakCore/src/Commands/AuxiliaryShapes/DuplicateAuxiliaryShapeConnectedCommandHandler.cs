@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{12667C45-F4F9-4215-A3C4-321838C307A2}")]
-[RequiredLicenseCapability(LicenseCapability.AuxiliaryDrawing)]
+[RequiredLicenseCapability(LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DuplicateAuxiliaryShapeConnectedCommand, ICommandContext>), false, "CommandHandlers", null)]
 internal class DuplicateAuxiliaryShapeConnectedCommandHandler(
     IAuxiliaryShapeStyleInspector styleInspector,

@@ -16,7 +16,7 @@ public sealed record DuplicateAuxiliaryShapeFromShapeCommand(IAuxiliaryShape Sha
 
 [VisualizeProgress]
 [TrackMetric("{C03461B4-A0DC-45A5-8164-50351C6ECEC2}")]
-[RequiredLicenseCapability(LicenseCapability.WriteFormats)]
+[RequiredLicenseCapability(LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped,
 			  typeof(ICommandHandlerBase<DuplicateAuxiliaryShapeFromShapeCommand, ICommandContext>),
 			  false, "CommandHandlers")]

@@ -24,7 +24,7 @@ public sealed record DuplicateCounterAuxiliaryShapeCommand(
 
 [VisualizeProgress]
 [TrackMetric("63C69153-535E-4A96-B3D7-C1187266F77D")]
-[RequiredLicenseCapability(LicenseCapability.AuxiliaryDrawing)]
+[RequiredLicenseCapability(LicenseCapability.Duplication)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DuplicateCounterAuxiliaryShapeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class DuplicateCounterAuxiliaryShapeCommandHandler(IAuxiliaryShapeStyleInspector styleInspector)
     : ICommandHandler<DuplicateCounterAuxiliaryShapeCommand, ICommandContext>

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 /// </summary>
 [Behavior.VisualizeProgress]
 [Analytics.TrackMetric("057c73c3-64bc-4db4-8275-ca6c26ff1d3e")]
-[Behavior.RequiredLicenseCapability(LicenseCapability.MultiAxisFeatures)]
+[Behavior.RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(Behavior.ICommandHandlerBase<RemoveAuxiliaryShapeCommand, Behavior.ICommandContext>), false, "CommandHandlers", null)]
 public sealed class RemoveAuxiliaryShapeCommandHandler : Behavior.ICommandHandler<RemoveAuxiliaryShapeCommand, Behavior.ICommandContext>
 {

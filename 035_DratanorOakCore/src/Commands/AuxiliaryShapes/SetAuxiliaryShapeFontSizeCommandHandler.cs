@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("fde7e856-399d-48d7-b5f9-e0a25c73d96c")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeFontSizeCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeFontSizeCommandHandler : ICommandHandler<SetAuxiliaryShapeFontSizeCommand, ICommandContext>
 {

@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("420b37aa-9939-4463-93af-9017403e3c6c")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeFontStyleCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeFontStyleCommandHandler : ICommandHandler<SetAuxiliaryShapeFontStyleCommand, ICommandContext>
 {

@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("1EF8FCAF-4B09-44BC-898E-A31CDFA98EB4")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeFontUnderlineCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeFontUnderlineCommandHandler : ICommandHandler<SetAuxiliaryShapeFontUnderlineCommand, ICommandContext>
 {

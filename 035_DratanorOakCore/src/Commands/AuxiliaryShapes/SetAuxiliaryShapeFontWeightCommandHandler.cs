@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("b5d50ed4-1a55-4d35-a19e-292494f80d8c")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeFontWeightCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeFontWeightCommandHandler : ICommandHandler<SetAuxiliaryShapeFontWeightCommand, ICommandContext>
 {

@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("21f31813-f32c-430e-8f8f-1638c0e3bb53")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeLineStyleCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeLineStyleCommandHandler : ICommandHandler<SetAuxiliaryShapeLineStyleCommand, ICommandContext>
 {

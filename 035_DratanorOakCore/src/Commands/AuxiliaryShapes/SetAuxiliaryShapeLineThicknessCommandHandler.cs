@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("f4a3790e-c1be-496b-b279-20f1f98bb491")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeLineThicknessCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeLineThicknessCommandHandler : ICommandHandler<SetAuxiliaryShapeLineThicknessCommand, ICommandContext>
 {

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
 [VisualizeProgress]
 [TrackMetric("36942C25-8009-4662-816B-7E4E0499FA13")]
-[RequiredLicenseCapability(LicenseCapability.ArrangeBasicBlocks)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAuxiliaryShapeSizeModeCommand, ICommandContext>))]
 public sealed class SetAuxiliaryShapeSizeModeCommandHandler(
     IResultInspector resultInspector)

@@ -21,7 +21,7 @@ public sealed record GanttClearManualLabelAndSetFormatCommand(DateTimeInvariantF
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<GanttClearManualLabelAndSetFormatCommand, ICommandContext>))]
 [TrackMetric("{9C6D550D-AD2A-4682-A872-0F5BBF0611B5}")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.TimeTrace)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class GanttClearManualLabelAndSetFormatCommandHandler : ICommandHandler<GanttClearManualLabelAndSetFormatCommand, ICommandContext>
 {
 	public void Execute(GanttClearManualLabelAndSetFormatCommand command, ICommandContext commandContext)

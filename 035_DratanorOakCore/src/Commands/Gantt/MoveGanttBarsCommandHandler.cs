@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Commands.Gantt;
 
 [VisualizeProgress]
 [TrackMetric("{F21CED56-5421-4F66-8E8E-AD7AECA6CCE5}")]
-[RequiredLicenseCapability(LicenseCapability.Processes)]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveGanttBarsCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class MoveGanttBarsCommandHandler : ICommandHandler<MoveGanttBarsCommand, ICommandContext>
 {

@@ -19,7 +19,7 @@ public sealed record SetGanttBarLabelCommand(PageObjectKey PageObjectKey, GanttB
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttBarLabelCommand, ICommandContext>))]
 [TrackMetric("{0D2A1BB3-D969-45DA-9605-EA9FD3520F2C}")]
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.TimeTrace)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 public sealed class SetGanttBarLabelCommandHandler : ICommandHandler<SetGanttBarLabelCommand, ICommandContext>
 {
 	/// <summary>

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         #region Methods
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             // Only a signed-in user can be checked; any other state, or a LicenseState without a
             // user, is returned unchanged with no effect.

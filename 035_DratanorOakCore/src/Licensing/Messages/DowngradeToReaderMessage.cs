@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         #region Methods
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             // The downgrade needs the user's e-mail, so it is only requested when a user is signed
             // in.

@@ -49,7 +49,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         #region Methods
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             // The same response can arrive from a plain login or from a trial sign-up; both lead
             // to the same waiting state and user-info fetch.

@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.Licensing.Effects;
 using Dratanor.Oak.Core.Licensing.Models;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Licensing.Messages
 {
@@ -58,7 +59,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         }
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             if (state is LicenseState licenseState && licenseState.User.HasValue)
             {

@@ -73,7 +73,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         }
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             // Stored data is applied only once, while the state is still unloaded.
             if (state is UnloadedLicenseState unloadedState)

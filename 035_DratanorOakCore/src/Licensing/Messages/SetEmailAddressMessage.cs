@@ -38,7 +38,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         #region Methods
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             // A login can start from any LicenseState, signed in or not, and replaces it; the
             // current user and unit are dropped.

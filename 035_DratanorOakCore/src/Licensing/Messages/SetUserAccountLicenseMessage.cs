@@ -3,6 +3,7 @@ using Dratanor.Library.Serializable;
 using Dratanor.Oak.Core.Licensing.Effects;
 using Dratanor.Oak.Core.Licensing.Models;
 using Dratanor.StateMachine;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Licensing.Messages
 {
@@ -79,7 +80,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         #region Methods
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             // The user is replaced in any state, with no check of the current state type.
             var user = new UserAccount(this.EmailAddress, this.Name, this.AccessToken);

@@ -124,7 +124,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
         }
 
         /// <inheritdoc/>
-        public (ILicenseState state, IStateMachineEffect effect) Update(ILicenseState state)
+        public (ILicenseState newState, IStateMachineEffect effect) Update(ILicenseState state)
         {
             if (state is LicenseState licenseState)
             {

@@ -1,6 +1,7 @@
 using Dratanor.Library.Serializable;
 using Dratanor.WebApi.Models;
 using System;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Licensing.Models
 {

@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.Services;
 using Dratanor.Oak.Core.StateMachine.Messages;
 using Dratanor.Foundation;
 using Grunt.Api.Models.Authentication;
-using Grunt.Interchange;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.StateMachine.Messages
 
             return (
                 state.WithLicense(licenseState),
-                new LoadLicenseEffect()
+                new LoadLicenseEffect(state.Version.Current)
             );
         }
     }

@@ -126,7 +126,7 @@ public sealed class TimeLicenseMessage : IApplicationMessage
         return licenseUnitState.WithValidationState(LicenseValidationState.Valid);
     }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.LicenseState is LicenseState license &&
             license.LicenseUnitState is LicenseUnitState licenseUnitState)

@@ -22,7 +22,7 @@ public sealed class TriggerEventMessage : IApplicationMessage
     public ITrigger Trigger { get; }
     public IImmutableDictionary<string, string> TriggerValues { get; }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         return ApplicationStateFunctions.TriggerEvent(state, Trigger, Timestamp, TriggerValues);
     }

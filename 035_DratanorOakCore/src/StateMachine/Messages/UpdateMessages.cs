@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.StateMachine.Messages;
 /// </summary>
 public sealed class UpdateVersionMessage : IApplicationMessage
 {
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.Version.Update is UpdateAvailableVersionState available)
         {
@@ -50,7 +50,7 @@ public sealed class UpdateDownloadedMessage : IApplicationMessage
 
     public string LocalFilePath { get; }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         // A late or duplicate download notice arriving after the state has moved on is dropped, so
         // installation never starts twice.
@@ -83,7 +83,7 @@ public sealed class UpdateInstalledMessage : IApplicationMessage
 
     public string? LocalFilePath { get; }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.Version.Update is InstallingVersionState installing)
         {
@@ -121,7 +121,7 @@ public sealed class UpdateInstallErrorMessage : IApplicationMessage
 
     public string InstallerPath { get; }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.Version.Update is InstallingVersionState installing)
         {
@@ -155,7 +155,7 @@ public sealed class UpdateDownloadErrorMessage : IApplicationMessage
     public UpdateDownloadErrorMessage()
     { }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.Version.Update is DownloadingVersionState downloading)
         {

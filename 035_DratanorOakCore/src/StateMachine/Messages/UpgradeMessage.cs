@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.StateMachine.Messages;
 /// </summary>
 public sealed class UpgradeMessage : IApplicationMessage
 {
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.LicenseState is LicenseState license)
         {
@@ -34,7 +34,7 @@ public sealed class UpdateFingerprintMessage : IApplicationMessage
     public UpdateFingerprintMessage()
     { }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (state.LicenseState is FingerprintMismatchLicenseState mismatch)
         {

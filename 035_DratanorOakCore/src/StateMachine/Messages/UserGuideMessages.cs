@@ -42,7 +42,7 @@ public sealed class UserGuideResultMessage : IApplicationMessage
         }
     }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         if (UserGuide.HasValue)
         {
@@ -72,7 +72,7 @@ public sealed class UserGuideConsumptionMessage : IApplicationMessage
 
     public ImmutableHashSet<string> Consumed { get; }
 
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         var userGuide = state.UserGuide.ReportItems(Consumed);
         state = state.WithUserGuide(userGuide);

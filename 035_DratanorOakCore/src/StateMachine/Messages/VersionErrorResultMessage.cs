@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.StateMachine.Messages;
 /// </summary>
 public sealed class VersionErrorResultMessage : IApplicationMessage
 {
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         return (
             state,

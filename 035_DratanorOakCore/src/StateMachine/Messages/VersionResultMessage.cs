@@ -23,7 +23,7 @@ public sealed class VersionResultMessage : IApplicationMessage
     /// <summary>
     /// Track and group policy are stored even when no update is offered.
     /// </summary>
-    public (ApplicationState State, IStateMachineEffect Effect) Update(ApplicationState state)
+    public (ApplicationState newState, IStateMachineEffect effect) Update(ApplicationState state)
     {
         var version = state.Version.WithTrack(Track)
                                .WithGroupPolicyTrack(ReleaseTrackGroupPolicy);

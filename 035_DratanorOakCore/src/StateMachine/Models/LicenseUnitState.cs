@@ -123,14 +123,6 @@ public class LicenseUnitState : ILicenseUnitState
         {
             case LicenseValidationState.OutOfDate:
             case LicenseValidationState.Expired:
-                // A license with both Admin and Member set keeps its product flags after it
-                // expires.
-                if ((Capabilities & (LicenseCapability.Admin | LicenseCapability.Member)) ==
-                    (LicenseCapability.Admin | LicenseCapability.Member)) // Backward compatibility for older licenses
-                {
-                    return Capabilities & (LicenseCapability.Product1 | LicenseCapability.Product2 | LicenseCapability.Product3 | LicenseCapability.Product4 | LicenseCapability.Product5);
-                }
-
                 return default;
             // Only Valid grants the full flag set. Any other state grants nothing.
             case LicenseValidationState.Valid:
