@@ -20,7 +20,7 @@ public sealed partial class SyntaxNode
     {
     }
 
-    public SyntaxNode(ISyntaxNodeAnnotation annotation, ImmutableList<SyntaxNode> children)
+    public SyntaxNode(ISyntaxNodeAnnotation annotation, params ImmutableList<SyntaxNode> children)
     {
         Annotation = annotation;
         _children = children;
