@@ -12,7 +12,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Immutable filter that selects a fixed set of table cells by their structure keys; every change
 /// returns a new instance.
 /// </summary>
-[Collectible, NestedComposite]
 public class SpecificCellsFilter : IFilter, ISyntaxFilter
 {
     /// <summary>
@@ -49,7 +48,6 @@ public class SpecificCellsFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Structure;
 
-    [Collectible]
     public string Name => "Specific cells";
 
     public ISyntaxNodeSelector GetSelector()
@@ -87,15 +85,15 @@ public class SpecificCellsFilter : IFilter, ISyntaxFilter
         return new SpecificCellsFilter(filterCore, CellKeys);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<SpecificCellsFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Member indices are the stored layout: renumbering or reordering them breaks
             // previously saved filters.
-            RegisterMember<FilterCore>(0);
-            RegisterMember<ImmutableHashSet<CellStructureKey>>(1);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
+            RegisterMember<ImmutableHashSet<CellStructureKey>>(1, nameof(CellKeys));
         }
     }
 }

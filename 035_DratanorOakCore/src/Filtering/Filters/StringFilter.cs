@@ -12,7 +12,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// A filter that checks whether the string value of a node matches the text filter's
 /// comparand according to the text filter's operator, with given context.
 /// </summary>
-[NestedComposite]
 public class StringFilter : IFilter, IValueMappedFilter
 {
     /// <summary>
@@ -132,18 +131,18 @@ public class StringFilter : IFilter, IValueMappedFilter
         return new StringFilter(FilterCore, Operator, Comparand, valueSource, Context);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<StringFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Member indices are the stored layout and must stay stable; member 4 was added later
             // than the others.
-            RegisterMember<FilterCore>(0);
-            RegisterMember<StringComparisonOperator>(1);
-            RegisterMember<string>(2);
-            RegisterMember<ValueSource>(3);
-            RegisterMember<StringFilterContext>(4);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
+            RegisterMember<StringComparisonOperator>(1, nameof(Operator));
+            RegisterMember<string>(2, nameof(Comparand));
+            RegisterMember<ValueSource>(3, nameof(ValueSource));
+            RegisterMember<StringFilterContext>(4, nameof(Context));
         }
 
         protected override void Migrate(IMigrationMessage message)

@@ -9,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Immutable filter selecting everything inside table-of-contents objects; only the filter core
 /// varies.
 /// </summary>
-[Collectible, NestedComposite]
 public sealed class TableOfContentsFilter : IFilter, ISyntaxFilter
 {
     public static TableOfContentsFilter Default { get; } = new(FilterCore.Default);
@@ -25,7 +24,6 @@ public sealed class TableOfContentsFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Structure;
 
-    [Collectible]
     public string Name => "Table of contents";
 
     // This filter's selector is reusable and immutable.
@@ -57,13 +55,13 @@ public sealed class TableOfContentsFilter : IFilter, ISyntaxFilter
         return new TableOfContentsFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<TableOfContentsFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // The selector is static, so only the core needs to be stored.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

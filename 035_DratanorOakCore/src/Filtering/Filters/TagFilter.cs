@@ -9,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// A filter that checks whether a node has a tag with the tag filter's key.
 /// </summary>
-[Collectible, NestedComposite]
 public sealed class TagFilter : IFilter, ISyntaxFilter
 {
     /// <summary>
@@ -43,7 +42,6 @@ public sealed class TagFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Structure;
 
-    [Collectible]
     public string Name => "Tag";
 
     public DocumentModel.TagKey TagKey { get; }
@@ -76,14 +74,14 @@ public sealed class TagFilter : IFilter, ISyntaxFilter
         return new TagFilter(tagKey, FilterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<TagFilter>
     {
         protected override void Configure()
         {
-            RegisterMember<FilterCore>(0);
+            SkipConstructor = true;
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
             // Index order is the stored layout; changing it breaks saved tag filters.
-            RegisterMember<DocumentModel.TagKey>(1);
+            RegisterMember<DocumentModel.TagKey>(1, nameof(TagKey));
         }
     }
 }

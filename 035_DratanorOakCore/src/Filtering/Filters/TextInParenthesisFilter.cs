@@ -8,8 +8,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// A filter that checks whether a node has text in parentheses.
 /// </summary>
-[Collectible]
-[NestedComposite]
 public class TextInParenthesisFilter : IFilter, ISyntaxFilter
 {
     /// <summary>
@@ -28,7 +26,6 @@ public class TextInParenthesisFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Data;
 
-    [Collectible]
     public string Name => "Text in parenthesis";
 
     /// <summary>
@@ -59,13 +56,13 @@ public class TextInParenthesisFilter : IFilter, ISyntaxFilter
         return new TextInParenthesisFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<TextInParenthesisFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static and needs no data.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

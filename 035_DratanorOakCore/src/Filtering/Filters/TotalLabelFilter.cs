@@ -9,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// Immutable filter for total labels, selecting both the annotated nodes and anything inside them.
 /// </summary>
-[Collectible, NestedComposite]
 public class TotalLabelFilter : IFilter, ISyntaxFilter
 {
     public static TotalLabelFilter Default { get; } = new(FilterCore.Default);
@@ -25,7 +24,6 @@ public class TotalLabelFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Domain;
 
-    [Collectible]
     public string Name => "Total label";
 
     // This filter's selector is reusable and immutable.
@@ -61,13 +59,13 @@ public class TotalLabelFilter : IFilter, ISyntaxFilter
         return new TotalLabelFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<TotalLabelFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

@@ -9,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// Immutable filter for value axes, matching axis nodes and the content of their labels.
 /// </summary>
-[Collectible, NestedComposite]
 public sealed class ValueAxisFilter : IFilter, ISyntaxFilter
 {
     public static ValueAxisFilter Default { get; } = new(FilterCore.Default);
@@ -25,7 +24,6 @@ public sealed class ValueAxisFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Domain;
 
-    [Collectible]
     public string Name => "Value axis";
 
     // This filter's selector is reusable and immutable.
@@ -61,13 +59,13 @@ public sealed class ValueAxisFilter : IFilter, ISyntaxFilter
         return new ValueAxisFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<ValueAxisFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

@@ -9,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// Immutable filter for value axis labels: the annotated label node and everything under it.
 /// </summary>
-[Collectible, NestedComposite]
 public class ValueAxisLabelFilter : IFilter, ISyntaxFilter
 {
     public static ValueAxisLabelFilter Default { get; } = new(FilterCore.Default);
@@ -25,7 +24,6 @@ public class ValueAxisLabelFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Domain;
 
-    [Collectible]
     public string Name => "Value axis label";
 
     // This filter's selector is reusable and immutable.
@@ -61,13 +59,13 @@ public class ValueAxisLabelFilter : IFilter, ISyntaxFilter
         return new ValueAxisLabelFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<ValueAxisLabelFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

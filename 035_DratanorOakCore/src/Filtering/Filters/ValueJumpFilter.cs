@@ -9,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// Immutable filter for value-jump helpers in both stacked and clustered charts.
 /// </summary>
-[Collectible, NestedComposite]
 public class ValueJumpFilter : IFilter, ISyntaxFilter
 {
     public static ValueJumpFilter Default { get; } = new(FilterCore.Default);
@@ -25,7 +24,6 @@ public class ValueJumpFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Domain;
 
-    [Collectible]
     public string Name => "Value jump";
 
     // This filter's selector is reusable and immutable.
@@ -61,13 +59,13 @@ public class ValueJumpFilter : IFilter, ISyntaxFilter
         return new ValueJumpFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<ValueJumpFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

@@ -8,7 +8,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// A filter that selects the nodes within waterfall series that lie above the sum line.
 /// </summary>
-[Collectible, NestedComposite]
 public class WaterfallSeriesAboveSumLineFilter : IFilter, ISyntaxFilter
 {
     /// <summary>
@@ -62,14 +61,14 @@ public class WaterfallSeriesAboveSumLineFilter : IFilter, ISyntaxFilter
         return new WaterfallSeriesAboveSumLineFilter(filterCore, Name);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<WaterfallSeriesAboveSumLineFilter>
     {
         protected override void Configure()
         {
-            RegisterMember<FilterCore>(0);
+            SkipConstructor = true;
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
             // The name is stored as member 1, so a loaded filter keeps whatever name was saved.
-            RegisterMember<string>(1);
+            RegisterMember<string>(1, nameof(Name));
         }
     }
 }

@@ -11,7 +11,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// A filter that checks whether a node's value equals zero.
 /// </summary>
-[Collectible, NestedComposite]
 public class ZeroValueFilter : IFilter, IValueMappedFilter
 {
     /// <summary>
@@ -37,7 +36,6 @@ public class ZeroValueFilter : IFilter, IValueMappedFilter
 
     public FilterKind Kind => FilterKind.Data;
 
-    [Collectible]
     public string Name => "Zeros";
 
     public ValueSource ValueSource { get; }
@@ -77,14 +75,14 @@ public class ZeroValueFilter : IFilter, IValueMappedFilter
         return new ZeroValueFilter(FilterCore, valueSource);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<ZeroValueFilter>
     {
         protected override void Configure()
         {
-            RegisterMember<FilterCore>(0);
+            SkipConstructor = true;
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
             // Index order is the stored layout; changing it breaks saved zero filters.
-            RegisterMember<ValueSource>(1);
+            RegisterMember<ValueSource>(1, nameof(ValueSource));
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
             }
             // Automatic ignores the stored value and uses 12; for example, a factor of 2.5 at
             // scale 1 gives 12 × 2.5 × 1 = 30.
-            var size = absoluteSize.State == Enums.SettingMode.Automatic ? AutomaticGraphicsSize : absoluteSize.Value;
+            var size = absoluteSize.State == ModableState.Automatic ? AutomaticGraphicsSize : absoluteSize.Value;
             return size * CalculateGraphicalUnitSize(graphicsKind) * scale;
         }
 
