@@ -1,0 +1,11 @@
+using Dratanor.Library.Geometry;
+
+namespace Dratanor.Oak.Core.DocumentModel.Templating;
+
+/// <summary>
+/// A position given by a rectangle on the page.
+/// </summary>
+public interface IBoundsDefinition : IPositionDefinition
+{
+    Rectangle Bounds { get; }
+}
