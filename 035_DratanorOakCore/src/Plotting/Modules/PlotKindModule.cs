@@ -5,7 +5,7 @@ namespace Dratanor.Oak.Core.Plotting.Modules
 		/// <summary>
 		/// True for the 100% stacked kinds, including Mekko100.
 		/// </summary>
-		public static bool Is100Kind(PlotKind plotKind)
+		public static bool Is100Kind(this PlotKind plotKind)
 		{
 			return plotKind == PlotKind.Stacked100Column || plotKind is PlotKind.Stacked100Bar or PlotKind.Stacked100AreaPlot or PlotKind.Mekko100;
 		}
