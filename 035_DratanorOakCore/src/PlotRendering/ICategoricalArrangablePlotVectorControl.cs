@@ -22,7 +22,7 @@ using Dratanor.Oak.Core.Plotting;
 /// to know which model to associate with the generated axis map elements.
 /// </para>
 /// </remarks>
-public interface ICategoricalArrangablePlotVectorControl
+public interface ICategoricalArrangablePlotVectorControl : IPlotVectorControl
 {
     /// <summary>
     /// Calculates the auxiliary spacing required by this vector control's annotations.

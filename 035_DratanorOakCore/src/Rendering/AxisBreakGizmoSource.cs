@@ -3,7 +3,7 @@ using System.Linq;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
-using Dratanor.Oak.Core.PlotRendering.Modules.GeometryModule;
+using static Dratanor.Oak.Core.PlotRendering.Modules.GeometryModule;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -119,5 +119,8 @@ public readonly partial struct FontStyleDefinition : IEquatable<FontStyleDefinit
   /// <returns>
   ///   A hash code for the current <see cref="object"/>.
   /// </returns>
+  public bool Equals( FontStyleDefinition other ) =>
+    Typeface.Equals(other.Typeface) && FontSize.Equals(other.FontSize) && FontColor.Equals(other.FontColor);
+
   public override int GetHashCode() => HashCode.Combine(Typeface, FontSize, FontColor);
 }

@@ -8,6 +8,6 @@ namespace Dratanor.Oak.Core.Rendering
         /// <summary>
         /// Draws a render result onto the given GDI+ surface.
         /// </summary>
-        void Render(Graphics graphics, RenderResult renderResult);
+        void Render(System.Drawing.Graphics graphics, RenderResult renderResult);
     }
 }

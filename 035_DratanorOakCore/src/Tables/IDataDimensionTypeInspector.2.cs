@@ -1,6 +1,6 @@
 namespace Dratanor.Oak.Core.Tables;
 
-public interface IDataDimensionTypeInspector
+public partial interface IDataDimensionTypeInspector
 {
     /// <summary>
     /// Null means the dimension has no data dimension type.

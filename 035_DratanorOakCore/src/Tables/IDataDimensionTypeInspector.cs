@@ -4,9 +4,8 @@ using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Tables;
 
-public interface IDataDimensionTypeInspector
+public partial interface IDataDimensionTypeInspector
 {
-    public DimensionType? GetDataDimensionType(StructureDimensionDefinition dimension);
 }
 
 /// <summary>

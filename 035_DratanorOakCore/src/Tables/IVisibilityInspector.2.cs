@@ -1,6 +1,6 @@
 namespace Dratanor.Oak.Core.Tables;
 
-public interface IVisibilityInspector
+public partial interface IVisibilityInspector
 {
     /// <summary>
     /// Reports whether a dimension's data is visible.

@@ -3,9 +3,8 @@ using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Tables;
 
-public interface IVisibilityInspector
+public partial interface IVisibilityInspector
 {
-    public bool IsDataVisible(StructureDimensionDefinition input);
 }
 
 public sealed class PassthroughVisibilityInspector : IVisibilityInspector

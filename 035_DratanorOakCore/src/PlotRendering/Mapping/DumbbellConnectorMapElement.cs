@@ -24,7 +24,7 @@ public sealed class DumbbellConnectorMapElement : IConnectorMapElement
       return new DumbbellConnectorMapElement(connector, pen, connector.Style.ZOrder, connector.Style.LineDashStyle, LineCap.Round);
    }
 
-   private DumbbellConnectorMapElement(DumbbellConnector connector, Pen pen, int zOrder, Line? line = null, LineCap lineCap = LineCap.Butt)
+   private DumbbellConnectorMapElement(DumbbellConnector connector, Pen pen, int zOrder, Line? line = null, LineCap lineCap = LineCap.Flat)
    {
       Start = connector.Start.ValidateArgument(nameof(Start));
       End = connector.End.ValidateArgument(nameof(End));

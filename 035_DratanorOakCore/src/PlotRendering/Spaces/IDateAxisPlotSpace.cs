@@ -1,7 +1,7 @@
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering.Axes;
-using Dratanor.Oak.Core.PlotRendering.Modules.DateAxisModule;
+using static Dratanor.Oak.Core.PlotRendering.Modules.DateAxisModule;
 
 namespace Dratanor.Oak.Core.PlotRendering.Spaces;
 
