@@ -1,0 +1,11 @@
+namespace Grunt.Interchange.V1.ContentModel.Definitions;
+
+/// <summary>
+/// Part of the interchange content model: axis gridline style.
+/// </summary>
+public sealed class AxisGridlineStyle
+{
+    public string? Color { get; set; }
+
+    public double Thickness { get; set; }
+}

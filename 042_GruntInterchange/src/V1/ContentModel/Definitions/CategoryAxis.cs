@@ -1,0 +1,9 @@
+namespace Grunt.Interchange.V1.ContentModel.Definitions;
+
+/// <summary>
+/// Part of the interchange content model: category axis.
+/// </summary>
+public sealed class CategoryAxis : PlotAxis
+{
+    public string? LineColor { get; set; }
+}

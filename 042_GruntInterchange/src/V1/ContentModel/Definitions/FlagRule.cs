@@ -1,0 +1,23 @@
+namespace Grunt.Interchange.V1.ContentModel.Definitions;
+
+/// <summary>
+/// A rule that applies flag formatting.
+/// </summary>
+public sealed class FlagRule : Rule
+{
+    public double? Width { get; set; }
+
+    public string? WidthMode { get; set; }
+
+    public double? Height { get; set; }
+
+    public string? HeightMode { get; set; }
+
+    public IconMargin? Margin { get; set; }
+
+    public IconPlacement? Placement { get; set; }
+
+    public IconValueSource? ValueSource { get; set; }
+
+    public string? NoMatchBehavior { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Grunt.Interchange.V1.ContentModel.Definitions;
+
+/// <summary>
+/// A rule that applies merge formatting.
+/// </summary>
+public sealed class MergeRule : Rule
+{
+}

@@ -1,0 +1,8 @@
+namespace Grunt.Interchange.V1.ContentModel.Definitions;
+
+/// <summary>
+/// Selects negative value.
+/// </summary>
+public sealed class NegativeValueTarget : RuleTarget
+{
+}

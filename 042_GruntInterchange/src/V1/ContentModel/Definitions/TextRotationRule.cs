@@ -1,0 +1,9 @@
+namespace Grunt.Interchange.V1.ContentModel.Definitions;
+
+/// <summary>
+/// A rule that applies text rotation formatting.
+/// </summary>
+public sealed class TextRotationRule : Rule
+{
+    public double? Angle { get; set; }
+}
