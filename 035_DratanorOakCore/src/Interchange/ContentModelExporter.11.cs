@@ -10,10 +10,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
-using Grunt.Interchange.V1.Content.Definitions;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.Structure.Definitions;
-using PolarCoordinate = global::Grunt.Interchange.V1.ContentModel.Definitions.PolarCoordinate;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -10,18 +10,12 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Filtering;
-using DocColor = Dratanor.Oak.Core.PlotRendering.Color;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Theming;
-using ChartEnums = Dratanor.Analytics.Charts.Enums;
-using InterchangeColor = global::Grunt.Interchange.V1.Common.Color;
 using Grunt.Chromatics;
 using Grunt.Interchange.V1;
 using Grunt.Interchange.V1.ContentModel;
-using Grunt.Interchange.V1.ContentModel.Axes;
-using Grunt.Interchange.V1.ContentModel.Data;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using DocModel = Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Interchange;
 

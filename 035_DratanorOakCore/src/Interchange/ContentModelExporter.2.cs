@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Tables;
 using Grunt.Chromatics;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.Shared;
 using DisplayInteractionTarget = Dratanor.Oak.Core.PlotRendering.IInteractionTarget;
 using SerializedInteractionTarget = string;
 

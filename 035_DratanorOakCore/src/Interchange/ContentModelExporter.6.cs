@@ -45,7 +45,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.Data;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.ContentModel.Definitions.Analytics;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;

@@ -15,15 +15,8 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using CratesAdvanced = Dratanor.Elements.Advanced.Crates;
-using ElementsAdvanced = Dratanor.Elements.Advanced;
 using ElementsPri = Dratanor.Elements.Primitives;
 using ElementsTbl = Dratanor.Elements.Tables;
-using OakData = Dratanor.Data;
-using AxisNumberFormat = global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat;
-using GridLength = global::Grunt.Interchange.V1.ContentModel.Definitions.GridLength;
-using NegativeDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.NegativeDisplayMode;
-using ZeroDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.ZeroDisplayMode;
 
 namespace Dratanor.Oak.Core.Interchange;
 

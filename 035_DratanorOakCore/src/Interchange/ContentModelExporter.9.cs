@@ -14,8 +14,6 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.DocumentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Chromatics;
-using Grunt.Interchange.Async;
-using Grunt.Interchange.V1.StructureModel;
 
 namespace Dratanor.Oak.Core.Interchange;
 

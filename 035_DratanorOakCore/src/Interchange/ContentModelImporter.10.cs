@@ -11,9 +11,6 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Theming;
 
-using Grunt.Interchange.Abstractions;
-using Grunt.Interchange.Expressions;
-using Grunt.Interchange.Models;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 
 namespace Dratanor.Oak.Core.Interchange;

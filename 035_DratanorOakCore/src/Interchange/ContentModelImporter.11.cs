@@ -16,7 +16,6 @@ using Dratanor.Oak.Core.Modification;
 
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.ContentModel.Definitions.Lines;
 
 
 namespace Dratanor.Oak.Core.Interchange;

@@ -16,15 +16,7 @@ using Grunt.Chromatics;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using System.Collections.Immutable;
-using ColorSchemeDataColor = Dratanor.Oak.Core.Theming.ColorSchemeDataColor;
-using Element = Dratanor.Oak.Core.DocumentModel.Element;
 using FilterDomain = Dratanor.Oak.Core.Filtering.FilterDomain;
-using Document = Dratanor.Oak.Core.DocumentModel.Document;
-using Palette = Dratanor.Oak.Core.Theming.Palette;
-using PaletteDefinition = Dratanor.Oak.Core.Theming.PaletteDefinition;
-using PaletteKey = Dratanor.Oak.Core.Theming.PaletteKey;
-using Sheet = Dratanor.Oak.Core.Sheet.Sheet;
-using SheetKey = Dratanor.Oak.Core.Sheet.SheetKey;
 using TagKey = Dratanor.Oak.Core.DocumentModel.TagKey;
 
 namespace Dratanor.Oak.Core.Interchange;

@@ -12,12 +12,8 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange.V1.ContentModel;
-using Grunt.Interchange.V1.ContentModel.Modifiers;
-using Grunt.Interchange.V1.ContentModel.Styling;
 using System.Collections.Immutable;
 
-using ContentPlotAxis = global::Grunt.Interchange.V1.ContentModel.Definitions.PlotAxis;
-using ContentDim = global::Grunt.Interchange.V1.ContentModel.Definitions.DataDimension;
 using ContentPlotStandard = global::Grunt.Interchange.V1.ContentModel.Definitions.PlotStandard;
 
 namespace Dratanor.Oak.Core.Interchange;

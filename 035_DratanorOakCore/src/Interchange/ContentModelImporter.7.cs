@@ -14,7 +14,6 @@ using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 
-using ContentModelDto = global::Grunt.Interchange.V1.ContentModel.Definitions.ContentModel;
 
 namespace Dratanor.Oak.Core.Interchange;
 

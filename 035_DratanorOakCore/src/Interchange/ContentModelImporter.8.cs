@@ -13,7 +13,6 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using SourceIconStyle = global::Grunt.Interchange.V1.ContentModel.Definitions.IconStyle;
 using StringComparisonOperator = Dratanor.Oak.Core.Enums.StringComparisonOperator;
 using NumberValueFilterOperator = Dratanor.Oak.Core.Enums.NumberValueFilterOperator;
 

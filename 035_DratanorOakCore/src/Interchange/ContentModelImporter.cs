@@ -24,10 +24,6 @@ using Grunt.Chromatics;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.DataModel;
-using Grunt.Interchange.V1.DataModel.Columns;
-using Grunt.Interchange.V1.DataModel.Records;
-using Grunt.Interchange.V1.DataModel.Schema;
 
 using TickmarkPosition = Dratanor.Oak.Core.Enums.TickmarkPosition;
 
