@@ -35,7 +35,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
         {
             // A result whose project equals the last pushed project came from this code; anything
             // else is treated as a change made in the presentation.
-            _source = result.Project.IsDataEqual(_pushedProject) ? GatedProjectPipelineSource.Code : GatedProjectPipelineSource.PowerPoint;
+            _source = result.Project.IsDataEqual(_pushedProject) ? GatedProjectPipelineSource.Grunt : GatedProjectPipelineSource.PowerPoint;
             // The pushed project is cleared once matched, so a later identical change made in the
             // presentation is not mistaken for a code push; it is kept while results differ so the
             // push can still be recognised.

@@ -1,6 +1,5 @@
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     using Dratanor.PowerPoint.Augmentation;
-    using Augmentation;
     using Foundation;
     using Oak.Core.Behavior;
     using Oak.Core.Cloning;

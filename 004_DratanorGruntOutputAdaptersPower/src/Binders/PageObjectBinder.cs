@@ -7,7 +7,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     using Dratanor.Library.IO;
     using Dratanor.Logging;
     using Dratanor.PowerPoint.Augmentation;
-    using Augmentation;
     using Elements.Results;
     using Exceptions;
     using Oak.Core.Configuration;

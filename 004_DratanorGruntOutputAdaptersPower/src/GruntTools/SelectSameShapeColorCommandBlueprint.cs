@@ -1,4 +1,4 @@
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Augmentation;
+using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Library.Meta;

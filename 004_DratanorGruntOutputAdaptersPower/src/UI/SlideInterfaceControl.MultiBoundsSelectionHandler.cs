@@ -28,7 +28,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 		/// has length 5 and starts a drag.
 		/// </summary>
 		private const double c_dragThresholdDistance = 5;
-		private readonly PowerPoint.Augmentation.IDocumentWindow _documentWindow;
+		private readonly Dratanor.PowerPoint.Augmentation.IDocumentWindow _documentWindow;
 		private readonly PageSelectionResult _lastSelectionResult;
 		private readonly MouseCaptureService<SlideInterfaceControl> _mouseCaptureService;
 		private readonly MultiBoundsControl _multiBoundsControl;
@@ -48,7 +48,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 			IResultInspector resultInspector,
 			ISelectionPipeline selectionPipeline,
 			PageSelectionResult lastSelectionResult,
-			PowerPoint.Augmentation.IDocumentWindow documentWindow,
+			Dratanor.PowerPoint.Augmentation.IDocumentWindow documentWindow,
 			MultiBoundsControl multiBoundsControl,
 			Win32SendKeyService sendKeyService)
 		{

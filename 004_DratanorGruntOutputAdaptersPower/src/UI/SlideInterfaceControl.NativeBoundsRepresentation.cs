@@ -11,7 +11,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 	{
 		private readonly IConfiguration _configuration;
 
-		public NativeBoundsRepresentation(PowerPoint.Augmentation.IObject @object, Rectangle bounds, Matrix transform, IConfiguration configuration)
+		public NativeBoundsRepresentation(Dratanor.PowerPoint.Augmentation.IObject @object, Rectangle bounds, Matrix transform, IConfiguration configuration)
 		{
 			Object = @object;
 			_configuration = configuration;
@@ -31,7 +31,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 		}
 
 		public Rectangle Bounds { get; }
-		public PowerPoint.Augmentation.IObject Object { get; }
+		public Dratanor.PowerPoint.Augmentation.IObject Object { get; }
 		public Rectangle RenderBounds { get; }
 		public Matrix Transform { get; }
 

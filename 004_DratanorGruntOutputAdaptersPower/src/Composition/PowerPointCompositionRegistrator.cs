@@ -1,0 +1,85 @@
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
+using Dratanor.Oak.Composition;
+using Dratanor.Oak.Composition.Initialization;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Adapters;
+using Dratanor.Oak.Core.Configuration;
+using Dratanor.Oak.Core.IO;
+using Dratanor.Office;
+using Dratanor.PowerPoint.Augmentation;
+using Dratanor.PowerPoint.Augmentation.Services;
+using SimpleInjector;
+
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
+{
+    /// <summary>
+    /// Registers the PowerPoint side of the add-in: the PowerPoint wrapper, the ribbon and its
+    /// handler, the output adapter and the binders it builds per presentation and window. It runs
+    /// after the default registrator, so the core services are already in the container.
+    /// </summary>
+    public sealed class PowerPointCompositionRegistrator : ICompositionRegistrator
+    {
+        /// <summary>
+        /// The container registered into; the add-in takes the PowerPoint wrapper from it to start
+        /// it over the host's Application object.
+        /// </summary>
+        public Container Container { get; private set; }
+
+        public void Register(Container container, IStartupConfiguration configuration)
+        {
+            Container = container;
+
+            // One wrapper, one ribbon and one adapter serve every interface they implement.
+            var application = Lifestyle.Singleton.CreateRegistration<Dratanor.PowerPoint.Augmentation.Application>(container);
+            container.AddRegistration<Dratanor.PowerPoint.Augmentation.Application>(application);
+            container.AddRegistration<IApplication>(application);
+
+            var ribbon = Lifestyle.Singleton.CreateRegistration<Dratanor.Office.Ribbon>(container);
+            container.AddRegistration<Dratanor.Office.Ribbon>(ribbon);
+            container.AddRegistration<IRibbon>(ribbon);
+
+            var adapter = Lifestyle.Singleton.CreateRegistration<PowerPointAdapter>(container);
+            container.AddRegistration<PowerPointAdapter>(adapter);
+            container.AddRegistration<IPowerPointAdapter>(adapter);
+            container.AddRegistration<IOutputAdapter>(adapter);
+            container.AddRegistration<ISessionBinderResolver>(adapter);
+
+            var sessionBinders = Lifestyle.Singleton.CreateRegistration<SessionBinderManager>(container);
+            container.AddRegistration<ISessionBinderManager>(sessionBinders);
+            container.AddRegistration<IWindowBinderManager>(sessionBinders);
+
+            container.Register<ICoreInitializer, PowerPointInitializer>(Lifestyle.Singleton);
+            container.Register<IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            container.Register<Dratanor.Office.Extensibility.IRibbonStructure, PowerPointRibbonStructure>(Lifestyle.Singleton);
+            container.Register<IRibbonHub, RibbonHub>(Lifestyle.Singleton);
+            container.Register<IFallbackRibbonButtonManager, FallbackRibbonButtonManager>(Lifestyle.Singleton);
+            container.Register<IRibbonButtonManagerFactory, RibbonButtonManagerFactory>(Lifestyle.Singleton);
+
+            container.Register<IGlobalUIManager, PowerPointGlobalUIManager>(Lifestyle.Singleton);
+            container.Register<ITopLevelExceptionHandler, PowerPointTopLevelExceptionHandler>(Lifestyle.Singleton);
+            container.Register<ISynchronizationTimer, SynchronizationTimer>(Lifestyle.Singleton);
+            container.Register<IMachineIdentification, FingerprintMachineIdentification>(Lifestyle.Singleton);
+
+            container.Register<ISessionBinderFactory, SessionBinderFactory>(Lifestyle.Singleton);
+            container.Register<IProjectInitializer, ProjectInitializer>(Lifestyle.Singleton);
+            container.Register<ISessionFontRepositoryFactory, PresentationSessionFontRepositoryFactory>(Lifestyle.Singleton);
+            container.Register<IBinderSuspensionService, BinderSuspensionService>(Lifestyle.Singleton);
+            container.Register<IPresentationWriteBufferFactory, PresentationWriteBufferFactory>(Lifestyle.Singleton);
+            container.Register<IPageBinderFactory, PageBinderFactory>(Lifestyle.Singleton);
+            container.Register<IProjectLocationResolverFactory, PowerPointFileLocationResolverFactory>(Lifestyle.Singleton);
+
+            // Window binders live in the scope that the scoped factory opens for each document
+            // window, beside the session, binder and window it puts there.
+            container.Register<IWindowBinderFactory, ScopedWindowBinderFactory>(Lifestyle.Singleton);
+            container.Register<IWindowBinder, WindowBinder>(Lifestyle.Scoped);
+            container.Register<IUIHandlerFactory, UIHandlerFactory>(Lifestyle.Scoped);
+
+            container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
+            container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);
+            container.Register<PowerPointRibbonConfiguration>(Lifestyle.Singleton);
+        }
+    }
+}
