@@ -1,10 +1,8 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.TableObjectsOperations;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.SelectionSystem;
-using Dratanor.Input;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 
