@@ -2,9 +2,7 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
 using Dratanor.Data.Parsing;
 using Dratanor.Elements.Primitives;
-using Dratanor.Elements.Tables;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Addressing;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
@@ -17,15 +15,8 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using CratesAdvanced = Dratanor.Elements.Advanced.Crates;
-using ElementsAdvanced = Dratanor.Elements.Advanced;
 using ElementsPri = Dratanor.Elements.Primitives;
 using ElementsTbl = Dratanor.Elements.Tables;
-using OakData = Dratanor.Data;
-using AxisNumberFormat = global::Grunt.Interchange.V1.ContentModel.Definitions.AxisNumberFormat;
-using GridLength = global::Grunt.Interchange.V1.ContentModel.Definitions.GridLength;
-using NegativeDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.NegativeDisplayMode;
-using ZeroDisplayMode = global::Grunt.Interchange.V1.ContentModel.Definitions.ZeroDisplayMode;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -1,5 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Elements.Data.Models;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
@@ -7,19 +6,14 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Modification.Modifiers.Transforms;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange.V1.ContentModel;
-using Grunt.Interchange.V1.ContentModel.Modifiers;
-using Grunt.Interchange.V1.ContentModel.Styling;
 using System.Collections.Immutable;
 
-using ContentPlotAxis = global::Grunt.Interchange.V1.ContentModel.Definitions.PlotAxis;
-using ContentDim = global::Grunt.Interchange.V1.ContentModel.Definitions.DataDimension;
 using ContentPlotStandard = global::Grunt.Interchange.V1.ContentModel.Definitions.PlotStandard;
 
 namespace Dratanor.Oak.Core.Interchange;

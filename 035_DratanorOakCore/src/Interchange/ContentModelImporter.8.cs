@@ -8,15 +8,11 @@ using Dratanor.Oak.Core.Filtering.TextFilters;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.RelativeSurface;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange.V1.ContentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Dratanor.Library.Serializable.Units;
-using Dratanor.Input;
-using SourceIconStyle = global::Grunt.Interchange.V1.ContentModel.Definitions.IconStyle;
 using StringComparisonOperator = Dratanor.Oak.Core.Enums.StringComparisonOperator;
 using NumberValueFilterOperator = Dratanor.Oak.Core.Enums.NumberValueFilterOperator;
 
