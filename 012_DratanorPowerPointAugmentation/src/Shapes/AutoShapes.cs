@@ -4,6 +4,8 @@ using Office2 = Dratanor.Office;
 
 namespace Dratanor.PowerPoint.Augmentation.Shapes;
 
+using IShape = Dratanor.PowerPoint.IShape;
+
 public class AutoShapes {
     /// <summary>
     /// Maps a preset shape kind to a fresh definition whose settings are all defaults. Every call

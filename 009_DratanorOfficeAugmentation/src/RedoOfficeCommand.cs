@@ -1,0 +1,9 @@
+namespace Dratanor.Office.Augmentation
+{
+	/// <summary>
+	/// The host's Redo.
+	/// </summary>
+	public sealed class RedoOfficeCommand : IOfficeCommand
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    /// <summary>
+    /// A pane of a document window.
+    /// </summary>
+    public interface IPane
+    {
+    }
+}

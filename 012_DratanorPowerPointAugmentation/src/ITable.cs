@@ -1,0 +1,9 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    /// <summary>
+    /// A table.
+    /// </summary>
+    public interface ITable : IObject
+    {
+    }
+}
