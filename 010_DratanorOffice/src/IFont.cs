@@ -7,6 +7,8 @@ namespace Dratanor.Office
     /// </summary>
     public interface IFont : IDisposable
     {
+        float BaselineOffset { get; set; }
+
         bool Bold { get; set; }
 
         IFillFormat Fill { get; }

@@ -32,7 +32,7 @@ namespace Dratanor.PowerPoint.Augmentation
         private readonly IBuildableThreadContextGateway _threadContextGateway;
         private EventSource<IApplication, DataEventArgs<IApplicationWindow>> _activeWindowChanged;
         private ApplicationWindow _activeWindow;
-        private Office.Augmentation.CommandBars _commandBars;
+        private ICommandBars _commandBars;
         private EApplication _coreApplication;
         private EventListener _listener;
         private PresentationCollection _presentations;
@@ -355,7 +355,7 @@ namespace Dratanor.PowerPoint.Augmentation
                                                         _win32Api, _machineIdentification);
             _windows = new ApplicationWindowCollection(_dispatcherGuard, _win32Api);
             _windows.Initialize(_presentations);
-            _commandBars = new Office.Augmentation.CommandBars(_coreApplication.CommandBars);
+            _commandBars = _coreApplication.CommandBars;
             TryResolveActiveApplicationWindow();
             _listener.SubscribeWeak<EApplication, DataEventArgs<IDocumentWindow>>(
                        _coreApplication.WindowActivated,

@@ -177,7 +177,7 @@ namespace Dratanor.PowerPoint.Augmentation
             textRange.Font.StrikeThrough = segment.StrikeThrough;
             textRange.Font.BaselineOffset = segment.BaselineOffset;
 
-            var fillFormat = textRange.Font.FillFormat;
+            var fillFormat = textRange.Font.Fill;
             fillFormat.ForeColor.BGR = segment.Fill.Color.Bgr;
             fillFormat.Transparency = segment.Fill.Transparency;
             // Forced visible so the colour shows even if the fill was hidden.

@@ -1,4 +1,3 @@
-using Dratanor.PowerPoint.Augmentation.Utilities;
 
 namespace Dratanor.PowerPoint.Augmentation
 {

@@ -1,3 +1,5 @@
+using Dratanor.Office.Augmentation;
+
 namespace Dratanor.PowerPoint.Augmentation
 {
 	/// <summary>

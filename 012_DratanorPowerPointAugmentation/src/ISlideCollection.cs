@@ -29,7 +29,7 @@ namespace Dratanor.PowerPoint.Augmentation
     /// <summary>
     /// Internal synchronization hooks; GetAugmented maps a host slide to its wrapper.
     /// </summary>
-    internal interface ISlideCollectionInternal : ISlideCollection
+    internal interface ISlideCollectionInternal : ISlideCollection, IEnumerable<ISlideInternal>
     {
         void CheckSynchronize(ISlide slide);
         ISlideInternal GetAugmented(PowerPoint.ISlide slide);

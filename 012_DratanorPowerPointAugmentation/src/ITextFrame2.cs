@@ -1,3 +1,4 @@
+using Dratanor.Office;
 using Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint.Augmentation

@@ -1,9 +1,7 @@
 using Dratanor.Events;
 using Dratanor.Office.Augmentation;
 using Dratanor.Office.Augmentation.Types;
-using Dratanor.Office.ObjectModel;
 using Dratanor.PowerPoint.Augmentation.Synchronization;
-using Dratanor.PowerPoint.ObjectModel;
 using System;
 
 namespace Dratanor.PowerPoint.Augmentation

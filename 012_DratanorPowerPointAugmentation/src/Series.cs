@@ -27,7 +27,7 @@ namespace Dratanor.PowerPoint.Augmentation
         }
 
         /// <inheritdoc />
-        public Dratanor.Office.Augmentation.ChartType ChartType => _coreSeries.ChartType;
+        public ChartType ChartType => _coreSeries.ChartType;
 
         /// <inheritdoc />
         public IDataLabelCollection DataLabels

@@ -122,7 +122,7 @@ namespace Dratanor.PowerPoint.Augmentation
         /// <summary>
         /// Fully transparent black color, all sizes zero and Visible false together mean no shadow.
         /// </summary>
-        public static Shadow None { get; } = new Shadow(ShadowType.Outer, ShadowStyle.Outside, SolidColorBrush.FromARGB(0, 0, 0, 0),
+        public static Shadow None { get; } = new Shadow(ShadowType.ShadowMixed, ShadowStyle.ShadowStyleOuterShadow, SolidColorBrush.FromARGB(0, 0, 0, 0),
                                                         0, 0, 0, 0, false, false, false);
     }
 

@@ -3,7 +3,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Office;
 using Dratanor.Office.Augmentation;
 using Dratanor.PowerPoint.Augmentation.EventArguments;
-using Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
+using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using Dratanor.PowerPoint.Augmentation.Tags;
 using System;
 using System.Collections;

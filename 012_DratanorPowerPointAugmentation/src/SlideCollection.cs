@@ -7,7 +7,6 @@ using Dratanor.Events;
 using Dratanor.Library.Events.EventArguments;
 using Dratanor.Office;
 using Dratanor.PowerPoint.Augmentation.Tags;
-using Dratanor.PowerPoint.OfficeSynchronization;
 using LibraryPPtSlide = Dratanor.PowerPoint.ISlide;
 using LibrarySlideCollection = Dratanor.PowerPoint.ISlideCollection;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Dratanor.Library.Utilities;
 
 namespace Dratanor.PowerPoint.Augmentation
 {

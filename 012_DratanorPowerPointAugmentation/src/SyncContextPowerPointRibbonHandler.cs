@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Dratanor.Office;
 using Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint.Augmentation

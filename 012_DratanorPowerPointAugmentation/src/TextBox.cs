@@ -3,7 +3,6 @@ using Dratanor.Library.Events.EventArguments;
 using Dratanor.Office;
 using Dratanor.PowerPoint.Augmentation.Shapes;
 using Dratanor.PowerPoint.Augmentation.Tags;
-using Dratanor.PowerPoint.V2;
 using System;
 
 namespace Dratanor.PowerPoint.Augmentation

@@ -1,8 +1,6 @@
 using Dratanor.Office;
 using Dratanor.Office.Augmentation;
 using System;
-using ITextRange = Dratanor.Office.Augmentation.ITextRange;
-using TextRange = Dratanor.Office.Augmentation.TextRange;
 
 namespace Dratanor.PowerPoint.Augmentation
 {
@@ -40,7 +38,7 @@ namespace Dratanor.PowerPoint.Augmentation
         /// <summary>
         /// A fresh wrapper on each read.
         /// </summary>
-        public TextColumn Column => new TextColumn(_coreShape.TextFrame2.Column);
+        public ITextColumn2 Column => _coreShape.TextFrame2.Column;
 
         public HorizontalAnchor HorizontalAnchor
         {
@@ -79,7 +77,7 @@ namespace Dratanor.PowerPoint.Augmentation
         }
 
         [Obsolete("This should be replaced by SetText/GetText")]
-        public ITextRange TextRange => new TextRange(_coreShape.TextFrame2.TextRange);
+        public ITextRange TextRange => _coreShape.TextFrame2.TextRange;
 
         public VerticalAnchor VerticalAnchor
         {

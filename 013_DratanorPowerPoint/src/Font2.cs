@@ -30,6 +30,23 @@ namespace Dratanor.Office
 
 		#region Font2 Members
 		/// <summary>
+		/// How far the text is raised (positive) or lowered (negative), as a share of the font size.
+		/// </summary>
+		public float BaselineOffset
+		{
+			get
+			{
+				try { return _com_font.BaselineOffset; }
+				catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
+			}
+			set
+			{
+				try { _com_font.BaselineOffset = value; }
+				catch (Exception e) { throw ExceptionWrapper.WrapException(e); }
+			}
+		}
+
+		/// <summary>
 		/// <dynamicDuckType type="IFont" />
 		/// </summary>
 		public bool Bold

@@ -5,6 +5,7 @@ namespace Microsoft.Office.Core
 {
     public interface Font2
     {
+        float BaselineOffset { get; set; }
         MsoTriState Bold { get; set; }
         FillFormat Fill { get; }
         MsoTriState Italic { get; set; }

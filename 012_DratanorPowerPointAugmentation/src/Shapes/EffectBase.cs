@@ -9,6 +9,7 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
         /// <summary>
         /// Combines the five effect parts of one shape into a single Effect value.
         /// </summary>
+        readonly PowerPoint.IShape _coreShape;
         readonly GlowBase _glow;
         readonly ReflectionBase _reflection;
         readonly ShadowBase _shadow;

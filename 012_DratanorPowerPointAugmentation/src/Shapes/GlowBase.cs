@@ -7,6 +7,8 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
     internal partial class GlowBase
     {
+        private readonly PowerPoint.IShape _coreShape;
+
         Glow _glow;
 
         public GlowBase( PowerPoint.IShape coreShape )

@@ -5,6 +5,8 @@ using Dratanor.Library.Extensions;
 
 namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
+    using Point = System.Windows.Point;
+
     /// <summary>
     /// Maps connector types to line definitions and works out the corner points that a line or
     /// elbow connector passes through.

@@ -1,10 +1,13 @@
 using System;
-using Office = Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
+    using Office = Dratanor.Office.Augmentation;
+
     internal partial class ReflectionBase
     {
+        private readonly PowerPoint.IShape _coreShape;
+
         Office.Reflection _reflection;
 
         public ReflectionBase( PowerPoint.IShape coreShape )

@@ -8,6 +8,8 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
     internal partial class RotationBase : IFeatureRotation
     {
+        private readonly PowerPoint.IShape _coreShape;
+
         EventSource<IFeatureRotation, DataEventArgs<IFeatureRotation>> _rotationChanged;
         private float _rotation;
 

@@ -1,12 +1,15 @@
 using System;
 
 using Dratanor.Library.Extensions;
-using Office = Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
+    using Office = Dratanor.Office.Augmentation;
+
     internal partial class ShadowBase
     {
+        private readonly PowerPoint.IShape _coreShape;
+
         Shadow _shadow;
 
         public ShadowBase( PowerPoint.IShape coreShape )
@@ -83,8 +86,8 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
                 return;
             }
 
-            // AutoDetect is never written as a type, so the shape keeps its current shadow type.
-            if( shadow.Type != Office.ShadowType.AutoDetect )
+            // A mixed type is never written, so the shape keeps its current shadow type.
+            if( shadow.Type != Office.ShadowType.ShadowMixed )
             {
                 format.Type = shadow.Type;
             }

@@ -14,10 +14,10 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
     /// </summary>
     internal sealed class Shape : ObjectBase, IShape
     {
-        private const ParagraphSpacingRule c_afterParagraphSpacingRule = ParagraphSpacingRule.Exactly;
+        private const bool c_afterParagraphSpacingRule = false; // exactly, in points
         private const AutoSize c_autoSize = AutoSize.AutoSizeNone;
         private const BaselineAlignment c_baselineAlignment = BaselineAlignment.Normal;
-        private const ParagraphSpacingRule c_beforeParagraphSpacingRule = ParagraphSpacingRule.Exactly;
+        private const bool c_beforeParagraphSpacingRule = false; // exactly, in points
         private const BulletType c_bulletType = BulletType.None;
         private const int c_columnNumber = 1;
         private const HorizontalAnchor c_horizontalAnchor = HorizontalAnchor.Left;
@@ -29,9 +29,9 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
         private const float c_spaceBefore = 0;
         private const float c_spaceWithin = 1.0f;
         private const TextOrientation c_textOrientation = TextOrientation.Horizontal;
-        private const VerticalAnchor c_verticalAnchor = VerticalAnchor.Bottom;
+        private const VerticalAnchor c_verticalAnchor = VerticalAnchor.AnchorBottom;
         private const WarpFormat c_warpFormat = WarpFormat.None;
-        private const ParagraphSpacingRule c_withinParagraphSpacingRule = ParagraphSpacingRule.Multiple;
+        private const bool c_withinParagraphSpacingRule = true; // a multiple of the line height
         private const bool c_wordWrap = true;
         /// <summary>
         /// Default text-frame values that Reset writes back; margins are in points, so 7.2 and 3.6
@@ -188,7 +188,7 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
 
             // The style is set before fill and line, so the explicit no-fill and no-line settings
             // stay in effect.
-            ShapeStyle = ShapeStyleIndex.Medium1Accent1;
+            ShapeStyle = ShapeStyleIndex.ShapeStylePreset1;
             FillFormat.FillBrush = Brushes.None;
             LineFormat.SetNone();
             Rotation = 0;

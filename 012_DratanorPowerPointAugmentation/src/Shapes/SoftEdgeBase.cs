@@ -7,6 +7,8 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
     internal partial class SoftEdgeBase
     {
+        private readonly PowerPoint.IShape _coreShape;
+
         private Dratanor.Office.Augmentation.SoftEdge _softEdge;
         public SoftEdgeBase(PowerPoint.IShape coreShape)
         {

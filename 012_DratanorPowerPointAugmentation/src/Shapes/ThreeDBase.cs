@@ -6,6 +6,8 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
     internal partial class ThreeDBase
     {
+        private readonly PowerPoint.IShape _coreShape;
+
         private ThreeD _threeD;
 
         public ThreeDBase(PowerPoint.IShape coreShape)
