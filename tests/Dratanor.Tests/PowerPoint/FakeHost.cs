@@ -55,7 +55,9 @@ public class FakeHost : DispatchProxy
             return counted.Count;
         if (value is Delegate call)
         {
-            try { return call.DynamicInvoke(args); }
+            // Optional arguments the caller left out arrive as Type.Missing, which reflection would
+            // read as "use the default"; the stored delegate gets null for them instead.
+            try { return call.DynamicInvoke(args.Select(a => a == Type.Missing ? null : a).ToArray()); }
             catch (TargetInvocationException e) { throw e.InnerException; }
         }
         return value;
