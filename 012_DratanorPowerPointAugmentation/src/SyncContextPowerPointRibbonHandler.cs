@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Dratanor.Office;
 using Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint.Augmentation
@@ -9,7 +8,7 @@ namespace Dratanor.PowerPoint.Augmentation
 	{
 		public SyncContextPowerPointRibbonHandler(
 			SynchronizationContext syncContext,
-			IThreadContextGateway threadDpiContext,
+			Office.IThreadContextGateway threadDpiContext,
 			IRibbonHandler ribbonHandler)
 			: base(syncContext, threadDpiContext, ribbonHandler) { }
 
