@@ -3,6 +3,7 @@ using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Data.Localization;
 using Dratanor.Data.MigrationTypes;
 using Dratanor.Data.Migrators;
+using Dratanor.Library.Serializable.Migrators;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Data.Infrastructure;

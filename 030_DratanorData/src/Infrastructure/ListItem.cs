@@ -1,6 +1,7 @@
 using System.Collections.Immutable;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
+using Dratanor.Library.Serializable.Migrators;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Data.Infrastructure;

@@ -33,24 +33,4 @@ public static class MigrationExtensions
         message.OverwriteValue(fieldNumber, defaultValue);
         return true;
     }
-
-    /// <summary>
-    /// Sets the new field from the old one through <paramref name="migrate"/>, or to
-    /// <paramref name="fallback"/> when the old field was not read; a new field that was read
-    /// stays as it is.
-    /// </summary>
-    public static bool MigrateWithFallback<TOld, TNew>(this IMigrationMessage message, uint oldFieldNumber,
-        uint newFieldNumber, Func<TOld, TNew> migrate, TNew fallback)
-    {
-        ArgumentNullException.ThrowIfNull(message, nameof(message));
-        ArgumentNullException.ThrowIfNull(migrate, nameof(migrate));
-
-        if (message.IsExplicitlySet(newFieldNumber)) return false;
-
-        TNew value = message.IsExplicitlySet(oldFieldNumber)
-            ? migrate(message.GetMemberValue<TOld>(oldFieldNumber)!)
-            : fallback;
-        message.OverwriteValue(newFieldNumber, value);
-        return true;
-    }
 }
