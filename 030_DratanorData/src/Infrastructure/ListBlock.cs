@@ -2,6 +2,7 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Data.Localization;
 using Dratanor.Foundation;
+using Dratanor.Library.Serializable.Migrators;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Data.Infrastructure;

@@ -44,7 +44,7 @@ public sealed class Paragraph
         {
             // Fills field 1 from field 0 through the inline migrator, falling back to an empty
             // inline list when field 0 cannot supply a value.
-            message.MigrateWithFallback(
+            message.MigrateWithFallback<ImmutableArray<Dratanor.Data.MigrationTypes.ITextContentV1>, ImmutableArray<IInline>>(
                 0u,
                 1u,
                 Dratanor.Data.Migrators.TextContentV1Migrator.MigrateInlines,

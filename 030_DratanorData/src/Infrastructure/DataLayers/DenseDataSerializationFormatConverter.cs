@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using System.Runtime.Serialization;
+using SerializationException = System.Runtime.Serialization.SerializationException;
 using Grunt.Chromatics;
 
 using Dratanor.Data.Infrastructure.Primitives;
