@@ -6,7 +6,6 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// <summary>
 /// Saved data holds only Value, under member index 0.
 /// </summary>
-[CompositeSerializer<Serializer>]
 public readonly struct ChapterLevel : IEquatable<ChapterLevel>
 {
    /// <summary>

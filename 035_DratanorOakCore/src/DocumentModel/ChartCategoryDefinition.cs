@@ -11,7 +11,6 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// <summary>
 /// Saved fields are StructureKey (0), DataKey (1), the old bool visibility (2) and IsVisible (3).
 /// </summary>
-[CompositeSerializer<Serializer>]
 public sealed class ChartCategoryDefinition : IEquatable<ChartCategoryDefinition>, ITabularDataDimension
 {
    /***********

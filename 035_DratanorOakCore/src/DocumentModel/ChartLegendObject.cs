@@ -21,7 +21,6 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// Member indices 1, 3, 4, 7, 11 and 13 are older forms that are read only to fill the newer
 /// members during loading.
 /// </summary>
-[CompositeSerializer<Serializer>]
 public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePageObject, IVersionedObject
 {
    /// <summary>
@@ -36,7 +35,7 @@ public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePag
       PlotDefinitionKey plotDefinitionKey,
       CustomPositionDefinition customPositionDefinition,
       LocalizationInfo localizationInfo,
-      HorizontalAlignment horizontalAlignment = HorizontalAlignment.Default,
+      HorizontalAlignment horizontalAlignment = default,
       ObjectVersion? version = null)
    {
       // An explicit null version falls back to CurrentVersion, so callers cannot pass null to mean
@@ -59,7 +58,7 @@ public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePag
       PageObjectKey pageObjectKey,
       PlotDefinitionKey plotKey,
       LocalizationInfo localizationInfo,
-      HorizontalAlignment horizontalAlignment = HorizontalAlignment.Default)
+      HorizontalAlignment horizontalAlignment = default)
    {
       return new ChartLegendObject(
          pageObjectKey,
@@ -480,7 +479,7 @@ public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePag
             message.OverwriteValue(14, objectVersion);
          }
 
-         message.SetMigrationDefaultValue(15, HorizontalAlignment.Default);
+         message.SetMigrationDefaultValue(15, default(HorizontalAlignment));
       }
    }
 }

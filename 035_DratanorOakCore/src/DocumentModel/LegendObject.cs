@@ -19,7 +19,7 @@ namespace Dratanor.Oak.Core.DocumentModel
         [Obsolete("Replaced by ChartLegendObject; This class is kept for backward compatibility.")]
         public LegendObject(
             PageObjectKey key, PageObjectKey linkedPageObjectKey, ModifierKey modifierKey, IPositionDefinition position,
-            ModifierCollection modifiers, TagCollection tagCollection, Data.Localization.LocalizationInfo localizationInfo)
+            ModifierCollection modifiers, TagCollection tagCollection, Dratanor.Data.Localization.LocalizationInfo localizationInfo)
         {
             Key = key;
             LinkedPageObjectKey = linkedPageObjectKey;
@@ -37,7 +37,7 @@ namespace Dratanor.Oak.Core.DocumentModel
         /// localization come from the caller.
         /// </summary>
         public static LegendObject Create(PageObjectKey pageObjectKey, PageObjectKey linkedPageObjectKey,
-            ModifierKey modifierKey, Data.Localization.LocalizationInfo localizationInfo)
+            ModifierKey modifierKey, Dratanor.Data.Localization.LocalizationInfo localizationInfo)
             => new(pageObjectKey, linkedPageObjectKey, modifierKey, EmptyPositionDefinition.Create(),
                 ModifierCollection.Empty, DocumentModel.TagCollection.Create(),
                 localizationInfo);
@@ -60,8 +60,8 @@ namespace Dratanor.Oak.Core.DocumentModel
                 base.RegisterMember<ModifierCollection>(5u, "Modifiers");
                 base.RegisterMember<TagCollection>(6u, "TagCollection");
                 // Id 7 holds the old optional localization, superseded by id 8.
-                base.RegisterMigration<Maybe<Data.Localization.LocalizationInfo>>(7u);
-                base.RegisterMember<Data.Localization.LocalizationInfo>(8u, "LocalizationInfo");
+                base.RegisterMigration<Maybe<Dratanor.Data.Localization.LocalizationInfo>>(7u);
+                base.RegisterMember<Dratanor.Data.Localization.LocalizationInfo>(8u, "LocalizationInfo");
             }
 
             protected override void Migrate(IMigrationMessage message)
@@ -91,11 +91,11 @@ namespace Dratanor.Oak.Core.DocumentModel
                 // machines.
                 if (!message.IsExplicitlySet(7u))
                 {
-                    message.OverwriteValue(8u, Data.Localization.LocalizationInfo.FromCulture(System.Globalization.CultureInfo.CurrentCulture));
+                    message.OverwriteValue(8u, Dratanor.Data.Localization.LocalizationInfo.FromCulture(System.Globalization.CultureInfo.CurrentCulture));
                     return;
                 }
 
-                Maybe<Data.Localization.LocalizationInfo> memberValue = message.GetMemberValue<Maybe<Data.Localization.LocalizationInfo>>(7u);
+                Maybe<Dratanor.Data.Localization.LocalizationInfo> memberValue = message.GetMemberValue<Maybe<Dratanor.Data.Localization.LocalizationInfo>>(7u);
                 // An old file that stored the optional value as empty also falls back to the
                 // current culture.
                 if (memberValue.HasValue)
@@ -104,7 +104,7 @@ namespace Dratanor.Oak.Core.DocumentModel
                 }
                 else
                 {
-                    message.OverwriteValue(8u, Data.Localization.LocalizationInfo.FromCulture(System.Globalization.CultureInfo.CurrentCulture));
+                    message.OverwriteValue(8u, Dratanor.Data.Localization.LocalizationInfo.FromCulture(System.Globalization.CultureInfo.CurrentCulture));
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace Dratanor.Oak.Core.DocumentModel
         public AbstractIcons Icon => AbstractIcons.Legend;
         public PageObjectKey Key { get; }
         public PageObjectKey LinkedPageObjectKey { get; }
-        public Data.Localization.LocalizationInfo LocalizationInfo { get; }
+        public Dratanor.Data.Localization.LocalizationInfo LocalizationInfo { get; }
         public ModifierKey ModifierKey { get; }
         public ModifierCollection Modifiers { get; }
         public string Name => "Legend";
@@ -180,7 +180,7 @@ namespace Dratanor.Oak.Core.DocumentModel
             return Equals(other);
         }
 
-        public IPageObject WithLocalizationInfo(Data.Localization.LocalizationInfo localizationInfo)
+        public IPageObject WithLocalizationInfo(Dratanor.Data.Localization.LocalizationInfo localizationInfo)
         {
             return new LegendObject(Key, LinkedPageObjectKey, ModifierKey, Position, Modifiers, TagCollection, localizationInfo);
         }

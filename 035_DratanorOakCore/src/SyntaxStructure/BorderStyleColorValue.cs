@@ -8,9 +8,9 @@ namespace Dratanor.Oak.Core.SyntaxStructure;
 /// <summary>
 /// Resolves visual grid line color from logical borders.
 /// </summary>
-public sealed class BorderStyleColorValue(ImmutableDictionary<CellStructureKey, Data.Infrastructure.Content.CellBorders> cellBorders) : ISyntaxPropertyValue<Color>
+public sealed class BorderStyleColorValue(ImmutableDictionary<CellStructureKey, Dratanor.Data.Infrastructure.Content.CellBorders> cellBorders) : ISyntaxPropertyValue<Color>
 {
-    private readonly ImmutableDictionary<CellStructureKey, Data.Infrastructure.Content.CellBorders> _cellBorders = cellBorders;
+    private readonly ImmutableDictionary<CellStructureKey, Dratanor.Data.Infrastructure.Content.CellBorders> _cellBorders = cellBorders;
 
     /// <summary>
     /// The first non-null wins, so the north or west cell's border beats the south or east one,
@@ -30,9 +30,9 @@ public sealed class BorderStyleColorValue(ImmutableDictionary<CellStructureKey, 
     {
         Color? north = null;
 
-        if (annotation.NorthRowKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.ColumnKey, annotation.NorthRowKey.Value), out Data.Infrastructure.Content.CellBorders? cellBorders))
+        if (annotation.NorthRowKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.ColumnKey, annotation.NorthRowKey.Value), out Dratanor.Data.Infrastructure.Content.CellBorders? cellBorders))
         {
-            Data.Infrastructure.Content.BorderStyle? style = cellBorders.Bottom;
+            Dratanor.Data.Infrastructure.Content.BorderStyle? style = cellBorders.Bottom;
 
             if (style is not null)
             {
@@ -42,9 +42,9 @@ public sealed class BorderStyleColorValue(ImmutableDictionary<CellStructureKey, 
 
         Color? south = null;
 
-        if (annotation.SouthRowKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.ColumnKey, annotation.SouthRowKey.Value), out Data.Infrastructure.Content.CellBorders? cellBorders2))
+        if (annotation.SouthRowKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.ColumnKey, annotation.SouthRowKey.Value), out Dratanor.Data.Infrastructure.Content.CellBorders? cellBorders2))
         {
-            Data.Infrastructure.Content.BorderStyle? style = cellBorders2.Top;
+            Dratanor.Data.Infrastructure.Content.BorderStyle? style = cellBorders2.Top;
 
             if (style is not null)
             {
@@ -63,9 +63,9 @@ public sealed class BorderStyleColorValue(ImmutableDictionary<CellStructureKey, 
     {
         Color? west = null;
 
-        if (annotation.WestColumnKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.WestColumnKey.Value, annotation.RowKey), out Data.Infrastructure.Content.CellBorders? cellBorders))
+        if (annotation.WestColumnKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.WestColumnKey.Value, annotation.RowKey), out Dratanor.Data.Infrastructure.Content.CellBorders? cellBorders))
         {
-            Data.Infrastructure.Content.BorderStyle? style = cellBorders.Right;
+            Dratanor.Data.Infrastructure.Content.BorderStyle? style = cellBorders.Right;
 
             if (style is not null)
             {
@@ -75,9 +75,9 @@ public sealed class BorderStyleColorValue(ImmutableDictionary<CellStructureKey, 
 
         Color? east = null;
 
-        if (annotation.EastColumnKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.EastColumnKey.Value, annotation.RowKey), out Data.Infrastructure.Content.CellBorders? cellBorders2))
+        if (annotation.EastColumnKey is not null && _cellBorders.TryGetValue(new CellStructureKey(annotation.EastColumnKey.Value, annotation.RowKey), out Dratanor.Data.Infrastructure.Content.CellBorders? cellBorders2))
         {
-            Data.Infrastructure.Content.BorderStyle? style = cellBorders2.Left;
+            Dratanor.Data.Infrastructure.Content.BorderStyle? style = cellBorders2.Left;
 
             if (style is not null)
             {

@@ -39,7 +39,6 @@ public sealed class ActualFontUnderlineValue
       return TraceableValue.StaticFormatting(IsUnderline);
    }
 
-   [Serializable(107)]
    public class Serializer
       : CompositeSerializer<ActualFontUnderlineValue>
    {
@@ -95,7 +94,6 @@ public sealed class FontUnderlineFromDataValue
       return TraceableValue.Default(ResolveCore(path, chainedProperty, ambientContext, calculations));
    }
 
-   [Serializable(103)]
    public class Serializer
       : CompositeSerializer<FontUnderlineFromDataValue>
    {

@@ -16,7 +16,6 @@ public sealed record ForceDateNumberFormatValue(DateTimeInvariantFormat DateForm
       return TraceableValue.Default<INumberFormat>(new ForceDateNumberFormat(DateFormat));
    }
 
-   [Serializable(182)]
    public class Serializer
       : Dratanor.Serialization.Composites.CompositeSerializer<ForceDateNumberFormatValue>
    {

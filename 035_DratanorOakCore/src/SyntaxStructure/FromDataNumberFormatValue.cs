@@ -51,7 +51,6 @@ public sealed class FromDataNumberFormatValue
          ResolveValueCore(ambientContext, chainedProperty, properties, calculations));
    }
 
-   [Serializable(205)]
    public class Serializer
       : CompositeSerializer<FromDataNumberFormatValue>
    {

@@ -66,7 +66,6 @@ public sealed class GanttBarLabelCalculation : ILabelCalculation
       return 254755;
    }
 
-   [Serializable(203)]
    public class Serializer
       : CompositeSerializer<GanttBarLabelCalculation>
    {

@@ -61,7 +61,6 @@ public sealed class GanttBracketLabelCalculation : ILabelCalculation
       return 254755;
    }
 
-   [Serializable(202)]
    public class Serializer
       : CompositeSerializer<GanttBracketLabelCalculation>
    {

@@ -56,7 +56,6 @@ public sealed class GanttMilestoneLabelCalculation : ILabelCalculation
       return 2547;
    }
 
-   [Serializable(204)]
    public class Serializer
       : CompositeSerializer<GanttMilestoneLabelCalculation>
    {

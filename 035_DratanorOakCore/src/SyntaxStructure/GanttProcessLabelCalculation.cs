@@ -62,7 +62,6 @@ public sealed class GanttProcessLabelCalculation : ILabelCalculation
         return 254724;
     }
 
-    [Serializable(201)]
     public class Serializer
         : CompositeSerializer<GanttProcessLabelCalculation>
     {

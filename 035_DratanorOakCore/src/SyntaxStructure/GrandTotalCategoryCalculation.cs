@@ -57,7 +57,6 @@ public class GrandTotalCategoryCalculation
       return 0;
    }
 
-   [Serializable(208)]
    public class Serializer
       : CompositeSerializer<GrandTotalCategoryCalculation>
    {

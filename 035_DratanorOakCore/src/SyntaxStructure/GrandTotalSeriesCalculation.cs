@@ -63,7 +63,6 @@ public class GrandTotalSeriesCalculation
       return 0;
    }
 
-   [Serializable(207)]
    public class Serializer
       : CompositeSerializer<GrandTotalSeriesCalculation>
    {

@@ -69,7 +69,7 @@ public sealed class PercentWithActualValueLabelCalculation : ILabelCalculation
             RegisterMember<bool>(0, nameof(PercentWithActualValueLabelCalculation.UseAbsoluteSumPercentageCalculation));
         }
 
-        protected override void Migrate(Serialization.Composites.IMigrationMessage message)
+        protected override void Migrate(Dratanor.Serialization.Composites.IMigrationMessage message)
         {
             // Data stored without member 0 defaults to the absolute-sum variant.
             message.SetMigrationDefaultValue(0, true);

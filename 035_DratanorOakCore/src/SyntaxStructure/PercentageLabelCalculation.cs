@@ -54,7 +54,7 @@ public sealed class PercentageLabelCalculation : ILabelCalculation
         /// <summary>
         /// Data stored without member 0 is read as the absolute-sum variant, not plain percentage.
         /// </summary>
-        protected override void Migrate(Serialization.Composites.IMigrationMessage message)
+        protected override void Migrate(Dratanor.Serialization.Composites.IMigrationMessage message)
         {
             message.SetMigrationDefaultValue(0, true);
         }

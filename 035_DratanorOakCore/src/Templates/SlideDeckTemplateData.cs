@@ -5,7 +5,7 @@ namespace Dratanor.Oak.Core.Templates;
 
 public sealed record SlideDeckTemplateData(FunctionalList<TemplateConnection> Slides)
 {
-    public class Serializer : Serialization.Composites.CompositeSerializer<SlideDeckTemplateData>
+    public class Serializer : Dratanor.Serialization.Composites.CompositeSerializer<SlideDeckTemplateData>
     {
         protected override void Configure()
         {

@@ -2,8 +2,6 @@ using Dratanor.Elements;
 using Dratanor.Elements.Text;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.SyntaxStructure;
-using FlowChildProps = Dratanor.Oak.Core.SyntaxStructure.Properties.TextFlowProperties.FlowChild;
-using FlowLocationProps = Dratanor.Oak.Core.SyntaxStructure.Properties.TextFlowProperties.FlowLocation;
 
 namespace Dratanor.Oak.Core.Modification.Renderers;
 

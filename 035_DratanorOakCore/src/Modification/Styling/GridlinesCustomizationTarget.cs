@@ -48,7 +48,7 @@ namespace Dratanor.Oak.Core.Modification.Styling
 		/// Serializer for <see cref="GridlinesCustomizationTarget"/>.
 		/// </summary>
 		public sealed class Serializer
-			: Serialization.Composites.CompositeSerializer<GridlinesCustomizationTarget>
+			: Dratanor.Serialization.Composites.CompositeSerializer<GridlinesCustomizationTarget>
 		{
 			/// <inheritdoc />
 			protected override void Configure()

@@ -1,6 +1,6 @@
 namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
-using Data.Infrastructure;
+using Dratanor.Data.Infrastructure;
 
 
 using SyntaxStructure.Annotations;

@@ -2,7 +2,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
 using System;
 
-using Data.Infrastructure;
+using Dratanor.Data.Infrastructure;
 
 using Tables;
 

@@ -41,7 +41,7 @@ public sealed class TextValueSelector : ISyntaxNodeSelector, IEquatable<TextValu
         _constraint = constraint;
     }
 
-    static DataPointerConstraint CreateConstraint(DimensionDirection direction, Data.Infrastructure.DataDimensionKey dataKey) => direction switch
+    static DataPointerConstraint CreateConstraint(DimensionDirection direction, Dratanor.Data.Infrastructure.DataDimensionKey dataKey) => direction switch
     {
         DimensionDirection.Row => new DataPointerConstraint(null, dataKey),
         DimensionDirection.Column => new DataPointerConstraint(dataKey, null),
@@ -63,7 +63,7 @@ public sealed class TextValueSelector : ISyntaxNodeSelector, IEquatable<TextValu
 
         // Boolean values match "true" or "1" and "false" or "0", ignoring case for the words,
         // whatever the comparison operator.
-        if (text.AsSingleInline<Data.Infrastructure.BooleanRun>() is { } boolean)
+        if (text.AsSingleInline<Dratanor.Data.Infrastructure.BooleanRun>() is { } boolean)
         {
             if (!boolean.State)
             {

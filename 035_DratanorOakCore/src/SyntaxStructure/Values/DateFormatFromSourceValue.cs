@@ -6,7 +6,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Values
     /// Takes the date format from the bound data when it is a single date-time run, otherwise from
     /// the chained property; either way the result carries this value's origin.
     /// </summary>
-    public sealed class DateFormatFromSourceValue : ISyntaxPropertyValue<Data.Infrastructure.Primitives.DateTimeInvariantFormat>
+    public sealed class DateFormatFromSourceValue : ISyntaxPropertyValue<Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat>
     {
         private readonly PropertyOrigin _origin;
 
@@ -15,11 +15,11 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Values
             _origin = origin;
         }
 
-        private Data.Infrastructure.Primitives.DateTimeInvariantFormat ResolveValueCore(ISyntaxAmbientContext ambientContext, ISyntaxChainedValueResolver<Data.Infrastructure.Primitives.DateTimeInvariantFormat> chainedProperty, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        private Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat ResolveValueCore(ISyntaxAmbientContext ambientContext, ISyntaxChainedValueResolver<Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat> chainedProperty, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             // Data that is missing, or not exactly one date-time inline, falls through to the
             // chained value instead of failing.
-            if (DataPointer.GetData(chainedProperty.Path, ambientContext)?.IsSingleInline(out Data.Infrastructure.DateTimeRun? dateTimeRun) == true)
+            if (DataPointer.GetData(chainedProperty.Path, ambientContext)?.IsSingleInline(out Dratanor.Data.Infrastructure.DateTimeRun? dateTimeRun) == true)
             {
                 return dateTimeRun.DateTime.Format;
             }
@@ -27,11 +27,11 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Values
             return chainedProperty.ResolveValue(ambientContext, calculations);
         }
 
-        public ITraceableValue<Data.Infrastructure.Primitives.DateTimeInvariantFormat> ResolveValue(ISyntaxAmbientContext ambientContext, ISyntaxChainedValueResolver<Data.Infrastructure.Primitives.DateTimeInvariantFormat> chainedProperty, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        public ITraceableValue<Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat> ResolveValue(ISyntaxAmbientContext ambientContext, ISyntaxChainedValueResolver<Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat> chainedProperty, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             // The origin is attached to the result, so even a chained fallback is traced to this
             // value.
-            return new TraceableValue<Data.Infrastructure.Primitives.DateTimeInvariantFormat>(ResolveValueCore(ambientContext, chainedProperty, properties, calculations), _origin);
+            return new TraceableValue<Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat>(ResolveValueCore(ambientContext, chainedProperty, properties, calculations), _origin);
         }
     }
 }

@@ -7,12 +7,12 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Values
     /// </summary>
     public sealed class HatchPattern : IPattern
     {
-        public HatchPattern(Elements.Primitives.HatchStyle style)
+        public HatchPattern(Dratanor.Elements.Primitives.HatchStyle style)
         {
             Style = style;
         }
 
-        public Elements.Primitives.HatchStyle Style { get; }
+        public Dratanor.Elements.Primitives.HatchStyle Style { get; }
 
         public override bool Equals(object obj)
         {
@@ -42,7 +42,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Values
 
                 // Member key 0 stores the style, so changing the key breaks reading of data
                 // already written.
-                base.RegisterMember<Elements.Primitives.HatchStyle>(0u, nameof(HatchPattern.Style));
+                base.RegisterMember<Dratanor.Elements.Primitives.HatchStyle>(0u, nameof(HatchPattern.Style));
             }
         }
         #endregion

@@ -60,7 +60,7 @@ public sealed class StaticPlotStyle
             StaticCustomizationStack<Line>.Empty, StaticCustomizationStack<MarkerKind>.Empty, StaticCustomizationStack<double>.Empty,
             StaticCustomizationStack<IColorPointer>.Empty, StaticCustomizationStack<Thickness>.Empty,
             StaticCustomizationStack<double>.Empty,
-            StaticCustomizationStack<Data.Infrastructure.Text>.Empty, StaticCustomizationStack<ILabelCalculation>.Empty, StaticCustomizationStack<IFontWeightValue>.Empty,
+            StaticCustomizationStack<Dratanor.Data.Infrastructure.Text>.Empty, StaticCustomizationStack<ILabelCalculation>.Empty, StaticCustomizationStack<IFontWeightValue>.Empty,
             StaticCustomizationStack<IFontStyleValue>.Empty, StaticCustomizationStack<IFontUnderlineValue>.Empty, StaticCustomizationStack<bool>.Empty,
             StaticCustomizationStack<DateTimeInvariantFormat>.Empty);
 
@@ -90,7 +90,7 @@ public sealed class StaticPlotStyle
         StaticCustomizationStack<IColorPointer> fillColor,
         StaticCustomizationStack<Thickness> cornerRadius,
         StaticCustomizationStack<double> labelRotation,
-        StaticCustomizationStack<Data.Infrastructure.Text> labelData,
+        StaticCustomizationStack<Dratanor.Data.Infrastructure.Text> labelData,
         StaticCustomizationStack<ILabelCalculation> labelCalculation,
         StaticCustomizationStack<IFontWeightValue> fontWeight,
         StaticCustomizationStack<IFontStyleValue> fontStyle,
@@ -136,7 +136,7 @@ public sealed class StaticPlotStyle
     public StaticCustomizationStack<IColorPointer> FillColor { get; }
     public StaticCustomizationStack<Thickness> CornerRadius { get; }
     public StaticCustomizationStack<double> LabelRotation { get; }
-    public StaticCustomizationStack<Data.Infrastructure.Text> LabelData { get; }
+    public StaticCustomizationStack<Dratanor.Data.Infrastructure.Text> LabelData { get; }
     public StaticCustomizationStack<ILabelCalculation> LabelCalculation { get; }
     public StaticCustomizationStack<IFontWeightValue> FontWeight { get; }
     public StaticCustomizationStack<IFontStyleValue> FontStyle { get; }
@@ -187,7 +187,7 @@ public sealed class StaticPlotStyle
                && EqualityComparer<StaticCustomizationStack<INumberFormatValue>>.Default.Equals(this.NumberFormat, that.NumberFormat)
                && EqualityComparer<StaticCustomizationStack<Thickness>>.Default.Equals(this.CornerRadius, that.CornerRadius)
                && EqualityComparer<StaticCustomizationStack<double>>.Default.Equals(this.LabelRotation, that.LabelRotation)
-               && EqualityComparer<StaticCustomizationStack<Data.Infrastructure.Text>>.Default.Equals(this.LabelData, that.LabelData)
+               && EqualityComparer<StaticCustomizationStack<Dratanor.Data.Infrastructure.Text>>.Default.Equals(this.LabelData, that.LabelData)
                && EqualityComparer<StaticCustomizationStack<ILabelCalculation>>.Default.Equals(this.LabelCalculation, that.LabelCalculation)
                && EqualityComparer<StaticCustomizationStack<IFontWeightValue>>.Default.Equals(this.FontWeight, that.FontWeight)
                && EqualityComparer<StaticCustomizationStack<IFontStyleValue>>.Default.Equals(this.FontStyle, that.FontStyle)
@@ -349,7 +349,7 @@ public sealed class StaticPlotStyle
             Visibility, DateFormat
         );
 
-    public StaticPlotStyle WithLabelData(StaticCustomizationStack<Data.Infrastructure.Text> labelData)
+    public StaticPlotStyle WithLabelData(StaticCustomizationStack<Dratanor.Data.Infrastructure.Text> labelData)
         => new(
             LabelPlacement, FontColor, FontSize, LabelFontFamily, NumberFormat,
             BorderColor, BorderThickness, LineThickness, LineDashStyle,
@@ -512,7 +512,7 @@ public sealed class StaticPlotStyle
             RegisterMember<StaticCustomizationStack<IFontStyleValue>>(31, "FontStyle");
             RegisterMember<StaticCustomizationStack<IFontUnderlineValue>>(32, "FontUnderline");
             RegisterMember<StaticCustomizationStack<INumberFormatValue>>(33, "NumberFormat");
-            RegisterMember<StaticCustomizationStack<Data.Infrastructure.Text>>(34, "LabelData");
+            RegisterMember<StaticCustomizationStack<Dratanor.Data.Infrastructure.Text>>(34, "LabelData");
             RegisterMember<StaticCustomizationStack<Thickness>>(35, "CornerRadius");
         }
 
@@ -690,13 +690,13 @@ public sealed class StaticPlotStyle
             StaticStyleMigrator.MigrateValues<bool, IFontUnderlineValue>(message, 24, 32, x => new ActualFontUnderlineValue(x));
             StaticStyleMigrator.MigrateValues<ICompositeNumberFormat, INumberFormatValue>(message, 4, 33, x => new ActualNumberFormatValue(x));
 
-            static StaticCustomizationStack<Data.Infrastructure.Text> MigrateTextContentV1(StaticCustomizationStack<ITextContentV1> source)
-                => new(source.Customizations.Select(x => new StaticCustomization<Data.Infrastructure.Text>(x.Target, Data.Migrators.TextContentV1Migrator.Migrate(x.Value))).ToImmutableArray());
+            static StaticCustomizationStack<Dratanor.Data.Infrastructure.Text> MigrateTextContentV1(StaticCustomizationStack<ITextContentV1> source)
+                => new(source.Customizations.Select(x => new StaticCustomization<Dratanor.Data.Infrastructure.Text>(x.Target, Data.Migrators.TextContentV1Migrator.Migrate(x.Value))).ToImmutableArray());
 
             // The older text-content stack becomes the current Text stack, one customization at a
             // time, keeping targets and order. If member 16 cannot be migrated, the empty Text
             // stack is used instead.
-            message.MigrateWithFallback<StaticCustomizationStack<ITextContentV1>, StaticCustomizationStack<Data.Infrastructure.Text>>(16, 34, MigrateTextContentV1, StaticCustomizationStack<Data.Infrastructure.Text>.Empty);
+            message.MigrateWithFallback<StaticCustomizationStack<ITextContentV1>, StaticCustomizationStack<Dratanor.Data.Infrastructure.Text>>(16, 34, MigrateTextContentV1, StaticCustomizationStack<Dratanor.Data.Infrastructure.Text>.Empty);
 
             // Corner radius was not stored before member 35, so older files start with no corner
             // customizations.

@@ -5,7 +5,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
-namespace Dratanor.Oak.Core.Modification.Contexts
+namespace Dratanor.Oak.Core.SyntaxStructure.Annotations
 {
 	/// <summary>
 	/// Plot cross annotation carrying plot kind and direction. ValueAxisKey may be null, meaning no

@@ -15,9 +15,9 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
 using Dratanor.Oak.Core.Tables;
 
-namespace Dratanor.Oak.Core.Modification.Contexts.Modules
+namespace Dratanor.Oak.Core.SyntaxStructure.Modules
 {
-    public static class LabelCalculationModule
+    public static partial class LabelCalculationModule
     {
         public static readonly ITextContent NOT_AVAILABLE = new TextRun("n/a", TextStyle.Empty);
         public static readonly ITextContent PERCENT_FROM_ZERO = new TextRun("% from zero", TextStyle.Empty);
