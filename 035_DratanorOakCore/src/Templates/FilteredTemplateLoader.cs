@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Templates;
 /// <summary>
 /// Adds filtering capabilities to the TemplateLoader.
 /// </summary>
-public class FilteredTemplateLoader : IFilteredTemplateLoader
+public class FilteredTemplateLoader : IFilteredTemplateLoader, ITemplateFilterService
 {
     private readonly ITemplateLoader _templateLoader;
     /// <summary>

@@ -5,7 +5,7 @@ namespace Dratanor.Oak.Core.Templates;
 /// <summary>
 /// Holds the current filter state. BehaviorSubjects replay the latest value to each new subscriber.
 /// </summary>
-public sealed class TemplateFilterService : ITemplateFilterService, ITemplateSearchService, ITemplateNavigationService, ITemplateTypeFilterService, IDisposable
+public sealed class TemplateFilterService : ITemplateSearchService, ITemplateNavigationService, ITemplateTypeFilterService, IDisposable
 {
     public TemplateFilterService()
     {

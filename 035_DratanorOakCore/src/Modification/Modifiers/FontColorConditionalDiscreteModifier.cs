@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers;
 /// immutable; every With method returns a new instance and leaves this one unchanged.
 /// </summary>
 public sealed class FontColorConditionalDiscreteModifier :
-    ICalculatedValueProducer<IColorPointer>
+    ICalculatedValueProducer<IColorPointer>, IValueSourceProvider
 {
     public static FontColorConditionalDiscreteModifier Default => s_default.Value;
 

@@ -39,7 +39,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers;
 /// When used with <see cref="ValueSource"/> it will change the visual by the percentage value of the data in the associated cell.
 /// </para>
 /// </summary>
-public sealed class HarveyBallModifier : IModifier, ISyntaxModifier, IModifierGraphicsProducer
+public sealed class HarveyBallModifier : IModifier, ISyntaxModifier, IModifierGraphicsProducer, IValueSourceProvider
 {
 	/// <summary>
 	/// Default <see cref="HarveyBallModifier"/> instance.

@@ -23,7 +23,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
     /// </summary>
     public sealed class RatingGaugeModifier
         : IMinMaxModifier
-        , ISyntaxModifier
+        , ISyntaxModifier, IValueSourceProvider
     {
         public RatingGaugeModifier(
             ModifierCore modifierCore,

@@ -19,7 +19,7 @@ using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 
-public sealed class SimpleIconModifier : IModifier, IModifierGraphicsProducer, ISyntaxModifier
+public sealed class SimpleIconModifier : IModifier, IModifierGraphicsProducer, ISyntaxModifier, IValueSourceProvider
 {
 	private static readonly LayoutPlacementSettings s_defaultAdornerControlContainer = new(AdornerHorizontalPosition.Center, AdornerVerticalPosition.Middle);
  	private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal = ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Center);

@@ -29,7 +29,7 @@ public sealed class GaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<GaugeSynta
     /// </summary>
     public Element Render(ISyntaxNodePath path, GaugeSyntaxAnnotation annotation, IModifierSyntaxNodeChildRenderer childRenderer, ISyntaxPropertyResolver properties)
     {
-        var gaugeNode = path.GetDirectDescendents<IFractionGraphicsSyntaxAnnotation>().MaybeFirst();
+        var gaugeNode = path.GetDirectDescendents<IGaugeAnnotation>().MaybeFirst();
 
         // A gauge without a variant child cannot be drawn, so this fails rather than rendering
         // nothing.
