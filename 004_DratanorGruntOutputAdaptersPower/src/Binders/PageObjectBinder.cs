@@ -7,7 +7,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     using Dratanor.Library.IO;
     using Dratanor.Logging;
     using Dratanor.PowerPoint.Augmentation;
-    using Augmentation;
     using Elements.Results;
     using Exceptions;
     using Oak.Core.Configuration;
@@ -22,6 +21,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     using System;
     using System.Threading.Tasks;
     using System.Reactive.Linq;
+    using IShape = Dratanor.PowerPoint.IShape;
 
     /// <summary>
     /// Binds one shape to one page object: shape tag changes flow into the project, and project

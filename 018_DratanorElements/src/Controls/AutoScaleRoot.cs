@@ -209,13 +209,13 @@ var result = base.GetNodesReplacedBy(node);
 // Keeps this element's root node unless the replacement node is itself a root node.
 return result.Add(node as AutoScaleRoot.Node ?? AutoScaleRootNode);
 }
-protected override (Size DesiredSize, ImmutableArray<MeasureResult> Children, object State) MeasureOverride(Size availableSize)
+protected override (Size, ImmutableArray<MeasureResult>, object) MeasureOverride(Size availableSize)
 
 {
-if (!Child.HasValue) return (default(Size), ImmutableArray<MeasureResult>.Empty, null);
+if (Child is null) return (default(Size), ImmutableArray<MeasureResult>.Empty, null);
 int i = 0;
 MeasureResult measureResult;
-var child = Child.Value;
+var child = Child;
 do
 
 {

@@ -4,11 +4,11 @@ using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Modules.StaticBorderModule;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Structure;
+using Dratanor.Analytics;
 
 namespace Dratanor.Oak.Core.Commands;
 

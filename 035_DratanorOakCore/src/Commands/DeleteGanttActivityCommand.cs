@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.Oak.Core.Tables;
 using System.Collections.Immutable;
 using Dratanor.WebApi.Models;
@@ -16,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttActivityCommand, ICommandContext>))]
 [TrackMetric("8163655B-3377-478A-A879-B8D704EBCF6B")]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttActivityCommandHandler : ICommandHandler<DeleteGanttActivityCommand, ICommandContext>
 {

@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.WebApi.Models;
 
 
@@ -17,7 +16,7 @@ public record DeleteGanttFooterCommand(PageObjectKey PageObjectKey);
 /// </summary>
 [TrackMetric("{A284FD7B-4B66-4FCC-B083-2D908E393193}")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttFooterCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttFooterCommandHandler : ICommandHandler<DeleteGanttFooterCommand, ICommandContext>
 {

@@ -2,8 +2,6 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
-using Dratanor.Oak.Core.Gantt.Modifiers;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using System.Collections.Immutable;
@@ -21,7 +19,7 @@ public sealed record DeleteGanttMilestoneCommand(
 /// </summary>
 [TrackMetric("561C6BEC-49C2-422D-B752-C9B4341F9788")]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttMilestoneCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttMilestoneCommandHandler : ICommandHandler<DeleteGanttMilestoneCommand, ICommandContext>
 {

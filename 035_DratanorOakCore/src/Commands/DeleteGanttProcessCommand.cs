@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Localization;
 using Dratanor.WebApi.Models;
 
 
@@ -12,7 +11,7 @@ namespace Dratanor.Oak.Core.Commands;
 
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteGanttProcessCommand, ICommandContext>))]
 [TrackMetric("80358B0B-A178-46F1-9EDE-9AF129DF4D3E")]
-[RequiredLicenseCapability(LicenseCapability.Chronos)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [VisualizeProgress]
 public sealed class DeleteGanttProcessCommandHandler : ICommandHandler<DeleteGanttProcessCommand, ICommandContext>
 {

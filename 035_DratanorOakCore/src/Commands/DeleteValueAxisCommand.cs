@@ -2,7 +2,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Processes.GraphPaperContentProcesses;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
@@ -14,7 +13,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// <summary>
 /// Needs the history capability, unlike the row and column commands, which need non-read-only mode.
 /// </summary>
-[RequiredLicenseCapability(LicenseCapability.HistoryMode)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<DeleteValueAxisCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class DeleteValueAxisHistoryCommandHandler : ICommandHandler<DeleteValueAxisCommand, ICommandContext>
 {

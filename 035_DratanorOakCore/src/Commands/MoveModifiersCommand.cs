@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Analytics;
 using Dratanor.Foundation;
-using Dratanor.Library.Patterns.Attributes;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
@@ -26,7 +25,7 @@ public sealed class MoveModifiersCommand(ImmutableArray<ModifierKey> modifierKey
     public ModifierKey? ToGroup { get; } = toGroup;
 }
 
-[Register(typeof(ICommandHandlerBase<MoveModifiersCommand, ICommandContext>))]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveModifiersCommand, ICommandContext>))]
 [VisualizeProgress]
 [TrackMetric("BB948A2A-C131-459B-B27B-AF89223FC85F")]
 public sealed class MoveModifiersCommandHandler : ICommandHandler<MoveModifiersCommand, ICommandContext>

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using Dratanor.Library.Patterns.Attributes;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Processes;
@@ -17,8 +16,8 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 public sealed record MoveRowsCommand(PageObjectKey PageObjectKey, ImmutableHashSet<StructureDimensionKey> FromIndices, StructureDimensionKey ToIndex, Ordering Ordering);
 
-[Register(typeof(ICommandHandlerBase<MoveRowsCommand, ICommandContext>))]
-[RequiredLicenseCapability(LicenseCapability.AdvancedPagebuilder)]
+[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<MoveRowsCommand, ICommandContext>))]
+[RequiredLicenseCapability(LicenseCapability.Manipulation)]
 public sealed class MoveRowsCommandHandler : ICommandHandler<MoveRowsCommand, ICommandContext>
 {
     private IResultInspector ResultInspector;

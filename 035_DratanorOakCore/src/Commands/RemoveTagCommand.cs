@@ -1,6 +1,5 @@
 using System.Linq;
 using Dratanor.Analytics;
-using Dratanor.Library.Resources;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -40,7 +39,7 @@ namespace Dratanor.Oak.Core.Commands
     /// <summary>
     /// Handles the removal of a tag from a page object.
     /// </summary>
-    [RequiredLicenseCapability(LicenseCapability.AdvancedChartFormatting)]
+    [RequiredLicenseCapability(LicenseCapability.EditData)]
     [TrackMetric("047e2ff0-990d-4c59-a17b-43f4c33ca621")]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<RemoveTagCommand, ICommandContext>))]
     public sealed class RemoveTagCommandHandler : ICommandHandler<RemoveTagCommand, ICommandContext>

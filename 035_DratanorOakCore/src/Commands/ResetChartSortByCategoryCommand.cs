@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.PageObjects.ChartObjects;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
@@ -26,7 +25,7 @@ public sealed record ResetChartSortByCategoryCommand();
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("6ef5d9bc-bead-4675-a2f4-810de8cae3ae")]
-[RequiredLicenseCapability(LicenseCapability.GraphicalReport)]
+[RequiredLicenseCapability(LicenseCapability.Restructure)]
 [CanResetSortedSelectedChart]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class ResetChartSortByCategoryCommandHandler :

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.EmptyObjectKind;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.ValueAxisSettingsProcesses;
@@ -31,7 +30,7 @@ namespace Dratanor.Oak.Core.Commands
 
 	[VisualizeProgress]
 	[TrackMetric("826a696a-0458-4629-930c-1fb6603fc4de")]
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisBreakCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisBreakCommandHandler(IConfiguration configuration) : ICommandHandler<SetAxisBreakCommand, ICommandContext>
 	{

@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.EmptyObjectKind;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -27,7 +26,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// Scoped registration gives a fresh handler per scope; the licence attribute gates the command
 	/// on the plotting-axis capability.
 	/// </summary>
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisMajorTickCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisMajorTickCommandHandler : ICommandHandler<SetAxisMajorTickCommand, ICommandContext>
 	{

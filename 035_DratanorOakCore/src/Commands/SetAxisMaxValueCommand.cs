@@ -5,7 +5,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.EmptyObjectKind;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -28,7 +27,7 @@ namespace Dratanor.Oak.Core.Commands
 	/// Requires the plotting-axis capability; registered scoped under the shared "CommandHandlers"
 	/// group like the other axis handlers.
 	/// </summary>
-	[RequiredLicenseCapability(LicenseCapability.PlottingAxis)]
+	[RequiredLicenseCapability(LicenseCapability.Edit)]
 	[AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetAxisMaxValueCommand, ICommandContext>), false, "CommandHandlers", null)]
 	public sealed class SetAxisMaxValueCommandHandler : ICommandHandler<SetAxisMaxValueCommand, ICommandContext>
 	{

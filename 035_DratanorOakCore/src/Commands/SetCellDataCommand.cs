@@ -7,9 +7,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.TabularProcesses;
-using Dratanor.Oak.Core.Service;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Technical;
 using Dratanor.WebApi.Models;
 using System.Collections.Immutable;
 
@@ -21,7 +19,7 @@ namespace Dratanor.Oak.Core.Commands
     /// </summary>
     public record SetCellDataCommand(PageObjectKey PageObjectKey, ImmutableHashSet<CellStructureKey> Cells, TextContentSetOperation Value, bool PreserveNumberFormat = false);
 
-    [RequiredLicenseCapability(LicenseCapability.ModifyWithStyle)]
+    [RequiredLicenseCapability(LicenseCapability.EditData)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetCellDataCommand, ICommandContext>), false, "CommandHandlers", null)]
     public sealed class SetCellDataCommandHandler(IResultInspector resultInspector, IDataBroker dataBroker) : ICommandHandler<SetCellDataCommand, ICommandContext>
     {

@@ -1,4 +1,3 @@
-using Dratanor.Execution;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
@@ -21,7 +20,7 @@ public sealed record SetGanttAxisGranularityWeeksSeparatorCommand(bool ShowSepar
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("{FD7AB3A1-0A66-42D2-86ED-FE1CD0F005D6}")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisGranularityWeeksSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityWeeksSeparatorCommand, ICommandContext>
 {

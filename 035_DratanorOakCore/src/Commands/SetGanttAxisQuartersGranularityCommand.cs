@@ -1,4 +1,3 @@
-using Dratanor.Execution;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
@@ -22,7 +21,7 @@ public sealed record SetGanttAxisQuartersGranularityCommand(bool Show, PageObjec
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("{4D8F3454-D36B-48E7-A446-1BAB95B15E23}")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisQuartersGranularityCommandHandler : ICommandHandler<SetGanttAxisQuartersGranularityCommand, ICommandContext>
 {

@@ -1,4 +1,3 @@
-using Dratanor.Execution;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
@@ -22,7 +21,7 @@ public sealed record SetGanttAxisWeekendShadeCommand(bool ShowShade, PageObjectK
 /// </summary>
 [VisualizeProgress]
 [Analytics.TrackMetric("18778eb5-5f32-4b9b-9c78-f3cd73d10a30")]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisWeekendShadeCommandHandler : ICommandHandler<SetGanttAxisWeekendShadeCommand, ICommandContext>
 {

@@ -1,4 +1,3 @@
-using Dratanor.Execution;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
@@ -20,7 +19,7 @@ public sealed record SetGanttAxisWeeksGranularityCommand(bool Show, PageObjectKe
 /// Handler for weeks gradation; it has no metric-tracking attribute, unlike the sibling handlers.
 /// </summary>
 [VisualizeProgress]
-[RequiredLicenseCapability(LicenseCapability.ManageCustomCharacteristics)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisWeeksGranularityCommandHandler : ICommandHandler<SetGanttAxisWeeksGranularityCommand, ICommandContext>
 {

@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Validation;
 using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
@@ -27,7 +26,7 @@ public sealed class SetGanttMarkerShapeCommand(
 
 [VisualizeProgress]
 [TrackMetric("17E8DE0F-D97E-455D-A9AB-7E1FFF1C2988")]
-[RequiredLicenseCapability(LicenseCapability.Gantt)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttMarkerShapeCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetGanttMarkerShapeCommandHandler : ICommandHandler<SetGanttMarkerShapeCommand, ICommandContext>
 {

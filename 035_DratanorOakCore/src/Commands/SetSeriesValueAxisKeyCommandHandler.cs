@@ -2,15 +2,9 @@ using Dratanor.Analytics;
 using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.Configuration;
-using Dratanor.Oak.Core.Expressions;
-using Dratanor.Oak.Core.Metadata;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.ModifierTemplates;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Series;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
-using Dratanor.Oak.Core.Physical;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
@@ -21,7 +15,7 @@ namespace Dratanor.Oak.Core.Commands
 {
     [VisualizeProgress]
     [TrackMetric("fc576f3b-5b30-49f0-8c80-2e3c2a7cbe76")]
-    [RequiredLicenseCapability(LicenseCapability.ModifyChart)]
+    [RequiredLicenseCapability(LicenseCapability.Edit)]
     public sealed class SetSeriesValueAxisKeyCommandHandler : ICommandHandler<SetSeriesValueAxisKeyCommand, ICommandContext>
     {
         /// <summary>

@@ -2,15 +2,12 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
-using Dratanor.Oak.Core.Common;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Duplication;
-using Dratanor.Oak.Core.Models;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
-using Dratanor.Oak.Core.Processes.SeriesProcesses;
 using Dratanor.Oak.Core.SyntaxStructure.Extensions;
 using Dratanor.WebApi.Models;
 
@@ -22,7 +19,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// </summary>
 [VisualizeProgress]
 [TrackMetric("{F8319E02-72EE-429A-A041-BD5EF1E1086E}")]
-[RequiredLicenseCapability(LicenseCapability.UseAdvancedCharting)]
+[RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetValueAxisVisibilityCommand, ICommandContext>), false, "CommandHandlers", null)]
 public sealed class SetValueAxisVisibilityCommandHandler(
     IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator,

@@ -1,28 +1,16 @@
 using System.Linq;
 using System.Numerics;
-using Dratanor.Data.DataSpooling;
-using Dratanor.Data.DataStandardizing;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Chart.DataBinding;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.ElementSpooling;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Icons;
-using Dratanor.Oak.Core.Icons.IconDefinitions;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Primitives;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Shapes;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Serialization.Json;
-using Grunt.Interchange.V1.Content.Definitions;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.Structure.Definitions;
-using PolarCoordinate = Grunt.Interchange.V1.ContentModel.Definitions.PolarCoordinate;
 
 namespace Dratanor.Oak.Core.Interchange;
 

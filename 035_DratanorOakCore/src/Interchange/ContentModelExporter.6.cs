@@ -1,14 +1,9 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Data.Validation;
-using Dratanor.Interchange;
 using Dratanor.Library.Collections;
-using Dratanor.Library.Immutable;
-using Dratanor.Oak.Core.Axes;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Events;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
@@ -16,69 +11,48 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.Referencing;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core;
-using Dratanor.Oak.Core.Diagnostics;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
-using Dratanor.Oak.Core.Runtime;
 using Dratanor.Oak.Core.Collections;
 using Dratanor.Oak.Core.Threading;
 using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Events;
-using Dratanor.Oak.Core.Runtime;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Referencing;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
-using Dratanor.Library.Polling;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Diagnostics;
-using Dratanor.Library.Matrix;
-using Dratanor.Oak.Core.Axes;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Modifiers.Presentation;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Modification.Styling.Entries;
 using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Serialization;
-using Dratanor.Oak.Core.Annotations;
 using Dratanor.Oak.Core.Data;
-using Dratanor.WebApi.Models.Remote.Enums;
-using Dratanor.WebApi.Models.Remote.Validation;
-using Grunt.Api.Models.Chart;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.ContentModel.Definitions.Analytics;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Data;
-using Dratanor.Oak.Core.Modification.Modifiers.Broadening;
-using Dratanor.Oak.Core.Modification.Modifiers.Presentation;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Modification.Styling.Entries;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
-using Dratanor.Oak.Core.SyntaxStructure.Serialization;
 using Dratanor.StateMachine;
 
 namespace Dratanor.Oak.Core.Interchange;
@@ -287,12 +261,12 @@ public sealed partial class ContentModelExporter
     // SRA-1.6.3a: Waterfall-specific PlotWaterfall record.
     private static PlotWaterfall ExportWaterfallPlot(
         Dratanor.Oak.Core.Chart.WaterfallFlexPlotDefinition wf,
-        Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection seriesDir,
-        Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinition seriesDef,
-        Grunt.Interchange.V1.ContentModel.Definitions.CategoryDefinition categories,
-        System.Collections.Generic.List<Grunt.Interchange.V1.ContentModel.Definitions.ChartAnnotation> annotations,
-        Grunt.Interchange.V1.ContentModel.Definitions.PrimaryOrientation orientation,
-        Grunt.Interchange.V1.ContentModel.Definitions.DataLabels? dataLabels,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDirection seriesDir,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesDefinition seriesDef,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.CategoryDefinition categories,
+        System.Collections.Generic.List<global::Grunt.Interchange.V1.ContentModel.Definitions.ChartAnnotation> annotations,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.PrimaryOrientation orientation,
+        global::Grunt.Interchange.V1.ContentModel.Definitions.DataLabels? dataLabels,
         Dratanor.Data.Infrastructure.EmbeddedOverridableData chartData,
         Dratanor.Oak.Core.DocumentModel.ChartStructure? chartStructure = null,
         string? colorScheme = null,

@@ -6,9 +6,7 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Providers;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Transformers;
 using Dratanor.Elements.Primitives;
 
 using Grunt.Chromatics;
@@ -107,9 +105,9 @@ public sealed partial class ContentModelImporter
                 {
                     var tickMarkPosition = tickmarks.Position switch
                     {
-                        Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Inside => Enums.TickmarkPosition.Inside,
-                        Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside => Enums.TickmarkPosition.Outside,
-                        Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Cross => Enums.TickmarkPosition.Cross,
+                        global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Inside => Enums.TickmarkPosition.Inside,
+                        global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Outside => Enums.TickmarkPosition.Outside,
+                        global::Grunt.Interchange.V1.ContentModel.Definitions.TickmarkPosition.Cross => Enums.TickmarkPosition.Cross,
                         _ => Enums.TickmarkPosition.Outside
                     };
 

@@ -4,9 +4,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.PlotRendering.Axes;
-using Dratanor.Oak.Core.PlotRendering.Aux;
 using Dratanor.Oak.Core.PlotRendering.Components;
-using Dratanor.Oak.Core.PlotRendering.Geometry;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.Plotting;
@@ -140,7 +138,7 @@ public sealed class HorizontalCategoricalPlotVectorControl : ICategoricalArranga
             ? provider.CalculateAxisBreak(PlotVector, resolution, info, dataMinValue, dataMaxValue)
             : null;
     }
-    public (double min, double max) CalculateMinMax()
+    public (double minValue, double maxValue) CalculateMinMax()
     {
         // Parts that give no values report a range of (0, 0).
         return _component is IPlotValueProvider provider

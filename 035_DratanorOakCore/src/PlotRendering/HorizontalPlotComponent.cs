@@ -1,10 +1,8 @@
 using System;
 using Dratanor.Foundation.Ranges;
-using Dratanor.Library.Range;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.StateMachine.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering
 {
@@ -39,7 +37,7 @@ namespace Dratanor.Oak.Core.PlotRendering
             return (_seriesComponent as IAxisBreakProviderHorizontal)?.CalculateAxisBreak(vector, resolution, matrixInfoProvider, dataMinValue, dataMaxValue);
         }
 
-        public (double Minimum, double Maximum) CalculateMinMax(ICategoricalPlotVector vector)
+        public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
         {
             return (_seriesComponent as IPlotValueProvider)?.CalculateMinMax(vector) ?? (0, 0);
         }

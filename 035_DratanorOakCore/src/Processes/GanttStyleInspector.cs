@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Gantt;
-using Dratanor.Oak.Core.Pages;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
@@ -486,7 +485,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
                 return new GanttBarPreviewStyle(
                     style.FillColor,
                     style.BorderColor,
-                    style.LineStyle,
+                    style.Line,
                     activity.StructureKey);
             }
 
@@ -502,7 +501,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
                     ? new GanttBarPreviewStyle(
                         autoStyle.FillColor,
                         autoStyle.BorderColor,
-                        autoStyle.LineStyle,
+                        autoStyle.Line,
                         activity.StructureKey)
                     : new GanttBarPreviewStyle(
                         ResolvedColorPointer.ThemeLowContrast(PageColorStyleMethod.ThemeAccent),
@@ -638,7 +637,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
             return new GanttProcessPreviewStyle(
                 style.FillColor,
                 style.BorderColor,
-                style.LineStyle,
+                style.Line,
                 activity.StructureKey);
         }
     }

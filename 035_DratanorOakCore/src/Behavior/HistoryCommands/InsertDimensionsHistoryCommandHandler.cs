@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.DocumentModel;
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using System;
@@ -8,11 +9,10 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     using Behavior.Commands;
     using Behavior.Processes;
     using Behavior.Queries;
-    using Modification.SubOptions;
 
     using SelectionSystem;
     using Processes;
-    using Processes.Selection;
+    using Dratanor.Oak.Core.Processes.Selection;
 
     using Tables;
 

@@ -1,9 +1,10 @@
+using Dratanor.Oak.Core.DocumentModel;
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using System;
     using System.Collections.Immutable;
 
-    using Data.DataServices;
+    using Dratanor.Data.DataServices;
 
     using DocumentModel;
 

@@ -1,7 +1,6 @@
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Library.Query;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Axes;
@@ -243,7 +242,7 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
         }
     }
 
-    public (double Minimum, double Maximum) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         return PlotComponentResources.CalculateClusteredMinMax(vector);
     }

@@ -2,16 +2,14 @@ using System.Collections.Immutable;
 using Dratanor.Elements;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.ArrangeObjects;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
-public interface IArrangeMapProcessor
+public partial interface IArrangeMapProcessor
 {
-    ArrangeMap Process(ArrangeMap arrangeMap);
 }
 
 /// <summary>

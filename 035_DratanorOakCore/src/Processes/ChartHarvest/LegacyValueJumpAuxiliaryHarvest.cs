@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Modification.Renderers;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Library.Extensions;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Processes.ChartHarvest
 {
@@ -47,7 +48,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
             _toCategoryIndex = _annotation.ToIndex;
         }
         public IAuxiliarySyntaxAnnotation Annotation => _annotation;
-        void IAuxiliaryHarvest.Add(SyntaxNodePath auxiliarySyntaxNodePath, ICategoryInternalResult categoryResult)
+        void IAuxiliaryHarvest.Add(ISyntaxNodePath auxiliarySyntaxNodePath, ICategoryInternalResult categoryResult)
         {
             // A helper is created on the first result for a dimension, even when that category is
             // neither the from nor the to index.

@@ -1,3 +1,5 @@
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 /// <summary>
