@@ -625,8 +625,8 @@ public static class PlotDefinitionResources
         )
     {
         var syntaxNode = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
-        // Radar value axis labels always sit outside the axis with no angle offset.
-        var labelPlacement = new AxisLabelPlacementOutside(angleOffset: false);
+        // Radar value axis labels always sit outside the axis, at every tick.
+        var labelPlacement = AxisLabelPlacementOutside.All;
 
         var annotatedNode = new SyntaxNode(
                                 new ValueAxisLabelAnnotation(
