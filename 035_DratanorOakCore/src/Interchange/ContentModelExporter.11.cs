@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.Modification.Modifiers.Settings;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange.V1.ContentModel.Definitions;
+using ThemeColor = Grunt.Interchange.V1.ContentModel.Definitions.ThemeColor;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -13,6 +13,8 @@ using Grunt.Configuration;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Chromatics;
+using Point = Grunt.Interchange.V1.ContentModel.Definitions.Point;
+using Size = Grunt.Interchange.V1.ContentModel.Definitions.Size;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -19,23 +19,12 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Upgrades;
+using ChartAnnotation = Grunt.Interchange.V1.ContentModel.Definitions.ChartAnnotation;
 
 namespace Dratanor.Oak.Core.Interchange;
 
 public sealed partial class ContentModelImporter
 {
-    public ContentModelImporter(
-        IPageObjectUpgrader pageObjectUpgrader,
-        IVisualGridPreferencesApplicator visualGridPreferencesApplication,
-        IRuntimeConfiguration runtimeConfiguration)
-    {
-        fyw = pageObjectUpgrader;
-        fyx = visualGridPreferencesApplication;
-        fyy = runtimeConfiguration;
-        _importedResources = [];
-        _diagnostics = [];
-    }
-
     /// <summary>
     /// Diagnostics accumulate across conversions until ClearDiagnostics is called.
     /// </summary>
@@ -393,7 +382,7 @@ public sealed partial class ContentModelImporter
         };
     }
 
-    public ChartLegendObject? ConvertChartLegend(Chart chartDef, ChartObject chartObject)
+    public ChartLegendObject? ConvertChartLegend(global::Grunt.Interchange.V1.ContentModel.Definitions.Chart chartDef, ChartObject chartObject)
     {
         if (chartDef.Legend is not ChartLegendInline inline) return null;
 

@@ -429,7 +429,7 @@ public sealed partial class ContentModelImporter
     /// Returns a <see cref="CustomPositionDefinition"/> for a chart legend based on the CM chart's position
     /// and any <see cref="ChartLegendInline.Position"/> hint.
     /// </summary>
-    public static IPositionDefinition GetLegendPosition(Chart chartDef, IPositionDefinition chartPosition)
+    public static IPositionDefinition GetLegendPosition(global::Grunt.Interchange.V1.ContentModel.Definitions.Chart chartDef, IPositionDefinition chartPosition)
     {
         var cmBounds = chartPosition.GetBounds();
         // The resolved chart bounds win. The raw chart definition is used only when they are null,

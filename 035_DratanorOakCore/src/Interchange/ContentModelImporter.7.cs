@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
+using ThemeColor = Grunt.Interchange.V1.ContentModel.Definitions.ThemeColor;
 
 
 namespace Dratanor.Oak.Core.Interchange;
