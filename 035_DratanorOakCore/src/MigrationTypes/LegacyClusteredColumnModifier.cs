@@ -20,6 +20,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using System.Collections.Immutable;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.MigrationTypes;
 
@@ -31,6 +32,17 @@ namespace Dratanor.Oak.Core.MigrationTypes;
 [SkipResourceRequirement("Legacy type used for migration")]
 public partial class LegacyClusteredColumnModifier : IChartModifierMigrationType
 {
+    /// <summary>
+    /// These members throw because the type is only read and converted, never used as a live
+    /// modifier.
+    /// </summary>
+    FilterDomain IModifier.AvailableDomains => throw new NotSupportedException();
+    AbstractIcons IModifier.Icon => throw new NotSupportedException();
+
+    bool IDataEquatable<IModifier>.IsDataEqual(IModifier? other) => throw new NotSupportedException();
+    IModifier IModifier.WithModifierCore(ModifierCore modifierCore) => throw new NotSupportedException();
+    IModifier IPlotDefinitionProvider.WithPlotDefinition(IPlotDefinition plotDefinition) => throw new NotSupportedException();
+
     /// <inheritdoc />
     public ModifierCore ModifierCore { get; }
 

@@ -29,6 +29,17 @@ namespace Dratanor.Oak.Core.MigrationTypes;
 [SkipResourceRequirement("Legacy type used for migration")]
 public class LegacyStacked100AreaModifier : IChartModifierMigrationType
 {
+    /// <summary>
+    /// These members throw because the type is only read and converted, never used as a live
+    /// modifier.
+    /// </summary>
+    FilterDomain IModifier.AvailableDomains => throw new NotSupportedException();
+    AbstractIcons IModifier.Icon => throw new NotSupportedException();
+
+    bool IDataEquatable<IModifier>.IsDataEqual(IModifier? other) => throw new NotSupportedException();
+    IModifier IModifier.WithModifierCore(ModifierCore modifierCore) => throw new NotSupportedException();
+    IModifier IPlotDefinitionProvider.WithPlotDefinition(IPlotDefinition plotDefinition) => throw new NotSupportedException();
+
     /// <inheritdoc/>
     IPlotDefinition IPlotDefinitionProvider.PlotDefinition => PlotDefinition;
 
