@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Dratanor.Elements.Primitives;
+using AnchorPoint = Dratanor.Elements.Panels.AnchoredCanvas.AnchorPoint;
 
 namespace Dratanor.UI.WpfControls.Controls {
   /// <summary>
