@@ -90,7 +90,7 @@ public sealed class CloudClient : ICloudClient
         // Both blobs are uploaded before the publish call, so the service is told to publish only
         // once its content is already in storage. If an upload throws, nothing is published.
         await SasBlob.UploadFileAsync(draft.SasUrl, stream);
-        await SasBlob.UploadFileAsync(draft.TemplateSasUrl, thumbnailStream);
+        await SasBlob.UploadFileAsync(draft.ThumbnailSasUrl, thumbnailStream);
 
         var request = new TemplatePublishRequest(draft.BlobId, draft.TemplateType, isListed, width, height);
 

@@ -23,7 +23,7 @@ namespace Dratanor.Oak.Core.StateMachine
 			if (state.LicenseState is NoUserLicenseState)
 			{
 				state = state
-					.WithView((IApplicationView)new WelcomeView());
+					.WithView(new Maybe<IApplicationView>(new WelcomeView()));
 				return (state, StateMachineEffect.None);
 			}
 
@@ -129,7 +129,7 @@ namespace Dratanor.Oak.Core.StateMachine
 				return (state, StateMachineEffect.None);
 
 			var wizardView = new WizardView(wizardSteps, compact);
-			return (state.WithView((IApplicationView)wizardView), StateMachineEffect.None);
+			return (state.WithView(new Maybe<IApplicationView>(wizardView)), StateMachineEffect.None);
 		}
 		
 		private static WizardViewStep? ViewForWizardStep(IWizardStep step)

@@ -1,5 +1,6 @@
 using Dratanor.StateMachine;
 using Dratanor.Library.Functional;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.StateMachine.Models;
 using System;
 

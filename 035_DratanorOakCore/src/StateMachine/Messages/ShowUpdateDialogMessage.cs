@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Models;
+using Dratanor.Oak.Core.StateMachine.Models.VersionStates;
 using Dratanor.StateMachine;
 
 namespace Dratanor.Oak.Core.StateMachine.Messages

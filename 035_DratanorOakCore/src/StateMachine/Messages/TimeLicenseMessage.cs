@@ -1,6 +1,7 @@
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Models;
+using Dratanor.Oak.Core.StateMachine.Models.VersionStates;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models.UserGuide;
 using System.Collections.Immutable;
@@ -137,7 +138,7 @@ public sealed class TimeLicenseMessage : IApplicationMessage
 
         // Before the machine is running, or during an upgrade, the tick starts the machine instead
         // of doing periodic work.
-        if (state.Progress is ApplicationStateProgress.NotRunning or ApplicationStateProgress.Upgrading)
+        if (state.Progress is ApplicationStateProgress.Loading or ApplicationStateProgress.Upgrading)
         {
             return ApplicationStateFunctions.Start(state, Timestamp);
         }

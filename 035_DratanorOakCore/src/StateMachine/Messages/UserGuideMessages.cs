@@ -1,6 +1,7 @@
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Models;
+using Dratanor.Oak.Core.StateMachine.Models.VersionStates;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models.UserGuide;
 using System.Collections.Immutable;

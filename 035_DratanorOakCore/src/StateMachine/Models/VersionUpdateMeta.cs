@@ -45,7 +45,7 @@ namespace Dratanor.Oak.Core.StateMachine.Models
             hashCode.Add(To);
             hashCode.Add(MsiUrl);
 
-            hashCode.AddRange(ReleaseNotes);
+            foreach (var note in ReleaseNotes) hashCode.Add(note);
 
             return hashCode.ToHashCode();
         }
