@@ -1,3 +1,4 @@
+using static Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 using System.Buffers;
 
 using Dratanor.Data.Infrastructure;
@@ -5,7 +6,6 @@ using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Serializable.Typography;
-using Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -625,8 +625,8 @@ public static class PlotDefinitionResources
         )
     {
         var syntaxNode = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
-        // Radar value axis labels always sit outside the axis with no angle offset.
-        var labelPlacement = new AxisLabelPlacementOutside(angleOffset: false);
+        // Radar value axis labels always sit outside the axis, at every tick.
+        var labelPlacement = AxisLabelPlacementOutside.All;
 
         var annotatedNode = new SyntaxNode(
                                 new ValueAxisLabelAnnotation(

@@ -1,7 +1,4 @@
 using Dratanor.Data.Infrastructure;
-using Dratanor.Library.Serializable.Equality;
-using Dratanor.Library.Serializable.ModeList;
-using Dratanor.Oak.Core.Attributes;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
@@ -12,7 +9,7 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// Marked so that changes to the agenda object, such as IncludePositioning, change the fingerprint.
 /// </summary>
 [AffectsFingerprint]
-public interface IAgendaPageObject : IPageObject
+public interface IAgendaPageObject : IModifiablePageObject
 {
     bool IncludePositioning { get; }
     IAgendaPageObject WithIncludePositioning(bool @new);

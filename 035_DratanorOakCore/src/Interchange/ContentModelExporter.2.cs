@@ -3,17 +3,13 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Descriptors;
-using Dratanor.Oak.Core.Modification.Formats;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.Shared;
 using Dratanor.Oak.Core.Tables;
 using Grunt.Chromatics;
 using Grunt.Interchange.V1.ContentModel.Definitions;
-using Grunt.Interchange.V1.Shared;
 using DisplayInteractionTarget = Dratanor.Oak.Core.PlotRendering.IInteractionTarget;
 using SerializedInteractionTarget = string;
 

@@ -7,19 +7,13 @@ using Dratanor.Oak.Core.Filtering.TextFilters;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Calculation;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Styling.Presets;
 using Dratanor.Oak.Core.OptionProviders;
-using Dratanor.Oak.Core.ContentModel;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Chromatics;
-using Dratanor.Oak.Core.ControlModel.UserSettings.ContentTabSettings;
 using Dratanor.Oak.Core.DocumentModel;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Chromatics;
-using Grunt.Interchange.Async;
-using Grunt.Interchange.V1.StructureModel;
 
 namespace Dratanor.Oak.Core.Interchange;
 

@@ -1,43 +1,19 @@
 using System;
-using Dratanor.Oak.Core.Aggregation;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Conventions;
 using Dratanor.Oak.Core.Data;
-using Dratanor.Oak.Core.Diagnostics;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
-using Dratanor.Oak.Core.Grids;
-using Dratanor.Oak.Core.Localization;
-using Dratanor.Oak.Core.Meta;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Limitations.Implementations;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
-using Dratanor.Oak.Core.Painting.Alignments;
-using Dratanor.Oak.Core.PivotTables;
-using Dratanor.Oak.Core.Plotting.PlotSeriesModifTypes;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Prototyping;
-using Dratanor.Oak.Core.ReactiveData;
 using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.Shapes.Appearances;
-using Dratanor.Oak.Core.Shapes.Decoration;
-using Dratanor.Oak.Core.ShapeSpecification;
-using Dratanor.Oak.Core.Snapshot;
 using Dratanor.Oak.Core.Storage;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Selecting;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.TypeConverters;
-using Dratanor.Oak.Core.Validation;
-using Dratanor.Elements.Events;
-using Dratanor.Elements.ExpressingTypes;
-using Dratanor.Elements.Input;
-using Dratanor.Elements.Painting;
 using Dratanor.Elements.Primitives;
-using Dratanor.Elements.Range;
 using Grunt.Chromatics;
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Meta;
@@ -53,6 +29,17 @@ namespace Dratanor.Oak.Core.MigrationTypes;
 [SkipResourceRequirement("Legacy type used for migration")]
 public class LegacyStacked100AreaModifier : IChartModifierMigrationType
 {
+    /// <summary>
+    /// These members throw because the type is only read and converted, never used as a live
+    /// modifier.
+    /// </summary>
+    FilterDomain IModifier.AvailableDomains => throw new NotSupportedException();
+    AbstractIcons IModifier.Icon => throw new NotSupportedException();
+
+    bool IDataEquatable<IModifier>.IsDataEqual(IModifier? other) => throw new NotSupportedException();
+    IModifier IModifier.WithModifierCore(ModifierCore modifierCore) => throw new NotSupportedException();
+    IModifier IPlotDefinitionProvider.WithPlotDefinition(IPlotDefinition plotDefinition) => throw new NotSupportedException();
+
     /// <inheritdoc/>
     IPlotDefinition IPlotDefinitionProvider.PlotDefinition => PlotDefinition;
 

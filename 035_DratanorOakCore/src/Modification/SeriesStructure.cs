@@ -7,11 +7,11 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Infrastructure.DataManagement;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification
 {

@@ -1,11 +1,11 @@
 using System;
-using Dratanor.Dynamic.Chart.Concepts;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Modification
 {

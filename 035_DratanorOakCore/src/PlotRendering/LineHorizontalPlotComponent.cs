@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.Plotting.LabelPlacement;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.AuxiliaryComponents;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
-using Dratanor.Oak.Core.PlotRendering.Matrices;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 
 namespace Dratanor.Oak.Core.PlotRendering;
@@ -387,7 +386,7 @@ public sealed class LineHorizontalPlotComponent : IPlotVectorComponent, IAuxilia
 		return null;
 	}
 
-	public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector) =>
+	public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector) =>
 		PlotComponentResources.CalculateClusteredMinMax(vector);
 
 	private IPlotArrangeMap LayoutFullSeriesLabels(

@@ -14,7 +14,6 @@ using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Utilities.Geometry;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 
@@ -593,7 +592,7 @@ public sealed class WaterfallFlexHorizontalPlotComponent : IPlotVectorComponent,
 
     #region Implementation of IPlotValueProvider
 
-    public (double minimum, double maximum) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         // Non-waterfall vectors report a range of (0, 0).
         if (vector.Categories.FirstOrDefault() is not WaterfallFlexCategory category)

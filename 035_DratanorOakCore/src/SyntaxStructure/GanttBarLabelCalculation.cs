@@ -1,6 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
-using Dratanor.Data.Modules;
 using Dratanor.Elements;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
@@ -67,7 +66,6 @@ public sealed class GanttBarLabelCalculation : ILabelCalculation
       return 254755;
    }
 
-   [Serializable(203)]
    public class Serializer
       : CompositeSerializer<GanttBarLabelCalculation>
    {

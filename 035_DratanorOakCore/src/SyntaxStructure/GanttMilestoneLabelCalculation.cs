@@ -1,6 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
-using Dratanor.Data.Modules;
 using Dratanor.Elements;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
@@ -57,7 +56,6 @@ public sealed class GanttMilestoneLabelCalculation : ILabelCalculation
       return 2547;
    }
 
-   [Serializable(204)]
    public class Serializer
       : CompositeSerializer<GanttMilestoneLabelCalculation>
    {

@@ -1,6 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
-using Dratanor.Data.Modules;
 using Dratanor.Elements;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
@@ -63,7 +62,6 @@ public sealed class GanttProcessLabelCalculation : ILabelCalculation
         return 254724;
     }
 
-    [Serializable(201)]
     public class Serializer
         : CompositeSerializer<GanttProcessLabelCalculation>
     {

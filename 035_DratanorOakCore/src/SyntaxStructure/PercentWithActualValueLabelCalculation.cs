@@ -1,6 +1,4 @@
-using Dratanor.Data.Diagnostics;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.DataGovernance.Extensions;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
@@ -71,7 +69,7 @@ public sealed class PercentWithActualValueLabelCalculation : ILabelCalculation
             RegisterMember<bool>(0, nameof(PercentWithActualValueLabelCalculation.UseAbsoluteSumPercentageCalculation));
         }
 
-        protected override void Migrate(Serialization.Composites.IMigrationMessage message)
+        protected override void Migrate(Dratanor.Serialization.Composites.IMigrationMessage message)
         {
             // Data stored without member 0 defaults to the absolute-sum variant.
             message.SetMigrationDefaultValue(0, true);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Diagnostics;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using Dratanor.Oak.Core.Utilities;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 
@@ -21,7 +20,7 @@ public sealed partial class SyntaxNode
     {
     }
 
-    public SyntaxNode(ISyntaxNodeAnnotation annotation, ImmutableList<SyntaxNode> children)
+    public SyntaxNode(ISyntaxNodeAnnotation annotation, params ImmutableList<SyntaxNode> children)
     {
         Annotation = annotation;
         _children = children;

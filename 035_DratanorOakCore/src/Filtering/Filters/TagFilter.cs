@@ -1,7 +1,5 @@
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Library.Meta;
@@ -11,7 +9,6 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// <summary>
 /// A filter that checks whether a node has a tag with the tag filter's key.
 /// </summary>
-[Collectible, NestedComposite]
 public sealed class TagFilter : IFilter, ISyntaxFilter
 {
     /// <summary>
@@ -45,7 +42,6 @@ public sealed class TagFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Structure;
 
-    [Collectible]
     public string Name => "Tag";
 
     public DocumentModel.TagKey TagKey { get; }
@@ -78,14 +74,14 @@ public sealed class TagFilter : IFilter, ISyntaxFilter
         return new TagFilter(tagKey, FilterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<TagFilter>
     {
         protected override void Configure()
         {
-            RegisterMember<FilterCore>(0);
+            SkipConstructor = true;
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
             // Index order is the stored layout; changing it breaks saved tag filters.
-            RegisterMember<DocumentModel.TagKey>(1);
+            RegisterMember<DocumentModel.TagKey>(1, nameof(TagKey));
         }
     }
 }

@@ -1,17 +1,13 @@
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
 
 namespace Dratanor.Oak.Core.Filtering.Filters;
 
 /// <summary>
 /// A filter that checks whether a node has text in parentheses.
 /// </summary>
-[Collectible]
-[NestedComposite]
 public class TextInParenthesisFilter : IFilter, ISyntaxFilter
 {
     /// <summary>
@@ -30,7 +26,6 @@ public class TextInParenthesisFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Data;
 
-    [Collectible]
     public string Name => "Text in parenthesis";
 
     /// <summary>
@@ -61,13 +56,13 @@ public class TextInParenthesisFilter : IFilter, ISyntaxFilter
         return new TextInParenthesisFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<TextInParenthesisFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static and needs no data.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

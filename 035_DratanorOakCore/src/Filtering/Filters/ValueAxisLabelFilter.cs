@@ -1,17 +1,14 @@
 using Dratanor.Library.Meta;
-using Dratanor.Oak.Core.StructuredText;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization.Composites;
-using Dratanor.Serialization.Composites.Formatting;
 
 namespace Dratanor.Oak.Core.Filtering.Filters;
 
 /// <summary>
 /// Immutable filter for value axis labels: the annotated label node and everything under it.
 /// </summary>
-[Collectible, NestedComposite]
 public class ValueAxisLabelFilter : IFilter, ISyntaxFilter
 {
     public static ValueAxisLabelFilter Default { get; } = new(FilterCore.Default);
@@ -27,7 +24,6 @@ public class ValueAxisLabelFilter : IFilter, ISyntaxFilter
 
     public FilterKind Kind => FilterKind.Domain;
 
-    [Collectible]
     public string Name => "Value axis label";
 
     // This filter's selector is reusable and immutable.
@@ -63,13 +59,13 @@ public class ValueAxisLabelFilter : IFilter, ISyntaxFilter
         return new ValueAxisLabelFilter(filterCore);
     }
 
-    [NestedComposite(SkipConstructor = true)]
     public sealed class Serializer : CompositeSerializer<ValueAxisLabelFilter>
     {
         protected override void Configure()
         {
+            SkipConstructor = true;
             // Only the core is stored; the selector is static.
-            RegisterMember<FilterCore>(0);
+            RegisterMember<FilterCore>(0, nameof(FilterCore));
         }
     }
 }

@@ -22,6 +22,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 
 using Grunt.Chromatics;
+using Dratanor.Dynamic.Settings;
 
 using HorizontalAlignment=Dratanor.Elements.Primitives.HorizontalAlignment;
 using VerticalAlignment=Dratanor.Elements.Primitives.VerticalAlignment;
@@ -38,7 +39,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers;
 /// When used with <see cref="ValueSource"/> it will change the visual by the percentage value of the data in the associated cell.
 /// </para>
 /// </summary>
-public sealed class HarveyBallModifier : IModifier, ISyntaxModifier, IModifierGraphicsProducer
+public sealed class HarveyBallModifier : IModifier, ISyntaxModifier, IModifierGraphicsProducer, IValueSourceProvider
 {
 	/// <summary>
 	/// Default <see cref="HarveyBallModifier"/> instance.

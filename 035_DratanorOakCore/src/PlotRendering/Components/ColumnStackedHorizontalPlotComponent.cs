@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Elements;
-using Dratanor.Oak.Core.ElementList;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering;
@@ -206,7 +205,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
 
   #region IValueProvider
 
-  public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+  public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
   {
     return vector.CalculateStackedMinMax();
   }

@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Rendering;
-using Dratanor.Library.Collections.Generic;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
 using static System.Math;
@@ -317,7 +316,7 @@ public sealed class Stacked100BarVerticalPlotComponent : IPlotVectorComponent, I
         return null;
     }
 
-    public (double Min, double Max) CalculateMinMax(ICategoricalPlotVector vector)
+    public (double minValue, double maxValue) CalculateMinMax(ICategoricalPlotVector vector)
     {
         // The bounds start inverted so that the first category replaces them. With no categories
         // the result keeps these starting values.

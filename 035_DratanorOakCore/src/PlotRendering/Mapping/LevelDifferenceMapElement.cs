@@ -1,10 +1,10 @@
+using Dratanor.Elements.Primitives;
 using System.Collections.Generic;
 
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.PlotRendering.Modules;
-using Dratanor.Oak.Core.Plotting.Operations;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

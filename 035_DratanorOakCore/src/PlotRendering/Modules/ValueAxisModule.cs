@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+using Dratanor.Library.Geometry;
 using Dratanor.Data.TextRendering;
 using Dratanor.Library;
 using Dratanor.Library.Collections;
