@@ -1,7 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Dratanor.Oak.Core.Environment;
-using Dratanor.Oak.Core.Services;
+using ILicenseVerification = Dratanor.Licensing.ILicenseVerification;
+using IInstallerService = Dratanor.Oak.Core.Services.IInstallerService;
 using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Messages;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Dratanor.Foundation;
-using Dratanor.Oak.Core.Services;
+using ILicenseVerification = Dratanor.Licensing.ILicenseVerification;
 using Dratanor.Oak.Core.StateMachine.Effects;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Oak.Core.StateMachine.Models.VersionStates;

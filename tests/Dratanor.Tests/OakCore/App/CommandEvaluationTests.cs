@@ -1,0 +1,70 @@
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Evaluators;
+using Xunit;
+
+namespace Dratanor.Tests.OakCore.App;
+
+public class CommandEvaluationTests
+{
+    [Fact]
+    public void AHandlerRunsOnlyWhileEveryEvaluatorAllowsIt()
+    {
+        var licensed = new BehaviorSubject<bool>(true);
+        var oneSelected = new BehaviorSubject<bool>(false);
+        var runs = 0;
+        var handler = new StatefulCommandHandler(new Handler(() => runs++),
+            new AllEvaluatorDecorator(new CommandEvaluatorDecorator(licensed), new CommandEvaluatorDecorator(oneSelected)));
+
+        Assert.False(handler.TryExecute());
+        oneSelected.OnNext(true);
+        Assert.True(handler.TryExecute());
+        licensed.OnNext(false);
+        Assert.False(handler.TryExecute());
+
+        Assert.Equal(1, runs);
+    }
+
+    [Fact]
+    public void AnyEvaluatorAllowsWhenOneOfItsEvaluatorsDoes()
+    {
+        var first = new BehaviorSubject<bool>(false);
+        var values = new List<bool>();
+        using var subscription = new AnyEvaluatorDecorator(new CommandEvaluatorDecorator(first),
+            new CommandEvaluatorDecorator(Observable.Return(false))).CanExecute.Subscribe(values.Add);
+
+        first.OnNext(true);
+        first.OnNext(true);
+
+        Assert.Equal([false, true], values);
+    }
+
+    [Fact]
+    public void ASelectionOfExactlyTheRequiredNumberOfPageObjectsAllowsTheCommand()
+    {
+        var selectionCount = new Subject<int>();
+        var factory = new SelectedPageObjectQuantityEvaluatorFactory(new PageObjectQuantifier(selectionCount));
+        var evaluator = factory.Create(Quantifier.Equal, 1);
+        var values = new List<bool>();
+        using var subscription = evaluator.CanExecute.Subscribe(values.Add);
+
+        foreach (var count in new[] { 0, 1, 1, 2 })
+        {
+            selectionCount.OnNext(count);
+        }
+
+        Assert.Equal([false, true, false], values);
+        Assert.Same(evaluator, factory.Create(Quantifier.Equal, 1));
+    }
+
+    private sealed class Handler(Action execute) : ICommandHandler
+    {
+        public void Execute() => execute();
+    }
+
+    private sealed class PageObjectQuantifier(IObservable<int> selectionCount) : IPageObjectSelectionQuantifier
+    {
+        public IObservable<int> SelectionCount { get; } = selectionCount;
+    }
+}
