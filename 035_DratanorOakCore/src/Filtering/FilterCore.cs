@@ -58,7 +58,7 @@ public sealed class FilterCore :
             // Members are set straight after skipping the constructor, so any rule added to the
             // constructor is not applied on deserialization.
             SkipConstructor = true;
-            RegisterMember<FilterKey>(Marker.Zero, nameof(Key));
+            RegisterMember<FilterKey>(0, nameof(Key));
         }
     }
 }

@@ -108,7 +108,7 @@ public struct FilterKey :
         {
             // Id is written directly on read, bypassing the FilterKey constructor.
             SkipConstructor = true;
-            RegisterMember<Guid>(Marker.Zero, nameof(Id));
+            RegisterMember<Guid>(0, nameof(Id));
         }
     }
 }
