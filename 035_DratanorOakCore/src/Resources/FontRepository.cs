@@ -46,7 +46,7 @@ namespace Dratanor.Oak.Core.Resources
     /// Loads fonts on the thread pool so the first Fonts or ResolveReference call does not pay the
     /// load cost.
     /// </summary>
-    public Task Preload() => Task.Run(() => PreloadCore());
+    public Task Preload(CancellationToken cancellationToken) => Task.Run(() => PreloadCore(), cancellationToken);
 
     public Maybe<SystemFontFamilyReference> ResolveReference(FontFamilyKey key)
     {

@@ -131,7 +131,8 @@ public sealed class ResourceCollection : ISyntaxExternalReferenceResolver<Resour
 
         protected override void Migrate(IMigrationMessage message)
         {
-            message.MigrateFromLegacy<ImmutableDictionary<ResourceItemKey, IResourceItem>>(0, 1);
+            message.MigrateWithFallback<ImmutableDictionary<ResourceItemKey, IResourceItem>, ImmutableDictionary<ResourceItemKey, IResourceItem>>(
+                0, 1, legacy => legacy, ImmutableDictionary<ResourceItemKey, IResourceItem>.Empty);
         }
     }
 }

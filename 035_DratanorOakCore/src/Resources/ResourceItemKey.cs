@@ -85,7 +85,7 @@ public struct ResourceItemKey : IEquatable<ResourceItemKey>
         if (!ContentHash.HasValue)
             return 0;
 
-        var hashCode = new Dratanor.Foundation.HashCode();
+        var hashCode = new HashCode();
         hashCode.Add(ContentHash.Value);
         return hashCode.ToHashCode();
     }

@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Serialization;
 /// </summary>
 public interface IProjectMergeService
 {
-    (Project, ImmutableArray<IProjectMergeNotification>) MergeThreeWay(Project server, Project current, Project working);
+    (Project Project, ImmutableArray<IProjectMergeNotification> Notifications) MergeThreeWay(Project server, Project current, Project working);
 
-    (Project, ImmutableArray<IProjectMergeNotification>) MergeTwoWay(Project project1, Project project2);
+    (Project Project, ImmutableArray<IProjectMergeNotification> Notifications) MergeTwoWay(Project project1, Project project2);
 }
