@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.UI.Commands;
 using Dratanor.Oak.UI.Interfaces;
-using Dratanor.Oak.UI.Presentation;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.UI.ViewModels.ExtraServices;
 using Dratanor.Oak.UI.ViewModels.ExtraServices.ModifierMenuItems;

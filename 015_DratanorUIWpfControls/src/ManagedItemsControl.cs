@@ -7,7 +7,6 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Dratanor.Library.Optimization;
-using Dratanor.UI.WpfControls.EventArguments;
 
 namespace Dratanor.UI.WpfControls
 {

@@ -4,7 +4,6 @@ namespace Dratanor.Oak.UI.Behaviors
     using System.Collections.Generic;
     using System.Linq;
     using Dratanor.Events;
-    using Dratanor.Library.Linq;
     using Dratanor.Library.MVVM;
     using Dratanor.Oak.UI.ViewModels;
     using Dratanor.SelectionSystem;

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.UI.Behaviors.DataSourceBehaviors;
 
 namespace Dratanor.Oak.UI.Behaviors;
 

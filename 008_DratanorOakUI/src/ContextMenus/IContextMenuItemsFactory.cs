@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Selections.Services;
-using Dratanor.Oak.Core.State;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.UI.ViewModels;
 using System.Collections.Immutable;

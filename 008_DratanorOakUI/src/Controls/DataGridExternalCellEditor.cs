@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 
-using Dratanor.Basics;
 using Dratanor.Events;
 using Dratanor.Input;
 using Dratanor.Library.Commands;

@@ -17,7 +17,6 @@ using Dratanor.Oak.UI.Gizmos.Resizing;
 using Dratanor.Oak.UI.Icons;
 using Dratanor.UI.WpfControls;
 using Dratanor.UI.WpfControls.Controls;
-using Dratanor.UI.WpfControls.EventArguments;
 using GridLength = Dratanor.Elements.Primitives.GridLength;
 using GridUnitType = Dratanor.Elements.Primitives.GridUnitType;
 

@@ -11,7 +11,6 @@ using Dratanor.Library.Extensions;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;
 using Dratanor.ManagedWin32;
-using Dratanor.Oak.UI.Windows;
 
 namespace Dratanor.Oak.UI.Controls
 {

@@ -1,5 +1,4 @@
 using Dratanor.Oak.UI.Icons;
-using Dratanor.Oak.UI.Resources;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.UI.Extensions;
 using Dratanor.Oak.UI.Scaling;
 
 namespace Dratanor.Oak.UI.Controls

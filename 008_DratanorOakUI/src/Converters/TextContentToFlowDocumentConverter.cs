@@ -13,7 +13,6 @@ using Dratanor.Library.Serializable.Typography;
 using Grunt.Chromatics;
 using System.Linq;
 using System.Text;
-using Dratanor.Data.TextFormatting;
 
 namespace Dratanor.Oak.UI.Converters
 {

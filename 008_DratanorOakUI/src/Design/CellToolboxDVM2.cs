@@ -1,7 +1,4 @@
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.UI.ViewModels.ToolboxEditors;
-using Dratanor.Oak.UI.ViewModels.TypographyEditors;
-using Dratanor.Oak.UI.Value;
 using Dratanor.Elements.Primitives;
 
 namespace Dratanor.Oak.UI.Design

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Dratanor.Library.MVVM;
-using Dratanor.Oak.UI.EditModes;
 using Dratanor.Oak.UI.Commands;
 using Dratanor.Oak.UI.Design;
 using Dratanor.Oak.Core.Filtering;

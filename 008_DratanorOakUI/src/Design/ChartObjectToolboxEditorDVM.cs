@@ -1,5 +1,3 @@
-using Dratanor.Oak.UI.ViewModels.ToolboxEditors;
-using Dratanor.Oak.UI.EditModes;
 using Dratanor.Oak.UI.Commands;
 using Dratanor.Oak.UI.Design;
 using System.Windows.Media;

@@ -1,8 +1,6 @@
 using System.Collections.ObjectModel;
-using Dratanor.Oak.UI.ViewModels.TypographyEditors;
 using System.Windows.Media;
 using Dratanor.Library.MVVM;
-using Dratanor.Oak.UI.ViewModels.ColorList;
 
 namespace Dratanor.Oak.UI.Design
 {

@@ -1,6 +1,5 @@
 using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
-using Dratanor.Library.Navigation.Commands;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.UI.ViewModels;
 

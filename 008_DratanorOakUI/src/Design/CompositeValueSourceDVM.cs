@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Media;
 using System.Collections.Generic;
 using Dratanor.Library.MVVM;
-using Dratanor.Oak.UI.ViewModels.CompositionEditors;
 using Dratanor.Elements.Primitives;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data;

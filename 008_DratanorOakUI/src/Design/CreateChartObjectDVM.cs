@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Resources;
 using System.Windows.Media;
 using Dratanor.Oak.Core.Chart;
 using System.Windows.Controls;
-using Grunt.Graphics;
 using Color = Grunt.Chromatics.Color;
 
 namespace Dratanor.Oak.UI.Design

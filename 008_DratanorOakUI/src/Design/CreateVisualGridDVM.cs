@@ -1,5 +1,4 @@
 using Grunt.Chromatics;
-using Grunt.Graphics;
 using System.Collections.Immutable;
 using System.Windows;
 

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;
-using Dratanor.Oak.DataModel.Excel;
 using Dratanor.Oak.UI.ViewModels;
 
 namespace Dratanor.Oak.UI.Design

@@ -9,13 +9,9 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.Commands;
-using Dratanor.Oak.UI.ViewModels.CompositionEditors;
 using Dratanor.Oak.UI.ViewModels.DataConnections;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Oak.UI.ViewModels.Visuals.VisualGridModifying;
-using Dratanor.Oak.UI.Value;
 using Grunt.Chromatics;
-using Grunt.Graphics;
 using System.Collections.Immutable;
 
 namespace Dratanor.Oak.UI.Design

@@ -1,5 +1,4 @@
 using Dratanor.Library.MVVM;
-using Dratanor.Oak.UI.ViewModels.Controls;
 
 namespace Dratanor.Oak.UI.Design
 {

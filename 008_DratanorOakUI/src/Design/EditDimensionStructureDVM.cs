@@ -1,7 +1,5 @@
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Oak.UI.Value;
-using Grunt.Graphics;
 using System.Collections.Generic;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.Text;
 using Dratanor.UI.Services;
 
 namespace Dratanor.Oak.UI.Design

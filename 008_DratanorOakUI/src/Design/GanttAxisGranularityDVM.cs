@@ -1,8 +1,5 @@
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.UI.ViewModels.Chart;
-using Dratanor.Oak.UI.ViewModels.ToolboxEditors;
-using Dratanor.Oak.UI.Value;
 using System.Windows.Media;
 using System.Windows.Shapes;
 

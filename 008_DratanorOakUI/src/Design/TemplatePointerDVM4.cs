@@ -1,4 +1,3 @@
-using Dratanor.Oak.UI.DesignObjects;
 
 namespace Dratanor.Oak.UI.Design;
 

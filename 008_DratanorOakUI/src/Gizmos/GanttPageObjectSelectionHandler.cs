@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Processes.Extensions;
 using Dratanor.Oak.Core.Processes.Highlighting;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Positioning;

@@ -6,7 +6,6 @@ namespace Dratanor.Oak.UI.Gizmos {
     using Dratanor.Oak.Core.Processes.Selection;
     using Dratanor.Oak.UI.Gizmos.Common;
     using Dratanor.Oak.UI.Scaling;
-    using Dratanor.SharpVectors.Runtime.Wpf.Rendering;
     using System;
     using System.Linq;
     using System.Reactive.Disposables;

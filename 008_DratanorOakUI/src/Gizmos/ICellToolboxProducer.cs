@@ -1,21 +1,13 @@
 using System.Windows;
 using Dratanor.Foundation;
 using Dratanor.Library.Geometry;
-using Dratanor.Oak.Core.ApplicationModel;
-using Dratanor.Oak.Core.Modification.Content;
-using Dratanor.Oak.Core.Plotting.Axes;
-using Dratanor.Oak.Core.PlotRendering.Renderings;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.SyntaxStructure.Structure;
 using Dratanor.Oak.UI.ContextMenus;
 using Dratanor.Oak.UI.Gizmos.Common;
 using Dratanor.Oak.UI.Gizmos.Gantt;
-using Dratanor.Oak.UI.Gizmos.Matrix;
-using Dratanor.Oak.UI.Gizmos.Scatter;
 using Dratanor.Oak.UI.Operations;
 using Dratanor.Oak.UI.Scaling;
 using Dratanor.Oak.UI.Services;
-using Dratanor.Oak.UI.ViewModels.Editors.Toolbox;
 using Point = System.Windows.Point;
 
 namespace Dratanor.Oak.UI.Gizmos

@@ -1,4 +1,3 @@
-using Dratanor.Library.MVVM.Modal;
 using Dratanor.Oak.Core.Positioning;
 
 namespace Dratanor.Oak.UI.Interfaces

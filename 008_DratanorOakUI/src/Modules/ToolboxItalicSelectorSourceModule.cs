@@ -1,9 +1,6 @@
 using System.Reactive.Linq;
 using System.Windows;
-using Dratanor.Oak.Core.Extensions;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.Core.ViewModels;
-using Dratanor.Oak.UI.Components;
 using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties;
 using DynamicData;
 

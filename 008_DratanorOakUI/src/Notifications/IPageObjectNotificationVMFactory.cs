@@ -1,5 +1,4 @@
 using System;
-using Dratanor.Library.MVVM.Modal;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.UI.ViewModels;

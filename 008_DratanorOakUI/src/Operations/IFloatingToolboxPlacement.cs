@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using Dratanor.Oak.Core.Modification.Infrastructure;
 
 namespace Dratanor.Oak.UI.Operations
 {

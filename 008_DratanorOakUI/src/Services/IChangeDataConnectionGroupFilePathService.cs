@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data.DataServices;
 using Dratanor.Library.Serializable.Storage;
-using Dratanor.Oak.UI.Services.NotificationDataConnectionCollection;
 using Dratanor.Oak.UI.ViewModels.DataConnections;
 
 namespace Dratanor.Oak.UI.Services

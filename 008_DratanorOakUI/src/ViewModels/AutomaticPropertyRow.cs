@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Reflection;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library.MVVM;
-using Dratanor.Library.Operators.Documents;
 using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.UI.ViewModels

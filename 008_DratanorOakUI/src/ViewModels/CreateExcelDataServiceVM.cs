@@ -9,7 +9,6 @@ using Dratanor.Events;
 using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;
-using Dratanor.Library.Serializable.MigrationTypes;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;

@@ -12,7 +12,6 @@ namespace Dratanor.Oak.UI.ViewModels
     using Dratanor.Library.Serializable.References;
     using Dratanor.Oak.Core;
     using Dratanor.Oak.Core.Content;
-    using Dratanor.Oak.Core.Structure;
     using Dratanor.Oak.UI.Interfaces;
     using Dratanor.UI.Collections;
 

@@ -1,6 +1,5 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Transformation.Matching;
 
 namespace Dratanor.Oak.UI.ViewModels
 {

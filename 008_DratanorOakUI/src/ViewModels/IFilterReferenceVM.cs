@@ -1,5 +1,4 @@
 using Dratanor.Library.MVVM;
-using Dratanor.Library.TypeFramework;
 using Dratanor.UI.Interfaces;
 using System;
 using System.Windows.Input;

@@ -12,7 +12,6 @@ namespace Dratanor.Oak.UI.ViewModels
 	using Dratanor.Oak.Core.Processes;
 	using Dratanor.Oak.Core.Processes.Highlighting;
 	using Dratanor.Oak.UI.Adapters;
-	using Dratanor.Oak.UI.ViewModels.References;
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.Immutable;

@@ -18,7 +18,6 @@ using Dratanor.Oak.UI.Commands;
 using Dratanor.Oak.UI.Interfaces;
 using Dratanor.SelectionSystem;
 using Dratanor.UI.WpfControls;
-using Dratanor.Library.Stateful;
 
 namespace Dratanor.Oak.UI.ViewModels
 {

@@ -12,7 +12,6 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Commands;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
-using Dratanor.Oak.Core.Behavior.RoutedCommands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Observers;

@@ -5,7 +5,7 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
-using Dratanor.Oak.UI.Annotations;
+using JetBrains.Annotations;
 using Dratanor.Oak.UI.Interfaces;
 using Dratanor.Library.Commands;
 using System;

@@ -1,9 +1,7 @@
 using System.Windows.Input;
 using Dratanor.Events.Wpf;
-using Dratanor.Oak.Core.Logging;
 using Dratanor.Oak.Core.Templates;
 using Dratanor.Oak.UI.ViewModels;
-using Dratanor.Wpf;
 using System.Windows.Controls;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Dratanor.Wpf;
 
 namespace Dratanor.Oak.UI.Views
 {

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Dratanor.Office.V2.Attributions;
 using Dratanor.Oak.Core;
-using Dratanor.Oak.Core.Logging;
-using Dratanor.Wpf;
 using GongSolutions.Wpf.DragDrop.Utilities;
 
 namespace Dratanor.Oak.UI.Views

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Dratanor.Serialization.Converters;
 
 using Dratanor.Oak.UI.ViewModels;
 

@@ -1,13 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using Dratanor.Oak.Core;
-using Dratanor.Wpf;
 using Action = Dratanor.Oak.Core.Action;
 
 namespace Dratanor.Oak.UI.Views
 {
    using Dratanor.Foundation;
-   using Dratanor.Oak.Chromatics;
    using Grunt;
 
    /// <summary>Interaction logic for SimpleWorkbookView.xaml</summary>

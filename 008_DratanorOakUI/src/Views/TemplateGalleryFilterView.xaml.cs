@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows;
 using Dratanor.Events.Wpf;
 using Dratanor.Oak.Core.Templates;
-using Dratanor.Oak.UI.Properties;
-using Dratanor.Wpf;
 
 namespace Dratanor.Oak.UI.Views
 {

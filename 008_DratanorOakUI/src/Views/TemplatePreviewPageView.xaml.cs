@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Dratanor.Oak.Core.Logging;
 using Dratanor.Oak.Core.Templates;
 using Dratanor.Oak.UI.ViewModels;
 

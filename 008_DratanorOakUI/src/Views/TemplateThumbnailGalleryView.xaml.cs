@@ -1,7 +1,6 @@
 namespace Dratanor.Oak.UI.Views
 {
    using Dratanor.Foundation;
-   using Dratanor.Oak.Chromatics;
    using Dratanor.Oak.UI.ViewModels;
    using Grunt;
    using System.Windows;

@@ -1,7 +1,5 @@
-using Dratanor.Data.Utility;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
-using Dratanor.Oak.Core.DataServices;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.StructureProcesses;

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Modifiers.AxisModifiers;
 
 namespace Dratanor.Oak.UI.Behavior.Commands
 {

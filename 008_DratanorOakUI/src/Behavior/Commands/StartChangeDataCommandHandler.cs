@@ -2,7 +2,6 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.State;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.UI.ViewModels;

@@ -3,7 +3,6 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.State;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.UI.ViewModels;
 using System;

@@ -2,7 +2,6 @@ using System;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Error;
 using Dratanor.Oak.UI.Behavior.Commands;
 
 namespace Dratanor.Oak.UI.Behavior.UXCommands

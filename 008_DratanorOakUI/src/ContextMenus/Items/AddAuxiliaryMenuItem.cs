@@ -11,7 +11,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
-using Dratanor.Oak.Core.Selection;
 using Dratanor.Oak.Core.Services;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.UI.Adapters;

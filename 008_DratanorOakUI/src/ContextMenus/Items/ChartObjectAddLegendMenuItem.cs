@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reactive.Linq;
-using Dratanor.Library.Disposables;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior.Commands;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;

@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.Selection;
-using Dratanor.Oak.Core.Processes.Selection.SelectionProcesses;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.UI.Adapters;
 using Dratanor.Library.Meta;

@@ -10,7 +10,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.Selection;
-using Dratanor.Oak.Core.Processes.Selection.SelectionProcesses;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;

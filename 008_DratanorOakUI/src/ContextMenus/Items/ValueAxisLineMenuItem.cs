@@ -3,7 +3,6 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
     using System;
     using System.Reactive.Linq;
     using Dratanor.Foundation;
-    using Dratanor.Library.Observables;
     using Dratanor.Oak.Core;
     using Dratanor.Oak.Core.Behavior.HistoryCommands;
     using Dratanor.Oak.Core.DocumentModel;

@@ -11,7 +11,6 @@ using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.Selections.Services;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.UI.Behaviors;
-using Dratanor.Oak.UI.Extensions;
 using Dratanor.Oak.UI.Scaling;
 
 namespace Dratanor.Oak.UI.Gizmos.Builders

@@ -6,14 +6,10 @@ using Dratanor.Library.Geometry;
 using static Dratanor.Oak.UI.Gizmos.Common.InputElementDragDrop;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
-using Dratanor.Library.Geometry.Validation;
-using Dratanor.Library.Logging;
-using Dratanor.Library.NullObject;
 using Dratanor.Oak.UI.Controls;
 using Dratanor.Foundation.System.Windows;
 using Dratanor.Foundation.Observables;
 using System.Windows.Threading;
-using Dratanor.ManagedWin32.WinForms;
 using IDisposable = System.IDisposable;
 using Point = System.Windows.Point;
 

@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.Processes.Observers;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.UI.ViewModels.ExtraServices;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Oak.UI.ViewModels.PropertyEdits.Shared;
 
 namespace Dratanor.Oak.UI.ViewModels.Filters
 {

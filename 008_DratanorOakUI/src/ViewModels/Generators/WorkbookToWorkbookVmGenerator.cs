@@ -1,6 +1,5 @@
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Library.Serializable.Serialization;
-using Grunt.Sources.Excel;
 
 namespace Dratanor.Oak.UI.ViewModels.Generators
 {

@@ -5,9 +5,7 @@ using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.UI.Utilities;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Oak.UI.ViewModels.PropertyEdits.Shared;
 
 namespace Dratanor.Oak.UI.ViewModels.LabelPlacement
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Dratanor.Library.Observables;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;

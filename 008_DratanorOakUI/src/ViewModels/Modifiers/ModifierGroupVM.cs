@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Observers;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Oak.UI.ViewModels.Settings;
 
 namespace Dratanor.Oak.UI.ViewModels.Modifiers
 {

@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Observers;
-using Dratanor.Oak.Core.Validation;
 using Dratanor.Oak.UI.Controls;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
 using Dratanor.UI.WpfControls;

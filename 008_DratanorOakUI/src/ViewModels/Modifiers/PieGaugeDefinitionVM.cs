@@ -2,7 +2,6 @@ using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.UI.ViewModels.Documents;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
 
 namespace Dratanor.Oak.UI.ViewModels.Modifiers

@@ -3,7 +3,6 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Helpers;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.OptionProviders;

@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Observers;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Oak.UI.ViewModels.PropertyEdits.Shared;
 
 namespace Dratanor.Oak.UI.ViewModels.Modifiers
 {

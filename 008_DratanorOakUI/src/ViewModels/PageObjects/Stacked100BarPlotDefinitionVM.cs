@@ -3,31 +3,22 @@ using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.Notifiers;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Styling;
-using Dratanor.Oak.Core.Mutability;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
-using Dratanor.Oak.Core.Text;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Theming.Absolute;
 using Dratanor.Oak.UI.Commands;
 using Dratanor.Oak.UI.Services;
-using Dratanor.Oak.UI.ViewModels.Apps;
 using Dratanor.Oak.UI.ViewModels.ExtraServices;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
-using Dratanor.Office.V2.Datasets;
-using Dratanor.Office.V2.Datasets.Fields;
-using Dratanor.UI.Converters;
 using Dratanor.UI.WpfControls;
-using Grunt.Sources.Graphs.DataSources;
 
 namespace Dratanor.Oak.UI.ViewModels.PageObjects
 {

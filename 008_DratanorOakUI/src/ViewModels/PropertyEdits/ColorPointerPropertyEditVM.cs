@@ -2,7 +2,6 @@ using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.Controls;
-using Dratanor.Oak.UI.ViewModels.Utility;
 using System.Windows.Input;
 
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits

@@ -2,12 +2,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Library.Generic;
-using Dratanor.Library.Interfaces;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Dimensions;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Validation;
 
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 {

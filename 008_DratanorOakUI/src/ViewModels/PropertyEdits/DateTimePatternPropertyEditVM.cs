@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.Localization;
-using Dratanor.Data.Processing;
 using Dratanor.Data.TextRendering;
 using Dratanor.Library.Commands;
 using Dratanor.Library.Extensions;
@@ -16,12 +15,9 @@ using Dratanor.Oak.Core.Collections;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Extensions;
-using Dratanor.Oak.Core.Infrastructure.Extensions;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Observers;
-using Dratanor.Oak.Core.Validation;
 
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 {

@@ -1,4 +1,3 @@
-using Dratanor.Library.Exceptions;
 using Dratanor.Library.Helpers;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Enums;

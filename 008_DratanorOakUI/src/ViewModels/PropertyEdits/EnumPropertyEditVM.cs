@@ -1,10 +1,7 @@
 using System;
 using Dratanor.Library.Extensions;
-using Dratanor.Library.Generic;
-using Dratanor.Library.Interfaces;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.Core.Validation;
 
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 {

@@ -171,11 +171,8 @@ namespace Dratanor.Oak.UI.Gizmos
     using Dratanor.Foundation;
     using Dratanor.Library;
     using Dratanor.Oak.Core;
-    using Dratanor.Oak.Core.BarPlots;
-    using Dratanor.Oak.Core.BarPlots.Processes;
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.Behavior.Processes;
-    using Dratanor.Oak.Core.Behavior.SelectionCommands;
     using Dratanor.Oak.Core.DocumentModel;
     using Dratanor.Oak.Core.Modification;
     using Dratanor.Oak.Core.Plotting;

@@ -28,7 +28,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Observers;
-using Dratanor.Oak.Core.Processing.NodeBuilder.Selector;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;

@@ -6,7 +6,6 @@ using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.NotificationSystem;
-using Dratanor.Oak.Core.PlotItems.Axis;
 using Dratanor.Oak.Core.Processes;
 
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits

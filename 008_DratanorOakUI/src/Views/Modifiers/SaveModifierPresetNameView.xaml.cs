@@ -1,7 +1,5 @@
 #region using
 
-using Dratanor.Oak.Core.Modifiers;
-using Dratanor.Oak.UI.Views.ImportExport;
 using System.Windows.Controls;
 
 #endregion

@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Plotting.PlotData;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.PlotRendering.Components;
 using Dratanor.Oak.Core.Processes;

@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Commands;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.UI.Services;
-using Dratanor.Oak.UI.Views.Maintenance;
 using Dratanor.UI;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties

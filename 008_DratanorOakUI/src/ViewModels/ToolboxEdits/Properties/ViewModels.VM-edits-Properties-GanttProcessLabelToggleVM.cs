@@ -3,7 +3,6 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
     using Dratanor.Oak.Core;
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.Processes;
-    using Dratanor.Oak.Core.Tools.EditsFactory;
     using Dratanor.Oak.UI.Services;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Sources {
