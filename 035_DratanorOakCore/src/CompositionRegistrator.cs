@@ -324,17 +324,8 @@ namespace Dratanor.Oak.Core
                 return client;
             });
 
-            services.AddSingleton<LicenseVerification>();
-            // The integration-test host gets a new license verification object created in the
-            // factory. In that case the registered LicenseVerification singleton is never resolved
-            // through this interface.
-            services.AddSingleton<ILicenseVerification>(sp =>
-            {
-                if (configuration.IsEnabled("IntegrationTestHost"))
-                    return new IntegrationTestLicenseVerification();
-                
-                return sp.GetRequiredService<LicenseVerification>();
-            });
+            // Licences are always verified against the signature; no setting replaces the check.
+            services.AddSingleton<Dratanor.Licensing.ILicenseVerification, Dratanor.Licensing.LicenseVerification>();
 
             services.AddSingleton<Templates.ITemplateResolverContainer, Templates.TemplateResolverContainer>();
             services.AddSingleton<Templates.ITemplatePointerResolverContainer, Templates.TemplatePointerResolverContainer>();

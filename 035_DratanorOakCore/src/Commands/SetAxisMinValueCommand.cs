@@ -9,8 +9,6 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Modification.Modifiers;
 
-using ProjectAction = Dratanor.Oak.Core.Processes.AtomicStatePresentation<Dratanor.Oak.Core.DocumentModel.Project, Dratanor.Oak.Core.DocumentModel.Project>;
-using PageAction = Dratanor.Oak.Core.Processes.AtomicStatePresentation<Dratanor.Oak.Core.DocumentModel.Page, Dratanor.Oak.Core.DocumentModel.Page>;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.Enums;

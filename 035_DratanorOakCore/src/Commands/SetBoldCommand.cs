@@ -12,8 +12,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Modification.Modifiers;
 
-using ProjectAction = Dratanor.Oak.Core.Processes.AtomicStatePresentation<Dratanor.Oak.Core.DocumentModel.Project, Dratanor.Oak.Core.DocumentModel.Project>;
-using PageAction = Dratanor.Oak.Core.Processes.AtomicStatePresentation<Dratanor.Oak.Core.DocumentModel.Page, Dratanor.Oak.Core.DocumentModel.Page>;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Styling;
 

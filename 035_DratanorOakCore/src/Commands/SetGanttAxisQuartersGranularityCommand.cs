@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
-using Grunt.Api.Core;
 
 namespace Dratanor.Oak.Core.Commands;
 
