@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Tables;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Cloning;
 

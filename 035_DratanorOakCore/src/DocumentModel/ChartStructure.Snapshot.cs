@@ -18,6 +18,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.DocumentModel;
 

@@ -19,6 +19,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.DocumentModel;
 

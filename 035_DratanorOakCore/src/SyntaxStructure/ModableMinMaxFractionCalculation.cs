@@ -1,6 +1,7 @@
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -60,8 +60,8 @@ public struct GanttBracketKey : IEquatable<GanttBracketKey> {
 			SkipConstructor = true;
 
 			RegisterMember<Guid>(
-				id: 0u,
-				name: nameof(Id)
+				fieldNumber: 0u,
+				memberName: nameof(Id)
 			);
 		}
 	}

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Calculation;
 

@@ -6,6 +6,7 @@ using Grunt.Chromatics;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.OptionProviders;
 using System.Diagnostics.CodeAnalysis;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Calculation;
 

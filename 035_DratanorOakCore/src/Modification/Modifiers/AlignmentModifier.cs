@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using System;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

@@ -12,6 +12,7 @@ using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers
 {

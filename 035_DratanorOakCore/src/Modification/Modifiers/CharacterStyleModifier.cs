@@ -15,6 +15,7 @@ using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using global::Grunt.Chromatics;
 using System;
+using Dratanor.Dynamic.Settings;
 
 public sealed class CharacterStyleModifier : IModifier
 {

@@ -15,6 +15,7 @@ using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using System;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

@@ -379,13 +379,13 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 // Member ids are part of the stored format; keep each id bound to the same field
                 // and add new fields under new ids.
                 SkipConstructor = true;
-                RegisterMember<ModifierCore>(0x000);
-                RegisterMember<CalculatedValue<CalculatedValueImageContainer>>(0x001);
-                RegisterMember<ValueSource>(0x002);
-                RegisterMember<ModableValue<double, SizeSettingMode>>(0x003);
-                RegisterMember<ModableValue<double, SizeSettingMode>>(0x004);
-                RegisterMember<LayoutPlacementSettings>(0x005);
-                RegisterMember<ModableValue<Thickness>>(0x006);
+                RegisterMember<ModifierCore>(0x000, nameof(ModifierCore));
+                RegisterMember<CalculatedValue<CalculatedValueImageContainer>>(0x001, nameof(CalculatedValue));
+                RegisterMember<ValueSource>(0x002, nameof(ValueSource));
+                RegisterMember<ModableValue<double, SizeSettingMode>>(0x003, nameof(Width));
+                RegisterMember<ModableValue<double, SizeSettingMode>>(0x004, nameof(Height));
+                RegisterMember<LayoutPlacementSettings>(0x005, nameof(LayoutPlacementSettings));
+                RegisterMember<ModableValue<Thickness>>(0x006, nameof(Margin));
             }
         }
         #endregion

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers
 {
@@ -131,9 +132,9 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 // Id 0x001 holds a plain Thickness from the older format and is read only for
                 // migration; the current value lives under 0x002.
                 SkipConstructor = true;
-                RegisterMember<ModifierCore>(0x000);
+                RegisterMember<ModifierCore>(0x000, nameof(ModifierCore));
                 RegisterMigration<Thickness>(0x001);
-                RegisterMember<ModableValue<Thickness>>(0x002);
+                RegisterMember<ModableValue<Thickness>>(0x002, nameof(Margin));
             }
 
             /// <inheritdoc />

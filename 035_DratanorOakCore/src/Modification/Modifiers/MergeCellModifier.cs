@@ -141,9 +141,9 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
             protected override void Configure()
             {
                 SkipConstructor = true;
-                RegisterMember<ModifierCore>(0x000);
-                RegisterMember<MergeMode>(0x001);
-                RegisterMember<PrimaryMergeDirection>(0x002);
+                RegisterMember<ModifierCore>(0x000, nameof(ModifierCore));
+                RegisterMember<MergeMode>(0x001, nameof(Mode));
+                RegisterMember<PrimaryMergeDirection>(0x002, nameof(Direction));
             }
 
             /// <inheritdoc />

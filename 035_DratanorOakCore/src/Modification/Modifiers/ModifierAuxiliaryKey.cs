@@ -89,7 +89,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
             {
                 // Only the Guid is stored; the key is rebuilt from it without the constructor.
                 SkipConstructor = true;
-                RegisterMember<Guid>(0x000);
+                RegisterMember<Guid>(0x000, nameof(Id));
             }
         }
         #endregion

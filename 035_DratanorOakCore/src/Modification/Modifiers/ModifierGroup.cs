@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

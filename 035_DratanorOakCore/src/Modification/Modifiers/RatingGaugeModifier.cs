@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.Serialization.Serializers;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers
 {

@@ -14,6 +14,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Modification;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Modules
 {

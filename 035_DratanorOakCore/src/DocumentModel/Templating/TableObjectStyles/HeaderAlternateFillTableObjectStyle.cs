@@ -16,6 +16,7 @@ namespace Dratanor.Oak.Core.DocumentModel.Templating.TableObjectStyles
     using Core.Tables;
     using Core.Theming;
     using Dynamic.Settings;
+    using Dratanor.Dynamic.Settings;
 
 
     /// <summary>
