@@ -7,5 +7,10 @@ public enum AxisBreakMode
     /// Legacy is the first member and therefore the default value of an unset field.
     /// </summary>
     Legacy,
-    Manual
+    Manual,
+
+    /// <summary>
+    /// No break is drawn.
+    /// </summary>
+    NoBreak
 }
