@@ -104,4 +104,20 @@ public static partial class ColorPointerMigrator
             message.OverwriteValue(newField, newValue);
         }
     }
+
+    /// <summary>
+    /// Picks the Migrate overload by the runtime type of the stored value; a type without one
+    /// throws.
+    /// </summary>
+    private static object MigrateSwitch<TSource>(TSource input) => input switch
+    {
+        CalculatedValue<Color> value => Migrate(value),
+        CalculatedValueCondition<Color> value => Migrate(value),
+        Color value => Migrate(value),
+        Maybe<ModableValue<Color>> value => Migrate(value),
+        ModableValue<Color, LinkedColorMode> value => Migrate(value),
+        ModableValue<Color> value => Migrate(value),
+        StaticCustomizationStack<Color> value => Migrate(value),
+        _ => throw new NotSupportedException($"No colour pointer migration for {typeof(TSource)}")
+    };
 }

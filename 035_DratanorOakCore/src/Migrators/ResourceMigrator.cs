@@ -50,6 +50,17 @@ public sealed partial class ResourceMigrator
 		}
     }
 
+    /// <summary>
+    /// Picks the MigrateFromLegacyCore overload by the stored collection type; any other type
+    /// throws.
+    /// </summary>
+    private static object MigrateSwitch<TType>(TType oldValue) => oldValue switch
+    {
+        ImmutableArray<IResourceItem> items => MigrateFromLegacyCore(items),
+        ImmutableDictionary<ResourceItemKey, IResourceItem> items => MigrateFromLegacyCore(items),
+        _ => throw new NotSupportedException($"No resource migration for {typeof(TType)}")
+    };
+
     private static ImmutableArray<IResourceItem> MigrateFromLegacyCore(ImmutableArray<IResourceItem> old)
     {
 #pragma warning disable CS0618 // Type or member is obsolete - LegacySharedColorScheme still exists as a migrator currently

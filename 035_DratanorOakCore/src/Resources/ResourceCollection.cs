@@ -131,8 +131,7 @@ public sealed class ResourceCollection : ISyntaxExternalReferenceResolver<Resour
 
         protected override void Migrate(IMigrationMessage message)
         {
-            message.MigrateWithFallback<ImmutableDictionary<ResourceItemKey, IResourceItem>, ImmutableDictionary<ResourceItemKey, IResourceItem>>(
-                0, 1, legacy => legacy, ImmutableDictionary<ResourceItemKey, IResourceItem>.Empty);
+            ResourceMigrator.MigrateFromLegacy<ImmutableDictionary<ResourceItemKey, IResourceItem>>(message, 0, 1);
         }
     }
 }
