@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Resources;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Serialization; 
 
@@ -320,6 +321,16 @@ public partial class ProjectMergeService: IProjectMergeService {
 		child.Working =  working == null ? default! : getter(working);
 
 		return child;
+	}
+
+	/// <summary>
+	/// Values that can compare their data do so; any other value uses Equals. Two nulls are
+	/// equal, and null never equals a value.
+	/// </summary>
+	private static bool IsEqual<TValue>(TValue a, TValue b) {
+		if (ReferenceEquals(a, b)) return true;
+		if (a is null || b is null) return false;
+		return a is IDataEquatable<TValue> data ? data.IsDataEqual(b) : a.Equals(b);
 	}
 
 	private abstract class MergeResult {

@@ -125,6 +125,33 @@ public sealed partial class DuplicateGanttBarsProcess : IProcess<GanttObject, Ga
         return (structure, keyMap);
     }
 
+    /// <summary>
+    /// Copies the customizations of every style stack from the source key to the target key; a
+    /// stack left out here would leave that property unstyled on the copy.
+    /// </summary>
+    private IStaticGanttObjectStyle DuplicateStyle(IStaticGanttObjectStyle style, GanttBarKey sourceKey, GanttBarKey targetKey)
+    {
+        style = DuplicateStackCustomizations(style, style.FillColor, style.WithFillColor, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.BorderColor, style.WithBorderColor, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.BorderThickness, style.WithBorderThickness, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.LineThickness, style.WithLineThickness, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.LineDashStyle, style.WithLineDashStyle, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.MarkerKind, style.WithMarkerKind, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.Pattern, style.WithPattern, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.Format, style.WithFormat, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.LabelVisibility, style.WithLabelVisibility, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.LabelCalculation, style.WithLabelCalculation, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.LabelPlacement, style.WithLabelPlacement, sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.FontFamily, style.WithFontFamily, sourceKey, targetKey);
+        // The text setters return ITextStaticStyle, so their result is cast back to the Gantt style.
+        style = DuplicateStackCustomizations(style, style.FontColor, x => (IStaticGanttObjectStyle)style.WithFontColor(x), sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.FontSize, x => (IStaticGanttObjectStyle)style.WithFontSize(x), sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.FontStyle, x => (IStaticGanttObjectStyle)style.WithFontStyle(x), sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.FontWeight, x => (IStaticGanttObjectStyle)style.WithFontWeight(x), sourceKey, targetKey);
+        style = DuplicateStackCustomizations(style, style.FontUnderline, x => (IStaticGanttObjectStyle)style.WithFontUnderline(x), sourceKey, targetKey);
+        return style;
+    }
+
     public GanttObject Resolve(GanttObject input)
     {
         var structureKeyMap = ResolveStructure(input.Structure);

@@ -1,6 +1,7 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
+using Grunt.Interchange.V1.ContentModel.Definitions;
 
 namespace Grunt.Interchange.V1.ContentModel.Serialization;
 
@@ -11,6 +12,11 @@ namespace Grunt.Interchange.V1.ContentModel.Serialization;
 public static class JsonConfig
 {
     public static JsonSerializerOptions CanvasOptions { get; } = CreateCanvasOptions();
+
+    /// <summary>
+    /// The contract of a whole canvas under <see cref="CanvasOptions"/>.
+    /// </summary>
+    public static JsonTypeInfo<Canvas> CanvasTypeInfo { get; } = (JsonTypeInfo<Canvas>)CanvasOptions.GetTypeInfo(typeof(Canvas));
 
     private static JsonSerializerOptions CreateCanvasOptions()
     {
