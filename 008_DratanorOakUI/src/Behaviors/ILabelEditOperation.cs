@@ -2,6 +2,7 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Labeling;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.UI.Controls;
 
 namespace Dratanor.Oak.UI.Behaviors
 {

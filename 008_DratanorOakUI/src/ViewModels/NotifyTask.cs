@@ -6,11 +6,51 @@ using System.Threading.Tasks;
 namespace Dratanor.Oak.UI.ViewModels
 {
     /// <summary>
-    /// Creates <see cref="NotifyTask{TResult}"/> instances.
+    /// A task without a result that a view can bind to: it reports by property change when the
+    /// task completes, and exposes its error instead of throwing.
     /// </summary>
-    public static class NotifyTask
+    public sealed class NotifyTask : INotifyPropertyChanged
     {
+        private NotifyTask(Task task)
+        {
+            Task = task ?? throw new ArgumentNullException(nameof(task));
+            TaskCompletion = task.IsCompleted ? System.Threading.Tasks.Task.CompletedTask : WatchTaskAsync(task);
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public Task Task { get; }
+
+        public Task TaskCompletion { get; }
+
+        public bool IsCompleted => Task.IsCompleted;
+
+        public bool IsNotCompleted => !Task.IsCompleted;
+
+        public bool IsSuccessfullyCompleted => Task.Status == TaskStatus.RanToCompletion;
+
+        public bool IsFaulted => Task.IsFaulted;
+
+        public string ErrorMessage => Task.Exception?.InnerException?.Message;
+
+        public static NotifyTask Create(Task task) => new(task);
+
         public static NotifyTask<TResult> Create<TResult>(Task<TResult> task) => new(task);
+
+        private async Task WatchTaskAsync(Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch
+            {
+                // The error is reported through IsFaulted and ErrorMessage.
+            }
+
+            foreach (var name in new[] { nameof(IsCompleted), nameof(IsNotCompleted), nameof(IsSuccessfullyCompleted), nameof(IsFaulted), nameof(ErrorMessage) })
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Theming;

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Helpers;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Enums;

@@ -1,5 +1,6 @@
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 {
+    using Dratanor.Dynamic.Settings;
     using System;
 
     using Dratanor.Library.Commands;

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Windows.Input;
 
 using Dratanor.Library.MVVM;
