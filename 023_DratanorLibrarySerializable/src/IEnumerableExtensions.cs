@@ -21,7 +21,7 @@ namespace Dratanor.Foundation
             return result == null ? Maybe<TSource>.Empty : result;
         }
 
-        public static Maybe<TSource> MaybeExclusive<TSource>(this IEnumerable<TSource> source, System.Func<TSource, bool> predicate)
+        public static Maybe<TSource> MaybeExclusive<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
             where TSource : class
         {
             var result = source.ExclusiveOrDefault(predicate);
@@ -37,7 +37,7 @@ namespace Dratanor.Foundation
             return result == null ? Maybe<TSource>.Empty : result;
         }
 
-        public static Maybe<TSource> MaybeFirst<TSource>(this IEnumerable<TSource> source, System.Func<TSource, bool> predicate)
+        public static Maybe<TSource> MaybeFirst<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
             where TSource : class
         {
             var result = source.FirstOrDefault(predicate);
@@ -53,7 +53,7 @@ namespace Dratanor.Foundation
             return result == null ? Maybe<TSource>.Empty : result;
         }
 
-        public static Maybe<TSource> MaybeSingle<TSource>(this IEnumerable<TSource> source, System.Func<TSource, bool> predicate)
+        public static Maybe<TSource> MaybeSingle<TSource>(this IEnumerable<TSource> source, Func<TSource, bool> predicate)
             where TSource : class
         {
             // Throws when more than one element matches the predicate; no match gives Empty.

@@ -23,6 +23,7 @@ namespace Dratanor.Library
             Real = Negative | Positive | Zero,
             Finite = Real,
             NotNegative = Positive | Zero,
+            NonZero = Negative | Positive,
             Infinity = NegativeInfinity | PositiveInfinity
         }
 

@@ -16,5 +16,10 @@ namespace Dratanor.Foundation
         }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>
+        /// The value, or null when empty.
+        /// </summary>
+        public T GetValueOrDefault() => _value;
     }
 }

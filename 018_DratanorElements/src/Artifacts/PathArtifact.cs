@@ -14,7 +14,7 @@ namespace Dratanor.Elements.Artifacts;
 /// <summary>
 /// Single path geometry drawn at Position and scaled by Scale.
 /// </summary>
-public sealed class PathArtifact : IPathArtifact
+public sealed class PathArtifact : IRenderArtifact, IPathArtifact
 {
     private const byte c_typeIdentifier = 5;
 

@@ -3,6 +3,7 @@ using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using static Dratanor.Library.MathUtility;
+using Dratanor.Library;
 using static Dratanor.Library.Validation;
 using System;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Media;
 using Dratanor.Elements.Primitives;
+using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Foundation.Hashing;
@@ -57,7 +58,7 @@ namespace Dratanor.Elements.Artifacts
 		{
 			writer.Write( c_typeIdentifier );
 			writer.Write( Text );
-			writer.Write( ForegroundColor );
+			writer.Write( ForegroundColor.ToColor() );
 			// Enums are boxed to Enum to select the enum overload of Write.
 			writer.Write( (Enum)TextAlignment );
 			writer.Write( Font );

@@ -1,4 +1,5 @@
 using Dratanor.Elements.Results;
+using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Serializable;

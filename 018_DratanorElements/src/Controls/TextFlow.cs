@@ -22,6 +22,8 @@ namespace Dratanor.Elements.Controls
         /// </summary>
         private const double c_defaultRotation = 0d;
 
+        public TextFlow(ElementNodeArgument arg) : base(Element.GetBaseArgument(arg)) => TextFlowNode = arg.GetNode<Node>();
+
         /// <summary>
         ///     Creates empty instance
         /// </summary>

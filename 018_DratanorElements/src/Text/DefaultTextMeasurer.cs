@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Media;
 using TextTrimming = Dratanor.Elements.Primitives.TextTrimming;
 using TextWrapping = Dratanor.Elements.Primitives.TextWrapping;
+using FlowDirection = System.Windows.FlowDirection;
 
 namespace Dratanor.Elements.Text
 {
@@ -36,14 +37,14 @@ namespace Dratanor.Elements.Text
             // the height.
             double aboveBaseline = ft.Height - belowBaseline;
 
-            return TextMeasureResult.Create(ft.Width, aboveBaseline, belowBaseline, ft.Height);
+            return new TextMeasureResult(ft.Width, aboveBaseline, belowBaseline, ft.Height - aboveBaseline - belowBaseline);
         }
 
         public Library.Geometry.Size MeasureText(string text, ImmutableFont font)
         {
             // Infinite size with no wrapping measures the text as a single unconstrained line per
             // explicit line break.
-            var size = MeasureText(text, Library.Geometry.Size.Infinite, font, TextWrapping.NoWrap, TextTrimming.Overflow);
+            var size = MeasureText(text, Library.Geometry.Size.Infinite, font, TextWrapping.NoWrap, TextTrimming.None);
 
             return new Library.Geometry.Size(size.Width, size.Height);
         }
@@ -65,17 +66,18 @@ namespace Dratanor.Elements.Text
 
             switch (textTrimming)
             {
-                case TextTrimming.Ellipsis:
+                case TextTrimming.CharacterEllipsis:
                     ft.Trimming = System.Windows.TextTrimming.CharacterEllipsis;
                     break;
 
-                case TextTrimming.Overflow:
+                case TextTrimming.None:
                     ft.Trimming = System.Windows.TextTrimming.None;
                     break;
 
-                case TextTrimming.Hidden:
-                    // FormattedText can only trim with an ellipsis or not at all, so hidden
-                    // trimming is rejected rather than measured wrongly.
+                case TextTrimming.CharacterClipping:
+                case TextTrimming.WordClipping:
+                    // FormattedText can only trim with an ellipsis or not at all, so clipping
+                    // is rejected rather than measured wrongly.
                     throw new ArgumentException($"{nameof(FormattedText)} does not support hiding as a {nameof(TextTrimming)}.");
 
                 default:

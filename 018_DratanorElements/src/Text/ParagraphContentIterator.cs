@@ -146,8 +146,8 @@ public sealed class ParagraphContentIterator(ParagraphContent source) : IDocumen
             return CreateChunk(Index, 0);
 
         var hint = GetRenderingHint();
-        // A DisableBoxing hint starting here makes its whole span one box, whitespace included.
-        if (hint?.Kind is RenderingHintKind.DisableBoxing)
+        // A PreventWrapping hint starting here makes its whole span one box, whitespace included.
+        if (hint?.Kind is RenderingHintKind.PreventWrapping)
             return CreateChunk(Index, hint.Length);
 
         var index = Index;
@@ -174,8 +174,8 @@ public sealed class ParagraphContentIterator(ParagraphContent source) : IDocumen
             return CreateChunk(Index, 0);
 
         var hint = GetRenderingHint();
-        // Inside a DisableBoxing hint nothing is skipped, leaving the span to PeekNextBox.
-        if (hint?.Kind is RenderingHintKind.DisableBoxing)
+        // Inside a PreventWrapping hint nothing is skipped, leaving the span to PeekNextBox.
+        if (hint?.Kind is RenderingHintKind.PreventWrapping)
             return CreateChunk(Index, 0);
 
         var text = Source.Text.AsSpan();

@@ -382,7 +382,7 @@ public class RichCollection<TItem> : IRichCollection<TItem>
             // are recreated here.
             SkipConstructor = true;
 
-            RegisterMember(MemberIndex.First, x => x!._itemsSource);
+            RegisterMember(0, x => x!._itemsSource);
             RegisterInitialization(x => x._reentrencyMonitor, _ => new());
             RegisterInitialization(x => x._insertQueue, _ => new());
 

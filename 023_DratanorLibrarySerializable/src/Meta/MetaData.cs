@@ -1,4 +1,6 @@
 using System;
+using Dratanor.Library.Meta;
+using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Library.Serializable.Meta {
     /// <summary>
@@ -44,5 +46,46 @@ namespace Dratanor.Library.Serializable.Meta {
         /// The text to show. How it is resolved is up to the implementer.
         /// </summary>
         string Value { get; }
+    }
+    /// <summary>
+    ///     The metadata of one instance: a <see cref="Name" /> and an <see cref="Icon" /> made from the given defaults.
+    /// </summary>
+    public sealed class MetaData : IMetaData {
+        public MetaData(string name, AbstractIcons icon) {
+            Name = new Name(name);
+            Icon = new Icon(icon);
+        }
+
+        public Icon Icon { get; }
+
+        public Name Name { get; }
+
+        // The layers a reader restores: the defaults through the constructor, the user's own
+        // values through their setters. Dynamic values and postfixes are worked out again at run time.
+        private string DefaultName => Name.Default;
+
+        private AbstractIcons DefaultIcon => Icon.Default;
+
+        private string CustomName {
+            get => Name.Custom;
+            set => Name.Custom = value;
+        }
+
+        private AbstractIcons CustomIcon {
+            get => Icon.Custom;
+            set => Icon.Custom = value;
+        }
+
+        public sealed class Serializer : CompositeSerializer<MetaData> {
+            protected override void Configure() {
+                RegisterMember<string>(0, nameof(DefaultName), InitMode.Constructor);
+                RegisterMember<AbstractIcons>(1, nameof(DefaultIcon), InitMode.Constructor);
+                RegisterMember<string>(2, nameof(CustomName));
+                RegisterMember<AbstractIcons>(3, nameof(CustomIcon));
+            }
+
+            protected override MetaData ConstructType(IMessage message)
+                => new(message.GetMemberValue<string>(0), message.GetMemberValue<AbstractIcons>(1));
+        }
     }
 }

@@ -4,7 +4,7 @@ using Dratanor.Data.Parsing;
 using Dratanor.Elements.Text;
 
 /// <summary>
-/// Any value other than Superscript or Subscript, including future ones, maps to Baseline.
+/// Any value other than Superscript or Subscript, including future ones, maps to Default.
 /// </summary>
 public static class ExcelBaselineAlignmentExtensions
 {
@@ -14,6 +14,6 @@ public static class ExcelBaselineAlignmentExtensions
         {
             ExcelBaselineAlignment.Superscript => BaselineAlignment.Superscript,
             ExcelBaselineAlignment.Subscript => BaselineAlignment.Subscript,
-            _ => BaselineAlignment.Baseline
+            _ => BaselineAlignment.Default
         };
 }

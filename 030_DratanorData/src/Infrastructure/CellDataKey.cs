@@ -58,7 +58,7 @@ namespace Dratanor.Data.Infrastructure
         /// Must stay consistent with Equals, which compares the same two parts.
         /// </summary>
         public override int GetHashCode()
-            => Dratanor.Foundation.HashCode.Combine(ColumnKey, RowKey);
+            => HashCode.Combine(ColumnKey, RowKey);
 
         public static bool operator ==(CellDataKey a, CellDataKey b) => a.Equals(b);
         public static bool operator !=(CellDataKey a, CellDataKey b) => !a.Equals(b);

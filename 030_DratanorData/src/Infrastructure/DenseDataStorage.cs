@@ -8,6 +8,7 @@ using DenseData = Dratanor.Data.Infrastructure.DataLayers.DenseData;
 using Dratanor.Elements.Text;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Serializable.Typography;
+using Dratanor.Serialization;
 
 namespace Dratanor.Data.Infrastructure;
 
@@ -1248,9 +1249,8 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             {
                 return source switch
                 {
-                    BaselineAlignment.Middle => c_packedBaseline_Normal,
-                    BaselineAlignment.Super => c_packedBaseline_Superscript,
-                    BaselineAlignment.Unset => c_packedBaseline_Unset,
+                    BaselineAlignment.Default => c_packedBaseline_Normal,
+                    BaselineAlignment.Superscript => c_packedBaseline_Superscript,
                     _ => c_packedBaseline_Invalid,
                 };
             }
@@ -1288,11 +1288,11 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             switch (state)
             {
                 case c_packedBaseline_Unset:
-                    return BaselineAlignment.Unset;
+                    return null;
                 case c_packedBaseline_Normal:
-                    return BaselineAlignment.Middle;
+                    return BaselineAlignment.Default;
                 case c_packedBaseline_Superscript:
-                    return BaselineAlignment.Super;
+                    return BaselineAlignment.Superscript;
                 default:
                     return null;
             }

@@ -85,6 +85,12 @@ public readonly struct Rectangle : IEquatable<Rectangle>
 
     public override int GetHashCode() => HashCode.Combine(_isSet, X, Y, Width, Height);
 
+    /// <summary>
+    /// The same rectangle moved by the point's coordinates.
+    /// </summary>
+    public static Rectangle operator +(Rectangle rectangle, Point offset)
+        => new(rectangle.X + offset.X, rectangle.Y + offset.Y, rectangle.Width, rectangle.Height);
+
     public static bool operator ==(Rectangle a, Rectangle b) => a.Equals(b);
 
     public static bool operator !=(Rectangle a, Rectangle b) => !a.Equals(b);

@@ -19,6 +19,10 @@ public readonly record struct Size(double Width, double Height)
 
     public static Size Min(Size a, Size b) => new(Math.Min(a.Width, b.Width), Math.Min(a.Height, b.Height));
 
+    public Size WithWidth(double width) => this with { Width = width };
+
+    public Size WithHeight(double height) => this with { Height = height };
+
     public bool IsCloseTo(Size other) => Width.IsCloseTo(other.Width) && Height.IsCloseTo(other.Height);
 
     public static Size operator +(Size a, Size b) => new(a.Width + b.Width, a.Height + b.Height);

@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
 using Dratanor.Serialization.Exceptions;
@@ -617,6 +618,22 @@ public abstract class CompositeSerializer<[DynamicallyAccessedMembers(Dynamicall
     /// Registers a number to expect with a migration in a composite serializer.
     /// </summary>
     /// <param name="fieldNumber">Field number.</param>
+    /// <summary>
+    /// Registers the field or property that the expression reads, as in <c>x => x.Name</c>.
+    /// </summary>
+    protected void RegisterMember<TMember>(uint fieldNumber, Expression<Func<TSerialize, TMember>> member)
+        => RegisterMember<TMember>(fieldNumber, GetMemberName(member));
+
+    /// <summary>
+    /// Registers an initial value for the field or property that the expression reads.
+    /// </summary>
+    protected void RegisterInitialization<TMember>(Expression<Func<TSerialize, TMember>> member, Func<TSerialize, TMember> valueGenerator)
+        => RegisterInitialization(GetMemberName(member), valueGenerator);
+
+    private static string GetMemberName<TMember>(Expression<Func<TSerialize, TMember>> member)
+        => (member?.Body as MemberExpression)?.Member.Name
+           ?? throw new ArgumentException("The expression must read a field or property of the instance.", nameof(member));
+
     /// <summary>
     /// Registers a field or property whose type is taken from the member itself.
     /// </summary>

@@ -108,7 +108,7 @@ public sealed class SegmentAccumulator
 			else
 			{
 				// An active bullet is laid out as ordinary text.
-				textFlowSegment = TextFlowSegment.Create(bulletChunk.Bullet, bulletChunk.Width, bulletChunk.Style.MeasureResult, bulletChunk.Style.BaselineOffset, bulletChunk.Style.Font, bulletChunk.Style.Color, lineHeight, bulletChunk.IsActive ? SegmentTypeHint.Text : SegmentTypeHint.Bullet);
+				textFlowSegment = TextFlowSegment.Create(bulletChunk.Bullet, bulletChunk.Width, bulletChunk.Style.MeasureResult, bulletChunk.Style.BaselineOffset, bulletChunk.Style.Font, bulletChunk.Style.Color, lineHeight, bulletChunk.IsActive ? SegmentTypeHint.BulletCharacter : SegmentTypeHint.InvisibleBulletCharacter);
 			}
 			return textFlowSegment;
 		}

@@ -155,7 +155,7 @@ public sealed class TextFlowLineRenderer
   {
     _builder.Enqueue(input);
     // The iterator moves only here. Boxes that are not committed stay unread for the next line.
-    _ = _iterator.MoveForward(input.Chunk.Length);
+    _iterator.MoveForward(input.Chunk.Length);
     return state.AddXCurrent(input.Style.TextWidth);
   }
 
@@ -186,12 +186,12 @@ public sealed class TextFlowLineRenderer
     var weight = FontWeights.Normal;
     var style = FontStyles.Normal;
 
-    // Disc, Circle and Square keep the text's weight and style. Every other bullet style uses
+    // Bullet, CircleOpen and Square keep the text's weight and style. Every other bullet style uses
     // normal weight and style.
     switch (listDefinition.BulletStyle)
     {
-      case BulletStyle.Disc:
-      case BulletStyle.Circle:
+      case BulletStyle.Bullet:
+      case BulletStyle.CircleOpen:
       case BulletStyle.Square:
       {
         weight = result.Typeface.FontWeight;
@@ -302,7 +302,7 @@ public sealed class TextFlowLineRenderer
   {
     ContentChunk chunk = _iterator.PeekNextSkip().ConstrainToSingleStyle();
     // Skips are consumed at once, unlike boxes, which are consumed only when committed.
-    _ = _iterator.MoveForward(chunk.Length);
+    _iterator.MoveForward(chunk.Length);
     if (chunk.Length == 0)
     {
       OperationResult result = OperationResult.Continue;

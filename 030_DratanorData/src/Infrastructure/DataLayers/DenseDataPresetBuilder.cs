@@ -184,14 +184,14 @@ public sealed class DenseDataPresetBuilder
         var textStyleDefinition = new TextStyleDefinition(
             BackgroundColorIndex:        backgroundIndex,
             ForegroundColor:             foregroundIndex,
-            FontIndex:                   fontIndex,
+            FontFamilyIndex:             fontIndex,
             FontSize:                    textStyle.FontSize,
-            Bold:                        textStyle.IsBold,
-            Italic:                      textStyle.IsItalic,
-            Underline:                   textStyle.IsUnderline,
-            IsStrike:                    default,
-            HorizontalAlignmentValue:    textStyle.HorizontalAlignment,
-            BaselineAlignmentValue:      textStyle.BaselineAlignment);
+            IsBold:                      textStyle.IsBold,
+            IsItalic:                    textStyle.IsItalic,
+            IsUnderline:                 textStyle.IsUnderline,
+            IsStrikethrough:             default,
+            TextAlignment:               textStyle.HorizontalAlignment,
+            BaseLineAlignment:           textStyle.BaselineAlignment);
         AddOrUpdatePreset(_textStyles, textStyleDefinition, cellIndex);
     }
 

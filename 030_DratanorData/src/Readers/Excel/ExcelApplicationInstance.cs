@@ -1,11 +1,11 @@
 using System;
 
-using Dratanor.Library.InteropServices;
-
-using Excel = Microsoft.Office.Interop.Excel;
+using Dratanor.Office.InteropServices;
 
 namespace Dratanor.Data.Readers.Excel
 {
+	using Excel = Microsoft.Office.Interop.Excel;
+
 	sealed class ExcelApplicationInstance : IPooledExcelApplication
 	{
 		Excel.Application _com_application;

@@ -13,7 +13,7 @@ using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Reading.Excel;
 using Dratanor.Data.Readers.Excel.Exceptions;
-using Dratanor.Library.InteropServices;
+using Dratanor.Office.InteropServices;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Logging;

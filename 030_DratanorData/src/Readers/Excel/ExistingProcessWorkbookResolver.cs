@@ -8,11 +8,11 @@ namespace Dratanor.Data.Readers.Excel
     using System.Text;
 
     using Dratanor.Data.Primitives;
-    using Dratanor.Library.InteropServices;
+    using Dratanor.Office.InteropServices;
     using Dratanor.Library.Serializable.Storage;
     using Dratanor.ManagedWin32;
 
-    using Marshal = Dratanor.Library.InteropServices.Marshal;
+    using Marshal = Dratanor.Office.InteropServices.Marshal;
 
     /// <summary>
     /// This implementation of <see cref="WorkbookResolver"/> attempts to resolve the given workbook path

@@ -4,11 +4,11 @@ namespace Dratanor.Data.Readers.Excel
     using System.IO;
     using System.Runtime.InteropServices;
 
-    using Dratanor.Library.InteropServices;
+    using Dratanor.Office.InteropServices;
     using Dratanor.Logging;
 
     using ExcelApplication = Microsoft.Office.Interop.Excel.Application;
-    using Marshal = Dratanor.Library.InteropServices.Marshal;
+    using Marshal = Dratanor.Office.InteropServices.Marshal;
     using Type = System.Type;
 
     /// <summary>
