@@ -20,7 +20,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 			/// <summary>
 			/// Does nothing for every operation type, including ones that would need a response.
 			/// </summary>
-			public void Execute(IUIOperation uiOperation)
+			public void Execute<T>(T uiOperation)
+				where T : IUIOperation
 			{
 			}
 		}

@@ -83,7 +83,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
             [NotNull] IDocumentWindow documentWindow, [NotNull] IKeyHandler keyHandler, [NotNull] INonBlockingDispatcher nonBlockingDispatcher, [NotNull] IProgressReporter progressReporter, [NotNull] IResultInspector resultInspector,
             [NotNull] IProjectPipeline projectPipeline, [NotNull] ISlideInterfaceModel slideInterfaceModel, [NotNull] IClipboardDataService clipboardDataService,
             [NotNull] IIconGeometryLibrary iconGeometryLibrary, [NotNull] IConfiguration configuration, [NotNull] IModifierObserver modifierObserver,
-            [NotNull] IUIFloatingOperationIdTransformer idTransformer, [NotNull] IEnvironment environment, [NotNull] IMetricsTracker metricsTracker,
+            [NotNull] IUiOperationIdTransformer idTransformer, [NotNull] IEnvironment environment, [NotNull] IMetricsTracker metricsTracker,
             [NotNull] ICellToolboxProducer cellToolboxProducer, [NotNull] ITopLevelExceptionHandler topLevelExceptionHandler,
             [NotNull] IHotkeyListener hotkeyListener, [NotNull] IOverlayWindowFactory overlayWindowFactory,
             [NotNull] IPageObjectControlHandlerFactory pageObjectControlHandlerFactory, [NotNull] IHighlightPipeline highlightPipeline,

@@ -309,9 +309,9 @@ namespace Dratanor.Oak.Composition
       // Thus the positioning state gets saved in the document file, but "forgotten" when a new pane is created.
 
       if (configuration.IsEnabled("AlwaysNewUIWindows"))
-        container.Register<IUIFloatingOperationIdTransformer, RandomIdTransformer>(Lifestyle.Singleton);
+        container.Register<IUiOperationIdTransformer, RandomIdTransformer>(Lifestyle.Singleton);
       else
-        container.Register<IUIFloatingOperationIdTransformer, PassThroughIdTransformer>(Lifestyle.Singleton);
+        container.Register<IUiOperationIdTransformer, PassThroughIdTransformer>(Lifestyle.Singleton);
 
       // Register data service factories.
 

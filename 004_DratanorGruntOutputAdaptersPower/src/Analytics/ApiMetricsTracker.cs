@@ -12,7 +12,7 @@ using Dratanor.Oak.Core.Environment;
 using Dratanor.WebApi;
 using Dratanor.WebApi.Models.Metrics.v1;
 using JetBrains.Annotations;
-using Dratanor.Licensing.MachineIdentification;
+using static Dratanor.Licensing.MachineIdentification;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics
 {

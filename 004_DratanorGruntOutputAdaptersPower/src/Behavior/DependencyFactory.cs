@@ -9,7 +9,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Thin adapter that exposes the SimpleInjector container through IDependencyFactory;
     /// resolution failures surface as the container's exceptions.
     /// </summary>
-    public sealed class DependencyFactory : IDependencyFactory
+    public sealed class DependencyFactory : Oak.Core.Resources.IDependencyFactory
     {
         private readonly Container _container;
 

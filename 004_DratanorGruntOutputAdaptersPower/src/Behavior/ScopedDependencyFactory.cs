@@ -25,9 +25,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             return _scope.GetInstance(type);
         }
 
-        public T GetInstance<T>() where T : class
+        public T GetInstance<T>()
         {
-            return _scope.GetInstance<T>();
+            return (T)_scope.GetInstance(typeof(T));
         }
     }
 }

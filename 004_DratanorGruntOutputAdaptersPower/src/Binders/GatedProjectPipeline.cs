@@ -80,6 +80,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             _projectPipeline.Subscribe(handler);
         }
 
+        public IObservable<int> SubscriberCount() => _projectPipeline.SubscriberCount();
+
         public IDisposable Suspend() => _projectPipeline.Suspend();
 
         public void Unsubscribe<TData>(IResultBackgroundHandler<GatedProjectResult, TData> handler)

@@ -40,7 +40,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
 		private readonly IHotkeyListener _hotkeyListener;
 
-		private readonly IUIFloatingOperationIdTransformer _idTransformer;
+		private readonly IUiOperationIdTransformer _idTransformer;
 
 		private readonly Dratanor.Grunt.OutputAdapters.PowerPoint.UI.IUIOperationHandlerConfigurationFactory _iUIOperationHandlerConfigurationFactory;
 
@@ -73,7 +73,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 		/// <summary>
 		/// Every dependency is checked here, so Create never has to deal with a missing service.
 		/// </summary>
-		public UIHandlerFactory(ITopLevelExceptionHandler topLevelExceptionHandler, IKeyHandler keyHandler, IProgressReporter progressReporter, IClipboardDataService clipboardDataService, IThemeColorVariationGenerator variationGenerator, IConfiguration configuration, IEnvironment environment, IUIFloatingOperationIdTransformer idTransformer, IMetricsTracker metricsTracker, ICellToolboxProducer cellToolboxProducer, IHotkeyListener hotkeyListener, INonBlockingDispatcher nonBlockingDispatcher, IOverlayWindowFactory overlayWindowFactory, IPageObjectControlHandlerFactory pageObjectControlHandlerFactory, IHighlightPipeline highlightPipeline, ISelectionPipeline selectionPipeline, Dratanor.Grunt.OutputAdapters.PowerPoint.UI.IUIOperationHandlerConfigurationFactory iUIOperationHandlerConfigurationFactory, IWindowsNativeService windowsNativeService, IProjectPipeline projectPipeline, ISlideInterfaceModel slideInterfaceModel, IDocumentWindow documentWindow, IProjectBinder projectBinder)
+		public UIHandlerFactory(ITopLevelExceptionHandler topLevelExceptionHandler, IKeyHandler keyHandler, IProgressReporter progressReporter, IClipboardDataService clipboardDataService, IThemeColorVariationGenerator variationGenerator, IConfiguration configuration, IEnvironment environment, IUiOperationIdTransformer idTransformer, IMetricsTracker metricsTracker, ICellToolboxProducer cellToolboxProducer, IHotkeyListener hotkeyListener, INonBlockingDispatcher nonBlockingDispatcher, IOverlayWindowFactory overlayWindowFactory, IPageObjectControlHandlerFactory pageObjectControlHandlerFactory, IHighlightPipeline highlightPipeline, ISelectionPipeline selectionPipeline, Dratanor.Grunt.OutputAdapters.PowerPoint.UI.IUIOperationHandlerConfigurationFactory iUIOperationHandlerConfigurationFactory, IWindowsNativeService windowsNativeService, IProjectPipeline projectPipeline, ISlideInterfaceModel slideInterfaceModel, IDocumentWindow documentWindow, IProjectBinder projectBinder)
 		{
 			this._topLevelExceptionHandler = topLevelExceptionHandler ?? throw new ArgumentNullException("topLevelExceptionHandler");
 			this._keyHandler = keyHandler ?? throw new ArgumentNullException("keyHandler");

@@ -52,7 +52,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
         private readonly IFontRepository _fontRepository;
         private readonly LicenseCapabilityEvaluator _gruntToolsCapabilityEvaluator;
         private readonly IHotkeyListener _hotkeyListener;
-        private readonly IUIFloatingOperationIdTransformer _idTransformer;
+        private readonly IUiOperationIdTransformer _idTransformer;
         private readonly IKeyHandler _keyHandler;
         private readonly IMetricsTracker _metricsTracker;
         private readonly INonBlockingDispatcher _nonBlockingDispatcher;
@@ -78,7 +78,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             IThemeColorVariationGenerator variationGenerator,
             IConfiguration configuration,
             IEnvironment environment,
-            IUIFloatingOperationIdTransformer idTransformer,
+            IUiOperationIdTransformer idTransformer,
             IMetricsTracker metricsTracker,
             ICellToolboxProducer cellToolboxProducer,
             IApplicationStateManager applicationStateManager,

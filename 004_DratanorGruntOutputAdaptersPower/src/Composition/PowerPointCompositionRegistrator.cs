@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
@@ -8,9 +11,12 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.IO;
+using Dratanor.Oak.Core.StateMachine;
+using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Office;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.PowerPoint.Augmentation.Services;
+using Dratanor.StateMachine;
 using SimpleInjector;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
@@ -58,6 +64,19 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IFallbackRibbonButtonManager, FallbackRibbonButtonManager>(Lifestyle.Singleton);
             container.Register<IRibbonButtonManagerFactory, RibbonButtonManagerFactory>(Lifestyle.Singleton);
 
+            // The application state (licence, version, user guide): its machine hands each effect to
+            // the handler registered for the effect's type, found through the dependency factory.
+            container.Register<IApplicationStateManager, ApplicationStateManager>(Lifestyle.Singleton);
+            container.Register<IStateMachineEffectHandler<ApplicationState>, ApplicationStateEffectHandler>(Lifestyle.Singleton);
+            container.Register(typeof(IApplicationStateEffectHandler<>), typeof(IApplicationStateEffectHandler<>).Assembly);
+            container.RegisterInstance<Oak.Core.Resources.IDependencyFactory>(new DependencyFactory(container));
+
+            if (configuration.IsEnabled("MetricsTracking"))
+                container.Register<IMetricsTracker, ApiMetricsTracker>(Lifestyle.Singleton);
+            else
+                container.Register<IMetricsTracker, EmptyMetricsTracker>(Lifestyle.Singleton);
+            container.RegisterDecorator<IMetricsTracker, TriggerMetricsTracker>(Lifestyle.Singleton);
+
             container.Register<IGlobalUIManager, PowerPointGlobalUIManager>(Lifestyle.Singleton);
             container.Register<ITopLevelExceptionHandler, PowerPointTopLevelExceptionHandler>(Lifestyle.Singleton);
             container.Register<ISynchronizationTimer, SynchronizationTimer>(Lifestyle.Singleton);
@@ -69,6 +88,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBinderSuspensionService, BinderSuspensionService>(Lifestyle.Singleton);
             container.Register<IPresentationWriteBufferFactory, PresentationWriteBufferFactory>(Lifestyle.Singleton);
             container.Register<IPageBinderFactory, PageBinderFactory>(Lifestyle.Singleton);
+            container.Register<IProjectBinderFactory, ProjectBinderFactory>(Lifestyle.Singleton);
+            container.Register<IShapePageObjectInfoFactory, ShapePageObjectInfoFactory>(Lifestyle.Singleton);
+            container.Register<ITagSynchronizerFactory, TagSynchronizerFactory>(Lifestyle.Singleton);
+            container.Register<ITagSerializer, TagSerializer>(Lifestyle.Singleton);
+            container.Register<IOperatingProcedure, OperatingProcedure>(Lifestyle.Singleton);
             container.Register<IProjectLocationResolverFactory, PowerPointFileLocationResolverFactory>(Lifestyle.Singleton);
 
             // Window binders live in the scope that the scoped factory opens for each document

@@ -1,6 +1,6 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
-using Dratanor.Library.Interfaces.Environment.PowerPoint;
+using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;

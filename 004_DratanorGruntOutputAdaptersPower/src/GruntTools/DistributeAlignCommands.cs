@@ -1,5 +1,4 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
-using Dratanor.Library.Interfaces.Environment.PowerPoint;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.Serialization;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 {
@@ -8,6 +9,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
     /// </summary>
     public interface IConflictResolver
     {
-        (MergeSlideVariant, ImmutableArray<ISerializationSyncronizationNotification>) ResolveSlideConflict(MergeSlideVariant variant1, MergeSlideVariant variant2);
+        (MergeSlideVariant, ImmutableArray<IProjectMergeNotification>) ResolveSlideConflict(MergeSlideVariant variant1, MergeSlideVariant variant2);
     }
 }

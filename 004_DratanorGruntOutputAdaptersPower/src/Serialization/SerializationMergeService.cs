@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.IO;
 using Dratanor.Library.Serializable;
 using Dratanor.Logging;
+using Dratanor.Oak.Core.Serialization;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 {
@@ -44,12 +45,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
             }
         }
 
-        private (Maybe<SerializationPackage> serverPackage, ImmutableArray<ISerializationSyncronizationNotification> notifications) GetServerPackage(
+        private (Maybe<SerializationPackage> serverPackage, ImmutableArray<IProjectMergeNotification> notifications) GetServerPackage(
             ImmutableArray<PowerPointMetaDataNode> metaDatas)
         {
             var nodes = new List<PowerPointMetaDataNode>();
 
-            var notifications = ImmutableArray<ISerializationSyncronizationNotification>.Empty;
+            var notifications = ImmutableArray<IProjectMergeNotification>.Empty;
 
             // Exclude any metadata that belongs in the WorkingData file
             foreach (var metaData in metaDatas)
@@ -129,7 +130,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
                 // are lost from this result.
                 return new SerializationMergeResult(
                     server,
-                    ImmutableArray.Create<ISerializationSyncronizationNotification>(new SerializationSyncronizationNotificationMergeError()));
+                    ImmutableArray.Create<IProjectMergeNotification>(new SerializationSyncronizationNotificationMergeError()));
             }
         }
 
@@ -146,7 +147,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
                 // notification.
                 return new SerializationMergeResult(
                     package1,
-                    ImmutableArray.Create<ISerializationSyncronizationNotification>(new SerializationSyncronizationNotificationMergeError()));
+                    ImmutableArray.Create<IProjectMergeNotification>(new SerializationSyncronizationNotificationMergeError()));
             }
         }
 

@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using Dratanor.Oak.Core.Serialization;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 {
     /// <summary>
     /// Notification that describes a slide conflict
     /// </summary>
-    public class SerializationSyncronizationNotificationSlideConflict : ISerializationSyncronizationNotification
+    public class SerializationSyncronizationNotificationSlideConflict : IProjectMergeNotification
     {
         /// <summary>
         /// Constructor

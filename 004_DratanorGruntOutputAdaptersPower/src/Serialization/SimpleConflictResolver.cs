@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.Serialization;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 {
@@ -10,15 +11,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
         /// <summary>
         /// See <see cref="IConflictResolver.ResolveSlideConflict"/>
         /// </summary>
-        public (MergeSlideVariant data, ImmutableArray<ISerializationSyncronizationNotification> notifications) ResolveSlideConflict(MergeSlideVariant variant1, MergeSlideVariant variant2)
+        public (MergeSlideVariant, ImmutableArray<IProjectMergeNotification>) ResolveSlideConflict(MergeSlideVariant variant1, MergeSlideVariant variant2)
         {
             if (variant1.Page.Objects.Length == 0 && variant2.Page.Objects.Length > 0)
             {
-                return (variant2, ImmutableArray.Create<ISerializationSyncronizationNotification>(new SerializationSyncronizationNotificationSlideConflict(variant2.PageBinding.SlideId)));
+                return (variant2, ImmutableArray.Create<IProjectMergeNotification>(new SerializationSyncronizationNotificationSlideConflict(variant2.PageBinding.SlideId)));
             }
             else
             {
-                return (variant1, ImmutableArray.Create<ISerializationSyncronizationNotification>(new SerializationSyncronizationNotificationSlideConflict(variant1.PageBinding.SlideId)));
+                return (variant1, ImmutableArray.Create<IProjectMergeNotification>(new SerializationSyncronizationNotificationSlideConflict(variant1.PageBinding.SlideId)));
             }
         }
     }

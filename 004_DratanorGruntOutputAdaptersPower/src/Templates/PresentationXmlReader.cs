@@ -85,7 +85,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Templates
             return false;
         }
 
-        public ImmutableArray<(int Index, string Title)> GetSlideTitles(string filePath)
+        public ImmutableArray<(int slideId, string slideTitle)> GetSlideTitles(string filePath)
         {
             try
             {

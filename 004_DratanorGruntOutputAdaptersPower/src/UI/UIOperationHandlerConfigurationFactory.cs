@@ -26,7 +26,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 
 		private readonly IHotkeyListener _hotkeyListener;
 
-		private readonly Dratanor.Oak.Core.Positioning.IUIFloatingOperationIdTransformer _idTransformer;
+		private readonly Dratanor.Oak.Core.Positioning.IUiOperationIdTransformer _idTransformer;
 
 		private readonly Dratanor.Oak.Core.IKeyHandler _keyHandler;
 
@@ -34,7 +34,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 
 		private readonly IWindowsNativeService _windowsNativeService;
 
-		public UIOperationHandlerConfigurationFactory(Dratanor.PowerPoint.Augmentation.IDocumentWindow documentWindow, Dratanor.Oak.Core.IKeyHandler keyHandler, Dratanor.Oak.Core.Positioning.IUIFloatingOperationIdTransformer idTransformer, IHotkeyListener hotkeyListener, IEnvironment environment, IApplicationStateManager stateManager, IWindowsNativeService windowsNativeService)
+		public UIOperationHandlerConfigurationFactory(Dratanor.PowerPoint.Augmentation.IDocumentWindow documentWindow, Dratanor.Oak.Core.IKeyHandler keyHandler, Dratanor.Oak.Core.Positioning.IUiOperationIdTransformer idTransformer, IHotkeyListener hotkeyListener, IEnvironment environment, IApplicationStateManager stateManager, IWindowsNativeService windowsNativeService)
 		{
 			this._documentWindow = documentWindow ?? throw new ArgumentNullException("documentWindow");
 			this._keyHandler = keyHandler ?? throw new ArgumentNullException("keyHandler");

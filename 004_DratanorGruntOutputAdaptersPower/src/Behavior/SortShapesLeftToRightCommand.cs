@@ -1,0 +1,12 @@
+namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
+{
+    using Dratanor.PowerPoint.Augmentation;
+
+    public class SortShapesLeftToRightCommand : ShapesCommand
+    {
+        public SortShapesLeftToRightCommand(IDocumentWindow documentWindow)
+            : base(documentWindow)
+        {
+        }
+    }
+}
