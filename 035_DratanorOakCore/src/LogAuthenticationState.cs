@@ -2,6 +2,7 @@ using System.Threading;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Grunt.PublicApi.Client;
+using Grunt.Api.Models.Authentication;
 
 namespace Dratanor.Oak.Core;
 

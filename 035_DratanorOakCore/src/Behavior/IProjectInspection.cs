@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Processes;
 namespace Dratanor.Oak.Core.Behavior
 {
     using System.Collections.Generic;

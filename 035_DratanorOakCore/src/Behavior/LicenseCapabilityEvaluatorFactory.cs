@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core.Behavior.Evaluators;
 using Dratanor.WebApi.Models;
 using System;
+using Dratanor.Oak.Core.Evaluators;
 
 namespace Dratanor.Oak.Core.Behavior
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Reflection;
+using Dratanor.Oak.Core.Evaluation;
 
 namespace Dratanor.Oak.Core.Behavior
 {

@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.Serialization;
 using Dratanor.Oak.Core.Testing;
 using Dratanor.Serialization;
 using SimpleInjector;
+using Dratanor.Communication;
 
 namespace Dratanor.Oak.Core.CommandSystem
 {

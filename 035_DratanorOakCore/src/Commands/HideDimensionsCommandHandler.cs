@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.Selections.Services;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.WebApi.Models;
 using JetBrains.Annotations;
+using Dratanor.Oak.Core.Behavior.Commands;
 
 namespace Dratanor.Oak.Core.Commands;
 

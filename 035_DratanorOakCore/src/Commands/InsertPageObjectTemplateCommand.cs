@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.IO;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -2,6 +2,8 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.WebApi.Models;
+using Dratanor.Data.DataServices;
+using Dratanor.Oak.Core.Upgrades;
 namespace Dratanor.Oak.Core.Commands;
 
 [RequiredLicenseCapability(LicenseCapability.Create)]

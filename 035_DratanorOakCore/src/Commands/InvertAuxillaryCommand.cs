@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modification.Modifiers;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using System.Text.Json;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Interchange;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -1,5 +1,7 @@
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.WebApi.Models;
+using Dratanor.Oak.Core.CalcEngine;
+using Dratanor.Oak.Core.Processes;
 namespace Dratanor.Oak.Core.Commands;
 
 [RequiredLicenseCapability(LicenseCapability.Manipulation)]

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Data.Infrastructure.Tabular;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Data.DataServices;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -1,6 +1,8 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Tables;
 namespace Dratanor.Oak.Core.Commands;
 
 public record SetRowTypeCommand(PageObjectKey PageObjectKey, DimensionType DimensionType);

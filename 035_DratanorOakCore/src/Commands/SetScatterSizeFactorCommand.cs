@@ -1,6 +1,7 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.WebApi.Models;
+using Dratanor.Oak.Core.Modification.Modifiers;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

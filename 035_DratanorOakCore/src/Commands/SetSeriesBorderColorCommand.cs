@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.Modification.Modifiers;
 
 namespace Dratanor.Oak.Core.Commands;
 

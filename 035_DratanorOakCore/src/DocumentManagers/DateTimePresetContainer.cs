@@ -1,6 +1,7 @@
 using System.Globalization;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.TextRendering;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.DocumentManagers;
 

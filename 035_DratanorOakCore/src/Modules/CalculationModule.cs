@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.Modules;
 
 /// <summary>

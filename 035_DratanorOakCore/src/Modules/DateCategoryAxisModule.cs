@@ -1,4 +1,6 @@
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.PlotRendering;
 
 namespace Dratanor.Oak.Core.Modules;
 

@@ -1,4 +1,9 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Data;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Primitives.Excel;
+using Dratanor.Elements.Primitives;
+using Dratanor.Oak.Core.Tables;
 namespace Dratanor.Oak.Core.Modules;
 
 /// <summary>

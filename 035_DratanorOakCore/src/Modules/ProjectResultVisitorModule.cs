@@ -1,4 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Processes;
 namespace Dratanor.Oak.Core.Modules;
 
 /// <summary>

@@ -1,6 +1,8 @@
 using System.Reactive.Linq;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Selection;
 
 namespace Dratanor.Oak.Core.Pipelines;
 

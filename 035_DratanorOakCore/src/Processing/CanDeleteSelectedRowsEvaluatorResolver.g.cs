@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Evaluators;
+using Dratanor.Oak.Core.Behavior;
 
 namespace Dratanor.Oak.Core.Processing;
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core.EventArguments;
+using Dratanor.Oak.Core.Behavior;
 
 namespace Dratanor.Oak.Core.Processing;
 

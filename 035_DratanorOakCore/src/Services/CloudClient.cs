@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Templates;
 using Dratanor.WebApi;
 using Dratanor.WebApi.Models;
 using System.Text.Json;
+using System.IO;
 
 namespace Dratanor.Oak.Core.Services;
 

@@ -2,6 +2,7 @@ using Dratanor.Library.Net;
 using Dratanor.Library.Serializable.Immutability;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Resources.ResourceItems;
+using System.IO;
 
 namespace Dratanor.Oak.Core.Services;
 

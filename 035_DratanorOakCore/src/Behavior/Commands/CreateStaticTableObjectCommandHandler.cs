@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using System;
 using static Dratanor.Oak.Core.DocumentModel.PageObjectExtensions;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Services;
 using System;
+using Dratanor.Data.DataServices;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

@@ -11,6 +11,7 @@ using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using System;

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Commands;
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using System.Collections.Immutable;

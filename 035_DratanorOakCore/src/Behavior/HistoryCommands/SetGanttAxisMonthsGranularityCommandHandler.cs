@@ -2,6 +2,7 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {

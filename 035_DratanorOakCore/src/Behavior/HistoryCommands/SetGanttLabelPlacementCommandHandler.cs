@@ -2,6 +2,7 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Oak.Core.Commands;
 
 
 

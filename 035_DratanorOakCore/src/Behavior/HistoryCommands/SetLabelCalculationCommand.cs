@@ -2,6 +2,7 @@ using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
 using System;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 
 

@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
+using Dratanor.Oak.Core.Modification.Modifiers;
 
 namespace Dratanor.Oak.Core.Commands.AuxiliaryShapes;
 
