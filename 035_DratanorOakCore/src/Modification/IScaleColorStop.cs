@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dratanor.Library.Helpers.Dratanor.Library.Helpers;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Modification
@@ -13,7 +12,7 @@ namespace Dratanor.Oak.Core.Modification
         
     public interface IScaleColorStop
     {
-        IEnumerable<EnumHelper.EnumValue<ScaleStopValueMode>> Types { get; }
+        IEnumerable<(ScaleStopValueMode Value, string Description)> Types { get; }
 
         double CustomValue { get; set; }
 

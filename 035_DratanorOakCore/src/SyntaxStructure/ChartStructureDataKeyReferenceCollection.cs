@@ -1,6 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
-using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.SyntaxStructure
@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure
     {
         private readonly ImmutableDictionary<StructureDimensionKey, DataDimensionKey> _map;
         
-        public ChartStructureDataKeyReferenceCollection(Snapshot snapshot)
+        public ChartStructureDataKeyReferenceCollection(ChartStructure.Snapshot snapshot)
         {
             var map = ImmutableDictionary.CreateBuilder<StructureDimensionKey, DataDimensionKey>();
 

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Modification;
-using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.SyntaxStructure
 {
@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure
     {
         private readonly ImmutableDictionary<SeriesKey, DataDimensionKey> _map;
 
-        public ChartValueSourceDataKeyReferenceCollection(Snapshot snapshot)
+        public ChartValueSourceDataKeyReferenceCollection(ChartStructure.Snapshot snapshot)
         {
             var map = ImmutableDictionary.CreateBuilder<SeriesKey, DataDimensionKey>();
 

@@ -3,6 +3,7 @@ using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Resources;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,5 +1,5 @@
 using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.Resources.ResourceItems;
+using IImageResource = Dratanor.Oak.Core.Resources.ResourceItems.IImageResource;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -21,7 +21,7 @@ public class WaterfallDataGlobalCalculation : ISyntaxGlobalCalculation<Waterfall
         ChartFlowDirection flowDirection,
         ISyntaxAmbientContext ambientContext) =>
         categoryNodes
-            .OrderBy(x => flowDirection == ChartFlowDirection.Downward ? x.Category.Index : -x.Category.Index)
+            .OrderBy(x => flowDirection == ChartFlowDirection.LeftToRight ? x.Category.Index : -x.Category.Index)
             .Select(x => new WaterfallStackStructure(
                 x.Category.Key,
                 x.Category.Index,

@@ -9,6 +9,6 @@ public interface ITemplateSourceMerger
     MergedTemplatePointerContainer MergeCore(
         MergedTemplatePointerContainer[] sources,
         TemplateFilter filter,
-        Action<(ICrateKey[] CollectionIds, Exception exception)>? onError = null,
+        Action<(ICrateKey[] CrateKeys, Exception Error)>? onError = null,
         bool yieldBeforeAllSourcesReady = false);
 }

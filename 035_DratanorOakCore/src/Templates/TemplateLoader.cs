@@ -54,7 +54,7 @@ namespace Dratanor.Oak.Core.Templates
 
 			// The callback fires on a per-source load error; every source named in the error gets
 			// the same error value in the published state.
-			var task = _templateSourceMerger.MergeCore(templatePointers.ToArray(), filter,onLoadError: e =>
+			var task = _templateSourceMerger.MergeCore(templatePointers.ToArray(), filter, onError: e =>
 			{
 				var errors = e.Item1.ToImmutableDictionary(x => x, _ => e.Item2);
 				if (errors is not null)

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Filtering.Naming;
 using Dratanor.Oak.Core.Processes.Selection;
 
 namespace Dratanor.Oak.Core.Filtering.Suggestors;

@@ -5,7 +5,6 @@ using Dratanor.Library.Serializable.Serialization;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
-using Grunt.PublicApi.Contracts;
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Content;

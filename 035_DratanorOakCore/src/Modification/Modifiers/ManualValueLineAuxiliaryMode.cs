@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Chart;

@@ -209,7 +209,7 @@ public sealed class ImageSyntaxRenderer : IModifierSyntaxNodeRenderer<ImageSynta
     /// <summary>
     /// Only bitmap and vector image resources produce a shape. Any other resource type gives null.
     /// </summary>
-    private static Element? Render(ISyntaxNodePath path, Resources.IImageResource imageResource)
+    private static Element? Render(ISyntaxNodePath path, Resources.ResourceItems.IImageResource imageResource)
     {
         switch (imageResource)
         {
@@ -238,7 +238,7 @@ public sealed class ImageSyntaxRenderer : IModifierSyntaxNodeRenderer<ImageSynta
         var horizontalAlignment = properties.ResolveValue<HorizontalAlignment, HorizontalAlignmentProperty>(path);
         var verticalAlignment = properties.ResolveValue<VerticalAlignment, VerticalAlignmentProperty>(path);
         var scale = properties.ResolveValue<double, ScaleProperty>(path);
-        var imageRef = properties.ResolveValue<Resources.IImageResource, ImageProperty>(path);
+        var imageRef = properties.ResolveValue<Resources.ResourceItems.IImageResource, ImageProperty>(path);
         // An empty resource key means no image is set, so the node renders nothing.
         if (imageRef.Key.IsEmpty)
         {

@@ -1,9 +1,8 @@
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 /// <summary>
-/// A series or stacklet of a waterfall plot, above or below its sum line.
+/// A series or stacklet of a waterfall plot: a node whose data can mark a sum.
 /// </summary>
 public interface IWaterfallPlotSeriesAnnotation : ISyntaxNodeAnnotation
 {
-    bool AboveSumLine { get; }
 }

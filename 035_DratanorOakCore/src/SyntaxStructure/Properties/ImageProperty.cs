@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.Resources.ResourceItems;
-using Dratanor.Oak.Core.Resources;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Properties;
 
