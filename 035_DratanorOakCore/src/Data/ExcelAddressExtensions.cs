@@ -1,7 +1,7 @@
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
-using Grunt.Office.Augmentation.Core;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Office.Augmentation;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.Data;
 

@@ -4,7 +4,7 @@ using Dratanor.Data;
 using Dratanor.Data.Extensions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;

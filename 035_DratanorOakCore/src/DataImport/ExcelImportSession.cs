@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
-using Grunt.Office.Augmentation.Core.Threading;
 using Dratanor.Office.Augmentation.Threading;
 
 namespace Dratanor.Oak.Core.DataImport;

@@ -1,4 +1,4 @@
-using Grunt.Office.Augmentation.Core.Threading;
+
 using Grunt.Sources.Excel;
 using Dratanor.Office.Augmentation.Threading;
 

@@ -5,9 +5,9 @@ using System.Linq;
 using System.Threading;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Storage;
-using Grunt.Office.Augmentation.Excel;
-using Grunt.Office.Augmentation.Excel.Session;
-using Grunt.Office.Interop.Core.Exceptions;
+using Dratanor.Excel.Augmentation;
+using Dratanor.Excel.Augmentation.Session;
+using Dratanor.Office.Exceptions;
 using Grunt.Sources.Excel;
 using Dratanor.Data.Readers.Excel;
 

@@ -1,5 +1,5 @@
 using Dratanor.Library.Serializable.Storage;
-using Grunt.Office.Augmentation.Excel.Session;
+using Dratanor.Excel.Augmentation.Session;
 
 namespace Dratanor.Oak.Core.DataImport;
 

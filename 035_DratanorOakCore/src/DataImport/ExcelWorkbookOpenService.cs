@@ -3,11 +3,11 @@ using System.IO;
 using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Storage;
-using Grunt.Office.Augmentation.Core;
-using Grunt.Office.Augmentation.Excel;
-using Grunt.Office.Augmentation.Excel.Services;
-using Grunt.Office.Augmentation.Excel.Session;
-using Grunt.Office.Interop.Core.Exceptions;
+using Dratanor.Office.Augmentation;
+using Dratanor.Excel.Augmentation;
+using Dratanor.Excel.Augmentation.Services;
+using Dratanor.Excel.Augmentation.Session;
+using Dratanor.Office.Exceptions;
 using Grunt.Sources.Excel;
 using Dratanor.Data.Readers.Excel;
 

@@ -1,5 +1,5 @@
 using Dratanor.Library.Serializable.Storage;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.DataImport;
 

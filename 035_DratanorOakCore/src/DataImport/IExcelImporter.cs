@@ -1,7 +1,7 @@
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.DataImport;
 

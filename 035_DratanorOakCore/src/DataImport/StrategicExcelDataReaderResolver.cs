@@ -3,7 +3,7 @@ using Dratanor.Data.Excel.Reading;
 using Dratanor.Data.Parsing;
 using Dratanor.Data.Reading.Excel;
 using Dratanor.Oak.Core.Configuration;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;

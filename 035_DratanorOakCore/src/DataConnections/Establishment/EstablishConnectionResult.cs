@@ -1,4 +1,4 @@
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;
 

@@ -16,7 +16,7 @@ using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.DataImport;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 using static Dratanor.Foundation.ObjectExtensions;
 

@@ -1,7 +1,7 @@
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Data;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;

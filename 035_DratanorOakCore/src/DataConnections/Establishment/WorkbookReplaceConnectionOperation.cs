@@ -3,7 +3,7 @@ using Dratanor.Data.Primitives.Excel;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.DataImport;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;
