@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Media;
 using Dratanor.Events;
 using Dratanor.Library.Geometry;
+using Size = System.Windows.Size;
 
 namespace Dratanor.Oak.UI.Scaling
 {
