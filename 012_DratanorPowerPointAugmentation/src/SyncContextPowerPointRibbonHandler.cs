@@ -8,7 +8,7 @@ namespace Dratanor.PowerPoint.Augmentation
 	{
 		public SyncContextPowerPointRibbonHandler(
 			SynchronizationContext syncContext,
-			IThreadContextGateway threadDpiContext,
+			Office.IThreadContextGateway threadDpiContext,
 			IRibbonHandler ribbonHandler)
 			: base(syncContext, threadDpiContext, ribbonHandler) { }
 

@@ -131,7 +131,7 @@ public sealed class ResourceCollection : ISyntaxExternalReferenceResolver<Resour
 
         protected override void Migrate(IMigrationMessage message)
         {
-            message.MigrateFromLegacy<ImmutableDictionary<ResourceItemKey, IResourceItem>>(0, 1);
+            ResourceMigrator.MigrateFromLegacy<ImmutableDictionary<ResourceItemKey, IResourceItem>>(message, 0, 1);
         }
     }
 }
