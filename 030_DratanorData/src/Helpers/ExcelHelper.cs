@@ -107,7 +107,7 @@ public static class ExcelHelper
             .Range(1, columnCount)
             .Select(index => new DimensionSize(
                 table.Columns
-                    .FirstOrDefault(c => c.Index == index)
+                    .FirstOrDefault(c => c.Index == (ulong)index)
                     ?.Width ?? table.DefaultColumnWidth ?? s_defaultColumnWidthInPoints,
                 MeasurementUnit.Point))];
 
@@ -196,7 +196,7 @@ public static class ExcelHelper
             .Range(1, rowCount)
             .Select(index => new DimensionSize(
                 table.Rows
-                    .FirstOrDefault(c => c.Index == index)
+                    .FirstOrDefault(c => c.Index == (ulong)index)
                     ?.Width ?? table.DefaultRowHeight ?? s_defaultRowHeight,
                 MeasurementUnit.Point))];
 

@@ -26,6 +26,14 @@ public sealed class ContentCell : IDataEquatable<ContentCell, ContentConfig>
         Formula = formula;
     }
 
+    /// <summary>
+    /// A cell with no interior style and no formula.
+    /// </summary>
+    public ContentCell(Text content)
+        : this(content, InteriorStyle.Empty)
+    {
+    }
+
     public Text Content { get; }
 
     public InteriorStyle InteriorStyle { get; }

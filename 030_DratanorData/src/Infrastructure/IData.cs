@@ -4,6 +4,6 @@ namespace Dratanor.Data.Infrastructure;
 /// The data of a data service: read through <see cref="IReadableData"/>, changed through
 /// <see cref="IWritableData"/>.
 /// </summary>
-public interface IData
+public interface IData : IDataEquatable<IData>
 {
 }

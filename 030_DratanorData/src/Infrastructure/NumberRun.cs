@@ -16,6 +16,14 @@ namespace Dratanor.Data.Infrastructure;
 /// <param name="TextStyle">The text style used to display the number</param>
 public sealed record NumberRun(Number Number, TextStyle TextStyle) : IInline, ITextContentV1
 {
+    /// <summary>
+    /// A run with no style of its own.
+    /// </summary>
+    public NumberRun(Number number)
+        : this(number, TextStyle.Empty)
+    {
+    }
+
     public bool IsDataEqual(IInline? other, ContentConfig config)
     {
         return other is NumberRun run && IsDataEqual(run, config);

@@ -29,6 +29,14 @@ public sealed class TextRun
         TextStyle = textStyle ?? throw new ArgumentNullException(nameof(textStyle));
     }
 
+    /// <summary>
+    /// A run with no style of its own.
+    /// </summary>
+    public TextRun(string text)
+        : this(text, TextStyle.Empty)
+    {
+    }
+
     public bool IsEmpty => string.IsNullOrEmpty(Text);
 
     public string Text

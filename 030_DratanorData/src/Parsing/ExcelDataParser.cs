@@ -28,7 +28,7 @@ public sealed class ExcelDataParser : IExcelDataParser
 
     private static TextStyle CreateTextStyle(TextStyle textStyle, ExcelBaselineAlignment? baselineAlignment)
     {
-        if (baselineAlignment is null || baselineAlignment is ExcelBaselineAlignment.None) return textStyle;
+        if (baselineAlignment is null || baselineAlignment is ExcelBaselineAlignment.Normal) return textStyle;
         return textStyle.WithBaselineAlignment(baselineAlignment.Value.ToBaselineAlignment());
     }
 

@@ -147,7 +147,7 @@ public static class DateTimeInvariantTextRenderer
 
                 case 'M' or 'm':
                 {
-                    MonthOrMinuteSegmentKind segment = MonthOrMinuteSegment.Parse(pattern, ref i);
+                    MonthOrMinuteResult segment = MonthOrMinuteSegment.Parse(pattern, ref i);
                     MonthOrMinuteSegment.Render(segment, dateTime, culture, builder);
                     break;
                 }
@@ -182,7 +182,7 @@ public static class DateTimeInvariantTextRenderer
 
                 case 'H' or 'h':
                 {
-                    HourSegmentKind segment = HourSegment.Parse(pattern, ref i);
+                    HourResult segment = HourSegment.Parse(pattern, ref i);
                     HourSegment.Render(segment, dateTime, culture, builder);
                     break;
                 }

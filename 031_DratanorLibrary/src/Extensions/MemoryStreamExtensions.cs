@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 
 namespace Dratanor.Library.Extensions;
 
@@ -9,4 +10,9 @@ public static class MemoryStreamExtensions
     /// again.
     /// </summary>
     public static ReadOnlySpan<byte> AsSpan(this MemoryStream stream) => stream.GetBuffer().AsSpan(0, (int)stream.Length);
+
+    /// <summary>
+    /// The bytes written so far, decoded as text.
+    /// </summary>
+    public static string GetString(this MemoryStream stream, Encoding encoding) => encoding.GetString(stream.AsSpan());
 }

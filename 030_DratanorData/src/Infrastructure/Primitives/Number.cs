@@ -24,6 +24,14 @@ public struct Number
             compositeFormat ?? throw new ArgumentNullException(nameof(compositeFormat));
     }
 
+    /// <summary>
+    /// A number in the default format.
+    /// </summary>
+    public Number(double value)
+        : this(value, CompositeNumberFormat.Default)
+    {
+    }
+
     public ICompositeNumberFormat CompositeFormat => _compositeFormat;
 
     public double Value => _value;

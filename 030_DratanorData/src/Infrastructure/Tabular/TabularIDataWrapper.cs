@@ -44,7 +44,7 @@ public sealed class TabularIDataWrapper : ITabularData
     public TabularIDataWrapper(IWritableData data)
     {
         _readable =
-            data
+            data as IReadableData
             ?? throw new ArgumentNullException(
                 nameof(data),
                 "IData must be readable not just writable"

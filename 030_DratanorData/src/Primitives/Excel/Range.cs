@@ -1,3 +1,4 @@
+using Dratanor.Data.Infrastructure;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Data.Primitives.Excel;
@@ -5,8 +6,10 @@ namespace Dratanor.Data.Primitives.Excel;
 /// <summary>
 /// A range of a worksheet: the columns and the rows it spans.
 /// </summary>
-public readonly record struct Range(IColumnDimensionSpan Columns, IRowDimensionSpan Rows)
+public sealed record Range(IColumnDimensionSpan Columns, IRowDimensionSpan Rows) : IDataEquatable<Range>
 {
+    public bool IsDataEqual(Range other) => Equals(other);
+
     public sealed class Serializer : CompositeSerializer<Range>
     {
         protected override void Configure()

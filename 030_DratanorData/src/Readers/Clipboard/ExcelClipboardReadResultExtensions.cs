@@ -139,8 +139,8 @@ namespace Dratanor.Data.Readers.Clipboard
 
             // Both definitions are shifted by the pasted range's start so they can be compared
             // with the pasted range. A start of column 1, row 1 gives an offset of zero.
-            rangeWorkbook = rangeWorkbook.Offset(startColumn: range.Columns.Start - 1, startRow: range.Rows.Start - 1);
-            rangeLocal = rangeLocal.Offset(startColumn: range.Columns.Start - 1, startRow: range.Rows.Start - 1);
+            rangeWorkbook = rangeWorkbook.Offset(columnOffset: range.Columns.Start - 1, rowOffset: range.Rows.Start - 1);
+            rangeLocal = rangeLocal.Offset(columnOffset: range.Columns.Start - 1, rowOffset: range.Rows.Start - 1);
 
             // Are the ranges actually different?
             if (!rangeWorkbook.IsDataEqual(rangeLocal))

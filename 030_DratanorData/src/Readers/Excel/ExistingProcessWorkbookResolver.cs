@@ -327,9 +327,9 @@ namespace Dratanor.Data.Readers.Excel
         {
             Microsoft.Office.Interop.Excel.Workbook com_workbook;
 
-            // Only a plain read request (None) is looked up in running processes. Any other
+            // Only a plain read request (Read) is looked up in running processes. Any other
             // interaction goes straight to the fallback, as does a workbook that is not found.
-            if (interaction == WorkbookInteraction.None)
+            if (interaction == WorkbookInteraction.Read)
             {
                 if (TryFindWorkbookFromOpenProcess(path, out com_workbook))
                 {

@@ -1,3 +1,4 @@
+using Dratanor.Data.Infrastructure;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Data.Readers.Excel;
@@ -20,6 +21,16 @@ public sealed record NamedRange(string FullName) : IExcelRange
     public string Name => FullName[(FullName.LastIndexOf('!') + 1)..];
 
     public Scope Scope => FullName.Contains('!') ? Scope.Worksheet : Scope.Workbook;
+
+    public bool IsDataEqual(IExcelRange other) => Equals(other);
+
+    public int CompareTo(IExcelRange other)
+        => other is NamedRange named ? string.CompareOrdinal(FullName, named.FullName) : other is null ? 1 : -1;
+
+    /// <summary>
+    /// The same name, taken from the workbook rather than from a worksheet.
+    /// </summary>
+    public NamedRange ToWorkbookScope() => new(Name);
 
     public sealed class Serializer : CompositeSerializer<NamedRange>
     {

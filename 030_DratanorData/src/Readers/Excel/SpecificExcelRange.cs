@@ -9,6 +9,20 @@ namespace Dratanor.Data.Readers.Excel;
 /// </summary>
 public sealed record SpecificExcelRange(string Worksheet, Range Range) : IExcelRange
 {
+    public bool IsDataEqual(IExcelRange other) => Equals(other);
+
+    public int CompareTo(IExcelRange other)
+    {
+        if (other is not SpecificExcelRange specific)
+            return 1;
+
+        var bySheet = string.CompareOrdinal(Worksheet, specific.Worksheet);
+        return bySheet != 0
+            ? bySheet
+            : (Range.Columns.Start, Range.Rows.Start, Range.Columns.End, Range.Rows.End)
+                .CompareTo((specific.Range.Columns.Start, specific.Range.Rows.Start, specific.Range.Columns.End, specific.Range.Rows.End));
+    }
+
     public sealed class Serializer : CompositeSerializer<SpecificExcelRange>
     {
         protected override void Configure()

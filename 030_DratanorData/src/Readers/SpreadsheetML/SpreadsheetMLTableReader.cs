@@ -74,12 +74,12 @@ namespace Dratanor.Data.Readers.SpreadsheetML {
 			var textStyle = textStyles[cell.Style.Id];
 			return cell.DataType switch {
 				AlssmlDriver.DataType.Error => _excelDataParser.ParseString(result, null, textStyle),
-				AlssmlDriver.DataType.InlineStr =>
+				AlssmlDriver.DataType.String =>
 					readingInstruction.IsSuperOrSubscript
 						? _excelDataParser.ParseString(result, new AlpiIr.BaselineAlignmentCharacterMap(GetBaselineAlignments(cell.GetSuperscriptIndices(), cell.GetSubscriptIndices())), textStyle)
 						: _excelDataParser.ParseString(result, null, textStyle),
 				AlssmlDriver.DataType.Number => CreateValueContent(result, cell.Style, textStyle, numberFormatting),
-				AlssmlDriver.DataType.Date => CreateDateContent(result, cell.Style, textStyle),
+				AlssmlDriver.DataType.DateTime => CreateDateContent(result, cell.Style, textStyle),
 				AlssmlDriver.DataType.Boolean => Text.FromInline(new BooleanRun(result != "0", textStyle)),
 				_ => throw new NotSupportedException($"The value type '{cell.DataType} is currently not supported")
 			};
