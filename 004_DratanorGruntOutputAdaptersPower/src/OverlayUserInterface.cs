@@ -62,6 +62,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
     using Dratanor.Library;
     using Dratanor.Library.Collections;
     using Dratanor.Library.Geometry;
+    using Size = System.Windows.Size;
 
     [UsedImplicitly]
     public class OverlayUserInterface : IOverlayUserInterface

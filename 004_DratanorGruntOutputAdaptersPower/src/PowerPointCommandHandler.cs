@@ -18,6 +18,7 @@ using Dratanor.Office.Extensibility.Interfaces;
 using Dratanor.Office.Primitives;
 using Dratanor.Office.Repurposing;
 using Dratanor.Office;
+using IRibbonHandler = Dratanor.Office.Augmentation.IRibbonHandler;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 {

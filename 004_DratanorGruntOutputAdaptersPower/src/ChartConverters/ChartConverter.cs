@@ -18,6 +18,7 @@ using Dratanor.Oak.Core.Services;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.PowerPoint;
 using Dratanor.PowerPoint.Augmentation;
+using IChart = Dratanor.PowerPoint.Augmentation.IChart;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
 {

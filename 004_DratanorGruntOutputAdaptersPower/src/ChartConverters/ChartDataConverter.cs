@@ -15,6 +15,8 @@ using Dratanor.Office.Augmentation;
 using Dratanor.PowerPoint;
 using Dratanor.PowerPoint.Augmentation;
 using ChartType = Dratanor.Office.Augmentation.ChartType;
+using IDataLabelCollection = Dratanor.PowerPoint.Augmentation.IDataLabelCollection;
+using ISeriesCollection = Dratanor.PowerPoint.Augmentation.ISeriesCollection;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
 {

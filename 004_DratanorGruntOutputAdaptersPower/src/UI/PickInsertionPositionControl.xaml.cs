@@ -14,6 +14,8 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.UI.Scaling;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.UI.Collections;
+using Point = System.Windows.Point;
+using Size = System.Windows.Size;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 {

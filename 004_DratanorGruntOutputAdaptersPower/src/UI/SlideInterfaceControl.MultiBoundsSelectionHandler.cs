@@ -15,6 +15,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 	using Oak.Core.SelectionSystem;
 	using Oak.UI.Behaviors;
 	using Oak.UI.Controls;
+	using Point = System.Windows.Point;
 
 	/// <summary>
 	/// Handles mouse input for one slide object inside a multi-selection bounds control: it selects
