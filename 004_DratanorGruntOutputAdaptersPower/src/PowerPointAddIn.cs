@@ -43,7 +43,7 @@ public sealed class PowerPointAddIn : IDisposable
         }
 
         var dispatcher = Dispatcher.CurrentDispatcher;
-        var powerPointRegistrator = new PowerPointCompositionRegistrator();
+        var powerPointRegistrator = new PowerPointCompositionRegistrator(new DispatcherSynchronizationContext(dispatcher));
 
         _bootstrap = new ApplicationBootstrap<PowerPointAdapter>();
         _bootstrap.AddRegistrator(new DefaultCompositionRegistrator(new DispatcherScheduler(dispatcher)));

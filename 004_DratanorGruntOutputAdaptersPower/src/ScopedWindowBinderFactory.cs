@@ -1,6 +1,5 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 using Dratanor.Office;
-using Dratanor.Office.RibbonWindows;
 using SimpleInjector;
 using System;
 using System.Reactive.Linq;

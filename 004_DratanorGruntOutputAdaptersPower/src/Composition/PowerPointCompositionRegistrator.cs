@@ -18,6 +18,8 @@ using Dratanor.PowerPoint.Augmentation;
 using Dratanor.PowerPoint.Augmentation.Services;
 using Dratanor.StateMachine;
 using SimpleInjector;
+using System;
+using System.Threading;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
 {
@@ -33,6 +35,17 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
         /// it over the host's Application object.
         /// </summary>
         public Container Container { get; private set; }
+
+        private readonly SynchronizationContext _synchronizationContext;
+
+        /// <summary>
+        /// The synchronization context is that of the add-in's UI thread, which ribbon calls are
+        /// moved onto.
+        /// </summary>
+        public PowerPointCompositionRegistrator(SynchronizationContext synchronizationContext)
+        {
+            _synchronizationContext = synchronizationContext ?? throw new ArgumentNullException(nameof(synchronizationContext));
+        }
 
         public void Register(Container container, IStartupConfiguration configuration)
         {
@@ -58,7 +71,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.AddRegistration<IWindowBinderManager>(sessionBinders);
 
             container.Register<ICoreInitializer, PowerPointInitializer>(Lifestyle.Singleton);
-            container.Register<IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            // The ribbon calls back through the handler that moves each call onto the add-in's
+            // thread, which hands it to the PowerPoint command handler.
+            container.RegisterInstance(_synchronizationContext);
+            container.Register<Dratanor.Office.Augmentation.IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            container.Register<IRibbonHandler, SyncContextPowerPointRibbonHandler>(Lifestyle.Singleton);
             container.Register<Dratanor.Office.Extensibility.IRibbonStructure, PowerPointRibbonStructure>(Lifestyle.Singleton);
             container.Register<IRibbonHub, RibbonHub>(Lifestyle.Singleton);
             container.Register<IFallbackRibbonButtonManager, FallbackRibbonButtonManager>(Lifestyle.Singleton);
