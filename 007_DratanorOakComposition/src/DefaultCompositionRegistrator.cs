@@ -587,10 +587,8 @@ namespace Dratanor.Oak.Composition
       if (configuration.IsEnabled("ChaosMonkeyApi"))
         container.RegisterDecorator<IWebApiClient, WebApiClientChaosMonkeyDecorator>(Lifestyle.Singleton);
 
-      if (configuration.IsEnabled("IntegrationTestHost"))
-        container.Register<ILicenseVerification, IntegrationTestLicenseVerification>(Lifestyle.Singleton);
-      else
-        container.Register<ILicenseVerification, LicenseVerification>(Lifestyle.Singleton);
+      // The licence is always verified for real: no setting swaps in a verification that accepts all.
+      container.Register<ILicenseVerification, LicenseVerification>(Lifestyle.Singleton);
 
       container.Register<IContextTemplatePreviewGenerator, ContextTemplatePreviewGenerator>(Lifestyle.Scoped);
       container.Collection.Append<ITemplatePreviewGenerator, PageObjectResourceDataTemplatePreviewGenerator>(Lifestyle.Singleton);
