@@ -17,12 +17,12 @@ public record SlidePointerTemplateData(string TemplateId, int SlideIndex) {
 			SkipConstructor = true;
 			// TemplateId is registered as nullable, so stored data may yield a null TemplateId.
 			RegisterMember<string?>(
-				id: 0u,
-				name: nameof(TemplateId)
+				fieldNumber: 0u,
+				memberName: nameof(TemplateId)
 			);
 			RegisterMember<int>(
-				id: 1u,
-				name: nameof(SlideIndex)
+				fieldNumber: 1u,
+				memberName: nameof(SlideIndex)
 			);
 		}
 	}

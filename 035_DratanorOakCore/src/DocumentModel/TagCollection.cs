@@ -113,8 +113,8 @@ public sealed class TagCollection : IDataEquatable<TagCollection>, ISyntaxExtern
 			SkipConstructor = true;
 
 			RegisterMember<ImmutableDictionary<TagKey, Tag>>(
-				id: 0u,
-				name: nameof(_tags)
+				fieldNumber: 0u,
+				memberName: nameof(_tags)
 			);
 		}
 	}

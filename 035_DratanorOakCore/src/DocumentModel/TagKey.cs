@@ -59,8 +59,8 @@ public struct TagKey : IEquatable<TagKey>
 			SkipConstructor = true;
 
 			RegisterMember<Guid>(
-				id: 0u,
-				name: nameof(Id)
+				fieldNumber: 0u,
+				memberName: nameof(Id)
 			);
 		}
 	}

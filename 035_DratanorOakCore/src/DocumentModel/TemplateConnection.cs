@@ -22,21 +22,21 @@ public record TemplateConnection(string CollectionId, string TemplateId, string 
 		protected override void Configure() {
 			SkipConstructor = true;
 			RegisterMember<string>(
-				id: 0u,
-				name: nameof(CollectionId)
+				fieldNumber: 0u,
+				memberName: nameof(CollectionId)
 			);
 			RegisterMember<string>(
-				id: 1u,
-				name: nameof(TemplateId)
+				fieldNumber: 1u,
+				memberName: nameof(TemplateId)
 			);
 			RegisterMember<string>(
-				id: 2u,
-				name: nameof(Version)
+				fieldNumber: 2u,
+				memberName: nameof(Version)
 			);
 			// Member 3 was added after the first three, and Migrate supplies its default.
 			RegisterMember<bool>(
-				id: 3u,
-				name: nameof(KeepData)
+				fieldNumber: 3u,
+				memberName: nameof(KeepData)
 			);
 		}
 	}

@@ -64,8 +64,8 @@ public sealed class PartialDataPointer : IDataPointer
             {
                 return new SpecificDataPointer(
                     new CellDataKey(
-                        column: constraint.ColumnKey.Value,
-                        row: constraint.RowKey.Value));
+                        columnKey: constraint.ColumnKey.Value,
+                        rowKey: constraint.RowKey.Value));
             }
         }
 

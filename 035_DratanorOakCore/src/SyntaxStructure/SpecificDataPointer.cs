@@ -46,6 +46,6 @@ public sealed class SpecificDataPointer(CellDataKey dataKey) : IDataPointer
 
         // Each axis in the constraint overrides its own half of the key; a null axis keeps the
         // current column or row, so a row-only constraint keeps this pointer's column.
-        return new SpecificDataPointer(new CellDataKey(column: constraint.ColumnKey ?? DataKey.ColumnKey, row: constraint.RowKey ?? DataKey.RowKey));
+        return new SpecificDataPointer(new CellDataKey(columnKey: constraint.ColumnKey ?? DataKey.ColumnKey, rowKey: constraint.RowKey ?? DataKey.RowKey));
     }
 }

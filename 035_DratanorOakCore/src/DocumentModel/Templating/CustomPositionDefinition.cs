@@ -85,8 +85,8 @@ public sealed class CustomPositionDefinition : IBoundsDefinition
 			// NaN and size rules.
 			SkipConstructor = true;
 			RegisterMember<Rectangle>(
-				id: 0u,
-				name: nameof(Bounds)
+				fieldNumber: 0u,
+				memberName: nameof(Bounds)
 			);
 		}
 	}

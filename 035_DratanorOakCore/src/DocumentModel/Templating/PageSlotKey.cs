@@ -61,8 +61,8 @@ public struct PageSlotKey : IEquatable<PageSlotKey> {
 			SkipConstructor = true;
 
 			RegisterMember<Guid>(
-				id: 0u,
-				name: nameof(Id)
+				fieldNumber: 0u,
+				memberName: nameof(Id)
 			);
 		}
 	}

@@ -75,12 +75,12 @@ public sealed class SlotPositionDefinition : IBoundsDefinition {
 		protected override void Configure() {
 			SkipConstructor = true;
 			RegisterMember<PageSlotKey>(
-				id: 0u,
-				name: nameof(ClaimKey)
+				fieldNumber: 0u,
+				memberName: nameof(ClaimKey)
 			);
 			RegisterMember<Rectangle>(
-				id: 1u,
-				name: nameof(Bounds)
+				fieldNumber: 1u,
+				memberName: nameof(Bounds)
 			);
 		}
 	}

@@ -67,7 +67,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
                 else
                 {
                     // Neither id present: the chart loads with no labels.
-                    message.SetMigrationDefaultValue(NEW_VALUE_ID, value: LabelPlacementNone.Instance);
+                    message.SetMigrationDefaultValue(NEW_VALUE_ID, defaultValue: LabelPlacementNone.Instance);
                 }
             }
         }

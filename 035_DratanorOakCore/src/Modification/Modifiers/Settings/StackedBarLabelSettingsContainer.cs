@@ -80,7 +80,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
                 else
                 {
                     // Neither id present: the inside label loads as none.
-                    message.SetMigrationDefaultValue(NEW_VALUE_ID, value: LabelPlacementNone.Instance);
+                    message.SetMigrationDefaultValue(NEW_VALUE_ID, defaultValue: LabelPlacementNone.Instance);
                 }
             }
         }
