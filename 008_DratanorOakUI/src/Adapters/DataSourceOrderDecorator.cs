@@ -1,3 +1,4 @@
+using Dratanor.Oak.UI.Controls.DataGridEditor;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,4 +1,5 @@
 namespace Dratanor.Oak.UI.Controls {
+    using Dratanor.Oak.UI.Controls.DataGridEditor;
     using Dratanor.Library;
     using Dratanor.Library.Commands;
     using Dratanor.Library.Meta;

@@ -12,7 +12,7 @@ using Dratanor.Events.Natives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.UI.Gizmos.Common;
-using Dratanor.Elements.Panels.GridPanel;
+using static Dratanor.Elements.Panels.GridPanel;
 using Dratanor.Oak.UI.Gizmos.Resizing;
 using Dratanor.Oak.UI.Icons;
 using Dratanor.UI.WpfControls;

@@ -131,7 +131,7 @@ namespace Dratanor.Oak.UI.Controls
         /// within the current region, then jumps to the next or previous region.
         /// </summary>
         public (Cell, int) CalculateNextSelectionAnchor(int columnCount, int rowCount, bool isShiftDown,
-            DataGrid.NavigationKey navigationKey)
+            DataGridNavigationKey navigationKey)
         {
             switch (Mode)
             {
@@ -171,7 +171,7 @@ namespace Dratanor.Oak.UI.Controls
 
             (bool, Cell) ComputeCell(Cell current, CellRegion region, bool isCyclingAllowed = false)
             {
-                if (navigationKey == DataGrid.NavigationKey.Horizontal)
+                if (navigationKey == DataGridNavigationKey.Tab)
                 {
                     var columnIndex = current.ColumnIndex;
                     var rowIndex = current.RowIndex;

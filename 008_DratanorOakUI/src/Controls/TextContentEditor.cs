@@ -1,3 +1,4 @@
+using Paragraph = System.Windows.Documents.Paragraph;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;

@@ -1,3 +1,4 @@
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 using System.Windows.Input;
 using Dratanor.Input;
 using Dratanor.Oak.Core;

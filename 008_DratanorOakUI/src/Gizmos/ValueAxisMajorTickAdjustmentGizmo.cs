@@ -133,7 +133,7 @@ namespace Dratanor.Oak.UI.Gizmos
             Child = _interactionCanvas;
         }
 
-        protected override string AutomationName => "ValueAxisMajorTickAdjustment";
+        public override string AutomationName => "ValueAxisMajorTickAdjustment";
 
         private AxisPoint CalculateBasePoint()
         {

@@ -1,3 +1,4 @@
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 using Dratanor.Input;
 using Dratanor.Library;
 using Dratanor.Oak.Core;

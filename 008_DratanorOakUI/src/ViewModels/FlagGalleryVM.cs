@@ -1,5 +1,6 @@
 namespace Dratanor.Oak.UI.ViewModels
 {
+    using Key = Dratanor.Library.Serializable.References.Key;
     using System;
     using System.Collections.Generic;
     using System.Linq;

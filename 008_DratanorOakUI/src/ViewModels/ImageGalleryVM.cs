@@ -1,3 +1,4 @@
+using IImageResource = Dratanor.Oak.Core.Resources.IImageResource;
 using System;
 using System.Collections.Generic;
 using System.Linq;

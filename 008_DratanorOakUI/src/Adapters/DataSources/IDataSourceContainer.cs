@@ -1,3 +1,4 @@
+using Dratanor.Oak.UI.Controls;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.UI.Controls.DataGridEditor;
@@ -16,9 +17,9 @@ namespace Dratanor.Oak.UI.Adapters.DataSources
         /// <summary>
         /// Cells are given as column and row pairs.
         /// </summary>
-        void ClearCell(ImmutableArray<(int, int)> cells);
+        void ClearCell(ImmutableArray<(int columnIndex, int rowIndex)> cells);
 
-        (bool, bool) DetectChanges(IDataSourceContainer container);
+        (bool structureChanged, bool dataChanged) DetectChanges(IDataSourceContainer container);
 
         /// <summary>
         /// Column index comes before row index here and in every cell method.
@@ -52,12 +53,12 @@ namespace Dratanor.Oak.UI.Adapters.DataSources
         /// <summary>
         /// Writes one value into every listed cell.
         /// </summary>
-        void SetCellContent(ImmutableArray<(int, int)> keys, Text value);
+        void SetCellContent(ImmutableArray<(int columnIndex, int rowIndex)> keys, Text value);
 
         /// <summary>
         /// Writes a separate value into each cell key.
         /// </summary>
-        void SetCellContent(ImmutableDictionary<(int, int), Text> values);
+        void SetCellContent(ImmutableDictionary<(int columnIndex, int rowIndex), Text> values);
 
         void SetCellContent(int columnIndex, int rowIndex, Text value);
 

@@ -13,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Tables.Structure;
 using Dratanor.Data.Helpers;
 
 namespace Dratanor.Oak.UI.Adapters.DataSources

@@ -1,3 +1,4 @@
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 using System;
 using Dratanor.Data.Excel.Services;
 using Dratanor.Library.MVVM;

@@ -2,7 +2,7 @@ using Dratanor.Library.Asynchronous;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.Oak.Core.Versioning;
-using Dratanor.Oak.Core.Versioning.SoftwareService;
+using static Dratanor.Oak.Core.Versioning.SoftwareService;
 using System.Threading.Tasks;
 
 namespace Dratanor.Oak.UI.Behavior.Commands

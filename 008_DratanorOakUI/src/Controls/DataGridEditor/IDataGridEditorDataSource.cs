@@ -1,3 +1,4 @@
+using Dratanor.Oak.UI.Controls;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Events;

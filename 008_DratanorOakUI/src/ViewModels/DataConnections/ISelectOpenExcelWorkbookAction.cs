@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using static Dratanor.Oak.UI.ViewModels.CreateExcelDataServiceVM;
 
 namespace Dratanor.Oak.UI.ViewModels.DataConnections
 {

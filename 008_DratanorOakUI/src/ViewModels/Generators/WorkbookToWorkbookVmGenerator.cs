@@ -1,3 +1,4 @@
+using Dratanor.Data.Excel;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Library.Serializable.Serialization;
 

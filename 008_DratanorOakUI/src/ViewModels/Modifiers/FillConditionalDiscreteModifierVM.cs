@@ -1,3 +1,4 @@
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 using System;
 using System.Collections.Generic;
 using System.Linq;

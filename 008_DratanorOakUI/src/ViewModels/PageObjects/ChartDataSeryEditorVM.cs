@@ -1,3 +1,4 @@
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Commands;
 using Dratanor.Library.MVVM;

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Dratanor.Library.Commands;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Processes.Observers;
+using Dratanor.Oak.Core.Processes;
 
 namespace Dratanor.Oak.UI.ViewModels.PageObjects
 {

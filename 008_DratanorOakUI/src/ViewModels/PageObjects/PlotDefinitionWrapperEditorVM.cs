@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Observers;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.Services;
@@ -50,7 +51,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 			EnvironmentTrigger = new CompositeEnvironmentTrigger(new PageObjectDeselectedEnvironmentTrigger(_pageObjectKey, _window.SelectionPipeline), new PageObjectRemovedEnvironmentTrigger(_window.Session.Pipeline, _pageObjectKey), new PlotDefinitionRemovedEnvironmentTrigger(_window.Session.Pipeline, _plotDefinition.Key));
 		}
 
-		public IPropertyEditVM<Core.Processes.Observers.PlotDefinitionObserverResult, IPlotDefinition> Content { get; private set; }
+		public IPropertyEditVM<Core.Processes.PlotDefinitionObserverResult, IPlotDefinition> Content { get; private set; }
 		public IEnvironmentTrigger EnvironmentTrigger { get; }
 		public IUIMetaData MetaData { get; }
 		public Events.IEvent<IViewableWithMetaData, EventArgs> MetaDataChanged { get { return _metaDataChanged.Get(); } }

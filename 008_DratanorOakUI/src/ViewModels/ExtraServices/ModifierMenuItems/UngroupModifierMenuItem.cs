@@ -1,3 +1,4 @@
+using ModifierKey = Dratanor.Oak.Core.Modification.ModifierKey;
 using Dratanor.Input;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;

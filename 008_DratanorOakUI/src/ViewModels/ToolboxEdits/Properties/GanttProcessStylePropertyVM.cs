@@ -1,3 +1,4 @@
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Behavior;
