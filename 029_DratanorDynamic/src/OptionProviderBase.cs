@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
 using Dratanor.Dynamic.Settings;
 using Dratanor.Events;
 using Dratanor.Library.Collections;
@@ -130,6 +132,23 @@ namespace Dratanor.Dynamic
                 throw new ArgumentNullException("args");
 
             _collectionChanged.Raise(this, args);
+        }
+
+        /// <summary>
+        /// Replaces all options of the provider with the given <paramref name="options"/>, in their
+        /// order, and reports it as one reset.
+        /// </summary>
+        /// <param name="options"> The options the provider holds from now on. </param>
+        protected void Update(ImmutableArray<TOption> options)
+        {
+            var oldOptions = _options.ToArray();
+            foreach (var option in oldOptions)
+                _options.TryRemove(option);
+
+            foreach (var option in options)
+                _options.Add(option);
+
+            OnCollectionChanged(NotifyCollectionChangedEventArgs<TOption>.Reset(oldOptions));
         }
 
         /// <summary>
