@@ -1,3 +1,6 @@
+using Dratanor.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
@@ -8,10 +11,15 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.IO;
+using Dratanor.Oak.Core.StateMachine;
+using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Office;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.PowerPoint.Augmentation.Services;
+using Dratanor.StateMachine;
 using SimpleInjector;
+using System;
+using System.Threading;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
 {
@@ -27,6 +35,17 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
         /// it over the host's Application object.
         /// </summary>
         public Container Container { get; private set; }
+
+        private readonly SynchronizationContext _synchronizationContext;
+
+        /// <summary>
+        /// The synchronization context is that of the add-in's UI thread, which ribbon calls are
+        /// moved onto.
+        /// </summary>
+        public PowerPointCompositionRegistrator(SynchronizationContext synchronizationContext)
+        {
+            _synchronizationContext = synchronizationContext ?? throw new ArgumentNullException(nameof(synchronizationContext));
+        }
 
         public void Register(Container container, IStartupConfiguration configuration)
         {
@@ -52,11 +71,28 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.AddRegistration<IWindowBinderManager>(sessionBinders);
 
             container.Register<ICoreInitializer, PowerPointInitializer>(Lifestyle.Singleton);
-            container.Register<IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            // The ribbon calls back through the handler that moves each call onto the add-in's
+            // thread, which hands it to the PowerPoint command handler.
+            container.RegisterInstance(_synchronizationContext);
+            container.Register<Dratanor.Office.Augmentation.IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            container.Register<IRibbonHandler, SyncContextPowerPointRibbonHandler>(Lifestyle.Singleton);
             container.Register<Dratanor.Office.Extensibility.IRibbonStructure, PowerPointRibbonStructure>(Lifestyle.Singleton);
             container.Register<IRibbonHub, RibbonHub>(Lifestyle.Singleton);
             container.Register<IFallbackRibbonButtonManager, FallbackRibbonButtonManager>(Lifestyle.Singleton);
             container.Register<IRibbonButtonManagerFactory, RibbonButtonManagerFactory>(Lifestyle.Singleton);
+
+            // The application state (licence, version, user guide): its machine hands each effect to
+            // the handler registered for the effect's type, found through the dependency factory.
+            container.Register<IApplicationStateManager, ApplicationStateManager>(Lifestyle.Singleton);
+            container.Register<IStateMachineEffectHandler<ApplicationState>, ApplicationStateEffectHandler>(Lifestyle.Singleton);
+            container.Register(typeof(IApplicationStateEffectHandler<>), typeof(IApplicationStateEffectHandler<>).Assembly);
+            container.RegisterInstance<Oak.Core.Resources.IDependencyFactory>(new DependencyFactory(container));
+
+            if (configuration.IsEnabled("MetricsTracking"))
+                container.Register<IMetricsTracker, ApiMetricsTracker>(Lifestyle.Singleton);
+            else
+                container.Register<IMetricsTracker, EmptyMetricsTracker>(Lifestyle.Singleton);
+            container.RegisterDecorator<IMetricsTracker, TriggerMetricsTracker>(Lifestyle.Singleton);
 
             container.Register<IGlobalUIManager, PowerPointGlobalUIManager>(Lifestyle.Singleton);
             container.Register<ITopLevelExceptionHandler, PowerPointTopLevelExceptionHandler>(Lifestyle.Singleton);
@@ -69,6 +105,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBinderSuspensionService, BinderSuspensionService>(Lifestyle.Singleton);
             container.Register<IPresentationWriteBufferFactory, PresentationWriteBufferFactory>(Lifestyle.Singleton);
             container.Register<IPageBinderFactory, PageBinderFactory>(Lifestyle.Singleton);
+            container.Register<IProjectBinderFactory, ProjectBinderFactory>(Lifestyle.Singleton);
+            container.Register<IShapePageObjectInfoFactory, ShapePageObjectInfoFactory>(Lifestyle.Singleton);
+            container.Register<ITagSynchronizerFactory, TagSynchronizerFactory>(Lifestyle.Singleton);
+            container.Register<ITagSerializer, TagSerializer>(Lifestyle.Singleton);
+            container.Register<IOperatingProcedure, OperatingProcedure>(Lifestyle.Singleton);
             container.Register<IProjectLocationResolverFactory, PowerPointFileLocationResolverFactory>(Lifestyle.Singleton);
 
             // Window binders live in the scope that the scoped factory opens for each document
