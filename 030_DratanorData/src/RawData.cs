@@ -11,7 +11,7 @@ namespace Dratanor.Data;
 /// Values are stored row-major: index = rowIndex * columnCount + columnIndex. With 3 columns, cell
 /// (2, 1) is at 1 * 3 + 2 = 5.
 /// </summary>
-public sealed class RawData<T> where T : class
+public sealed class RawData<T> : IRawData<T> where T : class
 {
     private readonly ImmutableArray<T> _values;
 
@@ -35,6 +35,10 @@ public sealed class RawData<T> where T : class
     public ImmutableArray<DataDimensionDefinition> Columns { get; }
 
     public ImmutableArray<DataDimensionDefinition> Rows { get; }
+
+    IReadOnlyList<DataDimensionDefinition> IRawData<T>.Columns => Columns;
+
+    IReadOnlyList<DataDimensionDefinition> IRawData<T>.Rows => Rows;
 
     public T this[int columnIndex, int rowIndex]
     {

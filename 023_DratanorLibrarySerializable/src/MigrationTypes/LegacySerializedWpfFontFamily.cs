@@ -1,23 +1,25 @@
-using Dratanor.Serialization.Composites;
+using Dratanor.Serialization;
+using Dratanor.Serialization.MetaObjects;
 
 namespace Dratanor.Library.Serializable.MigrationTypes;
 
 /// <summary>
-/// A font family in the form older files stored it: the name the WPF family was made from. It is
-/// only read, so that migrations can turn it into an ImmutableFontFamily.
+/// A font family in the form older files stored it: a WPF font family, written as its source name
+/// (as the WPF font family serializer writes it). It is only read, so that migrations can turn it
+/// into an ImmutableFontFamily.
 /// </summary>
-public sealed class LegacySerializedWpfFontFamily
+public sealed class LegacySerializedWpfFontFamily(string source)
 {
-    private string _source;
+    public string Source { get; } = source;
 
-    public string Source => _source;
-
-    public sealed class Serializer : CompositeSerializer<LegacySerializedWpfFontFamily>
+    public sealed class Serializer : ISerializer<LegacySerializedWpfFontFamily>
     {
-        protected override void Configure()
-        {
-            SkipConstructor = true;
-            RegisterMember<string>(0, nameof(_source));
-        }
+        public WireType WireType => WireType.LengthDelimited;
+
+        public IMetaObject Read(IReader reader, IReaderServices services)
+            => new SimpleMetaObject(new LegacySerializedWpfFontFamily(reader.ReadString()));
+
+        public void Write(object value, IWriter writer, IWriterServices services)
+            => writer.WriteString(((LegacySerializedWpfFontFamily)value).Source);
     }
 }
