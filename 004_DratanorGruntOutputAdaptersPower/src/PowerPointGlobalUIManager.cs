@@ -31,7 +31,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
         private readonly ISessionBinderManager              _sessionBinderManager;
         private readonly IDisposable                        _subscription;
         private          IApplicationWindow                 _activeApplicationWindow;
-        private          EventSource<IGlobalUIManager, EventArguments.DataEventArgs<IWindow>> _activeWindowChanged;
+        private          EventSource<IGlobalUIManager, Events.Arguments.DataEventArgs<IWindow>> _activeWindowChanged;
         private          IWindow                            _activeWindow;
         private          EventListener                      _listener;
 
@@ -57,7 +57,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
         public IWindow ActiveWindow => _activeWindow;
 
-        public IEvent<IGlobalUIManager, EventArguments.DataEventArgs<IWindow>> ActiveWindowChanged => _activeWindowChanged.Get();
+        public IEvent<IGlobalUIManager, Events.Arguments.DataEventArgs<IWindow>> ActiveWindowChanged => _activeWindowChanged.Get();
 
         private void FlushOperationBuffer(IWindowBinder windowBinder)
         {
@@ -85,10 +85,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
         private void OnActiveWindowChanged()
         {
-            _activeWindowChanged.Raise(this, new EventArguments.DataEventArgs<IWindow>(_activeWindow));
+            _activeWindowChanged.Raise(this, new Events.Arguments.DataEventArgs<IWindow>(_activeWindow));
         }
 
-        private void OnActiveWindowChanged(IApplication sender, EventArguments.DataEventArgs<IApplicationWindow> args)
+        private void OnActiveWindowChanged(IApplication sender, Library.Events.EventArguments.DataEventArgs<IApplicationWindow> args)
         {
             UpdateActiveWindow(args.Value);
         }
@@ -203,7 +203,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
                 throw new InvalidOperationException("Cannot initialize global ui manager more than once");
             }
 
-            _listener.SubscribeWeak<IApplication, EventArguments.DataEventArgs<IApplicationWindow>>(
+            _listener.SubscribeWeak<IApplication, Library.Events.EventArguments.DataEventArgs<IApplicationWindow>>(
                          _application.ActiveWindowChanged,
                          OnActiveWindowChanged)
                      .ManagedByCallerUnsafe();

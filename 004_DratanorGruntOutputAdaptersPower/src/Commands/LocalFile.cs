@@ -2,6 +2,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 {
     using System;
     using System.Linq;
+    using Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting;
 
     /// <summary>
     /// Immutable export target whose path always ends in the extension of its format.

@@ -2,6 +2,7 @@ using Dratanor.Analytics;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
@@ -117,6 +118,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IWindowBinderFactory, ScopedWindowBinderFactory>(Lifestyle.Singleton);
             container.Register<IWindowBinder, WindowBinder>(Lifestyle.Scoped);
             container.Register<IUIHandlerFactory, UIHandlerFactory>(Lifestyle.Scoped);
+
+            // Export and mail: copies saved as presentation or PDF, baked on request.
+            container.Register<IPresentationExport, PresentationExport>(Lifestyle.Singleton);
+            container.Register<IExportFileFactory, ExportFileFactory>(Lifestyle.Singleton);
+            container.Register<IExportErrorHandler, ExportErrorHandler>(Lifestyle.Singleton);
+            container.Register<IBakingOven, BakingOven>(Lifestyle.Singleton);
+            container.Register<IEmailGenerator, OutlookEmailGenerator>(Lifestyle.Singleton);
 
             container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
             container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Dratanor.Oak.Core.Adapters;
@@ -62,7 +63,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             await Task.Run(PreloadAssemblies);
             // Preloadables run concurrently; any failure faults the whole startup after all have
             // finished.
-            await Task.WhenAll(this._preloadables.Select((x) => x.Preload()));
+            await Task.WhenAll(this._preloadables.Select((x) => x.Preload(CancellationToken.None)));
             // The output adapter is initialized last, on the dispatcher thread, so it runs only
             // after every preload has completed.
             await dispatcher.InvokeAsync(this._outputAdapter.Initialize);

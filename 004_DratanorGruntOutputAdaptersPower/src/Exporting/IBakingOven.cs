@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using System.Windows;
 using Dratanor.Analytics;
 using Dratanor.Foundation;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Rendering.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;

@@ -1,6 +1,5 @@
 using System;
 using Dratanor.Logging;
-using Dratanor.Logging.Utilities;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting
 {

@@ -5,6 +5,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Threading;
 using System.Threading.Tasks;
 using Dratanor.Library;
 using Dratanor.ManagedWin32;
@@ -37,7 +38,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
             _connection.Dispose();
         }
 
-        public Task Preload()
+        public Task Preload(CancellationToken cancellationToken)
         {
             // Connecting starts the hook; the SerialDisposable disposes any previous connection,
             // so calling Preload again leaves only one live.
