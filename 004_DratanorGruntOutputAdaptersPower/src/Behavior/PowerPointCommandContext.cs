@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Immutable;
+using System.Threading.Tasks;
 using Dratanor.Foundation;
 using Dratanor.History;
 using Dratanor.History.Transitions;
@@ -44,6 +46,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         public IStatefulCommandHandlerContainer Commands { get; }
 
         /// <summary>
+        /// What the running command recorded to trace its execution.
+        /// </summary>
+        public ImmutableDictionary<string, string> Data { get; private set; } = ImmutableDictionary<string, string>.Empty;
+
+        /// <summary>
         /// Starts a history step even when nothing has run yet; calling it again, or after any Run,
         /// starts no second step.
         /// </summary>
@@ -57,6 +64,20 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             // Nested commands are bound to this context, so their changes join the current history
             // step.
             _innerCommands.BakeInner(command, this).Execute();
+        }
+
+        /// <summary>
+        /// Runs the nested command in this context, as Execute does, and reports it done.
+        /// </summary>
+        public Task ExecuteAsync<TCommand>(TCommand command)
+        {
+            Execute(command);
+            return Task.CompletedTask;
+        }
+
+        public void TrackData(string key, string value)
+        {
+            Data = Data.SetItem(key, value);
         }
 
         public void Run(Action progress, Action regress)

@@ -5,6 +5,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
 using Dratanor.Oak.Composition;
 using Dratanor.Oak.Composition.Initialization;
@@ -12,6 +13,7 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.IO;
+using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.StateMachine;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Office;
@@ -106,6 +108,20 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBinderSuspensionService, BinderSuspensionService>(Lifestyle.Singleton);
             container.Register<IPresentationWriteBufferFactory, PresentationWriteBufferFactory>(Lifestyle.Singleton);
             container.Register<IPageBinderFactory, PageBinderFactory>(Lifestyle.Singleton);
+            container.Register<IPageObjectBinderFactory, PageObjectBinderFactory>(Lifestyle.Singleton);
+            container.Register<IPageSettingsFactory, PageSettingsFactory>(Lifestyle.Singleton);
+            container.Register<IPageObjectTagSynchronizerFactory, PageObjectTagSynchronizerFactory>(Lifestyle.Singleton);
+            container.Register<IErrorPageObjectFactory, ErrorPageObjectFactory>(Lifestyle.Singleton);
+
+            // Page objects are drawn onto their shapes as SVG, or EMF through GDI where PowerPoint
+            // cannot show SVG.
+            container.Register<IRenderPipelineConfiguration, RenderPipelineConfiguration>(Lifestyle.Singleton);
+            container.Register<IPowerPointGraphics, ConfigurablePowerPointGraphics>(Lifestyle.Singleton);
+            container.Register<GdiGraphicsRenderer>(Lifestyle.Singleton);
+            container.Register<IGdiElementsRenderer, GdiGraphicsConfigurableRenderer>(Lifestyle.Singleton);
+            container.Register<SvgElementsRenderer>(Lifestyle.Singleton);
+            container.Register<ISvgElementsRenderer, SvgConfigurableElementsRenderer>(Lifestyle.Singleton);
+            container.Register<Oak.UI.IPageBoundsRoundingLayout, ConfigurablePageBoundsRoundingLayout>(Lifestyle.Singleton);
             container.Register<IProjectBinderFactory, ProjectBinderFactory>(Lifestyle.Singleton);
             container.Register<IShapePageObjectInfoFactory, ShapePageObjectInfoFactory>(Lifestyle.Singleton);
             container.Register<ITagSynchronizerFactory, TagSynchronizerFactory>(Lifestyle.Singleton);
