@@ -1,3 +1,5 @@
+using Dratanor.Office.Primitives;
+
 namespace Dratanor.Office.Augmentation
 {
 	/// <summary>
@@ -5,5 +7,6 @@ namespace Dratanor.Office.Augmentation
 	/// </summary>
 	public sealed class RedoOfficeCommand : IOfficeCommand
 	{
+		public RepurposedCommandID CommandID => RepurposedCommandID.Redo;
 	}
 }

@@ -7,6 +7,6 @@ namespace Dratanor.Office
     {
         Mixed = -2,
         Solid = 1,
-        Patterned = 2
+        Pattern = 2
     }
 }

@@ -12,5 +12,10 @@ namespace Dratanor.Office
         string Xml { get; }
 
         void Delete();
+
+        /// <summary>
+        /// Replaces the part's content with the given XML document.
+        /// </summary>
+        void LoadXml(string xml);
     }
 }

@@ -5,5 +5,9 @@ namespace Dratanor.Office
     /// </summary>
     public interface IRibbon
     {
+        /// <summary>
+        /// Asks the host to read every control's state again.
+        /// </summary>
+        void Invalidate();
     }
 }

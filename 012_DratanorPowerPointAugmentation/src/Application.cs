@@ -28,7 +28,8 @@ namespace Dratanor.PowerPoint.Augmentation
         private readonly IMachineIdentification _machineIdentification;
         private readonly IOfficeCommandHub _officeCommandHub;
         private readonly Office.IRibbon _ribbon;
-        private readonly ApplicationSyncronizationService _syncerController;
+        private readonly ApplicationServices _services;
+        private readonly Services.ApplicationSyncronizationService _syncerController;
         private readonly IBuildableThreadContextGateway _threadContextGateway;
         private EventSource<IApplication, DataEventArgs<IApplicationWindow>> _activeWindowChanged;
         private ApplicationWindow _activeWindow;
@@ -70,7 +71,7 @@ namespace Dratanor.PowerPoint.Augmentation
             _services          = new ApplicationServices(exceptionHandler, _comRelease, _dispatcherGuard, threadContextGateway);
             _compositionSource = new DefaultSynchronizationWorkerCollectionSource(this);
             _compositionStrategy = new CompositionStrategy(this, _compositionSource);
-            _syncerController    = new ApplicationSyncronizationService(synchronizationTimer, _compositionStrategy);
+            _syncerController    = new Services.ApplicationSyncronizationService(synchronizationTimer, _compositionStrategy);
         }
 
         #endregion
@@ -224,7 +225,7 @@ namespace Dratanor.PowerPoint.Augmentation
         /// window is only re-activated without resynchronising.
         /// </summary>
         private void ApplicationOnWindowActivated(EApplication sender,
-                                                  DataEventArgs<IDocumentWindow> args)
+                                                  DataEventArgs<PowerPoint.IDocumentWindow> args)
         {
             if (_windows == null)
                 return;
@@ -262,7 +263,7 @@ namespace Dratanor.PowerPoint.Augmentation
         }
 
         private void ApplicationOnWindowDeactivated(EApplication sender,
-                                                    DataEventArgs<IDocumentWindow> args)
+                                                    DataEventArgs<PowerPoint.IDocumentWindow> args)
         {
             if (_windows == null)
                 return;
@@ -357,10 +358,10 @@ namespace Dratanor.PowerPoint.Augmentation
             _windows.Initialize(_presentations);
             _commandBars = _coreApplication.CommandBars;
             TryResolveActiveApplicationWindow();
-            _listener.SubscribeWeak<EApplication, DataEventArgs<IDocumentWindow>>(
+            _listener.SubscribeWeak<EApplication, DataEventArgs<PowerPoint.IDocumentWindow>>(
                        _coreApplication.WindowActivated,
                        ApplicationOnWindowActivated);
-            _listener.SubscribeWeak<EApplication, DataEventArgs<IDocumentWindow>>(
+            _listener.SubscribeWeak<EApplication, DataEventArgs<PowerPoint.IDocumentWindow>>(
                        _coreApplication.WindowDeactivated,
                        ApplicationOnWindowDeactivated);
             _listener.SubscribeWeak<EApplication, PresentationNewSlideEventArgs>(

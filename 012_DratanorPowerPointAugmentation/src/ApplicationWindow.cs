@@ -12,6 +12,8 @@ using Dratanor.Office.Augmentation.Services;
 
 namespace Dratanor.PowerPoint.Augmentation
 {
+    using Point = System.Drawing.Point;
+
     /// <summary>
     /// Wraps a top-level window handle, watching its mouse, focus and destroy messages to keep the
     /// attached document window's slide area and history in sync.

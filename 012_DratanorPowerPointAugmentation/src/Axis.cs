@@ -33,7 +33,7 @@ namespace Dratanor.PowerPoint.Augmentation
 
 		public CategoryType CategoryType
 		{
-			get { return _coreAxis.CategoryType; }
+			get { return (CategoryType)_coreAxis.CategoryType; }
 		}
 
 		public IChartFormat Format
@@ -70,7 +70,7 @@ namespace Dratanor.PowerPoint.Augmentation
 
 		public TickMark MajorTickMark
 		{
-			get { return _coreAxis.MajorTickMark; }
+			get { return (TickMark)_coreAxis.MajorTickMark; }
 		}
 
 		public double MajorUnit

@@ -32,7 +32,7 @@ namespace Dratanor.PowerPoint.Augmentation {
 
                 return Convert.IsDBNull(isBold)
                     ? (bool?) null
-                    : isBold;
+                    : (bool?) isBold;
             }
         }
 
@@ -42,7 +42,7 @@ namespace Dratanor.PowerPoint.Augmentation {
 
                 return Convert.IsDBNull(isItalic)
                     ? (bool?) null
-                    : isItalic;
+                    : (bool?) isItalic;
             }
         }
 
@@ -52,7 +52,7 @@ namespace Dratanor.PowerPoint.Augmentation {
 
                 return Convert.IsDBNull(size)
                     ? (double?) null
-                    : size;
+                    : (double?) size;
             }
         }
     }

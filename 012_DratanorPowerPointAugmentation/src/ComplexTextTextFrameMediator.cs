@@ -27,7 +27,7 @@ namespace Dratanor.PowerPoint.Augmentation
 
         #region Public Methods and Functions
 
-        public void SetText(IShape coreShape, ComplexText text)
+        public void SetText(PowerPoint.IShape coreShape, ComplexText text)
         {
             ITextRange textRange = coreShape.TextFrame2.TextRange;
             // Every range handed back by an insert is kept so all of them are disposed, even if

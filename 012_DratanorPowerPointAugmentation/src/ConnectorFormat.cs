@@ -2,6 +2,8 @@ namespace Dratanor.PowerPoint.Augmentation {
     using System;
 
     public sealed partial class ConnectorFormat {
+        private readonly PowerPoint.IShape _coreShape;
+
         /// <summary>
         /// A null shape is rejected here so the connector getters never have to check it.
         /// </summary>

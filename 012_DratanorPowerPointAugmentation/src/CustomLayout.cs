@@ -25,7 +25,7 @@ namespace Dratanor.PowerPoint.Augmentation {
             // The shapes are fetched through a delegate on each use, and an empty observable means
             // no change notifications drive this collection.
             _shapes = new ShapeCollection(
-                getCoreShapes: () => _coreCustomLayout.Shapes,
+                coreShapes: () => _coreCustomLayout.Shapes,
                 _dispatcherGuard,
                 System.Reactive.Linq.Observable.Empty<long>());
 

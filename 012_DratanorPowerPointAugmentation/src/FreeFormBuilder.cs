@@ -11,6 +11,7 @@ namespace Dratanor.PowerPoint.Augmentation
     sealed partial class FreeFormBuilder : IFreeFormBuilder
     {
         private PowerPoint.IFreeFormBuilder _coreBuilder;
+        private readonly SyncedCollection<PowerPoint.IShape, IObject> _collection;
 
         /// <summary>
         /// The shared shape collection receives the finished shape, so it is tracked like any other

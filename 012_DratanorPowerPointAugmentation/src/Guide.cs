@@ -30,7 +30,7 @@ namespace Dratanor.PowerPoint.Augmentation
             _coreGuide = coreGuide ?? throw new ArgumentNullException(nameof(coreGuide));
             _position = _coreGuide.Position;
         }
-        public GuideOrientation Orientation => _coreGuide.Orientation;
+        public GuideOrientation Orientation => (GuideOrientation)_coreGuide.Orientation;
 
         public float Position
         {

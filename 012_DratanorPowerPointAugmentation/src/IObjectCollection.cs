@@ -46,6 +46,7 @@ namespace Dratanor.PowerPoint.Augmentation
     /// </summary>
     internal interface IObjectCollectionInternal : IObjectCollection
     {
+        IObject GetAugmented(PowerPoint.IShape coreShape);
         void Synchronize();
     }
 }

@@ -2,6 +2,7 @@ using System;
 using Dratanor.Events;
 using Dratanor.Library.Events.EventArguments;
 using Dratanor.PowerPoint.Augmentation.Shapes;
+using Dratanor.PowerPoint.Augmentation.Synchronization;
 using Dratanor.PowerPoint.Augmentation.Tags;
 
 namespace Dratanor.PowerPoint.Augmentation
@@ -113,32 +114,51 @@ namespace Dratanor.PowerPoint.Augmentation
         [Obsolete("Use IObjectCollection.Remove instead")]
         public void Delete() => CoreShape.Delete();
 
-        public void ForceSynchronize()
+        public void ForceSynchronize() => Synchronize();
+
+        /// <summary>
+        /// Reads every common value and raises the events for those that changed; the result tells
+        /// whether the shape moved or was resized.
+        /// </summary>
+        internal SynchronizationResult Synchronize()
         {
-            var position = (CoreShape.Left, CoreShape.Top);
-            var size = (CoreShape.Width, CoreShape.Height);
+            var result = SynchronizeBounds();
             var flip = (CoreShape.HorizontalFlip, CoreShape.VerticalFlip);
             var zOrderPosition = CoreShape.ZOrderPosition;
 
-            var moved = position != _position;
-            var resized = size != _size;
             var flipped = flip != _flip;
             var restacked = zOrderPosition != _zOrderPosition;
-            _position = position;
-            _size = size;
             _flip = flip;
             _zOrderPosition = zOrderPosition;
 
-            if (moved)
-                _moved.Raise(this, new DataEventArgs<IFeatureBounds>(this));
-            if (resized)
-                _sizeChanged.Raise(this, new DataEventArgs<IFeatureBounds>(this));
             if (flipped)
                 _flipChanged.Raise(this, new DataEventArgs<IFeatureFlip>(this));
             if (restacked)
                 _zOrderChanged.Raise(this, new DataEventArgs<IFeatureZOrder>(this));
 
             SynchronizeOverride();
+            return result;
+        }
+
+        /// <summary>
+        /// Reads only the position and size, raising Moved and SizeChanged for what changed.
+        /// </summary>
+        internal SynchronizationResult SynchronizeBounds()
+        {
+            var position = (CoreShape.Left, CoreShape.Top);
+            var size = (CoreShape.Width, CoreShape.Height);
+
+            var moved = position != _position;
+            var resized = size != _size;
+            _position = position;
+            _size = size;
+
+            if (moved)
+                _moved.Raise(this, new DataEventArgs<IFeatureBounds>(this));
+            if (resized)
+                _sizeChanged.Raise(this, new DataEventArgs<IFeatureBounds>(this));
+
+            return moved || resized ? SynchronizationResult.Bounds : SynchronizationResult.None;
         }
 
         public void SetPosition(float left, float top)
@@ -164,9 +184,15 @@ namespace Dratanor.PowerPoint.Augmentation
         /// Wraps a host shape in the wrapper for its kind; kinds the add-in does not model get an
         /// UnknownShape.
         /// </summary>
-        internal static IObject CreateObject(PowerPoint.IShape coreShape, ITagsSynchronizer tagsSynchronizer)
+        internal static IObject CreateObject(PowerPoint.IShape coreShape, ITagsSynchronizer tagsSynchronizer) =>
+            CreateObject(coreShape, coreShape.Type, tagsSynchronizer);
+
+        /// <summary>
+        /// Wraps a host shape as the kind given; a placeholder passes the kind of what it holds.
+        /// </summary>
+        internal static IObject CreateObject(PowerPoint.IShape coreShape, ShapeType shapeType, ITagsSynchronizer tagsSynchronizer)
         {
-            switch (coreShape.Type)
+            switch (shapeType)
             {
                 case ShapeType.AutoShape:
                     return new Shapes.Shape(AutoShapes.GetShapeDefinition(coreShape.AutoShapeType), coreShape, tagsSynchronizer);

@@ -12,6 +12,22 @@ namespace Dratanor.PowerPoint.Augmentation {
     internal static class Selection
     {
         /// <summary>
+        /// The shapes a selection holds: one, several, or none for every other kind of selection.
+        /// </summary>
+        internal static ImmutableArray<IObject> GetSelectedObjects(this ISelection selection)
+        {
+            switch (selection)
+            {
+                case SingleShapeSelection single:
+                    return ImmutableArray.Create(single.Shape);
+                case MultipleShapesSelection multiple:
+                    return multiple.Shapes;
+                default:
+                    return ImmutableArray<IObject>.Empty;
+            }
+        }
+
+        /// <summary>
         /// Reports a mismatch only when the last processed result was a shape selection and
         /// PowerPoint still reports shapes; any other combination counts as in sync.
         /// </summary>
@@ -57,27 +73,26 @@ namespace Dratanor.PowerPoint.Augmentation {
 			var viewType = view.ActivePaneInternal.ViewType;
 			switch (viewType)
 			{
-				case PowerPoint.ViewType.ppViewSlide:
+				case PowerPoint.ViewType.ViewSlide:
 					return ProcessSlideViewSelection(coreSelection, presentation, selectionType);
-				case PowerPoint.ViewType.ppViewSlideMaster:
-				case PowerPoint.ViewType.ppViewMasterThumbnail:
+				case PowerPoint.ViewType.ViewSlideMaster:
+				case PowerPoint.ViewType.ViewMasterThumbnails:
 					return ProcessSlideMasterViewSelection(coreSelection, presentation, selectionType);
-				case PowerPoint.ViewType.ppViewNotesMaster:
-				case PowerPoint.ViewType.ppViewHandoutMaster:
-				case PowerPoint.ViewType.ppViewNotesPage:
+				case PowerPoint.ViewType.ViewNotesMaster:
+				case PowerPoint.ViewType.ViewHandoutMaster:
+				case PowerPoint.ViewType.ViewNotesPage:
 					// Notes and handout views are always reported as no selection, whatever
 					// PowerPoint has selected.
 					return (NoneSelection.Instance, null);
-				case PowerPoint.ViewType.ppViewOutline:
+				case PowerPoint.ViewType.ViewOutline:
 					return ProcessOutlineViewSelection(coreSelection, presentation, selectionType);
-				case PowerPoint.ViewType.ppViewSlideSorter:
+				case PowerPoint.ViewType.ViewSlideSorter:
 					return ProcesSlideSorterViewSelection(coreSelection, presentation, selectionType);
-				case PowerPoint.ViewType.ppViewThumbnails:
+				case PowerPoint.ViewType.ViewThumbnails:
 					return ProcessThumbnailViewSelection(coreSelection, presentation, selectionType);
-				case PowerPoint.ViewType.ppViewNormal:
-				case PowerPoint.ViewType.ppViewTitleMaster:
-				case PowerPoint.ViewType.ppViewPrintPreview:
-				case PowerPoint.ViewType.ppViewNotesText:
+				case PowerPoint.ViewType.ViewNormal:
+				case PowerPoint.ViewType.ViewTitleMaster:
+				case PowerPoint.ViewType.ViewPrintPreview:
 				default:
 					// Normal and other views not listed above fall through to the shared unknown
 					// instance.

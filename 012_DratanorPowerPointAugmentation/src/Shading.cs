@@ -62,7 +62,7 @@ namespace Dratanor.PowerPoint.Augmentation
             return Radius == glow.Radius && Brush.Equals(glow.Brush);
         }
 
-        public override int GetHashCode() => Foundation.HashCode.Combine(Radius, Brush);
+        public override int GetHashCode() => HashCode.Combine(Radius, Brush);
 
         /// <summary>
         /// A zero radius with a transparent brush stands for no glow.
@@ -117,7 +117,7 @@ namespace Dratanor.PowerPoint.Augmentation
             return Visible == shadow.Visible;
         }
 
-        public override int GetHashCode() => Foundation.HashCode.Combine(Visible);
+        public override int GetHashCode() => HashCode.Combine(Visible);
 
         /// <summary>
         /// Fully transparent black color, all sizes zero and Visible false together mean no shadow.
@@ -146,7 +146,7 @@ namespace Dratanor.PowerPoint.Augmentation
             return Visible == threeD.Visible;
         }
 
-        public override int GetHashCode() => Foundation.HashCode.Combine(Visible);
+        public override int GetHashCode() => HashCode.Combine(Visible);
 
         public static ThreeD None { get; } = new ThreeD(false);
     }

@@ -20,6 +20,7 @@ namespace Dratanor.PowerPoint.Augmentation
     /// shapes. Nothing here keeps a core collection between calls.
     /// </summary>
     private readonly Func<IShapeCollection> _coreShapes;
+    private readonly SyncedCollection<PowerPoint.IShape, IObject> _collection;
     private readonly ShapeCollectionTagsSynchronizer _tagsSynchronizer;
     private EventSource<IObjectCollection, ShapeEventArgs> _inserted;
     private EventSource<IObjectCollection, ShapeEventArgs> _removed;

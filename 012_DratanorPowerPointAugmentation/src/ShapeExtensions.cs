@@ -1,4 +1,4 @@
-using Dratanor.PowerPoint.Augmentation.Types;
+using Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint.Augmentation
 {
@@ -10,14 +10,10 @@ namespace Dratanor.PowerPoint.Augmentation
 		/// </summary>
 		public static void Clear( this IShape shape )
 		{
-			shape.Line = PowerPointLine.None;
-			shape.FillColor = PowerPointColor.None;
+			shape.LineFormat.SetNone();
+			shape.FillFormat.FillBrush = Brushes.None;
 			shape.Rotation = 0;
-			shape.Glow = Glow.None;
-			shape.Reflection = Reflection.None;
-			shape.SoftEdge = SoftEdge.None;
-			shape.ThreeD = ThreeD.None;
-			shape.Shadow = Shadow.None;
+			shape.Effect = Effect.None;
 		}
 	}
 }

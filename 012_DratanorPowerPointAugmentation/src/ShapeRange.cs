@@ -2,12 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using Dratanor.Foundation;
 using Dratanor.Library.Commands;
+using Microsoft.Office.Core;
 using LibraryShapeRange = Dratanor.PowerPoint.IShapeRange;
 
 namespace Dratanor.PowerPoint.Augmentation
 {
 	public partial class ShapeRange : IShapeRange
 	{
+		private readonly LibraryShapeRange _coreShapeRange;
 		private readonly InterlockedBoolean _isDisposed;
 		private readonly IObjectCollectionInternal _objectCollection;
 		private readonly Tags.ITagsSynchronizer _tagsSynchronizer;
@@ -72,7 +74,18 @@ namespace Dratanor.PowerPoint.Augmentation
 
 		public void Select() => _coreShapeRange.Select();
 
-		public void ZOrder(ZOrderCmd command) => _coreShapeRange.ZOrder(command);
+		/// <summary>
+		/// The commands are matched by name, since the two enums need not number them alike.
+		/// </summary>
+		public void ZOrder(ZOrderCmd command) => _coreShapeRange.ZOrder(command switch
+		{
+			ZOrderCmd.BringToFront => MsoZOrderCmd.msoBringToFront,
+			ZOrderCmd.SendToBack => MsoZOrderCmd.msoSendToBack,
+			ZOrderCmd.BringForward => MsoZOrderCmd.msoBringForward,
+			ZOrderCmd.SendBackward => MsoZOrderCmd.msoSendBackward,
+			ZOrderCmd.BringInFrontOfText => MsoZOrderCmd.msoBringInFrontOfText,
+			_ => MsoZOrderCmd.msoSendBehindText
+		});
 		#endregion
 	}
 }

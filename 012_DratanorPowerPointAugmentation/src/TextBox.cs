@@ -34,7 +34,7 @@ namespace Dratanor.PowerPoint.Augmentation
 
         internal TextBox(
             IShapeDefinitionInternal shapeDefinition,
-            IShape coreShape,
+            PowerPoint.IShape coreShape,
             ITagsSynchronizer tagsSynchronizer) : base(coreShape, tagsSynchronizer)
         {
             // Get the shape definition.

@@ -10,6 +10,7 @@ namespace Dratanor.PowerPoint.Augmentation
         #region Private Data Members
 
         private readonly ComplexTextTextFrameMediator _complexTextMediator;
+        private readonly PowerPoint.IShape _coreShape;
 
         #endregion Private Data Members
 
@@ -19,7 +20,7 @@ namespace Dratanor.PowerPoint.Augmentation
         /// Every property goes straight to the live shape's text frame, so values are never cached
         /// here.
         /// </summary>
-        public TextFrame2(IShape coreShape)
+        public TextFrame2(PowerPoint.IShape coreShape)
         {
             _coreShape = coreShape ?? throw new ArgumentNullException(nameof(coreShape));
             _complexTextMediator = new ComplexTextTextFrameMediator();

@@ -1,4 +1,5 @@
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Microsoft.Office.Interop.PowerPoint;
 using System;
 

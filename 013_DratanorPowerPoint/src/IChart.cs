@@ -1,4 +1,5 @@
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 
 namespace Dratanor.PowerPoint {
 	/// <summary>

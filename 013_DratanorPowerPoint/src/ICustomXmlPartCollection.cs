@@ -9,5 +9,7 @@ namespace Dratanor.PowerPoint
     public interface ICustomXmlPartCollection : IEnumerable<ICustomXmlPart>
     {
         ICustomXmlPart Add();
+
+        ICustomXmlPart[] SelectByNamespace(string namespaceUri);
     }
 }

@@ -8,21 +8,21 @@ namespace Dratanor.PowerPoint
         /// <summary>
         /// No items are selected.
         /// </summary>
-        SelectionNone = 0,
+        ppSelectionNone = 0,
 
         /// <summary>
         /// Slides are selected.
         /// </summary>
-        SelectionSlides,
+        ppSelectionSlides,
 
         /// <summary>
         /// Shapes are selected.
         /// </summary>
-        SelectionShapes,
+        ppSelectionShapes,
 
         /// <summary>
         /// Text is selected.
         /// </summary>
-        SelectionText,
+        ppSelectionText,
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using Dratanor.Foundation;
 using Dratanor.Office;
+using Dratanor.Office.Augmentation;
 using Dratanor.Office.InteropServices;
 using PPT = Microsoft.Office.Interop.PowerPoint;
 

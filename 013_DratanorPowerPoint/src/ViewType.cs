@@ -5,7 +5,7 @@ namespace Dratanor.PowerPoint
         /// <summary>
         /// Undefined is -2 and is reported when the view cannot be given as a single type.
         /// </summary>
-        ViewTypeUndefined = -2,
+        ViewUndefined = -2,
         ViewSlide = 1,
         ViewSlideMaster = 2,
         ViewNotesPage = 3,

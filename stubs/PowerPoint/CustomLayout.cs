@@ -6,6 +6,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface CustomLayout
     {
         ShapeRange Background { get; }
+        CustomerData CustomerData { get; }
         Design Design { get; }
         Guides Guides { get; }
         float Height { get; }

@@ -7,6 +7,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface Master
     {
+        CustomerData CustomerData { get; }
         CustomLayouts CustomLayouts { get; }
         Guides Guides { get; }
         OfficeTheme Theme { get; }

@@ -101,6 +101,6 @@ namespace Dratanor.Office.Augmentation.Types
     }
     public byte GetAlpha() => Convert.ToByte((1 - Transparency) * 255);
     public override int GetHashCode()
-     => Foundation.HashCode.Combine(_b, _g, _r, _transparency, _visible);
+     => HashCode.Combine(_b, _g, _r, _transparency, _visible);
   }
 }

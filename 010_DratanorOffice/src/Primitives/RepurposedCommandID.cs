@@ -9,6 +9,8 @@ namespace Dratanor.Office.Primitives
         Paste,
         PasteSpecial,
         NextSlideCommand_PowerPoint,
-        PreviousSlideCommand_PowerPoint
+        PreviousSlideCommand_PowerPoint,
+        Undo,
+        Redo
     }
 }

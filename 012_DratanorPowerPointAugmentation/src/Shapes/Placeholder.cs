@@ -65,7 +65,7 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
             }
         }
 
-        public PlaceholderShapeType PlaceholderShapeType => CoreShape.PlaceholderFormat.Type;
+        public PlaceholderShapeType PlaceholderShapeType => (PlaceholderShapeType)CoreShape.PlaceholderFormat.Type;
 
         #endregion
 

@@ -8,6 +8,7 @@ namespace Dratanor.PowerPoint.Augmentation.Shapes
 {
     internal partial class SingleAdjustmentBase
     {
+        private readonly PowerPoint.IShape _coreShape;
         private EventSource<SingleAdjustmentBase, DataEventArgs<SingleAdjustmentBase>> _adjustmentValueChanged;
         private float _adjustmentValue;
         private bool _hasAdjustmentValue;
