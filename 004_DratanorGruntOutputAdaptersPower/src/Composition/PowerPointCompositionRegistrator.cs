@@ -2,8 +2,10 @@ using Dratanor.Analytics;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
 using Dratanor.Oak.Composition;
 using Dratanor.Oak.Composition.Initialization;
@@ -11,6 +13,7 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.IO;
+using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.StateMachine;
 using Dratanor.Oak.Core.StateMachine.Models;
 using Dratanor.Office;
@@ -18,6 +21,8 @@ using Dratanor.PowerPoint.Augmentation;
 using Dratanor.PowerPoint.Augmentation.Services;
 using Dratanor.StateMachine;
 using SimpleInjector;
+using System;
+using System.Threading;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
 {
@@ -33,6 +38,17 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
         /// it over the host's Application object.
         /// </summary>
         public Container Container { get; private set; }
+
+        private readonly SynchronizationContext _synchronizationContext;
+
+        /// <summary>
+        /// The synchronization context is that of the add-in's UI thread, which ribbon calls are
+        /// moved onto.
+        /// </summary>
+        public PowerPointCompositionRegistrator(SynchronizationContext synchronizationContext)
+        {
+            _synchronizationContext = synchronizationContext ?? throw new ArgumentNullException(nameof(synchronizationContext));
+        }
 
         public void Register(Container container, IStartupConfiguration configuration)
         {
@@ -58,7 +74,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.AddRegistration<IWindowBinderManager>(sessionBinders);
 
             container.Register<ICoreInitializer, PowerPointInitializer>(Lifestyle.Singleton);
-            container.Register<IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            // The ribbon calls back through the handler that moves each call onto the add-in's
+            // thread, which hands it to the PowerPoint command handler.
+            container.RegisterInstance(_synchronizationContext);
+            container.Register<Dratanor.Office.Augmentation.IRibbonHandler, PowerPointCommandHandler>(Lifestyle.Singleton);
+            container.Register<IRibbonHandler, SyncContextPowerPointRibbonHandler>(Lifestyle.Singleton);
             container.Register<Dratanor.Office.Extensibility.IRibbonStructure, PowerPointRibbonStructure>(Lifestyle.Singleton);
             container.Register<IRibbonHub, RibbonHub>(Lifestyle.Singleton);
             container.Register<IFallbackRibbonButtonManager, FallbackRibbonButtonManager>(Lifestyle.Singleton);
@@ -88,6 +108,20 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBinderSuspensionService, BinderSuspensionService>(Lifestyle.Singleton);
             container.Register<IPresentationWriteBufferFactory, PresentationWriteBufferFactory>(Lifestyle.Singleton);
             container.Register<IPageBinderFactory, PageBinderFactory>(Lifestyle.Singleton);
+            container.Register<IPageObjectBinderFactory, PageObjectBinderFactory>(Lifestyle.Singleton);
+            container.Register<IPageSettingsFactory, PageSettingsFactory>(Lifestyle.Singleton);
+            container.Register<IPageObjectTagSynchronizerFactory, PageObjectTagSynchronizerFactory>(Lifestyle.Singleton);
+            container.Register<IErrorPageObjectFactory, ErrorPageObjectFactory>(Lifestyle.Singleton);
+
+            // Page objects are drawn onto their shapes as SVG, or EMF through GDI where PowerPoint
+            // cannot show SVG.
+            container.Register<IRenderPipelineConfiguration, RenderPipelineConfiguration>(Lifestyle.Singleton);
+            container.Register<IPowerPointGraphics, ConfigurablePowerPointGraphics>(Lifestyle.Singleton);
+            container.Register<GdiGraphicsRenderer>(Lifestyle.Singleton);
+            container.Register<IGdiElementsRenderer, GdiGraphicsConfigurableRenderer>(Lifestyle.Singleton);
+            container.Register<SvgElementsRenderer>(Lifestyle.Singleton);
+            container.Register<ISvgElementsRenderer, SvgConfigurableElementsRenderer>(Lifestyle.Singleton);
+            container.Register<Oak.UI.IPageBoundsRoundingLayout, ConfigurablePageBoundsRoundingLayout>(Lifestyle.Singleton);
             container.Register<IProjectBinderFactory, ProjectBinderFactory>(Lifestyle.Singleton);
             container.Register<IShapePageObjectInfoFactory, ShapePageObjectInfoFactory>(Lifestyle.Singleton);
             container.Register<ITagSynchronizerFactory, TagSynchronizerFactory>(Lifestyle.Singleton);
@@ -100,6 +134,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IWindowBinderFactory, ScopedWindowBinderFactory>(Lifestyle.Singleton);
             container.Register<IWindowBinder, WindowBinder>(Lifestyle.Scoped);
             container.Register<IUIHandlerFactory, UIHandlerFactory>(Lifestyle.Scoped);
+
+            // Export and mail: copies saved as presentation or PDF, baked on request.
+            container.Register<IPresentationExport, PresentationExport>(Lifestyle.Singleton);
+            container.Register<IExportFileFactory, ExportFileFactory>(Lifestyle.Singleton);
+            container.Register<IExportErrorHandler, ExportErrorHandler>(Lifestyle.Singleton);
+            container.Register<IBakingOven, BakingOven>(Lifestyle.Singleton);
+            container.Register<IEmailGenerator, OutlookEmailGenerator>(Lifestyle.Singleton);
 
             container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
             container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);
