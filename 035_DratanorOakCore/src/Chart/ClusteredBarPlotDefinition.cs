@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Cloning;

@@ -3,6 +3,7 @@ using System.Buffers;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Cloning;
@@ -26,7 +27,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 
-using ContainerOutside = Dratanor.Oak.Core.Modification.ContainerOutside;
 using LabelPlacementOutside = Dratanor.Oak.Core.Plotting.LabelPlacementOutside;
 
 namespace Dratanor.Oak.Core.Chart
@@ -468,7 +468,7 @@ namespace Dratanor.Oak.Core.Chart
         /// </summary>
         public PlotDefinitionGridlineSupport GetGridlineSupport()
         {
-            return new PlotDefinitionGridlineSupport(horizontalSupported: true, verticalSupported: true);
+            return new PlotDefinitionGridlineSupport(true, true);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Buffers;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 using Grunt.Chromatics;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;

@@ -228,7 +228,7 @@ public sealed class DumbbellPlotDefinition :
     /// </summary>
     public override int GetHashCode() => HashCode.Combine(Key);
 
-    public PlotDefinitionGridlineSupport GetGridlineSupport() => new(TickMarks: true, MinorTickMarks: true);
+    public PlotDefinitionGridlineSupport GetGridlineSupport() => new(true, true);
 
     public PlotKind GetPlotKindForSeries(IPlotSeriesSettings settings) => PlotKind.Dumbbell;
 

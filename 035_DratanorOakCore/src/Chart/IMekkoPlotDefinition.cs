@@ -19,9 +19,6 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations.LabelPlacement;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations.LabelPlacement.Options;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -35,8 +32,6 @@ public interface IMekkoPlotDefinition : IPlotDefinition, IStaticStylePlotDefinit
     /// <summary>
     /// Identifies which dimension is used to create the category sizes.
     /// </summary>
-    [ApplicationIndependent,
-        Localizable(CommonKeys.Dimension)]
     DataDimensionKey? CategorySizeDimension { get; }
 
     /// <summary>

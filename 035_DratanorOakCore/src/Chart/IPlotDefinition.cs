@@ -21,9 +21,6 @@ using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations.LabelPlacement;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations.LabelPlacement.Options;
-using Dratanor.Oak.Core.Modification.Modifiers.Generation2.Traits.Annotations;
 
 namespace Dratanor.Oak.Core.Chart;
 

@@ -1,5 +1,6 @@
 using System.Buffers;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Foundation;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
@@ -31,7 +32,7 @@ using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.Chart;
 
-public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefinition, IEquatable<LinePlotDefinition>
+public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefinition, IPlotDefinitionWithCategoryAxis, IEquatable<LinePlotDefinition>
 {
     public LinePlotDefinition(PlotDefinitionKey key, IColorSchemePointer colorKey, double lineThickness, MarkerKind markerKind, uint markerSize,
         ModableValue<IColorPointer> markerColor, ImmutableArray<ValueAxisSettings> valueAxisSettings, SeriesStructure series,

@@ -1,5 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;

@@ -2,6 +2,7 @@ using System.Text.Json;
 
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;

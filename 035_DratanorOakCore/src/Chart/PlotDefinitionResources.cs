@@ -3,6 +3,7 @@ using System.Buffers;
 
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Serializable.Typography;

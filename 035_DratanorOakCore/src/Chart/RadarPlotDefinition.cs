@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Grunt.Chromatics;
 using System;
 using System.Collections.Generic;
@@ -360,7 +361,7 @@ namespace Dratanor.Oak.Core.Chart
             return obj is RadarPlotDefinition other && Equals(other);
         }
 
-        public PlotDefinitionGridlineSupport GetGridlineSupport() => new PlotDefinitionGridlineSupport(SupportsMajorGridlines: true, SupportsMinorGridlines: false);
+        public PlotDefinitionGridlineSupport GetGridlineSupport() => new PlotDefinitionGridlineSupport(true, false);
 
         /// <summary>
         /// Hashing only the key keeps hashes consistent with Equals, since equal definitions always

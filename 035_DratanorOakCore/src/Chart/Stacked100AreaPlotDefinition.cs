@@ -1,5 +1,6 @@
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Chart.Modules;

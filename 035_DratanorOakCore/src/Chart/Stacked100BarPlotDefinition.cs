@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
@@ -32,7 +33,7 @@ namespace Dratanor.Oak.Core.Chart;
 /// Immutable definition. Changes are made through the With methods, which return new instances.
 /// </summary>
 public sealed class Stacked100BarPlotDefinition
-    : IStandardPlotDefinition, IEquatable<Stacked100BarPlotDefinition>
+    : IStandardPlotDefinition, IBorderedPlotDefinition, IPlotDefinitionWithCategoryAxis, IEquatable<Stacked100BarPlotDefinition>
 {
     const PointDistribution c_availablePointDistributions = PointDistribution.Center;
     const AxisType c_defaultAxisType = AxisType.Percent;

@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Enums;

@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;

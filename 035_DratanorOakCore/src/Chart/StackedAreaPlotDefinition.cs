@@ -5,6 +5,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Collections.Generic;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
@@ -302,9 +303,7 @@ public sealed class StackedAreaPlotDefinition(
 
     public override bool Equals(object? obj) => obj is StackedAreaPlotDefinition other && Equals(other);
 
-    public PlotDefinitionGridlineSupport GetGridlineSupport() => new(
-        AllowCategoryGridlines: true,
-        AllowValueGridlines: true);
+    public PlotDefinitionGridlineSupport GetGridlineSupport() => new(true, true);
 
     public override int GetHashCode() => HashCode.Combine(Key);
 

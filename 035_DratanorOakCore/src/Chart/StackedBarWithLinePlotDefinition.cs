@@ -1,4 +1,5 @@
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Cloning;
@@ -181,7 +182,7 @@ public sealed class StackedBarWithLinePlotDefinition : IStandardPlotDefinition, 
 
    public PlotDefinitionGridlineSupport GetGridlineSupport()
    {
-      return new PlotDefinitionGridlineSupport(HorizontalGridlinesSupported: true, VerticalGridlinesSupported: true);
+      return new PlotDefinitionGridlineSupport(true, true);
    }
 
    /// <summary>

@@ -1,6 +1,7 @@
 using System.Buffers;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Cloning;

@@ -1,4 +1,5 @@
 using static Dratanor.Oak.Core.DocumentModel.ChartStructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Meta;

@@ -1,7 +1,9 @@
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
+using Dratanor.Oak.Core.Calculations.LabelCalculations;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.MigrationTypes;

@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Localization;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;

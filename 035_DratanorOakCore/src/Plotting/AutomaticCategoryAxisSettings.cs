@@ -1,4 +1,5 @@
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.Modification;
@@ -419,7 +420,7 @@ public sealed class AutomaticCategoryAxisSettings : ICategoryAxisSettings, IData
         /// Old payloads lack the newer members. Each default below must agree with what Create
         /// gives new settings, except Version, which is 0 so that older data is recognised as such.
         /// </summary>
-        protected override void Migrate( Serialization.Composites.IMigrationMessage message )
+        protected override void Migrate( IMigrationMessage message )
         {
             message.SetMigrationDefaultValue( 6u, AxisPlacement.Origo );
 

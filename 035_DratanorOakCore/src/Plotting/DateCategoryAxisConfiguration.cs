@@ -1,4 +1,5 @@
 using System;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.SyntaxStructure;

@@ -1,4 +1,5 @@
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.Modification;
@@ -15,7 +16,7 @@ namespace Dratanor.Oak.Core.Plotting;
 /// The granularity is embedded directly as an instance — either AutomaticDateCategoryAxisGranularity
 /// or ManualDateCategoryAxisGranularity.
 /// </summary>
-[PolymorphAs<ICategoryAxisSettings, DateCategoryAxisSettings.Serializer>]
+[Serializer<DateCategoryAxisSettings, DateCategoryAxisSettings.Serializer>]
 public sealed record DateCategoryAxisSettings
     : ICategoryAxisSettings,
         IDataEquatable<ICategoryAxisSettings>,

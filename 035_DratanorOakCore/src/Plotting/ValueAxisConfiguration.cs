@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;

@@ -3,8 +3,11 @@ using Dratanor.Data.Extensions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Library.Extensions;
+using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Serialization.Composites;
+using TotalLabelType = Dratanor.Oak.Core.Modification.Contexts.TotalLabelType;
 
 namespace Dratanor.Oak.Core.Calculations.LabelCalculations
 {
@@ -18,13 +21,13 @@ namespace Dratanor.Oak.Core.Calculations.LabelCalculations
 
     private TotalLabelSplitCalculation() { }
 
-    public ITextContent Calculate(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext,
+    public Text Calculate(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext,
       ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
     {
       // Without an enclosing total label annotation there is nothing to calculate.
       var result = path.GetClosestAnnotationOfType<TotalLabelSyntaxAnnotation>();
-      if (!result.HasValue)
-        return EmptyRun.Default;
+      if (result is null)
+        return Text.Empty;
       double? total = null;
 
       // Only numeric runs count; sibling series content of any other kind is skipped.
@@ -35,7 +38,7 @@ namespace Dratanor.Oak.Core.Calculations.LabelCalculations
       // For any type other than Positive or Negative, total stays null and the label is empty.
       // Zero values count toward Positive. For example, 5, -8 and 3 give Positive 8 and Negative
       // -8.
-      switch (result.Value.Type)
+      switch (result.Type)
       {
         case TotalLabelType.Positive:
           total = contents.Where(x => x.Number.Value >= 0).SumOfValues();
@@ -45,12 +48,12 @@ namespace Dratanor.Oak.Core.Calculations.LabelCalculations
           // A negative sum can only come near zero from tiny values, so it is treated as no
           // negatives.
           if (total.HasValue && total.Value.IsCloseTo(0))
-            return EmptyRun.Default; // There's no "negative" value in the group
+            return Text.Empty; // There's no "negative" value in the group
           break;
       }
       if (!total.HasValue)
-        return EmptyRun.Default;
-      return new NumberRun(new Number(total.Value));
+        return Text.Empty;
+      return Text.FromInline(new NumberRun(new Number(total.Value), TextStyle.Empty));
     }
 
     public override bool Equals(object obj)

@@ -11,7 +11,7 @@ using System.Buffers;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
-using static Dratanor.Oak.Core.Plotting.PlotConfiguration;
+using static Dratanor.Oak.Core.Chart.PlotConfiguration;
 using static Dratanor.Oak.Core.PlotRendering.Modules.AxisModule;
 using static Dratanor.Oak.Core.PlotRendering.Modules.AxisTitleModule;
 using static Dratanor.Oak.Core.PlotRendering.Modules.DateAxisArrangeModule;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.PlotRendering.Axes;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Enums;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Foundation;

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Chart;

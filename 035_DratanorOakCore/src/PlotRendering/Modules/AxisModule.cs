@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using static System.Double;
 using Grunt.Chromatics;
-using Grunt.Data.SimpleData;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 

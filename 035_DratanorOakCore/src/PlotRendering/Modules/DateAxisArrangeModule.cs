@@ -6,7 +6,6 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.Plotting;
-using Grunt.Diagnostics.Functions;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 

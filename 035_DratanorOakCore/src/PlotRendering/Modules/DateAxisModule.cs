@@ -1,6 +1,7 @@
 #nullable enable
 
 using Dratanor.Data.Localization;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Foundation;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
