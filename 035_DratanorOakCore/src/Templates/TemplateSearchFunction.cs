@@ -39,7 +39,7 @@ public sealed class TemplateSearchFunction : ITemplateSearchFunction
         }
 
         string displayName = metaData.DisplayName.ToLowerInvariant();
-        string creator = metaData.Creator.ToLowerInvariant();
+        string creator = metaData.Author.ToLowerInvariant();
         // A search made only of separators, such as ",;", yields no keywords, so any template with
         // metadata matches.
         string[] splitSearch = search.Split(s_searchSplitCharacters, StringSplitOptions.RemoveEmptyEntries);

@@ -1,8 +1,8 @@
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 /// <summary>
-/// A series or stacklet of a waterfall plot: a node whose data can mark a sum.
+/// A series or stacklet of a waterfall plot: a plot series whose data can mark a sum.
 /// </summary>
-public interface IWaterfallPlotSeriesAnnotation : ISyntaxNodeAnnotation
+public interface IWaterfallPlotSeriesAnnotation : IPlotSeriesAnnotation
 {
 }

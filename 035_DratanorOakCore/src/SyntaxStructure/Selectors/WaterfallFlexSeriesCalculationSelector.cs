@@ -37,6 +37,6 @@ public sealed class WaterfallFlexSeriesCalculationSelector : ISyntaxNodeSelector
         var dataPointer = a.DataPointer.Resolve(path, DataPointerConstraint.NoConstraint);
         var textRun = dataPointer?.Pipe(x => x.GetData(ambientContext));
         // Missing data or data that is not a single inline run never matches.
-        return textRun is { } && textRun.IsSingleInline(out var run) && run.Text.Trim() == _seriesCalculationToken;
+        return textRun is { } && textRun.IsSingleInline<TextRun>(out var run) && run.Text.Trim() == _seriesCalculationToken;
     }
 }

@@ -24,7 +24,7 @@ public sealed class WaterfallPlotHasSumSeriesSelector : ISyntaxNodeSelector
         var dataPointer = a.DataPointer.Resolve(path, DataPointerConstraint.NoConstraint);
         var textRun = dataPointer?.Pipe(x => x.GetData(context));
         // Whitespace around the token is ignored, so " s " matches, but "sum" or "s1" does not.
-        return textRun is { } && textRun.IsSingleInline(out var run) && ((run.Text.Trim() == "s") || (run.Text.Trim() == "S"));
+        return textRun is { } && textRun.IsSingleInline<TextRun>(out var run) && ((run.Text.Trim() == "s") || (run.Text.Trim() == "S"));
     }
 
     public bool Accepts(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyResolver propertyResolver)

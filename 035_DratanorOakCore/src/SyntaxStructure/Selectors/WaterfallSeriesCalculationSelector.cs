@@ -30,6 +30,6 @@ public sealed class WaterfallSeriesCalculationSelector : ISyntaxNodeSelector
         var dataPointer = a.DataPointer.Resolve(path, DataPointerConstraint.NoConstraint);
         var textRun = dataPointer?.Pipe(x => x.GetData(ambientContext));
         // Trimmed, case-sensitive comparison; null data or multi-run text is rejected.
-        return textRun is { } && textRun.IsSingleInline(out var run) && run.Text.Trim() == _seriesCalculationType;
+        return textRun is { } && textRun.IsSingleInline<TextRun>(out var run) && run.Text.Trim() == _seriesCalculationType;
     }
 }
