@@ -5,6 +5,7 @@ using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.SpreadsheetML;
+using Workbook = Dratanor.SpreadsheetML.Workbook;
 
 namespace Dratanor.Oak.Core.DataConnections;
 

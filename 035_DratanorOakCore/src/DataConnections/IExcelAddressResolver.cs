@@ -8,5 +8,5 @@ public interface IExcelAddressResolver
     /// <summary>
     /// Turns a specific range or a named range into a range within the workbook.
     /// </summary>
-    IExcelRange Resolve(SpecificExcelRange specificExcelRange, NamedRange namedRange, Workbook xmlSpreadsheetWorkbook);
+    IExcelRange Resolve(SpecificExcelRange specificExcelRange, Dratanor.Data.Readers.Excel.NamedRange namedRange, Dratanor.SpreadsheetML.Workbook xmlSpreadsheetWorkbook);
 }

@@ -23,13 +23,7 @@ namespace Dratanor.Oak.Core.DataImport
 
         public async Task<ExternalData> FetchAsync(IExcelImportDefinition definition, CancellationToken cancellationToken)
         {
-            ExcelFetchRequest request = new ExcelFetchRequest(definition, FetchResultAction.Report);
-
-            ExcelFetchResult rawResults = await _excelDataFetcher.FetchAsync(request, cancellationToken);
-
-            // The timestamp is taken after the fetch completes, so it marks when the data arrived,
-            // not when the request started.
-            return new ExternalData(rawResults.Data.ToDenseDataStorage(), DateTime.UtcNow);
+            return await _excelDataFetcher.FetchAsync(definition, cancellationToken);
         }
     }
 }

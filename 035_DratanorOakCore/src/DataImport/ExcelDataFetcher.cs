@@ -17,7 +17,7 @@ public sealed class ExcelDataFetcher : IExcelDataFetcher, IDisposable
 	/// <summary>
 	/// Represents the data needed for fetching an excel range in a View Thread (VT) reliable way.
 	/// </summary>
-	private record Intermediary(IExcelImportDefinition ImportDefinition, TaskCompletionSource<RawData<ContentCell>> Tcs, CancellationToken CancellationToken);
+	private record Intermediary(IExcelImportDefinition ImportDefinition, bool ReadStructureProperties, TaskCompletionSource<DataImportResult> Tcs, CancellationToken CancellationToken);
 
 	private readonly IExcelImportSessionFactory _excelImportSessionFactory;
 	private readonly IExcelScheduler _scheduler;
@@ -47,7 +47,7 @@ public sealed class ExcelDataFetcher : IExcelDataFetcher, IDisposable
 		// for another before ending and disposing the session.
 		while (_queue.TryTake(out var intermediary, 1000))
 		{
-			var (importDefinition, tcs, cancellationToken) = intermediary;
+			var (importDefinition, readStructureProperties, tcs, cancellationToken) = intermediary;
 			// Items cancelled while still queued are completed as cancelled without touching the
 			// workbook.
 			if (cancellationToken.IsCancellationRequested)
@@ -57,7 +57,7 @@ public sealed class ExcelDataFetcher : IExcelDataFetcher, IDisposable
 			}
 			try
 			{
-				var result = excelImportSession.Import(importDefinition, cancellationToken);
+				var result = excelImportSession.Import(importDefinition, readStructureProperties, cancellationToken);
 				tcs.TrySetResult(result);
 			}
 			catch (OperationCanceledException ex)
@@ -84,8 +84,17 @@ public sealed class ExcelDataFetcher : IExcelDataFetcher, IDisposable
 
 	public async Task<ExternalData> FetchAsync(IExcelImportDefinition importDefinition, CancellationToken cancellationToken)
 	{
-		var tcs = new TaskCompletionSource<RawData<ContentCell>>();
-		var intermediary = new Intermediary(importDefinition, tcs, cancellationToken);
+		var (data, _) = await FetchWithStructureAsync(importDefinition, false, cancellationToken);
+		return data;
+	}
+
+	public Task<(ExternalData data, StructureProperties propertiesMap)> FetchWithStructureAsync(IExcelImportDefinition importDefinition, CancellationToken cancellationToken)
+		=> FetchWithStructureAsync(importDefinition, true, cancellationToken);
+
+	private async Task<(ExternalData data, StructureProperties propertiesMap)> FetchWithStructureAsync(IExcelImportDefinition importDefinition, bool readStructureProperties, CancellationToken cancellationToken)
+	{
+		var tcs = new TaskCompletionSource<DataImportResult>();
+		var intermediary = new Intermediary(importDefinition, readStructureProperties, tcs, cancellationToken);
 		// Cancelling completes the caller's task at once, even while the item is queued or being
 		// imported. Later TrySet calls on it then have no effect.
 		cancellationToken.Register(OnCancelled, intermediary);
@@ -93,9 +102,9 @@ public sealed class ExcelDataFetcher : IExcelDataFetcher, IDisposable
 		_queue.Add(intermediary);
 		Run();
 
-		var rawData = await tcs.Task;
+		var result = await tcs.Task;
 
 		// The timestamp is taken when the data arrives, in UTC.
-		return new ExternalData(rawData.ToDenseDataStorage(), DateTime.UtcNow);
+		return (new ExternalData(result.Data.ToDenseDataStorage(), DateTime.UtcNow), result.StructureProperties);
 	}
 }

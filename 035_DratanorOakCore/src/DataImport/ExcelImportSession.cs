@@ -47,7 +47,7 @@ public sealed class ExcelImportSession : IExcelImportSession, IDisposable
 	}
 
 	/// <inheritdoc/>
-	public RawData<ContentCell> Import(IExcelImportDefinition importDefinition, CancellationToken cancellationToken)
+	public DataImportResult Import(IExcelImportDefinition importDefinition, bool readStructureProperties, CancellationToken cancellationToken)
 	{
 		// Cancellation is checked before and after resolving the workbook, so a cancel during
 		// resolution stops before the import starts. The thrown exception carries no token.
@@ -65,6 +65,8 @@ public sealed class ExcelImportSession : IExcelImportSession, IDisposable
 			throw new OperationCanceledException();
 		}
 
-		return _excelImporter.Import(importDefinition, workbook);
+		// The workbook API gives no column widths or row heights, so the structure stays empty
+		// whether or not it was asked for.
+		return new DataImportResult(_excelImporter.Import(importDefinition, workbook), StructureProperties.Empty);
 	}
 }

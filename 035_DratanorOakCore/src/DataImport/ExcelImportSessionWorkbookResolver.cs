@@ -22,7 +22,7 @@ public sealed class ExcelImportSessionWorkbookResolver : IExcelImportSessionWork
 	private readonly IExistingExcelSessionResolver _existingExcelSessionResolver;
 	private readonly IFileService _fileService;
 	private readonly INewProcessExcelSessionResolver _newProcessExcelSessionResolver;
-	private ImmutableList<IExistingExcelSession>? _excelSessions;
+	private ImmutableList<IExcelSession>? _excelSessions;
 
 	private IOwnedExcelSession? _ownedSession;
 
@@ -36,7 +36,7 @@ public sealed class ExcelImportSessionWorkbookResolver : IExcelImportSessionWork
 		_newProcessExcelSessionResolver = newProcessExcelSessionResolver;
 	}
 
-	private ImmutableList<IExistingExcelSession> GetExistingExcelSessions(CancellationToken cancellationToken)
+	private ImmutableList<IExcelSession> GetExistingExcelSessions(CancellationToken cancellationToken)
 	{
 		// Running sessions are looked up once and reused by later Resolve calls.
 		if (_excelSessions is not null)
@@ -44,7 +44,7 @@ public sealed class ExcelImportSessionWorkbookResolver : IExcelImportSessionWork
 
 		cancellationToken.ThrowIfCancellationRequested();
 
-		_excelSessions = _existingExcelSessionResolver.Resolve();
+		_excelSessions = _existingExcelSessionResolver.Resolve().ToImmutableList();
 		return _excelSessions;
 	}
 

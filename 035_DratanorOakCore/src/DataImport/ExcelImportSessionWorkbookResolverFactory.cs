@@ -1,4 +1,5 @@
 using Dratanor.Library.Serializable.Storage;
+using Dratanor.Excel.Augmentation;
 using Dratanor.Excel.Augmentation.Session;
 
 namespace Dratanor.Oak.Core.DataImport;

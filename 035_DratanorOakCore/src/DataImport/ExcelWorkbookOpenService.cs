@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Storage;
+using Dratanor.Office;
 using Dratanor.Office.Augmentation;
 using Dratanor.Excel.Augmentation;
 using Dratanor.Excel.Augmentation.Services;
@@ -20,7 +21,7 @@ namespace Dratanor.Oak.Core.DataImport;
 /// </summary>
 public sealed class ExcelWorkbookOpenService : IExcelWorkbookOpenService
 {
-	private readonly IDispatcher _dispatcher;
+	private readonly IDispatcherGuard _dispatcher;
 	private readonly IExistingExcelSessionResolver _existingExcelSessionResolver;
 	private readonly IFileService _fileService;
 	private readonly INewProcessExcelSessionResolver _newProcessExcelSessionResolver;
@@ -31,7 +32,7 @@ public sealed class ExcelWorkbookOpenService : IExcelWorkbookOpenService
 		IExistingExcelSessionResolver existingExcelSessionResolver,
 		INewProcessExcelSessionResolver newProcessExcelSessionResolver,
 		IWindowService windowService,
-		IDispatcher dispatcher)
+		IDispatcherGuard dispatcher)
 	{
 		_fileService = fileService;
 		_existingExcelSessionResolver = existingExcelSessionResolver;
@@ -78,7 +79,7 @@ public sealed class ExcelWorkbookOpenService : IExcelWorkbookOpenService
 	{
 		var workbookPath = WorkbookPath.FromFilePath(filePath, _fileService);
 
-		var existingSessions = _existingExcelSessionResolver.Resolve();
+		var existingSessions = _existingExcelSessionResolver.Resolve().ToImmutableList();
 		IOwnedExcelSession? owned = null;
 
 		try

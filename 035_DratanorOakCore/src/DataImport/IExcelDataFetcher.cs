@@ -12,10 +12,10 @@ public interface IExcelDataFetcher
     /// The cancellation token is handed on, so a fetch that is cancelled ends with a cancelled
     /// task.
     /// </summary>
-    Task<ExternalData> FetchAsync(IExcelImportDefinition importDefinition, CancellationToken cancellationToken);
+    Task<ExternalData> FetchAsync(IExcelImportDefinition importDefinition, CancellationToken cancellationToken = default);
 
     /// <summary>
     /// Returns the structure properties together with the data, read from the same source.
     /// </summary>
-    Task<(ExternalData data, StructureProperties propertiesMap)> FetchWithStructureAsync(IExcelImportDefinition importDefinition, CancellationToken cancellationToken);
+    Task<(ExternalData data, StructureProperties propertiesMap)> FetchWithStructureAsync(IExcelImportDefinition importDefinition, CancellationToken cancellationToken = default);
 }

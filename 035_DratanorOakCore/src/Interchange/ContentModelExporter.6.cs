@@ -427,7 +427,7 @@ public sealed partial class ContentModelExporter
     /// Returns null unless both the category key and the series key resolve to indices.
     /// </summary>
     private static WaterfallSegmentRef? ExportSegmentRef(
-        Dratanor.Oak.Core.Chart.SegmentKey segKey,
+        Dratanor.Oak.Core.Chart.WaterfallSegmentKey segKey,
         Dictionary<StructureDimensionKey, int> categoryKeyToIndex,
         Dictionary<Dratanor.Oak.Core.Modification.SeriesKey, int> seriesKeyToIndex)
     {

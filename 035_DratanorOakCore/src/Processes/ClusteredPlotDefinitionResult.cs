@@ -16,8 +16,8 @@ namespace Dratanor.Oak.Core.Processes
         private ClusteredPlotDefinitionResult(PlotDefinitionKey key,
             StructureDimensionKey? firstCategory,
             StructureDimensionKey? lastCategory,
-            ValueSourceItemKey? firstSeriesKey,
-            ValueSourceItemKey? lastSeriesKey,
+            SeriesKey? firstSeriesKey,
+            SeriesKey? lastSeriesKey,
             SeriesKeyMap seriesKeyMap)
         {
             Key = key;
@@ -29,10 +29,10 @@ namespace Dratanor.Oak.Core.Processes
         }
 
         public StructureDimensionKey? FirstCategory { get; }
-        public ValueSourceItemKey? FirstSeriesKey { get; }
+        public SeriesKey? FirstSeriesKey { get; }
         public PlotDefinitionKey Key { get; }
         public StructureDimensionKey? LastCategory { get; }
-        public ValueSourceItemKey? LastSeriesKey { get; }
+        public SeriesKey? LastSeriesKey { get; }
         public SeriesKeyMap SeriesKeyMap { get; }
 
         internal static IPlotDefinitionResultBuilder CreateBuilder(PlotDefinitionKey key)
@@ -57,17 +57,17 @@ namespace Dratanor.Oak.Core.Processes
             private int _firstCategoryIndex;
             private StructureDimensionKey? _firstCategoryKey;
 
-            private ValueSourceItemKey? _firstSeriesKey;
+            private SeriesKey? _firstSeriesKey;
 
             private int _lastCategoryIndex;
 
             private StructureDimensionKey? _lastCategoryKey;
 
-            private ValueSourceItemKey? _lastSeriesKey;
+            private SeriesKey? _lastSeriesKey;
 
             private SeriesKeyMap _seriesKeyMap;
 
-            public void Add(Category result, StructureDimensionKey categoryKey, IEnumerable<(int, ValueSourceItemKey)> seriesKeys)
+            public void Add(Category result, StructureDimensionKey categoryKey, IEnumerable<(int, SeriesKey)> seriesKeys)
             {
                 var index = result.Index;
                 // A lower index replaces the first category; adding indexes 3, 1, 5 ends with
@@ -79,16 +79,16 @@ namespace Dratanor.Oak.Core.Processes
                     // The series keys are taken from the first category that supplies any and are
                     // never replaced afterwards; with no series keys both stay null and the next
                     // category is tried.
-                    _firstSeriesKey ??= seriesKeys.Select(x => (ValueSourceItemKey?)x.Item2).FirstOrDefault();
-                    _lastSeriesKey ??= seriesKeys.Select(x => (ValueSourceItemKey?)x.Item2).LastOrDefault();
+                    _firstSeriesKey ??= seriesKeys.Select(x => (SeriesKey?)x.Item2).FirstOrDefault();
+                    _lastSeriesKey ??= seriesKeys.Select(x => (SeriesKey?)x.Item2).LastOrDefault();
                 }
                 // Not an else: the first category added sets both ends at once.
                 if (index > _lastCategoryIndex)
                 {
                     _lastCategoryIndex = index;
                     _lastCategoryKey = categoryKey;
-                    _firstSeriesKey ??= seriesKeys.Select(x => (ValueSourceItemKey?)x.Item2).FirstOrDefault();
-                    _lastSeriesKey ??= seriesKeys.Select(x => (ValueSourceItemKey?)x.Item2).LastOrDefault();
+                    _firstSeriesKey ??= seriesKeys.Select(x => (SeriesKey?)x.Item2).FirstOrDefault();
+                    _lastSeriesKey ??= seriesKeys.Select(x => (SeriesKey?)x.Item2).LastOrDefault();
                 }
 
                 // Every category's series go into the map, not just those of the first and last

@@ -33,11 +33,11 @@ namespace Dratanor.Oak.Core.Processes
     {
         StructureDimensionKey? FirstCategory { get; }
 
-        ValueSourceItemKey? FirstSeriesKey { get; }
+        SeriesKey? FirstSeriesKey { get; }
 
         StructureDimensionKey? LastCategory { get; }
 
-        ValueSourceItemKey? LastSeriesKey { get; }
+        SeriesKey? LastSeriesKey { get; }
     }
 
     internal interface IPlotDefinitionResultBuilder
@@ -45,7 +45,7 @@ namespace Dratanor.Oak.Core.Processes
         /// <summary>
         /// Records a category together with its key and the index-to-key pairs of its series.
         /// </summary>
-        void Add(Category result, StructureDimensionKey categoryKey, System.Collections.Generic.IEnumerable<(int seriesIndex, ValueSourceItemKey seriesKey)> seriesKeys);
+        void Add(Category result, StructureDimensionKey categoryKey, System.Collections.Generic.IEnumerable<(int seriesIndex, SeriesKey seriesKey)> seriesKeys);
 
         IPlotDefinitionResult ToResult();
     }

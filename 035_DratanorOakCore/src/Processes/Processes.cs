@@ -233,7 +233,7 @@ public sealed class CachingResultInspector : IResultInspector, IDisposable
         /// </summary>
         private readonly Dictionary<CacheKey, object?> _cache = new();
 
-        T? IResultInspection.FindModifier<T>(ProjectResult projectResult, ModifierKey modifierKey) =>
+        T? IResultInspection.FindModifier<T>(ProjectResult projectResult, ModifierKey modifierKey) where T : class =>
             GetCached<ModifierKey, T>(projectResult, modifierKey, _inspection.FindModifier<T>);
 
         /// <summary>
@@ -242,7 +242,7 @@ public sealed class CachingResultInspector : IResultInspector, IDisposable
         IEnumerable<T> IResultInspection.FindPageObjectResults<T>(ProjectResult projectResult) =>
             _inspection.FindPageObjectResults<T>(projectResult);
 
-        T? IResultInspection.FindPageObjectResult<T>(ProjectResult projectResult, PageObjectKey pageObjectKey) =>
+        T? IResultInspection.FindPageObjectResult<T>(ProjectResult projectResult, PageObjectKey pageObjectKey) where T : class =>
             GetCached<PageObjectKey, T>(projectResult, pageObjectKey, _inspection.FindPageObjectResult<T>);
 
         /// <summary>

@@ -12,10 +12,10 @@ namespace Dratanor.Oak.Core.Processes
         /// <summary>
         /// Both indexers throw for an absent key or index.
         /// </summary>
-        public int this[ValueSourceItemKey key] => _map[key];
-        public ValueSourceItemKey this[int index] => _reverseMap[index];
+        public int this[SeriesKey key] => _map[key];
+        public SeriesKey this[int index] => _reverseMap[index];
 
-        public void Add(ValueSourceItemKey key, int index)
+        public void Add(SeriesKey key, int index)
         {
             // Duplicates are ignored per direction, so a key and an index can each keep a
             // different partner if mappings conflict.
@@ -29,12 +29,12 @@ namespace Dratanor.Oak.Core.Processes
             }
         }
 
-        public bool TryGetByKey(ValueSourceItemKey key, out int index)
+        public bool TryGetByKey(SeriesKey key, out int index)
         {
             return _map.TryGetValue(key, out index);
         }
 
-        private readonly Dictionary<ValueSourceItemKey, int> _map = new Dictionary<ValueSourceItemKey, int>();
-        private readonly Dictionary<int, ValueSourceItemKey> _reverseMap = new Dictionary<int, ValueSourceItemKey>();
+        private readonly Dictionary<SeriesKey, int> _map = new Dictionary<SeriesKey, int>();
+        private readonly Dictionary<int, SeriesKey> _reverseMap = new Dictionary<int, SeriesKey>();
     }
 }

@@ -53,7 +53,7 @@ namespace Dratanor.Oak.Core.Processes
 
             private SeriesKeyMap _seriesKeyMap;
 
-            public void Add(Category result, StructureDimensionKey categoryKey, IEnumerable<(int, ValueSourceItemKey)> seriesKeys)
+            public void Add(Category result, StructureDimensionKey categoryKey, IEnumerable<(int, SeriesKey)> seriesKeys)
             {
                 var index = result.Index;
                 // A lower index replaces the first category; adding indexes 4, 2, 7 gives first 2

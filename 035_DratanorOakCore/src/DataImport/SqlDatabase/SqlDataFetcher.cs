@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.DataImport.SqlDatabase;
 public sealed class SqlDataFetcher : ISqlDataFetcher
 {
     private sealed record Intermediary(ISqlImportDefinition ImportDefinition
-        , TaskCompletionSource<Data.SqlDataImportResult> Tcs
+        , TaskCompletionSource<Dratanor.Data.SqlDataImportResult> Tcs
         , CancellationToken CancellationToken);
 
     private readonly ISqlImporter _sqlImporter;
@@ -34,7 +34,7 @@ public sealed class SqlDataFetcher : ISqlDataFetcher
 
     private async Task<ExternalData> FetchCore(ISqlImportDefinition importDefinition, CancellationToken cancellationToken)
     {
-        var tcs = new TaskCompletionSource<Data.SqlDataImportResult>();
+        var tcs = new TaskCompletionSource<Dratanor.Data.SqlDataImportResult>();
         var intermediary = new Intermediary(importDefinition, tcs, cancellationToken);
 
         // Cancelling completes the caller's task at once even if the item is still queued or

@@ -18,7 +18,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
             ISyntaxNodePath seriesSyntaxNodePath,
             int vectorDimensionIndex,
             StructureDimensionKey categoryKey,
-            ValueSourceItemKey seriesKey,
+            SeriesKey seriesKey,
             int categoryIndex,
             int seriesIndex,
             double? dataPoint,
@@ -45,7 +45,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
         public double? DataPoint { get; }
         public Maybe<ChartLabel> Label { get; }
         public int SeriesIndex { get; }
-        public ValueSourceItemKey SeriesKey { get; }
+        public SeriesKey SeriesKey { get; }
         public ISyntaxNodePath SeriesSyntaxNodePath { get; }
         public IChartElementStyle Style { get; }
         public int VectorDimensionIndex { get; }

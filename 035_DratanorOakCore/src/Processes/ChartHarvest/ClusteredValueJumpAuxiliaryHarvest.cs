@@ -28,7 +28,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
 
         private readonly StructureDimensionKey _fromCategoryKey;
 
-        private readonly ValueSourceItemKey _fromSeriesKey;
+        private readonly SeriesKey _fromSeriesKey;
 
         private readonly ISyntaxPackageResult _properties;
 
@@ -38,7 +38,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
 
         private readonly StructureDimensionKey _toCategoryKey;
 
-        private readonly ValueSourceItemKey _toSeriesKey;
+        private readonly SeriesKey _toSeriesKey;
 
         /// <summary>
         /// Keyed by VectorDimensionIndex. Each entry fills in gradually as categories arrive, and a

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
   /// </summary>
   internal struct SeriesHarvestInternalResult
   {
-    public SeriesHarvestInternalResult(ISyntaxNodePath seriesPath, Maybe<ITextContent> value, ValueSourceItemKey valueSourceItemKey)
+    public SeriesHarvestInternalResult(ISyntaxNodePath seriesPath, Maybe<ITextContent> value, SeriesKey valueSourceItemKey)
     {
       SeriesPath = seriesPath ?? throw new ArgumentNullException(nameof(seriesPath));
       Value = value;
@@ -23,6 +23,6 @@ namespace Dratanor.Oak.Core.Processes.ChartHarvest
 
     public Maybe<ITextContent> Value { get; }
 
-    public ValueSourceItemKey ValueSourceItemKey { get; }
+    public SeriesKey ValueSourceItemKey { get; }
   }
 }

@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using System.Collections.Immutable;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

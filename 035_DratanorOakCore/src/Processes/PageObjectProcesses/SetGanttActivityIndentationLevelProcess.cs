@@ -1,4 +1,3 @@
-using System.Collections.Generic.Extensions;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using System.Collections.Immutable.Extensions;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Modification;

@@ -45,7 +45,7 @@ namespace Dratanor.Oak.Core.Processes.Selection
 		/// <summary>
 		/// The series key.
 		/// </summary>
-		private readonly ValueSourceItemKey _seriesKey;
+		private readonly SeriesKey _seriesKey;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SelectOnlyChartSeriesProcess"/> class.
@@ -68,7 +68,7 @@ namespace Dratanor.Oak.Core.Processes.Selection
 		/// <param name="cycle">
 		/// <c>true</c>, to cycle; otherwise <c>false</c>.
 		/// </param>
-		public SelectOnlyChartSeriesProcess(PageObjectKey pageObjectKey, ValueSourceItemKey seriesKey, PlotDefinitionKey plotDefinitionKey, StructureDimensionKey categoryKey, PlotKind plotKind, bool cycle)
+		public SelectOnlyChartSeriesProcess(PageObjectKey pageObjectKey, SeriesKey seriesKey, PlotDefinitionKey plotDefinitionKey, StructureDimensionKey categoryKey, PlotKind plotKind, bool cycle)
 		{
 			_pageObjectKey = pageObjectKey;
 			_seriesKey = seriesKey;

@@ -209,7 +209,7 @@ public sealed class DefaultWaterfallRunStackBaseCalculator : IWaterfallRunStackB
     /// Matches on series key only and takes the first hit. When the key is absent, the segment
     /// offset is 0.
     /// </summary>
-    private static WaterfallStackletData? FindValue(SegmentKey key, ImmutableArray<WaterfallStackletData> stacklets)
+    private static WaterfallStackletData? FindValue(WaterfallSegmentKey key, ImmutableArray<WaterfallStackletData> stacklets)
     {
         return stacklets.FirstOrDefault(x => x.SeriesKey == key.SeriesKey);
     }
