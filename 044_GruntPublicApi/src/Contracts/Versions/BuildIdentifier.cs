@@ -1,0 +1,3 @@
+namespace Grunt.PublicApi.Contracts.Versions;
+
+public sealed record BuildIdentifier(int Identifier);
