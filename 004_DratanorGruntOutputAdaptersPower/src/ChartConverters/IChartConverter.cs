@@ -6,6 +6,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
 {
     public interface IChartConverter
     {
-        (ChartObject, IDataService) Convert(IChart chart);
+        (ChartObject ChartObject, IDataService DataService) Convert(IChart chart);
     }
 }

@@ -10,6 +10,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Converters
    /// </summary>
    public interface IChartConverter
    {
-      (ChartObject chartObj, IDataService dataService) Convert(IChart chart, ISession session);
+      (ChartObject Chart, IDataService DataService) Convert(IChart chart, ISession session);
    }
 }

@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using Dratanor.Library.Serializable;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization

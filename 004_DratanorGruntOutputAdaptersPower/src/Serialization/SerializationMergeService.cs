@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.IO;
+using Dratanor.Foundation;
 using Dratanor.Library.Serializable;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Serialization;

@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using Dratanor.Library.Serializable;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.Versioning;

@@ -1,6 +1,7 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 using Dratanor.Library.Context.DocumentModel;
 using Dratanor.Library.Extensions;
+using Dratanor.Foundation;
 using Dratanor.Library.Serializable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Environment;

@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Resources;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 using System.Collections.Immutable;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
@@ -18,6 +19,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
 		}
 
 		public ImmutableArray<SystemFontFamilyReference> Fonts => _fontRepository.Fonts;
+
+		public IFontRepository SystemFonts => _fontRepository;
 
 		public Dratanor.Foundation.Maybe<SystemFontFamilyReference> ResolveReference( FontFamilyKey key )
 		=> _fontRepository.ResolveReference( key );

@@ -10,6 +10,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
     using Oak.Core;
     using Oak.Core.OptionProviders;
     using Oak.Core.Resources;
+    using IFontRepository = Oak.Core.Resources.IFontRepository;
 
     public sealed class PowerPointFontRepository : IFontRepository
     {

@@ -6,6 +6,7 @@ using Dratanor.Logging;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Resources;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.PowerPoint.Augmentation;
 
