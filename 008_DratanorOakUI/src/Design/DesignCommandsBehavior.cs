@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows;
-using System.Windows.Interactivity;
 using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.UI.Behaviors;

@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.PlotRendering;
-using System.Windows.Interactivity;
 
 namespace Dratanor.Oak.UI.Gizmos
 {

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Size = Dratanor.Foundation.Size;
 
 namespace Dratanor.Oak.UI.Interfaces
 {

@@ -38,15 +38,19 @@ namespace Dratanor.Oak.UI.ViewModels
                 .MakeGenericMethod(valueType, type)
                 .Invoke(result.Properties, new object[] { path, result.AmbientContext, result.Calculations, PropertyOrigin.Everything });
 
-            Value = ValueToString(valueContainer.Value);
-            Origin = valueContainer.Origin.ToString();
+            StringValue = ValueToString(valueContainer.Value);
+            StringOrigin = valueContainer.Origin.ToString();
         }
 
-        public string Origin { get; }
+        public bool IsPinned { get; set; }
+
+        public System.Windows.Media.Color MetaColor { get; }
+
+        public string StringOrigin { get; }
 
         public string PropertyName { get; }
 
-        public string Value { get; }
+        public string StringValue { get; }
 
         private string ValueToString(object value)
         {

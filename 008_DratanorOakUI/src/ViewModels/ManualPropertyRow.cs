@@ -10,14 +10,18 @@ namespace Dratanor.Oak.UI.ViewModels
         public ManualPropertyRow(string propertyName, string value, string origin)
         {
             PropertyName = propertyName;
-            Value = value;
-            Origin = origin;
+            StringValue = value;
+            StringOrigin = origin;
         }
 
-        public string Origin { get; }
+        public bool IsPinned { get; set; }
+
+        public System.Windows.Media.Color MetaColor { get; }
+
+        public string StringOrigin { get; }
 
         public string PropertyName { get; }
 
-        public string Value { get; }
+        public string StringValue { get; }
     }
 }

@@ -68,6 +68,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
 
         public void MarkAsOverridden(bool isChecked) { _context.MarkAsOverridden(isChecked); }
 
+        public void SetStateFromSource(IToolboxToggleControlState state) { _context.SetStateFromSource(state); }
+
 
         public WrappedToolboxToggleControlContext(IToolboxToggleControlContext context)
         {
