@@ -1,4 +1,5 @@
 using Dratanor.Events;
+using Dratanor.Events.Natives;
 using System;
 using System.Collections.Immutable;
 using System.Windows;

@@ -110,7 +110,7 @@ namespace Dratanor.UI.WpfControls
       public override int GetHashCode()
       {
          // Combines the same two fields that Equals compares.
-         return Library.HashCode.Combine(Name, ColorSchemes);
+         return HashCode.Combine(Name, ColorSchemes);
       }
    }
 }

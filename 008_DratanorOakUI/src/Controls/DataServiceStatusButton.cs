@@ -182,7 +182,7 @@ namespace Dratanor.Oak.UI.Controls
 					_iconPathFront.Data = Geometry.Empty;	// Transparent
 					_counterTextBlock.Foreground = s_warningBrush;
 					break;
-				case NotificationSeverity.Remote:
+				case NotificationSeverity.RemoteContent:
 					_buttonCanvas.Margin = new Thickness(0, -1, 0, 1);
 					_iconPathBack.Data = s_iconRemoteGeometryBack;
 					_iconPathBack.Fill = s_remoteBrush;

@@ -101,7 +101,7 @@ namespace Dratanor.Oak.UI.Controls
 				case NotificationSeverity.Error:
 					_stripedBackground.Background = s_stripedErrorBrush;
 					break;
-				case NotificationSeverity.Remote:
+				case NotificationSeverity.RemoteContent:
 					_stripedBackground.Background = s_stripedRemoteBrush;
 					break;
 			}

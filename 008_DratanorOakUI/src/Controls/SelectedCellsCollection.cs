@@ -160,7 +160,7 @@ namespace Dratanor.Oak.UI.Controls
                 // Shift walks regions backwards. With 3 regions and current index 0, the Modulo
                 // extension turns -1 into 2, assuming it returns a non-negative result.
                 var regionIndex = singleRegionIndex + (isShiftDown ? -1 : 1);
-                regionIndex = regionIndex.Modulo(_regions.Count);
+                regionIndex = (int)((double)regionIndex).Modulo(_regions.Count);
                 var region = _regions[regionIndex];
 
                 // Going backwards enters a region at its bottom-right cell, going forwards at its

@@ -5,6 +5,7 @@ namespace Dratanor.Oak.UI.ViewModels
     /// </summary>
     public enum DataViewState
     {
+        None,
         StaticConnection,
         UpToDate,
         Fetching,

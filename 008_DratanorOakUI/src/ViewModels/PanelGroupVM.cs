@@ -52,9 +52,10 @@ public class PanelGroupVM : ViewModelBase
                 _currentIndex = currentSelectedIndex;
 
             int selectedIndex = Panels.IndexOf(value);
-            // Moving to a higher index slides Left and otherwise Right; for example, going from 0
-            // to 2 gives Left. A value that is not in Panels has index -1 and so gives Right.
-            Direction = selectedIndex > _currentIndex ? Direction.Left : Direction.Right;
+            // Moving to a higher index slides Forward and otherwise Backward; for example, going
+            // from 0 to 2 gives Forward. A value that is not in Panels has index -1 and so gives
+            // Backward.
+            Direction = selectedIndex > _currentIndex ? Direction.Forward : Direction.Backward;
             _currentIndex = selectedIndex;
             SetAndNotifyPropertyChanged(ref _selectedPanel, value);
         }

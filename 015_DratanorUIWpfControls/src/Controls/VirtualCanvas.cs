@@ -80,7 +80,7 @@ namespace Dratanor.UI.WpfControls.Controls {
           // Example: XMin -10, distance 40, width 400 gives ratio 10, so VirtualX 0 lands at x =
           // 100.
           bounds.X = (xCoordinate - space.XMin) * wRatio;
-          if (space.XAxisDirection == CartesianPlane.AxisDirection.Backward)
+          if (space.XAxisDirection == CartesianPlane.AxisDirection.MaxToMin)
             bounds.X = arrangeSize.Width - bounds.X;
         }
 
@@ -98,7 +98,7 @@ namespace Dratanor.UI.WpfControls.Controls {
       double yCoordinate = GetVirtualY(child);
       if (!double.IsNaN(yCoordinate)) {
         bounds.Y = (yCoordinate - space.YMin) * hRatio;
-        if (space.YAxisDirection == CartesianPlane.AxisDirection.Backward)
+        if (space.YAxisDirection == CartesianPlane.AxisDirection.MaxToMin)
           bounds.Y = arrangeSize.Height - bounds.Y;
       }
 

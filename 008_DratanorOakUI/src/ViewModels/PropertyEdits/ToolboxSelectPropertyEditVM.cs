@@ -22,7 +22,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 			Options = new ReadOnlyObservableCollection<OptionVM<TOption>>(_options);
 
 			// With no selection or no options, nothing is selected.
-			if (selectedOption is null || _options.IsEmpty())
+			if (selectedOption is null || !_options.Any())
 			{
 				_selectedOption = null;
 				return;
