@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.Excel
         bool DisplayAlerts { get; set; }
         bool EnableEvents { get; set; }
         int Hwnd { get; }
+        Names Names { get; }
         object InputBox(string Prompt, object Title = null, object Default = null, object Left = null, object Top = null, object HelpFile = null, object HelpContextID = null, object Type = null);
         void Quit();
         XlReferenceStyle ReferenceStyle { get; set; }

@@ -17,6 +17,11 @@ namespace Dratanor.Excel.Services
 {
 	using Name = Microsoft.Office.Interop.Excel.Name;
 	using Range = Microsoft.Office.Interop.Excel.Range;
+	using Application = Microsoft.Office.Interop.Excel.Application;
+	using Window = Microsoft.Office.Interop.Excel.Window;
+	using Windows = Microsoft.Office.Interop.Excel.Windows;
+	using Workbook = Microsoft.Office.Interop.Excel.Workbook;
+	using Worksheet = Microsoft.Office.Interop.Excel.Worksheet;
 
 	/// <summary>
 	/// Brings the workbook's first window forward, preselects a remembered range and shows Excel's
@@ -195,7 +200,7 @@ namespace Dratanor.Excel.Services
 			var workbookPath = WorkbookPath.FromFilePath(filePath, _fileService);
 			try
 			{
-				rentedWorkbook = _workbookResolver.Rent(workbookPath);
+				rentedWorkbook = _workbookResolver.Rent(workbookPath, WorkbookInteraction.Read);
 			}
 			catch(WorkbookResolutionException)
 			{

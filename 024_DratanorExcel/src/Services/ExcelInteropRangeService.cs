@@ -16,12 +16,15 @@ namespace Dratanor.Excel.Services
 {
 	using Name = Microsoft.Office.Interop.Excel.Name;
 	using Range = Microsoft.Office.Interop.Excel.Range;
+	using Application = Microsoft.Office.Interop.Excel.Application;
+	using Workbook = Microsoft.Office.Interop.Excel.Workbook;
+	using Worksheet = Microsoft.Office.Interop.Excel.Worksheet;
 
 	/// <summary>
 	/// Converts between Excel COM ranges and names and the library's range types. Every COM object
 	/// it gets is released before returning.
 	/// </summary>
-	public sealed class ExcelInteropRangeService
+	public sealed class ExcelInteropRangeService : Data.Excel.IExcelRangeService
 	{
 		private SpecificExcelRange GetSpecificRange(IRentedWorkbook rentedWorkbook, NamedRange rangeHint)
 		{
@@ -45,7 +48,7 @@ namespace Dratanor.Excel.Services
 
 				// Names.Item can return a sheet-scoped name that has the same text. A
 				// workbook-scoped hint then needs an exact match on the Name text.
-				if(rangeHint.Scope == NameScope.Workbook && ParseNameScope(name) == NameScope.Worksheet)
+				if(rangeHint.Scope == Scope.Workbook && ParseNameScope(name) == NameScope.Worksheet)
 				{
 					range = ResolveWorkbookNamedRange(names, rangeHint);
 				}
@@ -122,7 +125,7 @@ namespace Dratanor.Excel.Services
 
 		private Range ResolveWorkbookNamedRange(Names com_names, NamedRange rangeHint)
 		{
-			if(rangeHint.Scope != NameScope.Workbook)
+			if(rangeHint.Scope != Scope.Workbook)
 			{
 				throw new InvalidOperationException("This method is preserved for workbook scoped named ranges");
 			}
