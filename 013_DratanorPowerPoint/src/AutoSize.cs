@@ -5,6 +5,9 @@ namespace Dratanor.PowerPoint
     /// </summary>
     public enum AutoSize
     {
-        AutoSizeNone = 0
+        AutoSizeNone = 0,
+        ManualSize = AutoSizeNone,
+        /// <summary>The shape resizes to fit its text (the host's ShapeToFitText).</summary>
+        WidthFollowsText = 1
     }
 }
