@@ -15,5 +15,6 @@ namespace Dratanor.Elements.Text
 
         Size MeasureText(ReadOnlySpan<char> text, ImmutableFont font);
         Size MeasureText(string text, ImmutableFont font);
+        Size MeasureText(string text, Size availableSize, ImmutableFont font, Primitives.TextWrapping wrapping, Primitives.TextTrimming textTrimming);
     }
 }

@@ -2,6 +2,7 @@ using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Controls.Shapes;
 using Dratanor.Library.Geometry;
+using Dratanor.Library.Serializable.Immutability;
 using System.Collections.Generic;
 
 namespace Dratanor.Elements.Controls.Shapes
@@ -74,7 +75,9 @@ namespace Dratanor.Elements.Controls.Shapes
 
         protected override IEnumerable<IRenderArtifact> RenderControl(Rectangle bounds, object data)
         {
-            yield return new ImageArtifact(bounds, ZOrder, PathToImage);
+            // An empty path (no picture given yet) draws an empty image.
+            var content = PathToImage.Length == 0 ? ImmutableByteArray.Empty : ImmutableByteArray.Create(System.IO.File.ReadAllBytes(PathToImage));
+            yield return new ImageArtifact(bounds, ZOrder, content, content.ToHash());
         }
 
 

@@ -61,7 +61,7 @@ namespace Dratanor.Elements.Controls.Shapes
 		/// </summary>
 		protected override (Size size, object data) MeasureControl( Size availableSize )
 		{
-			var measured = TextShapeNode.TextMeasurer.MeasureText( Text, availableSize, Font, TextWrapping, TextTrimming.Ellipsis );
+			var measured = TextShapeNode.TextMeasurer.MeasureText( Text, availableSize, Font, TextWrapping, TextTrimming.CharacterEllipsis );
 			// Only the measured height is carried forward as measure data, because rendering needs
 			// nothing else to centre the text.
 			return (measured, measured.Height);
@@ -116,7 +116,7 @@ namespace Dratanor.Elements.Controls.Shapes
 			/// </summary>
 			internal static Node Create( Dratanor.Elements.Text.ITextMeasurer textMeasurer )
 			{
-				return new Node( string.Empty, ImmutableFont.Default, System.Windows.TextAlignment.Left, System.Windows.Media.Colors.Black, TextTrimming.Ellipsis, TextWrapping.Wrap, textMeasurer );
+				return new Node( string.Empty, ImmutableFont.Default, System.Windows.TextAlignment.Left, System.Windows.Media.Colors.Black, TextTrimming.CharacterEllipsis, TextWrapping.Wrap, textMeasurer );
 			}
 
 			/// <summary>
