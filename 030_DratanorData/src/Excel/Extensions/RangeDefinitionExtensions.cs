@@ -1,7 +1,7 @@
 using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
 using Range = Dratanor.Data.Primitives.Excel.Range;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Extensions
 {

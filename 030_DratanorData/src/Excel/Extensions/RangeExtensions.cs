@@ -1,6 +1,6 @@
 using Dratanor.Data.Readers.Excel;
-using Grunt.Office.Augmentation.Excel;
-using Range = Grunt.Office.Augmentation.Excel.IRange;
+using Dratanor.Excel.Augmentation;
+using Range = Dratanor.Excel.Augmentation.IRange;
 
 namespace Dratanor.Data.Excel.Extensions
 {

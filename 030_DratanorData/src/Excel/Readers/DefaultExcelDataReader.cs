@@ -5,7 +5,7 @@ using Dratanor.Data.Parsing;
 using Dratanor.Data.Primitives;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.Data.Reading.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 
 namespace Dratanor.Data.Excel.Readers

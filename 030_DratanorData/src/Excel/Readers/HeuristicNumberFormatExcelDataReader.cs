@@ -7,9 +7,9 @@ using Dratanor.Data.Parsing;
 using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Reading.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
-using Range = Grunt.Office.Augmentation.Excel.IRange;
+using Range = Dratanor.Excel.Augmentation.IRange;
 
 namespace Dratanor.Data.Excel.Readers
 {

@@ -1,6 +1,6 @@
 using System;
 using Dratanor.Library.Extensions;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Readers
 {

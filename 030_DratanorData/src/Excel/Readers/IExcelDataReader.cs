@@ -1,7 +1,7 @@
 using Dratanor.Data.Excel.Reading;
 using Dratanor.Data.Infrastructure;
-using Grunt.Office.Augmentation.Excel;
-using Range = Grunt.Office.Augmentation.Excel.IRange;
+using Dratanor.Excel.Augmentation;
+using Range = Dratanor.Excel.Augmentation.IRange;
 
 namespace Dratanor.Data.Excel.Readers
 {

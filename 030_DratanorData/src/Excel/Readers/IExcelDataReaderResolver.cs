@@ -1,5 +1,5 @@
 using Dratanor.Data.Reading.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Readers
 {

@@ -6,7 +6,7 @@ using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Typography;
 using Grunt.Chromatics;
 using Grunt.Office.Augmentation.Core.Types;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Reading
 {

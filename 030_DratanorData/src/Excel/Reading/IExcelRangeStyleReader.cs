@@ -1,6 +1,6 @@
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Reading.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Reading
 {

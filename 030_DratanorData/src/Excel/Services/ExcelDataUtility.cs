@@ -1,5 +1,5 @@
 using Dratanor.Data.Readers.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Services
 {
@@ -13,8 +13,8 @@ namespace Dratanor.Data.Excel.Services
             int rowIndex = 0;
             // Offsets are inclusive last indices, so 3 columns and 2 rows give a range from 0,0 to
             // 2,1; an empty collection gives -1.
-            int finalColumnOffset = rawData.Columns.Count - 1;
-            int finalRowOffset = rawData.Rows.Count - 1;
+            int finalColumnOffset = rawData.Columns.Length - 1;
+            int finalRowOffset = rawData.Rows.Length - 1;
 
             return new RangeDefinition(columnIndex, rowIndex, finalColumnOffset, finalRowOffset);
         }

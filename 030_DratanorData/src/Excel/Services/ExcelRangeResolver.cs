@@ -4,7 +4,7 @@ using Dratanor.Data.Excel.Reading;
 using Dratanor.Data.Infrastructure.Excel;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 
 namespace Dratanor.Data.Excel.Services

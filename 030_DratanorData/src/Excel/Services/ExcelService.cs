@@ -15,6 +15,7 @@ using Dratanor.Excel.Augmentation.Session;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Office.Exceptions;
 using Range = Dratanor.Data.Primitives.Excel.Range;
+using Workbook = Dratanor.Data.Primitives.Workbook;
 
 namespace Dratanor.Data.Excel.Services
 {

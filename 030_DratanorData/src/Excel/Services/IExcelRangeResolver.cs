@@ -1,6 +1,6 @@
 using Dratanor.Data.Excel.Reading;
 using Dratanor.Data.Readers.Excel;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Services
 {
