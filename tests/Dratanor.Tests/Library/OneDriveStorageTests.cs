@@ -69,6 +69,26 @@ public sealed class OneDriveStorageTests : IDisposable
     }
 
     [Fact]
+    public async Task TheFileServiceKeepsLibraryFilesByWebAddressAndOtherFilesByTheirPath()
+    {
+        var registry = new FixedRegistry(new RegistryInfo(Path.Combine(_root, "Program"), [new RegistryAccount("Personal", "abc", "Me")]));
+        var service = new FileService(new FileServiceCloudDirectoryFinder(new OneDriveSystemExplorer(new FileSystem(), registry)));
+        await service.Preload(CancellationToken.None);
+        var local = Path.Combine(_mount, "Docs", "Book.xlsx");
+        var elsewhere = Path.Combine(_root, "Elsewhere", "Book.xlsx");
+
+        var inLibrary = service.GetFilePath(local);
+        var outside = service.GetFilePath(elsewhere);
+
+        Assert.IsType<OneDriveFilePath>(inLibrary);
+        Assert.Equal("Personal > Docs/Book.xlsx", service.GetDisplayPath(inLibrary));
+        Assert.Equal(local, service.GetLocalFilePath(inLibrary));
+        Assert.Equal(Path.Combine(_mount, "Docs"), service.SuggestLocalFolderName(local));
+        Assert.Equal(new AbsoluteFilePath(elsewhere), outside);
+        Assert.Equal(elsewhere, service.GetDisplayPath(outside));
+    }
+
+    [Fact]
     public void NothingIsFoundWhenOneDriveIsNotInstalled()
     {
         var explorer = new OneDriveSystemExplorer(new FileSystem(), new FixedRegistry(null));
