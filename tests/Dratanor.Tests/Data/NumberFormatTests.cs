@@ -1,5 +1,7 @@
 using System.Globalization;
+using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.Parsing;
 using Dratanor.Data.TextRendering.NumberSegments;
 using Dratanor.Data.TextRendering;
 using Xunit;
@@ -41,5 +43,23 @@ public sealed class NumberFormatTests
     public void An_unclosed_bracket_is_refused()
     {
         Assert.ThrowsAny<Exception>(() => RenderInvariant(1, "0["));
+    }
+
+    [Fact]
+    public void A_cell_format_with_sections_shows_negatives_without_sign_and_zero_as_its_own_text()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            var parser = new ExcelDataParser(new ExcelNumberFormatParser());
+            string Show(double value) => parser.ParseDouble(value, TextStyle.Empty, "#,##0.0;(#,##0.0);\"zero\"").ToPlainText();
+
+            Assert.Equal(["1,234.6", "(1.5)", "zero"], new[] { Show(1234.56), Show(-1.5), Show(0) });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
     }
 }
