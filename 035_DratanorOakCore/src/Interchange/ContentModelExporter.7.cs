@@ -16,7 +16,7 @@ using System.Linq;
 using System.Text;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using ElementsPri = Dratanor.Elements.Primitives;
-using ElementsTbl = Dratanor.Elements.Tables;
+using ElementsTbl = Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.Interchange;
 
@@ -219,11 +219,11 @@ public sealed partial class ContentModelExporter
         return keyMap;
     }
 
-    private static Dictionary<Data.Infrastructure.DataDimensionKey, string> BuildDataKeyMap(
+    private static Dictionary<Dratanor.Data.Infrastructure.DataDimensionKey, string> BuildDataKeyMap(
         ImmutableArray<StructureDimensionResult> dimensions,
         Dictionary<StructureDimensionKey, string> structKeyMap)
     {
-        var dataKeyMap = new Dictionary<Data.Infrastructure.DataDimensionKey, string>(dimensions.Length);
+        var dataKeyMap = new Dictionary<Dratanor.Data.Infrastructure.DataDimensionKey, string>(dimensions.Length);
 
         for (var i = 0; i < dimensions.Length; i++)
         {
@@ -549,8 +549,8 @@ public sealed partial class ContentModelExporter
         Dictionary<StructureDimensionKey, string> rowKeyMap,
         Dictionary<StructureDimensionKey, string> colKeyMap,
         Dictionary<TagKey, string> tagKeyMap,
-        Dictionary<Data.Infrastructure.DataDimensionKey, string> rowDataKeyMap,
-        Dictionary<Data.Infrastructure.DataDimensionKey, string> colDataKeyMap)
+        Dictionary<Dratanor.Data.Infrastructure.DataDimensionKey, string> rowDataKeyMap,
+        Dictionary<Dratanor.Data.Infrastructure.DataDimensionKey, string> colDataKeyMap)
     {
         var flattenedModifiers = modifiers.Flatten();
 

@@ -610,7 +610,7 @@ public sealed partial class ContentModelExporter
     /// <summary>
     /// Export horizontal alignment from a setting mode and value.
     /// </summary>
-    private static string? ExportHorizontalAlignment(Modification.ModableValue<Elements.Primitives.HorizontalAlignment> alignment)
+    private static string? ExportHorizontalAlignment(Modification.ModableValue<Dratanor.Elements.Primitives.HorizontalAlignment> alignment)
     {
         // Inherited or automatic alignment writes nothing, so only explicit user choices reach the
         // output.
@@ -629,7 +629,7 @@ public sealed partial class ContentModelExporter
     /// <summary>
     /// Export vertical alignment from a setting mode and value.
     /// </summary>
-    private static string? ExportVerticalAlignment(Modification.ModableValue<Elements.Primitives.VerticalAlignment> alignment)
+    private static string? ExportVerticalAlignment(Modification.ModableValue<Dratanor.Elements.Primitives.VerticalAlignment> alignment)
     {
         // The same rule applies here: anything other than Manual yields null.
         if (alignment.Mode != Enums.SettingMode.Manual)

@@ -10,9 +10,9 @@ namespace Dratanor.Oak.Core.Serialization
     /// Wraps another model provider and registers the clipboard, snapshot and state-node
     /// serializers on its model before exposing that same model.
     /// </summary>
-    public sealed class BasicTypeModelRegistrator : ITypeModelProvider
+    public sealed class BasicTypeModelRegistrator : Dratanor.Serialization.ITypeModelProvider
     {
-        public BasicTypeModelRegistrator(ITypeModelProvider provider)
+        public BasicTypeModelRegistrator(Dratanor.Serialization.ITypeModelProvider provider)
         {
             // Registration changes the provided model in place, so the wrapped provider sees these
             // serializers too.

@@ -693,7 +693,7 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
         /// Returns the axis text for a category position. An index past the end, or a date axis
         /// entry that is null, gives empty text.
         /// </summary>
-        private static Data.Infrastructure.Text GetCategoryValue(ICategoryAxisDefinition categoryAxisDefinition, int index)
+        private static Dratanor.Data.Infrastructure.Text GetCategoryValue(ICategoryAxisDefinition categoryAxisDefinition, int index)
         {
             switch (categoryAxisDefinition)
             {
@@ -713,7 +713,7 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
             return Data.Infrastructure.Text.Empty;
         }
 
-        private static Data.Infrastructure.NumberRun? GetNumberRun(Data.Infrastructure.Text content)
+        private static Dratanor.Data.Infrastructure.NumberRun? GetNumberRun(Dratanor.Data.Infrastructure.Text content)
         {
             return content.IsSingleInline<Data.Infrastructure.NumberRun>(out var numberRun) ? numberRun : null;
         }
