@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Globalization;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Configuration;
@@ -20,7 +21,7 @@ public class WebLog : ILog, IDisposable
     private readonly HttpClient _httpClient;
     private readonly LogAuthenticationState? _authenticationState;
 
-    public WebLog(IEnvironment environment, IHttpClientFactory httpClientFactory, IConfiguration configuration, LogAuthenticationState? authenticationState = null)
+    public WebLog(IEnvironment environment, IHttpClientFactory httpClientFactory, Configuration.IConfiguration configuration, LogAuthenticationState? authenticationState = null)
     {
         _environment = environment ?? throw new ArgumentNullException(nameof(environment));
         _authenticationState = authenticationState;

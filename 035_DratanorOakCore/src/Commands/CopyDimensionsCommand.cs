@@ -2,6 +2,7 @@ using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -14,8 +14,12 @@ using Dratanor.WebApi;
 using Dratanor.WebApi.Models;
 using System.Text.Json;
 using System.IO;
+using ReleaseVersion = Grunt.Api.Models.Versions.ReleaseVersion;
+using TemplateFilterType = Grunt.Api.Models.TemplateFilterType;
 
 namespace Dratanor.Oak.Core.Services;
+
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 public sealed class CloudClient : ICloudClient
 {
@@ -301,7 +305,7 @@ public sealed class CloudClient : ICloudClient
             {
                 return new CheckAutoLoginResponse(AutoLoginStatus.Unauthorized, null);
             }
-            return new CheckAutoLoginResponse(result.Status, result.Token);
+            return new CheckAutoLoginResponse(result.Status is AutoLoginState.Validated ? AutoLoginStatus.Validated : AutoLoginStatus.Unauthorized, result.Token);
         }
     }
 

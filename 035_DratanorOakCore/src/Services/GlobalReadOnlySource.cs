@@ -1,3 +1,6 @@
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+
 namespace Dratanor.Oak.Core.Services;
 
 public class GlobalReadOnlySource : IGlobalReadOnlySource {

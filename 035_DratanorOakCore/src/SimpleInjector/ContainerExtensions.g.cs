@@ -4,7 +4,7 @@
 namespace SimpleInjector;
 
 [global::System.CodeDom.Compiler.GeneratedCode("SimpleInjectorAutoRegisterSourceGenerator", "1.0.0")]
-public static class ContainerExtentions {
+public static partial class ContainerExtentions {
     [global::System.CodeDom.Compiler.GeneratedCode("SimpleInjectorAutoRegisterSourceGenerator", "1.0.0")]
     public static void Grunt_RegisterGroup_IApplicationStateEffectHandler_From_DratanorOakCoreAssembly(this Container container) {
         container.Register(typeof(global::Dratanor.Oak.Core.StateMachine.IApplicationStateEffectHandler<>), typeof(global::Dratanor.Oak.Core.StateMachine.EffectHandlers.AuthenticateUserEffectHandler), Lifestyle.Transient);
