@@ -69,9 +69,9 @@ public sealed record GanttActivity(
         if (other == null) return false;
 
         return other.StructureKey.Equals(StructureKey) &&
-               other.Description.IsDataEqual(Description) &&
-               other.Comment.IsDataEqual(Comment) &&
-               other.Responsible.IsDataEqual(Responsible) &&
+               other.Description.IsDataEqual(Description, ContentConfig.All) &&
+               other.Comment.IsDataEqual(Comment, ContentConfig.All) &&
+               other.Responsible.IsDataEqual(Responsible, ContentConfig.All) &&
                other.Processes.Equals(Processes) &&
                other.Bars.Equals(Bars) &&
                other.IndentationLevel.Equals(IndentationLevel);

@@ -36,7 +36,7 @@ public sealed record GanttColumn(StructureDimensionKey StructureKey, GridLength 
         => new(
             StructureKey: DescriptionColumnKey,
             Size: GridLength.Auto,
-            Header: Text.FromString(text: GanttConstants.DefaultCellActivityText));
+            Header: Text.FromString(GanttConstants.DefaultCellActivityText));
 
     /// <summary>
     /// The identifier of the responsible column.
@@ -58,7 +58,7 @@ public sealed record GanttColumn(StructureDimensionKey StructureKey, GridLength 
         => new(
             StructureKey: ResponsibleColumnKey,
             Size: GridLength.Auto,
-            Header: Text.FromString(text: GanttConstants.DefaultCellResponsibleText));
+            Header: Text.FromString(GanttConstants.DefaultCellResponsibleText));
 
     /// <summary>
     /// Creates an instance of the comment activity column.
@@ -68,7 +68,7 @@ public sealed record GanttColumn(StructureDimensionKey StructureKey, GridLength 
         => new(
             StructureKey: CommentColumnKey,
             Size: GridLength.Auto,
-            Header: Text.FromString(text: GanttConstants.DefaultCellCommentText));
+            Header: Text.FromString(GanttConstants.DefaultCellCommentText));
 
     /// <summary>
     /// Creates an instance of the plot column.
@@ -93,27 +93,27 @@ public sealed record GanttColumn(StructureDimensionKey StructureKey, GridLength 
 
             // These indices belong to the stored data format. Reordering or reusing them would mix
             // up columns saved earlier.
-            RegisterMember<StructureDimensionKey>(index: 0, name: nameof(StructureKey));
+            RegisterMember<StructureDimensionKey>(0, nameof(StructureKey));
             // Width is stored as a GridLength. The plot column uses 3 star units, so it takes the
             // space left after the auto-sized text columns have been laid out.
-            RegisterMember<GridLength>(index: 1, name: nameof(Size));
+            RegisterMember<GridLength>(1, nameof(Size));
             // Slot 2 is the old header slot, stored in the ITextContentV1 format under
             // serialization version 2. Migrate converts it into the Text member at index 3, and
             // Text.Empty is used when the conversion cannot run. Keep these index and version
             // numbers fixed, because the mapping depends on them.
-            RegisterMigration<ITextContentV1>(serializationVersion: 2);
+            RegisterMigration<ITextContentV1>(2);
             // The header takes index 3, not 2, so stored data with the old header in slot 2 is
             // never read straight into a Text. Renumbering would put the two formats in the same
             // slot.
-            RegisterMember<Text>(index: 3, name: nameof(Header));
+            RegisterMember<Text>(3, nameof(Header));
         }
 
         /// <inheritdoc />
         protected override void Migrate(IMigrationMessage? message)
             => message.MigrateWithFallback<ITextContentV1, Text>(
-                sourceVersion: 2,
-                destinationIndex: 3,
-                map: TextContentV1Migrator.Migrate,
-                fallback: Text.Empty);
+                2,
+                3,
+                TextContentV1Migrator.Migrate,
+                Text.Empty);
     }
 }

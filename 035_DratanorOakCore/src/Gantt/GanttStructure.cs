@@ -135,7 +135,7 @@ public sealed record GanttStructure(
             .Select(x => (x.StructureKey, DimensionType.Content))
             .Prepend((HeaderRowKey, DimensionType.Header))
             .Select((row, index) => new StructureDimensionResult(
-                new StructureDimensionDefinition(row.StructureKey, new DataDimensionKey(row.StructureKey.Id), GridLength.Auto, row.Item2),
+                new StructureDimensionDefinition(row.Item1, new DataDimensionKey(row.Item1.Id), GridLength.Auto, row.Item2),
                 index,
                 true))
             .ToImmutableArray();

@@ -7,7 +7,6 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.Serialization.Composites;
-using Grunt.Interchange.Models.Table.Rendering;
 
 namespace Dratanor.Oak.Core.Tables
 {
@@ -95,7 +94,7 @@ namespace Dratanor.Oak.Core.Tables
 
         public DimensionStructure AddBlankDimension(DataDimensionKey dataKey, Func<DataDimensionKey,StructureDimensionKey> keyGenerator)
         {
-            return new DimensionStructure(Add(Dimensions, Excludes, dataKey, keyGenerator), Excludes, SortingDefinition, FilterDefinition);
+            return new DimensionStructure(AddRange(Dimensions, Excludes, new[] { dataKey }, keyGenerator), Excludes, SortingDefinition, FilterDefinition);
         }
 
         public DimensionStructure AddBlankDimensions(IEnumerable<DataDimensionKey> dataKeys, Func<DataDimensionKey,StructureDimensionKey> keyGenerator)

@@ -19,4 +19,5 @@ public enum DimensionType
     Current,
     Deviation,
     Map,
+    Normal = Content,
 }

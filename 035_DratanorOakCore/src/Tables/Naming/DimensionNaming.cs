@@ -4,7 +4,7 @@ using Dratanor.Data.Helpers;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
-using Dratanor.Excel.Augmentation;
+using ReferenceStyle = Dratanor.Data.Primitives.Excel.XlReferenceStyle;
 
 namespace Dratanor.Oak.Core.Tables.Naming {
     public sealed class DimensionNaming : IDimensionNaming {
@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.Tables.Naming {
         /// by SanitizeContent. Blank cells are skipped and do not count toward `take`.
         /// </summary>
         private static string Join(
-            IEnumerable<ITextContent> cellContents,
+            IEnumerable<Text> cellContents,
             int take = c_dataStrings,
             int maxStringLength = c_maxStringLength) {
             var subset = cellContents
