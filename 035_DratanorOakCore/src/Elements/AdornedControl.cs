@@ -233,7 +233,7 @@ public class AdornedControl : Control {
             var childTop = GetChildTop(adornerRectangle, arrangeSize);
             var childWidth = GetChildWidth(adornerRectangle, arrangeSize);
             var childHeight = GetChildHeight(adornerRectangle, arrangeSize);
-            var childRectangle = new Rectangle(new(childLeft, childTop), new(childWidth, childHeight));
+            var childRectangle = new Rectangle(new(childLeft, childTop), new Size(childWidth, childHeight));
             _childArrangeResult = Child.Arrange(child, childRectangle);
         }
         // Appended after both are arranged, so the order stays child, then adorner.
@@ -287,7 +287,7 @@ public class AdornedControl : Control {
         }
         var add = new Size(addedWidth, addedHeight);
         // Symmetric pushing reserves the same space on the opposite side as well.
-        if (PushSymmetric) add = 2 * add;
+        if (PushSymmetric) add = add * 2;
         if (Child is not null) {
             // Clamped so a large adorner never asks the child to fit a negative size.
             var targetSize = Size.Max(availableSize - add, Size.Empty);

@@ -138,13 +138,13 @@ public class BarGaugeElement : Control, IRectangleGizmoElement {
         var segmentsBuilder = ImmutableArray.CreateBuilder<ISegment>(8);
         var arcSize = new Size(cornerRadius, cornerRadius);
         segmentsBuilder.Add(new LineSegment(p1, p2));
-        segmentsBuilder.Add(new ArcSegment(p2, p3, arcSize, 0, SweepDirection.CounterClockwise, false));
+        segmentsBuilder.Add(new ArcSegment(p2, p3, arcSize, 0, SweepDirection.Counterclockwise, false));
         segmentsBuilder.Add(new LineSegment(p3, p4));
-        segmentsBuilder.Add(new ArcSegment(p4, p5, arcSize, 0, SweepDirection.CounterClockwise, false));
+        segmentsBuilder.Add(new ArcSegment(p4, p5, arcSize, 0, SweepDirection.Counterclockwise, false));
         segmentsBuilder.Add(new LineSegment(p5, p6));
-        segmentsBuilder.Add(new ArcSegment(p6, p7, arcSize, 0, SweepDirection.CounterClockwise, false));
+        segmentsBuilder.Add(new ArcSegment(p6, p7, arcSize, 0, SweepDirection.Counterclockwise, false));
         segmentsBuilder.Add(new LineSegment(p7, p8));
-        segmentsBuilder.Add(new ArcSegment(p8, p1, arcSize, 0, SweepDirection.CounterClockwise, false));
+        segmentsBuilder.Add(new ArcSegment(p8, p1, arcSize, 0, SweepDirection.Counterclockwise, false));
         var figures = ImmutableArray.Create(
             new Figure(true, true, segmentsBuilder.MoveToImmutable())
         );

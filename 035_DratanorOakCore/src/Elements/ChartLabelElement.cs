@@ -50,7 +50,7 @@ public class ChartLabelElement : Control,
         var arrangeResult = base.ArrangeOverride(measureResult, arrangeSize);
         // The child arrangements are returned a second time as the arrangement data, so
         // RenderControl receives them as its data argument.
-        return (arrangeResult.Size, arrangeResult.ChildArrangements, arrangeResult.ChildArrangements);
+        return (arrangeResult.Item1, arrangeResult.Item2, arrangeResult.Item2);
     }
 
     protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new ChartLabelElement(arg);

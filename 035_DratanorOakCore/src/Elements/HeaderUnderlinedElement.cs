@@ -148,7 +148,7 @@ public class HeaderUnderlinedElement : Shape
             var start = new Point(newBounds.Left, newBounds.Top + newBounds.Height / 2);
             var end = new Point(newBounds.Right, newBounds.Top + newBounds.Height / 2);
             yield return new LineArtifact(start, end, ZOrder, Line.Solid, newBounds.Height,
-                HeaderUnderlinedElementNode.Color, LineCap.None, LineCap.None, null);
+                HeaderUnderlinedElementNode.Color, LineCap.Flat, LineCap.Flat, null);
         }
         else
         {

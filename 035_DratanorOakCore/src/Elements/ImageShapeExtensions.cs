@@ -13,5 +13,5 @@ public static class ImageShapeExtensions
     /// </summary>
     [PublicAPI]
     public static T WithImage<T>(this T self, ImageResource imageResource) where T : ImageShapeElement =>
-        self.WithNode(self.ImageShapeNode with { ImageResource = imageResource, });
+        self.WithNode<T>(self.ImageShapeNode with { ImageResource = imageResource, });
 }

@@ -6,7 +6,6 @@ using Dratanor.Elements.VectorPath;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Api.Models.Cell;
 using System.Collections.Generic;
 
 namespace Dratanor.Oak.Core.Elements;
@@ -32,7 +31,7 @@ public class PathDataShapeElement : Dratanor.Elements.Controls.Shape, IRectangle
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, PathData pathData) => DefaultStack.Add(new Node(nodePath, pathData));
 
-	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathDataShapeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new PathDataShapeElement(arg);
 
 
 	/// <summary>

@@ -6,7 +6,6 @@ using Dratanor.Elements.VectorPath;
 using Dratanor.Library;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Grunt.Api.Models.Cell;
 using System.Collections.Generic;
 
 namespace Dratanor.Oak.Core.Elements;
@@ -32,7 +31,7 @@ public class PathGeometryShapeElement : Dratanor.Elements.Controls.Shape, IRecta
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath, PathGeometry pathGeometry) => DefaultStack.Add(new Node(nodePath, pathGeometry));
 
-	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new PathGeometryShapeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new PathGeometryShapeElement(arg);
 
 
 	/// <summary>

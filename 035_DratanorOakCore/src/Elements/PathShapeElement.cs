@@ -52,7 +52,7 @@ public class PathShapeElement : Shape
 
     /// <inheritdoc/>
     protected internal override T CreateInstance<T>(ElementNodeArgument arg) =>
-        (T)(IElement)new PathShapeElement(arg);
+        (T)(object)new PathShapeElement(arg);
 
     /// <inheritdoc/>
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) =>

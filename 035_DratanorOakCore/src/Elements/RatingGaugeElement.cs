@@ -24,7 +24,7 @@ public class RatingGaugeElement : Dratanor.Elements.Controls.Shape, IRectangleGi
 
 	private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath) => DefaultStack.Add(Node.Create(nodePath));
 
-	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(IElement)new RatingGaugeElement(arg);
+	protected internal override T CreateInstance<T>(ElementNodeArgument arg) => (T)(object)new RatingGaugeElement(arg);
 
 	/// <summary>
 	/// When the replacement is not this element's own node type, the current node is carried over,

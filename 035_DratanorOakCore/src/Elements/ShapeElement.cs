@@ -73,7 +73,7 @@ public class ShapeElement : Shape, IRectangleGizmoElement
         
         // The geometry is in local coordinates. RenderControl supplies the bounds origin
         // separately as the artifact offset.
-        return new PathGeometry(FillRule.NonZero, figures, size.Width, size.Height);
+        return new PathGeometry(FillRule.Nonzero, figures, size.Width, size.Height);
     }
 
     private static ElementNodeArgument CreateNode(ShapeType shapeType, ISyntaxNodePath nodePath)
