@@ -15,7 +15,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
         private readonly PowerPointEmfGraphics _emfGraphics;
         private readonly IRenderPipelineConfiguration _renderPipelineConfiguration;
         private readonly IDisposable _subscription;
-        private readonly PowerPointAdaptiveSvgGraphics _svgGraphics;
+        private readonly PowerPointSvgGraphics _svgGraphics;
         private bool _svgIsSupportedByPowerPoint;
 
         public ConfigurablePowerPointGraphics(IRenderPipelineConfiguration renderPipelineConfiguration,
@@ -25,7 +25,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
                                               IApplication application)
         {
             _renderPipelineConfiguration = renderPipelineConfiguration;
-            _svgGraphics = new PowerPointAdaptiveSvgGraphics(fileSystem, svgElementsRenderer, gdiElementsRenderer);
+            _svgGraphics = new PowerPointSvgGraphics(fileSystem, svgElementsRenderer);
             _emfGraphics = new PowerPointEmfGraphics(gdiElementsRenderer, fileSystem);
             // StartWith reads the version right away, and again each time the application starts,
             // so the SVG support flag is set before the first render.

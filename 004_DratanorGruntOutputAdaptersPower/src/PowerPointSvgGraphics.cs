@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Dratanor.Elements.Results;
 using Dratanor.Library.IO;
-using Dratanor.Library.Svg;
 using Dratanor.Oak.Core.Rendering;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint;

@@ -181,6 +181,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
             _stateMachine.Update(new SetEmailAddressMessage(emailAddress));
         }
 
+        public void RequestMsssoLogin(string emailAddress, string firstName, string lastName, string accessToken)
+        {
+            _stateMachine.Update(new SetMicrosoftLoginResponseMessage(emailAddress, firstName, lastName, accessToken, State.Fingerprint));
+        }
+
         public void ResendAutoLogin()
         {
             _stateMachine.Update(new ResendAutoLoginMessage());
