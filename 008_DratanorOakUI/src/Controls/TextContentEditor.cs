@@ -282,7 +282,7 @@ namespace Dratanor.Oak.UI.Controls
             {
                 return;
             }
-            _listener.SubscribeWeak<IHotkeyListener, HotkeyEventArgs>(source.HotkeyPressed, OnHotkeyPressed);
+            _listener.SubscribeWeak<IHotkeyListener, HotkeyPressedEventArgs>(source.HotkeyPressed, OnHotkeyPressed);
         }
 
         private void DetachListener(IHotkeyListener source)
@@ -291,7 +291,7 @@ namespace Dratanor.Oak.UI.Controls
             {
                 return;
             }
-            _listener.Unsubscribe<IHotkeyListener, HotkeyEventArgs>(source.HotkeyPressed, OnHotkeyPressed);
+            _listener.Unsubscribe<IHotkeyListener, HotkeyPressedEventArgs>(source.HotkeyPressed, OnHotkeyPressed);
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace Dratanor.Oak.UI.Controls
         /// Alt+Enter arrives through the hotkey listener rather than through OnKeyDown. It breaks
         /// the line only when the LineBreakOnShiftOrAltEnter flag is set.
         /// </summary>
-        private void OnHotkeyPressed(IHotkeyListener sender, HotkeyEventArgs args)
+        private void OnHotkeyPressed(IHotkeyListener sender, HotkeyPressedEventArgs args)
         {
             // for v1.0 we'll keep Alt + Enter
             if (args.Hotkey == (ModifierKey.Alt + Key.Enter) && AcceptsReturn.HasFlag(AcceptsReturnBehaviour.LineBreakOnShiftOrAltEnter))

@@ -62,9 +62,9 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
             // otherwise echo back to it.
             if (args.Origin != StateChangedOrigin.Target) return;
 
-            // A context that is not Valid, such as a mixed selection, has no single checked value
+            // A context that is not Normal, such as a mixed selection, has no single checked value
             // to send.
-            if (Context.State != ControlState.Valid)
+            if (Context.State != ToolboxControlState.Normal)
             {
                 return;
             }

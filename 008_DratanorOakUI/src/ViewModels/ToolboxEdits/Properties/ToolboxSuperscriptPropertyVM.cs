@@ -62,9 +62,9 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
             // back into the source.
             if (args.Origin != StateChangedOrigin.Target) return;
 
-            // Nothing is sent while the context state is not Valid, since IsChecked then holds no
+            // Nothing is sent while the context state is not Normal, since IsChecked then holds no
             // single value.
-            if (Context.State != ControlState.Valid)
+            if (Context.State != ToolboxControlState.Normal)
             {
                 return;
             }
