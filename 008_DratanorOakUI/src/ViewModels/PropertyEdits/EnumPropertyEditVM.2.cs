@@ -25,7 +25,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
         {           
         }
 
-        public SettingMode SelectedMode { get; private set; } = SettingMode.Unknown;
+        public SettingMode SelectedMode { get; private set; }
 
         public class ItemVM
         {
@@ -84,8 +84,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 
         private static IEnumerable<ItemVM> AutoCreateOptions()
         {
-            return Dratanor.Library.Helpers.EnumHelper.GetValues<TOption>(EnumDisplayOptions.PropertyDisplayName)
-                .Select(x => new ItemVM(x.value, x.name ?? string.Empty));
+            return Enum.GetValues(typeof(TOption)).Cast<TOption>().Select(CreateOption);
         }
 
         public void UpdateSelectedMode(SettingMode selectedMode)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;

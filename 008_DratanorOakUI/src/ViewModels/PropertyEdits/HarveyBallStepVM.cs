@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Commands;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;
