@@ -13,7 +13,7 @@ namespace Dratanor.Oak.UI.ViewModels.LabelPlacement
     /// Edits the overflow strategy of an inside label placement by building a replacement placement
     /// rather than changing the held one.
     /// </summary>
-    public sealed class LabelPlacementInsideVM : ViewModelBase
+    public sealed class LabelPlacementInsideVM : ViewModelBase, IViewable
     {
         #region Fields
 

@@ -72,7 +72,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             }
         }
 
-        public SettingMode SelectedMode { get; private set; } = SettingMode.Single;
+        public SettingMode SelectedMode { get; private set; }
         public ICommand SetValueCommand { get; set; }
 
         public void UpdateSelectedMode(SettingMode selectedMode)

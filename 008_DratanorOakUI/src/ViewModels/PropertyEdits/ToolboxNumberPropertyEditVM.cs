@@ -7,7 +7,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 {
 	/// <summary>
 	/// Numeric editor whose limits default to the full double range with 1 and 0.1 steps;
-	/// SelectedMode starts as Ignore until UpdateSelectedMode is called.
+	/// SelectedMode starts unset until UpdateSelectedMode is called.
 	/// </summary>
 	public class
 		ToolboxNumberPropertyEditVM : ViewModelBase, IPropertyEditVM<double>, IPropertyEditWithSettingMode
@@ -26,7 +26,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 
 		private double _tickFrequency = 1;
 
-		public SettingMode SelectedMode { get; private set; } = SettingMode.Ignore;
+		public SettingMode SelectedMode { get; private set; }
 
 		public ToolboxNumberPropertyEditVM(double value)
 		{
