@@ -3,7 +3,7 @@ using Dratanor.Office;
 
 namespace Dratanor.Excel.Augmentation.Session
 {
-    public sealed class NewProcessSessionResolver
+    public sealed class NewProcessSessionResolver : INewProcessExcelSessionResolver
     {
         private readonly IComRelease _comRelease;
 
@@ -12,7 +12,7 @@ namespace Dratanor.Excel.Augmentation.Session
             _comRelease = comRelease;
         }
 
-        public IExcelSession Resolve()
+        public IOwnedExcelSession Resolve(bool startHidden)
         {
             // The guard is captured on the calling thread, so Resolve must run on the thread whose
             // dispatcher the session should be bound to.
@@ -20,7 +20,7 @@ namespace Dratanor.Excel.Augmentation.Session
 
             ApplicationBootstrapSession session = new ApplicationBootstrapSession(_comRelease, dispatcherGuard);
             // Start runs before returning, so callers always receive an already started session.
-            session.Start();
+            session.Start(startHidden);
 
             return session;
         }
