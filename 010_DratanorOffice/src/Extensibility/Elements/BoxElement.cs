@@ -14,7 +14,7 @@ namespace Dratanor.Office.Extensibility.Elements
         /// The id attribute is placed before the style, which fixes the attribute order in the
         /// output.
         /// </summary>
-        public static BoxElement Create(string id, BoxStyle boxStyle, IEnumerable<IBoxChild> children)
+        public static BoxElement Create(string id, BoxStyle boxStyle, params IBoxChild[] children)
             => new BoxElement(children, IdAttribute.Custom(id), new BoxStyleAttribute(boxStyle));
 
         private BoxElement(IEnumerable<IBoxChild> children, IdAttribute id, BoxStyleAttribute boxStyle)

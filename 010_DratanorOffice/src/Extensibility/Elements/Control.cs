@@ -12,7 +12,7 @@ namespace Dratanor.Office.Extensibility.Elements
         /// Null size or showLabel leaves that attribute out entirely, because ElementBase drops
         /// null attributes, so the host applies its own default.
         /// </summary>
-        public static Control Create(string idMso, Size? size, bool? showLabel)
+        public static Control Create(string idMso, Size? size, bool? showLabel = null)
         {
             return new Control(
                 description: null,

@@ -12,7 +12,7 @@ namespace Dratanor.Office.Extensibility.Elements
         /// that, for example through the null filtering in TabElement.Create. A null children array
         /// throws from Any().
         /// </summary>
-        public static GroupElement Create(string label, string id, bool showScreenTip, bool showSuperTip, bool showKeyTip, IGroupChild[] children)
+        public static GroupElement Create(string label, string id, bool showScreenTip = false, bool showSuperTip = false, bool showKeyTip = false, params IGroupChild[] children)
         {
             if (children.Any() == false)
             {

@@ -23,11 +23,11 @@ namespace Dratanor.Office.Extensibility.Elements
         /// callbacks. Tips are added only on request. Size is written as itemSize, which sizes the
         /// menu's items, not through the size attribute.
         /// </summary>
-        public static MenuButtonElement Create(string id, LabelAttributeElement label, bool showScreenTip, bool showSuperTip, bool showKeyTip, Size size, IEnumerable<IMenuChild> children)
+        public static MenuButtonElement Create(string id, LabelAttributeElement label, bool showScreenTip = false, bool showSuperTip = false, bool showKeyTip = false, Size size = Size.Normal, IEnumerable<IMenuChild> children = null)
         {
             return new MenuButtonElement(
                 id: IdAttribute.Custom(id),
-                children: children,
+                children: children ?? Enumerable.Empty<IMenuChild>(),
                 iconAttribute: new IconAttribute(new Callback("ImageCallback")),
                 keytip: showKeyTip ? new KeytipAttribute(new Callback("GetKeytip")) : null,
                 label: label.GetAttribute(),

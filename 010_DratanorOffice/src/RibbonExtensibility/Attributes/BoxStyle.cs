@@ -10,6 +10,8 @@ namespace Dratanor.Office.Extensibility.Attributes
         /// Layout direction for boxStyle.
         /// </summary>
         Vertical,
-        Horizontal
+        Horizontal,
+        // The names the ribbon structure gives them.
+        StartVertical = Vertical, StackGroupBoxes = Vertical, HorizontalStack = Horizontal
     }
 }
