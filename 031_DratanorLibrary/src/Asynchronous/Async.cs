@@ -11,7 +11,7 @@ public static class Async
     /// Lets the task run on without awaiting it; its fault is observed, so it is not rethrown as an unobserved exception.
     /// </summary>
     /// <param name="task">The task.</param>
-    public static void Forget(Task task)
+    public static void Forget(this Task task)
     {
         task.ContinueWith(t => _ = t.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
     }
