@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Dratanor.Oak.Core;
-using Action = Dratanor.Oak.Core.Action;
 
 namespace Dratanor.Oak.UI.Views
 {
