@@ -1,0 +1,8 @@
+using Dratanor.Oak.Core.DocumentModel;
+
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Command to toggle the display of days separator on a Gantt page object's date axis.
+/// </summary>
+public sealed record SetGanttAxisGranularityDaysSeparatorCommand(bool ShowSeparator, PageObjectKey PageObjectKey);
