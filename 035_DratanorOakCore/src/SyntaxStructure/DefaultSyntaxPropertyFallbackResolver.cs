@@ -148,7 +148,7 @@ public sealed class DefaultSyntaxPropertyFallbackResolver : ISyntaxPropertyFallb
 
         // Matches what continuation falls back to when no earlier sibling defines a list.
         if (propertyType == typeof(ListDefinitionProperty))
-            return (TValue)(object)ListDefinition.None;
+            return (TValue)(object)Values.ListDefinition.None;
 
         if (propertyType == typeof(RulerLeftIndentationProperty))
             return (TValue)(object)0d;

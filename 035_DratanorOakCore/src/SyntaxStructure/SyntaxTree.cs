@@ -169,7 +169,7 @@ public sealed class SyntaxTree : ISyntaxTree
                     // Replace discards every existing child in favour of the given nodes.
                     return originalNode.WithChildren(ImmutableList.Create<SyntaxNode>(nodes));
                 case InjectionMode.Append:
-                    return originalNode.WithChildren(originalNode.Children.AddRange(nodes));
+                    return originalNode.WithChildren(originalNode.Children.AddRange(nodes.ToArray()));
                 default:
                     throw new NotImplementedException($"{mode.GetType().Name} is not implemented.");
             }

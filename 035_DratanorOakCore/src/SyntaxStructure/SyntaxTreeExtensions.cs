@@ -8,7 +8,7 @@ public static class SyntaxTreeExtensions {
     /// <summary>
     /// Depth-first, pre-order: a node is yielded before its children, children in index order.
     /// </summary>
-    internal static IEnumerable<ISyntaxNodePath> FlattenPath(ISyntaxNodePath path) {
+    internal static IEnumerable<ISyntaxNodePath> FlattenPath(this ISyntaxNodePath path) {
         yield return path;
         
         for(int i = 0; i < path.Current.Children.Count; ++i) {

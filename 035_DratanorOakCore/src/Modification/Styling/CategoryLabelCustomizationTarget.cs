@@ -101,7 +101,7 @@ namespace Dratanor.Oak.Core.Modification.Styling
             protected override void Configure()
             {
                 this.SkipConstructor = true;
-                this.RegisterMember<StructureDimensionKey>(0, nameof(this.CategoryKey));
+                this.RegisterMember<StructureDimensionKey>(0, nameof(CategoryKey));
             }
         }
     }

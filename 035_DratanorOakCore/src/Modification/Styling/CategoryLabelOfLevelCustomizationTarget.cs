@@ -106,9 +106,9 @@ namespace Dratanor.Oak.Core.Modification.Styling
                 // Index 1 holds the older level format and is read only for migration; index 2 is
                 // the current level member.
                 this.SkipConstructor = true;
-                this.RegisterMember<StructureDimensionKey>(0, nameof(this.CategoryKey));
+                this.RegisterMember<StructureDimensionKey>(0, nameof(CategoryKey));
                 this.RegisterMigration<int>(1);
-                this.RegisterMember<IAxisLevel>(2, nameof(this.Level));
+                this.RegisterMember<IAxisLevel>(2, nameof(Level));
             }
 
             /// <summary>

@@ -96,7 +96,7 @@ namespace Dratanor.Oak.Core.Modification.Styling
                 // The key is stored at index 0; the constructor is skipped and the property is set
                 // directly on load.
                 this.SkipConstructor = true;
-                this.RegisterMember<StructureDimensionKey>(0, nameof(this.CategoryKey));
+                this.RegisterMember<StructureDimensionKey>(0, nameof(CategoryKey));
             }
         }
     }

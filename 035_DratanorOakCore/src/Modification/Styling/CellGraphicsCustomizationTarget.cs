@@ -82,7 +82,7 @@ namespace Dratanor.Oak.Core.Modification.Styling
                 // Index 0 held the cells as an array in the older format and is migrated into the
                 // set member at index 1.
                 this.RegisterMigration<ImmutableArray<CellStructureKey>>(0);
-                this.RegisterMember<ImmutableHashSet<CellStructureKey>>(1, nameof(this.CellKeySet));
+                this.RegisterMember<ImmutableHashSet<CellStructureKey>>(1, nameof(CellKeySet));
             }
 
             protected override void Migrate(IMigrationMessage message)

@@ -112,7 +112,7 @@ namespace Dratanor.Oak.Core.Modification.Styling
             protected override void Configure()
             {
                 this.SkipConstructor = true;
-                this.RegisterMember<ImmutableArray<IStaticCustomizationTarget>>(0, nameof(this.Targets));
+                this.RegisterMember<ImmutableArray<IStaticCustomizationTarget>>(0, nameof(Targets));
             }
         }
     }

@@ -163,10 +163,10 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
                 this.RegisterMigration<ModableValue<Color, LinkedColorMode>>(0);
                 this.RegisterMigration<ModableValue<Key>>(1);
 
-                this.RegisterMember<ModableValue<double>>(2, nameof(this.FontSize));
-                this.RegisterMember<ModableValue<ImmutableFontStyle>>(3, nameof(this.FontStyle));
-                this.RegisterMember<ModableValue<FontFamilyKey>>(4, nameof(this.FontKey));
-                this.RegisterMember<ModableValue<IColorPointer, LinkedColorMode>>(5, nameof(this.FontColor));
+                this.RegisterMember<ModableValue<double>>(2, nameof(FontSize));
+                this.RegisterMember<ModableValue<ImmutableFontStyle>>(3, nameof(FontStyle));
+                this.RegisterMember<ModableValue<FontFamilyKey>>(4, nameof(FontKey));
+                this.RegisterMember<ModableValue<IColorPointer, LinkedColorMode>>(5, nameof(FontColor));
             }
 
             protected override void Migrate(IMigrationMessage message)
