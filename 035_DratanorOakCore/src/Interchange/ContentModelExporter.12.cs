@@ -295,13 +295,13 @@ public sealed partial class ContentModelExporter
 	/// <summary>
 	/// An unlisted size mode falls back to "absolute", not "automatic".
 	/// </summary>
-	static string MapSizeMode(Dratanor.Oak.Core.Enums.SizeSettingMode mode) => mode switch
+	static string MapSizeMode(Dratanor.Dynamic.Settings.SizeSettingMode mode) => mode switch
 	{
-		Dratanor.Oak.Core.Enums.SizeSettingMode.Automatic => "automatic", 
-		Dratanor.Oak.Core.Enums.SizeSettingMode.Absolute => "absolute", 
-		Dratanor.Oak.Core.Enums.SizeSettingMode.FitToSize => "fitToSize", 
-		Dratanor.Oak.Core.Enums.SizeSettingMode.FitToContent => "fitToContent", 
-		Dratanor.Oak.Core.Enums.SizeSettingMode.Relative => "relative", 
+		Dratanor.Dynamic.Settings.SizeSettingMode.Automatic => "automatic", 
+		Dratanor.Dynamic.Settings.SizeSettingMode.Absolute => "absolute", 
+		Dratanor.Dynamic.Settings.SizeSettingMode.FitToSize => "fitToSize", 
+		Dratanor.Dynamic.Settings.SizeSettingMode.FitToContent => "fitToContent", 
+		Dratanor.Dynamic.Settings.SizeSettingMode.Relative => "relative", 
 		_ => "absolute", 
 	};
 

@@ -405,18 +405,18 @@ public sealed partial class ContentModelExporter
 			Exclude = ExportRuleTargets( modifierCore.Exclude, ctx ),
 			Conditions = ExportIconConditions( icon.CalculatedValue ),
 			ValueSource = ExportValueSource( icon.ValueSource, ctx.Structure ),
-			Width = icon.Width.Mode == Dratanor.Oak.Core.Enums.SizeSettingMode.Inherit
+			Width = icon.Width.Mode == Dratanor.Dynamic.Settings.SizeSettingMode.Inherit
 				? null
 				: icon.Width.Value,
-			WidthMode = icon.Width.Mode != Dratanor.Oak.Core.Enums.SizeSettingMode.Inherit
-			            && icon.Width.Mode != Dratanor.Oak.Core.Enums.SizeSettingMode.Absolute
+			WidthMode = icon.Width.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Inherit
+			            && icon.Width.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Absolute
 				? MapSizeMode( icon.Width.Mode )
 				: null,
-			Height = icon.Height.Mode == Dratanor.Oak.Core.Enums.SizeSettingMode.Inherit
+			Height = icon.Height.Mode == Dratanor.Dynamic.Settings.SizeSettingMode.Inherit
 				? null
 				: icon.Height.Value,
-			HeightMode = icon.Height.Mode != Dratanor.Oak.Core.Enums.SizeSettingMode.Inherit
-			             && icon.Height.Mode != Dratanor.Oak.Core.Enums.SizeSettingMode.Absolute
+			HeightMode = icon.Height.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Inherit
+			             && icon.Height.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Absolute
 				? MapSizeMode( icon.Height.Mode )
 				: null,
 			Margin = ExportIconMargin( icon.Margin ),

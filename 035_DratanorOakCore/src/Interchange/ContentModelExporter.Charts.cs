@@ -171,7 +171,7 @@ public sealed partial class ContentModelExporter
                     _                                             => null,
                 },
                 LabelColor = ax.LabelColor.Mode == Enums.SettingMode.Manual ? ExportColor(ax.LabelColor.Value) : null,
-                LineColor  = ax.LineColor.Mode  == Enums.LinkedColorMode.Manual ? ExportColor(ax.LineColor.Value) : null,
+                LineColor  = ax.LineColor.Mode  == Dratanor.Dynamic.Settings.LinkedColorMode.Manual ? ExportColor(ax.LineColor.Value) : null,
             };
         }
 
@@ -214,16 +214,16 @@ public sealed partial class ContentModelExporter
                         Position.Down  => "down",
                         _              => null,
                     },
-                    MinValue     = va.MinValue.Mode is Enums.AxisValueMode.Manual ? va.MinValue.Value : null,
-                    MinValueMode = va.MinValue.Mode is Enums.AxisValueMode.Automatic ? "automatic"
-                                                    : va.MinValue.Mode is Enums.AxisValueMode.Manual    ? "manual"
+                    MinValue     = va.MinValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Manual ? va.MinValue.Value : null,
+                    MinValueMode = va.MinValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Automatic ? "automatic"
+                                                    : va.MinValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Manual    ? "manual"
                                                     : null,
-                    MaxValue     = va.MaxValue.Mode is Enums.AxisValueMode.Manual ? va.MaxValue.Value : null,
-                    MaxValueMode = va.MaxValue.Mode is Enums.AxisValueMode.Automatic ? "automatic"
-                                                    : va.MaxValue.Mode is Enums.AxisValueMode.Manual    ? "manual"
+                    MaxValue     = va.MaxValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Manual ? va.MaxValue.Value : null,
+                    MaxValueMode = va.MaxValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Automatic ? "automatic"
+                                                    : va.MaxValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Manual    ? "manual"
                                                     : null,
                     LabelColor = va.LabelColor.Mode == Enums.SettingMode.Manual ? ExportColor(va.LabelColor.Value) : null,
-                    LineColor  = va.LineColor.Mode  == Enums.LinkedColorMode.Manual ? ExportColor(va.LineColor.Value) : null,
+                    LineColor  = va.LineColor.Mode  == Dratanor.Dynamic.Settings.LinkedColorMode.Manual ? ExportColor(va.LineColor.Value) : null,
                     LineThickness = va.LineThickness.Mode == Enums.SettingMode.Manual ? va.LineThickness.Value : null,
                     Interval     = va.MajorValue.Mode == Enums.SettingMode.Manual ? va.MajorValue.Value : null,
                     AxisBreak    = axisBreak,

@@ -156,7 +156,7 @@ public sealed partial class ContentModelExporter
         return new("clusteredBar", "vertical",
             size: h, size_kind: hm,
             margin: ExportIconMargin(pd.Margin),
-            spacing: pd.Gap.Mode == Enums.SizeSettingMode.Inherit ? null : pd.Gap.Value,
+            spacing: pd.Gap.Mode == Dratanor.Dynamic.Settings.SizeSettingMode.Inherit ? null : pd.Gap.Value,
             label: ExportLabelPlacement(pd.LabelSettings.Label),
             total_label: null,
             thickness: null,
@@ -179,7 +179,7 @@ public sealed partial class ContentModelExporter
         return new("clusteredColumn", "horizontal",
             size: w, size_kind: wm,
             margin: ExportIconMargin(pd.Margin),
-            spacing: pd.Gap.Mode == Enums.SizeSettingMode.Inherit ? null : pd.Gap.Value,
+            spacing: pd.Gap.Mode == Dratanor.Dynamic.Settings.SizeSettingMode.Inherit ? null : pd.Gap.Value,
             label: ExportLabelPlacement(pd.LabelSettings.Label),
             total_label: null,
             thickness: null,
@@ -316,12 +316,12 @@ public sealed partial class ContentModelExporter
         var fixedWidth = (double?)null;
         var fixedWidthMode = (string?)null;
 
-        if (pd.Width.Mode != Enums.SizeSettingMode.Inherit)
+        if (pd.Width.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Inherit)
         {
             fixedWidth = pd.Width.Value;
             // Absolute is the default mode and writes no mode string, so a null mode with a value
             // means an absolute width. Inherit writes neither field.
-            fixedWidthMode = pd.Width.Mode != Enums.SizeSettingMode.Absolute ? MapSizeMode(pd.Width.Mode) : null;
+            fixedWidthMode = pd.Width.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Absolute ? MapSizeMode(pd.Width.Mode) : null;
         }
 
         // A direction is written only when set manually. Any manual value other than RightToLeft
@@ -356,12 +356,12 @@ public sealed partial class ContentModelExporter
         var fixedWidth = (double?)null;
         var fixedWidthMode = (string?)null;
 
-        if (pd.Width.Mode != Enums.SizeSettingMode.Inherit)
+        if (pd.Width.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Inherit)
         {
             // This mirrors the Waterfall export, with the same Inherit and Absolute rules for the
             // width fields.
             fixedWidth = pd.Width.Value;
-            fixedWidthMode = pd.Width.Mode != Enums.SizeSettingMode.Absolute ? MapSizeMode(pd.Width.Mode) : null;
+            fixedWidthMode = pd.Width.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Absolute ? MapSizeMode(pd.Width.Mode) : null;
         }
 
         // As with Waterfall, a direction is emitted only for a manual setting.
@@ -561,14 +561,14 @@ public sealed partial class ContentModelExporter
     /// <summary>
     /// Export a SizeSetting as separate value + mode fields.
     /// </summary>
-    private static void ExportSizeValue(Modification.ModableValue<double, Enums.SizeSettingMode> size,
+    private static void ExportSizeValue(Modification.ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode> size,
         out double? value, out string? mode)
     {
         // Inherit yields no value at all. Any other mode passes the raw value through.
-        value = size.Mode == Enums.SizeSettingMode.Inherit ? null : size.Value;
+        value = size.Mode == Dratanor.Dynamic.Settings.SizeSettingMode.Inherit ? null : size.Value;
         // The mode string is omitted both for Inherit and for Absolute, so a value with a null
         // mode means absolute. For example, Absolute 20 exports size 20 with a null kind.
-        mode = size.Mode != Enums.SizeSettingMode.Inherit && size.Mode != Enums.SizeSettingMode.Absolute
+        mode = size.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Inherit && size.Mode != Dratanor.Dynamic.Settings.SizeSettingMode.Absolute
             ? MapSizeMode(size.Mode)
             : null;
     }

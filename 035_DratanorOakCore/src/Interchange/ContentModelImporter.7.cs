@@ -14,6 +14,7 @@ using Dratanor.Oak.Core.Theming;
 using Grunt.Interchange;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using ThemeColor = Grunt.Interchange.V1.ContentModel.Definitions.ThemeColor;
+using Dratanor.Dynamic.Settings;
 
 
 namespace Dratanor.Oak.Core.Interchange;

@@ -21,6 +21,7 @@ using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.MigrationTypes;
 

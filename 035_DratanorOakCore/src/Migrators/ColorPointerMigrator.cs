@@ -11,6 +11,7 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Modification.Calculation;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Migrators;
 

@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.Presentation.Graphics
 {

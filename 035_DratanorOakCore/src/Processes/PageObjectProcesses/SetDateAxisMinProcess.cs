@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Plotting;
 using System;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Plotting;
 using System;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

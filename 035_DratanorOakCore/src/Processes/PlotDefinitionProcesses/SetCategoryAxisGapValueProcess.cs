@@ -2,6 +2,7 @@ using System;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Enums;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {
