@@ -15,6 +15,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 			Model = model;
 		}
 
+		public TypeModel Model { get; }
+
 		static void RegisterSerializers(TypeModel model)
 		{
 			model.Register<Serialization.SerializationPackage.Serializer>();

@@ -10,7 +10,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint {
     using Oak.Core.Theming;
     using Dratanor.PowerPoint.Augmentation;
     using Dratanor.PowerPoint.Augmentation.Types;
-    using V2.Theming;    using Dratanor.Oak.Core.Drawing;
+    using V2.Theming;
     using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
     using Dratanor.Logging;
 

@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Switcher;
 using Dratanor.PowerPoint.Augmentation;
 using System;
 

@@ -2,14 +2,9 @@ using System;
 using Dratanor.Analytics;
 using Dratanor.Library.Events.EventArguments;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.Analytics;
-using Dratanor.Oak.Core.DocumentModel.TransitionStateManagement;
-using Dratanor.Oak.Core.Messaging;
 using Dratanor.Oak.Core.Storage;
 using Dratanor.WebApi.Models.UserGuide;
-using static Dratanor.Analytics.MetricUtilities;
 using System.Collections.Immutable;
-using Dratanor.Oak.Core.Behavior.Analytics.Services;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 

@@ -1,6 +1,4 @@
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.DocumentModel.TransitionStateManagement;
-using Dratanor.Oak.Core.ElementManagement;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -1,5 +1,4 @@
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Transitions;
 using Dratanor.PowerPoint.Augmentation;
 using IShape = Dratanor.PowerPoint.IShape;
 

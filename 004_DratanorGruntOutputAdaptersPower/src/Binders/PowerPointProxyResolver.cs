@@ -1,7 +1,5 @@
-using Dratanor.Diagnostics.Tracing;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Processes.Extraction;
 using Dratanor.PowerPoint.Augmentation;
 using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System;

@@ -2,7 +2,6 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Notifications;
 using Dratanor.PowerPoint.Augmentation;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;

@@ -4,7 +4,6 @@ using Dratanor.Library.Meta;
 using Dratanor.Office.Augmentation.Extensibility;
 using Dratanor.Office.Extensibility.Attributes;
 using Dratanor.Office.Extensibility.Elements;
-using Dratanor.Office.Extensibility.Extensions.Attributes;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 {

@@ -16,6 +16,7 @@ using Dratanor.Logging;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.References;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
+using Version = System.Version;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.IO
 {

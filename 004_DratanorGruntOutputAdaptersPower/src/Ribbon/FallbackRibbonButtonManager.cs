@@ -1,5 +1,4 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing;
-using Dratanor.Office.Augmentation.Actions;
 using Dratanor.Office.Augmentation.Extensibility;
 using Dratanor.Office.Primitives;
 using System;

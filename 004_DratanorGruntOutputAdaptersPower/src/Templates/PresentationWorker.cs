@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
-using Dratanor.Library.Custom;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Library.Threading;
 using Dratanor.PowerPoint.Augmentation;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Shapes.Data;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
 {

@@ -1,6 +1,5 @@
 using Dratanor.Library.Fonts;
 using Dratanor.Oak.Core.Theming;
-using Dratanor.Oak.UI.Tools;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming
 {
