@@ -37,6 +37,21 @@ namespace Dratanor.Tests.Adapter
         }
 
         [Fact]
+        public void Without_the_command_layer_the_fallback_still_shows_each_button_but_disabled_and_inert()
+        {
+            var ids = new RibbonButtonIdProvider();
+            var manager = new FallbackRibbonButtonManager(new IRibbonButtonFactory[] { new InsertChartButtonFactory(ids) },
+                Array.Empty<IRibbonToggleButtonFactory>(), Array.Empty<IPowerPointRepurposedCommandHandlerFactory>());
+
+            var button = manager.GetRibbonButton(ids.CreateID<InsertChartButtonFactory>());
+
+            Assert.Equal("Insert chart", button.Name);
+            Assert.False(button.Enabled);
+            button.Click();
+            Assert.False(button.Enabled);
+        }
+
+        [Fact]
         public void Control_ids_need_a_name()
         {
             var ids = new RibbonButtonIdProvider();
