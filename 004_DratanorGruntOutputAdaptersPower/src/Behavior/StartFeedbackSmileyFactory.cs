@@ -4,6 +4,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 
     using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
     using Dratanor.Library.Meta;
+    using Dratanor.Office.Augmentation.Extensibility;
     using Dratanor.Oak.Core.Enums;
     using Dratanor.Oak.UI.Commands;
     using Dratanor.Office.Extensibility.Elements;
@@ -37,11 +38,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             this._id = buttonIdProvider.CreateID<StartFeedbackSmileyFactory>();
         }
 
-        public IRibbonButton Create(StatefulCommandHandlerFactoryArgs args)
+        public IRibbonButton Create(IOfficeActionFactory actionFactory)
         {
-            // The command is wrapped through Bake before it is attached to the button.
+            // The command reaches the button as the office action that runs it.
             var command =
-                args.Commands.Bake(
+                actionFactory.Create(
                     new StartFeedbackCommand(FeedbackType.ImproveProduct));
 
             return new SimpleRibbonButton(this._id, s_name, command, s_icon);

@@ -4,6 +4,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 
     using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
     using Dratanor.Library.Meta;
+    using Dratanor.Office.Augmentation.Extensibility;
     using Dratanor.Office.Extensibility.Elements;
 
     using Oak.Core.Enums;
@@ -36,12 +37,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             this._id = buttonIdProvider.CreateID<StartReportBugFactory>();
         }
 
-        public IRibbonButton Create(StatefulCommandHandlerFactoryArgs args)
+        public IRibbonButton Create(IOfficeActionFactory actionFactory)
         {
             // Goes through the same StartFeedbackCommand as the smiley button, with only the
             // FeedbackType changed.
             var command =
-                args.Commands.Bake(
+                actionFactory.Create(
                     new StartFeedbackCommand(FeedbackType.ReportBug));
 
             return new SimpleRibbonButton(this._id, s_name, command, s_icon);
