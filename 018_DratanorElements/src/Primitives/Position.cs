@@ -8,6 +8,9 @@ namespace Dratanor.Elements.Primitives
         Left,
         Up,
         Right,
-        Down
+        Down,
+        // Top and Bottom are the names most callers use for Up and Down.
+        Top = Up,
+        Bottom = Down
     }
 }

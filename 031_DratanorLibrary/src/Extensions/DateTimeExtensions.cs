@@ -11,4 +11,18 @@ public static class DateTimeExtensions
         double daysInYear = DateTime.IsLeapYear(date.Year) ? 366 : 365;
         return date.Year + (date - start).TotalDays / daysInYear;
     }
+
+    public static DateTime StartOfDay(this DateTime date) => new(date.Year, date.Month, date.Day, 0, 0, 0, date.Kind);
+
+    /// <summary>
+    /// Midnight of the last <paramref name="firstDayOfWeek"/> on or before the date.
+    /// </summary>
+    public static DateTime StartOfWeek(this DateTime date, DayOfWeek firstDayOfWeek) =>
+        date.StartOfDay().AddDays(-(((int)date.DayOfWeek - (int)firstDayOfWeek + 7) % 7));
+
+    public static DateTime StartOfMonth(this DateTime date) => new(date.Year, date.Month, 1, 0, 0, 0, date.Kind);
+
+    public static DateTime StartOfQuarter(this DateTime date) => new(date.Year, (date.Month - 1) / 3 * 3 + 1, 1, 0, 0, 0, date.Kind);
+
+    public static DateTime StartOfYear(this DateTime date) => new(date.Year, 1, 1, 0, 0, 0, date.Kind);
 }
