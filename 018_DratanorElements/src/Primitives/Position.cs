@@ -11,6 +11,8 @@ namespace Dratanor.Elements.Primitives
         Down,
         // Top and Bottom are the names most callers use for Up and Down.
         Top = Up,
-        Bottom = Down
+        Bottom = Down,
+        // A position property's default: the side follows the element's direction.
+        DirectionBased
     }
 }

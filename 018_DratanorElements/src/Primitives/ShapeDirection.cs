@@ -14,6 +14,11 @@ namespace Dratanor.Elements.Primitives
         [Description("▼ Top to Bottom")]
         TopToBottom,
         [Description("▲ Bottom to Top")]
-        BottomToTop
+        BottomToTop,
+        // The chevron modifiers name the directions by where the shape points.
+        Right = LeftToRight,
+        Left = RightToLeft,
+        Down = TopToBottom,
+        Up = BottomToTop
     }
 }

@@ -8,5 +8,6 @@ namespace Dratanor.Elements.Text
         Default,
         Subscript,
         Superscript,
+        Auto = Default,
     }
 }
