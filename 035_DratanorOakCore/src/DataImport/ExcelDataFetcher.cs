@@ -5,7 +5,7 @@ using Dratanor.Data.Extensions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Excel.Augmentation;
-using Grunt.Sources.Excel;
+using Dratanor.Excel.Augmentation.Session;
 
 namespace Dratanor.Oak.Core.DataImport;
 

@@ -1,6 +1,6 @@
 
-using Grunt.Sources.Excel;
 using Dratanor.Office.Augmentation.Threading;
+using Dratanor.Excel.Augmentation.Session;
 
 namespace Dratanor.Oak.Core.DataImport;
 

@@ -8,7 +8,6 @@ using Dratanor.Library.Serializable.Storage;
 using Dratanor.Excel.Augmentation;
 using Dratanor.Excel.Augmentation.Session;
 using Dratanor.Office.Exceptions;
-using Grunt.Sources.Excel;
 using Dratanor.Data.Readers.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
@@ -126,8 +125,8 @@ public sealed class ExcelImportSessionWorkbookResolver : IExcelImportSessionWork
 
 		// The secondary path is tried only when the primary one was not found. The exception
 		// always names the primary path.
-		if (workbookPath.SecondaryPath is not null)
-			workbook = OpenWorkbook(application, workbookPath.SecondaryPath);
+		if (workbookPath.LocalPath is not null)
+			workbook = OpenWorkbook(application, workbookPath.LocalPath);
 		if (workbook is not null)
 			return workbook;
 

@@ -9,7 +9,6 @@ using Dratanor.Excel.Augmentation;
 using Dratanor.Excel.Augmentation.Services;
 using Dratanor.Excel.Augmentation.Session;
 using Dratanor.Office.Exceptions;
-using Grunt.Sources.Excel;
 using Dratanor.Data.Readers.Excel;
 
 namespace Dratanor.Oak.Core.DataImport;
@@ -51,8 +50,8 @@ public sealed class ExcelWorkbookOpenService : IExcelWorkbookOpenService
 	private static IWorkbook OpenWorkbook(IApplication application, WorkbookPath workbookPath)
 	{
 		var workbook = OpenWorkbook(application, workbookPath.PrimaryPath);
-		if (workbook is null && workbookPath.SecondaryPath is not null)
-			workbook = OpenWorkbook(application, workbookPath.SecondaryPath);
+		if (workbook is null && workbookPath.LocalPath is not null)
+			workbook = OpenWorkbook(application, workbookPath.LocalPath);
 		if (workbook is not null)
 			return workbook;
 
