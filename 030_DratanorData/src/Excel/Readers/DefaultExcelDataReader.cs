@@ -33,7 +33,7 @@ namespace Dratanor.Data.Excel.Readers
             _excelDataParser = excelDataParser;
         }
 
-        private RawData<ContentCell>.Builder Build(RangeValueCollection values,
+        private RawData<ContentCell>.Builder Build(CellValueCollection values,
             IContentCellCreator contentCellCreator)
         {
             RawData<ContentCell>.Builder rawDataBuilder = new RawData<ContentCell>.Builder(values.ColumnCount,
@@ -47,7 +47,7 @@ namespace Dratanor.Data.Excel.Readers
             return rawDataBuilder;
         }
 
-        private IContentCellCreator CreateContentCellCreator(IRange range, RangeValueCollection values,
+        private IContentCellCreator CreateContentCellCreator(IRange range, CellValueCollection values,
             ReadingInstruction readingInstruction)
         {
             // The instruction checks run from cheapest to richest; the first match wins, so their
@@ -84,7 +84,7 @@ namespace Dratanor.Data.Excel.Readers
         public RawData<ContentCell> Read(IRange range, IExcelReadParameters parameters)
         {
             ReadingInstruction readingInstruction = parameters.ReadingInstruction;
-            RangeValueCollection rangeValueCollection = _excelReader.ReadValues(range);
+            CellValueCollection rangeValueCollection = _excelReader.ReadValues(range);
 
             IContentCellCreator contentCellCreator =
                 CreateContentCellCreator(range, rangeValueCollection, readingInstruction);
@@ -97,11 +97,11 @@ namespace Dratanor.Data.Excel.Readers
 
             Dratanor.Data.Readers.Excel.IDataKeyMappingStrategy mapping = parameters.MappingStrategy;
 
-            using (IColumnCollection columns = range.GetColumns())
+            IColumnCollection columns = range.Columns;
             {
                 int columnCount = columns.Count;
 
-                using (IRowCollection rows = range.GetRows())
+                IRowCollection rows = range.Rows;
                 {
                     int rowCount = rows.Count;
 
@@ -115,19 +115,18 @@ namespace Dratanor.Data.Excel.Readers
                     ImmutableArray<bool> columnVisibility = _excelReader.GetColumnVisibility(range);
                     ImmutableArray<bool> rowVisibility = _excelReader.GetRowVisibility(range);
 
-                    ImmutableList<DataDimensionDefinition> columnDefinitions =
+                    ImmutableArray<DataDimensionDefinition> columnDefinitions =
                         mapping.CreateColumnDefinitions(
                             new ConstrainedColumnSpan(colStart, colEnd),
                             columnVisibility,
-                            referenceStyle);
+                            (XlReferenceStyle)referenceStyle);
 
-                    ImmutableList<DataDimensionDefinition> rowDefinitions = mapping.CreateRowDefinitions(
+                    ImmutableArray<DataDimensionDefinition> rowDefinitions = mapping.CreateRowDefinitions(
                         new ConstrainedRowSpan(rowStart, rowEnd),
                         rowVisibility,
-                        referenceStyle);
+                        (XlReferenceStyle)referenceStyle);
 
-                    // Cells are built before the definitions, and the collections are disposed
-                    // only after both definition lists have been created.
+                    // Cells are built before the definitions.
                     return rawDataBuilder.ToImmutable(columnDefinitions, rowDefinitions);
                 }
             }
@@ -143,9 +142,9 @@ namespace Dratanor.Data.Excel.Readers
         private sealed class ValuesOnlyContentCellCreator : IContentCellCreator
         {
             private readonly IExcelDataParser _excelDataParser;
-            private readonly RangeValueCollection _values;
+            private readonly CellValueCollection _values;
 
-            public ValuesOnlyContentCellCreator(RangeValueCollection values, IExcelDataParser excelDataParser)
+            public ValuesOnlyContentCellCreator(CellValueCollection values, IExcelDataParser excelDataParser)
             {
                 _values = values;
                 _excelDataParser = excelDataParser;
@@ -169,9 +168,9 @@ namespace Dratanor.Data.Excel.Readers
         {
             private readonly IExcelDataParser _excelDataParser;
             private readonly IRange _range;
-            private readonly RangeValueCollection _values;
+            private readonly CellValueCollection _values;
 
-            public ValuesAndNumberFormatsContentCellCreator(IRange range, RangeValueCollection values,
+            public ValuesAndNumberFormatsContentCellCreator(IRange range, CellValueCollection values,
                 IExcelDataParser excelDataParser)
             {
                 _range = range;
@@ -184,9 +183,7 @@ namespace Dratanor.Data.Excel.Readers
             public ContentCell Create(int c, int r)
             {
                 object value = _values.GetValue(c, r);
-                // Each cell handle is disposed right after its number format is read, so only one
-                // is held open at a time.
-                using (ICell cell = _range.GetCell(c, r))
+                ICell cell = _range.GetCell(c, r);
                 {
                     string numberFormat = cell.NumberFormat;
                     return new ContentCell(
@@ -203,10 +200,10 @@ namespace Dratanor.Data.Excel.Readers
             private readonly IBaselineAlignmentResult _baselineAlignmentResult;
             private readonly IExcelDataParser _excelDataParser;
             private readonly IRange _range;
-            private readonly RangeValueCollection _values;
+            private readonly CellValueCollection _values;
 
             public ValuesNumberFormatsAndSuperSubContentCellCreator(IRange range,
-                RangeValueCollection values,
+                CellValueCollection values,
                 IBaselineAlignmentResult baselineAlignmentResult,
                 IExcelDataParser excelDataParser)
             {
@@ -221,7 +218,7 @@ namespace Dratanor.Data.Excel.Readers
             public ContentCell Create(int c, int r)
             {
                 object value = _values.GetValue(c, r);
-                using (ICell cell = _range.GetCell(c, r))
+                ICell cell = _range.GetCell(c, r);
                 {
                     string numberFormat = cell.NumberFormat;
                     // Baseline indices use the same zero-based cell coordinates as the value
@@ -247,10 +244,10 @@ namespace Dratanor.Data.Excel.Readers
             private readonly IRange _range;
             private readonly ReadingInstruction _readingInstruction;
             private readonly TextStyle _textStyle;
-            private readonly RangeValueCollection _values;
+            private readonly CellValueCollection _values;
 
             public WithReadingInstructionContentCellCreator(IRange range,
-                RangeValueCollection values,
+                CellValueCollection values,
                 ReadingInstruction readingInstruction,
                 IBaselineAlignmentResult baselineAlignmentResult,
                 IExcelRangeStyleReader excelRangeDataReader,
@@ -300,10 +297,9 @@ namespace Dratanor.Data.Excel.Readers
             public ContentCell Create(int c, int r)
             {
                 object value = _values.GetValue(c, r);
-                using (ICell cell = _range.GetCell(c, r))
+                ICell cell = _range.GetCell(c, r);
                 {
-                    // The text is created before the interior style while the same cell handle is
-                    // still open; both reads need it.
+                    // The text is created before the interior style; both read the same cell.
                     Text text = CreateText(c, r, value, cell);
 
                     InteriorStyle interiorStyle = _excelRangeDataReader.ReadInteriorStyle(

@@ -48,8 +48,8 @@ namespace Dratanor.Data.Excel.Readers
             // stays null otherwise and the parser gets no character map.
             if (readingInstruction.IsSuperOrSubscript)
             {
-                using (var aligmentRange = range.Worksheet.GetRange(startRow))
-                    baselineAlignment = _excelPropertyReader.ReadBaselineAlignmentIndices(aligmentRange);
+                var aligmentRange = range.Worksheet.GetRange(startRow);
+                baselineAlignment = _excelPropertyReader.ReadBaselineAlignmentIndices(aligmentRange);
             }
 
             var cells = new RawData<ContentCell>.Builder(values.ColumnCount, values.RowCount);
@@ -92,8 +92,8 @@ namespace Dratanor.Data.Excel.Readers
             IBaselineAlignmentResult baselineAlignment = null;
             if (readingInstruction.IsSuperOrSubscript)
             {
-                using (var aligmentRange = range.Worksheet.GetRange(startColumn))
-                    baselineAlignment = _excelPropertyReader.ReadBaselineAlignmentIndices(aligmentRange);
+                var aligmentRange = range.Worksheet.GetRange(startColumn);
+                baselineAlignment = _excelPropertyReader.ReadBaselineAlignmentIndices(aligmentRange);
             }
 
             var cells = new RawData<ContentCell>.Builder(values.ColumnCount, values.RowCount);
@@ -288,10 +288,10 @@ namespace Dratanor.Data.Excel.Readers
 
             var referenceStyle = range.Worksheet.Workbook.Application.ReferenceStyle;
             var strategy = parameters.MappingStrategy;
-            using (var columnCollection = range.GetColumns())
+            var columnCollection = range.Columns;
             {
                 columns = columnCollection.Count;
-                using (var rowCollection = range.GetRows())
+                var rowCollection = range.Rows;
                 {
                     rows = rowCollection.Count;
 
@@ -305,8 +305,8 @@ namespace Dratanor.Data.Excel.Readers
                     var columnVisibility = _excelReader.GetColumnVisibility(range);
                     var rowVisibility = _excelReader.GetRowVisibility(range);
 
-                    var columnsDefinition = strategy.CreateColumnDefinitions(new ConstrainedColumnSpan(columnStart, columnEnd), columnVisibility, referenceStyle);
-                    var rowsDefinition = strategy.CreateRowDefinitions(new ConstrainedRowSpan(rowStart, rowEnd), rowVisibility, referenceStyle);
+                    var columnsDefinition = strategy.CreateColumnDefinitions(new ConstrainedColumnSpan(columnStart, columnEnd), columnVisibility, (XlReferenceStyle)referenceStyle);
+                    var rowsDefinition = strategy.CreateRowDefinitions(new ConstrainedRowSpan(rowStart, rowEnd), rowVisibility, (XlReferenceStyle)referenceStyle);
 
                     return builder.ToImmutable(columnsDefinition, rowsDefinition);
                 }

@@ -5,8 +5,7 @@ using Dratanor.Excel.Augmentation;
 namespace Dratanor.Data.Excel.Readers
 {
     /// <summary>
-    /// Helpers that sample cell number formats through the worksheet. Every cell they touch is
-    /// disposed after use.
+    /// Helpers that sample cell number formats through the worksheet.
     /// </summary>
     public static class HeuristicNumberFormatReaderUtility
     {
@@ -32,7 +31,7 @@ namespace Dratanor.Data.Excel.Readers
             string numberFormat = null;
             while (rowCount < repeatCount && i < maxRows)
             {
-                using (var cell = worksheet.GetCell(columnIndex, currentRow))
+                var cell = worksheet.GetCell(columnIndex, currentRow);
                 {
                     var cellNumberFormat = cell.NumberFormat;
                     if (cellNumberFormat != numberFormat)
@@ -67,7 +66,7 @@ namespace Dratanor.Data.Excel.Readers
             string numberFormat = null;
             while (columnCount < repeatCount && i < maxColumns)
             {
-                using (var cell = worksheet.GetCell(currentColumn, rowIndex))
+                var cell = worksheet.GetCell(currentColumn, rowIndex);
                 {
                     var cellNumberFormat = cell.NumberFormat;
                     if (cellNumberFormat != numberFormat)
@@ -103,12 +102,12 @@ namespace Dratanor.Data.Excel.Readers
 
             var hintedRangeDefinition = new RangeDefinition(column, rangeDefinition.StartRow + offsetHint, column, rangeDefinition.EndRow);
             string hintedNumberFormat = null;
-            using (var hintedRange = worksheet.GetRange(hintedRangeDefinition))
-                hintedNumberFormat = hintedRange.NumberFormat;
+            var hintedRange = worksheet.GetRange(hintedRangeDefinition);
+            hintedNumberFormat = hintedRange.NumberFormat;
 
             if (hintedNumberFormat != null)
             {
-                numberFormats.Fill(hintedNumberFormat, offsetHint, rangeDefinition.RowCount - offsetHint);
+                Array.Fill(numberFormats, hintedNumberFormat, offsetHint, rangeDefinition.RowCount - offsetHint);
             }
             else
             {
@@ -124,7 +123,7 @@ namespace Dratanor.Data.Excel.Readers
                 // past the array.
                 for (int i = startIndex; i < endIndex && i < numberFormats.Length; i++)
                 {
-                    using (var cell = worksheet.GetCell(column, rangeDefinition.StartRow + i))
+                    var cell = worksheet.GetCell(column, rangeDefinition.StartRow + i);
                     {
                         numberFormats[i] = cell.NumberFormat;
                     }
@@ -147,12 +146,12 @@ namespace Dratanor.Data.Excel.Readers
 
             var hintedRangeDefinition = new RangeDefinition(rangeDefinition.StartColumn + offsetHint, row, rangeDefinition.EndColumn, row);
             string hintedNumberFormat = null;
-            using (var hintedRange = worksheet.GetRange(hintedRangeDefinition))
-                hintedNumberFormat = hintedRange.NumberFormat;
+            var hintedRange = worksheet.GetRange(hintedRangeDefinition);
+            hintedNumberFormat = hintedRange.NumberFormat;
 
             if (hintedNumberFormat != null)
             {
-                numberFormats.Fill(hintedNumberFormat, offsetHint, rangeDefinition.ColumnCount - offsetHint);
+                Array.Fill(numberFormats, hintedNumberFormat, offsetHint, rangeDefinition.ColumnCount - offsetHint);
             }
             else
             {
@@ -166,7 +165,7 @@ namespace Dratanor.Data.Excel.Readers
 
                 for (int i = startIndex; i < endIndex && i < numberFormats.Length; i++)
                 {
-                    using (var cell = worksheet.GetCell(rangeDefinition.StartColumn + i, row))
+                    var cell = worksheet.GetCell(rangeDefinition.StartColumn + i, row);
                     {
                         numberFormats[i] = cell.NumberFormat;
                     }

@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Data.Difference.Excel;
 using Dratanor.Data.Excel.Reading;
+using Dratanor.Data.Exceptions;
 using Dratanor.Data.Infrastructure.Excel;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
@@ -28,7 +29,7 @@ namespace Dratanor.Data.Excel.Services
         private RangeDefinition ResolveRangeGreedy(RangeDefinition origin, IWorksheet worksheet,
             GreedyReadingDirection direction)
         {
-            using (IRange originRange = worksheet.GetRange(origin))
+            IRange originRange = worksheet.GetRange(origin);
             {
                 // ColumnsAndRows is tested first because HasFlag is also true for any value
                 // containing both bits; testing Rows first would drop column expansion.
@@ -37,20 +38,20 @@ namespace Dratanor.Data.Excel.Services
                     // Each expansion starts from the original range independently, and the union
                     // then covers both; expanding rows and then columns of the result would
                     // differ.
-                    RangeDefinition columnResult = originRange.ExpandToFirstEmptyRow();
-                    RangeDefinition rowResult = originRange.ExpandToFirstEmptyColumn();
+                    RangeDefinition columnResult = originRange.ExpandToFirstEmptyRow().ToRangeDefinition();
+                    RangeDefinition rowResult = originRange.ExpandToFirstEmptyColumn().ToRangeDefinition();
 
                     return columnResult.ExpandedUnion(rowResult);
                 }
 
                 if (direction.HasFlag(GreedyReadingDirection.Rows))
                 {
-                    return originRange.ExpandToFirstEmptyRow();
+                    return originRange.ExpandToFirstEmptyRow().ToRangeDefinition();
                 }
 
                 // Any direction without the Rows flag, including one with no flags set, falls
                 // through to column expansion.
-                return originRange.ExpandToFirstEmptyColumn();
+                return originRange.ExpandToFirstEmptyColumn().ToRangeDefinition();
             }
         }
 
@@ -64,7 +65,7 @@ namespace Dratanor.Data.Excel.Services
             {
                 case SpecificExcelRange specificExcelRange:
                 {
-                    IWorksheet worksheet = workbook.Worksheets.GetWorksheet(specificExcelRange.Worksheet);
+                    IWorksheet worksheet = workbook.GetWorksheet(specificExcelRange.Worksheet);
                     // Fails early with the sheet name rather than letting a later range call fail
                     // on a null worksheet.
                     if (worksheet == null) throw new WorksheetMissingException(specificExcelRange.Worksheet);
@@ -78,9 +79,9 @@ namespace Dratanor.Data.Excel.Services
                 {
                     // Workbook-scoped and worksheet-scoped names are looked up by FullName, but
                     // the missing-name error below reports the short Name.
-                    IName foundName = namedRange.Scope == Scope.Workbook
-                        ? workbook.Names.GetWorkbookScopedNamedRange(namedRange.FullName)
-                        : workbook.Names.GetWorksheetScopedNamedRange(namedRange.FullName);
+                    IName foundName = namedRange.Scope == Dratanor.Data.Readers.Excel.Scope.Workbook
+                        ? workbook.Names.Item(namedRange.FullName, Dratanor.Excel.Augmentation.Scope.Workbook)
+                        : workbook.Names.Item(namedRange.FullName, Dratanor.Excel.Augmentation.Scope.Worksheet);
 
                     if (foundName == null)
                         throw new NamedRangeMissingException(namedRange.Name);
@@ -89,7 +90,7 @@ namespace Dratanor.Data.Excel.Services
                     {
                         // The worksheet is taken from the referenced range, not from the name, so
                         // the returned address uses the sheet the name actually points to.
-                        using (IRange foundRange = foundName.GetRefersToRange())
+                        IRange foundRange = foundName.RefersToRange;
                         {
                             RangeDefinition rangeDefinition = foundRange.ToRangeDefinition();
                             IWorksheet worksheet = foundRange.Worksheet;
@@ -100,7 +101,7 @@ namespace Dratanor.Data.Excel.Services
                                 rangeDefinition);
                         }
                     }
-                    catch (Grunt.Office.Interop.Core.Exceptions.ResourceNotFoundException)
+                    catch (Dratanor.Office.Exceptions.ResourceNotFoundException)
                     {
                         throw new WorksheetMissingException("");
                     }

@@ -124,4 +124,10 @@ public static class RangeExtensions
     {
         return ToReferenceString(range.Columns, range.Rows, referenceStyle);
     }
+
+    /// <summary>
+    /// The spans count from 1 and the definition from 0, so columns 3 to 5 become 2 to 4.
+    /// </summary>
+    public static Dratanor.Excel.Augmentation.RangeDefinition ToRangeDefinition(this Range range) =>
+        new(range.Columns.Start - 1, range.Rows.Start - 1, range.Columns.End - 1, range.Rows.End - 1);
 }
