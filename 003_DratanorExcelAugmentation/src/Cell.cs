@@ -32,6 +32,12 @@ namespace Dratanor.Excel.Augmentation
             get { return _cell.MergeArea; }
         }
 
+        public IFont Font => _cell.Font;
+
+        public HorizontalAlignment? HorizontalAlignment => _cell.HorizontalAlignment;
+
+        public IInterior Interior => _cell.Interior;
+
         public string NumberFormat
         {
             get { return _cell.NumberFormat; }

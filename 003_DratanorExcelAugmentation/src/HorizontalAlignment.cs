@@ -5,5 +5,8 @@ namespace Dratanor.Excel.Augmentation
     /// </summary>
     public enum HorizontalAlignment
     {
+        Justify = -4130,
+        Left = -4131,
+        Right = -4152,
     }
 }

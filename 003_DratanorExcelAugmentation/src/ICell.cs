@@ -3,7 +3,7 @@ namespace Dratanor.Excel.Augmentation
     /// <summary>
     /// One cell, counted from 0, and its neighbours at the ends of its data.
     /// </summary>
-    public interface ICell
+    public interface ICell : IFontRange, IInteriorRange, IHorizontalAlignmentRange
     {
         ICell ColumnEndCell { get; }
         int ColumnIndex { get; }

@@ -3,7 +3,7 @@ namespace Dratanor.Excel.Augmentation
     /// <summary>
     /// A block of cells, counted from 0, with its values and formats.
     /// </summary>
-    public interface IRange
+    public interface IRange : IFontRange, IInteriorRange, IHorizontalAlignmentRange
     {
         ICell ColumnEndCell { get; }
         int ColumnIndex { get; }
@@ -11,10 +11,7 @@ namespace Dratanor.Excel.Augmentation
         int Count { get; }
         IEntireColumnCollection EntireColumns { get; }
         IEntireRowCollection EntireRows { get; }
-        IFont Font { get; }
         bool Hidden { get; set; }
-        HorizontalAlignment? HorizontalAlignment { get; }
-        IInterior Interior { get; }
         IRange MergeArea { get; }
         MergeState MergeState { get; }
         IName Name { get; }

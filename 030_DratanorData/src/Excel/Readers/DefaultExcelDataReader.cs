@@ -3,10 +3,12 @@ using Dratanor.Data.Excel.Reading;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Parsing;
 using Dratanor.Data.Primitives;
+using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.Data.Reading.Excel;
 using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
+using ReferenceStyle = Dratanor.Excel.ReferenceStyle;
 
 namespace Dratanor.Data.Excel.Readers
 {

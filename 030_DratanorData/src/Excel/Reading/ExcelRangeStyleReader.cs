@@ -1,11 +1,13 @@
 using System;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Data.Primitives;
 using Dratanor.Data.Reading.Excel;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Typography;
 using Grunt.Chromatics;
-using Grunt.Office.Augmentation.Core.Types;
+using Dratanor.Office.Augmentation.Types;
+using Dratanor.Excel;
 using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Data.Excel.Reading
@@ -78,7 +80,7 @@ namespace Dratanor.Data.Excel.Reading
             if (parentTextStyle?.FontFamily != null) return parentTextStyle.FontFamily;
             if ((textStyleReadFlag & TextStyleReadFlag.FontFamily) == 0) return null;
 
-            string font = ((IFontRange) range).Font.FontFamily;
+            string font = ((IFontRange) range).Font.FontFamily.GetValueOrDefault();
             if (font == null) return null;
 
             // A null family name stays null so it is not wrapped into a font family object.
@@ -135,7 +137,7 @@ namespace Dratanor.Data.Excel.Reading
             UnderlineStyle? underlineStyle = ((IFontRange) range).Font.UnderlineStyle;
 
             // Any underline style other than None counts as underlined; a null style stays null.
-            return underlineStyle.PipeNullable(x => x != UnderlineStyle.None);
+            return underlineStyle.PipeNullable(x => x != UnderlineStyle.xlUnderlineStyleNone);
         }
 
         private Color? ToColor(OfficeRGB? color)
@@ -159,7 +161,7 @@ namespace Dratanor.Data.Excel.Reading
             if (background.Equals(Colors.Transparent))
                 background = null;
 
-            return new InteriorStyle(background);
+            return new InteriorStyle(background, CellBorders.None);
         }
 
         /// <summary>

@@ -1,0 +1,7 @@
+namespace Dratanor.Excel.Augmentation
+{
+    public interface IFontRange : IStyledRange
+    {
+        IFont Font { get; }
+    }
+}

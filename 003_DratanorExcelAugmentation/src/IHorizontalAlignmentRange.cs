@@ -1,0 +1,7 @@
+namespace Dratanor.Excel.Augmentation
+{
+    public interface IHorizontalAlignmentRange : IStyledRange
+    {
+        HorizontalAlignment? HorizontalAlignment { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dratanor.Excel.Augmentation
+{
+    public interface IInteriorRange : IStyledRange
+    {
+        IInterior Interior { get; }
+    }
+}
