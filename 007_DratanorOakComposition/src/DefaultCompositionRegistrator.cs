@@ -190,9 +190,8 @@ namespace Dratanor.Oak.Composition
     /// </summary>
     private void RegisterWorkbookSessionResolvers(Container container)
     {
-      container.Register<IExcelApplicationBootstrapper, ApplictionBootstrapper>(Lifestyle.Singleton);
-      container.Register<INewProcessExcelSessionResolver, NewProcessExcelSessionResolver>(Lifestyle.Singleton);
-      container.Register<IExistingExcelSessionResolver, ExistingExcelSessionResolver>(Lifestyle.Singleton);
+      container.Register<INewProcessExcelSessionResolver, NewProcessSessionResolver>(Lifestyle.Singleton);
+      container.Register<IExistingExcelSessionResolver, ExcelProcessSessionResolver>(Lifestyle.Singleton);
       container.Register<IExcelImportSessionWorkbookResolverFactory, ExcelImportSessionWorkbookResolverFactory>(Lifestyle.Singleton);
     }
 
@@ -365,19 +364,23 @@ namespace Dratanor.Oak.Composition
       container.Register<IFileSystemWatcherFactory, FileSystemWatcherFactory>(Lifestyle.Singleton);
       container.Register<IFileChangeWatcher, ExcelFileChangeWatcher>(Lifestyle.Singleton);
 
-      container.Register<Grunt.Sources.Excel.IExcelReader, Grunt.Sources.Excel.ExcelReader>(Lifestyle.Singleton);
+      container.Register<IExcelReader, ExcelReader>(Lifestyle.Singleton);
 
       container.Register<IExcelDataReader, DefaultExcelDataReader>(Lifestyle.Singleton);
       container.Register<IExcelDataReaderResolver, StrategicExcelDataReaderResolver>(Lifestyle.Singleton);
       container.Register<IExcelWorkbookConnector, ExcelWorkbookConnector>(Lifestyle.Scoped);
-      container.Register<Grunt.Sources.Excel.IWorkbookOperationExecution, Grunt.Sources.Excel.WorkbookOperationExecution>(Lifestyle.Singleton);
-
-      container.Register<Grunt.Sources.Excel.IExcelWriter, Grunt.Sources.Excel.ExcelWriter>(Lifestyle.Singleton);
-      container.Register<Grunt.Sources.Excel.IRangeService, Grunt.Sources.Excel.RangeService>(Lifestyle.Singleton);
-      container.Register<Grunt.Sources.Excel.IExcelInfoService, Grunt.Sources.Excel.ExcelInfoService>(Lifestyle.Singleton);
-      container.Register<Grunt.Sources.Excel.INamedRangeNaming, Grunt.Sources.Excel.NamedRangeNaming>(Lifestyle.Singleton);
+      container.Register<IExcelPropertyReader, ExcelPropertyReader>(Lifestyle.Singleton);
+      container.Register<Dratanor.Data.Excel.Reading.IExcelRangeStyleReader, Dratanor.Data.Excel.Reading.ExcelRangeStyleReader>(Lifestyle.Singleton);
+      container.Register<IExcelDataParser, ExcelDataParser>(Lifestyle.Singleton);
+      container.Register<Dratanor.Data.Excel.IExcelRangeService, Dratanor.Excel.Services.ExcelInteropRangeService>(Lifestyle.Singleton);
 
       container.Register<IOsProcessManager, OsProcessManager>(Lifestyle.Singleton);
+
+      container.Register<IOfficeExceptionHandler, LoggingOfficeExceptionHandler>(Lifestyle.Singleton);
+      container.Register<Dratanor.Office.Augmentation.IBuildableThreadContextGateway, Dratanor.Office.Augmentation.BuildableThreadContextGateway>(Lifestyle.Singleton);
+      container.Register<Dratanor.Office.IThreadContextGateway>(() => container.GetInstance<Dratanor.Office.Augmentation.IBuildableThreadContextGateway>(), Lifestyle.Singleton);
+      container.Register<IWin32Api, Win32Api>(Lifestyle.Singleton);
+      container.Register<Dratanor.Office.Augmentation.IOfficeCommandHub, Dratanor.Office.Augmentation.OfficeCommandHub>(Lifestyle.Singleton);
 
       // The two IWin32 interfaces live in different namespaces, so each needs its own full name
       // and its own shim.
