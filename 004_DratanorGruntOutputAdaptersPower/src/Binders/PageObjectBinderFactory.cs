@@ -24,7 +24,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
     using Dratanor.Oak.Core.Cloning;
     using Dratanor.Oak.Core.Configuration;
     using Dratanor.Oak.Core.Processes.ProjectProcesses;
-    using Dratanor.PowerPoint.Augmentation.Assembly;
 
     using Logger = Dratanor.Logging.Logger;
     using IShape = Dratanor.PowerPoint.IShape;

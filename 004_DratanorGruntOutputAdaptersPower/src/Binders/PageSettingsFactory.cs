@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Theming.ColorModel;
 using Dratanor.Logging;
 using Dratanor.Office.Augmentation;
 using Dratanor.Oak.Core;
@@ -14,7 +13,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {
     using Dratanor.Foundation;
     using Dratanor.Office;
-    using Dratanor.PowerPoint.Augmentation.Assembly;
 
     using Logger = Dratanor.Logging.Logger;
 

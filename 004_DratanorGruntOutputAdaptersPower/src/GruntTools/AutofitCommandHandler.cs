@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.PowerPoint.Augmentation;
-using Dratanor.PowerPoint.Augmentation.Boundary;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
@@ -28,20 +27,20 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 		{
 			// Fixed size keeps wrapping on, so text breaks within the set width instead of running
 			// past it.
-			SetMode(textFrames, Office.Augmentation.AutoSize.ManualSize, Wrap.Wrap);
+			SetMode(textFrames, Dratanor.PowerPoint.AutoSize.ManualSize, Wrap.Wrap);
 		}
 		
 		private void SetGrowWitTextHorizontalMode(ImmutableArray<ITextFrame2> textFrames)
 		{
 			// No wrap lets each line keep its length, so the width grows to fit the longest line.
-			SetMode(textFrames, Office.Augmentation.AutoSize.WidthFollowsText, Wrap.NoWrap);
+			SetMode(textFrames, Dratanor.PowerPoint.AutoSize.WidthFollowsText, Wrap.NoWrap);
 		}
 		
 		private void SetGrowWitTextVerticalMode(ImmutableArray<ITextFrame2> textFrames)
 		{
 			// Wrapping on with width following text; differs from the horizontal mode only in the
 			// wrap flag.
-			SetMode(textFrames, Office.Augmentation.AutoSize.WidthFollowsText, Wrap.Wrap);
+			SetMode(textFrames, Dratanor.PowerPoint.AutoSize.WidthFollowsText, Wrap.Wrap);
 		}
 
 		private enum Wrap
@@ -52,7 +51,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 		/// <summary>
 		/// Size mode is set before wrapping on every frame; an empty array changes nothing.
 		/// </summary>
-		private void SetMode(ImmutableArray<ITextFrame2> textFrames, Office.Augmentation.AutoSize autoSize, Wrap wordWrap)
+		private void SetMode(ImmutableArray<ITextFrame2> textFrames, Dratanor.PowerPoint.AutoSize autoSize, Wrap wordWrap)
 		{			
 			foreach (var textFrame in textFrames)
 			{

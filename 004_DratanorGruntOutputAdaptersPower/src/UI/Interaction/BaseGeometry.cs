@@ -40,7 +40,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
         /// </summary>
         protected Geometry AddSelectionPoints(Geometry geometry, GeometryPackage geometryPackage)
         {
-            if (geometryPackage.SelectionState == ObjectSelectionState.Unselected)
+            if (geometryPackage.SelectionState == ObjectSelectionState.NotSelected)
             {
                 return geometry;
             }

@@ -12,9 +12,9 @@ namespace Dratanor.Office.Extensibility.Elements
         public static UnsizedButtonElement CreateAction(
             string id,
             LabelAttributeElement label,
-            bool showScreenTip,
-            bool showSuperTip,
-            bool showKeyTip)
+            bool showScreenTip = true,
+            bool showSuperTip = true,
+            bool showKeyTip = true)
         {
             return new UnsizedButtonElement(
                 new IdAttribute(new Property(id)),
