@@ -341,7 +341,7 @@ namespace Dratanor.Oak.Composition
       container.Register<HotkeyManager>(Lifestyle.Singleton);
 
       container.Register<IExcelRangeResolver, ExcelRangeResolver>(Lifestyle.Singleton);
-      container.Register<IExcelRangeService, ExcelRangeService>(Lifestyle.Singleton);
+      container.Register<Dratanor.Excel.Augmentation.Services.IExcelRangeService, ExcelRangeService>(Lifestyle.Singleton);
       container.Register<IRangeValidator, DefaultRangeValidator>(Lifestyle.Singleton);
       container.Register<IExcelNumberFormatParser, ExcelNumberFormatParser>(Lifestyle.Singleton);
       container.Register<ISpreadsheetMLTableReader, SpreadsheetMLTableReader>(Lifestyle.Singleton);
