@@ -25,4 +25,6 @@ public static class DateTimeExtensions
     public static DateTime StartOfQuarter(this DateTime date) => new(date.Year, (date.Month - 1) / 3 * 3 + 1, 1, 0, 0, 0, date.Kind);
 
     public static DateTime StartOfYear(this DateTime date) => new(date.Year, 1, 1, 0, 0, 0, date.Kind);
+
+    public static int ToIso8601Weeknumber(this DateTime date) => System.Globalization.ISOWeek.GetWeekOfYear(date);
 }
