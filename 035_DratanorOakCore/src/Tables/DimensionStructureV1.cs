@@ -394,6 +394,23 @@ namespace Dratanor.Oak.Core.Tables
             return new DimensionStructureV1(Move(Dimensions, fromIndicies, toIndex), Excluded, SortingDefinition, FilterDefinition);
         }
 
+        /// <summary>
+        /// Inserts from the last insertion point to the first, each index looked up in the input,
+        /// so the earlier indices stay valid.
+        /// </summary>
+        private static ImmutableList<StructureDimensionDefinition> Insert(ImmutableList<StructureDimensionDefinition> input, ImmutableArray<StructureDimensionKey> insertionPoints,
+            ImmutableArray<DataDimensionKey> dataKeys, Ordering ordering, Func<DataDimensionKey, StructureDimensionKey> keyGenerator)
+        {
+            var updated = input;
+            for (var i = insertionPoints.Length - 1; i >= 0; i--)
+            {
+                var (idx, newDimension) = CreateNewDimensionFromInsertionPoint(insertionPoints[i], input, dataKeys[i], ordering, keyGenerator);
+                updated = updated.Insert(idx, newDimension);
+            }
+
+            return updated;
+        }
+
         public DimensionStructureV1 InsertDimensions(ImmutableArray<StructureDimensionKey> insertionPoints, ImmutableArray<DataDimensionKey> dataKeys, Ordering ordering, Func<DataDimensionKey,StructureDimensionKey> keyGenerator)
         {
             return new DimensionStructureV1(Insert(Dimensions, insertionPoints, dataKeys, ordering, keyGenerator), Excluded, SortingDefinition, FilterDefinition);

@@ -33,6 +33,7 @@ public static class LegacyPageObjectTemplateTheme
 				Color.FromString("#0A2647"),
 				Color.FromString("#1C4E87"),
 				Color.FromString("#3975BA"))
-		)
+		),
+		null
 	);
 }

@@ -27,7 +27,7 @@ public sealed record TemplateSourcePackage(FunctionalList<ITemplateOwner> Owners
         {
             // Saved data written before member 1 existed loads with Version set to default Int32,
             // 0, not 1, so older packages stay distinguishable from new ones.
-            message.SetMigrationDefaultValue(1, Default<Int32>.Value);
+            message.SetMigrationDefaultValue(1, default(Int32));
         }
     }
 }

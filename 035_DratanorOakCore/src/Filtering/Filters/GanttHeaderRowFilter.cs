@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects the chart's header row by its fixed row key. Only the shared filter settings vary
 /// between instances, so equality and serialization cover FilterCore alone.
 /// </summary>
-public class GanttHeaderRowFilter : ISyntaxFilter
+public class GanttHeaderRowFilter : IFilter, ISyntaxFilter
 {
     public static GanttHeaderRowFilter Default { get; } = new(FilterCore.Default);
 

@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects activities at one indentation level, counted from zero, while the display name counts
 /// from one: level 0 shows as "Lvl. 1 activities".
 /// </summary>
-public class GanttIndentationLevelFilter : ISyntaxFilter
+public class GanttIndentationLevelFilter : IFilter, ISyntaxFilter
 {
     public static GanttIndentationLevelFilter DefaultOne { get; } = new(FilterCore.Default, 1);
     public static GanttIndentationLevelFilter DefaultZero { get; } = new(FilterCore.Default, 0);

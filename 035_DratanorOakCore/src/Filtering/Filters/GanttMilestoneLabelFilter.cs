@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Matches a milestone label node itself and every node below it, so both selectors are combined
 /// with AnySelector.
 /// </summary>
-public class GanttMilestoneLabelFilter : ISyntaxFilter
+public class GanttMilestoneLabelFilter : IFilter, ISyntaxFilter
 {
     public static GanttMilestoneLabelFilter Default { get; } = new(FilterCore.Default);
 

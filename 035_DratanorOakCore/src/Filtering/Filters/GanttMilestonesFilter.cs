@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects the contents of every milestone. Only the descendants of milestone annotated nodes
 /// match, never the annotated node itself.
 /// </summary>
-public class GanttMilestonesFilter : ISyntaxFilter
+public class GanttMilestonesFilter : IFilter, ISyntaxFilter
 {
     public static GanttMilestonesFilter Default { get; } = new(FilterCore.Default);
 

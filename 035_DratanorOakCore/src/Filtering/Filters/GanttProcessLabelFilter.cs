@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Matches a process label node and everything beneath it. The first entry is needed so the label
 /// node itself is included.
 /// </summary>
-public class GanttProcessLabelFilter : ISyntaxFilter
+public class GanttProcessLabelFilter : IFilter, ISyntaxFilter
 {
     public static GanttProcessLabelFilter Default { get; } = new(FilterCore.Default);
 

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects the contents of every process. Only descendants of process annotated nodes match, not
 /// the annotated node itself.
 /// </summary>
-public class GanttProcessesFilter : ISyntaxFilter
+public class GanttProcessesFilter : IFilter, ISyntaxFilter
 {
     public static GanttProcessesFilter Default { get; } = new(FilterCore.Default);
 

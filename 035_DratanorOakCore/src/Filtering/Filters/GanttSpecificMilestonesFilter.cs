@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects the descendants of each milestone named in MilestoneKeys. With an empty set, as in
 /// Default, the combined selector is built from no parts.
 /// </summary>
-public class GanttSpecificMilestonesFilter : ISyntaxFilter
+public class GanttSpecificMilestonesFilter : IFilter, ISyntaxFilter
 {
     public static GanttSpecificMilestonesFilter Default { get; } = new(FilterCore.Default, []);
 

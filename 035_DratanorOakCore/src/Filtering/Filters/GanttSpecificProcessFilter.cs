@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects the descendants of each process in ProcessKeys. An empty key set, as in Default,
 /// produces a combined selector with no parts.
 /// </summary>
-public class GanttSpecificProcessFilter : ISyntaxFilter
+public class GanttSpecificProcessFilter : IFilter, ISyntaxFilter
 {
     public static GanttSpecificProcessFilter Default { get; } = new(FilterCore.Default, []);
 

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Filtering.Filters;
 /// Selects everything inside the listed swim lanes. An empty key set, as in Default, builds a
 /// combined selector from no parts.
 /// </summary>
-public class GanttSwimlanesFilter : ISyntaxFilter
+public class GanttSwimlanesFilter : IFilter, ISyntaxFilter
 {
     public static GanttSwimlanesFilter Default { get; } = new(FilterCore.Default, []);
 

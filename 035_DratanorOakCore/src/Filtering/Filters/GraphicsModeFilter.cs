@@ -7,7 +7,7 @@ using Dratanor.Serialization.Composites;
 namespace Dratanor.Oak.Core.Filtering.Filters;
 
 [Obsolete("Kept for backwards compatibility. Removed/hidden as per #8248")]
-public class GraphicsModeFilter : ISyntaxFilter
+public class GraphicsModeFilter : IFilter, ISyntaxFilter
 {
     public static GraphicsModeFilter Default { get; } = new(FilterCore.Default);
 
