@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
+using WaterfallConnectorData = Dratanor.Oak.Core.SyntaxStructure.WaterfallConnectorData;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 
