@@ -1,6 +1,7 @@
 using Dratanor.Library.Commands;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Tables;
 using System;
 using System.Windows.Input;
 
