@@ -29,8 +29,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityDaysSeparatorCommand(separator: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityDaysSeparatorCommand(separator: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityDaysSeparatorCommand(ShowSeparator: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityDaysSeparatorCommand(ShowSeparator: false, pageObjectKey)));
         }
 
         /// <summary>

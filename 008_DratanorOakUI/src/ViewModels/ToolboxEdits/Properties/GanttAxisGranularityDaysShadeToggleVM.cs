@@ -29,8 +29,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityDaysShadeCommand(shade:true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityDaysShadeCommand(shade:false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityDaysShadeCommand(ShowShade:true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityDaysShadeCommand(ShowShade:false, pageObjectKey)));
         }
 
         /// <summary>

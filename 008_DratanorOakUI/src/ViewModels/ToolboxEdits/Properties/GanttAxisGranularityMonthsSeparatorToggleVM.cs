@@ -29,8 +29,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityMonthsSeparatorCommand(separator: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityMonthsSeparatorCommand(separator: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityMonthsSeparatorCommand(ShowSeparator: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityMonthsSeparatorCommand(ShowSeparator: false, pageObjectKey)));
         }
 
         /// <summary>

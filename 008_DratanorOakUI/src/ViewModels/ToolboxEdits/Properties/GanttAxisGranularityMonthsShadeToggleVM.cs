@@ -28,8 +28,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityMonthsShadeCommand(shade: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityMonthsShadeCommand(shade: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityMonthsShadeCommand(ShowShade: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityMonthsShadeCommand(ShowShade: false, pageObjectKey)));
         }
 
         /// <summary>

@@ -28,8 +28,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityQuartersSeparatorCommand(separator: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityQuartersSeparatorCommand(separator: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityQuartersSeparatorCommand(ShowSeparator: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityQuartersSeparatorCommand(ShowSeparator: false, pageObjectKey)));
         }
 
         /// <summary>

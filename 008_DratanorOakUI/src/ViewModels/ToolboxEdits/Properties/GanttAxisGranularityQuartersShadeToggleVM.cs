@@ -28,8 +28,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityQuartersShadeCommand(shade: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityQuartersShadeCommand(shade: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityQuartersShadeCommand(ShowShade: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityQuartersShadeCommand(ShowShade: false, pageObjectKey)));
         }
 
         /// <summary>

@@ -29,8 +29,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityWeeksSeparatorCommand(separator: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityWeeksSeparatorCommand(separator: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityWeeksSeparatorCommand(ShowSeparator: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityWeeksSeparatorCommand(ShowSeparator: false, pageObjectKey)));
         }
 
         /// <summary>

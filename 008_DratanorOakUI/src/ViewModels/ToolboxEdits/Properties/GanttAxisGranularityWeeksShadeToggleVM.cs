@@ -29,8 +29,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityWeeksShadeCommand(shade:true,pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityWeeksShadeCommand(shade:false,pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityWeeksShadeCommand(ShowShade:true,pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityWeeksShadeCommand(ShowShade:false,pageObjectKey)));
         }
 
         /// <summary>

@@ -28,8 +28,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityYearsSeparatorCommand(separator: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityYearsSeparatorCommand(separator: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityYearsSeparatorCommand(ShowSeparator: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityYearsSeparatorCommand(ShowSeparator: false, pageObjectKey)));
         }
 
         /// <summary>

@@ -28,8 +28,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             Set(
                 pageObjectKey,
-                _commands.Bake(new SetGanttAxisGranularityYearsShadeCommand(shade: true, pageObjectKey)),
-                _commands.Bake(new SetGanttAxisGranularityYearsShadeCommand(shade: false, pageObjectKey)));
+                _commands.Bake(new SetGanttAxisGranularityYearsShadeCommand(ShowShade: true, pageObjectKey)),
+                _commands.Bake(new SetGanttAxisGranularityYearsShadeCommand(ShowShade: false, pageObjectKey)));
         }
 
         /// <summary>
