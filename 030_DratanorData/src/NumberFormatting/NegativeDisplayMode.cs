@@ -6,5 +6,6 @@ namespace Dratanor.Data.NumberFormatting;
 public enum NegativeDisplayMode {
   MinusSign,
   Parentheses,
-  Absolute
+  Absolute,
+  Inherit
 }

@@ -6,5 +6,6 @@ namespace Dratanor.Data.NumberFormatting;
 public enum ZeroDisplayMode {
   Zero,
   Empty,
-  Dash
+  Dash,
+  Inherit
 }

@@ -182,7 +182,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
     {
         // A colour is pushed into the layout tree only when it is not in Inherit mode. An
         // inherited colour leaves whatever the theme or parent already set.
-        if (this.FillColor.Mode != Dratanor.Oak.Core.Enums.SettingMode.Inherit)
+        if (this.FillColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
                 color: this.FillColor.Value,
@@ -194,7 +194,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                 new NotificationTrace(owner, "Could not resolve color"));
         }
 
-        if (this.SecondaryFillColor.Mode != Dratanor.Oak.Core.Enums.SettingMode.Inherit)
+        if (this.SecondaryFillColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
                 color: this.SecondaryFillColor.Value,
@@ -206,7 +206,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                 new NotificationTrace(owner, "Could not resolve color"));
         }
 
-        if (this.BorderColor.Mode != Dratanor.Oak.Core.Enums.SettingMode.Inherit)
+        if (this.BorderColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
                 color: this.BorderColor.Value,

@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
 using global::Grunt.Chromatics;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 
 public sealed class PieGaugeDefinition : IGaugeDefinition, IEquatable<PieGaugeDefinition>
 {
@@ -61,7 +62,7 @@ public sealed class PieGaugeDefinition : IGaugeDefinition, IEquatable<PieGaugeDe
     {
         // Inherited colours are left unset so the theme's value applies; only modified colours are
         // written.
-        if (FillColor.Mode != Enums.SettingMode.Inherit)
+        if (FillColor.Mode != SettingMode.Inherit)
         {
             // Fill and secondary fill go to the descendants of the selected node, while border
             // colour and thickness go to the selected node itself.
@@ -69,13 +70,13 @@ public sealed class PieGaugeDefinition : IGaugeDefinition, IEquatable<PieGaugeDe
             package = package.SetProperty<FillProperty, Color>(fillValue, new DescendantsOfSelector(nodeSelector), new NotificationTrace(owner, "Could not resolve color", null));
         }
 
-        if (SecondaryFillColor.Mode != Enums.SettingMode.Inherit)
+        if (SecondaryFillColor.Mode != SettingMode.Inherit)
         {
             ColorPropertyValue secondaryFillValue = new ColorPropertyValue(SecondaryFillColor.Value, PropertyOrigin.Modifier);
             package = package.SetProperty<SecondaryFillProperty, Color>(secondaryFillValue, new DescendantsOfSelector(nodeSelector), new NotificationTrace(owner, "Could not resolve color", null));
         }
 
-        if (BorderColor.Mode != Enums.SettingMode.Inherit)
+        if (BorderColor.Mode != SettingMode.Inherit)
         {
             ColorPropertyValue borderColorValue = new ColorPropertyValue(BorderColor.Value, PropertyOrigin.Modifier);
             package = package.SetProperty<BorderColorProperty, Color>(borderColorValue, nodeSelector, new NotificationTrace(owner, "Could not resolve color", null));

@@ -20,6 +20,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
+using Dratanor.Dynamic.Settings;
 using Grunt.Chromatics;
 
 namespace Dratanor.Oak.Core.Chart;
@@ -122,7 +123,7 @@ public sealed class ScatterPlotDefinition : IStandardPlotDefinition, IEquatable<
                     new SyntaxNode(new PlotSeriesGraphicsAnnotation(producer))))
                 .ToArray();
             var seriesNode = new SyntaxNode(new PlotSeriesAnnotation(group.Key, producer, new PartialDataPointer(group.DataKey, Series.Direction)), points);
-            var colorKey = group.ColorPointer.Mode != Enums.SettingMode.Automatic ? new SingleColorSchemePointer(group.ColorPointer.Value) : ColorKey;
+            var colorKey = group.ColorPointer.Mode != SettingMode.Automatic ? new SingleColorSchemePointer(group.ColorPointer.Value) : ColorKey;
             package = package.InjectNode(seriesNode, plotNodeSelector, InjectionMode.Append);
             package = package.SetProperty<FillProperty, Color>(new ColorSchemeBrush(colorKey, i, groups.Length), new ExactNodeSelector(seriesNode),
                 new NotificationTrace(producer, "Failed to get the color referenced"));

@@ -208,16 +208,16 @@ public sealed class ChartObject : IModifiablePageObject, ISyntaxNodeProducer, ID
             this.RegisterMember<IPositionDefinition>(2, "Position");
             // Keep these numbers stable: they identify members in saved data, and new members need
             // fresh numbers above 17.
-            _ = this.RegisterMigration<ImmutableArray<IModifier>>(3);
+            this.RegisterMigration<ImmutableArray<IModifier>>(3);
             this.RegisterMember<ChartStructure>(4, "Structure");
-            _ = this.RegisterMigration<CategoryAxisSettings>(5);
+            this.RegisterMigration<CategoryAxisSettings>(5);
             this.RegisterMember<ModifierCollection>(6, "Modifiers");
             this.RegisterMember<TagCollection>(7, "TagCollection");
-            _ = this.RegisterMigration<ICategoryAxisSettings>(8);
-            _ = this.RegisterMigration<Maybe<LocalizationInfo>>(9);
+            this.RegisterMigration<ICategoryAxisSettings>(8);
+            this.RegisterMigration<Maybe<LocalizationInfo>>(9);
             this.RegisterMember<LocalizationInfo>(10, "LocalizationInfo");
-            _ = this.RegisterMigration<int>(11);
-            _ = this.RegisterMigration<ChartObjectVersion>(12);
+            this.RegisterMigration<int>(11);
+            this.RegisterMigration<ChartObjectVersion>(12);
             this.RegisterMember<ObjectVersion>(13, "Version");
             this.RegisterMember<TemplateConnection?>(14, "TemplateConnection");
             this.RegisterMember<bool>(15, "AllowOverflow");

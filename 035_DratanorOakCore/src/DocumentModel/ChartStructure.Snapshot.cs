@@ -15,7 +15,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Dynamic.Settings;
@@ -358,7 +357,7 @@ public sealed partial class ChartStructure
             var updatedSeriesStructure = SeriesStructure.Empty
                 .WithDirection(original.SeriesDirection)
                 .WithItems(series)
-                .WithMode(Enums.SettingMode.Manual)
+                .WithMode(SettingMode.Manual)
                 .WithCategoryDimension(categoryDimension);
 
             return scatterPlotDefinition
@@ -523,7 +522,7 @@ public sealed partial class ChartStructure
             var updatedSeriesStructure = SeriesStructure.Empty
                 .WithDirection(chartStructure.SeriesDirection)
                 .WithItems(ToSeriesDefinitions(chartStructure.Series, dataDimensionVisibility))
-                .WithMode(Enums.SettingMode.Manual)
+                .WithMode(SettingMode.Manual)
                 .WithCategoryDimension(categoryDimension)
                 .WithSortingDefinition(plotDefinition.Series.SortingDefinition)
                 .GenerateDerived(seriesDimensions, categoryDimensions, dataDimensionVisibility, specialSeriesKeys, newDataPlotDefinition.ValueAxisSettings,
@@ -624,7 +623,7 @@ public sealed partial class ChartStructure
             ModableValue<DataDimensionKey> modableValue,
             IEnumerable<DataDimensionKey> chartStructureDimensionKeys)
         {
-            if (modableValue.Mode == Enums.SettingMode.Automatic)
+            if (modableValue.Mode == SettingMode.Automatic)
             {
                 if (dimensions.Length > 1)
                 {

@@ -75,7 +75,7 @@ public sealed partial class ChartStructure : IDataEquatable<ChartStructure>
         // The structure supplies series to the plot definition itself, and a snapshot writes them
         // back with Manual mode. Accepting a Manual definition here would keep series this
         // structure does not own.
-        if (plotDefinition.Series.Mode != Enums.SettingMode.Automatic)
+        if (plotDefinition.Series.Mode != SettingMode.Automatic)
             throw new ArgumentException($"{nameof(ChartStructure)} does not support {nameof(PlotDefinition)} with non-automatic series mode - you may have used a Result's PlotDefinition when you shouldn't.", nameof(plotDefinition));
 
         PlotDefinition = plotDefinition;

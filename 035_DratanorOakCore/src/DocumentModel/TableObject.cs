@@ -670,25 +670,25 @@ public sealed class TableObject :
 			// constructor, so its null checks on tags and style do not run on load; ids 5 and 7
 			// get defaults in Migrate for that reason.
 			this.SkipConstructor = true;
-			_ = this.RegisterMember<PageObjectKey>(0u, nameof(Key));
-			_ = this.RegisterMember<DataServiceKey>(1u, nameof(DataSourceKey));
-			_ = this.RegisterMember<IPositionDefinition>(2u, nameof(Position));
+			this.RegisterMember<PageObjectKey>(0u, nameof(Key));
+			this.RegisterMember<DataServiceKey>(1u, nameof(DataSourceKey));
+			this.RegisterMember<IPositionDefinition>(2u, nameof(Position));
 			// Member ids are part of the saved format: existing ids must not be renumbered or
 			// reused, and a new member needs a new id plus a default in Migrate.
-			_ = this.RegisterMigration<ImmutableArray<IModifier>>(3u);
-			_ = this.RegisterMember<ITableStructure>(4u, nameof(Structure));
-			_ = this.RegisterMember<TagCollection>(5u, nameof(TagCollection));
-			_ = this.RegisterMember<ModifierCollection>(6u, nameof(Modifiers));
-			_ = this.RegisterMember<IStaticTableObjectStyle>(7u, nameof(Style));
-			_ = this.RegisterMigration<int>(8u);
-			_ = this.RegisterMigration<Maybe<LocalizationInfo>>(9u);
-			_ = this.RegisterMember<LocalizationInfo>(10u, nameof(LocalizationInfo));
-			_ = this.RegisterMigration<TableObjectVersion>(11u);
-			_ = this.RegisterMember<ObjectVersion>(12u, nameof(Version));
-			_ = this.RegisterMember<TemplateConnection>(13u, nameof(TemplateConnection));
-			_ = this.RegisterMember<TableObjectKind>(14u, nameof(Kind));
-			_ = this.RegisterMember<DesignKey>(15u, nameof(Design));
-			_ = this.RegisterMember<EmbeddedOverridableData>(16u, nameof(Data));
+			this.RegisterMigration<ImmutableArray<IModifier>>(3u);
+			this.RegisterMember<ITableStructure>(4u, nameof(Structure));
+			this.RegisterMember<TagCollection>(5u, nameof(TagCollection));
+			this.RegisterMember<ModifierCollection>(6u, nameof(Modifiers));
+			this.RegisterMember<IStaticTableObjectStyle>(7u, nameof(Style));
+			this.RegisterMigration<int>(8u);
+			this.RegisterMigration<Maybe<LocalizationInfo>>(9u);
+			this.RegisterMember<LocalizationInfo>(10u, nameof(LocalizationInfo));
+			this.RegisterMigration<TableObjectVersion>(11u);
+			this.RegisterMember<ObjectVersion>(12u, nameof(Version));
+			this.RegisterMember<TemplateConnection>(13u, nameof(TemplateConnection));
+			this.RegisterMember<TableObjectKind>(14u, nameof(Kind));
+			this.RegisterMember<DesignKey>(15u, nameof(Design));
+			this.RegisterMember<EmbeddedOverridableData>(16u, nameof(Data));
 		}
 
 		/// <summary>

@@ -278,14 +278,14 @@ public sealed class Tag : IDataEquatable<Tag>, IEquatable<Tag>
 		protected override void Configure()
 		{
 			this.SkipConstructor = true;
-			_ = this.RegisterMember<TagKey>(0, nameof(TagKey));
-			_ = this.RegisterMember<string>(1u, nameof(Name));
+			this.RegisterMember<TagKey>(0, nameof(TagKey));
+			this.RegisterMember<string>(1u, nameof(Name));
 			// type changed from ImmutableArray<IFilter> to FunctionalList<IFilter>
-			_ = this.RegisterMigration<System.Collections.Immutable.ImmutableArray<IFilter>>(2u);
+			this.RegisterMigration<System.Collections.Immutable.ImmutableArray<IFilter>>(2u);
 			// type changed from ImmutableArray<IFilter> to FunctionalList<IFilter>
-			_ = this.RegisterMigration<System.Collections.Immutable.ImmutableArray<IFilter>>(3u);
-			_ = this.RegisterMember<FunctionalList<IFilter>>(4, nameof(IncludedFilters));
-			_ = this.RegisterMember<FunctionalList<IFilter>>(5, nameof(ExcludedFilters));
+			this.RegisterMigration<System.Collections.Immutable.ImmutableArray<IFilter>>(3u);
+			this.RegisterMember<FunctionalList<IFilter>>(4, nameof(IncludedFilters));
+			this.RegisterMember<FunctionalList<IFilter>>(5, nameof(ExcludedFilters));
 		}
 
 		/// <summary>

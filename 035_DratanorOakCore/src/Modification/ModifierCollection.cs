@@ -13,7 +13,7 @@ public sealed class ModifierCollection : IDataEquatable<ModifierCollection>
 {
     private readonly ImmutableArray<IModifier> _modifiers;
 
-    private ModifierCollection(ImmutableArray<IModifier> modifiers)
+    internal ModifierCollection(ImmutableArray<IModifier> modifiers)
     {
         _modifiers = modifiers.IsDefault ? ImmutableArray<IModifier>.Empty : modifiers;
     }

@@ -248,7 +248,7 @@ namespace Dratanor.Oak.Core.Modification
                 RegisterMember<IPlotSeriesSettings>(7u, nameof(Settings));
                 RegisterMember<ModableValue<IColorPointer>>(8u, nameof(ColorPointer));
                 RegisterMember<bool>(9u, nameof(IsVisible));
-                RegisterMigration<ModableValue<Data.MigrationTypes.ITextContentV1>>(10u);
+                RegisterMigration<ModableValue<Dratanor.Data.MigrationTypes.ITextContentV1>>(10u);
                 RegisterMember<ModableValue<Text>>(11u, nameof(SeriesName));
             }
 
@@ -295,16 +295,16 @@ namespace Dratanor.Oak.Core.Modification
                     var source = message.GetMemberValue<ModableValue<string>>(3u);
                     // A null string becomes automatic. Otherwise the text run keeps the saved
                     // mode, manual or automatic.
-                    var target = source.Value == null ? ModableValue<Data.MigrationTypes.ITextContentV1>.Automatic() : ModableValue<Data.MigrationTypes.ITextContentV1>.Create(Data.Infrastructure.TextRun.FromString(source.Value), source.Mode);
+                    var target = source.Value == null ? ModableValue<Dratanor.Data.MigrationTypes.ITextContentV1>.Automatic() : ModableValue<Dratanor.Data.MigrationTypes.ITextContentV1>.Create(Dratanor.Data.Infrastructure.TextRun.FromString(source.Value), source.Mode);
                     message.OverwriteValue(10u, target);
                 }
 
                 // migrate ModableValue<ITextContentV1> -> ModableValue<Text>
-                message.MigrateWithFallback<ModableValue<Data.MigrationTypes.ITextContentV1>, ModableValue<Text>>(
+                message.MigrateWithFallback<ModableValue<Dratanor.Data.MigrationTypes.ITextContentV1>, ModableValue<Text>>(
                     10u, 11u,
                     source =>
                     {
-                        var text = Data.Migrators.TextContentV1Migrator.MigrateAllowNull(source.Value);
+                        var text = Dratanor.Data.Migrators.TextContentV1Migrator.MigrateAllowNull(source.Value);
                         // Text that cannot be recovered falls back to an automatic name instead of
                         // failing the load. The same fallback applies when 10 is absent.
                         return text is not null ? ModableValue<Text>.Create(text, source.Mode) : ModableValue<Text>.Automatic();

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Chart.Modules;
 
@@ -45,7 +46,7 @@ public static class PlotGenerationModule
                          // A series with a non-automatic colour setting gets a single fixed
                          // colour. Otherwise it uses the definition's colour scheme, indexed by
                          // its position among visible series.
-                         var colorKey = item.ColorPointer.Mode != Enums.SettingMode.Automatic
+                         var colorKey = item.ColorPointer.Mode != SettingMode.Automatic
                                             ? new SingleColorSchemePointer(item.ColorPointer.Value)
                                             : (IColorSchemePointer)plotDefinition.ColorKey;
 

@@ -420,7 +420,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             }
 
             message.SetMigrationDefaultValue(12, ValueAxisKey.Empty);
-            message.SetMigrationDefaultValue(13, Settings.NumberFormatSettingsContainer.Default);
+            message.SetMigrationDefaultValue(13, NumberFormatSettingsContainer.Default);
             message.SetMigrationDefaultValue(14, ClippingAxisSettings.Default);
 
             // Must run before the colour-pointer migration below, which reads slot 15 to fill slot
