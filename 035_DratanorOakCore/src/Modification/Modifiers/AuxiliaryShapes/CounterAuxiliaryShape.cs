@@ -38,7 +38,7 @@ public sealed record CounterAuxiliaryShape(
         // Compared field by field rather than with record equality, because Content is matched
         // with IsDataEqual.
         return other is CounterAuxiliaryShape shape && Key == shape.Key &&
-               Center.Equals(shape.Center) && Content.IsDataEqual(shape.Content) &&
+               Center.Equals(shape.Center) && Content.IsDataEqual(shape.Content, ContentConfig.All) &&
                RenderPosition == shape.RenderPosition && InsertionNumber == shape.InsertionNumber;
     }
 
