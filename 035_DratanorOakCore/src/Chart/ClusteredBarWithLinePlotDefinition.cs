@@ -324,12 +324,12 @@ namespace Dratanor.Oak.Core.Chart
                 case ChartDirection.Vertical:
                     return
                     [
-                        ValueAxisSettings.CreateDefault(Position.Right).WithKey(keyGen.GetNext()),
+                        Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Right).WithKey(keyGen.GetNext()),
                     ];
                 case ChartDirection.Horizontal:
                     return
                     [
-                        ValueAxisSettings.CreateDefault(Position.Top).WithKey(keyGen.GetNext()),
+                        Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Top).WithKey(keyGen.GetNext()),
                     ];
                 default:
                     throw new NotSupportedException($"{nameof(ChartDirection)}: {chartDirection} not supported");

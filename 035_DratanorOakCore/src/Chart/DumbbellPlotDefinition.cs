@@ -48,8 +48,8 @@ public sealed class DumbbellPlotDefinition :
     /// </summary>
     private static ImmutableArray<ValueAxisSettings> CreateDefaultAxis(ChartDirection chartDirection, IUniqueKeyGenerator<ValueAxisKey> keyGen) => chartDirection switch
     {
-        ChartDirection.Horizontal => [ValueAxisSettings.CreateDefault(Position.Top).WithKey(keyGen.GetNext())],
-        ChartDirection.Vertical => [ValueAxisSettings.CreateDefault(Position.Left).WithKey(keyGen.GetNext())],
+        ChartDirection.Horizontal => [Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Top).WithKey(keyGen.GetNext())],
+        ChartDirection.Vertical => [Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Left).WithKey(keyGen.GetNext())],
         _ => throw new NotSupportedException($"{nameof(ChartDirection)}: {chartDirection} not supported")
     };
     /// <summary>

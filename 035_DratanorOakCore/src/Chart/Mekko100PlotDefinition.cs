@@ -513,8 +513,8 @@ public sealed class Mekko100PlotDefinition : IStandardPlotDefinition, ILinePlotD
     {
         return chartDirection switch
         {
-            ChartDirection.Vertical => ImmutableCollectionsMarshal.AsImmutableArray([ValueAxisSettings.CreateDefault(Position.Left, true, false).WithKey(keyGen.GetNext())]),
-            ChartDirection.Horizontal => ImmutableCollectionsMarshal.AsImmutableArray([ValueAxisSettings.CreateDefault(Position.Bottom, true, false).WithKey(keyGen.GetNext())]),
+            ChartDirection.Vertical => ImmutableCollectionsMarshal.AsImmutableArray([Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Left, true, false).WithKey(keyGen.GetNext())]),
+            ChartDirection.Horizontal => ImmutableCollectionsMarshal.AsImmutableArray([Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Bottom, true, false).WithKey(keyGen.GetNext())]),
             _ => throw new NotSupportedException($"{nameof(ChartDirection)}: {chartDirection} not supported")
         };
     }

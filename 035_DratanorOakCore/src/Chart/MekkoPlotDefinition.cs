@@ -333,12 +333,12 @@ public sealed class MekkoPlotDefinition :
 		{
 			ChartDirection.Vertical =>
 			[
-				ValueAxisSettings.CreateDefault(Position.Left).WithKey(keyGen.GetNext()),
+				Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Left).WithKey(keyGen.GetNext()),
 			],
 
 			ChartDirection.Horizontal =>
 			[
-				ValueAxisSettings.CreateDefault(Position.Top).WithKey(keyGen.GetNext()),
+				Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Top).WithKey(keyGen.GetNext()),
 			],
 
 			_ => throw new NotSupportedException($"{nameof(ChartDirection)}: {chartDirection} not supported")

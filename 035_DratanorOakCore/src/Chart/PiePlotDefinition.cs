@@ -52,7 +52,7 @@ public sealed class PiePlotDefinition : IStandardPlotDefinition, IStaticStylePlo
     /// are not supported, WithValueAxisSettings ignores its input.
     /// </summary>
     public ImmutableArray<ValueAxisSettings> ValueAxisSettings =>
-        [ValueAxisSettings.CreateDefault(ChartDirection, oppositeSide: true)];
+        [Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(ChartDirection, oppositeSide: true)];
 
     public static PiePlotDefinition CreateHorizontalDonut(IColorSchemePointer colorKey)
     {

@@ -92,7 +92,7 @@ namespace Dratanor.Oak.Core.Chart
         public static RadarPlotDefinition Create(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
         {
 			// A default value axis settings
-			var valueAxisSettings = ValueAxisSettings.CreateDefault(Position.Center, isPrimary: true, isOutgoing: true)
+			var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Center, isPrimary: true, isOutgoing: true)
 				.WithKey(valueAxisKeyGenerator.GetNext());
 			// The single generated axis satisfies the constructor's rule of exactly one value
 			// axis.
@@ -241,7 +241,7 @@ namespace Dratanor.Oak.Core.Chart
         {
             var settings = ValueAxisSettings.Length > 0
                 ? ValueAxisSettings[0]
-                : ValueAxisSettings.CreateDefault(Position.Center, isPrimary: true, isOutgoing: true);
+                : Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Center, isPrimary: true, isOutgoing: true);
             if (!settings.AxisBreakSetting.AxisBreaks.IsEmpty)
             {
                 settings = settings.WithAxisBreakSetting(AxisBreakSetting.Default);

@@ -39,7 +39,7 @@ public sealed class ScatterPlotDefinition : IStandardPlotDefinition, IEquatable<
     /// </summary>
     public static ScatterPlotDefinition Create(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
         => new(PlotDefinitionKey.Empty, colorKey,
-            [ValueAxisSettings.VisibleVertical.WithKey(valueAxisKeyGenerator.GetNext()), ValueAxisSettings.VisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext())],
+            [Modification.Modifiers.Generation1.Settings.ValueAxisSettings.VisibleVertical.WithKey(valueAxisKeyGenerator.GetNext()), Modification.Modifiers.Generation1.Settings.ValueAxisSettings.VisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext())],
             SeriesStructure.Empty, [], [], s_defaultMargin, StaticPlotStyle.Empty, null, null, null, null, null, null);
 
     public ScatterPlotDefinition(PlotDefinitionKey key, IColorSchemePointer colorKey, ImmutableArray<ValueAxisSettings> valueAxisSettings,

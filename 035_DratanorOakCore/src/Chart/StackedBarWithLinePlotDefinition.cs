@@ -417,10 +417,10 @@ public sealed class StackedBarWithLinePlotDefinition : IStandardPlotDefinition, 
       return chartDirection switch
       {
          ChartDirection.Vertical => [
-            ValueAxisSettings.CreateDefault(Position.Left, visible: true).WithKey(keyGen.GetNext())
+            Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Left, visible: true).WithKey(keyGen.GetNext())
          ],
          ChartDirection.Horizontal => [
-            ValueAxisSettings.CreateDefault(Position.Top, visible: true).WithKey(keyGen.GetNext())
+            Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Top, visible: true).WithKey(keyGen.GetNext())
          ],
          _ => throw new NotSupportedException($"{nameof(ChartDirection)}: {chartDirection} not supported")
       };

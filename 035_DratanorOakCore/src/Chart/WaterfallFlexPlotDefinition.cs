@@ -403,7 +403,7 @@ public sealed partial class WaterfallFlexPlotDefinition :
 
     private static ImmutableArray<ValueAxisSettings> CreateDefaultAxis(ChartDirection chartDirection, IUniqueKeyGenerator<ValueAxisKey> keyGenerator)
     {
-        var defaultAxis = ValueAxisSettings.CreateDefault(chartDirection, false).WithKey(keyGenerator.GetNext());
+        var defaultAxis = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(chartDirection, false).WithKey(keyGenerator.GetNext());
         // Horizontal charts put the default value axis on top; vertical charts keep the default
         // position.
         return chartDirection == ChartDirection.Horizontal ? [defaultAxis.WithPosition(Position.Top)] : [defaultAxis];

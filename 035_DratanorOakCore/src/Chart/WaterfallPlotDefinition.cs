@@ -276,7 +276,7 @@ public sealed partial class WaterfallPlotDefinition : IStandardPlotDefinition, I
     /// </summary>
     private static ImmutableArray<ValueAxisSettings> CreateDefaultAxis(ChartDirection chartDirection, IUniqueKeyGenerator<ValueAxisKey> keyGenerator)
     {
-        var axis = ValueAxisSettings.CreateDefault(chartDirection, false).WithKey(keyGenerator.GetNext());
+        var axis = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(chartDirection, false).WithKey(keyGenerator.GetNext());
         return chartDirection == ChartDirection.Horizontal ? [axis.WithPosition(Position.UpperRight)] : [axis];
     }
 

@@ -41,7 +41,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
         }
     }
 
-    public static ValueAxisSettings CreateDefault(Position position, bool visible, bool showMajorLabels)
+    public static ValueAxisSettings CreateDefault(Position position, bool visible = true, bool showMajorLabels = true)
     {
         // A visible axis gets an automatic major step; an invisible one gets a manual step of 0.0,
         // which passes the constructor check because only negative manual values are rejected.
