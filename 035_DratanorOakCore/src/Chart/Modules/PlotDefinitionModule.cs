@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Dratanor.Oak.Core.Chart.Modules
 {
-	public class PlotDefinitionModule
+	public static class PlotDefinitionModule
 	{
 		#region DETERMINE
 
@@ -24,7 +24,7 @@ namespace Dratanor.Oak.Core.Chart.Modules
 				   plotDefinition is ClusteredBarWithLinePlotDefinition;
 		}
 
-		public static bool IsContinuous(IPlotDefinition plotDefinition)
+		public static bool IsContinuous(this IPlotDefinition plotDefinition)
 		{
 			if (IsCombined(plotDefinition))
 			{

@@ -224,7 +224,7 @@ public sealed class BlendedNumberFormatValue : ISyntaxPropertyValue<INumberForma
         ZeroDisplayMode value)
         => value switch
         {
-            ZeroDisplayMode.NumericZero => excelFormat.WithZeroFormat(
+            ZeroDisplayMode.Zero => excelFormat.WithZeroFormat(
                 new NumberFormatSection(
                     ImmutableArray.Create<INumberFormatSegment>(
                         new NumberFormatValueSegment(
@@ -233,7 +233,7 @@ public sealed class BlendedNumberFormatValue : ISyntaxPropertyValue<INumberForma
                     0,
                     false)),
 
-            ZeroDisplayMode.Hyphen => excelFormat.WithZeroFormat(
+            ZeroDisplayMode.Dash => excelFormat.WithZeroFormat(
                 new NumberFormatSection(
                     ImmutableArray.Create<INumberFormatSegment>(
                         new NumberFormatValueSegment(
@@ -242,7 +242,7 @@ public sealed class BlendedNumberFormatValue : ISyntaxPropertyValue<INumberForma
                     0,
                     false)),
 
-            ZeroDisplayMode.Blank => excelFormat.WithZeroFormat(
+            ZeroDisplayMode.Empty => excelFormat.WithZeroFormat(
                 new NumberFormatSection(
                     ImmutableArray.Create<INumberFormatSegment>(
                         new NumberFormatValueSegment(
