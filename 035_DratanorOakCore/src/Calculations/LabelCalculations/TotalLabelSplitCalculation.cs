@@ -7,7 +7,7 @@ using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Serialization.Composites;
-using TotalLabelType = Dratanor.Oak.Core.Modification.Contexts.TotalLabelType;
+using TotalLabelType = Dratanor.Oak.Core.SyntaxStructure.Annotations.TotalLabelType;
 
 namespace Dratanor.Oak.Core.Calculations.LabelCalculations
 {
