@@ -41,7 +41,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
         }
     }
 
-    public static ValueAxisSettings CreateDefault(Position position, bool visible, bool showMajorLabels)
+    public static ValueAxisSettings CreateDefault(Position position, bool visible = true, bool showMajorLabels = true)
     {
         // A visible axis gets an automatic major step; an invisible one gets a manual step of 0.0,
         // which passes the constructor check because only negative manual values are rejected.
@@ -420,7 +420,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             }
 
             message.SetMigrationDefaultValue(12, ValueAxisKey.Empty);
-            message.SetMigrationDefaultValue(13, Settings.NumberFormatSettingsContainer.Default);
+            message.SetMigrationDefaultValue(13, NumberFormatSettingsContainer.Default);
             message.SetMigrationDefaultValue(14, ClippingAxisSettings.Default);
 
             // Must run before the colour-pointer migration below, which reads slot 15 to fill slot
