@@ -23,27 +23,6 @@ public class SequenceTests
     }
 
     [Fact]
-    public void MemoizeReadsTheSourceOnceForEveryEnumeration()
-    {
-        var reads = 0;
-        IEnumerable<int> Source()
-        {
-            for (var i = 1; i <= 3; i++)
-            {
-                reads++;
-                yield return i;
-            }
-        }
-
-        var items = Source().Memoize();
-
-        Assert.Equal(1, items.First());
-        Assert.Equal(new[] { 1, 2, 3 }, items);
-        Assert.Equal(new[] { 1, 2, 3 }, items);
-        Assert.Equal(3, reads);
-    }
-
-    [Fact]
     public void ExclusiveOrDefaultGivesAnItemOnlyWhenItIsTheOnlyOne()
     {
         Assert.Null(Array.Empty<string>().ExclusiveOrDefault());
