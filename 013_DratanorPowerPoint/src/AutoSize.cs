@@ -8,6 +8,7 @@ namespace Dratanor.PowerPoint
         AutoSizeNone = 0,
         ManualSize = AutoSizeNone,
         /// <summary>The shape resizes to fit its text (the host's ShapeToFitText).</summary>
-        WidthFollowsText = 1
+        WidthFollowsText = 1,
+        ShapeToFitText = WidthFollowsText
     }
 }

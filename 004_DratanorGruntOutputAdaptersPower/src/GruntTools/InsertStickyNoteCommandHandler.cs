@@ -22,7 +22,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     [TrackMetric("fcbce474-d96c-4dcd-9fc4-ad47e394136d")]
     public sealed class InsertStickyNoteCommandHandler : ICommandHandler<InsertStickyNoteCommand, ICommandContext>
 	{
-		private const AutoSize c_autoSize = AutoSize.ShapeToFitText;
+		private const Dratanor.PowerPoint.AutoSize c_autoSize = Dratanor.PowerPoint.AutoSize.ShapeToFitText;
 		private const float c_cornerFold = 0.21167f;
 		private const int c_gap = 10;
 		private const float c_height = 20f;

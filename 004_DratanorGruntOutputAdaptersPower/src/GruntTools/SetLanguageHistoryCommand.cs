@@ -6,6 +6,7 @@ using Dratanor.Oak.Core;
 using System;
 using Dratanor.Library.Functional;
 using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Office.Augmentation;
 using Dratanor.Oak.Core.Exceptions;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools

@@ -3,6 +3,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
     using Library.Fonts;
     using Oak.Core.Theming;
     using Dratanor.PowerPoint.Augmentation;
+    using Dratanor.Office;
     using System.Diagnostics.Contracts;
     using System.Windows.Media;
 

@@ -6,6 +6,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
     using System.Windows.Media;
     using Oak.Core.Theming;
     using Dratanor.PowerPoint.Augmentation;
+    using Dratanor.Office;
     using Dratanor.PowerPoint.Augmentation.Types;
     using System.Diagnostics.CodeAnalysis;
 
