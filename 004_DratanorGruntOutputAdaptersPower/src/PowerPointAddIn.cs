@@ -4,20 +4,22 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Composition;
+using Dratanor.Library.Asynchronous;
 using Dratanor.Oak.Composition;
 using Dratanor.Oak.Core;
 using Dratanor.Office.Augmentation.Services;
+using Extensibility;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint;
 
 /// <summary>
 /// The object PowerPoint loads as the add-in. When PowerPoint connects it and hands over its
-/// Application, it composes the add-in's classes (the default and the PowerPoint registrators),
-/// initializes the core on PowerPoint's UI thread and starts the PowerPoint wrapper over that
-/// Application; PowerPoint then takes the ribbon from it.
+/// Application (OnConnection), it composes the add-in's classes (the default and the PowerPoint
+/// registrators), initializes the core on PowerPoint's UI thread and starts the PowerPoint wrapper
+/// over that Application; PowerPoint then takes the ribbon from it. OnDisconnection disposes it.
 /// </summary>
 [ComVisible(true)]
-public sealed class PowerPointAddIn : IDisposable
+public sealed class PowerPointAddIn : IDTExtensibility2, IDisposable
 {
     private ApplicationBootstrap<PowerPointAdapter>? _bootstrap;
 
@@ -58,6 +60,28 @@ public sealed class PowerPointAddIn : IDisposable
         await applicationRoot.InitializeAsync(dispatcher);
         container.GetInstance<Dratanor.PowerPoint.Augmentation.Application>()
             .Start(com_application, container.GetInstance<IWin32Api>());
+    }
+
+    public void OnConnection(object Application, ext_ConnectMode ConnectMode, object AddInInst, ref Array custom)
+    {
+        Connect((Microsoft.Office.Interop.PowerPoint.Application)Application).Forget();
+    }
+
+    public void OnDisconnection(ext_DisconnectMode RemoveMode, ref Array custom)
+    {
+        Dispose();
+    }
+
+    public void OnAddInsUpdate(ref Array custom)
+    {
+    }
+
+    public void OnStartupComplete(ref Array custom)
+    {
+    }
+
+    public void OnBeginShutdown(ref Array custom)
+    {
     }
 
     public void Dispose()
