@@ -14,7 +14,7 @@ public sealed class CanPasteAttribute
     /// <summary>
     /// The evaluator is returned unchanged as the command check.
     /// </summary>
-    public ICommandEvaluator Resolve(
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(
         ICanPasteEvaluator factory)
         => factory;
 }

@@ -14,7 +14,7 @@ public sealed class CanPasteCellDataAttribute
     /// <summary>
     /// The evaluator is returned as is; the attribute only selects its type.
     /// </summary>
-    public ICommandEvaluator Resolve(
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(
         ICanPasteCellDataEvaluator factory)
         => factory;
 }

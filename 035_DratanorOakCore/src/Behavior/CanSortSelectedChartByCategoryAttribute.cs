@@ -15,7 +15,7 @@ public sealed class CanSortSelectedChartByCategoryAttribute
     /// The evaluator is returned as is; the attribute only names which evaluator type gates the
     /// command.
     /// </summary>
-    public ICommandEvaluator Resolve(
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(
         ICanSortSelectedChartByCategoryEvaluator factory)
         => factory;
 }

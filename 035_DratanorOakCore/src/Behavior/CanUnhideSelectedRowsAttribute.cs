@@ -14,7 +14,7 @@ public sealed class CanUnhideSelectedRowsAttribute
     /// <summary>
     /// The evaluator is returned as is; the attribute only names which evaluator type to use.
     /// </summary>
-    public ICommandEvaluator Resolve(
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(
         ICanUnhideSelectedRowsEvaluator factory)
         => factory;
 }

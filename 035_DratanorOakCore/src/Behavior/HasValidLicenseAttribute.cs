@@ -14,7 +14,7 @@ public sealed class HasValidLicenseAttribute
     /// <summary>
     /// The evaluator is returned as is; the attribute only selects its type.
     /// </summary>
-    public ICommandEvaluator Resolve(
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(
         IHasValidLicenseEvaluator factory)
         => factory;
 }

@@ -2,6 +2,6 @@ using Dratanor.Oak.Core.Evaluators;
 
 namespace Dratanor.Oak.Core.Behavior;
 
-public interface ICanPasteEvaluator : ICommandEvaluator
+public interface ICanPasteEvaluator : Dratanor.Oak.Core.Evaluators.ICommandEvaluator
 {
 }

@@ -2,6 +2,6 @@ using Dratanor.Oak.Core.Evaluators;
 
 namespace Dratanor.Oak.Core.Behavior;
 
-public interface ISlotPositionsAvailableEvaluator : ICommandEvaluator
+public interface ISlotPositionsAvailableEvaluator : Dratanor.Oak.Core.Evaluators.ICommandEvaluator
 {
 }

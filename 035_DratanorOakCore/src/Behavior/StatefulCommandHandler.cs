@@ -1,5 +1,4 @@
-using System.Reactive.Linq;
-using Dratanor.Oak.Core.Evaluators;
+using Dratanor.Events;
 
 namespace Dratanor.Oak.Core.Behavior;
 
@@ -17,22 +16,18 @@ public sealed class StatefulCommandHandler : IStatefulCommandHandler
         _evaluator = evaluator ?? throw new ArgumentNullException(nameof(evaluator));
     }
 
-    public IObservable<bool> CanExecute => _evaluator.CanExecute;
+    public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _evaluator.CanExecuteChanged;
+
+    public bool CanExecute() => _evaluator.CanExecute();
 
     public void Execute() => _handler.Execute();
 
     /// <summary>
-    /// Runs the handler only when the evaluator currently allows it. Evaluators report their
-    /// present state on subscription, so that first value is the one read here.
+    /// Runs the handler only when the evaluator currently allows it.
     /// </summary>
     public bool TryExecute()
     {
-        var canExecute = false;
-        using (_evaluator.CanExecute.Take(1).Subscribe(x => canExecute = x))
-        {
-        }
-
-        if (!canExecute)
+        if (!CanExecute())
         {
             return false;
         }

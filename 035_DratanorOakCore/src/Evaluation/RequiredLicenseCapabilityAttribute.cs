@@ -33,7 +33,7 @@ public sealed class RequiredLicenseCapabilityAttribute : EvaluatorAttribute,
     /// The license evaluator is built per resolve by the injected factory, so the capability is the
     /// only state carried on the attribute.
     /// </summary>
-    public ICommandEvaluator Resolve(ILicenseCapabilityEvaluatorFactory factory)
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ILicenseCapabilityEvaluatorFactory factory)
         => factory.Create(Capability);
 
     #endregion

@@ -39,7 +39,7 @@ public sealed class RequiredSelectedPageObjectQuantityAttribute : EvaluatorAttri
     /// Quantifier and Value go to the factory unchanged, and the factory decides how the count is
     /// checked.
     /// </summary>
-    public ICommandEvaluator Resolve(ISelectedPageObjectQuantityEvaluatorFactory factory)
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ISelectedPageObjectQuantityEvaluatorFactory factory)
         => factory.Create(Quantifier, Value);
 
     #endregion

@@ -17,7 +17,7 @@ public sealed class SelectedCategoryAxisCanResetAttribute : EvaluatorAttribute,
     /// The injected evaluator is itself the command evaluator, so the attribute adds no state and
     /// returns it directly.
     /// </summary>
-    public ICommandEvaluator Resolve(ISelectedCategoryAxisCanResetEvaluator factory) => factory;
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ISelectedCategoryAxisCanResetEvaluator factory) => factory;
 
     #endregion
 }

@@ -16,7 +16,7 @@ public sealed class SelectedLabelCanPlaceAttribute : EvaluatorAttribute,
     /// <summary>
     /// The injected evaluator is returned as is; the attribute carries no parameters of its own.
     /// </summary>
-    public ICommandEvaluator Resolve(ISelectedLabelCanPlaceEvaluator factory) => factory;
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ISelectedLabelCanPlaceEvaluator factory) => factory;
 
     #endregion
 }

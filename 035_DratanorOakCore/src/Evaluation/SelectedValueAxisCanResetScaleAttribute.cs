@@ -17,7 +17,7 @@ public sealed class SelectedValueAxisCanResetScaleAttribute : EvaluatorAttribute
     /// No parameters: the resolved evaluator service itself decides whether the value axis scale
     /// can be reset.
     /// </summary>
-    public ICommandEvaluator Resolve(ISelectedValueAxisCanResetScaleEvaluator factory) => factory;
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ISelectedValueAxisCanResetScaleEvaluator factory) => factory;
 
     #endregion
 }

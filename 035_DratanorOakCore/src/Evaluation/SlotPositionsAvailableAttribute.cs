@@ -17,7 +17,7 @@ public sealed class SlotPositionsAvailableAttribute : EvaluatorAttribute,
     /// The evaluator service is returned directly, so every command marked with this attribute
     /// shares one evaluator.
     /// </summary>
-    public ICommandEvaluator Resolve(ISlotPositionsAvailableEvaluator factory) => factory;
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ISlotPositionsAvailableEvaluator factory) => factory;
 
     #endregion
 }

@@ -21,5 +21,5 @@ public sealed class CanDeleteSelectedRowsEvaluatorResolver: ICommandEvaluatorRes
     private static readonly CanDeleteSelectedRowsAttribute Instance = new();
     
     [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
-    public ICommandEvaluator Resolve(object attribute) => Instance.Resolve(factory);
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(object attribute) => Instance.Resolve(factory);
 }

@@ -21,5 +21,5 @@ public sealed class CanGotoPageEvaluatorResolver: ICommandEvaluatorResolver
     private static readonly CanGotoPageAttribute Instance = new();
     
     [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
-    public ICommandEvaluator Resolve(object attribute) => Instance.Resolve(factory);
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(object attribute) => Instance.Resolve(factory);
 }
