@@ -10,7 +10,6 @@ using Dratanor.Logging;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Equality;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Processes;

@@ -1,8 +1,6 @@
-using Dratanor.Diagnostics.Tracing;
 using Dratanor.Events;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.DocumentModel.Lens;
 using Dratanor.Oak.Core.Processes;
 using System;
 using System.Linq;

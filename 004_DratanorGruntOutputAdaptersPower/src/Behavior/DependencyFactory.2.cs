@@ -2,7 +2,6 @@ using System;
 using Dratanor.Oak.UI.Behavior.Commands;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Enums;
-using Dratanor.Oak.Core.Extensions;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -1,6 +1,4 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint;
-using Dratanor.Library.Context.MVVM;
-using Dratanor.Library.Lifetime;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Positioning;

@@ -1,5 +1,4 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
-using Dratanor.Library.Context.MVVM;
 using Dratanor.Oak.Core;
 using Dratanor.PowerPoint.Augmentation;
 using System;

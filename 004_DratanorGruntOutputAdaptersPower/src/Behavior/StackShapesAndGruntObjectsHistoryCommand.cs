@@ -5,8 +5,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.DocumentModel;
     using Dratanor.Oak.Core.DocumentModel.Templating;
-    using Dratanor.Oak.Core.Processes.Controls;
-    using Dratanor.Oak.Core.Security;
     using Dratanor.PowerPoint.Augmentation;
 
     using Library.Geometry;

@@ -2,8 +2,6 @@ using System;
 using Dratanor.Analytics;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands.Chart;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Evaluators;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction;
 using Dratanor.History;

@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.TransitionStateManagement;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

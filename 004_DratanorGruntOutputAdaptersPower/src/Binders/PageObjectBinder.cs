@@ -13,7 +13,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     using Oak.Core.Behavior;
     using Oak.Core.Behavior.Processes;
     using Oak.Core.DocumentModel;
-    using Oak.Core.Elements.Modules;
     using Oak.Core.IO;
     using Oak.Core.Processes.ProjectProcesses;
     using Oak.Core.Processes;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.DocumentModel.Annotations;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.IO;
 using Dratanor.Oak.Core.Processes;

@@ -7,7 +7,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
     using Dratanor.Foundation;
     using Dratanor.Library.Geometry;
     using Dratanor.Oak.Core.DocumentModel;
-    using Dratanor.Oak.Core.DocumentModel.Annotations;
     using Dratanor.Oak.Core.IO;
     using Dratanor.Oak.Core.Resources;
 

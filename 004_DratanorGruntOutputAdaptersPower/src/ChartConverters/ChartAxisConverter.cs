@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
-using Dratanor.Oak.Core.Themes.RealTime;
 using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters

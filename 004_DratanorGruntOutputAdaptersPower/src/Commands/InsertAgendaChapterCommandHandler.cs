@@ -19,7 +19,6 @@ using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Resources.ResourceItems;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.WPF.Integration;
 using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;

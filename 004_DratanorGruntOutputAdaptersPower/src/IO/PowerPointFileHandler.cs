@@ -10,8 +10,6 @@ using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Library.Serializable.Storage;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Model;
-using Dratanor.Oak.Core.Serialization.Semantics;
 using Dratanor.Logging;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.References;

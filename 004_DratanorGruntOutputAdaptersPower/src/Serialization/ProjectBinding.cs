@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Immutable;
-using Dratanor.Oak.Core.Composition;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Serialization.Composites;
 

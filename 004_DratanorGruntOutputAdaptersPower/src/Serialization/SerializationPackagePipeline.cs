@@ -1,5 +1,4 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
-using Dratanor.Library.Context.DocumentModel;
 using Dratanor.Library.Extensions;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable;

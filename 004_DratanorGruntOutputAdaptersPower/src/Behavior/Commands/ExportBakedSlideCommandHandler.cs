@@ -7,7 +7,6 @@ using Dratanor.Elements.Results;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.DataAccess;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.PowerPoint.Augmentation;

@@ -9,7 +9,6 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
-using Dratanor.Oak.Core.User;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.HistoryCommands
 {

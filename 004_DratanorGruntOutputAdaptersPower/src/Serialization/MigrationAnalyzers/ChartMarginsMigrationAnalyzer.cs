@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Serialization.Upgrading;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
