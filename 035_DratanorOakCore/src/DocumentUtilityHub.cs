@@ -20,18 +20,21 @@ namespace Dratanor.Oak.Core
       /// Throws ArgumentNullException for a null session or file service; the other arguments are
       /// passed on unchecked.
       /// </summary>
-      internal DocumentUtilityHub(Session session, DocumentResult documentResult, IFunctionalTaskRunner taskRunner, IDataImporterManager dataImporterManager, IFileService fileService)
+      internal DocumentUtilityHub(Session session, DocumentResult documentResult, IFunctionalTaskRunner taskRunner, IDataImporterManager dataImporterManager, IFileService fileService, Configuration.IConfiguration configuration)
       {
          _session = session ?? throw new ArgumentNullException(nameof(session));
          FileService = fileService ?? throw new ArgumentNullException(nameof(fileService));
+         DataImporterManager = dataImporterManager;
 
-         _dataServiceManager = new DataServiceManager(_session.Project, dataImporterManager);
+         _dataServiceManager = new DataServiceManager(_session.Pipeline, dataImporterManager, configuration);
          _pageUtilities = new PageUtilityHubCollection(_session, documentResult, _dataServiceManager, taskRunner);
 
          // The watcher is built last because it takes the data service manager and the file
          // service, both already set above.
          _dataServiceFileWatcherManager = new DataServiceFileWatcherManager(_dataServiceManager, FileService);
       }
+
+      public IDataImporterManager DataImporterManager { get; }
 
       public DataServiceManager DataServiceManager => _dataServiceManager;
       public IFileService FileService { get; }

@@ -1,6 +1,7 @@
 namespace Dratanor.Oak.Core
 {
     using Dratanor.History;
+    using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.DataServiceManagement;
     using Dratanor.Oak.Core.DocumentModel;
     using Dratanor.Oak.Core.Processes;
@@ -26,6 +27,21 @@ namespace Dratanor.Oak.Core
         /// Undo and redo stack for changes made in this session.
         /// </summary>
         HistoryStack History { get; }
+
+        /// <summary>
+        /// Runs history commands against this session and its history.
+        /// </summary>
+        IHistoryCommandProcessor HistoryCommandProcessor { get; }
+
+        /// <summary>
+        /// The global UI manager and the session's windows.
+        /// </summary>
+        DocumentInteractionHub Interaction { get; }
+
+        /// <summary>
+        /// The session's data service manager, importers and page utilities.
+        /// </summary>
+        DocumentUtilityHub ManagerHub { get; }
 
         IProjectPipeline Pipeline { get; }
 

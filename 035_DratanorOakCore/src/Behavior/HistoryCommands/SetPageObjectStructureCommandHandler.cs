@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     /// </summary>
     public sealed class SetPageObjectStructureCommand
     {
-        public SetPageObjectStructureCommand(PageObjectKey pageObjectKey, IPageObjectStructure structure)
+        public SetPageObjectStructureCommand(PageObjectKey pageObjectKey, ITableStructure structure)
         {
             if (structure == null)
                 throw new ArgumentNullException("structure");
@@ -23,7 +23,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 
         public PageObjectKey PageObjectKey { get; }
 
-        public IPageObjectStructure Structure { get; }
+        public ITableStructure Structure { get; }
     }
 
     /// <summary>

@@ -9,13 +9,13 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands {
         /// <summary>
         /// Structure must be non-null; the key is taken as given.
         /// </summary>
-        public SetPageObjectStructureHistoryCommand(PageObjectKey pageObjectKey, IPageObjectStructure structure) {
+        public SetPageObjectStructureHistoryCommand(PageObjectKey pageObjectKey, ITableStructure structure) {
             PageObjectKey = pageObjectKey;
             Structure = structure ?? throw new ArgumentNullException(nameof(structure));
         }
 
         public PageObjectKey PageObjectKey { get; }
-        public IPageObjectStructure Structure { get; }
+        public ITableStructure Structure { get; }
     }
 
     public sealed class SetPageObjectStructureHistoryCommandHandler : IHistoryCommandHandler<SetPageObjectStructureHistoryCommand> {

@@ -17,7 +17,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 		/// <summary>
 		/// The structure.
 		/// </summary>
-		private readonly IPageObjectStructure _structure;
+		private readonly ITableStructure _structure;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SetPageObjectStructureProcess"/> class.
@@ -28,7 +28,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 		/// <param name="structure">
 		/// The structure.
 		/// </param>
-		public SetPageObjectStructureProcess(PageObjectKey pageObjectKey, IPageObjectStructure structure)
+		public SetPageObjectStructureProcess(PageObjectKey pageObjectKey, ITableStructure structure)
 		{
 			_pageObjectKey = pageObjectKey;
 			_structure = structure;
