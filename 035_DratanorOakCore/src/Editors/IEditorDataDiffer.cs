@@ -1,5 +1,5 @@
 using Dratanor.Data.Infrastructure;
-using Grunt.Office.Augmentation.Excel;
+using Dratanor.Excel.Augmentation;
 
 namespace Dratanor.Oak.Core.Editors;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Reactive.Linq;
 using Dratanor.Data.Exceptions;
 using Dratanor.Data.Readers.Excel.Exceptions;

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Data.Exceptions;
 using Dratanor.WebApi.Exceptions;
 using DataExceedType = Dratanor.Oak.Core.Data.Exceptions.ExceedType;
 using ExcelExceedType = Dratanor.Data.Readers.Excel.Exceptions.ExceedType;
+using WorkbookNotOpenException = Dratanor.Excel.WorkbookNotOpenException;
 
 namespace Dratanor.Oak.Core.Exceptions
 {

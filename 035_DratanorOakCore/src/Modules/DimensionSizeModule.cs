@@ -1,9 +1,11 @@
+using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Library.Extensions;
 namespace Dratanor.Oak.Core.Modules;
 
 /// <summary>
@@ -24,7 +26,7 @@ public static class DimensionSizeModule
 
         // Every entry gets a star length, so the sizes become proportions of the mode rather than
         // absolute lengths.
-        return dimensionSizes.ToImmutableDictionary(x => x.Key.GenerateDeterministicStructureKey(),
+        return dimensionSizes.ToImmutableDictionary(x => Structure.GenerateDeterministicStructureKey(x.Key),
             x => new GridLength(GetSizeBucketFromMode(x.Value.Size, dimensionSizeMode.Value), GridUnitType.Star));
     }
 
