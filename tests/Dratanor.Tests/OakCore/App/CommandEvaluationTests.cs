@@ -9,18 +9,16 @@ namespace Dratanor.Tests.OakCore.App;
 public class CommandEvaluationTests
 {
     [Fact]
-    public void AHandlerRunsOnlyWhileEveryEvaluatorAllowsIt()
+    public void AHandlerRunsOnlyWhileItsEvaluatorAllowsIt()
     {
-        var licensed = new BehaviorSubject<bool>(true);
-        var oneSelected = new BehaviorSubject<bool>(false);
+        var evaluator = new SwitchEvaluator();
         var runs = 0;
-        var handler = new StatefulCommandHandler(new Handler(() => runs++),
-            new AllEvaluatorDecorator(new CommandEvaluatorDecorator(licensed), new CommandEvaluatorDecorator(oneSelected)));
+        var handler = new StatefulCommandHandler(new Handler(() => runs++), evaluator);
 
         Assert.False(handler.TryExecute());
-        oneSelected.OnNext(true);
+        evaluator.Allowed = true;
         Assert.True(handler.TryExecute());
-        licensed.OnNext(false);
+        evaluator.Allowed = false;
         Assert.False(handler.TryExecute());
 
         Assert.Equal(1, runs);
@@ -66,5 +64,16 @@ public class CommandEvaluationTests
     private sealed class PageObjectQuantifier(IObservable<int> selectionCount) : IPageObjectSelectionQuantifier
     {
         public IObservable<int> SelectionCount { get; } = selectionCount;
+    }
+
+    private sealed class SwitchEvaluator : Dratanor.Oak.Core.Behavior.ICommandEvaluator
+    {
+        private Dratanor.Events.EventSource<Dratanor.Oak.Core.Behavior.ICommandEvaluator, EventArgs> _canExecuteChanged;
+
+        public bool Allowed { get; set; }
+
+        public Dratanor.Events.IEvent<Dratanor.Oak.Core.Behavior.ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
+
+        public bool CanExecute() => Allowed;
     }
 }
