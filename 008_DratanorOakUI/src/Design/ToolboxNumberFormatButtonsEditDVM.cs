@@ -67,6 +67,10 @@ namespace Dratanor.Oak.UI.Design
       public void MarkAsOverridden( ICompositeNumberFormat value )
       {
       }
+
+      public void SetState( IToolboxEditorState<ICompositeNumberFormat> newState, StateChangedOrigin origin )
+      {
+      }
     }
 
     /// <summary>

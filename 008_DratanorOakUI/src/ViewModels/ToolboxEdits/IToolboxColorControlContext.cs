@@ -125,6 +125,10 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         /// </summary>
         Mixed,
         Overridden,
-        Invalid
+        Invalid,
+        /// <summary>
+        /// Set by the user and not yet reported back by the source.
+        /// </summary>
+        Changed
     }
 }

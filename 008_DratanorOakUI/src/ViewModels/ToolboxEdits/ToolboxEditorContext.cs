@@ -15,10 +15,20 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         private EventSource<IToolboxControlState, PropertyStateChangedEventArgs> _stateChanged;
         private T _value;
         private ToolboxControlState _state;
+        private readonly ToolboxControlState _targetState;
 
         public ToolboxEditorContext(T value)
+            : this(value, ToolboxControlState.Normal)
+        {
+        }
+
+        /// <summary>
+        /// The target state is the state a value set by the user puts the context in.
+        /// </summary>
+        protected ToolboxEditorContext(T value, ToolboxControlState targetState)
         {
             _value = value;
+            _targetState = targetState;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -26,7 +36,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         public T Value
         {
             get => _value;
-            set => SetState(new ToolboxEditorState<T>(ToolboxControlState.Normal, value), StateChangedOrigin.Target);
+            set => SetState(new ToolboxEditorState<T>(_targetState, value), StateChangedOrigin.Target);
         }
 
         public ToolboxControlState State => _state;

@@ -122,7 +122,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 			_subscription.Dispose();
 		}
 
-		public void Set(PageObjectKey? pageObjectKey, IToolboxNumberFormatValueSource source,
+		public void Set(PageObjectKey pageObjectKey, IToolboxNumberFormatValueSource source,
 			ToolboxNumberFormatContext context)
 		{
 			_source = source;
