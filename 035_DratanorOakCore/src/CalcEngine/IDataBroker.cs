@@ -6,9 +6,9 @@ namespace Dratanor.Oak.Core.CalcEngine
     using Dratanor.Oak.Core.DocumentModel;
     using Dratanor.Library.Geometry;
     using Dratanor.Data.Infrastructure.Tabular;
-    using Grunt.CalculationEngine;
-    using Grunt.CalculationEngine.Evaluator;
-    using Grunt.CalculationEngine.Primitives;
+    using global::Grunt.CalculationEngine;
+    using global::Grunt.CalculationEngine.Evaluator;
+    using global::Grunt.CalculationEngine.Primitives;
 
     /// <summary>
     /// Holds calculated spreadsheet data per page object.

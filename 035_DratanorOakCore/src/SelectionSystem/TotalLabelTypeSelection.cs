@@ -1,7 +1,7 @@
 namespace Dratanor.Oak.Core.SelectionSystem
 {
    using System;
-   using Dratanor.Oak.Core.Modification.Contexts;
+   using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
    /// <summary>
    /// Two selections are equal when their label types are equal, whatever the instances.
