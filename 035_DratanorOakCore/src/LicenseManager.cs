@@ -1,5 +1,6 @@
 using System;
 using Dratanor.Events;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.Licensing;
 using Dratanor.Oak.Core.Licensing.Messages;
@@ -40,7 +41,10 @@ namespace Dratanor.Oak.Core
             var fingerprint = environment.GetMachineFingerprint();
             var effectHandler = new LicenseEffectHandler(webApiClient, environment, globalUIManager, this);
             _stateMachine = new FiniteStateMachine<ILicenseState>(effectHandler, new UnloadedLicenseState(fingerprint));
-            _listener.SubscribeWeak(_stateMachine.StateChanged, OnStateChanged);
+            // The state machine reports each state; the event carries the state before it too.
+            _stateMachine.StateChanged
+                .WithPrevious((oldState, newState) => new StateChangedEventArgs<ILicenseState>(oldState, newState))
+                .Subscribe(args => OnStateChanged(_stateMachine, args));
         }
 
         /// <summary>

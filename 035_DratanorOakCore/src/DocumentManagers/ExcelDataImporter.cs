@@ -17,6 +17,7 @@ using Dratanor.Data.Primitives;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.Data.Readers.Excel.Exceptions;
+using Dratanor.Data.Reading.Excel;
 using Dratanor.Foundation;
 using Dratanor.Library.Storage.Exceptions;
 using Dratanor.Logging;
@@ -38,20 +39,20 @@ namespace Dratanor.Oak.Core.DocumentManagers
         /// case.
         /// </summary>
         private static readonly Task s_finishedTask = Task.FromResult(true);
-        private readonly IExcelFileReader _excelFileReader;
+        private readonly Dratanor.Data.Readers.Excel.IExcelDataReader _excelFileReader;
         private readonly IRangeValidator _rangeValidator;
 
         /// <summary>
         /// Initializes the <see cref="ExcelDataImporter"/>
         /// </summary>
         /// <param name="excelFileReader">
-        /// An <see cref="IExcelFileReader"/> that encapsulates reading data from workbooks.
+        /// An <see cref="Dratanor.Data.Readers.Excel.IExcelDataReader"/> that encapsulates reading data from workbooks.
         /// </param>
         /// <param name="rangeValidator">
         /// An <see cref="IRangeValidator"/> that validates whether the size of an excel range is within the
         /// performance restrictions imposed by current data access technology.
         /// </param>
-        public ExcelDataImporter(IExcelFileReader excelFileReader, IRangeValidator rangeValidator)
+        public ExcelDataImporter(Dratanor.Data.Readers.Excel.IExcelDataReader excelFileReader, IRangeValidator rangeValidator)
         {
             _excelFileReader = excelFileReader ?? throw new ArgumentNullException(nameof(excelFileReader));
             // No null check here; a null validator fails later, when read parameters are built.
@@ -130,7 +131,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
             
                 // The workbook read is blocking, so it runs on the thread pool to keep the caller
                 // free.
-                IExcelFileReadResult fileReadResult = await Task.Run(
+                IExcelReadResult fileReadResult = await Task.Run(
                     ()=> _excelFileReader.Read(partition.FileReadRequest));
 
                 // If reporting throws, the remaining trackers in this partition get no result, but
@@ -146,7 +147,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
         private void ReportFetchingEnd(Partition partition)
         {
             // ReSharper disable once PossibleNullReferenceException
-            foreach (TrackerReadRequest request in partition.FileReadRequest.Requests.Cast<TrackerReadRequest>())
+            foreach (TrackerReadRequest request in partition.FileReadRequest.Components.Cast<TrackerReadRequest>())
             {
                 request.ReportFetchingEnd();
             }
@@ -155,13 +156,13 @@ namespace Dratanor.Oak.Core.DocumentManagers
         private void ReportFetchingStart(Partition partition)
         {
             // ReSharper disable once PossibleNullReferenceException
-            foreach (TrackerReadRequest request in partition.FileReadRequest.Requests.Cast<TrackerReadRequest>())
+            foreach (TrackerReadRequest request in partition.FileReadRequest.Components.Cast<TrackerReadRequest>())
             {
                 request.ReportFetchingStart();
             }
         }
 
-        private void ReportResult(IExcelReadResult result)
+        private void ReportResult(IExcelReadResultComponent result)
         {
             // Results must point back to the request that produced them; this is how each result
             // is routed to its tracker.
@@ -177,9 +178,9 @@ namespace Dratanor.Oak.Core.DocumentManagers
             // reports do not use it.
             IFetchingToken token = request.GetFetchingToken();
 
-            if (result.Exception.HasValue)
+            if (result.Exception != null)
             {
-                IDataErrorMessage errorMessage = ConvertToErrorMessage(result.Exception.Value);
+                IDataErrorMessage errorMessage = ConvertToErrorMessage(result.Exception);
                 tracker.ReportErrorMessage(errorMessage);
                 return;
             }
@@ -190,7 +191,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
             tracker.ReportNewData(externalData, token);
         }
 
-        private void ReportResult(IExcelFileReadResult fileReadRequest)
+        private void ReportResult(IExcelReadResult fileReadRequest)
         {
             if (fileReadRequest == null)
             {
@@ -199,7 +200,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
 
             // Each result is reported on its own, so one failed range still lets the other
             // trackers of the same workbook get their data.
-            foreach (var fileRequest in fileReadRequest.Results)
+            foreach (var fileRequest in fileReadRequest.Components)
             {
                 ReportResult(fileRequest);
             }
@@ -213,29 +214,29 @@ namespace Dratanor.Oak.Core.DocumentManagers
             // The validator limits are applied as read parameters, so oversized ranges are
             // rejected by the reader rather than loaded.
             var readParameters = definition.ToReadParameters(_rangeValidator.MaxColumns, _rangeValidator.MaxRows, _rangeValidator.MaxCells);
-            ImmutableArray<IExcelReadRequest> requests = ImmutableArray.Create<IExcelReadRequest>(new ExcelReadRequest(range, readParameters));
-            ExcelFileReadRequest fileReadRequest = new ExcelFileReadRequest(address.Workbook.FilePath, requests, rwMode);
-            IExcelFileReadResult fileReadResult = await Task.Run(() => _excelFileReader.Read(fileReadRequest));
+            ImmutableArray<IExcelReadRequestComponent> requests = ImmutableArray.Create<IExcelReadRequestComponent>(new ExcelReadRequestComponent(range, readParameters.MappingStrategy, readParameters.ReadingInstruction, readParameters.PruningStrategy, readParameters.ScenarioValues));
+            ExcelReadRequest fileReadRequest = new ExcelReadRequest(address.Workbook.FilePath, requests, rwMode);
+            IExcelReadResult fileReadResult = await Task.Run(() => _excelFileReader.Read(fileReadRequest));
 
             // A file-level failure (such as a missing file) stops the whole fetch before any range
             // results are looked at.
-            if (fileReadResult.Exception.HasValue)
+            if (fileReadResult.Exception != null)
             {
-                throw new InvalidDataSourceException(ConvertToErrorMessage(fileReadResult.Exception.Value), fileReadResult.Exception.Value);
+                throw new InvalidDataSourceException(ConvertToErrorMessage(fileReadResult.Exception), fileReadResult.Exception);
             }
 
             // Exactly one request was sent, so anything other than a single result is treated as a
             // broken contract.
-            IExcelReadResult readResult = fileReadResult.Results.ExclusiveOrDefault();
+            IExcelReadResultComponent readResult = fileReadResult.Components.ExclusiveOrDefault();
 
             if (readResult == null)
             {
                 throw new InvalidOperationException("Did not receive a single read result component during fetch.");
             }
 
-            if (readResult.Exception.HasValue)
+            if (readResult.Exception != null)
             {
-                throw new InvalidDataSourceException(ConvertToErrorMessage(readResult.Exception.Value), readResult.Exception.Value);
+                throw new InvalidDataSourceException(ConvertToErrorMessage(readResult.Exception), readResult.Exception);
             }
 
             return readResult.Data;
@@ -346,7 +347,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
                 // The trackers and the requests share the same order, so index i in one matches
                 // index i in the other.
                 ImmutableArray<ConnectedDataServiceTracker<ExcelDataService>> trackers = ImmutableArray.ToImmutableArray(_trackers);
-                var builder = ImmutableArray.CreateBuilder<IExcelReadRequest>(_trackers.Count);
+                var builder = ImmutableArray.CreateBuilder<IExcelReadRequestComponent>(_trackers.Count);
 
                 for (int i = 0; i < _trackers.Count; ++i)
                 {
@@ -359,7 +360,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
                 }
 
                 var requests = builder.ToImmutable();
-                ExcelFileReadRequest fileReadRequest = new ExcelFileReadRequest(_filePath, requests, _readWriteMode);
+                ExcelReadRequest fileReadRequest = new ExcelReadRequest(_filePath, requests, _readWriteMode);
                 return new Partition(trackers, fileReadRequest);
             }
         }
@@ -409,13 +410,13 @@ namespace Dratanor.Oak.Core.DocumentManagers
 
         private readonly struct Partition
         {
-            public Partition(ImmutableArray<ConnectedDataServiceTracker<ExcelDataService>> trackers, ExcelFileReadRequest fileReadRequest)
+            public Partition(ImmutableArray<ConnectedDataServiceTracker<ExcelDataService>> trackers, ExcelReadRequest fileReadRequest)
             {
                 Trackers = trackers;
                 FileReadRequest = fileReadRequest ?? throw new ArgumentNullException(nameof(fileReadRequest));
             }
 
-            internal ExcelFileReadRequest FileReadRequest { get; }
+            internal ExcelReadRequest FileReadRequest { get; }
 
             internal ImmutableArray<ConnectedDataServiceTracker<ExcelDataService>> Trackers { get; }
         }
@@ -424,7 +425,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
         /// A read request that also carries its tracker and the fetching token that is live for the
         /// duration of one read.
         /// </summary>
-        private sealed class TrackerReadRequest : IExcelReadRequest
+        private sealed class TrackerReadRequest : IExcelReadRequestComponent
         {
             private readonly IExcelImportDefinition _definition;
             private IFetchingToken _fetchingToken;
@@ -441,6 +442,14 @@ namespace Dratanor.Oak.Core.DocumentManagers
             }
 
             public IExcelReadParameters Parameters { get; }
+
+            public IDataKeyMappingStrategy MappingStrategy => Parameters.MappingStrategy;
+
+            public PruningStrategy PruningStrategy => Parameters.PruningStrategy;
+
+            public ReadingInstruction ReadingInstruction => Parameters.ReadingInstruction;
+
+            public ImmutableArray<ExcelScenarioValue> ScenarioValues => Parameters.ScenarioValues;
 
             public IExcelRange Range { get; }
 

@@ -62,11 +62,11 @@ namespace Dratanor.Oak.Core.Licensing
 
         /// <summary>
         /// Effects run with the environment, web API client, UI manager and licence manager passed
-        /// in at construction.
+        /// in at construction; the message an effect answers with goes back through the pipe.
         /// </summary>
-        public async Task<IStateMachineMessage<ILicenseState>> Handle(IStateMachineEffect effect)
+        public async Task Handle(IStateMachineEffect effect, Action<IStateMachineMessage<ILicenseState>> messagePipe)
         {
-            return await HandleCore(effect);
+            messagePipe(await HandleCore(effect));
         }
     }
 }
