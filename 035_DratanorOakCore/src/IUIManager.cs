@@ -16,6 +16,11 @@ namespace Dratanor.Oak.Core {
 		ISelectionPipeline SelectionPipeline { get; }
 
 		/// <summary>
+		/// The page-object selection of this window, as a single item and as a list.
+		/// </summary>
+		ISharedSelectionState SharedSelectionState { get; }
+
+		/// <summary>
 		/// The session the UI works on.
 		/// </summary>
 		ISession Session { get; }
@@ -34,5 +39,15 @@ namespace Dratanor.Oak.Core {
 		/// Tells the objects to perform the passed operation.
 		/// </summary>
 		void Execute(IUIOperation uiOperation);
+
+		/// <summary>
+		/// The host hands in the window's command handlers, its UI handler and the window itself once
+		/// each is built.
+		/// </summary>
+		void SetCommandHandlerContainer(IStatefulCommandHandlerContainer container);
+
+		void SetHandler(IUIHandler handler);
+
+		void SetWindow(IWindow window);
 	}
 }

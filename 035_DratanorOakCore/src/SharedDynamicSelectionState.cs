@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core
     /// Builds the single-selection view on top of the multi-selection view, so both always report
     /// from the same pipeline result.
     /// </summary>
-    public sealed class SharedDynamicSelectionState : ISharedDynamicSelectionState, IDisposable
+    public sealed class SharedDynamicSelectionState : ISharedDynamicSelectionState, ISharedStaticSelectionState, IDisposable
     {
         private readonly MultiPageObjectSelectionState _multiPoState;
         private readonly SinglePageObjectSelectionState _singlePoState;

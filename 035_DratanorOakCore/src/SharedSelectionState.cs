@@ -18,6 +18,8 @@ namespace Dratanor.Oak.Core
         /// <inheritdoc />
         public ISharedDynamicSelectionState Dynamic => _dynamic;
 
+        public ISharedStaticSelectionState Static => _dynamic;
+
         public void Dispose()
         {
             // Disposing unsubscribes the multi-selection state from the pipeline.

@@ -56,12 +56,12 @@ namespace Dratanor.Oak.Core.Selections.Services
 			return builder.ToImmutable();
 		}
 
-		public ImmutableArray<StructureProcesses.StructureDimensionResult> GetSelected()
+		public ImmutableArray<Processes.StructureProcesses.StructureDimensionResult> GetSelected()
 		{
 			if (!_currentTable.HasValue)
-				return ImmutableArray<StructureProcesses.StructureDimensionResult>.Empty;
+				return ImmutableArray<Processes.StructureProcesses.StructureDimensionResult>.Empty;
 
-			var builder=ImmutableArray.CreateBuilder<StructureProcesses.StructureDimensionResult>();
+			var builder=ImmutableArray.CreateBuilder<Processes.StructureProcesses.StructureDimensionResult>();
 			var dims=_currentTable.Value.CellTableResult.Structure.Rows;
 			foreach(var dim in dims)
 			{
