@@ -393,7 +393,7 @@ public static class FormulaRewriter
                   // The clear is written at the old coordinates even though the key is looked up
                   // in the new layout.
                   var cell = newData.GetCell(start.Row + row, start.Column + column);
-                  if (!Text.Empty.IsDataEqual(cell.Content))
+                  if (!Text.Empty.IsDataEqual(cell.Content, ContentConfig.All))
                      newData = newData.SetCell(start.Row + row, start.Column + column, cell.WithContent(Text.Empty));
                }
             }
