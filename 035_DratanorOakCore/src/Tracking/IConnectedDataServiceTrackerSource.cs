@@ -3,7 +3,7 @@ namespace Dratanor.Oak.Core.Tracking
     /// <summary>
     /// A connected tracker whose data service the data service manager replaces.
     /// </summary>
-    public interface IConnectedDataServiceTrackerSource
+    public interface IConnectedDataServiceTrackerSource : IDataServiceTrackerSource
     {
     }
 }
