@@ -8,7 +8,6 @@ namespace Dratanor.Oak.Core.Behavior
     using Dratanor.Oak.Core.Filtering;
     using Dratanor.Oak.Core.Modification;
     using Dratanor.Oak.Core.Modification.Modifiers;
-    using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
     using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
     using Dratanor.Oak.Core.Resources;
     using Dratanor.Oak.Core.Resources.ResourceItems;

@@ -1,7 +1,6 @@
 using Dratanor.Oak.Core.Behavior.Evaluators;
 using Dratanor.WebApi.Models;
 using System;
-using Dratanor.Oak.Core.Evaluators;
 
 namespace Dratanor.Oak.Core.Behavior
 {
@@ -59,14 +58,14 @@ namespace Dratanor.Oak.Core.Behavior
             // Each evaluator is built once here, so Create returns the same shared instance on
             // every call for a capability. Evaluators handed out are disposed together with this
             // factory in Dispose, so they must not be used after the factory is disposed.
-            _allowCreateEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.AllowCreate);
-            _allowRestructureEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.AllowRestructure);
-            _allowEditEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.AllowEdit);
-            _gruntToolsCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.UseGruntTools);
+            _allowCreateEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Create);
+            _allowRestructureEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Restructure);
+            _allowEditEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Edit);
+            _gruntToolsCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.PowerTools);
             _editDataCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.EditData);
-            _hasExportLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.AllowExport);
-            _manipulationLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.AllowRemove);
-            _duplicationLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.AllowDuplicate);
+            _hasExportLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Export);
+            _manipulationLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Manipulation);
+            _duplicationLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Duplication);
         }
 
         /// <inheritdoc />
@@ -77,28 +76,28 @@ namespace Dratanor.Oak.Core.Behavior
             // and its evaluator is never disposed.
             switch (capability)
             {
-                case LicenseCapability.AllowCreate:
+                case LicenseCapability.Create:
                     return _allowCreateEvaluator;
 
-                case LicenseCapability.AllowRestructure:
+                case LicenseCapability.Restructure:
                     return _allowRestructureEvaluator;
 
-                case LicenseCapability.AllowEdit:
+                case LicenseCapability.Edit:
                     return _allowEditEvaluator;
 
-                case LicenseCapability.UseGruntTools:
+                case LicenseCapability.PowerTools:
                     return _gruntToolsCapabilityEvaluator;
 
                 case LicenseCapability.EditData:
                     return _editDataCapabilityEvaluator;
 
-                case LicenseCapability.AllowExport:
+                case LicenseCapability.Export:
                     return _hasExportLicenseCapabilityEvaluator;
 
-                case LicenseCapability.AllowRemove:
+                case LicenseCapability.Manipulation:
                     return _manipulationLicenseCapabilityEvaluator;
 
-                case LicenseCapability.AllowDuplicate:
+                case LicenseCapability.Duplication:
                     return _duplicationLicenseCapabilityEvaluator;
             }
 

@@ -1,4 +1,4 @@
-using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+using Dratanor.Oak.Core.Modification.Modifiers;
 
 namespace Dratanor.Oak.Core.Commands;
 

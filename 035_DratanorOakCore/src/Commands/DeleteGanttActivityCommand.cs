@@ -41,12 +41,12 @@ public sealed class DeleteGanttActivityCommandHandler : ICommandHandler<DeleteGa
 	/// Reads the latest selection result, so it reflects the document before and after the change;
 	/// empty when the object is not a selected Gantt.
 	/// </summary>
-	private ImmutableList<Gantt.GanttActivity> GetActivities() =>
+	private ImmutableList<Core.Gantt.GanttActivity> GetActivities() =>
 		_selectionPipeline.LastResult
 			.FindPageObjectResult<GanttObjectSelectionResult>(_pageObjectKey)
 			?.GanttObjectResult.GanttObject.Structure.Swimlanes
 			.SelectMany(x => x.Activities).ToImmutableList()
-		?? ImmutableList<Gantt.GanttActivity>.Empty;
+		?? ImmutableList<Core.Gantt.GanttActivity>.Empty;
 
 
 	public void Execute(DeleteGanttActivityCommand command, ICommandContext ctx)

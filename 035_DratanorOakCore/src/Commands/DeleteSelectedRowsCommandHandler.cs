@@ -13,7 +13,6 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.WebApi.Models;
 using Grunt.Api.Models;
-using Grunt.Api.Models.Content.TableObjectShapes.Abbreviated;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Immutable;
 

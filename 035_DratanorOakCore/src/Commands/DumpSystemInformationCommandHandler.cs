@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Environment;
 using Grunt.Configuration;
-using Grunt.Office.Augmentation.Excel;
 using System;
 using System.Diagnostics;
 using System.IO;

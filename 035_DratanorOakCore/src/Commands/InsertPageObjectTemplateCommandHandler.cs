@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.WebApi.Models;
 using Dratanor.Data.DataServices;
 using Dratanor.Oak.Core.Upgrades;
+using Dratanor.Oak.Core.Cloning;
 namespace Dratanor.Oak.Core.Commands;
 
 [RequiredLicenseCapability(LicenseCapability.Create)]

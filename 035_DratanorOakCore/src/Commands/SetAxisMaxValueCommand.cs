@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.WebApi.Models;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Commands
 {

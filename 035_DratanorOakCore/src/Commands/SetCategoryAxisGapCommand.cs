@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.WebApi.Models;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Commands
 {

@@ -7,24 +7,6 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Dratanor.Oak.Core.Commands;
 
-/// <summary>
-/// Immutable request to change the series direction of one chart object; the handler does the work,
-/// this only carries the key and the new direction.
-/// </summary>
-public sealed class SetChartObjectSeriesDirectionCommand
-{
-	public SetChartObjectSeriesDirectionCommand(
-		PageObjectKey pageObjectKey,
-		SeriesDirection seriesDirection )
-	{
-		SeriesDirection = seriesDirection;
-		PageObjectKey = pageObjectKey;
-	}
-
-	public SeriesDirection SeriesDirection { get; }
-	public PageObjectKey PageObjectKey { get; }
-}
-
 [VisualizeProgress]
 [TrackMetric( "044e6f32-2f7b-4506-a798-225540a30aa9" )]
 [RequiredLicenseCapability( LicenseCapability.Edit )]

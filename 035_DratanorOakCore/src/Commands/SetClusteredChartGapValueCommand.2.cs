@@ -7,23 +7,6 @@ using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 namespace Dratanor.Oak.Core.Commands;
 
-/// <summary>
-/// Carries the requested gap and the plot definition it applies to. This command puts no range
-/// check on the gap size.
-/// </summary>
-public sealed class SetClusteredChartGapValueCommand
-{
-    public SetClusteredChartGapValueCommand(double gapSize, PlotDefinitionKey plotDefinitionKey)
-    {
-        this.GapSize = gapSize;
-        this.PlotDefinitionKey = plotDefinitionKey;
-    }
-
-    public double GapSize { get; }
-
-    public PlotDefinitionKey PlotDefinitionKey { get; }
-}
-
 [TrackMetric("346339C7-F7AE-4316-BEAC-07EB4963EB4F")]
 [VisualizeProgress]
 [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetClusteredChartGapValueCommand, ICommandContext>), false, "CommandHandlers")]

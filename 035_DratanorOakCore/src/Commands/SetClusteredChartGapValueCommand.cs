@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.WebApi.Models;
 using Grunt.Api.Client;
 using Microsoft.Extensions.DependencyInjection;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Commands;
 

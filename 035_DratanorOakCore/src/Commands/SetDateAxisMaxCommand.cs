@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// <summary> Sets the end of axis.</summary>
 /// <param name="MaxValue"> A value to which the axis should end.</param>
 /// <param name="AxisValueMode"> Indicates whether specified value is static or dynamic.</param>
-public sealed record SetDateAxisMaxCommand(PageObjectKey PageObjectKey, DateTime MaxValue, Enums.AxisValueMode AxisValueMode);
+public sealed record SetDateAxisMaxCommand(PageObjectKey PageObjectKey, DateTime MaxValue, Dratanor.Dynamic.Settings.AxisValueMode AxisValueMode);
 
 /// <summary>
 /// Runs only with the basic features licence capability and is tracked under the metric id given

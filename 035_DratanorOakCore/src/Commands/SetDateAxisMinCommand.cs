@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Commands;
 /// <summary> Sets the start of axis.</summary>
 /// <param name="MinValue"> A value to which the axis should start.</param>
 /// <param name="AxisValueMode"> Indicates whether specified value is static or dynamic.</param>
-public sealed record SetDateAxisMinCommand(PageObjectKey PageObjectKey, DateTime MinValue, Enums.AxisValueMode AxisValueMode);
+public sealed record SetDateAxisMinCommand(PageObjectKey PageObjectKey, DateTime MinValue, Dratanor.Dynamic.Settings.AxisValueMode AxisValueMode);
 
 /// <summary>
 /// Runs only with the basic features licence capability and is tracked under its own metric id,

@@ -8,6 +8,7 @@ using System;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.WebApi.Models;
 using Dratanor.WebApi;
+using Dratanor.Dynamic.Settings;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Commands;
 

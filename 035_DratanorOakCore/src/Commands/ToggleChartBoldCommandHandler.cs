@@ -11,19 +11,6 @@ using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Commands;
 
-/// <summary>
-/// Command that asks to flip bold on the chart label selected inside one page object.
-/// </summary>
-public sealed class ToggleChartBoldCommand
-{
-    public ToggleChartBoldCommand(PageObjectKey pageObjectKey)
-    {
-        PageObjectKey = pageObjectKey;
-    }
-
-    public PageObjectKey PageObjectKey { get; }
-}
-
 [VisualizeProgress]
 [TrackMetric("CE891DCE-0A9C-4280-9515-7352C2967510")]
 [RequiredSelectedPageObjectQuantity(Quantifier.Equal, 1)]

@@ -9,7 +9,7 @@ using System.Collections.Immutable;using System.Linq;
 
 namespace Dratanor.Oak.Core.Commands
 {
-	public record UpdateDataServicesCommand(ImmutableDictionary<Data.DataServices.DataServiceKey, Data.Infrastructure.ExternalData> NewDataSet);
+	public record UpdateDataServicesCommand(ImmutableDictionary<Dratanor.Data.DataServices.DataServiceKey, Dratanor.Data.Infrastructure.ExternalData> NewDataSet);
 
 	[VisualizeProgress]
 	[TrackMetric("53D62CE2-C4C2-468B-A264-47161EE1BB07")]
@@ -30,7 +30,7 @@ namespace Dratanor.Oak.Core.Commands
 
             foreach (var item in items)
             {
-                var builder = ImmutableDictionary.CreateBuilder<Data.DataServices.DataServiceKey, Data.Infrastructure.ExternalData>();
+                var builder = ImmutableDictionary.CreateBuilder<Dratanor.Data.DataServices.DataServiceKey, Dratanor.Data.Infrastructure.ExternalData>();
                 builder.Add(item.Key, item.Value);
 
                 commandContext.Run(new ReplaceDataServicesDataProcess(DataBroker, builder.ToImmutable()));

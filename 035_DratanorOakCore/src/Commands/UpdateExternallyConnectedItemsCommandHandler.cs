@@ -30,7 +30,7 @@ namespace Dratanor.Oak.Core.Commands
             // The selection is lazy, and WhenAll enumerates every Solve call at once and waits for
             // all of them. If any fails, it throws before any data is replaced or any page is
             // updated.
-            var solveTasks = allSqlRecords.Select<PageObjectDataServiceExternallyConnectedItem, Task<(Data.DataServices.DataServiceKey key, Data.Infrastructure.ExternalData data)>>(Solve);
+            var solveTasks = allSqlRecords.Select<PageObjectDataServiceExternallyConnectedItem, Task<(Dratanor.Data.DataServices.DataServiceKey key, Dratanor.Data.Infrastructure.ExternalData data)>>(Solve);
 
             var results = await Task.WhenAll(solveTasks);
 
@@ -41,7 +41,7 @@ namespace Dratanor.Oak.Core.Commands
             // one-entry replacement, with progress reported per source.
             foreach (var (key, data) in results)
             {
-                var builder = ImmutableDictionary.CreateBuilder<Data.DataServices.DataServiceKey, Data.Infrastructure.ExternalData>();
+                var builder = ImmutableDictionary.CreateBuilder<Dratanor.Data.DataServices.DataServiceKey, Dratanor.Data.Infrastructure.ExternalData>();
                 builder.Add(key, data);
 
                 ctx.Run(new ReplaceDataServicesDataProcess(DataBroker, builder.ToImmutable()));
@@ -68,7 +68,7 @@ namespace Dratanor.Oak.Core.Commands
             }
         }
 
-        private async Task<(Data.DataServices.DataServiceKey key, Data.Infrastructure.ExternalData data)> Solve(PageObjectDataServiceExternallyConnectedItem item)
+        private async Task<(Dratanor.Data.DataServices.DataServiceKey key, Dratanor.Data.Infrastructure.ExternalData data)> Solve(PageObjectDataServiceExternallyConnectedItem item)
         {
             var data = await item.NewData;
             return (item.DataServiceKey, data);

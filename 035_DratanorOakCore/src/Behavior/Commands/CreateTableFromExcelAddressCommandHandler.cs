@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
         /// </summary>
         private ExternalData FetchInitialData(
             CreateTableFromExcelAddressCommand command,
-            Data.Primitives.Excel.IExcelImportDefinition definition)
+            Dratanor.Data.Primitives.Excel.IExcelImportDefinition definition)
         {
             ExcelDataImporter importer = command.UiManager.Session.ManagerHub.DataImporterManager.ExcelDataImporter;
 

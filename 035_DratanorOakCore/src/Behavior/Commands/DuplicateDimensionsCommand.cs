@@ -1,7 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 

@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Behavior.Evaluators
 
         public ToolsLicenseEvaluator(IApplicationStateManager licenseManager)
         {
-            _inner = new LicenseCapabilityEvaluator(licenseManager, LicenseCapability.Tools);
+            _inner = new LicenseCapabilityEvaluator(licenseManager, LicenseCapability.PowerTools);
         }
 
         public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _inner.CanExecuteChanged;

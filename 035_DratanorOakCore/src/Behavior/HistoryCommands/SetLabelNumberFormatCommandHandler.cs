@@ -42,7 +42,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
         /// current ticks need. Otherwise it returns nothing, and only the format is applied.
         /// </summary>
         private Maybe<IProjectProcess> MajorTickProcess(Modification.Modifiers.PlotDefinitionKey plotDefinitionKey,
-            Data.NumberFormatting.ICompositeNumberFormat numberFormat,
+            Dratanor.Data.NumberFormatting.ICompositeNumberFormat numberFormat,
             ImmutableArray<IStaticCustomizationTarget> targets)
         {
             // Only value-axis labels depend on the tick step, so other targets never change the
@@ -91,7 +91,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
         /// One format process per target, combined into a single composite inside one
         /// plot-definition change.
         /// </summary>
-        private IProjectProcess PlotDefinitionProcess(Modification.Modifiers.PlotDefinitionKey plotDefinitionKey, Data.NumberFormatting.ICompositeNumberFormat numberFormat, ImmutableArray<IStaticCustomizationTarget> targets)
+        private IProjectProcess PlotDefinitionProcess(Modification.Modifiers.PlotDefinitionKey plotDefinitionKey, Dratanor.Data.NumberFormatting.ICompositeNumberFormat numberFormat, ImmutableArray<IStaticCustomizationTarget> targets)
             => targets
                 .Select(x => new SetLabelNumberFormatProcess(numberFormat, x))
                 .Pipe(CompositeProcess.Create)

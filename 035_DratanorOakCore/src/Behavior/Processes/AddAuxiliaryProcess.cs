@@ -1,5 +1,5 @@
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 namespace Dratanor.Oak.Core.Behavior.Processes
 {

@@ -1,5 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
-using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Modules;
 namespace Dratanor.Oak.Core.Behavior.Processes

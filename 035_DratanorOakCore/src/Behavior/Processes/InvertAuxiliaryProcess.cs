@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
-using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Processes;
 

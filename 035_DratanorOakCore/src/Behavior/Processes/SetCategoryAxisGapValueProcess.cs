@@ -2,6 +2,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Chart;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Behavior.Processes
 {
