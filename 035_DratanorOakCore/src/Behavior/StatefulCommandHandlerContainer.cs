@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Behavior
     /// A container class for handlers of commands that own a state.
     /// </summary>
     /// <typeparam name="TCommandContext">The type of command context that is owned by the handlers in this container.</typeparam>
-    public sealed class StatefulCommandHandlerContainer<TCommandContext> : IStatefulCommandHandlerContainer
+    public sealed class StatefulCommandHandlerContainer<TCommandContext> : IStatefulCommandHandlerContainer, IInnerCommandContainer
         where TCommandContext : ICommandContext
     {
         /// <summary>
