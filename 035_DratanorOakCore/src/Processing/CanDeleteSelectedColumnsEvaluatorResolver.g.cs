@@ -7,7 +7,7 @@ using Dratanor.Oak.Core.Behavior;
 namespace Dratanor.Oak.Core.Processing;
 
 [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
-public sealed class CanDeleteSelectedColumnsEvaluatorResolver: ICommandEvaluatorResolver
+public sealed class CanDeleteSelectedColumnsEvaluatorResolver: Evaluation.ICommandEvaluatorResolver
 {
     private readonly ICanDeleteSelectedColumnsEvaluator factory;
 

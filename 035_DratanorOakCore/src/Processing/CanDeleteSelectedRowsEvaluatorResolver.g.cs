@@ -7,7 +7,7 @@ using Dratanor.Oak.Core.Behavior;
 namespace Dratanor.Oak.Core.Processing;
 
 [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
-public sealed class CanDeleteSelectedRowsEvaluatorResolver: ICommandEvaluatorResolver
+public sealed class CanDeleteSelectedRowsEvaluatorResolver: Evaluation.ICommandEvaluatorResolver
 {
     private readonly ICanDeleteSelectedRowsEvaluator factory;
 

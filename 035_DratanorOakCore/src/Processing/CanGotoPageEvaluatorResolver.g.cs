@@ -7,7 +7,7 @@ using Dratanor.Oak.Core.Behavior;
 namespace Dratanor.Oak.Core.Processing;
 
 [GeneratedCode("EvaluatorRegistrationSourceGenerator", "1.0.0")]
-public sealed class CanGotoPageEvaluatorResolver: ICommandEvaluatorResolver
+public sealed class CanGotoPageEvaluatorResolver: Evaluation.ICommandEvaluatorResolver
 {
     private readonly ICanGotoPageEvaluator factory;
 
