@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Behavior;
 /// </summary>
 [AttributeUsage(AttributeTargets.Class, AllowMultiple=false, Inherited=true)]
 public sealed class RequiredLicenseCapabilityAttribute : EvaluatorAttribute,
-    IEvaluatorAttribute<RequiredLicenseCapabilityAttribute, ILicenseCapabilityEvaluatorFactory>
+    IEvaluatorAttribute<RequiredLicenseCapabilityAttribute, Dratanor.Oak.Core.Evaluators.ILicenseCapabilityEvaluatorFactory>
 {
     #region Constructors
 
@@ -33,7 +33,7 @@ public sealed class RequiredLicenseCapabilityAttribute : EvaluatorAttribute,
     /// The license evaluator is built per resolve by the injected factory, so the capability is the
     /// only state carried on the attribute.
     /// </summary>
-    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(ILicenseCapabilityEvaluatorFactory factory)
+    public Dratanor.Oak.Core.Evaluators.ICommandEvaluator Resolve(Dratanor.Oak.Core.Evaluators.ILicenseCapabilityEvaluatorFactory factory)
         => factory.Create(Capability);
 
     #endregion
