@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;
+using static Dratanor.Oak.Core.Tables.Structure;
 
 namespace Dratanor.Oak.Core.Commands;
 

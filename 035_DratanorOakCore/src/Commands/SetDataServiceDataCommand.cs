@@ -2,6 +2,8 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Processes.DataServiceProcesses;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Data.DataServices;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.Processes;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Selections.Services;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.Tables;
+using static Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 using System.Linq;

@@ -1,6 +1,7 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
+using static Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 

@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
+using static Dratanor.Oak.Core.Tables.Structure;
 using System;
 using System.Collections.Immutable;
 
