@@ -17,5 +17,7 @@ public readonly record struct Point(double X, double Y)
 
     public static explicit operator Vector(Point point) => new(point.X, point.Y);
 
+    public static explicit operator System.Numerics.Vector2(Point point) => new((float)point.X, (float)point.Y);
+
     public static Vector operator -(Point end, Point start) => new(end.X - start.X, end.Y - start.Y);
 }

@@ -8,7 +8,6 @@ using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
-using Grunt.Collections;
 
 namespace Dratanor.Oak.Core.Chart
 {

@@ -25,7 +25,6 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using Grunt.Configuration;
-using Grunt.Interchange.Punching.Extensions;
 
 namespace Dratanor.Oak.Core.Chart;
 

@@ -8,13 +8,13 @@ namespace Dratanor.Oak.Core.Modification
 	/// </summary>
 	public interface ICompositeValueSourceProvider : IModifier, IDataEquatable<IModifier>
 	{
-		/// <returns>Returns the custom <see cref="CompositeValueSource"/>.</returns>
-		CompositeValueSource ValueSource { get; }
+		/// <returns>Returns the custom <see cref="SeriesStructure"/>.</returns>
+		SeriesStructure ValueSource { get; }
 
-		/// <returns>Returns a new <see cref="ICompositeValueSourceProvider"/> with the provided <see cref="CompositeValueSource"/>.</returns>
+		/// <returns>Returns a new <see cref="ICompositeValueSourceProvider"/> with the provided <see cref="SeriesStructure"/>.</returns>
 		/// <remarks>
 		///     The new object will have the same type as the old one.
 		/// </remarks>
-		ICompositeValueSourceProvider WithValueSource(CompositeValueSource valueSource);
+		ICompositeValueSourceProvider WithValueSource(SeriesStructure valueSource);
 	}
 }

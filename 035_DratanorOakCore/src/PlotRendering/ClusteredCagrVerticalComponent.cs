@@ -4,7 +4,6 @@ using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Grunt.Chromatics;
 using System.Linq;
-using static Dratanor.Oak.Core.PlotRendering.Mapping.MapZIndexUtility;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

@@ -3,8 +3,6 @@ using System.Reactive;
 using Grunt.Chromatics;
 using System.Xml.Serialization;
 using Dratanor.Elements.Primitives;
-using Dratanor.Spreadsheets;
-using Grunt.ResourceTransformer;
 
 #pragma warning disable
 

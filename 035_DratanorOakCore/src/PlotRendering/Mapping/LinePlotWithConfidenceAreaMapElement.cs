@@ -7,7 +7,7 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Grunt.Chromatics;
-using Color = Dratanor.Elements.Primitives.Color;
+using Color = Grunt.Chromatics.Color;
 using LineCap = Dratanor.Elements.LineCap;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Dratanor.Elements;
+using AnchorPoint = Dratanor.Elements.Panels.AnchoredCanvas.AnchorPoint;
 
 namespace Dratanor.Oak.Core.Plotting.Aggregation;
 

@@ -40,6 +40,11 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Annotations
 		/// <inheritdoc />
 		public ModifierAuxiliaryKey AuxiliaryKey { get; }
 
+		/// <summary>
+		/// A CAGR between two categories, as the stacked CAGR auxiliary draws it.
+		/// </summary>
+		public AuxiliaryType AuxiliaryType => AuxiliaryType.StackedCagr;
+
 		/// <inheritdoc />
 		public bool IsFilled { get; } = true;
 
