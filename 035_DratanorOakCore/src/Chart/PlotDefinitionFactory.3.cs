@@ -127,7 +127,7 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory
     private static StaticCustomizationStack<T> CopyCustomizations<T>(StaticCustomizationStack<T> newStack,
                                                                      StaticCustomizationStack<T> oldStack,
                                                                      Func<IStaticCustomizationTarget, bool> shouldPort
-    ) where T : IEquatable<T>, IJsonModel<T> =>
+    ) where T : IEquatable<T> =>
         oldStack.Customizations.Where(x => shouldPort(x.Target)).Aggregate(newStack, (stack, customization) => stack.Push(customization));
 
     /// <summary>

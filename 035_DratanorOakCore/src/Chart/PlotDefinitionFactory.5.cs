@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Theming;
 
 using Dratanor.Foundation;
-using TextIdentifier = Dratanor.Oak.Core.Chart.Elements.TextIdentifier;
 
 namespace Dratanor.Oak.Core.Chart
 {

@@ -12,16 +12,8 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Theming;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Immutable;
-using Decimal = Grunt.Api.Models.Maths.Decimal;
-using Modifier = Dratanor.Oak.Core.Modification.Modifiers.Modifier;
-using ModifierAuxiliary = Dratanor.Oak.Core.Modification.Modifiers.ModifierAuxiliary;
 using ModifierAuxiliaryKey = Dratanor.Oak.Core.Modification.Modifiers.ModifierAuxiliaryKey;
-using ModifierLayout = Dratanor.Oak.Core.Modification.Modifiers.ModifierLayout;
-using ModifierLayoutKey = Dratanor.Oak.Core.Modification.Modifiers.ModifierLayoutKey;
-using ValueAxis = Dratanor.Oak.Core.Modification.Modifiers.ValueAxis;
-using ValueAxisEntry = Dratanor.Oak.Core.Modification.Modifiers.ValueAxisEntry;
 using ValueAxisKey = Dratanor.Oak.Core.Modification.Modifiers.ValueAxisKey;
-using VisualAssignment = Dratanor.Oak.Core.Theming.VisualAssignment;
 
 namespace Dratanor.Oak.Core.Chart;
 
