@@ -28,4 +28,7 @@ public sealed class ModifierRemoteContentAvailableNotification : IPageObjectModi
 
     /// <inheritdoc />
     public string SupportLink => null;
+
+    public bool Equals(IPageObjectNotification? other) =>
+        other is ModifierRemoteContentAvailableNotification castedOther && castedOther.ModifierKey.Equals(ModifierKey);
 }

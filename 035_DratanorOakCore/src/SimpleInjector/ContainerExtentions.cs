@@ -5,7 +5,6 @@ using SimpleInjector.Diagnostics;
 #pragma warning disable
 namespace SimpleInjector
 {
-	[GeneratedCode("SimpleInjectorAutoRegisterSourceGenerator", "1.0.0")]
 	public static partial class ContainerExtentions {
 	    [GeneratedCode("SimpleInjectorAutoRegisterSourceGenerator", "1.0.0")]
 		public static void Grunt_RegisterFrom_DratanorOakCoreAssembly(this Container container) {
