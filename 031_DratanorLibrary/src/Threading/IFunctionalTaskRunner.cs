@@ -1,6 +1,6 @@
 namespace Dratanor.Library.Threading {
     /// <summary>
-    /// Runs the background work of a document's utility hubs; the hubs take it in and hand it on.
+    /// Runs work on behalf of the document utilities, which only hand it on to the hubs they build.
     /// </summary>
     public interface IFunctionalTaskRunner {
     }

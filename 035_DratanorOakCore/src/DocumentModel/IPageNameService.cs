@@ -1,12 +1,15 @@
-namespace Dratanor.Oak.Core.DocumentModel;
-
-/// <summary>
-/// Where a page stands in the host's document and the name it shows there; the output adapter
-/// answers it for its slides.
-/// </summary>
-public interface IPageNameService
+namespace Dratanor.Oak.Core.DocumentModel
 {
-    int GetIndex(PageKey pageKey);
+    /// <summary>
+    /// Names and orders pages as the host shows them.
+    /// </summary>
+    public interface IPageNameService
+    {
+        /// <summary>
+        /// The page's position in the host document; callers sort pages by it.
+        /// </summary>
+        int GetIndex(PageKey pageKey);
 
-    string GetName(PageKey pageKey);
+        string GetName(PageKey pageKey);
+    }
 }
