@@ -16,6 +16,8 @@ using Grunt.ResourceTransformer;
 
 namespace Dratanor.Oak.Core.Services
 {
+  using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
   public sealed class LocalRemoteResourceLocator : ILocalRemoteResourceLocator, IDisposable
   {
     public LocalRemoteResourceLocator(IFileSystem fileSystem, IFileService fileService, ISvgTransformer svgTransformer, IConfiguration configuration)

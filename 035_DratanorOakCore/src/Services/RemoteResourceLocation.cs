@@ -75,7 +75,7 @@ public sealed class RemoteResourceLocator(
                     RemoteResourceType.Logo)
                 .ConfigureAwait(false)).Resources
                 .Select(x =>
-                    new RemoteResourceMetaData(x.description, RemoteResourceIdentifier.CreateRemote(x.id))).ToImmutableArray();
+                    new RemoteResourceMetaData(x.FriendlyName, RemoteResourceIdentifier.CreateRemote(x.Identifier))).ToImmutableArray();
         }
         catch (ResponseErrorException x) when (x.ResponseStatusCode == 424)
         {

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Windows.Media.Imaging;
 using Dratanor.Library.Serializable.Immutability;
 using Dratanor.Serialization.Composites;
 
@@ -51,6 +53,31 @@ public class ImageResource : IImageResource
     /// </summary>
     public static ImageResource Empty { get; } = new(ResourceItemKey.Empty, "None", 0, 0, 
         ImmutableByteArray.Empty);
+
+    /// <summary>
+    /// Reads an image file under its file name; the key is made from the file's bytes.
+    /// </summary>
+    public static ImageResource FromFile(string filePath, Func<ImmutableByteArray, ResourceItemKey> keyGenerator)
+    {
+        using var stream = File.OpenRead(filePath);
+        return FromStream(Path.GetFileName(filePath), stream, keyGenerator);
+    }
+
+    public static ImageResource FromFileWithContentHashAsKey(string filePath) =>
+        FromFile(filePath, ResourceItemKey.CreateFromContent);
+
+    /// <summary>
+    /// The original size is the decoded image's size in device-independent units.
+    /// </summary>
+    public static ImageResource FromStream(string name, Stream stream, Func<ImmutableByteArray, ResourceItemKey> keyGenerator)
+    {
+        using var memory = new MemoryStream();
+        stream.CopyTo(memory);
+        var content = ImmutableByteArray.Create(memory.ToArray());
+        memory.Position = 0;
+        var frame = BitmapDecoder.Create(memory, BitmapCreateOptions.None, BitmapCacheOption.OnLoad).Frames[0];
+        return new ImageResource(keyGenerator(content), name, frame.Width, frame.Height, content);
+    }
 
     public sealed class Serializer : CompositeSerializer<ImageResource>
     {
