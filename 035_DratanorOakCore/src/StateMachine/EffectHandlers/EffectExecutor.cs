@@ -108,9 +108,9 @@ namespace Dratanor.Oak.Core.StateMachine.EffectHandlers
 				var cloudLoginResponse = await _cloudClient.PersistentGrant(effect.AccessToken, true);
 				var message = new SetUserAccountMessage(
 					fingerprint: cloudLoginResponse.Fingerprint,
-					email: cloudLoginResponse.Email,
+					emailAddress: cloudLoginResponse.Email,
 					name: cloudLoginResponse.Name,
-					persistent: true);
+					manual: true);
 				messagePipe(message);
 			}
 			catch (Exception ex)
@@ -126,9 +126,9 @@ namespace Dratanor.Oak.Core.StateMachine.EffectHandlers
 					var cloudLoginResponse = await _cloudClient.PersistentGrant(effect.AccessToken, true);
 					var message = new SetUserAccountMessage(
 						fingerprint: cloudLoginResponse.Fingerprint,
-						email: cloudLoginResponse.Email,
+						emailAddress: cloudLoginResponse.Email,
 						name: cloudLoginResponse.Name,
-						persistent: true);
+						manual: true);
 					messagePipe(message);
 				}
 				else
@@ -365,23 +365,23 @@ namespace Dratanor.Oak.Core.StateMachine.EffectHandlers
 			switch (effect.Type)
 			{
 				case ShowNotificationEffect.NotificationType.Update: return new AppNotification(
-					text: effect.Text,
-					type: AppNotificationType.Information,
-					commands: FunctionalList.Create<IAppNotificationCommand>(
+					effect.Text,
+					AppNotificationType.Information,
+					FunctionalList.Create<IAppNotificationCommand>(
 						AppNotificationCommand.Create("Restart now", new RestartCommand())),
-					decoratorKey: "state-notification");
+					"state-notification");
 				case ShowNotificationEffect.NotificationType.UpdateAvailable: return new AppNotification(
-					text: effect.Text,
-					type: AppNotificationType.Information,
-					commands: FunctionalList.Create<IAppNotificationCommand>(
+					effect.Text,
+					AppNotificationType.Information,
+					FunctionalList.Create<IAppNotificationCommand>(
 						AppNotificationCommand.Create("Update", new ShowSettingsCommand(GruntSettingsMode.DownloadCenter))),
-					decoratorKey: "update-notification");
+					"update-notification");
 				default: return new AppNotification(
-					text: effect.Text,
-					type: AppNotificationType.Error,
-					commands: FunctionalList.Create<IAppNotificationCommand>(
+					effect.Text,
+					AppNotificationType.Error,
+					FunctionalList.Create<IAppNotificationCommand>(
 						AppNotificationCommand.Create("License", new ShowSettingsCommand())),
-					decoratorKey: "license-notification");
+					"license-notification");
 			}
 		}
 
@@ -403,11 +403,11 @@ namespace Dratanor.Oak.Core.StateMachine.EffectHandlers
 		static AppNotification GenerateNotification(ShowUserGuideNotificationEffect effect)
 		{
 			return new AppNotification(
-				text: effect.Message,
-				type: AppNotificationType.Information,
-				commands: FunctionalList.Create<IAppNotificationCommand>(
+				effect.Message,
+				AppNotificationType.Information,
+				FunctionalList.Create<IAppNotificationCommand>(
 					AppNotificationCommand.Create(effect.ActionText, new Grunt.OutputAdapters.PowerPoint.Commands.OpenUrlCommand(effect.ActionUrl))),
-				decoratorKey: "user-guide-notification");
+				"user-guide-notification");
 		}
 
 		public async Task Handle(ShowUserGuideNotificationEffect effect, Action<IApplicationMessage> messagePipe)
