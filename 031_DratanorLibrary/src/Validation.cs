@@ -65,6 +65,17 @@ namespace Dratanor.Library
         }
 
         /// <summary>
+        /// The value must be a number no smaller than min.
+        /// </summary>
+        public static double ValidateArgument(this double value, string name, double min)
+        {
+            if (double.IsNaN(value) || value < min)
+                throw new ArgumentOutOfRangeException(name, name + " must not be less than " + min);
+
+            return value;
+        }
+
+        /// <summary>
         /// Null is returned unchecked, whatever the flags.
         /// </summary>
         public static double? ValidateArgument(this double? value, string name, DoubleValidation validation)

@@ -203,6 +203,12 @@ public static class RectangleExtensions
     }
 
 
+    /// <summary>
+    /// The rectangle grown to take in the points; no points leave it as it is.
+    /// </summary>
+    public static Rectangle SurroundPoints(this Rectangle self, ReadOnlySpan<Point> points) =>
+        points.IsEmpty ? self : self.SurroundingRectangle(Rectangle.From(points));
+
     public static Rectangle SurroundingRectangle(this Rectangle self, Rectangle rect)
     {
         // An empty rectangle acts as the identity, so the other one is returned as is.

@@ -29,6 +29,28 @@ public readonly record struct Vector(double X, double Y)
         return new Vector(X * cos - Y * sin, X * sin + Y * cos);
     }
 
+    /// <summary>
+    /// The vector turned a quarter clockwise on the page (y grows downwards): right becomes down.
+    /// </summary>
+    public Vector ClockwiseOrthogonal() => new(-Y, X);
+
+    /// <summary>
+    /// The vector turned a quarter counter-clockwise on the page: right becomes up.
+    /// </summary>
+    public Vector CounterClockwiseOrthogonal() => new(Y, -X);
+
+    /// <summary>
+    /// True when the vector runs along one axis.
+    /// </summary>
+    public bool IsOrthogonal() => X == 0 || Y == 0;
+
+    /// <summary>
+    /// The vector from one point to the other.
+    /// </summary>
+    public static Vector Between(Point from, Point to) => to - from;
+
+    public static Vector VectorBetween(Point from, Point to) => Between(from, to);
+
     public static double Dot(Vector a, Vector b) => a.X * b.X + a.Y * b.Y;
 
     /// <summary>The z component of the cross product: positive when b turns from a towards the y axis.</summary>

@@ -53,7 +53,7 @@ public sealed class ClusteredBarPlotDefinition(
     {
         // The default plot gets a freshly keyed invisible vertical axis, so the one-axis rule
         // holds from the start. The plot key itself stays Empty until WithKey sets it.
-        var valueAxisSettings = ValueAxisSettings.InvisibleVertical.WithKey(valueAxisKeyGenerator.GetNext());
+        var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleVertical.WithKey(valueAxisKeyGenerator.GetNext());
         return new ClusteredBarPlotDefinition(
             PlotDefinitionKey.Empty,
             colorKey,

@@ -162,14 +162,14 @@ namespace Dratanor.Oak.Core.Chart
                     : "Attribute_ClusteredBar_Gap",
                 ModableLength.FromModableValue(Gap));
 
-            var valueAxisConfig = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, clipLabels: false);
+            var valueAxisConfig = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: false);
             var plotKind        = ChartDirection == ChartDirection.Horizontal ? PlotKind.ClusteredColumn : PlotKind.ClusteredBar;
             
             var plotAnnotation = new PlotSyntaxAnnotation(
-                parent: owner,
+                producer: owner,
                 plotKind: plotKind,
                 chartDirection: ChartDirection,
-                valueAxisSettings: valueAxisConfig,
+                valueAxisConfiguration: valueAxisConfig,
                 attributes: barPropsBuilder.ToImmutable(),
                 plotConfiguration);
 
@@ -216,7 +216,7 @@ namespace Dratanor.Oak.Core.Chart
                 AuxiliaryShapes,
                 owner, plotAnnotation, plotNodeSelector,
                 Style,
-                injectLabels: false, injectForeground: true);
+                injectPlotCrossNode: false, auxiliaryIsApplicable: true);
             return package;
         }
 
@@ -242,7 +242,7 @@ namespace Dratanor.Oak.Core.Chart
             var linePropsBuilder = ImmutableDictionary.CreateBuilder<string, object>();
             linePropsBuilder.Add("Attribute_Smooth_Line", UseSmoothLines);
 
-            var valueAxisConfig = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, clipLabels: false);
+            var valueAxisConfig = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: false);
             var plotNode        = new SyntaxNode(
                 new PlotSyntaxAnnotation(owner, PlotKind.LinePlot, ChartDirection, valueAxisConfig, linePropsBuilder.ToImmutableDictionary(), plotConfiguration));
 
@@ -422,7 +422,7 @@ namespace Dratanor.Oak.Core.Chart
 
             return PlotGenerationModule.InjectStandardPlot(
                           package,
-                          definition: this, 
+                          plotDefinition: this, 
                           plotConfiguration: plotConfiguration,
                           producer: producer, 
                           nodeSelector: nodeSelector

@@ -62,7 +62,7 @@ public sealed class ClusteredColumnPlotDefinition : IPlotDefinition, IPlotDefini
     {
         // A new plot starts with one invisible horizontal value axis under a freshly generated
         // key, which satisfies the constructor's single-axis rule.
-        var valueAxisSettings = ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
+        var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
         // New plots start with an empty key, an empty row of series and no auxiliaries. Width is
         // set to 60 and the gap to 10, both in automatic mode.
         return new(PlotDefinitionKey.Empty, colorKey, s_defaultBorderColor, c_defaultBorderThickness, s_labelPlacementDefault, [valueAxisSettings], SeriesStructure.EmptyRow, [], [], ModableValue<double, SizeSettingMode>.Create(60.0, SizeSettingMode.Automatic), s_defaultMargin, s_defaultGap, CategoryAxisSettings.Create(PointDistribution.Center, PointDistribution.Center, AxisPlacement.Origo, false));

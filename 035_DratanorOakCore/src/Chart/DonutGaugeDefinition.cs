@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
+using Dratanor.Library.Serializable.Migrators;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -43,7 +44,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
             startAngle: -140.0,
             sweepAngle: 280.0,
             thickness: 0.8,
-            cornerStyle: DonutCornerStyle.Square,
+            cornerStyle: DonutCornerStyle.Flat,
             fillMode: DonutFillMode.ArcStartsFill,
             showLabel: true,
             fontSettingsContainer: FontSettingsContainer.Create());
@@ -166,11 +167,11 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
 
         return new SyntaxNode(
             annotation: new DonutGaugeSyntaxAnnotation(
-                owner: owner,
+                producer: owner,
                 calculation: calculation,
                 dataPointer: dataPointer,
                 zOrder: zOrder,
-                style: donutStyle));
+                donutGaugeStyle: donutStyle));
     }
 
     /// <inheritdoc />
@@ -185,7 +186,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
         if (this.FillColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
-                color: this.FillColor.Value,
+                pointer: this.FillColor.Value,
                 origin: PropertyOrigin.Modifier);
 
             package = package.SetProperty<Dratanor.Oak.Core.SyntaxStructure.Properties.FillProperty, Color>(
@@ -197,7 +198,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
         if (this.SecondaryFillColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
-                color: this.SecondaryFillColor.Value,
+                pointer: this.SecondaryFillColor.Value,
                 origin: PropertyOrigin.Modifier);
 
             package = package.SetProperty<Dratanor.Oak.Core.SyntaxStructure.Properties.SecondaryFillProperty, Color>(
@@ -209,7 +210,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
         if (this.BorderColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
-                color: this.BorderColor.Value,
+                pointer: this.BorderColor.Value,
                 origin: PropertyOrigin.Modifier);
 
             package = package.SetProperty<Dratanor.Oak.Core.SyntaxStructure.Properties.BorderColorProperty, Color>(
@@ -230,7 +231,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
         {
             SyntaxNode dataText = new SyntaxNode(
                 annotation: new Dratanor.Oak.Core.SyntaxStructure.Annotations.TextFlowSyntaxAnnotation(
-                    owner: owner,
+                    producer: owner,
                     dataPointer: dataPointer));
             package = package.InjectNode(
                 node: dataText,
@@ -239,7 +240,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
 
             // Apply font settings container.
             Dratanor.Oak.Core.SyntaxStructure.Selectors.DescendantsOfSelector textSelector = new Dratanor.Oak.Core.SyntaxStructure.Selectors.DescendantsOfSelector(
-                childSelector: new Dratanor.Oak.Core.SyntaxStructure.Selectors.ExactNodeSelector(dataText));
+                innerSelector: new Dratanor.Oak.Core.SyntaxStructure.Selectors.ExactNodeSelector(dataText));
             package = this.FontSettingsContainer.Apply(package, owner, textSelector);
         }
 

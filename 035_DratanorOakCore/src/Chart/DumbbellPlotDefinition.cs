@@ -129,7 +129,7 @@ public sealed class DumbbellPlotDefinition :
         // auxiliaries are created.
         if (plot.Series.IsEmpty)
             return package;
-        var valueAxisConfig = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, isPrimaryAxis: true);
+        var valueAxisConfig = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: true);
         var plotKind = PlotKind.Dumbbell;
         var plotNodeAnno = new PlotSyntaxAnnotation(producer, plotKind, ChartDirection, valueAxisConfig, plotConfiguration);
         var plotNode = new SyntaxNode(plotNodeAnno);

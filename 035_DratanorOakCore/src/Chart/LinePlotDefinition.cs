@@ -150,7 +150,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
     {
         // Each factory draws a fresh axis key from the generator, so calling one advances that
         // generator.
-        ValueAxisSettings settings = ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
+        ValueAxisSettings settings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
         return Create(colorKey, ChartDirection.Horizontal, settings, SeriesStructure.EmptyRow);
     }
 
@@ -162,7 +162,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
     /// <returns>The new configuration</returns>
     public static LinePlotDefinition CreateIndexed(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
     {
-        ValueAxisSettings settings = ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
+        ValueAxisSettings settings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
         return Create(colorKey, ChartDirection.Horizontal, settings, SeriesStructure.EmptyRow, true);
     }
 
@@ -174,7 +174,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
     /// <returns>The new configuration</returns>
     public static LinePlotDefinition CreateVertical(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
     {
-        ValueAxisSettings settings = ValueAxisSettings.InvisibleVertical.WithKey(valueAxisKeyGenerator.GetNext());
+        ValueAxisSettings settings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleVertical.WithKey(valueAxisKeyGenerator.GetNext());
         // Vertical charts use the plain empty series structure; horizontal ones use the
         // row-oriented one.
         return Create(colorKey, ChartDirection.Vertical, settings, SeriesStructure.Empty);
@@ -188,7 +188,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
     /// <returns>The new configuration</returns>
     public static LinePlotDefinition CreateWithConfidence(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
     {
-        ValueAxisSettings settings = ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
+        ValueAxisSettings settings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
         return Create(colorKey, ChartDirection.Horizontal, settings, SeriesStructure.EmptyRow, useConfidence: true);
     }
 

@@ -20,6 +20,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Serialization.Composites;
 using static Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 
 namespace Dratanor.Oak.Core.Chart;
@@ -99,7 +100,7 @@ public sealed class PiePlotDefinition : IStandardPlotDefinition, IStaticStylePlo
         }
 
         var valueAxisConfig =
-            ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, oppositeSide: true);
+            ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: true);
         var plotAnnotation = new PiePlotSyntaxAnnotation(
             owner,
             PlotKind.Pie,
@@ -115,7 +116,7 @@ public sealed class PiePlotDefinition : IStandardPlotDefinition, IStaticStylePlo
         package = package.SetProperty<ZOrderProperty, int>(package.StackIndex, axisSelector, PropertyOrigin.Modifier);
 
         package = PlotDefinitionResources.InjectAuxiliaryNodes(package, Auxiliaries, AuxiliaryShapes, owner,
-            plotAnnotation, axisSelector, Style, isHorizontal: false, isValue: true);
+            plotAnnotation, axisSelector, Style, injectPlotCrossNode: false, auxiliaryIsApplicable: true);
 
         package = PlotDefinitionResources.InjectPieSeriesNodes(package, owner, axisSelector, plot.Series);
 

@@ -411,7 +411,7 @@ public sealed partial class PlotDefinitionFactory
         return CopyCustomizations(
             destination,
             filtered,
-            shouldCopy: IsNonAuxiliaryTarget
+            shouldPort: IsNonAuxiliaryTarget
         );
     }
 }

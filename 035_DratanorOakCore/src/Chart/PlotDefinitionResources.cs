@@ -192,7 +192,7 @@ public static class PlotDefinitionResources
             // A label is only injected under nodes matched by its placement selector and that are
             // visible.
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var injectionSelector = new FakeChildSelector(syntaxNode: annotatedNode, selector: labelSelector, new AuxiliarySelector(key));
+            var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new AuxiliarySelector(key));
             package = package.InjectNode(annotatedNode, injectionSelector, InjectionMode.Append);
 
             // Binding fill to the nearest auxiliary ancestor makes the label take the line color
@@ -324,14 +324,14 @@ public static class PlotDefinitionResources
             var valueAxisLabelPlacement = customization.Value;
             var annotatedNode = new SyntaxNode(
                                     new ValueAxisLabelAnnotation(
-                                        owner: owner,
-                                        dataPointer: SpecialDataPointer.ValueAxis,
+                                        Producer: owner,
+                                        DataPointer: SpecialDataPointer.ValueAxis,
                                         valueAxisKey: axis.Key,
                                         labelPlacement: valueAxisLabelPlacement,
                                         valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                                 syntaxNode);
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var injectionSelector = new FakeChildSelector(syntaxNode: annotatedNode, selector: labelSelector, new ValueAxisSelector(axis.Key));
+            var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new ValueAxisSelector(axis.Key));
             package = package.InjectNode(annotatedNode, injectionSelector, InjectionMode.Append);
         }
 
@@ -342,7 +342,7 @@ public static class PlotDefinitionResources
                                     new AxisTitleLabelAnnotation(owner, new ConcreteDataPointer(ChartConstants.DefaultAxisTitleLabelText), customization.Value),
                                     syntaxNode);
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var injectionSelector = new FakeChildSelector(syntaxNode: annotatedNode, selector: labelSelector, new ValueAxisSelector(axis.Key));
+            var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new ValueAxisSelector(axis.Key));
             package = package.InjectNode(annotatedNode, injectionSelector, InjectionMode.Append);
         }
         return package;
@@ -438,7 +438,7 @@ public static class PlotDefinitionResources
             foreach (var syntaxNode in nodes)
             {
                 var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-                var injectionSelector = new FakeChildSelector(syntaxNode: syntaxNode, selector: labelSelector, labelNodeSelector);
+                var injectionSelector = new FakeChildSelector(fakeChild: syntaxNode, childSelector: labelSelector, labelNodeSelector);
                 package = package.InjectNode(syntaxNode, injectionSelector, InjectionMode.Append);
             }
         }
@@ -448,7 +448,7 @@ public static class PlotDefinitionResources
             var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
             var annotatedNode = SyntaxNode.Create(value, [syntaxNode2]);
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var injectionSelector = new FakeChildSelector(syntaxNode: annotatedNode, selector: labelSelector, new AnnotationTypeSelector<CategoryAxisAnnotation>());
+            var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new AnnotationTypeSelector<CategoryAxisAnnotation>());
             package = package.InjectNode(annotatedNode, injectionSelector, InjectionMode.Append);
         }
         return package;
@@ -465,7 +465,7 @@ public static class PlotDefinitionResources
         var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(producer));
         var toAnnotate = SyntaxNode.Create(value, [syntaxNode2]);
         var selector = AllSelector.Create([new AnnotationTypeSelector<ChartTitleLabelAnnotation>(), new IsVisibleSelector()]);
-        var parentSelector = new FakeChildSelector(syntaxNode: toAnnotate, selector: selector, new AnnotationTypeSelector<PiePlotSyntaxAnnotation>());
+        var parentSelector = new FakeChildSelector(fakeChild: toAnnotate, childSelector: selector, new AnnotationTypeSelector<PiePlotSyntaxAnnotation>());
         return package.InjectNode(toAnnotate, parentSelector, InjectionMode.Append);
     }
 
@@ -597,7 +597,7 @@ public static class PlotDefinitionResources
             var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
             var annotatedNode = SyntaxNode.Create(value, [syntaxNode2]);
 
-            var selector = new FakeChildSelector(syntaxNode: annotatedNode, selector: customization.Selector, categoryNodeSelector);
+            var selector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: customization.Selector, categoryNodeSelector);
             package = package.InjectNode(annotatedNode, selector, InjectionMode.Append);
         }
 
@@ -609,8 +609,8 @@ public static class PlotDefinitionResources
         // With no manual radar placements, the default label goes under every category node;
         // otherwise only where none of those placements match, so no category gets two labels.
         ISyntaxNodeSelector defaultCategoryNodeSelector = labelPlacementCustomizations.IsEmpty ? categoryNodeSelector : new FakeChildSelector(
-            syntaxNode: defaultAnnotatedNode,
-            selector: new NotSelector(AnySelector.Create(labelPlacementCustomizations.Select(x => x.Selector).ToImmutableArray())),
+            fakeChild: defaultAnnotatedNode,
+            childSelector: new NotSelector(AnySelector.Create(labelPlacementCustomizations.Select(x => x.Selector).ToImmutableArray())),
             categoryNodeSelector
             );
 
@@ -631,8 +631,8 @@ public static class PlotDefinitionResources
 
         var annotatedNode = new SyntaxNode(
                                 new ValueAxisLabelAnnotation(
-                                    owner: owner,
-                                    dataPointer: SpecialDataPointer.ValueAxis,
+                                    Producer: owner,
+                                    DataPointer: SpecialDataPointer.ValueAxis,
                                     valueAxisKey: axis.Key,
                                     labelPlacement: labelPlacement,
                                     valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
@@ -660,7 +660,7 @@ public static class PlotDefinitionResources
                 var item = series[i];
                 // A series is exploded only when its settings are pie settings with Exploded set.
                 var exploded = item.Settings is PiePlotSeriesSettings plotSettings && plotSettings.Exploded;
-                var seriesAnnotation = new PiePlotSeriesAnnotation(item.Key, owner, item.DataPointer, isExploded: exploded);
+                var seriesAnnotation = new PiePlotSeriesAnnotation(item.Key, owner, item.DataPointer, exploded: exploded);
                 var toAnnotate = new SyntaxNode(new PlotSeriesGraphicsAnnotation(owner));
                 var annotatedNodes = new SyntaxNode(seriesAnnotation, toAnnotate);
                 nodes[i] = annotatedNodes;
@@ -821,7 +821,7 @@ public static class PlotDefinitionResources
             var selector = new AllSelector(plotSelector, new AnnotationTypeSelector<IPlotSyntaxAnnotation>());
             var totalPositiveSyntaxNode = new SyntaxNode(new TotalLabelSyntaxAnnotation(SpecialDataPointer.MaximumValue, customization.Value, producer, TotalLabelType.Positive), syntaxNode);
             var innerSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var labelSelectorPositive = new AllSelector(selector, new FakeChildSelector(syntaxNode: totalPositiveSyntaxNode, selector: innerSelector));
+            var labelSelectorPositive = new AllSelector(selector, new FakeChildSelector(toAnnotate: totalPositiveSyntaxNode, selector: innerSelector));
             package = package.InjectNode(totalPositiveSyntaxNode, labelSelectorPositive, InjectionMode.Append);
             //totalNegative
             var totalNegativeSyntaxNode = new SyntaxNode(new TotalLabelSyntaxAnnotation(SpecialDataPointer.MinimumValue, customization.Value, producer, TotalLabelType.Negative), syntaxNode);
@@ -861,7 +861,7 @@ public static class PlotDefinitionResources
                                             owner,
                                             InheritDataPointer.Instance,
                                             customization.Value,
-                                            labelType: labelType),
+                                            Type: labelType),
                                         new SyntaxNode(new TextFlowSyntaxAnnotation(owner)));
 
         ISyntaxNodeSelector parentSelector;
@@ -1017,8 +1017,8 @@ public static class PlotDefinitionResources
                 selector: new AllSelector(
                         parentSelector,
                         new FakeChildSelector(
-                            syntaxNode: syntaxNode,
-                            selector: new AllSelector(
+                            fakeChild: syntaxNode,
+                            childSelector: new AllSelector(
                                 customization.Selector,
                                 new IsVisibleSelector()
                                 ),

@@ -191,7 +191,7 @@ namespace Dratanor.Oak.Core.Chart
                 return package;
             }
 
-            var valueAxisConfiguration = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, secondary: false);
+            var valueAxisConfiguration = ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: false);
             var plotAnnotation = new RadarPlotSyntaxAnnotation(owner, PlotKind.Radar, ChartDirection, valueAxisConfiguration, categoryAxisConfiguration, plotConfiguration, StartAngleSteps, TreatEmptyAsZero, Inverted, ValueAxisLabelMode, Normalize);
             var plotNode = new SyntaxNode(plotAnnotation);
             package = package.InjectNode(plotNode, nodeSelector, injectionMode);
@@ -214,7 +214,7 @@ namespace Dratanor.Oak.Core.Chart
                 {
                     var auxiliarySelector = new AllSelector(valueLineLabelsSelector, new DescendantsOfSelector(new AuxiliarySelector(valueLineAux.Key)));
                     package = package.SetProperty<NumberFormatProperty, INumberFormat>(
-                        new ProxyNumberFormat(Data.NumberFormatting.CompositeNumberFormat.Percent), auxiliarySelector);
+                        new ProxyNumberFormat(Dratanor.Data.NumberFormatting.CompositeNumberFormat.Percent), auxiliarySelector);
                 }
             }
 
@@ -270,7 +270,7 @@ namespace Dratanor.Oak.Core.Chart
                 var axisSettings = effective.ValueAxisSettings[0];
                 var axisLabelsSelector = new DescendantsOfSelector(new ValueAxisLabelSelector(axisSettings.Key));
                 package = package.SetProperty<NumberFormatProperty, INumberFormat>(
-                    new ProxyNumberFormat(Data.NumberFormatting.CompositeNumberFormat.Percent), axisLabelsSelector);
+                    new ProxyNumberFormat(Dratanor.Data.NumberFormatting.CompositeNumberFormat.Percent), axisLabelsSelector);
                 var producerSelector = new ProducerSelector(producer);
                 // Customizations are scoped to nodes of this producer so they do not reach other
                 // plots in the same package.

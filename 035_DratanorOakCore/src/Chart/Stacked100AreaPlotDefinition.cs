@@ -44,7 +44,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 		private const uint c_markerSizeDefault = 4;
 		public static Stacked100AreaPlotDefinition CreateHorizontal(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
 		{
-			var valueAxisSettings = ValueAxisSettings.InvisibleHorizontal
+			var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal
 				.WithNumberFormatSettings(NumberFormatSettingsContainer.Percent)
 				.WithKey(valueAxisKeyGenerator.GetNext());
 
@@ -53,7 +53,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 
 		public static Stacked100AreaPlotDefinition CreateVertical(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
 		{
-			var valueAxisSettings = ValueAxisSettings.InvisibleVertical
+			var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleVertical
 				.WithNumberFormatSettings(NumberFormatSettingsContainer.Percent)
 				.WithKey(valueAxisKeyGenerator.GetNext());
 
@@ -157,7 +157,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 			var plotNodeSelector = new ExactNodeSelector(plotNode);
 
 			package = ValueAxisNodeCreator.InjectAxisClippingNodes(package, owner, plotNodeSelector, plot.ValueAxis);
-			package = PlotDefinitionResources.InjectAuxiliaryNodes(package, Auxiliaries, AuxiliaryShapes, owner, plotNodeAnnotation, plotNodeSelector, Style, shouldAddClippingNode: false, applyViewportOffset: true);
+			package = PlotDefinitionResources.InjectAuxiliaryNodes(package, Auxiliaries, AuxiliaryShapes, owner, plotNodeAnnotation, plotNodeSelector, Style, injectPlotCrossNode: false, auxiliaryIsApplicable: true);
 
 			var plotCrossSelector = new PlotCrossSelector(owner.PlotDefinitionKey, plotNodeAnnotation.PlotKind, valueAxisConfiguration.ValueAxisKey);
 

@@ -25,6 +25,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Serialization.Composites;
+using Dratanor.Data.Infrastructure;
 using PlotGenerationModule = Dratanor.Oak.Core.Chart.Modules.PlotGenerationModule;
 
 namespace Dratanor.Oak.Core.Chart;
@@ -73,7 +74,7 @@ public sealed class Stacked100BarPlotDefinition
     /// </summary>
     static Stacked100BarPlotDefinition()
     {
-        s_defaultAxisSettings = ValueAxisSettings.InvisibleVertical
+        s_defaultAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleVertical
             .WithNumberFormatSettings(NumberFormatSettingsContainer.Percent);
     }
 

@@ -46,7 +46,7 @@ public sealed partial class Stacked100ColumnPlotDefinition :
 {
 	private static readonly ColorPointer s_defaultBorderColor = ColorPointer.FromColor(Colors.Black);
 	private static readonly ModableValue<Thickness> s_defaultMargin = ModableValue<Thickness>.Inherit((Thickness)4d);
-	private static readonly ValueAxisSettings s_defaultAxisSettings = ValueAxisSettings.InvisibleHorizontal.WithNumberFormatSettings(NumberFormatSettingsContainer.Percent);
+	private static readonly ValueAxisSettings s_defaultAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal.WithNumberFormatSettings(NumberFormatSettingsContainer.Percent);
 
 	private const PointDistribution
 		c_availablePointDistributions = PointDistribution.Center;

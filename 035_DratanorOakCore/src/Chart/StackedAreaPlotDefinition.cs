@@ -68,7 +68,7 @@ public sealed class StackedAreaPlotDefinition(
     public static StackedAreaPlotDefinition CreateHorizontal(
         IColorSchemePointer colorKey,
         IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator) {
-        var valueAxisSettings = ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
+        var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal.WithKey(valueAxisKeyGenerator.GetNext());
 
         return Create(colorKey, ChartDirection.Horizontal, valueAxisSettings, SeriesStructure.EmptyRow);
     }
@@ -76,7 +76,7 @@ public sealed class StackedAreaPlotDefinition(
     public static StackedAreaPlotDefinition CreateVertical(
         IColorSchemePointer colorKey,
         IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator) {
-        var valueAxisSettings = ValueAxisSettings.InvisibleVertical.WithKey(valueAxisKeyGenerator.GetNext());
+        var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleVertical.WithKey(valueAxisKeyGenerator.GetNext());
 
         return Create(colorKey, ChartDirection.Vertical, valueAxisSettings, SeriesStructure.Empty);
     }

@@ -63,7 +63,7 @@ public sealed class StackedBarPlotDefinition :
     {
         s_defaultBorderColor = ColorPointer.FromColor( Colors.Black );
         s_defaultMargin = ModableValue<Thickness>.Inherit( (Thickness)4 );
-        s_defaultAxisSettings = ValueAxisSettings.InvisibleVertical;
+        s_defaultAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleVertical;
     }
 
     /// <summary>

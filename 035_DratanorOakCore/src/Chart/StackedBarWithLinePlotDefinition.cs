@@ -275,7 +275,7 @@ public sealed class StackedBarWithLinePlotDefinition : IStandardPlotDefinition, 
          return package;
 
       var valueAxisConfig =
-         ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, createMissing: true);
+         ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: true);
 
       var plotKind = ChartDirection == ChartDirection.Horizontal ? PlotKind.StackedColumn : PlotKind.Bar;
       var annotation = new StackedPlotSyntaxAnnotation(owner, plotKind, ChartDirection,
@@ -345,7 +345,7 @@ public sealed class StackedBarWithLinePlotDefinition : IStandardPlotDefinition, 
       propertyBuilder.Add("Attribute_Smooth_Line", UseSmoothLines);
 
       var valueAxisConfig =
-         ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, createMissing: true);
+         ValueAxisConfiguration.FromValueAxisSettings(plot.ValueAxis, AxisType.Normal, legacy: true);
 
       var annotation = new PlotSyntaxAnnotation(owner, PlotKind.LinePlot, ChartDirection, valueAxisConfig,
          propertyBuilder.ToImmutableDictionary(), plotConfiguration);

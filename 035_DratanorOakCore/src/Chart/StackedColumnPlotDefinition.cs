@@ -43,7 +43,7 @@ public sealed class StackedColumnPlotDefinition :
 
 	private static readonly ModableValue<Thickness> s_defaultMargin = ModableValue<Thickness>.Inherit((Thickness)4d);
 
-	private static readonly ValueAxisSettings s_defaultAxisSettings = ValueAxisSettings.InvisibleHorizontal;
+	private static readonly ValueAxisSettings s_defaultAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.InvisibleHorizontal;
 
 	private const PointDistribution c_defaultPointDistributions = PointDistribution.Center;
 

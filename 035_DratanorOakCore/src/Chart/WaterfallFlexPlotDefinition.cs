@@ -373,9 +373,9 @@ public sealed partial class WaterfallFlexPlotDefinition :
 
             // A default connector the user deleted is left out by value, so the deleted entry
             // stays in effect only while the computed default still equals it.
-            if (defaultConnector.HasValue && !DeletedConnectors.Contains(defaultConnector.Value))
+            if (defaultConnector is not null && !DeletedConnectors.Contains(defaultConnector))
             {
-                var annotation = new WaterfallConnectorAnnotation(producer, defaultConnector.Value);
+                var annotation = new WaterfallConnectorAnnotation(producer, defaultConnector);
                 yield return new(annotation);
             }
 
@@ -582,7 +582,7 @@ public sealed partial class WaterfallFlexPlotDefinition :
 
         //First node is always a category.
         //The rest are series.
-        foreach (var (series, injectionMode) in generationPackage.Plots.Select((x, i) => (x, i == 0 ? InjectionMode.Overlap : InjectionMode.Append)))
+        foreach (var (series, injectionMode) in generationPackage.Plots.Select((x, i) => (x, i == 0 ? InjectionMode.Replace : InjectionMode.Append)))
         {
             var crossNodeTransformer = new CrossNodeTransformer(producer, producer.PlotDefinitionKey,
                 series.PlotKind, self.ChartDirection,
@@ -624,7 +624,7 @@ public sealed partial class WaterfallFlexPlotDefinition :
         //Add the axis nodes
         package = PlotDefinitionResources.InjectCategoryAxisNodes(package, producer, generationPackage.CategoryAxisConfiguration, self.ChartDirection);
 
-        package = PlotDefinitionResources.InjectCategoryLabelNodes(package, producer, categoryAxisSettings, categoryAxisNodeSelector: categoryAnnotationSelector, self.Style,
+        package = PlotDefinitionResources.InjectCategoryLabelNodes(package, producer, categoryAxisSettings, plotNodeSelector: categoryAnnotationSelector, self.Style,
             self.Series.CategoryDimension, self.Series.Direction);
 
         //Add the gridlines (we need to use cross slego them)

@@ -277,7 +277,7 @@ public sealed partial class WaterfallPlotDefinition : IStandardPlotDefinition, I
     private static ImmutableArray<ValueAxisSettings> CreateDefaultAxis(ChartDirection chartDirection, IUniqueKeyGenerator<ValueAxisKey> keyGenerator)
     {
         var axis = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(chartDirection, false).WithKey(keyGenerator.GetNext());
-        return chartDirection == ChartDirection.Horizontal ? [axis.WithPosition(Position.UpperRight)] : [axis];
+        return chartDirection == ChartDirection.Horizontal ? [axis.WithPosition(Position.Top)] : [axis];
     }
 
     /// <summary>

@@ -254,8 +254,8 @@ public sealed class DefaultFinancialTableDesign
         var defaultNumberFormat
             = new BlendedNumberFormatValue(
                 PropertyOrigin.Default,
-                languageName: null,
-                cultureInfo: null,
+                thousandSeparator: null,
+                decimalSymbol: null,
                 decimals: 1,
                 scaling: null,
                 prefix: null,
@@ -272,8 +272,8 @@ public sealed class DefaultFinancialTableDesign
         var kpiNumberFormat
             = new BlendedNumberFormatValue(
                 PropertyOrigin.Default,
-                languageName: null,
-                cultureInfo: null,
+                thousandSeparator: null,
+                decimalSymbol: null,
                 decimals: 1,
                 scaling: 2,
                 prefix: null,

@@ -94,12 +94,12 @@ public sealed class FinancialTableDesignVariation1 : ITableObjectDesign
         builder.SetProperty<BorderThicknessProperty, double>(0.45, allHorizontalBordersSubtotal);
 
         // Numbers show at least one decimal, e.g. 12 renders as 12.0.
-        var numberFormatValue = new BlendedNumberFormatValue(PropertyOrigin.Default, minimumFractions: 1);
+        var numberFormatValue = new BlendedNumberFormatValue(PropertyOrigin.Default, thousandSeparator: 1);
         builder.SetProperty<NumberFormatProperty, INumberFormat>(numberFormatValue, new SingleRunSelector<NumberRun>());
 
         // KPI rows override the general number format with percentages of one to two decimals,
         // e.g. 0.125 style values shown with a "%" unit.
-        var percentageFormatValue = new BlendedNumberFormatValue(PropertyOrigin.Default, minimumFractions: 1, maximumFractions: 2, unit: "%");
+        var percentageFormatValue = new BlendedNumberFormatValue(PropertyOrigin.Default, thousandSeparator: 1, decimalSymbol: 2, unit: "%");
         builder.SetProperty<NumberFormatProperty, INumberFormat>(percentageFormatValue, new RowTypeSelector(DimensionType.KPI));
     }
 }

@@ -149,9 +149,9 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
         
         // The default format for every number run, with one thousands group as requested by the
         // parameter. The KPI rule below adds two decimal places and a "%" suffix for KPI rows.
-        builder.SetProperty<NumberFormatProperty, INumberFormat>(new BlendedNumberFormatValue(PropertyOrigin.Default, thousandGroupsToFormat: 1), new SingleRunSelector<NumberRun>());
+        builder.SetProperty<NumberFormatProperty, INumberFormat>(new BlendedNumberFormatValue(PropertyOrigin.Default, thousandSeparator: 1), new SingleRunSelector<NumberRun>());
         
         builder.SetProperty<NumberFormatProperty, INumberFormat>(new BlendedNumberFormatValue(PropertyOrigin.Default, 
-                thousandGroupsToFormat: 1, decimalPlaces: 2, postfixString: "%"), new RowTypeSelector(DimensionType.KPI));
+                thousandSeparator: 1, decimalSymbol: 2, postfixString: "%"), new RowTypeSelector(DimensionType.KPI));
     }
 }

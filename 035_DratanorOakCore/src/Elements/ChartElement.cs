@@ -10,6 +10,7 @@ using Dratanor.Oak.Core.PlotRendering.Plots;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Chromatics;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.Elements;
 

@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Plotting;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

@@ -111,7 +111,7 @@ public sealed class ConnectorVerticalComponent
 		var (toValue, toClippedLocation) = space.ValueClippedPosition(to);
 		// If either end falls outside the visible value range, the whole connector is skipped
 		// instead of being drawn to the clip edge.
-		if ((fromClippedLocation != ClippingLocation.NotClipped) || (toClippedLocation != ClippingLocation.NotClipped))
+		if ((fromClippedLocation != ClippingLocation.None) || (toClippedLocation != ClippingLocation.None))
 		{
 			return arrangeMap;
 		}
@@ -176,7 +176,7 @@ public sealed class ConnectorVerticalComponent
 
 		var (fromValue, fromClippedLocation) = space.ValueClippedPosition(from);
 		var (toValue, toClippedLocation) = space.ValueClippedPosition(to);
-		if ((fromClippedLocation != ClippingLocation.NotClipped) || (toClippedLocation != ClippingLocation.NotClipped))
+		if ((fromClippedLocation != ClippingLocation.None) || (toClippedLocation != ClippingLocation.None))
 		{
 			return arrangeMap;
 		}

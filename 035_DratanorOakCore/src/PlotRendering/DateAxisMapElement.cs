@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Immutable;
+using Dratanor.Library;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

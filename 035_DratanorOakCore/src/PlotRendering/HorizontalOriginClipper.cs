@@ -12,6 +12,7 @@ using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.PlotRendering;
 
 using Mapping;
+using VectorPath = Dratanor.Elements.VectorPath;
 
 /// <summary>
 /// Renders plot clipping (axis breaks) for horizontal category axes.
@@ -136,7 +137,7 @@ public sealed class HorizontalOriginClipper : IOriginClipper
                    new VectorPath.LineSegment(new Point(bounds.Width, bounds.Height), cut.LowerEnd() + offset) }
                .Pipe(x => new VectorPath.Figure(false, false, [..x])));
       }
-      var borderGeometry = new VectorPath.PathGeometry(VectorPath.FillRule.NonZero, figures, bounds.Width, bounds.Height);
+      var borderGeometry = new VectorPath.PathGeometry(VectorPath.FillRule.Nonzero, figures, bounds.Width, bounds.Height);
 
       // zOrder + 1 keeps the border above the fills drawn at zOrder.
       return new PathArtifact(bounds.Point + pageObjectOffset, 1.0, zOrder + 1,
@@ -158,9 +159,9 @@ public sealed class HorizontalOriginClipper : IOriginClipper
       var (lowerLeft, lowerRight) = cut.LowerLine();
 
       yield return new LineArtifact(upperLeft + pageObjectOffset, upperRight + pageObjectOffset,
-         zOrder + 2, Line.Solid, lineThickness, lineColor, LineCap.None, LineCap.None);
+         zOrder + 2, Line.Solid, lineThickness, lineColor, LineCap.Flat, LineCap.Flat);
       yield return new LineArtifact(lowerLeft + pageObjectOffset, lowerRight + pageObjectOffset,
-         zOrder + 2, Line.Solid, lineThickness, lineColor, LineCap.None, LineCap.None);
+         zOrder + 2, Line.Solid, lineThickness, lineColor, LineCap.Flat, LineCap.Flat);
 
       // lower clip
       if (endLift != null)

@@ -187,7 +187,7 @@ LevelDifferenceVerticalComponent.IComponentAdapter adapter)
         // Dashed guide lines join the data anchors to the track at midY.
         var connectorLinesElement = new ConnectorLinesMapElement(start, end,
             zOrder: auxiliary.ZOrder, pattern, thickness: .25,
-            color: auxiliary.GuideLineColor, midY: y, orientation: Orientation.Horizontal);
+            color: auxiliary.GuideLineColor, placement: y, orientation: Orientation.Horizontal);
 
         arrangeMap = arrangeMap.Add(connectorLinesElement);
 

@@ -16,10 +16,10 @@ public sealed class LinearValueAxis : IValueAxis, IMajorTickAxis
                 "max value must be greater than or equal to min value");
         // Min and max must be finite, the major tick must be above zero, and the resolution must
         // pass the resolution check.
-        MinValue = minValue.ValidateArgument(nameof(minValue), DoubleValidation.IsNotNanInfinity);
-        MaxValue = maxValue.ValidateArgument(nameof(maxValue), DoubleValidation.IsNotNanInfinity);
-        MajorTick = majorTick.ValidateArgument(nameof(majorTick), DoubleValidation.IsGreaterThanZero);
-        Resolution = resolution.ValidateArgument(nameof(resolution), DoubleValidation.IsResolution);
+        MinValue = minValue.ValidateArgument(nameof(minValue), DoubleValidation.Finite);
+        MaxValue = maxValue.ValidateArgument(nameof(maxValue), DoubleValidation.Finite);
+        MajorTick = majorTick.ValidateArgument(nameof(majorTick), DoubleValidation.Positive);
+        Resolution = resolution.ValidateArgument(nameof(resolution), DoubleValidation.Positive | DoubleValidation.PositiveInfinity);
         AxisBreak = axisBreak;
     }
 

@@ -4,6 +4,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Library;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

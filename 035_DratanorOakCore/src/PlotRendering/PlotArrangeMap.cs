@@ -160,8 +160,8 @@ public class PlotArrangeMap : IPlotArrangeMap
     {
         return this.Select(x => x.BoundingBox.Offset(offset))
             .Select(x =>
-                new RectangleArtifact(rect: x,
-                    z: 999, fill: new SolidColorBrush(global::Grunt.Chromatics.Color.FromArgb(50, 255, 0, 0)),
+                new RectangleArtifact(bounds: x,
+                    zOrder: 999, fill: new SolidColorBrush(global::Grunt.Chromatics.Color.FromArgb(50, 255, 0, 0)),
                     pen: Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0)), id: null)).Append(
                 new RectangleArtifact(clipBounds.Inflate(1.5), 999, SolidColorBrush.Transparent,
                     Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0), 3)))

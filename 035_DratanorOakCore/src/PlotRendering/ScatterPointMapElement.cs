@@ -246,7 +246,7 @@ public sealed class ScatterPointMapElement : IRenderableMapElement, ICollidableP
 
         return new PathArtifact(intersection.Point + pageObjectOffset, 1, style.ZOrder,
             new SolidColorBrush(style.Background), Line.Solid,
-            Pen.Create(style.BorderColor, style.BorderThickness), geometry, LineCap.Butt, LineCap.Butt, null);
+            Pen.Create(style.BorderColor, style.BorderThickness), geometry, LineCap.Flat, LineCap.Flat, null);
     }
 
     public bool IsSame(ICollidablePlotElement other)

@@ -122,8 +122,8 @@ public sealed class StackedCagrHorizontalComponent : IAuxiliaryComponentHorizont
         // range; a missing position also skips it.
         if (space.CategoryAxis is IContinuousCategoryAxis categoryAxis)
         {
-            if (categoryAxis.GetUnclippedPosition(fromCategory.Index)?.ClippingLocation != ClippingLocation.Inside ||
-                categoryAxis.GetUnclippedPosition(toCategory.Index)?.ClippingLocation != ClippingLocation.Inside)
+            if (categoryAxis.GetUnclippedPosition(fromCategory.Index)?.ClippingLocation != ClippingLocation.None ||
+                categoryAxis.GetUnclippedPosition(toCategory.Index)?.ClippingLocation != ClippingLocation.None)
             {
                 return arrangeMap;
             }

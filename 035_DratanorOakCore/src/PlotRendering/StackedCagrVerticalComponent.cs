@@ -102,8 +102,8 @@ public class StackedCagrVerticalComponent : IAuxiliaryComponentVertical<StackedC
         // axis.
         if (space.CategoryAxis is IContinuousCategoryAxis categoryAxis)
         {
-            if (categoryAxis.GetUnclippedPosition(fromCategory.Index)?.ClippingLocation != ClippingLocation.Inside ||
-                categoryAxis.GetUnclippedPosition(toCategory.Index)?.ClippingLocation != ClippingLocation.Inside)
+            if (categoryAxis.GetUnclippedPosition(fromCategory.Index)?.ClippingLocation != ClippingLocation.None ||
+                categoryAxis.GetUnclippedPosition(toCategory.Index)?.ClippingLocation != ClippingLocation.None)
             {
                 return arrangeMap;
             }

@@ -55,13 +55,13 @@ namespace Dratanor.Oak.Core.PlotRendering
                 // Placements outside the Far group, and a missing label, map to Near.
                 return label.LabelPlacement switch
                 {
-                    AuxiliaryLabelPlacementDefault => Position.Far,
-                    ValueLineLabelPlacementFar => Position.Far,
-                    ValueLineLabelPlacementNear => Position.Near,
-                    _ => Position.Near
+                    AuxiliaryLabelPlacementDefault => Position.Right,
+                    ValueLineLabelPlacementFar => Position.Right,
+                    ValueLineLabelPlacementNear => Position.Left,
+                    _ => Position.Left
                 };
             }
-            return Position.Near;
+            return Position.Left;
         }
 
         /// <summary>

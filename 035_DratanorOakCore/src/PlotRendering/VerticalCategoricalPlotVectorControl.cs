@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.PlotRendering.Components;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Spaces;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

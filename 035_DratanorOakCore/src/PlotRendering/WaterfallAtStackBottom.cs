@@ -27,7 +27,7 @@ public sealed record WaterfallAtStackBottom(StructureDimensionKey CategoryKey) :
     // Custom equality members.
 
     public override int GetHashCode() =>
-        Foundation.HashCode.Combine(3, CategoryKey.GetHashCode());
+        HashCode.Combine(3, CategoryKey.GetHashCode());
 
     public bool Equals(WaterfallAtStackBottom? other) =>
         other is not null && other.CategoryKey == CategoryKey;

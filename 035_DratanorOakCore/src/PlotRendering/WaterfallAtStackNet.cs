@@ -27,7 +27,7 @@ public sealed record WaterfallAtStackNet(StructureDimensionKey CategoryKey) : IW
     // Custom equality members.
 
     public override int GetHashCode() =>
-        Foundation.HashCode.Combine(2, CategoryKey.GetHashCode());
+        HashCode.Combine(2, CategoryKey.GetHashCode());
 
     public bool Equals(WaterfallAtStackNet? other) =>
         other is not null && other.CategoryKey == CategoryKey;

@@ -27,7 +27,7 @@ public sealed record WaterfallAtStackTop(StructureDimensionKey CategoryKey) : IW
     // Custom equality members.
 
     public override int GetHashCode() =>
-        Foundation.HashCode.Combine(1, CategoryKey.GetHashCode());
+        HashCode.Combine(1, CategoryKey.GetHashCode());
 
     public bool Equals(WaterfallAtStackTop? other) =>
         other is not null && other.CategoryKey == CategoryKey;

@@ -358,7 +358,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         var splitLeft = new Point(mostLeftStacklet.Bounds.Left, splitY);
         var splitRight = new Point(mostLeftStacklet.Bounds.Right, splitY);
 
-        var splitAction = new SplitStackAction(splitLeft, splitRight, IsHorizontal: true);
+        var splitAction = new SplitStackAction(splitLeft, splitRight, IsAvailable: true);
         builder.Add(splitAction);
 
         var mostRightStacklet = categoryStacks.First().EnumerateFromMostNegative().First();
@@ -370,7 +370,7 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
         double splitY2 = mostRightStacklet.Bounds.Bottom + 35;
         var splitLeft2 = new Point(mostRightStacklet.Bounds.Left, splitY2);
         var splitRight2 = new Point(mostRightStacklet.Bounds.Right, splitY2);
-        var splitAction2 = new SplitStackAction(splitLeft2, splitRight2, IsHorizontal: true);
+        var splitAction2 = new SplitStackAction(splitLeft2, splitRight2, IsAvailable: true);
         builder.Add(splitAction2);
     }
 

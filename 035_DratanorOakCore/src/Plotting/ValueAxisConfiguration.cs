@@ -36,7 +36,7 @@ namespace Dratanor.Oak.Core.Plotting
             );
 
         public static ValueAxisConfiguration FromValueAxisSettings(ValueAxisSettings valueAxisSettings,
-            AxisType axisType, bool legacy = false)
+            AxisType axisType = AxisType.Normal, bool legacy = false)
         {
             var min = valueAxisSettings.MinValue;
             var max = valueAxisSettings.MaxValue;

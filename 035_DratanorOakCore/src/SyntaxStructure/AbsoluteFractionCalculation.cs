@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Immutable;
 using Dratanor.Dynamic.Settings;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

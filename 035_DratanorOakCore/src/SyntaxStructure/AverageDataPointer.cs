@@ -86,11 +86,11 @@ public sealed class AverageDataPointer : IDataPointer
         // pattern. The locale of the source format is kept.
         format ??= CompositeNumberFormat.Default;
         format = new CompositeNumberFormat(
-            format.PositiveFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", literal: true)),
-            format.NegativeFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", literal: true)),
+            format.PositiveFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", IsVisible: true)),
+            format.NegativeFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", IsVisible: true)),
             format.LocalizationInfo);
 
-        return Text.FromInline(new NumberRun(new Data.Infrastructure.Primitives.Number(sum / count, format),
+        return Text.FromInline(new NumberRun(new Dratanor.Data.Infrastructure.Primitives.Number(sum / count, format),
             TextStyle.Empty));
     }
 

@@ -65,8 +65,8 @@ public sealed class RadarNormalizedAverageDataPointer : IDataPointer
         // average.
         var format = CompositeNumberFormat.Percent;
         format = new CompositeNumberFormat(
-            format.PositiveFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", literal: true)),
-            format.NegativeFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", literal: true)),
+            format.PositiveFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", IsVisible: true)),
+            format.NegativeFormat.InsertSegment(0, new NumberFormatTextSegment("Ø ", IsVisible: true)),
             format.LocalizationInfo);
 
         return Dratanor.Data.Infrastructure.Text.FromInline(new NumberRun(

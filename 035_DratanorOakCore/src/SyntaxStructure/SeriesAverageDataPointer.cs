@@ -65,7 +65,7 @@ public sealed class SeriesAverageDataPointer : IDataPointer
     {
         return plotKind switch
         {
-            PlotKind.PercentColumn100 or PlotKind.ClusteredPercentColumn100 or PlotKind.StackedColumn100
+            PlotKind.Stacked100Column or PlotKind.Stacked100Bar or PlotKind.Stacked100AreaPlot
                 or PlotKind.Mekko100 => true,
             _ => false
         };

@@ -31,6 +31,9 @@ namespace Dratanor.Oak.Core.SyntaxStructure
 
   public static class TraceableValue
   {
+    public static TraceableValue<TValue> Create<TValue>(TValue value, PropertyOrigin origin) =>
+      new TraceableValue<TValue>(value, origin);
+
     public static TraceableValue<TValue> Default<TValue>(TValue value) =>
       new TraceableValue<TValue>(value, PropertyOrigin.Default);
 

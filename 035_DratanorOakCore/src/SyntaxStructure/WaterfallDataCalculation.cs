@@ -24,7 +24,7 @@ public static class WaterfallDataCalculation
 
         return type switch
         {
-            WaterfallDataCalculationType.CategoryTotalPlusSelectedSeries => SumSeriesTotal(path, category),
+            WaterfallDataCalculationType.SumSeries => SumSeriesTotal(path, category),
             WaterfallDataCalculationType.SumTotal => category.SumTotal(),
             _ => throw new NotSupportedException()
         };

@@ -6,6 +6,7 @@ using Dratanor.Elements;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering;
+using Dratanor.Library.Extensions;
 using Pen = Dratanor.Elements.Primitives.Pen;
 using SolidColorBrush = Dratanor.Elements.Primitives.SolidColorBrush;
 using Vector = Dratanor.Library.Geometry.Vector;

@@ -85,7 +85,7 @@ public static class PlotGenerationModule
         return new GeneratedPlotPackage(plots, categoryAxisConfiguration);
     }
 
-    public static ISyntaxPackage InjectStandardPlot(ISyntaxPackage package,
+    public static ISyntaxPackage InjectStandardPlot(this ISyntaxPackage package,
                                                     IStandardPlotDefinition plotDefinition,
                                                     PlotConfiguration plotConfiguration,
                                                     Modification.PlotDefinitionProducer producer,
@@ -97,7 +97,7 @@ public static class PlotGenerationModule
 
         // Only the first plot applies plot-level settings; every later plot applies series
         // settings only.
-        foreach ((GeneratedPlot? item, InjectionMode mode) in generatedPlots.Plots.Select((x, i) => (x, mode: i == 0 ? InjectionMode.ApplyPlotSettings : InjectionMode.ApplySeriesSettings))) {
+        foreach ((GeneratedPlot? item, InjectionMode mode) in generatedPlots.Plots.Select((x, i) => (x, mode: i == 0 ? InjectionMode.Replace : InjectionMode.Append))) {
             var transformer = new CrossNodeTransformer(producer, producer.PlotDefinitionKey, item.PlotKind, plotDefinition.ChartDirection, item.ValueAxis.Key, plotConfiguration);
 
             package = package.Transform(transformer, AllSelector.Empty);

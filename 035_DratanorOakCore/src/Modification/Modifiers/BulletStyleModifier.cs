@@ -140,7 +140,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                         bulletStyle,
                         bulletColor,
                         bulletSize,
-                        overrideStartAt: false,
+                        applyToContinuations: false,
                     origin: PropertyOrigin.Modifier),
                     selector);
             }

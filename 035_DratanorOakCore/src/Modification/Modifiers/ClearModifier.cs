@@ -106,25 +106,25 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 			// selectors.
 			if(HorizontalAlignment)
 			{
-				package = package.SetProperty<HorizontalAlignmentProperty, Elements.Primitives.HorizontalAlignment>( 
-				    Elements.Primitives.HorizontalAlignment.Left, new AllSelector(selector, new ParagraphSelector()), PropertyOrigin.Modifier);
+				package = package.SetProperty<HorizontalAlignmentProperty, Dratanor.Elements.Primitives.HorizontalAlignment>( 
+				    Dratanor.Elements.Primitives.HorizontalAlignment.Left, new AllSelector(selector, new ParagraphSelector()), PropertyOrigin.Modifier);
 
-				package = package.SetProperty<HorizontalAlignmentProperty, Elements.Primitives.HorizontalAlignment>(
-				    Elements.Primitives.HorizontalAlignment.Right, new AllSelector(selector, new SingleRunSelector<NumberRun>()), PropertyOrigin.Modifier);
+				package = package.SetProperty<HorizontalAlignmentProperty, Dratanor.Elements.Primitives.HorizontalAlignment>(
+				    Dratanor.Elements.Primitives.HorizontalAlignment.Right, new AllSelector(selector, new SingleRunSelector<NumberRun>()), PropertyOrigin.Modifier);
 
-				package = package.SetProperty<HorizontalAlignmentProperty, Elements.Primitives.HorizontalAlignment>(
-				    Elements.Primitives.HorizontalAlignment.Right, new AllSelector(selector, new SingleRunSelector<DateTimeRun>()), PropertyOrigin.Modifier);
+				package = package.SetProperty<HorizontalAlignmentProperty, Dratanor.Elements.Primitives.HorizontalAlignment>(
+				    Dratanor.Elements.Primitives.HorizontalAlignment.Right, new AllSelector(selector, new SingleRunSelector<DateTimeRun>()), PropertyOrigin.Modifier);
 
-				package = package.SetProperty<HorizontalAlignmentProperty, Elements.Primitives.HorizontalAlignment>(
-				    Elements.Primitives.HorizontalAlignment.Left, new AllSelector(selector, new SingleRunSelector<TextRun>()), PropertyOrigin.Modifier);
+				package = package.SetProperty<HorizontalAlignmentProperty, Dratanor.Elements.Primitives.HorizontalAlignment>(
+				    Dratanor.Elements.Primitives.HorizontalAlignment.Left, new AllSelector(selector, new SingleRunSelector<TextRun>()), PropertyOrigin.Modifier);
 
-				package = package.SetProperty<HorizontalAlignmentProperty, Elements.Primitives.HorizontalAlignment>(
-				    Elements.Primitives.HorizontalAlignment.Center, new AllSelector(selector, new GraphicsModeSelector()), PropertyOrigin.Modifier);
+				package = package.SetProperty<HorizontalAlignmentProperty, Dratanor.Elements.Primitives.HorizontalAlignment>(
+				    Dratanor.Elements.Primitives.HorizontalAlignment.Center, new AllSelector(selector, new GraphicsModeSelector()), PropertyOrigin.Modifier);
 			}
 			
 			if(VerticalAlignment)
 			{
-				package = package.SetProperty<VerticalAlignmentProperty, Elements.Primitives.VerticalAlignment>(Elements.Primitives.VerticalAlignment.Center, selector, PropertyOrigin.Modifier);
+				package = package.SetProperty<VerticalAlignmentProperty, Dratanor.Elements.Primitives.VerticalAlignment>(Dratanor.Elements.Primitives.VerticalAlignment.Center, selector, PropertyOrigin.Modifier);
 			}   
 			        
 			if(FontFace)

@@ -30,7 +30,7 @@ public class FlagModifier : IModifier, IValueSourceProvider, IModifierGraphicsPr
     private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal =
             ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Center);
     private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical =
-            ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Middle);
+            ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Center);
     /// <summary>
     /// Centre/middle placement matches the alignment defaults above, so migrated files without
     /// placement data land at the same spot.
@@ -480,7 +480,7 @@ public class FlagModifier : IModifier, IValueSourceProvider, IModifierGraphicsPr
         {
             AdornerVerticalPosition.Top => VerticalAlignment.Top,
             AdornerVerticalPosition.Bottom => VerticalAlignment.Bottom,
-            _ => VerticalAlignment.Middle,
+            _ => VerticalAlignment.Center,
         };
     }
 

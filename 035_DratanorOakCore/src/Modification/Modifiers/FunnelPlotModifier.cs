@@ -134,7 +134,7 @@ public class FunnelPlotModifier :
         }
 
         var seriesSyntaxAnnotation = new PlotSeriesAnnotation(
-            seriesKey: SeriesKey.Empty,
+            Empty: SeriesKey.Empty,
             owner: owner,
             dataPointer: dataPointer);
 
@@ -175,8 +175,8 @@ public class FunnelPlotModifier :
         var plotSyntaxAnnotation = (PlotSyntaxAnnotation)plotNode.Annotation;
         package = Dratanor.Oak.Core.Chart.PlotDefinitionResources.InjectCategoryAxisNodes(
             package: package,
-            owner: plotSyntaxAnnotation.Owner,
-            settings: CategoryAxisConfiguration.Automatic,
+            producer: plotSyntaxAnnotation.Owner,
+            categoryAxisConfiguration: CategoryAxisConfiguration.Automatic,
             chartDirection: _chartDirection);
 
         var exactSelector = new ExactNodeSelector(plotNode);
@@ -254,7 +254,7 @@ public class FunnelPlotModifier :
         if (LabelSetting.Label is LabelPlacementInside inside)
         {
             var newStrategy = autoHide
-                ? OverflowStrategy.Truncate
+                ? OverflowStrategy.Hidden
                 : OverflowStrategy.Overflow;
             return WithLabelPlacement(inside.WithOverflowStrategy(newStrategy));
         }

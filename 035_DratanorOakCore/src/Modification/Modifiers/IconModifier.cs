@@ -33,7 +33,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
     private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal
         = ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Center);
     private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical
-        = ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Middle);
+        = ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Center);
     /// <summary>
     /// Twelve graphical units of a rectangle. This is used as the manual size that Width and Height
     /// fall back to while their mode is Inherit.
@@ -226,7 +226,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
     {
         AdornerVerticalPosition.Top => VerticalAlignment.Top,
         AdornerVerticalPosition.Bottom => VerticalAlignment.Bottom,
-        _ => VerticalAlignment.Middle,
+        _ => VerticalAlignment.Center,
     };
 
     public ISyntaxPackage Apply(ISyntaxPackage package)

@@ -220,7 +220,7 @@ public sealed class ImageConditionalDiscreteModifier
 
     private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<
         VerticalAlignment
-    >.Inherit(VerticalAlignment.Middle);
+    >.Inherit(VerticalAlignment.Center);
 
     /// <summary>
     /// Default manual size of 12 graphical units; it is only used when a size mode is switched to
@@ -325,7 +325,7 @@ public sealed class ImageConditionalDiscreteModifier
         {
             AdornerVerticalPosition.Top => VerticalAlignment.Top,
             AdornerVerticalPosition.Bottom => VerticalAlignment.Bottom,
-            _ => VerticalAlignment.Middle,
+            _ => VerticalAlignment.Center,
         };
 
     ICalculatedValueProducer<CalculatedValueImageContainer> ICalculatedValueProducer<

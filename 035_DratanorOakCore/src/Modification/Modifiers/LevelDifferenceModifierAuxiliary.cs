@@ -58,7 +58,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 			var node = new SyntaxNode(new LevelDifferenceAuxiliaryAnnotation(producer, Key, From, To, plotAnnotation.ChartDirection, Placement));
 			package = package.InjectNode(node, plotNodeSelector, InjectionMode.Append);
 
-			package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, producer, plotStyle, Key, injectIdName: false);
+			package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, producer, plotStyle, Key, bindLabelColorToLineColor: false);
 			return package;
 		}
 

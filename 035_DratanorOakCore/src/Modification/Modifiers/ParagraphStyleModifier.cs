@@ -158,7 +158,7 @@ public sealed class ParagraphStyleModifier : IModifier, ISyntaxModifier
                         listBulletStyleValue,
                         bulletColor,
                         bulletSize,
-                        suppressTextBracket: false,
+                        applyToContinuations: false,
                         PropertyOrigin.Modifier),
                     selector);
         }

@@ -50,7 +50,7 @@ public class SimpleImageModifier : IModifier, IModifierGraphicsProducer, ISyntax
     /// members 4 and 5.
     /// </summary>
     private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal = ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Center);
-    private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Middle);
+    private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Center);
 
     private static readonly double s_defaultManualValue = 12 * SizeCalculation.CalculateGraphicalUnitSize(GraphicsKind.Rectangle);
     private static readonly ModableValue<Thickness> s_defaultMargin = ModableValue<Thickness>.Inherit((Thickness)4d);
@@ -103,7 +103,7 @@ public class SimpleImageModifier : IModifier, IModifierGraphicsProducer, ISyntax
         return p switch {
             AdornerVerticalPosition.Top => VerticalAlignment.Top,
             AdornerVerticalPosition.Bottom => VerticalAlignment.Bottom,
-            _ => VerticalAlignment.Middle
+            _ => VerticalAlignment.Center
         };
     }
 

@@ -73,7 +73,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 // given.
                 case ModableLengthState.FitToSize:
                     // fit to size behaves the same as inherit in the case of the gauges
-                    adjustedHorizontalAlignment = HorizontalAlignment.Fill;
+                    adjustedHorizontalAlignment = HorizontalAlignment.Stretch;
                     break;
 
                 case ModableLengthState.FitToContent:
@@ -99,7 +99,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 
                 case ModableLengthState.FitToSize:
                     // fit to size behaves the same as inherit in the case of the gauges
-                    adjustedVerticalAlignment = VerticalAlignment.Fill;
+                    adjustedVerticalAlignment = VerticalAlignment.Stretch;
                     break;
 
                 case ModableLengthState.FitToContent:

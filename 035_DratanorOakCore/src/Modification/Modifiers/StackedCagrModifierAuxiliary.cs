@@ -65,7 +65,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 			var node = new SyntaxNode(new StackedCagrAuxiliaryAnnotation(owner, Key, FromCategory, ToCategory, plotAnnotation.ChartDirection));
 			package = package.InjectNode(node, plotNodeSelector, InjectionMode.Append);
 
-			package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, owner, plotStyle, Key, injectIdName: IsVersion(0));
+			package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, owner, plotStyle, Key, bindLabelColorToLineColor: IsVersion(0));
 			return package;
 		}
 

@@ -50,7 +50,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 				var node = new SyntaxNode(annotation);
 				package = package.InjectNode(node, plotNodeSelector, InjectionMode.Append);
 
-				package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, owner, plotStyle, Key, injectIdName: false);
+				package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, owner, plotStyle, Key, bindLabelColorToLineColor: false);
 				return package;
 			}
 
@@ -107,7 +107,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 				markerGraphicsSelector,
 				PropertyOrigin.Default);
 
-			package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, owner, plotStyle, Key, injectIdName: false);
+			package = PlotDefinitionResources.InjectAuxiliaryLabelNodes(package, owner, plotStyle, Key, bindLabelColorToLineColor: false);
 			return package;
 		}
 

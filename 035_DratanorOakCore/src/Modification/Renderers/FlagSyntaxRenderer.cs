@@ -42,7 +42,7 @@ public sealed class FlagSyntaxRenderer{
     }
 
     private MultiPathData? GetFlagPathGeometry(ISyntaxNodePath path, ISyntaxPropertyResolver properties){
-        var text = properties.ResolveValue<Data.Infrastructure.Text, DataProperty>(path);
+        var text = properties.ResolveValue<Dratanor.Data.Infrastructure.Text, DataProperty>(path);
         if (text.IsEmpty){
             return null;
         }

@@ -61,7 +61,7 @@ public sealed class LegendSeriesSyntaxRenderer
 
         var label = DefaultPanel.Create()
             .WithChildren(childRenderer.Render())
-            .WithHorizontalAlignment(HorizontalAlignment.Start)
+            .WithHorizontalAlignment(HorizontalAlignment.Left)
             .WithLayoutTag(new GridPanel.GridLayoutTag(1, 0));
 
         var grid = GridPanel.Create()

@@ -18,7 +18,7 @@ public sealed class LegendSyntaxRenderer
         LegendAnnotation annotation, IModifierSyntaxNodeChildRenderer childRenderer,
         ISyntaxPropertyResolver properties)
     {
-        var lineAlignment = LineAlignment.Start;
+        var lineAlignment = LineAlignment.Top;
 
         // Legends not produced by a chart legend object, and chart legends aligned to Start or
         // Stretch, align their lines to the start.
@@ -27,8 +27,8 @@ public sealed class LegendSyntaxRenderer
             lineAlignment = chartLegend.HorizontalAlignment switch
             {
                 HorizontalAlignment.Center => LineAlignment.Center,
-                HorizontalAlignment.End => LineAlignment.End,
-                _ => LineAlignment.Start
+                HorizontalAlignment.Right => LineAlignment.Bottom,
+                _ => LineAlignment.Top
             };
         }
 

@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Elements.Controls;
 using global::Grunt.Chromatics;
 
 /// <summary>

@@ -28,7 +28,7 @@ public sealed class AllCategoryLabelOfLevelCustomizationTarget : IStaticCustomiz
         {
             // Converts the old slot 0 value into the Level member in slot 1 when older data is
             // read.
-            Oak.Core.Migrators.AxisLevelMigrator.MigrateOldDateLevel(message, serialDateLevelMessageId: 0, levelMessageId: 1);
+            Oak.Core.Migrators.AxisLevelMigrator.MigrateOldDateLevel(message, fromField: 0, toField: 1);
         }
     }
 

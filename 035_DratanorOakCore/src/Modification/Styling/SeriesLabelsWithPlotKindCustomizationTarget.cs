@@ -30,6 +30,24 @@ public sealed class SeriesLabelsWithPlotKindCustomizationTarget : IStaticCustomi
 	}
 
 	/// <summary>
+	/// The default series labels of the plots of one family: the stacked bars (stacked, 100 %, Mekko
+	/// and waterfall bars and columns), clustered bars and columns, lines, pies, Mekkos and dumbbells.
+	/// </summary>
+	public static SeriesLabelsWithPlotKindCustomizationTarget StackedBar => Create(
+		PlotKind.Bar, PlotKind.StackedColumn, PlotKind.Stacked100Bar, PlotKind.Stacked100Column,
+		PlotKind.Mekko, PlotKind.Mekko100, PlotKind.Waterfall, PlotKind.WaterfallFlex);
+
+	public static SeriesLabelsWithPlotKindCustomizationTarget ClusteredBar => Create(PlotKind.ClusteredBar, PlotKind.ClusteredColumn);
+
+	public static SeriesLabelsWithPlotKindCustomizationTarget Line => Create(PlotKind.LinePlot);
+
+	public static SeriesLabelsWithPlotKindCustomizationTarget Pie => Create(PlotKind.Pie);
+
+	public static SeriesLabelsWithPlotKindCustomizationTarget Mekko => Create(PlotKind.Mekko, PlotKind.Mekko100);
+
+	public static SeriesLabelsWithPlotKindCustomizationTarget Dumbbell => Create(PlotKind.Dumbbell);
+
+	/// <summary>
 	/// The set is stored as given, and equality and subset tests use it directly.
 	/// </summary>
 	public SeriesLabelsWithPlotKindCustomizationTarget(SeriesLabelType labelType, ImmutableHashSet<PlotKind> plotKinds)

@@ -23,6 +23,11 @@ public sealed class SeriesWithPlotKindCustomizationTarget : IStaticCustomization
 		return new SeriesWithPlotKindCustomizationTarget(plotKinds);
 	}
 
+	/// <summary>
+	/// The series of Mekko plots.
+	/// </summary>
+	public static SeriesWithPlotKindCustomizationTarget Mekko => Create(PlotKind.Mekko, PlotKind.Mekko100);
+
 	public SeriesWithPlotKindCustomizationTarget(ImmutableHashSet<PlotKind> plotKinds)
 	{
 		PlotKinds = plotKinds;

@@ -132,7 +132,7 @@ public sealed class AreaStackedHorizontalPlotComponent : IPlotVectorComponent, I
             -1,
             category.DataPoints[0].SeriesSyntaxNodePath,
             0D);
-        if (startClipping != ClippingLocation.InBounds)
+        if (startClipping != ClippingLocation.None)
         {
             clippingTracker.RegisterClipping(startClipping);
         }
@@ -160,7 +160,7 @@ public sealed class AreaStackedHorizontalPlotComponent : IPlotVectorComponent, I
             double y = space.ValueUnclippedPosition(stack.Mark + originalValue);
 
             ClippingLocation clipping = space.ValueAxis.CalculateClippingLocation(stack.Mark + originalValue);
-            if (clipping != ClippingLocation.InBounds)
+            if (clipping != ClippingLocation.None)
             {
                 clippingTracker.RegisterClipping(clipping);
             }
@@ -244,7 +244,7 @@ public sealed class AreaStackedHorizontalPlotComponent : IPlotVectorComponent, I
         {
             foreach (AreaPoint point in series.Values)
             {
-                if (point.ValueClipping == ClippingLocation.InBounds &&
+                if (point.ValueClipping == ClippingLocation.None &&
                     point.Style.MarkerKind != MarkerKind.None)
                 {
                     arrangeMap = arrangeMap.Add(new AreaMarkerMapElement(point.Location, point.Style, point.NodeKey!));

@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Plotting.LabelPlacement;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.PlotRendering.Components
 {

@@ -99,7 +99,7 @@ public sealed class BarStackedVerticalPlotComponent : IPlotVectorComponent, IAux
       // A category's total label widens the spacing only when that end of the stack is not
       // clipped. The negative label extends left and the positive label extends right.
       var (negTop, topClip) = axis.CalculateClippedPosition(catMin);
-      if (topClip == ClippingLocation.NotClipped)
+      if (topClip == ClippingLocation.None)
       {
         var negLabelWidth = LabelRenderingResource.CalculateTotalLabelWidth(category.NegativeTotalChartLabel);
         var negLeft = negTop - negLabelWidth;
@@ -107,7 +107,7 @@ public sealed class BarStackedVerticalPlotComponent : IPlotVectorComponent, IAux
       }
 
       var (posBottom, bottomClip) = axis.CalculateClippedPosition(catMax);
-      if (bottomClip == ClippingLocation.NotClipped)
+      if (bottomClip == ClippingLocation.None)
       {
         var posLabelWidth = LabelRenderingResource.CalculateTotalLabelWidth(category.PositiveTotalChartLabel);
         var posRight = posBottom + posLabelWidth;
@@ -316,13 +316,13 @@ public sealed class BarStackedVerticalPlotComponent : IPlotVectorComponent, IAux
     // value of 2 spans 5..7 and a value of -4 spans -3..-7.
     var currentValue = value >= 0 ? stack.PositiveMark : stack.NegativeMark;
     var (topUnclipped, topClip) = space.ValueClippedPosition(currentValue);
-    if (topClip != ClippingLocation.NotClipped)
+    if (topClip != ClippingLocation.None)
     {
       clippingTracker.RegisterClipping(topClip);
     }
 
     var (bottomUnclipped, bottomClip) = space.ValueClippedPosition(currentValue + value);
-    if (bottomClip != ClippingLocation.NotClipped)
+    if (bottomClip != ClippingLocation.None)
     {
       clippingTracker.RegisterClipping(bottomClip);
     }
@@ -334,7 +334,7 @@ public sealed class BarStackedVerticalPlotComponent : IPlotVectorComponent, IAux
 
     // The label stays visible if neither end is clipped, or if the ends are clipped to different
     // locations; it is hidden only when both ends are clipped at the same location.
-    var visible = (topClip == ClippingLocation.NotClipped && bottomClip == ClippingLocation.NotClipped)
+    var visible = (topClip == ClippingLocation.None && bottomClip == ClippingLocation.None)
                   || (topClip != bottomClip);
 
     return (visible, top, size);

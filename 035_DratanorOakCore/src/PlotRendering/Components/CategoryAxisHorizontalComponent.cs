@@ -34,7 +34,7 @@ public static class CategoryAxisHorizontalComponent
 
         if (visual.AxisTitle != null)
         {
-            var axisTitleSpacing = AxisTitleModule.MeasureAxisTitle(visual.AxisTitle, Position.Below, 9);
+            var axisTitleSpacing = AxisTitleModule.MeasureAxisTitle(visual.AxisTitle, Position.Bottom, 9);
             labelSpace = labelSpace.Sum(axisTitleSpacing);
         }
 
@@ -155,7 +155,7 @@ public static class CategoryAxisHorizontalComponent
     {
         // The date axis reuses the date axis layout through a proxy visual and a converted plot
         // space, with labels placed below.
-        var dateAxisVisual = DateCategoryAxisVisualProxy.Create(dateCategoryAxis, axisVisual, Position.Below);
+        var dateAxisVisual = DateCategoryAxisVisualProxy.Create(dateCategoryAxis, axisVisual, Position.Bottom);
         var dateAxisSpace = LegacyDateAxisPlotSpace.FromCategorical(space);
 
         return DateAxisHorizontalComponent.Arrange(
@@ -272,7 +272,7 @@ public static class CategoryAxisHorizontalComponent
         // vector.
         var anchorX = space.Origo.X;
         var (anchorY, originY) = GetPlacementPosition(space, axisVisual.Placement);
-        var valueAxisProxy = ValueCategoryAxisProxy.Create(valueCategoryAxis, axisVisual, Position.Below, Vector.Right);
+        var valueAxisProxy = ValueCategoryAxisProxy.Create(valueCategoryAxis, axisVisual, Position.Bottom, Vector.Right);
 
         arrangeMap = ValueAxisVerticalComponent.Arrange(
             new VerticalCategoricalPlotSpace(

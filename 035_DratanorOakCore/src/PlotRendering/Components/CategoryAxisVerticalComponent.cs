@@ -91,7 +91,7 @@ public static class CategoryAxisVerticalComponent
         if (visual.AxisTitle is not null)
         {
             // The title goes on the start side, and its spacing is added to the label spacing.
-            var titleSpacing = AxisTitleModule.MeasureAxisTitle(visual.AxisTitle, Position.Start, c_labelHorizontalMargin);
+            var titleSpacing = AxisTitleModule.MeasureAxisTitle(visual.AxisTitle, Position.Top, c_labelHorizontalMargin);
             axisSpacing = axisSpacing.Sum(titleSpacing);
         }
 
@@ -209,7 +209,7 @@ public static class CategoryAxisVerticalComponent
     )
     {
         // The date proxy uses the End position, while the value proxy uses Start.
-        var dateCategoryAxisVisualProxy = DateCategoryAxisVisualProxy.Create(dateCategoryAxis, axisVisual, Position.End);
+        var dateCategoryAxisVisualProxy = DateCategoryAxisVisualProxy.Create(dateCategoryAxis, axisVisual, Position.Bottom);
 
         var temporalSpace = LegacyDateAxisPlotSpace.FromCategorical(space);
 
@@ -276,7 +276,7 @@ public static class CategoryAxisVerticalComponent
         var valueCategoryAxisVisualProxy = ValueCategoryAxisProxy.Create(
             valueCategoryAxis,
             axisVisual,
-            Position.Start,
+            Position.Top,
             Vector.Down
         );
 

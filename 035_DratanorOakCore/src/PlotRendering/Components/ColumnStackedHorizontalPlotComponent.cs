@@ -113,7 +113,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
 
       // Only totals whose stack end lies within the axis need room for a label. Clipped totals add
       // no margin.
-      if (location == ClippingLocation.Within)
+      if (location == ClippingLocation.None)
       {
         double height = LabelRenderingResource.CalculateTotalLabelHeight(category.NegativeTotalChartLabel, 2);
         min = Math.Min(min, testValue - height);
@@ -121,7 +121,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
 
       (testValue, location) = axis.CalculateClippedPosition(categoryMax);
 
-      if (location == ClippingLocation.Within)
+      if (location == ClippingLocation.None)
       {
         double height = LabelRenderingResource.CalculateTotalLabelHeight(category.PositiveTotalChartLabel, 2);
         max = Math.Max(max, testValue + height);
@@ -307,14 +307,14 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
 
     (double axisPosition, ClippingLocation clippingLocation) = space.ValueClippedPosition(baseValue);
 
-    if (clippingLocation != ClippingLocation.Within)
+    if (clippingLocation != ClippingLocation.None)
     {
       clippingTracker.RegisterClipping(clippingLocation);
     }
 
     (double targetAxisPosition, ClippingLocation targetClippingLocation) = space.ValueClippedPosition(baseValue + dataPoint);
 
-    if (targetClippingLocation != ClippingLocation.Within)
+    if (targetClippingLocation != ClippingLocation.None)
     {
       clippingTracker.RegisterClipping(targetClippingLocation);
     }
@@ -325,7 +325,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
     // Visible when both ends fall within the axis, or when they clip on different sides, so the
     // bar still spans the plot area. A bar whose two ends clip on the same side has no visible
     // segment, and its label is dropped.
-    return (clippingLocation == ClippingLocation.Within && targetClippingLocation == ClippingLocation.Within || clippingLocation != targetClippingLocation, domainStart, domainLength);
+    return (clippingLocation == ClippingLocation.None && targetClippingLocation == ClippingLocation.None || clippingLocation != targetClippingLocation, domainStart, domainLength);
   }
 
   private static (ValuePointContainerStacked<BarPoint>, ClippingTracker) CalculateAllDataPoints(HorizontalCategoricalPlotSpace space, PlotVectorHorizontal vector)

@@ -90,7 +90,7 @@ public static class DateAxisVerticalComponent
         // The hit/render box is the axis line widened to 10 units if it obscures, then grown to
         // cover every label.
         var labelRenderOptimizedBoundingBox = new Rectangle(left - axisLinethickness / 2, top - axisLinethickness / 2, axisLinethickness, bottom - top + axisLinethickness)
-            .Pipe(x => AxisModule.GrowAxisBoundsToWidth(x, uniformWidthIfObscures: 10d, Position.Left))
+            .Pipe(x => AxisModule.GrowAxisBoundsToWidth(x, width: 10d, Position.Left))
             .SurroundingRectangle(labelBoundingBox);
 
         if (origoLine is not null && origoLineStart.HasValue && origoLineEnd.HasValue)

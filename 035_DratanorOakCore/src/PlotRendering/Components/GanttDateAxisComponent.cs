@@ -82,7 +82,7 @@ public static class GanttDateAxisComponent
 			// Offset by half the pen width so the whole stroke of the row's top line lies inside
 			// the row rather than straddling its edge.
 			var paddingStart = pen.Thickness / 2;
-			LineMapElement endLine = new(new Point(headerBounds.X, headerBounds.Y + b.Item2 + paddingStart), new Point(headerBounds.Right, headerBounds.Y + b.Item2 + paddingStart), pen, null, LineCap.None);
+			LineMapElement endLine = new(new Point(headerBounds.X, headerBounds.Y + b.Item2 + paddingStart), new Point(headerBounds.Right, headerBounds.Y + b.Item2 + paddingStart), pen, null, LineCap.Flat);
 			return lines.Concat<ICollidablePlotElement>(labels).Append(endLine);
 		}
 

@@ -536,7 +536,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
         // With no marker, the gizmo draws its own hit box, since a dot gives no marker-sized
         // target.
         var loneVertex = new RadarGizmoVertex(Localize(point, context.Origin), dataPoint.NodePath, kind,
-            style?.MarkerWidth ?? 0, style?.MarkerHeight ?? 0, RenderHitBox: !hasMarker,
+            style?.MarkerWidth ?? 0, style?.MarkerHeight ?? 0, IsMandatoryDot: !hasMarker,
             IsSuppressed: placement.IsAboveMax, paint.ZOrder, gizmoRunIndex);
         // A lone gizmo run has no outline or fill hit geometry and is never closed; only its
         // vertex can be picked.
@@ -596,7 +596,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
             gizmoVertices.Add(new RadarGizmoVertex(Localize(placements[i].Point, origin), runPoints[i].NodePath,
                 ResolveVertexMarkerKind(runPoints[i], pointStyles[i]),
                 pointStyles[i]?.MarkerWidth ?? 0, pointStyles[i]?.MarkerHeight ?? 0,
-                RenderHitBox: false, placements[i].Placement.IsAboveMax, paint.ZOrder, gizmoRunIndex));
+                IsMandatoryDot: false, placements[i].Placement.IsAboveMax, paint.ZOrder, gizmoRunIndex));
 
         // The run clipped to the web boundary, used as the gizmo's hit geometry.
         (var clippedPoints, var clippedFigures) = RadarSeriesGeometry.ClipRun(
@@ -710,7 +710,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
             if (origoGizmo is not null && vector.OrigoFillColor is { } origoFill && origoFill.A > 0 && figures.Origo[0].Points.Length >= c_minCategoriesForClipping)
                 polygonFillLayers.Add((PolygonRadius(figures.Origo[0].Points, center), new RadarWebGizmoMapElement(
                     space.Bounds, runMax + c_polygonFillGizmoZOffset, RadarWebGroup.PolygonFill,
-                    origoGizmo.NodePath, [], 0, rotation, FillPath: figures.Origo[0].Points)));
+                    origoGizmo.NodePath, [], 0, rotation, valueLine: figures.Origo[0].Points)));
             foreach (var (line, figure) in figures.ValueLines)
             {
                 // A value line without a value line annotation gets no gizmo; the annotation
@@ -722,7 +722,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
                     annotation.AuxiliaryKey, line.Value, space.ValueAxis, center, context.Inverted, line.LabelNumberFormat);
                 valueLineGizmos.Add(new RadarWebGizmoMapElement(
                     space.Bounds, runMax, RadarWebGroup.ValueLines,
-                    line.Path, [figure], line.LineThickness, rotation, ValueLineTarget: valueLineTarget));
+                    line.Path, [figure], line.LineThickness, rotation, valueLine: valueLineTarget));
                 // The value line gizmo is both added to the map and kept for the plot gizmo.
                 arrangeMap = arrangeMap.Add(valueLineGizmos[^1]);
                 if (line.FillColor.A > 0 && figure.Points.Length >= c_minCategoriesForClipping)

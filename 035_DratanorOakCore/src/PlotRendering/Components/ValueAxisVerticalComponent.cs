@@ -40,7 +40,7 @@ public static class ValueAxisVerticalComponent
 
         if (bottomAxis != null)
         {
-            var bottomLabels = CreateTickmarkLabels(bottomAxis, space, Position.Below, majorTicks, requiredDecimals)
+            var bottomLabels = CreateTickmarkLabels(bottomAxis, space, Position.Bottom, majorTicks, requiredDecimals)
                 .Select(o =>
                 {
                     // Screen y grows downward, so a bottom label moves down by the tick offset and
@@ -52,12 +52,12 @@ public static class ValueAxisVerticalComponent
                 .Pipe(PlotArrangeMap.Create);
 
             arrangeMap = arrangeMap.Merge(bottomLabels);
-            arrangeMap = ArrangeAxis(space, bottomAxis, space.Bounds.Bottom, Position.Below, arrangeMap);
+            arrangeMap = ArrangeAxis(space, bottomAxis, space.Bounds.Bottom, Position.Bottom, arrangeMap);
         }
 
         if (topAxis != null)
         {
-            var topLabels = CreateTickmarkLabels(topAxis, space, Position.Above, majorTicks, requiredDecimals)
+            var topLabels = CreateTickmarkLabels(topAxis, space, Position.Top, majorTicks, requiredDecimals)
                 .Select(o =>
                 {
                     var p = o.Point - new Vector(0, o.OffsetMagnitude);
@@ -67,7 +67,7 @@ public static class ValueAxisVerticalComponent
                 .Pipe(PlotArrangeMap.Create);
 
             arrangeMap = arrangeMap.Merge(topLabels);
-            arrangeMap = ArrangeAxis(space, topAxis, space.Bounds.Top, Position.Above, arrangeMap);
+            arrangeMap = ArrangeAxis(space, topAxis, space.Bounds.Top, Position.Top, arrangeMap);
         }
 
         return arrangeMap;
@@ -163,8 +163,8 @@ public static class ValueAxisVerticalComponent
 
             labelPosition = position switch
             {
-                Position.Above => LabelPosition.Above,
-                Position.Below => LabelPosition.Below,
+                Position.Top => LabelPosition.Above,
+                Position.Bottom => LabelPosition.Below,
                 _ => throw new InvalidOperationException($"Unsupported position for label: [{position}]")
             };
         }
@@ -186,9 +186,9 @@ public static class ValueAxisVerticalComponent
         return style.TickMarkPosition switch
         {
             TickmarkPosition.Cross => CrossingTick(x, y),
-            TickmarkPosition.Inside when style.Position == Position.Above => DownwardTick(x, y),
+            TickmarkPosition.Inside when style.Position == Position.Top => DownwardTick(x, y),
             TickmarkPosition.Inside => UpwardTick(x, y),
-            TickmarkPosition.Outside when style.Position == Position.Above => UpwardTick(x, y),
+            TickmarkPosition.Outside when style.Position == Position.Top => UpwardTick(x, y),
             TickmarkPosition.Outside => DownwardTick(x, y),
             _ => null
         };
@@ -268,8 +268,8 @@ public static class ValueAxisVerticalComponent
     {
         return position switch
         {
-            Position.Above => new Rectangle(axisBounds.Left, axisBounds.Top - 10, axisBounds.Width, 10),
-            Position.Below => new Rectangle(axisBounds.Left, axisBounds.Bottom, axisBounds.Width, 10),
+            Position.Top => new Rectangle(axisBounds.Left, axisBounds.Top - 10, axisBounds.Width, 10),
+            Position.Bottom => new Rectangle(axisBounds.Left, axisBounds.Bottom, axisBounds.Width, 10),
             _ => throw new InvalidOperationException($"Unsupported position for vertical axis: [{position}]")
         };
     }

@@ -153,7 +153,7 @@ public sealed class WaterfallHorizontalPlotComponent
         (double firstValue, ClippingLocation firstClippingLocation) =
             space.ValueClippedPosition(previousTop + dataPointMark);
 
-        if (firstClippingLocation != ClippingLocation.Inside)
+        if (firstClippingLocation != ClippingLocation.None)
         {
             clippingTracker.RegisterClipping(firstClippingLocation);
         }
@@ -161,7 +161,7 @@ public sealed class WaterfallHorizontalPlotComponent
         (double secondValue, ClippingLocation secondClippingLocation) =
             space.ValueClippedPosition(previousTop + dataPointMark + value);
 
-        if (secondClippingLocation != ClippingLocation.Inside)
+        if (secondClippingLocation != ClippingLocation.None)
         {
             clippingTracker.RegisterClipping(secondClippingLocation);
         }
@@ -174,7 +174,7 @@ public sealed class WaterfallHorizontalPlotComponent
         // A bar is kept when both ends lie inside the plot, or when its ends clip at different
         // locations so part of it still spans the visible range. A bar whose two ends clip on the
         // same side is dropped, yet its value is still pushed onto the stack by the caller.
-        return (firstClippingLocation == ClippingLocation.Inside && secondClippingLocation == ClippingLocation.Inside ||
+        return (firstClippingLocation == ClippingLocation.None && secondClippingLocation == ClippingLocation.None ||
                  firstClippingLocation != secondClippingLocation,
                  top, height);
     }
@@ -294,7 +294,7 @@ public sealed class WaterfallHorizontalPlotComponent
         var position = space.VerticalClippedPosition(totalValue);
         // A total whose position is clipped outside the plot gets no label at all, rather than a
         // label pinned to the edge.
-        if (position.ClippingLocation != ClippingLocation.Inside)
+        if (position.ClippingLocation != ClippingLocation.None)
         {
             return null;
         }
@@ -433,7 +433,7 @@ public sealed class WaterfallHorizontalPlotComponent
             var (minOffset, minClipped) = axis.CalculateClippedPosition(min);
             // Total-label space is counted only for extremes that lie inside the axis. A clipped
             // extreme has no label, as in CreateWaterfallTotalLabel.
-            if (minClipped == ClippingLocation.Inside)
+            if (minClipped == ClippingLocation.None)
             {
                 var height = LabelRenderingResource.CalculateTotalLabelHeight(category.NegativeTotalChartLabel);
                 var v = minOffset - height;
@@ -441,7 +441,7 @@ public sealed class WaterfallHorizontalPlotComponent
             }
 
             var (maxOffset, maxClipped) = axis.CalculateClippedPosition(max);
-            if (maxClipped == ClippingLocation.Inside)
+            if (maxClipped == ClippingLocation.None)
             {
                 var height = LabelRenderingResource.CalculateTotalLabelHeight(category.PositiveTotalChartLabel);
                 var v = maxOffset + height;

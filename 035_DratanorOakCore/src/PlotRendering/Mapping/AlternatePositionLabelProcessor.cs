@@ -1,3 +1,4 @@
+using Dratanor.Library.Extensions;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 public class AlternatePositionLabelProcessor : IArrangeMapProcessor

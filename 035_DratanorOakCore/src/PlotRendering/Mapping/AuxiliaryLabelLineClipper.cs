@@ -2,6 +2,7 @@ using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Controls.Shapes;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
@@ -103,7 +104,7 @@ static class AuxiliaryLabelLineClipper
             line.Thickness,
             line.Color,
             line.StartCap,
-            LineCap.None,
+            LineCap.Flat,
             line.Data);
       }
 
@@ -117,7 +118,7 @@ static class AuxiliaryLabelLineClipper
             line.Line,
             line.Thickness,
             line.Color,
-            LineCap.None,
+            LineCap.Flat,
             line.EndCap,
             line.Data);
       }

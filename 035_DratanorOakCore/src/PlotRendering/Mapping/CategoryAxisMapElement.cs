@@ -3,6 +3,7 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
 using System.Collections.Immutable;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

@@ -2,6 +2,7 @@ using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Chromatics;
+using Dratanor.Library.Extensions;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 /// <summary>

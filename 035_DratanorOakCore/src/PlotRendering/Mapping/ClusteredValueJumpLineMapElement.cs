@@ -7,6 +7,7 @@ using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.Enums;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

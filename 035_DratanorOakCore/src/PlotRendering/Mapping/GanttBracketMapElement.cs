@@ -1,6 +1,7 @@
 using Dratanor.Elements;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Geometry;
+using Artifacts = Dratanor.Elements.Artifacts;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping {
     /// <summary>
     /// RENDERABLE: Bounds = Primary bracket line, Primitives = Bounds
@@ -57,7 +58,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping {
         public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds) {
             // Drawn with fill and no pen, so the outline's thickness comes from the 0.5 offsets in
             // the geometry.
-            yield return new Artifacts.PathArtifact(Bounds.Point + offset, 1, Bracket.Style.ZOrder, Bracket.Style.Fill, Elements.Primitives.Line.Solid, Elements.Primitives.Pen.None, BracketGeometry(Bounds.Size), LineCap.Flat, LineCap.Flat);
+            yield return new Artifacts.PathArtifact(Bounds.Point + offset, 1, Bracket.Style.ZOrder, Bracket.Style.Fill, Dratanor.Elements.Primitives.Line.Solid, Dratanor.Elements.Primitives.Pen.None, BracketGeometry(Bounds.Size), LineCap.Flat, LineCap.Flat);
         }
     }
 }

@@ -1,5 +1,7 @@
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
+using Dratanor.Library.Extensions;
+using Artifacts = Dratanor.Elements.Artifacts;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping {
     /// <summary>
     /// RENDERABLE: bracket area shading
@@ -21,7 +23,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping {
 
         public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds) {
             // Shading is a plain filled rectangle over the whole Bounds, shifted by the offset.
-            yield return new Artifacts.RectangleArtifact(Bounds.Offset(offset), 1, Shade.Style.Brush, Elements.Primitives.Pen.None);
+            yield return new Artifacts.RectangleArtifact(Bounds.Offset(offset), 1, Shade.Style.Brush, Dratanor.Elements.Primitives.Pen.None);
         }
     }
 }

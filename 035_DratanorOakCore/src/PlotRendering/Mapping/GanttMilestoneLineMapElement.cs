@@ -3,6 +3,8 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Foundation;
 using Dratanor.Library.Geometry;
+using Dratanor.Library.Extensions;
+using Artifacts = Dratanor.Elements.Artifacts;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping {
     /// <summary>
     /// RENDERABLE - Line segments for basic line, straight or broken, Bounds = outer bounds = encompasses all segments

@@ -110,7 +110,7 @@ public record GanttMilestoneMapElement(Point Position, GanttPlotMilestoneStyle S
         builder.Add(new LineSegment(new Point(0, size), new Point(radius, 0)));
         ImmutableArray<Figure> figures = 
             [new Figure(true, true, builder.MoveToImmutable())];
-        var geometry = new PathGeometry(FillRule.NonZero, figures, size, size);
+        var geometry = new PathGeometry(FillRule.Nonzero, figures, size, size);
         // Shifting by half the size puts the box centre on the point.
         return PathArtifact.Create(point - new Vector(radius, radius),
             zOrder, fill, stroke, geometry);
@@ -131,7 +131,7 @@ public record GanttMilestoneMapElement(Point Position, GanttPlotMilestoneStyle S
         builder.Add(new LineSegment(new Point(0, radius), new Point(radius, 0)));
         ImmutableArray<Figure> figures = 
             [new Figure(true, true, builder.MoveToImmutable())];
-        var geometry = new PathGeometry(FillRule.NonZero, figures, size, size);
+        var geometry = new PathGeometry(FillRule.Nonzero, figures, size, size);
         return PathArtifact.Create(point - new Vector(radius, radius), zOrder, fill,
             stroke, geometry);
     }

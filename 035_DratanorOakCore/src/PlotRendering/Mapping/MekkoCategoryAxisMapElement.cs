@@ -98,8 +98,8 @@ public class MekkoCategoryAxisMapElement : ICategoryAxisMapElement
 	{
 		var p1 = new Point(x, y) + offset;
 		var p2 = new Point(x, y) + offset;
-		var p1Cap = LineCap.None;
-		var p2Cap = LineCap.None;
+		var p1Cap = LineCap.Flat;
+		var p2Cap = LineCap.Flat;
 		if (style.TickMarkPosition.HasFlag(TickmarkPosition.Inside))
 		{
 			p1 += new Vector(0, -s_tickmarkLength);

@@ -122,7 +122,7 @@ public static class RadarCategoryGeometry
 			// to its first.
 			if (wholeRun)
 			{
-				clipped = RadarGeometryModule.ClipOpenPolyline(RadarSeriesGeometry.GetOutlineSegments(vertices, closed: true), clipBoundary, true);
+				clipped = RadarGeometryModule.ClipOpenPolyline(RadarSeriesGeometry.GetOutlineSegments(vertices, isClosedRun: true), clipBoundary, true);
 			}
 			else
 			{

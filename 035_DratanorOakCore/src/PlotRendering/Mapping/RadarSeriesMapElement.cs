@@ -197,7 +197,7 @@ public sealed class RadarSeriesMapElement : IRenderableMapElement
             if (piece.ClippedPolygon.Length < 3)
                 continue;
 
-            var path = RadarGeometryHelper.BuildClosedPolygon(piece.ClippedPolygon, bounds, trackExtent: true);
+            var path = RadarGeometryHelper.BuildClosedPolygon(piece.ClippedPolygon, bounds, isClosed: true);
             yield return PathArtifact.Create(
                 origin,
                 zOffset: ZOrder,

@@ -62,8 +62,8 @@ public sealed class RadarSpokeMapElement : IRenderableMapElement
         yield return new LineArtifact(
             Center + offset,
             End + offset,
-            zOffset: ZOrder,
-            dashStyle: DashStyle,
+            zOrder: ZOrder,
+            line: DashStyle,
             thickness: Thickness,
             color: Color);
     }

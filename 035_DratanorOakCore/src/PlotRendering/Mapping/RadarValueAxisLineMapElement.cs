@@ -31,8 +31,8 @@ public sealed record RadarValueAxisLineMapElement(
         yield return new LineArtifact(
             MinPoint + offset,
             MaxPoint + offset,
-            zOffset: style.ZOrder,
-            dashStyle: Line.Solid,
+            zOrder: style.ZOrder,
+            line: Line.Solid,
             thickness: style.LineThickness,
             color: style.LineColor,
             startLineCap: LineCap.Round,

@@ -47,7 +47,7 @@ public sealed class RadarValueLineFillMapElement : IRenderableMapElement
 
         // Path coordinates are relative to bounds, so the artifact is positioned at bounds.Point
         // plus offset.
-        var path = RadarGeometryHelper.BuildClosedPolygon(Vertices, bounds, trackExtent: true);
+        var path = RadarGeometryHelper.BuildClosedPolygon(Vertices, bounds, isClosed: true);
         yield return PathArtifact.Create(
             bounds.Point + offset,
             zOffset: ZOrder,

@@ -48,7 +48,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping
             IEnumerable<IRenderArtifact> artifacts = this.OriginClipper.RenderClipped(this.BarPoint.Bounds,
                                                                                       this.BarPoint.Style.ZOrder,
                                                                                       fill: this.BarPoint.Style.Fill,
-                                                                                      lineThickness: this.BarPoint.Style.BorderThickness,
+                                                                                      border: this.BarPoint.Style.BorderThickness,
                                                                                       borderColor: this.BarPoint.Style.BorderColor,
                                                                                       offset: offset);
             // Artifacts are streamed lazily; RenderClipped runs only when the caller enumerates

@@ -3,6 +3,7 @@ using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Geometry;
 using Grunt.Chromatics;
+using Dratanor.Library;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping
 {

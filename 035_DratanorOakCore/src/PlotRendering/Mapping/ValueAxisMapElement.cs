@@ -5,6 +5,8 @@ using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Collections.Generic;
+using Dratanor.Library;
+using Dratanor.Library.Extensions;
 using ChartDirection = Dratanor.Oak.Core.Plotting.ChartDirection;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

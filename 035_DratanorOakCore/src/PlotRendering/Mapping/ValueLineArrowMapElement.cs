@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.PlotRendering.Modules;
 using Grunt.Chromatics;
 using System;
 using System.Collections.Generic;
+using Dratanor.Library;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Chromatics;
 using System.Collections.Generic;
 using System.Linq;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

@@ -192,7 +192,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules
                 // comes back right to left. Union also drops duplicate segments.
                 var segments = areaSegments.SelectMany(x => x.Top).Union(areaSegments.SelectMany(x => x.Bottom.Reverse()).Reverse()).ToImmutableArray();
                 var figure = new Figure(true, true, segments);
-                return new PathGeometry(FillRule.NonZero, ImmutableArray.Create(figure), vectorSpace.Width, vectorSpace.Height);
+                return new PathGeometry(FillRule.Nonzero, ImmutableArray.Create(figure), vectorSpace.Width, vectorSpace.Height);
             }
 
             public void Add(ImmutableArray<ISegment> top, ImmutableArray<ISegment> bottom, ISyntaxNodePath nodeKey, Double value)

@@ -490,13 +490,13 @@ internal sealed class ArrangeVector
         Vectors = vectors;
         ValueAxis = valueAxis;
         MinValue = minValue.ValidateArgument(nameof(minValue),
-            Validation.DoubleValidation.NotPositiveInfinity | Validation.DoubleValidation.NotNegativeInfinity | Validation.DoubleValidation.NotNaN);
+            Validation.DoubleValidation.Real);
         MaxValue = maxValue.ValidateArgument(nameof(maxValue),
-            Validation.DoubleValidation.NotPositiveInfinity | Validation.DoubleValidation.NotNegativeInfinity | Validation.DoubleValidation.NotNaN);
+            Validation.DoubleValidation.Real);
         Resolution = resolution.ValidateArgument(nameof(resolution),
-            Validation.DoubleValidation.NotNegativeInfinity | Validation.DoubleValidation.NotNaN | Validation.DoubleValidation.Positive);
+            Validation.DoubleValidation.Positive | Validation.DoubleValidation.PositiveInfinity);
         AvailableSpace = availableSpace.ValidateArgument(nameof(availableSpace),
-            Validation.DoubleValidation.NotNegativeInfinity | Validation.DoubleValidation.NotNaN);
+            Validation.DoubleValidation.Real | Validation.DoubleValidation.PositiveInfinity);
         AuxiliarySpacing = auxiliarySpacing;
     }
 

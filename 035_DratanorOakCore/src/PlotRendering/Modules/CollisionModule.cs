@@ -20,7 +20,7 @@ public static class CollisionModule
 	/// <param name="filter"> Filters out elements that should not be tested for collisions. </param>
 	/// <returns>A measurement length that can be used to offset the set of elements, such that they do not overlap with the test elements.</returns>
 	public static Vector OffsetToAvoidCollisions(
-		IPlotArrangeMap map,
+		this IPlotArrangeMap map,
 		Vector direction,
 		Func<ICollidablePlotElement, bool>? filter,
 		params IEnumerable<ICollidablePlotElement> elements)
@@ -41,7 +41,7 @@ public static class CollisionModule
 	/// <param name="filter"> Filters out elements that should not be tested for collisions. </param>
 	/// <returns>A measurement length that can be used to offset the set of elements, such that they do not overlap with the test elements.</returns>
 	public static Vector OffsetToAvoidCollisions(
-		IPlotArrangeMap map,
+		this IPlotArrangeMap map,
 		Vector direction,
 		Func<ICollidablePlotElement, bool>? filter,
 		params Rectangle[] bounds)
@@ -60,7 +60,7 @@ public static class CollisionModule
 	/// <param name="filter"> Filters out elements that should not be tested for collisions. </param>
 	/// <returns>A measurement length that can be used to offset the set of elements, such that they do not overlap with the test elements.</returns>
 	public static Vector OffsetToAvoidCollisions(
-		IPlotArrangeMap map,
+		this IPlotArrangeMap map,
 		Vector direction,
 		IEnumerable<ICollidablePlotElement> elements,
 		Func<ICollidablePlotElement, bool>? filter = null)
@@ -82,7 +82,7 @@ public static class CollisionModule
 	/// <param name="bounds"> The bounds of the elements to test for collisions. </param>
 	/// <returns>A measurement length that can be used to offset the set of elements, such that they do not overlap with the test elements.</returns>
 	public static Vector OffsetToAvoidCollisions(
-		IPlotArrangeMap map,
+		this IPlotArrangeMap map,
 		Vector direction,
 		params Rectangle[] bounds)
 	{
@@ -98,7 +98,7 @@ public static class CollisionModule
 	/// <param name="filter"> Filters out elements that should not be tested for collisions. </param>
 	/// <returns>A measurement length that can be used to offset the set of elements, such that they do not overlap with the test elements.</returns>
 	public static Vector OffsetToAvoidCollisions(
-		IPlotArrangeMap map,
+		this IPlotArrangeMap map,
 		Vector direction,
 		Rectangle[] bounds,
 		Func<ICollidablePlotElement, bool> filter)
@@ -142,7 +142,7 @@ public static class CollisionModule
 	/// If that offset doesn't pass muster, returns a null vector as the offset
 	/// </summary>
 	public static Vector? OffsetToAvoidCollisionsWithMax(
-		IPlotArrangeMap map,
+		this IPlotArrangeMap map,
 		Vector direction,
 		Func<ICollidablePlotElement, bool>? filter,
 		double maxAllowedLengthSquared,

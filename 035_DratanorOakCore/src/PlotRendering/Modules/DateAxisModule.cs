@@ -68,7 +68,7 @@ public static class DateAxisModule
                 }
 
                 break;
-            case AxisValueMode.Explicit:
+            case AxisValueMode.Manual:
                 // explicit, do nothing
                 break;
             default:
@@ -98,7 +98,7 @@ public static class DateAxisModule
                 }
 
                 break;
-            case AxisValueMode.Explicit:
+            case AxisValueMode.Manual:
                 // explicit, do nothing
                 break;
             default:

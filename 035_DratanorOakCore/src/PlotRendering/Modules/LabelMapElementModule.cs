@@ -141,7 +141,7 @@ public static class LabelMapElementModule
         return bounds.Point + localAnchor;
     }
 
-    public static LabelMapElement? CreateLabelPointParentMeasured(ChartLabel label, Rectangle parentBounds, HorizontalAnchorPoint hAnchor, VerticalAnchorPoint vAnchor, Thickness margin)
+    public static LabelMapElement? CreateLabelPointParentMeasured(this ChartLabel label, Rectangle parentBounds, HorizontalAnchorPoint hAnchor, VerticalAnchorPoint vAnchor, Thickness margin)
     {
         // Measured against the parent's size, unlike the overload that measures with unlimited
         // size.
@@ -153,7 +153,7 @@ public static class LabelMapElementModule
         return null;
     }
 
-    public static LabelMapElement? CreateLabelPoint(ChartLabel label, Point point, LabelPosition position, Thickness margin, double availableWidth = double.PositiveInfinity, double availableHeight = double.PositiveInfinity, bool nudgeable = true, double extraAffinityLineSpace = 0)
+    public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Point point, LabelPosition position, Thickness margin, double availableWidth = double.PositiveInfinity, double availableHeight = double.PositiveInfinity, bool nudgeable = true, double extraAffinityLineSpace = 0)
     {
         var measured = label.Element.Measure(new Size(availableWidth, availableHeight));
         // Throws for Undefined even though the nudge switches below handle Undefined.
@@ -193,9 +193,9 @@ public static class LabelMapElementModule
         return labelMapElement.WithAnchoring(anchor);
     }
 
-    public static LabelMapElement? CreateLabelPoint(ChartLabel label, Rectangle parentBounds, HorizontalAnchorPoint hAnchor, VerticalAnchorPoint vAnchor) => CreateLabelPoint(label, parentBounds, hAnchor, vAnchor, s_defaultMargin);
+    public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Rectangle parentBounds, HorizontalAnchorPoint hAnchor, VerticalAnchorPoint vAnchor) => CreateLabelPoint(label, parentBounds, hAnchor, vAnchor, s_defaultMargin);
 
-    public static LabelMapElement? CreateLabelPoint(ChartLabel label, Rectangle parentBounds, HorizontalAnchorPoint hAnchor, VerticalAnchorPoint vAnchor, Thickness margin)
+    public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Rectangle parentBounds, HorizontalAnchorPoint hAnchor, VerticalAnchorPoint vAnchor, Thickness margin)
     {
         var measured = label.Element.Measure(Size.Infinite);
         var bounds = CalculateBounds(measured.DesiredSize, parentBounds, hAnchor, vAnchor, margin, GetOverflowStrategy(label.LabelPlacement));

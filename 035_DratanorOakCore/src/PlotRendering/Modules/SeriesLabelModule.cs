@@ -127,7 +127,7 @@ public static class SeriesLabelModule
 
         // Both the start and end of the segment must be unclipped. A segment from 40 to 70 on an
         // axis ending at 60 hides the label.
-        return (startClippingLocation | endClippingLocation) == ClippingLocation.Unclipped;
+        return (startClippingLocation | endClippingLocation) == ClippingLocation.None;
     }
 
     // stacked

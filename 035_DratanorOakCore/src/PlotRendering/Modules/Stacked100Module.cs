@@ -45,11 +45,11 @@ public static class Stacked100Module
          baseline = 0d;
 
       var (from, fromClipping) = space.ValueClippedPosition(baseline);
-      if (fromClipping != ClippingLocation.Visible)
+      if (fromClipping != ClippingLocation.None)
          clippingTracker.RegisterClipping(fromClipping);
 
       var (to, toClipping) = space.ValueClippedPosition(baseline + relative);
-      if (toClipping != ClippingLocation.Visible)
+      if (toClipping != ClippingLocation.None)
          clippingTracker.RegisterClipping(toClipping);
 
       // The ends are ordered so the returned size is never negative, whatever the sign of the
@@ -58,6 +58,6 @@ public static class Stacked100Module
       var size = Math.Max(from, to) - min;
       // Both ends clipped on the same side means the bar lies wholly off screen; different sides
       // mean it spans the visible range.
-      return (fromClipping == ClippingLocation.Visible && toClipping == ClippingLocation.Visible || fromClipping != toClipping, min, size);
+      return (fromClipping == ClippingLocation.None && toClipping == ClippingLocation.None || fromClipping != toClipping, min, size);
    }
 }

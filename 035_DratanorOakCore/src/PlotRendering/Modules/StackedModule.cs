@@ -27,7 +27,7 @@ public static class StackedModule
       // A total whose end falls outside the visible range gets no label at all, so callers must
       // handle null.
       var clipped = space.VerticalClippedPosition(totalValue);
-      if (clipped.ClippingLocation != ClippingLocation.Visible)
+      if (clipped.ClippingLocation != ClippingLocation.None)
          return null;
 
       var size = label.Size;
@@ -70,7 +70,7 @@ public static class StackedModule
       double labelMargin = c_totalLabelMargin)
    {
       var clipped = space.HorizontalClippedPosition(totalValue);
-      if (clipped.ClippingLocation != ClippingLocation.Visible)
+      if (clipped.ClippingLocation != ClippingLocation.None)
          return null;
 
       var size = label.Size;

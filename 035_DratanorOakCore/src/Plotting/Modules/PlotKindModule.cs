@@ -18,7 +18,7 @@ namespace Dratanor.Oak.Core.Plotting.Modules
 			return plotKind is PlotKind.AreaPlot or PlotKind.Stacked100AreaPlot;
 		}
 
-		public static bool IsMekko(PlotKind plotKind)
+		public static bool IsMekko(this PlotKind plotKind)
 		{
 			return plotKind is PlotKind.Mekko or PlotKind.Mekko100;
 		}

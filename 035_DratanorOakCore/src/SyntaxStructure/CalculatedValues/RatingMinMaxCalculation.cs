@@ -2,6 +2,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Dynamic.Settings;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.CalculatedValues;
 
@@ -57,7 +58,7 @@ public static (double Min, double Max) ResolveMinMax(ModableValue<double> min, M
                             ISyntaxPropertyResolver  propertyResolver) {
         var data = DataPointer.GetData(path, ambientContext);
         // Missing data, or data that is not a single number, counts as an empty rating.
-        if( data is null || !data.IsSingleInline(out Data.Infrastructure.NumberRun? numberRun) ) return 0;
+        if( data is null || !data.IsSingleInline(out Dratanor.Data.Infrastructure.NumberRun? numberRun) ) return 0;
 
         var     minMax = CalculateMinMax();
         double  value = numberRun.Number.Value;

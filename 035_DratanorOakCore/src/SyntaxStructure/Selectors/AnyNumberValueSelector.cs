@@ -51,8 +51,8 @@ public sealed class AnyNumberValueSelector : ISyntaxNodeSelector
 	/// <exception cref="NotSupportedException">Throws if an unsupported value is specified for <paramref name="direction" />.</exception>
 	private static DataPointerConstraint CreateConstraint(DimensionDirection direction, DataDimensionKey dataKey) => direction switch
 	{
-		DimensionDirection.Row => new(ColumnDimension: null, RowDimension: dataKey),
-		DimensionDirection.Column => new(ColumnDimension: dataKey, RowDimension: null),
+		DimensionDirection.Row => new(columnKey: null, rowKey: dataKey),
+		DimensionDirection.Column => new(columnKey: dataKey, rowKey: null),
 		_ => throw new NotSupportedException(),
 	};
 

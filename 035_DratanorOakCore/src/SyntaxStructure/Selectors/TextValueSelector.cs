@@ -9,6 +9,7 @@ using Enums;
 using System.Collections.Immutable;
 using SyntaxStructure.Annotations;
 using SyntaxStructure.Modules;
+using Dratanor.Data.Infrastructure;
 
 /// <summary>
 /// Matches nodes whose data value compares with the given text; an unconstrained character match

@@ -1,4 +1,5 @@
 using Dratanor.Serialization.Composites;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Values
 {

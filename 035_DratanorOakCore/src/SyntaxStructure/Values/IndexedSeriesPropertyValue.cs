@@ -62,7 +62,7 @@ public class IndexedSeriesPropertyValue : ISyntaxPropertyValue<Text>
         {
             var value = Text.FromInline(
                 new NumberRun(
-                    new Data.Infrastructure.Primitives.Number(
+                    new Dratanor.Data.Infrastructure.Primitives.Number(
                         IndexValue,
                         currentValue.Number.CompositeFormat),
                     TextStyle.Empty));
@@ -85,7 +85,7 @@ public class IndexedSeriesPropertyValue : ISyntaxPropertyValue<Text>
         var newValue = Calculate(currentValue.Number.Value, firstValue2);
         var value2 = Text.FromInline(
             new NumberRun(
-                new Data.Infrastructure.Primitives.Number(
+                new Dratanor.Data.Infrastructure.Primitives.Number(
                     newValue,
                     currentValue.Number.CompositeFormat),
                 TextStyle.Empty));

@@ -82,6 +82,6 @@ public static class BarGaugeSyntaxRenderer
 
 		// Always start-aligned horizontally, whatever horizontal alignment the style resolves to;
 		// only the vertical alignment is taken from the style.
-		return SizeCalculation.CreateDecorator(barGauge, width, height, style.Margin, unitSize, HorizontalAlignment.Start, style.VerticalAlignment);
+		return SizeCalculation.CreateDecorator(barGauge, width, height, style.Margin, unitSize, HorizontalAlignment.Left, style.VerticalAlignment);
 	}
 }

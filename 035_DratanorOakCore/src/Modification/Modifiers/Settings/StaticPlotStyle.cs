@@ -691,7 +691,7 @@ public sealed class StaticPlotStyle
             StaticStyleMigrator.MigrateValues<ICompositeNumberFormat, INumberFormatValue>(message, 4, 33, x => new ActualNumberFormatValue(x));
 
             static StaticCustomizationStack<Dratanor.Data.Infrastructure.Text> MigrateTextContentV1(StaticCustomizationStack<ITextContentV1> source)
-                => new(source.Customizations.Select(x => new StaticCustomization<Dratanor.Data.Infrastructure.Text>(x.Target, Data.Migrators.TextContentV1Migrator.Migrate(x.Value))).ToImmutableArray());
+                => new(source.Customizations.Select(x => new StaticCustomization<Dratanor.Data.Infrastructure.Text>(x.Target, Dratanor.Data.Migrators.TextContentV1Migrator.Migrate(x.Value))).ToImmutableArray());
 
             // The older text-content stack becomes the current Text stack, one customization at a
             // time, keeping targets and order. If member 16 cannot be migrated, the empty Text

@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
 {
@@ -283,8 +284,8 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
 
             var fromSeriesReference = syntaxPackageResult.AmbientContext.ValidateExternalReference<SeriesKey, SeriesDefinition>(annotation.FromSeries);
             var toSeriesReference = syntaxPackageResult.AmbientContext.ValidateExternalReference<SeriesKey, SeriesDefinition>(annotation.ToSeries);
-            var fromSeriesName = Data.Infrastructure.Text.Empty;
-            var toSeriesName = Data.Infrastructure.Text.Empty;
+            var fromSeriesName = Dratanor.Data.Infrastructure.Text.Empty;
+            var toSeriesName = Dratanor.Data.Infrastructure.Text.Empty;
             // Series names are filled only when both references validate. Otherwise both stay
             // empty, so a label never shows one name without the other.
             if (fromSeriesReference && toSeriesReference)
@@ -705,17 +706,17 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
                     {
                         // Date categories are turned into a date text run so the growth-rate
                         // calculation can read a date back from it.
-                        return Data.Infrastructure.Text.FromInline(Data.Infrastructure.DateTimeRun.Create((DateTime)dateCategoryAxisDefinition.CategoryValues[index], "yyyy-mm-dd", Data.Infrastructure.TextStyle.Empty));
+                        return Dratanor.Data.Infrastructure.Text.FromInline(Dratanor.Data.Infrastructure.DateTimeRun.Create((DateTime)dateCategoryAxisDefinition.CategoryValues[index], "yyyy-mm-dd", Dratanor.Data.Infrastructure.TextStyle.Empty));
                     }
                     break;
             }
 
-            return Data.Infrastructure.Text.Empty;
+            return Dratanor.Data.Infrastructure.Text.Empty;
         }
 
         private static Dratanor.Data.Infrastructure.NumberRun? GetNumberRun(Dratanor.Data.Infrastructure.Text content)
         {
-            return content.IsSingleInline<Data.Infrastructure.NumberRun>(out var numberRun) ? numberRun : null;
+            return content.IsSingleInline<Dratanor.Data.Infrastructure.NumberRun>(out var numberRun) ? numberRun : null;
         }
 
         /// <summary>

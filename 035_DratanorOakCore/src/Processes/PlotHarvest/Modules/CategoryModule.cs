@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 
@@ -146,8 +147,8 @@ public static class CategoryModule
         // Data is numeric only when the resolved text is a single number run. Any other text, such
         // as a word or a mix of runs, gives a null value while the point is still created.
         var data = package
-                .ResolveValue<Data.Infrastructure.Text, DataProperty>(seriesPath)
-                .IsSingleInline<Data.Infrastructure.NumberRun>(out var run)
+                .ResolveValue<Dratanor.Data.Infrastructure.Text, DataProperty>(seriesPath)
+                .IsSingleInline<Dratanor.Data.Infrastructure.NumberRun>(out var run)
             ? (double?)run.Number.Value
             : null;
         var label = ChartLabelModule.CreateSeriesLabel(

@@ -130,7 +130,7 @@ public static class ElementStyleModule
 		var brush = PatternConverter.CreateBrush(pattern, fill);
 
 		return new BarPlotElementStyle(
-			length: barLength,
+			barLength: barLength,
 			brush: brush,
 			borderColor: borderColor,
 			borderThickness: borderThickness,
@@ -212,7 +212,7 @@ public static class ElementStyleModule
 		var pattern = properties.ResolveValue<IPattern, PatternProperty>(nodePath);
 		// The background is transparent, so the areas between pattern strokes let the content
 		// underneath show through.
-		var brush = PatternConverter.CreateBrush(pattern, fill, backgroundFill: Colors.Transparent);
+		var brush = PatternConverter.CreateBrush(pattern, fill, hatchBackground: Colors.Transparent);
 
 		return new GanttPlotBracketShadeStyle(
 			fillBrush: brush,
@@ -445,7 +445,7 @@ public static class ElementStyleModule
 			borderColor,
 			borderThickness,
 			relativeDistanceFromCenter,
-			zOrder: zOrder);
+			ZOrder: zOrder);
 	}
 
 	private static DumbbellPlotElementStyle CreateDumbbellPlotElementStyle(

@@ -57,7 +57,7 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
                     axisConfiguration.MinValue,
                     axisConfiguration.MaxValue,
                     axisConfiguration.MajorValue,
-                    synchronizeMinorGridlines: false,  // Percent never syncs
+                    coerceResolutionAcrossVectors: false,  // Percent never syncs
                     axisConfiguration.AllowOverflow,
                     axisConfiguration.AxisBreaks,
                     axisConfiguration.AxisSynchronization),
