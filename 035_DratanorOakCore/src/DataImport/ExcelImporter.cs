@@ -2,6 +2,7 @@ using Dratanor.Data;
 using Dratanor.Data.Excel.Readers;
 using Dratanor.Data.Excel.Reading;
 using Dratanor.Data.Excel.Services;
+using Dratanor.Data.Exceptions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
 using Dratanor.Excel.Augmentation;
@@ -36,14 +37,13 @@ public sealed class ExcelImporter : IExcelImporter
 		var rangeDefinition = addressDefinition.RangeDefinition;
 		// Validation uses the same parameters the reader receives, so the limits checked are the
 		// limits applied when reading.
-		_rangeValidator.ValidateRange(rangeDefinition, excelReadingParameters);
+		ExcelRangeValidator.ValidateRange(rangeDefinition.RowCount, rangeDefinition.ColumnCount, excelReadingParameters);
 		var excelDataReader = _excelDataReaderResolver.Resolve(rangeDefinition, excelReadingParameters.ReadingInstruction);
-		var worksheet = workbook.Worksheets.GetWorksheet(addressDefinition.Worksheet);
+		var worksheet = workbook.GetWorksheet(addressDefinition.Worksheet);
 		// A worksheet named by the resolved address but absent from the workbook raises
 		// WorksheetMissingException instead of returning empty data.
 		if (worksheet is null) throw new WorksheetMissingException(addressDefinition.Worksheet);
-		// The range is disposed once read, including when reading throws.
-		using var range = worksheet.GetRange(rangeDefinition);
+		var range = worksheet.GetRange(rangeDefinition);
 		return excelDataReader.Read(range, excelReadingParameters);
 	}
 }

@@ -30,12 +30,12 @@ public sealed class ExcelRangeValidator
 
         if (rowCount > parameters.MaxRows)
         {
-            throw new RangeExceedsLegalReadSizeException(ExceedType.Count, parameters.MaxRows, rowCount);
+            throw new RangeExceedsLegalReadSizeException(ExceedType.Row, parameters.MaxRows, rowCount);
         }
 
         if (columnCount > parameters.MaxColumns)
         {
-            throw new RangeExceedsLegalReadSizeException(ExceedType.Columns, parameters.MaxColumns, columnCount);
+            throw new RangeExceedsLegalReadSizeException(ExceedType.Column, parameters.MaxColumns, columnCount);
         }
 
         // Within the axis limits the product can still exceed the cell cap, e.g. 200 rows by 200

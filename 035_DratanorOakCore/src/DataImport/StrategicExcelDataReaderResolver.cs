@@ -15,11 +15,11 @@ namespace Dratanor.Oak.Core.DataImport;
 public sealed class StrategicExcelDataReaderResolver : IExcelDataReaderResolver
 {
 	private readonly HeuristicNumberFormatExcelDataReader _bestEffortReader;
-	private readonly IConfiguration _configuration;
+	private readonly Configuration.IConfiguration _configuration;
 	private readonly DefaultExcelDataReader _defaultReader;
 
 	public StrategicExcelDataReaderResolver(
-		IConfiguration configuration,
+		Configuration.IConfiguration configuration,
 		IExcelReader excelReader,
 		IExcelPropertyReader excelPropertyReader,
 		IExcelRangeStyleReader excelRangeDataReader,
@@ -50,7 +50,7 @@ public sealed class StrategicExcelDataReaderResolver : IExcelDataReaderResolver
 
 	private bool ReadAllNumberFormats(NumberFormatReading numberFormatReading)
 	{
-		return numberFormatReading == NumberFormatReading.ReadAll;
+		return numberFormatReading == NumberFormatReading.Complete;
 	}
 
 	public IExcelDataReader Resolve(RangeDefinition range, ReadingInstruction readingInstruction)
