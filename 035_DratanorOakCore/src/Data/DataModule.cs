@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Data
         /// <summary>
         /// Turns one cell's rich text into a single spreadsheet value. Empty text becomes an empty
         /// string. Text with more than one inline becomes its plain-text string. A single inline
-        /// keeps its typed value.
+        /// keeps its typed value; like strings and booleans, numbers and dates carry no number format.
         /// </summary>
         public static IExcelPrimitive CreateExcelPrimitive(Text text)
         {
@@ -29,9 +29,9 @@ namespace Dratanor.Oak.Core.Data
             {
                 BooleanRun b => new ExcelBoolean(b.State),
                 CellReferenceRun => ExcelString.Empty,
-                DateTimeRun d => new ExcelDate(d.DateTime!.Value),
+                DateTimeRun d => new ExcelDate(d.DateTime!.Value, null),
                 LineBreak => new ExcelString("\n"),
-                NumberRun n => new ExcelNumber(n.Number!.Value),
+                NumberRun n => new ExcelNumber(n.Number!.Value, null),
                 TextRun t => new ExcelString(t.ToPlainText()),
                 _ => throw new NotSupportedException()
             };

@@ -25,8 +25,8 @@ public sealed class WorkbookEstablishConnectionOperation : IWorkbookAsyncOperati
 	/// </summary>
 	private IAddressDefinition ComputeWriteAddress(RangeSelection rangeSelection, RawData<ContentCell> rawData)
 	{
-		var matchesDimensions = rawData.Columns.Count == rangeSelection.RangeAddress.RangeDefinition.ColumnCount
-								&& rawData.Rows.Count == rangeSelection.RangeAddress.RangeDefinition.RowCount;
+		var matchesDimensions = rawData.Columns.Length == rangeSelection.RangeAddress.RangeDefinition.ColumnCount
+								&& rawData.Rows.Length == rangeSelection.RangeAddress.RangeDefinition.RowCount;
 
 		// A named range is kept only when the sizes match, because that range covers the old
 		// selection and not the block being written.
@@ -46,8 +46,8 @@ public sealed class WorkbookEstablishConnectionOperation : IWorkbookAsyncOperati
 
 		var startColumn = rangeSelection.RangeAddress.RangeDefinition.StartColumn;
 		var startRow = rangeSelection.RangeAddress.RangeDefinition.StartRow;
-		var endColumn = startColumn + rawData.Columns.Count - 1;
-		var endRow = startRow + rawData.Rows.Count - 1;
+		var endColumn = startColumn + rawData.Columns.Length - 1;
+		var endRow = startRow + rawData.Rows.Length - 1;
 
 		var range = new RangeDefinition(startColumn, startRow, endColumn, endRow);
 		return new RangeAddressDefinition(worksheet, range);
