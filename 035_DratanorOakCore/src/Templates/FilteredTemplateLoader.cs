@@ -41,7 +41,7 @@ public class FilteredTemplateLoader : IFilteredTemplateLoader, ITemplateFilterSe
                                                                                              .Where(e => e != null)
                                                                                              .Select(e => e!)
                                                                                              .ToList())
-                                                                               .StartWith(Array.Empty<Exception>());
+                                                                               .StartWith<IReadOnlyList<Exception>>(Array.Empty<Exception>());
 
     /// <inheritdoc cref="ITemplateFilterService"/>
     public ITemplate? IsolatedTemplate => _filter.Value.IsolatedTemplate;
