@@ -21,5 +21,10 @@ namespace Dratanor.Foundation
         /// The value, or null when empty.
         /// </summary>
         public T GetValueOrDefault() => _value;
+
+        /// <summary>
+        /// The value, or the given fallback when empty.
+        /// </summary>
+        public T GetValueOrDefault(T defaultValue) => HasValue ? _value : defaultValue;
     }
 }

@@ -312,7 +312,7 @@ namespace Dratanor.Oak.UI.Converters
                     case DateTimeRun dateTimeRun:
                         // The date is shown in the current UI culture, so the displayed text
                         // varies by machine locale.
-                        return new System.Windows.Documents.Run(new DateTimeInvariantTextRenderer().Render(dateTimeRun.DateTime, CultureInfo.CurrentCulture));
+                        return new System.Windows.Documents.Run(DateTimeInvariantTextRenderer.Render(dateTimeRun.DateTime, CultureInfo.CurrentCulture));
                     case TextRun textRun:
                         return new System.Windows.Documents.Run(textRun.Text);
                     case LineBreak _:

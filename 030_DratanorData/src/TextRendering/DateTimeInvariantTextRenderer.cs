@@ -11,7 +11,7 @@ namespace Dratanor.Data.TextRendering;
 /// Renders a DateTimeInvariant by walking its format pattern one segment at a time. A system date
 /// or time code is first swapped for the culture's own pattern.
 /// </summary>
-public static class DateTimeInvariantTextRenderer
+public sealed class DateTimeInvariantTextRenderer : IDateTimeInvariantTextRenderer
 {
     private static readonly string? s_systemFullDateFallback = "dddd, mmmm dd, yyyy";
 
@@ -281,6 +281,8 @@ public static class DateTimeInvariantTextRenderer
         var result = RenderCore(pattern, dateTime, culture);
         return result;
     }
+
+    string IDateTimeInvariantTextRenderer.Render(DateTimeInvariant dateTime, CultureInfo culture) => Render(dateTime, culture);
 
     private static string RenderCore(ReadOnlySpan<char> pattern, DateTimeInvariant dateTime, CultureInfo culture)
     {

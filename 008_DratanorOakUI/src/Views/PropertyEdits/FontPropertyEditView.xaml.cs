@@ -2,7 +2,7 @@ namespace Dratanor.Oak.UI.Views.PropertyEdits
 {
     using Dratanor.Events;
     using Dratanor.Library.Commands;
-    using Dratanor.Oak.UI.ViewModels.PropertyEdits;
+    using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties;
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Threading.Tasks;
@@ -18,7 +18,7 @@ namespace Dratanor.Oak.UI.Views.PropertyEdits
         #region Private Data Members
 
         private EventListener _listener;
-        private FontPropertyEditVM _viewModel;
+        private ToolboxTypefaceEditVM _viewModel;
 
         #endregion Private Data Members
 
@@ -54,7 +54,7 @@ namespace Dratanor.Oak.UI.Views.PropertyEdits
         {
             // The DataContext is read once, at load; if it is null, the view model has no close
             // command and no filter is cleared.
-            _viewModel = (FontPropertyEditVM)DataContext;
+            _viewModel = (ToolboxTypefaceEditVM)DataContext;
             if (_viewModel != null)
                 _viewModel.ClosePopupCommand = new RelayCommand(OnCloseCommand);
 

@@ -126,7 +126,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         {
             if (args.Origin != StateChangedOrigin.Target) return;
 
-            if (Context.State != ControlState.Valid)
+            if (Context.State != ToolboxControlState.Normal)
             {
                 return;
             }
