@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Modification;
 
@@ -20,14 +21,18 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
 {
     public static partial class LabelCalculationModule
     {
-        public static readonly ITextContent NOT_AVAILABLE = new TextRun("n/a", TextStyle.Empty);
-        public static readonly ITextContent PERCENT_FROM_ZERO = new TextRun("% from zero", TextStyle.Empty);
+        public static readonly Text NOT_AVAILABLE = Text.FromInline(new TextRun("n/a", TextStyle.Empty));
+        public static readonly Text PERCENT_FROM_ZERO = Text.FromInline(new TextRun("% from zero", TextStyle.Empty));
 
         #region Static methods
 
-        public static FromToCalculation Calculate(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        /// <summary>
+        /// The from and to levels of the level-difference auxiliary above the label, with the
+        /// signed format of the series it measures; null when they cannot be worked out.
+        /// </summary>
+        public static FromToCalculation? CalculateLevelDifference(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
-            var plotKind = PlotKindForNode(path);
+            var plotKind = path.GetPlotKind();
 
             if(!plotKind.HasValue)
             {
@@ -35,20 +40,13 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
                 return null; // Cannot decisively plot kind yet.
             }
 
-            var labelAnnotation = path.GetClosest<IAuxiliarySyntaxAnnotation>();
-
-            if(!labelAnnotation.HasValue)
-            {
-                return null;
-            }
-
-            if(labelAnnotation.Value.Annotation is LevelDifferenceAuxiliaryAnnotation annotation)
+            if(path.GetClosestAnnotationOfType<IAuxiliarySyntaxAnnotation>() is LevelDifferenceAuxiliaryAnnotation annotation)
             {
                 // Waterfall levels depend on the running sums of the bars, so they are computed by
-                // their own module and not by GetValue.
-                if(plotKind == PlotKind.Waterfall)
+                // their own modules and not by GetValue.
+                if(plotKind == PlotKind.Waterfall || plotKind == PlotKind.WaterfallFlex)
                 {
-                    return CalculateLevelDifferenceWaterfall(annotation, path, ambientContext, properties, calculations);
+                    return CalculateLevelDifferenceWaterfall(annotation, plotKind.Value, path, ambientContext, properties, calculations);
                 }
 
                 return CalculateLevelDifference(annotation, plotKind.Value, path, ambientContext, properties, calculations);
@@ -57,100 +55,196 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             return null; // Unknown auxiliary annotation.
         }
 
-        public static NumberRun GetContentFromCategorySeries(ISyntaxNodePath path, StructureDimensionKey categoryKey, SeriesKey seriesKey, ISyntaxAmbientContext ambientContext)
+        /// <summary>
+        /// The sum of the series values of a plot category, with the format and style of its first
+        /// series; null when the category has no numeric series value.
+        /// </summary>
+        public static NumberRun? CalculateCategorySum(SyntaxNodePath<PlotCategoryAnnotation> categoryPath, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
-            var result = GetSeriesNodesInCategory(path, categoryKey).Where(x => x.Annotation.Key == seriesKey).FirstOrDefault();
+            // A series reached through several plots of the category counts once.
+            var runs = categoryPath.GetDescendents<IPlotSeriesAnnotation>()
+                .DistinctBy(x => x.Annotation.Key)
+                .Select(x => properties.ResolveValue<Text, DataProperty>(x, ambientContext, calculations).AsSingleInline<NumberRun>())
+                .ExceptNulls()
+                .ToList();
 
-            if(result == null)
+            return SumRuns(runs);
+        }
+
+        /// <summary>
+        /// The value of the series the label belongs to; null when it is not a number.
+        /// </summary>
+        public static NumberRun? CalculateSeriesValue(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        {
+            var series = path.GetClosest<IPlotSeriesAnnotation>();
+
+            return series is null ? null : properties.ResolveValue<Text, DataProperty>(series, ambientContext, calculations).AsSingleInline<NumberRun>();
+        }
+
+        /// <summary>
+        /// The sum of the Mekko widths of every category of the chart, taken with the size
+        /// constraint of the given Mekko plot.
+        /// </summary>
+        public static NumberRun? CalculateTotalWidthForMekkoPlot(SyntaxNodePath<IPlotSyntaxAnnotation> mekkoPlotPath, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        {
+            var constraint = GetMekkoSizeConstraint(mekkoPlotPath);
+
+            if(constraint is null)
             {
                 return null;
             }
-            else
-            {
-                return (result.GetData(ambientContext).GetOrDefault() as NumberRun);
-            }
+
+            var widths = mekkoPlotPath.GetRoot().GetDescendents<IPlotSyntaxAnnotation>()
+                .Where(x => x.Annotation.Producer == mekkoPlotPath.Annotation.Producer)
+                .Select(x => GetWidthForMekkoPlot(x, constraint, ambientContext, properties, calculations))
+                .ExceptNulls()
+                .ToList();
+
+            return SumRuns(widths);
         }
 
-        public static ITextContent GetDataForSeries(SyntaxNodePath<ILabelAnnotation> path, ISyntaxPropertyCollection properties, ISyntaxAmbientContext ambientContext, ISyntaxCalculationResultCollection calculations)
+        /// <summary>
+        /// The value of one series, found by key below a plot node; null when the plot has no such
+        /// series or its value is not a number.
+        /// </summary>
+        public static NumberRun? CalculateValueOfSingleSeriesUnderPlotNode(SeriesKey seriesKey, ISyntaxNodePath plotPath, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        {
+            var series = plotPath.GetDescendents<IPlotSeriesAnnotation>().FirstOrDefault(x => x.Annotation.Key == seriesKey);
+
+            return series is null ? null : properties.ResolveValue<Text, DataProperty>(series, ambientContext, calculations).AsSingleInline<NumberRun>();
+        }
+
+        /// <summary>
+        /// The placeholder shown where a percentage has no defined value.
+        /// </summary>
+        public static IInline CreateNaNPercentTextRun(TextStyle textStyle) => new TextRun("NaN", textStyle);
+
+        /// <summary>
+        /// The share of the numerator in the denominator as a percentage, in the localization and
+        /// style of the numerator; the NaN placeholder when the denominator is about zero.
+        /// </summary>
+        public static IInline CreatePercentRun(NumberRun numerator, NumberRun denominator)
+        {
+            if(denominator.Number.Value.IsCloseTo(0))
+            {
+                return CreateNaNPercentTextRun(numerator.TextStyle);
+            }
+
+            var percentFormat = CompositeNumberFormat.CreatePercent(numerator.Number.CompositeFormat.LocalizationInfo);
+
+            return new NumberRun(new Number(numerator.Number.Value / denominator.Number.Value, percentFormat), numerator.TextStyle);
+        }
+
+        public static NumberRun? GetContentFromCategorySeries(ISyntaxNodePath path, StructureDimensionKey categoryKey, SeriesKey seriesKey, ISyntaxAmbientContext ambientContext)
+        {
+            var result = GetSeriesNodesInCategory(path, categoryKey).FirstOrDefault(x => x.Annotation.Key == seriesKey);
+
+            return result is null ? null : DataPointer.GetData(result, ambientContext)?.AsSingleInline<NumberRun>();
+        }
+
+        public static Text GetDataForSeries(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             var seriesParent = path.Parent;
 
             // The label may sit on a scatter data point, and in that case the value is read from
             // the point node rather than from a series.
-            if(seriesParent.HasValue && seriesParent.Value.Current.Annotation is ScatterDataPointAnnotation)
+            if(seriesParent is not null && seriesParent.Current.Annotation is ScatterDataPointAnnotation)
             {
                 // In semantics for label on scatter datapoints, handling of series might have already been handled, so make
                 // sure to read series value from the right node.
 
-                return properties.ResolveValue<ITextContent, DataProperty>(seriesParent.Value, ambientContext, calculations);
+                return properties.ResolveValue<Text, DataProperty>(seriesParent, ambientContext, calculations);
             }
 
             var series = path.GetClosest<IPlotSeriesAnnotation>();
 
-            if(!series.HasValue)
+            if(series is null)
             {
-                return EmptyRun.Default;
+                return Text.Empty;
             }
 
-            return properties.ResolveValue<ITextContent, DataProperty>(series.Value, ambientContext, calculations);
+            return properties.ResolveValue<Text, DataProperty>(series, ambientContext, calculations);
         }
 
-        public static ITextContent GetNameForSeries(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
+        /// <summary>
+        /// The size constraint of the category axis that belongs to a Mekko plot: where the
+        /// category widths are read. Null when the plot has no Mekko category axis.
+        /// </summary>
+        public static DataPointerConstraint? GetMekkoSizeConstraint(SyntaxNodePath<IPlotSyntaxAnnotation> mekkoPlotPath)
+        {
+            var categoryAxis = mekkoPlotPath.GetRoot().GetDescendents<CategoryAxisAnnotation>()
+                .FirstOrDefault(x => x.Annotation.Producer == mekkoPlotPath.Annotation.Producer);
+
+            return (categoryAxis?.Annotation.CategoryAxisConfiguration as MekkoCategoryAxisConfiguration)?.CategorySizeValueConstraint;
+        }
+
+        /// <summary>
+        /// The name of the closest plot category: the data of its category label.
+        /// </summary>
+        public static Text GetNameForCategory(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
+        {
+            var label = path.GetClosest<PlotCategoryAnnotation>()?.GetDescendents<CategoryLabelAnnotation>().FirstOrDefault();
+
+            return label is null ? Text.Empty : DataPointer.GetData(label, ambientContext) ?? Text.Empty;
+        }
+
+        public static Text GetNameForSeries(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
         {
             var series = path.GetClosest<IPlotSeriesAnnotation>();
 
-            if(!series.HasValue)
+            if(series is null)
             {
-                return EmptyRun.Default;
+                return Text.Empty;
             }
 
-            SeriesKey seriesKey = series.Value.Annotation.Key;
+            SeriesKey seriesKey = series.Annotation.Key;
 
             // A key without a valid external definition gives an empty name instead of failing the
             // lookup.
             if(!ambientContext.ValidateExternalReference<SeriesKey, SeriesDefinition>(seriesKey))
             {
-                return EmptyRun.Default;
+                return Text.Empty;
             }
 
             return ambientContext.ResolveExternalReference<SeriesKey, SeriesDefinition>(seriesKey).SeriesName.Value;
         }
 
-        public static ITextContent GetPercentForSeries(SyntaxNodePath<ILabelAnnotation> path, ISyntaxPropertyCollection properties, ISyntaxAmbientContext ambientContext, ISyntaxCalculationResultCollection calculations)
+        /// <summary>
+        /// The share of the label's series in the sum of the series of its plot. With
+        /// useAbsoluteSum both sides use magnitudes: values -2 and 6 give -2 a share of 2 / 8.
+        /// </summary>
+        public static Text GetPercentForSeries(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations, bool useAbsoluteSum)
         {
             var series = path.GetClosest<IPlotSeriesAnnotation>();
 
-            if(!series.HasValue)
+            if(series is null)
             {
-                return EmptyRun.Default;
+                return Text.Empty;
             }
 
-            var content = properties.ResolveValue<ITextContent, DataProperty>(series.Value, ambientContext, calculations);
+            var content = properties.ResolveValue<Text, DataProperty>(series, ambientContext, calculations);
 
-            if(!(content is NumberRun number))
+            if(!content.IsSingleInline<NumberRun>(out var number))
             {
-                return EmptyRun.Default;
+                return Text.Empty;
             }
 
             var format = number.Number.CompositeFormat;
 
-            var total = GetSumOfSeriesInCategory(path, properties, ambientContext, calculations);
+            var total = GetSumOfSeriesInCategory(path, properties, ambientContext, calculations, useAbsoluteSum);
 
             // A zero total would make every share undefined, so a zero in the series' own format
             // is shown in its place.
             if(total.IsCloseTo(0))
             {
-                return new NumberRun(new Number(0, format), number.TextStyle);
+                return Text.FromInline(new NumberRun(new Number(0, format), number.TextStyle));
             }
 
-            // Shares use absolute values on both sides, so negative series still give positive
-            // parts of a total built from magnitudes. Example: values -2 and 6 give -2 a share of
-            // 2 / 8 = 0.25.
-            var percent = Math.Abs(number.Number.Value) / total;
+            var value = useAbsoluteSum ? Math.Abs(number.Number.Value) : number.Number.Value;
 
             var percentFormat = CompositeNumberFormat.CreatePercent(format.LocalizationInfo);
 
-            return new NumberRun(new Number(percent, percentFormat), number.TextStyle);
+            return Text.FromInline(new NumberRun(new Number(value / total, percentFormat), number.TextStyle));
         }
 
         public static NumberRun GetPercentNumberRun(FromToCalculation calculation)
@@ -164,169 +258,65 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             return new NumberRun(new Number(value, format), calculation.Format.TextStyle);
         }
 
+        /// <summary>
+        /// The label's series value as a share of the largest series value of its category, as a
+        /// percentage; empty when either is missing or the largest is about zero.
+        /// </summary>
+        public static Text GetRadarSharePercentForSeries(SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        {
+            var value = CalculateSeriesValue(path, ambientContext, properties, calculations);
+            var categoryKey = path.GetPlotCategoryKey();
+
+            if(value is null || !categoryKey.HasValue)
+            {
+                return Text.Empty;
+            }
+
+            var resolver = new SyntaxPropertyResolver(properties, ambientContext, calculations);
+            var max = GetSeriesValuesForCategory(path, categoryKey.Value, resolver).Select(x => (double?)x.Number.Value).Max();
+
+            if(!max.HasValue || max.Value.IsCloseTo(0))
+            {
+                return Text.Empty;
+            }
+
+            var percentFormat = CompositeNumberFormat.CreatePercent(value.Number.CompositeFormat.LocalizationInfo);
+
+            return Text.FromInline(new NumberRun(new Number(value.Number.Value / max.Value, percentFormat), value.TextStyle));
+        }
+
         public static IEnumerable<SyntaxNodePath<IPlotSeriesAnnotation>> GetSeriesNodesInCategory(ISyntaxNodePath path, StructureDimensionKey categoryKey)
         {
-            return path.PlotNodesForCross().Where(x =>
+            return CrossPlotModule.PlotNodesForCross(path).Where(x =>
                 {
                     var currentCategoryKey = x.GetPlotCategoryKey();
 
                     // Plot nodes without a category key never match, not even a key that is itself
                     // empty.
                     return currentCategoryKey.HasValue && currentCategoryKey == categoryKey;
-                }).SelectMany(x => x.GetDescendents<IPlotSeriesAnnotation>(limit: -1));
+                }).SelectMany(x => x.GetDescendents<IPlotSeriesAnnotation>(-1));
         }
 
         public static IEnumerable<NumberRun> GetSeriesValuesForCategory(ISyntaxNodePath path, StructureDimensionKey categoryKey, ISyntaxPropertyResolver properties)
         {
-            return GetSeriesNodesInCategory(path, categoryKey).Select(s => properties.ResolveValue<ITextContent, DataProperty>(s.NodePath)).OfType<NumberRun>();
+            return GetSeriesNodesInCategory(path, categoryKey).Select(s => properties.ResolveValue<Text, DataProperty>(s).AsSingleInline<NumberRun>()).ExceptNulls();
         }
 
-        public static double GetSumOfSeriesInCategory(SyntaxNodePath<ILabelAnnotation> path, ISyntaxPropertyCollection properties, ISyntaxAmbientContext ambientContext, ISyntaxCalculationResultCollection calculations)
+        public static double GetSumOfSeriesInCategory(SyntaxNodePath<ILabelAnnotation> path, ISyntaxPropertyCollection properties, ISyntaxAmbientContext ambientContext, ISyntaxCalculationResultCollection calculations, bool useAbsoluteSum)
         {
             var plot = path.GetClosest<IPlotSyntaxAnnotation>();
 
-            if(!plot.HasValue)
+            if(plot is null)
             {
                 return 0; // Unexpected.
             }
 
             // The limit of -1 is passed so that series nested at any depth are included.
             // Non-numeric contents are skipped.
-            return plot.Value.GetDescendents<IPlotSeriesAnnotation>(limit: -1)
-                .Select(x => properties.ResolveValue<ITextContent, DataProperty>(x, ambientContext, calculations)).OfType<NumberRun>()
-                .Sum(run => Math.Abs(run.Number.Value));
-        }
-
-        public static NumberRun GetValueJumpNumberRun(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
-        {
-            var value = GetValueJumpValue(fromNumberRuns, toNumberRuns);
-
-            var style = ValueJumpLabelStyleFormat.GetStyle(fromNumberRuns, toNumberRuns);
-
-            var format = CompositeNumberFormat.CreateSigned(ValueJumpLabelStyleFormat.GetFormat(fromNumberRuns, toNumberRuns).LocalizationInfo);
-
-            return new NumberRun(new Number(value, format), style);
-        }
-
-        public static NumberRun GetValueJumpNumberRun(Maybe<NumberRun> fromNumberRun, Maybe<NumberRun> toNumberRun)
-        {
-            var value = GetValueJumpValue(fromNumberRun, toNumberRun);
-
-            var style = ValueJumpLabelStyleFormat.GetStyle(fromNumberRun, toNumberRun);
-
-            var format = CompositeNumberFormat.CreateSigned(ValueJumpLabelStyleFormat.GetFormat(fromNumberRun, toNumberRun).LocalizationInfo);
-
-            return new NumberRun(new Number(value, format), style);
-        }
-
-        public static double? GetValueJumpPercent(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
-        {
-            var fromValue = fromNumberRuns.SumOfValues();
-
-            // Without any start value no percentage can be formed. A missing end value counts as
-            // zero, so the result is -100%.
-            if(!fromValue.HasValue)
-            {
-                return null;
-            }
-            else if(fromValue.Value.IsCloseTo(0))
-            {
-                // A start value near zero has no meaningful percentage, so null is returned and
-                // the label shows the n/a text.
-                return null; // n/a
-            }
-
-            var toValue = toNumberRuns.SumOfValues();
-
-            // The percentage is divided by the size of the start value, so the sign follows the
-            // direction of the change even when the start is negative. Example: from -50 to -25
-            // gives +0.5.
-            return (toValue.GetValueOrDefault() - fromValue.Value) / Math.Abs(fromValue.Value);
-        }
-
-        public static double? GetValueJumpPercent(Maybe<NumberRun> fromNumberRun, Maybe<NumberRun> toNumberRun)
-        {
-            if(!fromNumberRun.HasValue)
-            {
-                return null;
-            }
-
-            var fromValue = fromNumberRun.Value.Number.Value;
-
-            if(fromValue.IsCloseTo(0))
-            {
-                return null; // n/a
-            }
-
-            double? toValue = null;
-
-            if(toNumberRun.HasValue)
-            {
-                toValue = toNumberRun.Value.Number.Value;
-            }
-
-            // A missing end value counts as zero, which turns a start of 40 into a change of -1
-            // (-100%).
-            return (toValue.GetValueOrDefault() - fromValue) / Math.Abs(fromValue);
-        }
-
-        public static IRun GetValueJumpPercentRun(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
-        {
-            var valueJumpPercent = GetValueJumpPercent(fromNumberRuns, toNumberRuns);
-
-            if(!valueJumpPercent.HasValue)
-            {
-                // Any case without a percentage is shown as the literal text NaN, with an empty
-                // style.
-                return new TextRun("NaN", TextStyle.Empty);
-            }
-
-            var style = ValueJumpLabelStyleFormat.GetStyle(fromNumberRuns, toNumberRuns);
-
-            var format = CompositeNumberFormat.CreateSignedPercent(ValueJumpLabelStyleFormat.GetFormat(fromNumberRuns, toNumberRuns).LocalizationInfo);
-
-            return new NumberRun(new Number(valueJumpPercent.Value, format), style);
-        }
-
-        public static IRun GetValueJumpPercentRun(Maybe<NumberRun> fromNumberRun, Maybe<NumberRun> toNumberRun)
-        {
-            var valueJumpPercent = GetValueJumpPercent(fromNumberRun, toNumberRun);
-
-            if(!valueJumpPercent.HasValue)
-            {
-                return new TextRun("NaN", TextStyle.Empty);
-            }
-
-            var style = ValueJumpLabelStyleFormat.GetStyle(fromNumberRun, toNumberRun);
-
-            var format = CompositeNumberFormat.CreateSignedPercent(ValueJumpLabelStyleFormat.GetFormat(fromNumberRun, toNumberRun).LocalizationInfo);
-
-            return new NumberRun(new Number(valueJumpPercent.Value, format), style);
-        }
-
-        public static double GetValueJumpValue(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
-        {
-            var fromValue = fromNumberRuns.SumOfValues();
-            var toValue = toNumberRuns.SumOfValues();
-
-            // A missing side counts as zero, so a jump from nothing to 30 is +30.
-            return toValue.GetValueOrDefault() - fromValue.GetValueOrDefault();
-        }
-
-        public static double GetValueJumpValue(Maybe<NumberRun> fromNumberRun, Maybe<NumberRun> toNumberRun)
-        {
-            double? fromValue = null;
-            double? toValue = null;
-
-            if(fromNumberRun.HasValue)
-            {
-                fromValue = fromNumberRun.Value.Number.Value;
-            }
-            if(toNumberRun.HasValue)
-            {
-                toValue = toNumberRun.Value.Number.Value;
-            }
-            return toValue.GetValueOrDefault() - fromValue.GetValueOrDefault();
+            return plot.GetDescendents<IPlotSeriesAnnotation>(-1)
+                .Select(x => properties.ResolveValue<Text, DataProperty>(x, ambientContext, calculations).AsSingleInline<NumberRun>())
+                .ExceptNulls()
+                .Sum(run => useAbsoluteSum ? Math.Abs(run.Number.Value) : run.Number.Value);
         }
 
         public static NumberRun GetValueNumberRun(FromToCalculation calculation)
@@ -336,7 +326,16 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             return new NumberRun(new Number(value, calculation.Format.NumberFormat), calculation.Format.TextStyle);
         }
 
-        static FromToCalculation CalculateLevelDifference(LevelDifferenceAuxiliaryAnnotation annotation, PlotKind plotKind, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        /// <summary>
+        /// The width of the category a Mekko plot node stands for, read with the size constraint;
+        /// null when it is not a number.
+        /// </summary>
+        public static NumberRun? GetWidthForMekkoPlot(SyntaxNodePath<IPlotSyntaxAnnotation> mekkoPlotPath, DataPointerConstraint constraint, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        {
+            return DataPointer.GetData(mekkoPlotPath, ambientContext, constraint)?.AsSingleInline<NumberRun>();
+        }
+
+        static FromToCalculation? CalculateLevelDifference(LevelDifferenceAuxiliaryAnnotation annotation, PlotKind plotKind, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             var from = GetValue(annotation.From, path, plotKind, ambientContext, properties, calculations);
 
@@ -366,7 +365,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             return new FromToCalculation(from.Value, to.Value, new LabelFormat(compositeNumberFormat, textStyle));
         }
 
-        static FromToCalculation CalculateLevelDifferenceWaterfall(LevelDifferenceAuxiliaryAnnotation annotation, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        static FromToCalculation CalculateLevelDifferenceWaterfall(LevelDifferenceAuxiliaryAnnotation annotation, PlotKind plotKind, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             var format = ResolveLabelFormat(annotation, path, ambientContext, properties, calculations);
 
@@ -375,7 +374,11 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
 
             var compositeNumberFormat = CompositeNumberFormat.CreateSigned(compositeFormat.LocalizationInfo);
 
-            var values = WaterfallLevelDifferenceModule.CalculateValues(annotation, path, ambientContext, properties, calculations);
+            // The classic waterfall sums its bars here; the flex waterfall reads the stacks its
+            // global calculation analysed.
+            var values = plotKind == PlotKind.WaterfallFlex
+                ? WaterfallFlexAuxiliaryModule.CalculateLDIValues(calculations.GetCalculation(WaterfallDataGlobalCalculation.Instance, new SyntaxPropertyResolver(properties, ambientContext, calculations)), annotation)
+                : WaterfallLevelDifferenceModule.CalculateValues(annotation, path, ambientContext, properties, calculations);
 
             if(!values.HasValue)
             {
@@ -384,15 +387,15 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
                 return new FromToCalculation(0, 0, new LabelFormat(compositeNumberFormat, textStyle));
             }
 
-            var from = values.Value.From;
-            var to = values.Value.To;
+            var from = values.Value.Item1;
+            var to = values.Value.Item2;
 
             return new FromToCalculation(from, to, new LabelFormat(compositeNumberFormat, textStyle));
         }
 
-        static double? ExtractValue(ITextContent value)
+        static double? ExtractValue(Text value)
         {
-            if(!(value is NumberRun number))
+            if(value is null || !value.IsSingleInline<NumberRun>(out var number))
             {
                 return null;
             }
@@ -400,7 +403,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             return number.Number.Value;
         }
 
-        static LabelFormat GetFormat(ICategoryTarget target, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        static LabelFormat? GetFormat(ICategoryTarget target, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             var resolver = new SyntaxPropertyResolver(properties, ambientContext, calculations);
 
@@ -410,25 +413,25 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
 
             // With no series in the category there is nothing to copy a format from, so the caller
             // falls back to the default format.
-            if(seriesGenerator.IsEmpty())
+            if(!seriesGenerator.Any())
             {
                 return null;
             }
 
             var seriesNodes = seriesGenerator.Select(s => (s.Annotation.Key, s));
 
-            ITextContent value = null;
-
-            switch(target)
+            // A segment target takes its format from its own series, and a stack top uses the
+            // last series in the category. Other targets use the first series.
+            var node = target switch
             {
-                // A segment target takes its format from its own series, and a stack top uses the
-                // last series in the category. Other targets use the first series.
-                case AtSegment segmentTarget: value = seriesNodes.FirstOrDefault(x => x.Key == segmentTarget.Series).PipeIfNotNull(node => resolver.ResolveValue<ITextContent, DataProperty>(node.s)); break;
-                case AtStackTop _: value = seriesNodes.LastOrDefault().PipeIfNotNull(node => resolver.ResolveValue<ITextContent, DataProperty>(node.s)); break;
-                default: value = seriesNodes.FirstOrDefault().PipeIfNotNull(node => resolver.ResolveValue<ITextContent, DataProperty>(node.s)); break;
-            }
+                AtSegment segmentTarget => seriesNodes.FirstOrDefault(x => x.Key == segmentTarget.Series).s,
+                AtStackTop _ => seriesNodes.LastOrDefault().s,
+                _ => seriesNodes.FirstOrDefault().s
+            };
 
-            if(!(value is NumberRun number))
+            var value = node is null ? null : resolver.ResolveValue<Text, DataProperty>(node);
+
+            if(value is null || !value.IsSingleInline<NumberRun>(out var number))
             {
                 return null;
             }
@@ -439,7 +442,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             return new LabelFormat(compositeFormat, textStyle);
         }
 
-        static LabelFormat GetFormat(IInteractionTarget target, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        static LabelFormat? GetFormat(IInteractionTarget target, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             switch(target)
             {
@@ -460,7 +463,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
         static IEnumerable<SeriesItem> GetSeriesItemsFromCategory(SyntaxNodePath<ILabelAnnotation> path, StructureDimensionKey categoryKey, ISyntaxPropertyResolver properties)
         {
             return GetSeriesNodesInCategory(path, categoryKey)
-                .Select(s => (s.Annotation.Key, properties.ResolveValue<ITextContent, DataProperty>(s.NodePath))).Select(s => new SeriesItem(s.Key, s.Item2));
+                .Select(s => (s.Annotation.Key, properties.ResolveValue<Text, DataProperty>(s))).Select(s => new SeriesItem(s.Key, s.Item2));
         }
 
         static double? GetValue(IInteractionTarget target, SyntaxNodePath<ILabelAnnotation> path, PlotKind plotKind, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
@@ -506,14 +509,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
 
             var segmentTarget = target as AtSegment;
 
-            var value = GetContentFromCategorySeries(path, segmentTarget.Category, segmentTarget.Series, ambientContext);
-
-            if(!(value is NumberRun numberRun))
-            {
-                return null;
-            }
-
-            return numberRun.Number.Value;
+            return GetContentFromCategorySeries(path, segmentTarget.Category, segmentTarget.Series, ambientContext)?.Number.Value;
         }
 
         static double? GetValueStacked100(IInteractionTarget target, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
@@ -668,23 +664,21 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
             }
         }
 
-        static PlotKind? PlotKindForNode(ISyntaxNodePath nodePath)
+
+        /// <summary>
+        /// The sum of the runs in the format and style of the first; null when there is none.
+        /// </summary>
+        static NumberRun? SumRuns(IReadOnlyList<NumberRun> runs)
         {
-            var annotation = nodePath.Current.Annotation;
-
-            switch(annotation)
+            if(runs.Count == 0)
             {
-                case IPlotSyntaxAnnotation plotAnnotation: return plotAnnotation.PlotKind;
-
-                case PlotCrossAnnotation crossAnnotation: return crossAnnotation.PlotKind;
-
-                // Walks up the path until a plot or cross node names the kind. The result is null
-                // when the root is reached without one.
-                default: return nodePath.Parent.HasValue ? PlotKindForNode(nodePath.Parent.Value) : default(PlotKind?);
+                return null;
             }
+
+            return new NumberRun(new Number(runs.Sum(x => x.Number.Value), runs[0].Number.CompositeFormat), runs[0].TextStyle);
         }
 
-        static LabelFormat ResolveLabelFormat(LevelDifferenceAuxiliaryAnnotation annotation, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
+        static LabelFormat? ResolveLabelFormat(LevelDifferenceAuxiliaryAnnotation annotation, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
         {
             // The format comes from the From end first, and the To end is used only when From has
             // no numeric value.
