@@ -12,6 +12,9 @@ namespace Dratanor.Elements.Primitives
         // Top and Bottom are the names most callers use for Up and Down.
         Top = Up,
         Bottom = Down,
+        // Above and Below are the names the value axes and their editors use for Up and Down.
+        Above = Up,
+        Below = Down,
         // A position property's default: the side follows the element's direction.
         DirectionBased
     }

@@ -112,7 +112,7 @@ namespace Dratanor.Oak.UI.Gizmos.Builders
         /// Chooses the overlay by gauge type. Any type other than Pie or Bar throws, so adding a
         /// new gauge type needs a case here.
         /// </summary>
-        public override UIElement OnBuild(GaugeElement element, RenderResult renderResult, GizmoRootBuilder builder)
+        public override Maybe<UIElement> OnBuild(GaugeElement element, RenderResult renderResult, GizmoRootBuilder builder)
         {
             switch (element.GaugeType)
             {
