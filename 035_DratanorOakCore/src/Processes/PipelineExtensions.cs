@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Reactive;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core.DocumentModel;
@@ -18,6 +20,44 @@ public static class PipelineTargetExtensions
     /// <returns>An observable sequence of unit values, one for each change.</returns>
     public static IObservable<Unit> OnChanged<TResult>(this IPipelineTarget<TResult> pipeline) =>
         pipeline.Skip(1).Select(_ => Unit.Default);
+
+    /// <summary>
+    /// The subscriptions of each result handler, by the pipeline it listens to.
+    /// </summary>
+    private static readonly ConditionalWeakTable<object, Dictionary<object, IDisposable>> s_handlerSubscriptions = new();
+
+    /// <summary>
+    /// The handler gets each later result, not the one the pipeline holds now (a pipeline hands
+    /// that to a new observer first); handlers that need it read LastResult. Subscribing a handler
+    /// twice to one pipeline subscribes it once.
+    /// </summary>
+    public static void Subscribe<TResult>(this IPipelineTarget<TResult> pipeline, IResultHandler<TResult> handler)
+    {
+        var subscriptions = s_handlerSubscriptions.GetOrCreateValue(handler);
+        lock (subscriptions)
+        {
+            if (!subscriptions.ContainsKey(pipeline))
+            {
+                subscriptions.Add(pipeline, pipeline.Skip(1).Subscribe(handler.Handle));
+            }
+        }
+    }
+
+    public static void Unsubscribe<TResult>(this IPipelineTarget<TResult> pipeline, IResultHandler<TResult> handler)
+    {
+        if (!s_handlerSubscriptions.TryGetValue(handler, out var subscriptions))
+        {
+            return;
+        }
+
+        lock (subscriptions)
+        {
+            if (subscriptions.Remove(pipeline, out var subscription))
+            {
+                subscription.Dispose();
+            }
+        }
+    }
 }
 
 /// <summary>
