@@ -56,9 +56,9 @@ namespace Dratanor.Oak.UI.ViewModels.Filters
         public EnumPropertyEditVM<NumberFilterContext> ContextProperty { get; }
 
         /// <summary>
-        /// The operator is hidden only when the context is VALUE.
+        /// The operator is hidden only when the context is Value.
         /// </summary>
-        public bool IsOperationVisible => Filter.Context != NumberFilterContext.VALUE;
+        public bool IsOperationVisible => Filter.Context != NumberFilterContext.Value;
 
         public IPropertyEditVM<NumberValueFilterOperator> OperatorProperty { get; }
 
