@@ -6,6 +6,8 @@ using Dratanor.Oak.Core.Behavior.HistoryCommands;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;

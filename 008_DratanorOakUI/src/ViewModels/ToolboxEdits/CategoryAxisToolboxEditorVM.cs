@@ -128,13 +128,12 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         }
 
         /// <summary>
-        /// Only bottom-centre and top-centre positions count as horizontal; every other position,
-        /// including corners, maps to vertical.
+        /// Only bottom and top positions count as horizontal; every other position maps to vertical.
         /// </summary>
         private static ChartDirection ChartDirectionFromAxis(CategoryAxisAnnotation categoryAxisAnnotation)
         {
-            return categoryAxisAnnotation.Position == Position.BottomCenter
-                || categoryAxisAnnotation.Position == Position.TopCenter
+            return categoryAxisAnnotation.Position == Position.Bottom
+                || categoryAxisAnnotation.Position == Position.Top
                     ? ChartDirection.Horizontal
                     : ChartDirection.Vertical;
         }
