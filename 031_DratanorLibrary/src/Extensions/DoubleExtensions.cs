@@ -18,6 +18,13 @@ public static class DoubleExtensions
     internal const double DBL_EPSILON = 2.220446049250313E-16;  // smallest such that 1.0+DBL_EPSILON != 1.0
 
     /// <summary>
+    /// The value brought within the two bounds, which may come in either order: 5 clamped to (10, 0) gives 5, 12 gives
+    /// 10.
+    /// </summary>
+    public static double Clamp(this double value, double bound1, double bound2)
+        => Math.Clamp(value, Math.Min(bound1, bound2), Math.Max(bound1, bound2));
+
+    /// <summary>
     /// Strictly greater and not merely a rounding step above, so near-equal values count as neither
     /// greater nor less.
     /// </summary>

@@ -11,4 +11,10 @@ public static class VectorExtensions
     /// </summary>
     public static Vector2 ToVector2(this Dratanor.Library.Geometry.Vector vector)
         => new((float)vector.X, (float)vector.Y);
+
+    /// <summary>
+    /// Narrows double coordinates to float, so precision may be lost.
+    /// </summary>
+    public static Vector2 ToVector2(this Point point)
+        => new((float)point.X, (float)point.Y);
 }

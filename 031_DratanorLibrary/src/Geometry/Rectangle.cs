@@ -72,6 +72,12 @@ public readonly struct Rectangle : IEquatable<Rectangle>
     public static Rectangle CenteredOn(Point center, double width, double height)
         => CenteredOn(center, new Size(width, height));
 
+    /// <summary>Whether the point lies within the rectangle, its edges included.</summary>
+    public bool Contains(Point point) => point.X >= Left && point.X <= Right && point.Y >= Top && point.Y <= Bottom;
+
+    /// <summary>Whether the other rectangle lies wholly within this one, edges included.</summary>
+    public bool Contains(Rectangle other) => other.Left >= Left && other.Right <= Right && other.Top >= Top && other.Bottom <= Bottom;
+
     public static bool IsNaN(Rectangle r)
         => double.IsNaN(r.X) || double.IsNaN(r.Y) || double.IsNaN(r.Width) || double.IsNaN(r.Height);
 

@@ -32,4 +32,7 @@ public readonly record struct Size(double Width, double Height)
     public static Size operator *(Size a, double factor) => new(a.Width * factor, a.Height * factor);
 
     public static Size operator /(Size a, double divisor) => new(a.Width / divisor, a.Height / divisor);
+
+    /// <summary>The size as a vector from a box's corner to its opposite corner.</summary>
+    public static explicit operator Vector(Size size) => new(size.Width, size.Height);
 }

@@ -84,4 +84,10 @@ public readonly record struct Vector(double X, double Y)
     public static Vector operator *(double factor, Vector a) => a * factor;
 
     public static Vector operator /(Vector a, double divisor) => new(a.X / divisor, a.Y / divisor);
+
+    /// <summary>Component-wise product, e.g. scaling a direction by a size's half-extents.</summary>
+    public static Vector operator *(Vector a, Vector b) => new(a.X * b.X, a.Y * b.Y);
+
+    /// <summary>Component-wise quotient, e.g. an offset measured in label sizes.</summary>
+    public static Vector operator /(Vector a, Vector b) => new(a.X / b.X, a.Y / b.Y);
 }

@@ -10,6 +10,8 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Chart;
 

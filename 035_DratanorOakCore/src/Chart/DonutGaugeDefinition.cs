@@ -183,7 +183,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
     {
         // A colour is pushed into the layout tree only when it is not in Inherit mode. An
         // inherited colour leaves whatever the theme or parent already set.
-        if (this.FillColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
+        if (this.FillColor.Mode != SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
                 pointer: this.FillColor.Value,
@@ -195,7 +195,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                 new NotificationTrace(owner, "Could not resolve color"));
         }
 
-        if (this.SecondaryFillColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
+        if (this.SecondaryFillColor.Mode != SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
                 pointer: this.SecondaryFillColor.Value,
@@ -207,7 +207,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                 new NotificationTrace(owner, "Could not resolve color"));
         }
 
-        if (this.BorderColor.Mode != Dratanor.Oak.Core.SettingMode.Inherit)
+        if (this.BorderColor.Mode != SettingMode.Inherit)
         {
             ColorPropertyValue fillColorValue = new ColorPropertyValue(
                 pointer: this.BorderColor.Value,
@@ -542,7 +542,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
             this.RegisterMember<DonutCornerStyle>(3, nameof(DonutGaugeDefinition.CornerStyle));
             this.RegisterMember<DonutFillMode>(4, nameof(DonutGaugeDefinition.FillMode));
             this.RegisterMember<bool>(5, nameof(DonutGaugeDefinition.ShowLabel));
-            this.RegisterMigration<ModableValue<Color, Oak.Core.Enums.LinkedColorMode>>(6);
+            this.RegisterMigration<ModableValue<Color, LinkedColorMode>>(6);
             this.RegisterMigration<ModableValue<Key>>(7);
             this.RegisterMigration<ModableValue<double>>(8);
             this.RegisterMigration<ModableValue<ImmutableFontStyle>>(9);
@@ -582,7 +582,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                     message.IsExplicitlySet(9))
                 {
                     // Use legacy values.
-                    ModableValue<Color, Oak.Core.Enums.LinkedColorMode> legacyColor = message.GetMemberValue<ModableValue<Color, Oak.Core.Enums.LinkedColorMode>>(6);
+                    ModableValue<Color, LinkedColorMode> legacyColor = message.GetMemberValue<ModableValue<Color, LinkedColorMode>>(6);
                     ModableValue<Key> legacyFont = message.GetMemberValue<ModableValue<Key>>(7);
                     ModableValue<double> legacySize = message.GetMemberValue<ModableValue<double>>(8);
                     ModableValue<ImmutableFontStyle> legacyStyle = message.GetMemberValue<ModableValue<ImmutableFontStyle>>(9);
@@ -590,7 +590,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                     // The old colour and font key types are converted to the pointer and
                     // family-key types that the container expects. Size and style pass through
                     // unchanged.
-                    ModableValue<IColorPointer, Oak.Core.Enums.LinkedColorMode> labelColor = Oak.Core.Migrators.ColorPointerMigrator.Migrate(legacyColor);
+                    ModableValue<IColorPointer, LinkedColorMode> labelColor = Oak.Core.Migrators.ColorPointerMigrator.Migrate(legacyColor);
                     ModableValue<FontFamilyKey> labelFont = Oak.Core.Migrators.FontFamilyKeyMigrator.Migrate(legacyFont);
 
                     fontSettingsContainer = FontSettingsContainer.Create()
@@ -603,7 +603,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                 {
                     // Use default values.
                     fontSettingsContainer = FontSettingsContainer.Create()
-                            .WithFontColor(ModableValue<IColorPointer, Oak.Core.Enums.LinkedColorMode>.Create(ColorPointer.FromColor(Colors.Black), Oak.Core.Enums.LinkedColorMode.LinkToPrimary))
+                            .WithFontColor(ModableValue<IColorPointer, LinkedColorMode>.Create(ColorPointer.FromColor(Colors.Black), LinkedColorMode.LinkToPrimary))
                             .WithFontSize(ModableValue<double>.Manual(14))
                             .WithFontStyle(ModableValue<ImmutableFontStyle>.Manual(s_defaultFontStyle));
                 }

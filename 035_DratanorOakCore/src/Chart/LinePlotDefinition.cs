@@ -29,6 +29,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 namespace Dratanor.Oak.Core.Chart;
 

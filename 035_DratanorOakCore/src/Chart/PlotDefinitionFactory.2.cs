@@ -249,6 +249,12 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory
     }
 
     /// <summary>
+    /// The radar's web, its rings and spokes, seeded from the gridline and axis preferences.
+    /// </summary>
+    static IStaticStylePlotDefinition ApplyRadarDefaultStyle(IStaticStylePlotDefinition plotDefinition, IPlotPreferenceConfiguration? preferences)
+        => plotDefinition.WithStyle(SeedRadarWebStyle(plotDefinition.Style, preferences));
+
+    /// <summary>
     /// This is static and takes preferences as a parameter, so it works when no preference
     /// configuration exists.
     /// </summary>

@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using System.Text.Json;
 
 using Dratanor.Data.Infrastructure;
@@ -53,7 +54,7 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory
     {
         // Each old axis position is mapped into the new chart's direction before copying, so a
         // Left axis can become a Bottom axis when a column chart turns into a bar chart.
-        var old = oldPlotDefinition.ValueAxisSettings.Select(x => x.Pipe(ConvertPosition(x.Position, plotDefinition.ChartDirection), x.WithPosition))
+        var old = oldPlotDefinition.ValueAxisSettings.Select(x => x.WithPosition(ConvertPosition(x.Position, plotDefinition.ChartDirection)))
                                    .ToImmutableArray();
         var value = plotDefinition.ValueAxisSettings;
         // When the default axis type differs between the old and new plot, custom minimum, maximum
@@ -127,7 +128,7 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory
     private static StaticCustomizationStack<T> CopyCustomizations<T>(StaticCustomizationStack<T> newStack,
                                                                      StaticCustomizationStack<T> oldStack,
                                                                      Func<IStaticCustomizationTarget, bool> shouldPort
-    ) where T : IEquatable<T> =>
+    ) =>
         oldStack.Customizations.Where(x => shouldPort(x.Target)).Aggregate(newStack, (stack, customization) => stack.Push(customization));
 
     /// <summary>

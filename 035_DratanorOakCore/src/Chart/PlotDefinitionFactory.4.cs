@@ -121,33 +121,33 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory
 
 		var newStyle = newStyleDefinition.Style;
 		var oldStyle = oldStyleDefinition.Style;
-		// May be null; each SupplementSeedCarryThrough call below then receives null as its seed
-		// argument.
+		// May be null; each CopyCustomizationsExcludingFactorySeed call below then receives null as
+		// its seed argument.
 		var sourceFactoryStyle = TryGetSourceFactoryStyle(oldPlotDefinition);
 
 		newStyle = newStyle
-			.WithNumberFormat(SupplementSeedCarryThrough(
+			.WithNumberFormat(CopyCustomizationsExcludingFactorySeed(
 				newStyle.NumberFormat, oldStyle.NumberFormat,
 				sourceFactoryStyle?.NumberFormat))
-			.WithDateFormat(SupplementSeedCarryThrough(
+			.WithDateFormat(CopyCustomizationsExcludingFactorySeed(
 				newStyle.DateFormat, oldStyle.DateFormat,
 				sourceFactoryStyle?.DateFormat))
-			.WithFontColor(SupplementSeedCarryThrough(
+			.WithFontColor(CopyCustomizationsExcludingFactorySeed(
 				newStyle.FontColor, oldStyle.FontColor,
 				sourceFactoryStyle?.FontColor))
-			.WithFontSize(SupplementSeedCarryThrough(
+			.WithFontSize(CopyCustomizationsExcludingFactorySeed(
 				newStyle.FontSize, oldStyle.FontSize,
 				sourceFactoryStyle?.FontSize))
-			.WithFontWeight(SupplementSeedCarryThrough(
+			.WithFontWeight(CopyCustomizationsExcludingFactorySeed(
 				newStyle.FontWeight, oldStyle.FontWeight,
 				sourceFactoryStyle?.FontWeight))
-			.WithFontStyle(SupplementSeedCarryThrough(
+			.WithFontStyle(CopyCustomizationsExcludingFactorySeed(
 				newStyle.FontStyle, oldStyle.FontStyle,
 				sourceFactoryStyle?.FontStyle))
-			.WithFontUnderline(SupplementSeedCarryThrough(
+			.WithFontUnderline(CopyCustomizationsExcludingFactorySeed(
 				newStyle.FontUnderline, oldStyle.FontUnderline,
 				sourceFactoryStyle?.FontUnderline))
-			.WithLabelFontFamily(SupplementSeedCarryThrough(
+			.WithLabelFontFamily(CopyCustomizationsExcludingFactorySeed(
 				newStyle.LabelFontFamily, oldStyle.LabelFontFamily,
 				sourceFactoryStyle?.LabelFontFamily));
 
@@ -293,6 +293,21 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory
 		           && composite.Targets.All(IsSeriesScopedTarget))
 		       || (target is TextWithinCustomizationTarget textWithin
 		           && IsSeriesScopedTarget(textWithin.ParentTarget));
+
+	/// <summary>
+	/// A style copied from another plot may place the axis titles where this plot's direction does not put them: the
+	/// category and value axis titles are set back to the placements of the plot's direction.
+	/// </summary>
+	private static IPlotDefinition EnforceLabelPlacement(IStaticStylePlotDefinition plotDefinition)
+	{
+		var style = plotDefinition.Style;
+		style = style.LabelPlacement
+			.Push(new StaticCustomization<ILabelPlacement>(new CategoryAxisTitleCustomizationTarget(), GetCategoryAxisDefaultPlacement(plotDefinition.ChartDirection)))
+			.Push(new StaticCustomization<ILabelPlacement>(new AllValueAxisTitleLabelCustomizationTarget(), GetValueAxisDefaultPlacement(plotDefinition.ChartDirection)))
+			.Pipe(style.WithLabelPlacement);
+
+		return plotDefinition.WithStyle(style);
+	}
 
 	/// <summary>
 	/// The category and value axis placements are mirror images: the horizontal category axis takes

@@ -393,13 +393,13 @@ public sealed partial class PlotDefinitionFactory
     >(
         StaticCustomizationStack<T> destination,
         StaticCustomizationStack<T> source,
-        StaticCustomizationStack<T> sourceFactorySeeds
+        StaticCustomizationStack<T>? sourceFactorySeeds
     )
     {
         // Seeds are removed before the target filter runs. Suppose a user re-sets a seeded value,
         // such as the waterfall sum-line connector visibility set to true. Whether that entry
         // survives depends on how ExcludeFactorySeeds matches entries, not on this method. If
-        // sourceFactorySeeds is empty, nothing is removed at this step.
+        // sourceFactorySeeds is null or empty, nothing is removed at this step.
         var filtered = ExcludeFactorySeeds(
             source,
             sourceFactorySeeds

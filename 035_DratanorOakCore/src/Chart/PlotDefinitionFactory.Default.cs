@@ -5,6 +5,9 @@ using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes;
+using Dratanor.Oak.Core.Modification.Styling.Targets;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -292,4 +295,92 @@ partial class PlotDefinitionFactory
       Dratanor.Elements.Primitives.Position.Top when direction is ChartDirection.Vertical => Dratanor.Elements.Primitives.Position.Right,
       _ => position,
     };
+
+  /// <summary>
+  /// The styles every chart kind starts from, before its own defaults: those preferences that hold for all kinds, the
+  /// chart font size, the gridline thickness (none when gridlines are turned off), the category axis thickness, the
+  /// line thickness of line series and the fill of new auxiliary rectangles and text boxes. A preference that is not
+  /// set adds nothing.
+  /// </summary>
+  private IStaticStylePlotDefinition ApplyBaseStyles(IStaticStylePlotDefinition plotDefinition)
+  {
+    var plotStyle = plotDefinition.Style;
+
+    if (_preferences.ChartFontSize is { } fontSize)
+    {
+      plotStyle = plotStyle.FontSize
+        .Push(new StaticCustomization<IFontSizeValue>(new AllTextCustomizationTarget(), new ActualFontSizeValue(fontSize)))
+        .Pipe(plotStyle.WithFontSize);
+    }
+
+    var lineThickness = plotStyle.LineThickness;
+    if (_preferences.GridlineVisibility is { } gridlineVisibility)
+      lineThickness = lineThickness.Push(StaticCustomization.Create<double>(new AllGridlinesCustomizationTarget(), gridlineVisibility ? _preferences.GridlineThickness : 0));
+
+    if (_preferences.CategoryAxisThickness is { } categoryAxisThickness)
+      lineThickness = lineThickness.Push(StaticCustomization.Create<double>(new CategoryAxisCustomizationTarget(), categoryAxisThickness));
+
+    if (_preferences.LinePlotLineThickness is { } linePlotLineThickness)
+      lineThickness = lineThickness.Push(StaticCustomization.Create<double>(SeriesWithPlotKindCustomizationTarget.Create(PlotKind.Line), linePlotLineThickness));
+
+    plotStyle = plotStyle.WithLineThickness(lineThickness);
+
+    var fillColor = plotStyle.FillColor;
+    if (_preferences.DefaultAuxiliaryRectangleFillColor is { } rectangleFill)
+      fillColor = fillColor.Push(new StaticCustomization<IColorPointer>(new AllAuxiliaryShapesOfTypeCustomizationTarget(AuxiliaryShapeType.Rectangle), rectangleFill));
+
+    if (_preferences.DefaultAuxiliaryTextBoxFillColor is { } textBoxFill)
+      fillColor = fillColor.Push(new StaticCustomization<IColorPointer>(new AllAuxiliaryShapesOfTypeCustomizationTarget(AuxiliaryShapeType.Textbox), textBoxFill));
+
+    plotStyle = plotStyle.WithFillColor(fillColor);
+
+    return plotDefinition.WithStyle(plotStyle);
+  }
+
+  /// <summary>
+  /// The classic waterfall's labels: segments inside at the centre, totals outside, axis and category labels outside
+  /// the axes, all shown.
+  /// </summary>
+  private IStaticStylePlotDefinition ApplyWaterfallDefaultStyle(IStaticStylePlotDefinition plotDefinition)
+  {
+    var plotStyle = plotDefinition.Style;
+
+    plotStyle = plotStyle.LabelPlacement
+      .Push(new StaticCustomization<ILabelPlacement>(
+        SeriesLabelsWithPlotKindCustomizationTarget.StackedBar, LabelPlacementInside.Center))
+      .Push(new StaticCustomization<ILabelPlacement>(
+        new AllTotalLabelsCustomizationTarget(),
+        LabelPlacementOutside.Instance))
+      .Push(new StaticCustomization<ILabelPlacement>(
+        new AllValueAxisLabelCustomizationTarget(),
+        AxisLabelPlacementOutside.All))
+      .Push(new StaticCustomization<ILabelPlacement>(
+        new AllCategoryLabelCustomizationTarget(),
+        AxisLabelPlacementOutside.All))
+      .Push(new StaticCustomization<ILabelPlacement>(
+        new AllAuxiliaryLabelCustomizationTarget(),
+        AuxiliaryLabelPlacementDefault.Instance))
+      .Pipe(plotStyle.WithLabelPlacement);
+
+    plotStyle = plotStyle.Visibility
+      .Push(new StaticCustomization<bool>(
+        new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default), true))
+      .Push(new StaticCustomization<bool>(
+        new AllTotalLabelsCustomizationTarget(), true))
+      .Push(new StaticCustomization<bool>(
+        new AllCategoryLabelCustomizationTarget(), true))
+      .Push(new StaticCustomization<bool>(
+        new AllAuxiliaryLabelCustomizationTarget(), true))
+      .Pipe(plotStyle.WithVisibility);
+
+    plotStyle = AppendBorderStyle(plotStyle);
+
+    return plotDefinition.WithStyle(plotStyle);
+  }
+
+  /// <summary>
+  /// The flex waterfall labels its segments and totals as the classic waterfall does.
+  /// </summary>
+  private IStaticStylePlotDefinition ApplyWaterfallFlexDefaultStyle(IStaticStylePlotDefinition plotDefinition)
+    => ApplyWaterfallDefaultStyle(plotDefinition);
 }

@@ -22,7 +22,7 @@ namespace Dratanor.Oak.Core.Chart;
 /// </summary>
 public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory {
   private readonly IUniqueKeyGenerator<ModifierAuxiliaryKey> _auxiliaryKeyGenerator;
-  private readonly IConfiguration _configuration;
+  private readonly Configuration.IConfiguration _configuration;
   private readonly IPlotPreferenceConfiguration _preferences;
   private readonly IUniqueKeyGenerator<ValueAxisKey> _valueAxisKeyGenerator;
 
@@ -37,7 +37,7 @@ public sealed partial class PlotDefinitionFactory : IPlotDefinitionFactory {
       IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator,
       IUniqueKeyGenerator<ModifierAuxiliaryKey> auxiliaryKeyGenerator,
       IPlotPreferenceConfiguration preferences,
-      IConfiguration configuration) {
+      Configuration.IConfiguration configuration) {
 
     _valueAxisKeyGenerator = valueAxisKeyGenerator;
     _auxiliaryKeyGenerator = auxiliaryKeyGenerator;

@@ -28,6 +28,7 @@ using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
 
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -326,7 +327,7 @@ public static class PlotDefinitionResources
                                     new ValueAxisLabelAnnotation(
                                         Producer: owner,
                                         DataPointer: SpecialDataPointer.ValueAxis,
-                                        valueAxisKey: axis.Key,
+                                        ValueAxisKey: axis.Key,
                                         labelPlacement: valueAxisLabelPlacement,
                                         valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                                 syntaxNode);
@@ -633,7 +634,7 @@ public static class PlotDefinitionResources
                                 new ValueAxisLabelAnnotation(
                                     Producer: owner,
                                     DataPointer: SpecialDataPointer.ValueAxis,
-                                    valueAxisKey: axis.Key,
+                                    ValueAxisKey: axis.Key,
                                     labelPlacement: labelPlacement,
                                     valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                             syntaxNode);

@@ -10,6 +10,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.Modification.Styling;
 
 namespace Dratanor.Oak.Core.Chart;
 

@@ -99,7 +99,7 @@ public sealed class FinancialTableDesignVariation1 : ITableObjectDesign
 
         // KPI rows override the general number format with percentages of one to two decimals,
         // e.g. 0.125 style values shown with a "%" unit.
-        var percentageFormatValue = new BlendedNumberFormatValue(PropertyOrigin.Default, thousandSeparator: 1, decimalSymbol: 2, unit: "%");
+        var percentageFormatValue = new BlendedNumberFormatValue(PropertyOrigin.Default, thousandSeparator: 1, decimalSymbol: 2, decimalCount: "%");
         builder.SetProperty<NumberFormatProperty, INumberFormat>(percentageFormatValue, new RowTypeSelector(DimensionType.KPI));
     }
 }

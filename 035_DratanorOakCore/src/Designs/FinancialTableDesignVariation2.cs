@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Processes;
@@ -152,6 +153,6 @@ public sealed class FinancialTableDesignVariation2 : ITableObjectDesign
         builder.SetProperty<NumberFormatProperty, INumberFormat>(new BlendedNumberFormatValue(PropertyOrigin.Default, thousandSeparator: 1), new SingleRunSelector<NumberRun>());
         
         builder.SetProperty<NumberFormatProperty, INumberFormat>(new BlendedNumberFormatValue(PropertyOrigin.Default, 
-                thousandSeparator: 1, decimalSymbol: 2, postfixString: "%"), new RowTypeSelector(DimensionType.KPI));
+                thousandSeparator: 1, decimalSymbol: 2, decimalCount: "%"), new RowTypeSelector(DimensionType.KPI));
     }
 }

@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Modification;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 namespace Dratanor.Oak.Core.Graphics;
 

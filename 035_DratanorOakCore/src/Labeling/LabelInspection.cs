@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Oak.UI.Controls;
 
 namespace Dratanor.Oak.Core.Labeling;
 

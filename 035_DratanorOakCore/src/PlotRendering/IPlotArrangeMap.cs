@@ -28,8 +28,8 @@ public interface IPlotArrangeMap : IEnumerable<ICollidablePlotElement>
         ArgumentNullException.ThrowIfNull(endPoint);
 
         // Normalises the corners so start is top-left, e.g. (5,2) and (1,8) give (1,2) and (5,8).
-        var start = new Point(int.Min(startPoint.X, endPoint.X), int.Min(startPoint.Y, endPoint.Y));
-        var end = new Point(int.Max(startPoint.X, endPoint.X), int.Max(startPoint.Y, endPoint.Y));
+        var start = new Point(double.Min(startPoint.X, endPoint.X), double.Min(startPoint.Y, endPoint.Y));
+        var end = new Point(double.Max(startPoint.X, endPoint.X), double.Max(startPoint.Y, endPoint.Y));
 
         return BoundingBoxCollisions(new Rectangle(start, end), filter);
     }
@@ -51,8 +51,8 @@ public interface IPlotArrangeMap : IEnumerable<ICollidablePlotElement>
         ArgumentNullException.ThrowIfNull(startPoint);
         ArgumentNullException.ThrowIfNull(endPoint);
 
-        var start = new Point(int.Min(startPoint.X, endPoint.X), int.Min(startPoint.Y, endPoint.Y));
-        var end = new Point(int.Max(startPoint.X, endPoint.X), int.Max(startPoint.Y, endPoint.Y));
+        var start = new Point(double.Min(startPoint.X, endPoint.X), double.Min(startPoint.Y, endPoint.Y));
+        var end = new Point(double.Max(startPoint.X, endPoint.X), double.Max(startPoint.Y, endPoint.Y));
 
         return Collisions(new Rectangle(start, end), filter);
     }

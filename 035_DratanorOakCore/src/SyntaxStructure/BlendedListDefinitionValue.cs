@@ -2,6 +2,7 @@ using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.SyntaxStructure.Calculations;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -2,6 +2,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Dynamic.Settings;
+using Dratanor.Data.Infrastructure;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

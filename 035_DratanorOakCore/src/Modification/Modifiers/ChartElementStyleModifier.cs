@@ -16,6 +16,7 @@ using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using global::Grunt.Chromatics;
 using System;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 public sealed class ChartElementStyleModifier : IModifier
 {

@@ -16,6 +16,7 @@ using Dratanor.Serialization.Composites;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Oak.Core.Serialization.Serializers;
 using Dratanor.Dynamic.Settings;
+using Dratanor.Oak.Core.SyntaxStructure.CalculatedValues;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers
 {

@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Modification.Renderers;
 /// <summary>
 /// Holds a text measurer for flow layout; the class takes it only through its constructor.
 /// </summary>
-public sealed class TextFlowSyntaxRenderer
+public sealed partial class TextFlowSyntaxRenderer
 {
     private readonly ITextMeasurer _textMeasurer;
     public TextFlowSyntaxRenderer(ITextMeasurer textMeasurer)

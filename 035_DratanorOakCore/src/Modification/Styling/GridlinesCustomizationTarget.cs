@@ -4,6 +4,7 @@ namespace Dratanor.Oak.Core.Modification.Styling
 	using Dratanor.Oak.Core.Modification.Contexts;
 	using Dratanor.Oak.Core.SyntaxStructure;
 	using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+	using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
 	/// <summary>
 	/// An <see cref="IStaticCustomizationTarget"/> that encapsulates a selector for gridlines. 

@@ -163,7 +163,7 @@ public sealed class ColumnClusteredHorizontalPlotComponent : IPlotVectorComponen
         // from 0 up to the smallest value. When there are no values the default of 0 yields no
         // break.
         return dataMin.GreaterThan(0)
-            ? new AxisBreak(key, minValue: 0.0, maxValue: dataMin, ratio: 25.0)
+            ? new AxisBreak(key, minValue: 0.0, maxValue: dataMin, size: 25.0)
             : default;
     }
 

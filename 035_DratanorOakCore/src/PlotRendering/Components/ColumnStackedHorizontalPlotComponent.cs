@@ -52,7 +52,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
     }
 
     // Global refrenced values, including guides
-    Plot plot = plotPackage.Plot;
+    var plot = plotPackage.Plot;
     // Guides run bottom, origin, top on the Y axis, which is the value direction for horizontal
     // bars.
     PlotGuides arrangedPlotGuides = new(horizontalSpace.Bounds.Bottom, horizontalSpace.Origo.Y, horizontalSpace.Bounds.Top, PlotCutAway.FromSpace(horizontalSpace));

@@ -11,6 +11,7 @@ using System.Buffers;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.PlotRendering.Modules;
 using static Dratanor.Oak.Core.Chart.PlotConfiguration;
 using static Dratanor.Oak.Core.PlotRendering.Modules.AxisModule;
 using static Dratanor.Oak.Core.PlotRendering.Modules.AxisTitleModule;

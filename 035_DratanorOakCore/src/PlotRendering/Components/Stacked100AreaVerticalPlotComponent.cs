@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
+using Dratanor.Oak.Core.Enums;
 
 namespace Dratanor.Oak.Core.PlotRendering.Components;
 

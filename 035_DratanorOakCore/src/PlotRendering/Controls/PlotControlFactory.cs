@@ -12,6 +12,7 @@ public static class PlotControlFactory
     {
         GanttPlot gantt => new GanttPlotControl(gantt),
         IPlot<RadarSpaceDefinition, RadarPlotVector> radar => new RadarPlotControl(radar),
+        IPlot<SingleSpaceDefinition, SingleSpaceVector> singleSpace => new SingleSpacePlotControl(singleSpace),
         IPlot<CategoricalPlotSpaceDefinition, PlotVectorVertical> vertical => new VerticalCategoricalPlotSpaceControl(vertical),
         IPlot<CategoricalPlotSpaceDefinition, PlotVectorHorizontal> horizontal => new HorizontalCategoricalPlotSpaceControl(horizontal),
         _ => throw new NotSupportedException($"No plot control for [{plot.GetType().Name}]")

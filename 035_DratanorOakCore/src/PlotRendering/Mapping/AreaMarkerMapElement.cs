@@ -2,6 +2,7 @@ using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.SyntaxStructure;
 using System.Text;
+using Dratanor.Oak.Core.Enums;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

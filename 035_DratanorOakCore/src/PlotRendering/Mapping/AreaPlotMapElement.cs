@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using System.Collections.Immutable;
@@ -6,6 +7,7 @@ using System.Text;
 using Dratanor.Oak.Core.PlotRendering.Modules;
 
 using Grunt.Chromatics;
+using Dratanor.Elements.Artifacts;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
@@ -32,7 +34,7 @@ public sealed record AreaPlotMapElement(
       foreach (var series in Series.SelectMany(x => x))
       {
          var path = new PathArtifact(
-            Layer: 1,
+            position: 1,
             ZOrder: series.Style.ZOrder,
             Fill: new SolidColorBrush(series.Style.Background),
             Line: Line.Solid,

@@ -1,9 +1,13 @@
+using Dratanor.Oak.Core.Enums;
+using Dratanor.Elements.Primitives;
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
 using System.Collections.Immutable;
 using Dratanor.Library.Extensions;
+using Dratanor.Elements.Artifacts;
+using Dratanor.Oak.Core.Chart;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

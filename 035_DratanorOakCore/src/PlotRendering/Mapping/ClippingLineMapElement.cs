@@ -1,8 +1,10 @@
+using Dratanor.Elements.Primitives;
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Grunt.Chromatics;
 using Dratanor.Library.Extensions;
+using Dratanor.Elements.Artifacts;
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 /// <summary>

@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using System.Runtime.InteropServices.Marshalling;
 using Dratanor.Elements.Primitives;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.Enums;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

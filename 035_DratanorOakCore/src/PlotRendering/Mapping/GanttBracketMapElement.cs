@@ -1,3 +1,4 @@
+using System.Collections.Immutable;
 using Dratanor.Elements;
 using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Geometry;

@@ -463,6 +463,12 @@ public sealed class LabelMapElement : IRenderableMapElement, ICollidablePlotElem
         new(ChartLabel, Bounds, PriorityVector, anchoring, options, Padding);
 
     /// <summary>
+    /// Returns a copy of this label with its anchoring metadata replaced, keeping its alternate positions.
+    /// </summary>
+    /// <param name="anchoring">The new label anchoring to attach.</param>
+    public LabelMapElement WithAnchoring(LabelAnchoring anchoring) => WithAnchoring(anchoring, Options);
+
+    /// <summary>
     /// Returns a copy of this label with a new primary bounding box.
     /// </summary>
     /// <param name="bounds">The new spatial bounding box.</param>

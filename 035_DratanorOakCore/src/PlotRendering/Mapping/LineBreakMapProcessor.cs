@@ -1,3 +1,4 @@
+using Dratanor.Elements.Primitives;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Enums;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Rendering;
+using Dratanor.Oak.Core.PlotRendering.Modules;
 using LineCap = Dratanor.Elements.LineCap;
 
 namespace Dratanor.Oak.Core.PlotRendering.Mapping;

@@ -35,7 +35,7 @@ public sealed record RadarValueAxisLineMapElement(
             line: Line.Solid,
             thickness: style.LineThickness,
             color: style.LineColor,
-            startLineCap: LineCap.Round,
+            startCap: LineCap.Round,
             endLineCap: LineCap.Round);
     }
 }

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Plotting.LabelPlacement;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 
@@ -34,22 +35,22 @@ public static class FallbackLabelPlacementModule
             case AxisTitleLabelPlacementFar { Alignment: TitleFarLabelAlignment.Inner }:
                 return
                 [
-                    new LabelPlacement.AxisTitleLabelPlacementNear(LabelPlacement.TitleNearLabelAlignment.Inner),
+                    new AxisTitleLabelPlacementNear(TitleNearLabelAlignment.Inner),
                     AxisTitleLabelPlacementOutside.Middle,
                 ];
             case AxisTitleLabelPlacementFar { Alignment: TitleFarLabelAlignment.Outer }:
                 return
                 [
-                    new LabelPlacement.AxisTitleLabelPlacementNear(LabelPlacement.TitleNearLabelAlignment.Outer),
+                    new AxisTitleLabelPlacementNear(TitleNearLabelAlignment.Outer),
                     AxisTitleLabelPlacementOutside.Middle,
                 ];
-            case LabelPlacement.AxisTitleLabelPlacementNear { Alignment: LabelPlacement.TitleNearLabelAlignment.Inner }:
+            case AxisTitleLabelPlacementNear { Alignment: TitleNearLabelAlignment.Inner }:
                 return
                 [
                     new AxisTitleLabelPlacementFar(TitleFarLabelAlignment.Inner),
                     AxisTitleLabelPlacementOutside.Middle,
                 ];
-            case LabelPlacement.AxisTitleLabelPlacementNear { Alignment: LabelPlacement.TitleNearLabelAlignment.Outer }:
+            case AxisTitleLabelPlacementNear { Alignment: TitleNearLabelAlignment.Outer }:
                 return
                 [
                     new AxisTitleLabelPlacementFar(TitleFarLabelAlignment.Outer),
@@ -69,7 +70,7 @@ public static class FallbackLabelPlacementModule
             // instead of returning null.
             case LabelPlacementFullSeriesManualRelative:
             case AxisTitleLabelPlacementFar:
-            case LabelPlacement.AxisTitleLabelPlacementNear:
+            case AxisTitleLabelPlacementNear:
             case LabelPlacementSeriesOutside:
                 throw new InvalidOperationException();
         }

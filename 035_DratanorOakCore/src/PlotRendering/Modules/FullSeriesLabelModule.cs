@@ -158,10 +158,10 @@ public static class FullSeriesLabelModule
 
     switch (labelPlacement)
     {
-      case LabelPlacement.LabelPlacementManual x: return ManualPlacementModule.GetBoundsLabelPlacementManual(space.Bounds, size, x);
-      case LabelPlacement.LabelPlacementManualPlotPosition x: return ManualPlacementModule.GetLabelBounds(space, size, x);
+      case LabelPlacementManual x: return ManualPlacementModule.GetBoundsLabelPlacementManual(space.Bounds, size, x);
+      case LabelPlacementManualPlotPosition x: return ManualPlacementModule.GetLabelBounds(space, size, x);
 
-      case LabelPlacementSeriesOutside { Alignment: LabelAlignment.Beginning }:
+      case LabelPlacementSeriesOutside { Alignment: LabelSeriesOutsideAlignment.Near }:
         {
           var start = points[0];
           var startPoint = start.Location;
@@ -237,7 +237,7 @@ public static class FullSeriesLabelModule
       case LabelPlacementSeriesAutomatic:
         return CreateFullSeriesLabelBoundsAutomaticPlacement(space.Bounds, segments, size);
 
-      case LabelPlacementSeriesOutside { Alignment: LabelAlignment.Beginning }:
+      case LabelPlacementSeriesOutside { Alignment: LabelSeriesOutsideAlignment.Near }:
         {
           // The start
           //
@@ -254,8 +254,8 @@ public static class FullSeriesLabelModule
             size.Height);
         }
 
-      case LabelPlacement.LabelPlacementManual x: return ManualPlacementModule.GetBoundsLabelPlacementManual(space.Bounds, size, x);
-      case LabelPlacement.LabelPlacementManualPlotPosition x: return ManualPlacementModule.GetLabelBounds(space, size, x);
+      case LabelPlacementManual x: return ManualPlacementModule.GetBoundsLabelPlacementManual(space.Bounds, size, x);
+      case LabelPlacementManualPlotPosition x: return ManualPlacementModule.GetLabelBounds(space, size, x);
     }
 
     // The end
@@ -300,15 +300,15 @@ public static class FullSeriesLabelModule
     switch (placement)
     {
       case LabelPlacementSeriesAutomatic: return CreateFullSeriesLabelBoundsAutomaticPlacement(space.Bounds, segments, size);
-      case LabelPlacement.LabelPlacementManual x: return ManualPlacementModule.GetBoundsLabelPlacementManual(space.Bounds, size, x);
-      case LabelPlacement.LabelPlacementManualPlotPosition x: return ManualPlacementModule.GetLabelBounds(space, size, x);
+      case LabelPlacementManual x: return ManualPlacementModule.GetBoundsLabelPlacementManual(space.Bounds, size, x);
+      case LabelPlacementManualPlotPosition x: return ManualPlacementModule.GetLabelBounds(space, size, x);
       case LabelPlacementSeriesOutside:
       default: {
         var firstSegment = segments[0].Segments[0];
 
         // Adding space.Bounds.Point moves the segment midpoint into the enclosing coordinates used
         // for the label.
-        var center = firstSegment.BasePoint + space.Bounds.Point + (((firstSegment.Point - firstSegment.BasePoint) / 2d));
+        var center = firstSegment.BasePoint + (Vector)space.Bounds.Point + (((firstSegment.Point - firstSegment.BasePoint) / 2d));
 
         // The label is centred horizontally, and its bottom edge rests on the midpoint.
         return new Rectangle(center.X - (size.Width / 2d), center.Y - size.Height, size.Width, size.Height);
@@ -320,7 +320,7 @@ public static class FullSeriesLabelModule
 
   public static BarPoint? FindBarPointFurthestInDirection(IEnumerable<BarPoint> points, Vector placementDirection)
   {
-    var furthestPoint = points.MaxByFast(x => Vector.Dot(x.Bounds.Center, placementDirection));
+    var furthestPoint = points.MaxByFast(x => Vector.Dot((Vector)x.Bounds.Center, placementDirection));
     // MaxByFast can return several tied points, and the first one is used. An empty input gives
     // null.
     return furthestPoint.Count > 0 ? furthestPoint[0] : null;
@@ -328,13 +328,13 @@ public static class FullSeriesLabelModule
 
   public static LinePoint? FindLinePointFurthestInDirection(IEnumerable<LinePoint> points, Vector placementDirection)
   {
-    var furthestPoint = points.MaxByFast(x => Vector.Dot(x.Location, placementDirection));
+    var furthestPoint = points.MaxByFast(x => Vector.Dot((Vector)x.Location, placementDirection));
     return furthestPoint.Count > 0 ? furthestPoint[0] : null;
   }
 
   public static AreaPoint? FindAreaPointFurthestInDirection(IEnumerable<AreaPoint> points, Vector placementDirection)
   {
-    var furthestPoint = points.MaxByFast(x => Vector.Dot(x.Location, placementDirection));
+    var furthestPoint = points.MaxByFast(x => Vector.Dot((Vector)x.Location, placementDirection));
     return furthestPoint.Count > 0 ? furthestPoint[0] : null;
   }
 
@@ -344,7 +344,7 @@ public static class FullSeriesLabelModule
     // chart direction. A manual label is therefore anchored to the bar at the start of the series.
     if (labelPlacement is ILabelPlacementManual)
       return chartDirection * -1d;
-    else if (labelPlacement is LabelPlacementSeriesOutside x && x.Alignment is LabelAlignment.Beginning)
+    else if (labelPlacement is LabelPlacementSeriesOutside x && x.Alignment is LabelSeriesOutsideAlignment.Near)
       return chartDirection * -1d;
     else
       return chartDirection;
@@ -358,7 +358,7 @@ public static class FullSeriesLabelModule
     // The anchor is the point where the bar's bounds meet the placement direction. For example, a
     // 30x50 bar centred at (100,200) with direction (1,0) gives (15,0), so the anchor is
     // (115,200).
-    var dirSize = placementDirection * point.Bounds.Size / 2d;
+    var dirSize = placementDirection * (Vector)point.Bounds.Size / 2d;
     return point.Bounds.Center + dirSize;
   }
 
@@ -424,8 +424,8 @@ public static class FullSeriesLabelModule
 
     var bounds = label.LabelPlacement switch
     {
-      LabelPlacement.LabelPlacementManual x => ManualPlacementModule.GetBoundsLabelPlacementManual(catSpace.Bounds, label.Size, x),
-      LabelPlacement.LabelPlacementManualPlotPosition x => ManualPlacementModule.GetLabelBounds(catSpace, label.Size, x),
+      LabelPlacementManual x => ManualPlacementModule.GetBoundsLabelPlacementManual(catSpace.Bounds, label.Size, x),
+      LabelPlacementManualPlotPosition x => ManualPlacementModule.GetLabelBounds(catSpace, label.Size, x),
       _ => (Rectangle?)null
     };
 
@@ -518,8 +518,8 @@ public static class FullSeriesLabelModule
 
     var series = areaMapElement.Series.FirstOrDefault(series =>
     {
-      var segment = series.FirstOrDefault();
-      var annotation = segment?.NodeKey.GetClosestAnnotationOfType<IPlotSeriesAnnotation>();
+      var nodeKey = series.SelectMany(x => x.Segments).Select(x => x.NodeKey).FirstOrDefault();
+      var annotation = nodeKey?.GetClosestAnnotationOfType<IPlotSeriesAnnotation>();
       return annotation is not null && annotation.Key == seriesKey;
     });
 

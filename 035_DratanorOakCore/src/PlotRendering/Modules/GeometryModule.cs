@@ -85,6 +85,23 @@ public static partial class GeometryModule
     }
 
     /// <summary>
+    /// The extremes of the points' coordinates; with no points all four are infinite.
+    /// </summary>
+    private static (double MinX, double MaxX, double MinY, double MaxY) CalculateMinMaxValues(ReadOnlySpan<Point> points)
+    {
+        double minX = double.PositiveInfinity, maxX = double.NegativeInfinity, minY = double.PositiveInfinity, maxY = double.NegativeInfinity;
+        foreach (var point in points)
+        {
+            minX = Math.Min(minX, point.X);
+            maxX = Math.Max(maxX, point.X);
+            minY = Math.Min(minY, point.Y);
+            maxY = Math.Max(maxY, point.Y);
+        }
+
+        return (minX, maxX, minY, maxY);
+    }
+
+    /// <summary>
     /// A zero component puts no limit on that axis, so infinity lets Math.Min in
     /// CalculateDirectionFactor pick the other axis.
     /// </summary>
@@ -114,6 +131,8 @@ public static partial class GeometryModule
         public Point UpperCenter() => _pu + (_v / 2);
         public Point UpperEnd() => _pu + _v;
         public Point UpperStart() => _pu;
+        public (Point Start, Point End) UpperLine() => (UpperStart(), UpperEnd());
+        public (Point Start, Point End) LowerLine() => (LowerStart(), LowerEnd());
         public void WritePoints(Span<Point> points)
         {
             // Index order 0, 1, 2, 3 walks lower start, upper start, upper end, lower end, which

@@ -47,7 +47,7 @@ public static class LabelMapElementModule
         return Rectangle.Empty;
     }
 
-    public static Point CalculateGlobalAnchorPoint(Rectangle globalAnchorBox, Vector direction) 
+    public static Point CalculateGlobalAnchorPoint(this Rectangle globalAnchorBox, Vector direction) 
     {
 
         // A zero direction cannot be normalized, so the centre is used instead.
@@ -174,7 +174,7 @@ public static class LabelMapElementModule
             LabelPosition.Above => point + new Vector(0, -margin.Top - extraAffinityLineSpace),
             LabelPosition.Left => point + new Vector(-margin.Left, 0),
             LabelPosition.Right => point + new Vector(margin.Right, 0),
-            LabelPosition.Center or LabelPosition.Undefined => point,
+            LabelPosition.Center => point,
             _ => throw new InvalidOperationException("LabelPosition must be set")
         };
         // The local anchor is the label side facing the point, relative to the label's top-left
@@ -183,7 +183,7 @@ public static class LabelMapElementModule
         {
             LabelPosition.Below => new Vector(bounds.Width / 2, 0),
             LabelPosition.Above => new Vector(bounds.Width / 2, bounds.Height),
-            LabelPosition.Center or LabelPosition.Undefined => new Vector(bounds.Width / 2, bounds.Height / 2),
+            LabelPosition.Center => new Vector(bounds.Width / 2, bounds.Height / 2),
             LabelPosition.Left => new Vector(bounds.Width, bounds.Height / 2),
             LabelPosition.Right => new Vector(0, bounds.Height / 2),
             _ => throw new InvalidOperationException("LabelPosition must be set")
@@ -223,7 +223,7 @@ public static class LabelMapElementModule
     {
         LabelPlacementInside inside => inside.OverflowStrategy,
         AxisLabelPlacementOutside target when target.Equals(AxisLabelPlacementOutside.All) || target.Equals(AxisLabelPlacementOutside.Endpoints) => OverflowStrategy.Hidden,
-        LabelPlacement.AxisTitleLabelPlacementNear or AxisTitleLabelPlacementFar or AxisTitleLabelPlacementOutside or LabelPlacementManualRelative or LabelPlacementOutside or GanttMilestoneLabelPlacement => OverflowStrategy.Overflow,
+        AxisTitleLabelPlacementNear or AxisTitleLabelPlacementFar or AxisTitleLabelPlacementOutside or LabelPlacementManualRelative or LabelPlacementOutside or GanttMilestoneLabelPlacement => OverflowStrategy.Overflow,
         LabelPlacementNone => OverflowStrategy.Hidden,
         _ => OverflowStrategy.Overflow
     };

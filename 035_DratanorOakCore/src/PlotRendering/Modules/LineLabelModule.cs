@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.PlotRendering.Mapping;
 namespace Dratanor.Oak.Core.PlotRendering.Modules {
     public static class LineLabelModule {
         public static IPlotArrangeMap ArrangeSeriesLabels(ValuePointContainer<LinePoint> valuePoints, Dratanor.Library.Geometry.Vector chartDirection, IPlotArrangeMap arrangeMap) {

@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Library.Geometry;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 

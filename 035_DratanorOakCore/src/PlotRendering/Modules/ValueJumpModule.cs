@@ -270,7 +270,8 @@ public static class ValueJumpModule
             Dratanor.Elements.Primitives.Line.Solid,
             lineThickness,
             lineColor,
-            firstCap: LineCap.ArrowHead
+            LineCap.Square,
+            LineCap.Flat
         );
 
         // Middle segments are drawn plain; the first carries an arrowhead, and the last is drawn
@@ -282,7 +283,9 @@ public static class ValueJumpModule
                     zOrder,
                     Dratanor.Elements.Primitives.Line.Solid,
                     lineThickness,
-                    lineColor
+                    lineColor,
+                    LineCap.Flat,
+                    LineCap.Flat
                 )
             );
 
@@ -293,8 +296,8 @@ public static class ValueJumpModule
             Dratanor.Elements.Primitives.Line.Solid,
             lineThickness,
             lineColor,
-            LineCap.ArrowHead,
-            LineCap.ArrowHead
+            LineCap.Square,
+            LineCap.Square
         );
         result = result.Prepend(firstLine).Append(plateauLine);
 

@@ -24,6 +24,14 @@ public sealed class TextFlowSyntaxAnnotation : ISyntaxNodeAnnotation, IDataConta
 	}
 
 	/// <summary>
+	/// A text flow that takes its text from the nearest ancestor holding data, such as the label it renders.
+	/// </summary>
+	public TextFlowSyntaxAnnotation(ISyntaxNodeProducer producer)
+		: this(producer, InheritDataPointer.Instance)
+	{
+	}
+
+	/// <summary>
 	/// データ ポインターを取得する。
 	/// </summary>
 	public IDataPointer DataPointer { get; }

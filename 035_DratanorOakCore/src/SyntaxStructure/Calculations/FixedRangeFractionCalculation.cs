@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library;
+using Dratanor.Oak.Core.SyntaxStructure.CalculatedValues;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Calculations;
 

@@ -181,6 +181,38 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
         /// <summary>
         /// The name of the closest plot category: the data of its category label.
         /// </summary>
+        /// <summary>
+        /// The growth rate of the path's series from its first category holding a number to its last; null when the
+        /// path lies in no series or its series holds a number in fewer than two categories.
+        /// </summary>
+        public static ICagrCalculationResult? CalculateSeriesCagrForSeries(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
+        {
+            var series = path.GetClosest<IPlotSeriesAnnotation>();
+
+            if(series is null)
+            {
+                return null;
+            }
+
+            var values = CrossPlotModule.PlotNodesForCross(series)
+                .Select(plot => (Index: plot.GetPlotCategoryIndex(), Series: plot.GetDescendents<IPlotSeriesAnnotation>(-1).FirstOrDefault(x => x.Annotation.Key == series.Annotation.Key)))
+                .Where(x => x.Index.HasValue && x.Series is not null)
+                .Select(x => (Index: x.Index!.Value, Value: DataPointer.GetData(x.Series!, ambientContext)?.AsSingleInline<NumberRun>()))
+                .Where(x => x.Value is not null)
+                .OrderBy(x => x.Index)
+                .ToList();
+
+            if(values.Count < 2)
+            {
+                return null;
+            }
+
+            var first = values[0];
+            var last = values[^1];
+
+            return Dratanor.Oak.Core.Modules.CalculationModule.CalculateCagrResult(first.Value!.Number.Value, last.Value!.Number.Value, first.Index, last.Index);
+        }
+
         public static Text GetNameForCategory(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
         {
             var label = path.GetClosest<PlotCategoryAnnotation>()?.GetDescendents<CategoryLabelAnnotation>().FirstOrDefault();

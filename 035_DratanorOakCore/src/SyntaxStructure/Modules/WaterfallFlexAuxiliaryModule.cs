@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Modules;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Modules;
 

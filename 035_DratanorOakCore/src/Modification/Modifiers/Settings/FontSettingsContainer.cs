@@ -11,6 +11,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using Dratanor.Dynamic.Settings;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
 {

@@ -17,6 +17,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.Calculations.LabelCalculations;
 using MigrationExtensions = Dratanor.Serialization.Composites.MigrationExtensions;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers.Settings;

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.Modules;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
 {

@@ -14,6 +14,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.Modules;
 using DayOfWeek = System.DayOfWeek;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules;

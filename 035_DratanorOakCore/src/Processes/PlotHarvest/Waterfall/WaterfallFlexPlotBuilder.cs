@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.PlotHarvest.Modules;
+using WaterfallConnectorData = Dratanor.Oak.Core.SyntaxStructure.WaterfallConnectorData;
 
 namespace Dratanor.Oak.Core.Processes.PlotHarvest.Waterfall;
 

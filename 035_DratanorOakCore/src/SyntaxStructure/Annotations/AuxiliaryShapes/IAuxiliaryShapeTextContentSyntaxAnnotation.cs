@@ -7,7 +7,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes;
 /// <summary>
 /// An auxiliary shape that holds text, along with its size mode and anchor position.
 /// </summary>
-public interface IAuxiliaryShapeTextContentSyntaxAnnotation : IAuxiliaryShapeSyntaxAnnotation
+public interface IAuxiliaryShapeTextContentSyntaxAnnotation : IAuxiliaryShapeSyntaxAnnotation, IDataContainer
 {
     IAuxiliaryShapeSizeMode SizeMode { get; }
     IAuxiliaryShapeInteractionPoint Position { get; }
