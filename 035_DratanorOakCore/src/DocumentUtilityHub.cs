@@ -31,7 +31,7 @@ namespace Dratanor.Oak.Core
 
          // The watcher is built last because it takes the data service manager and the file
          // service, both already set above.
-         _dataServiceFileWatcherManager = new DataServiceFileWatcherManager(_dataServiceManager, FileService);
+         _dataServiceFileWatcherManager = new DataServiceFileWatcherManager(_dataServiceManager, FileService, configuration);
       }
 
       public IDataImporterManager DataImporterManager { get; }
@@ -44,12 +44,11 @@ namespace Dratanor.Oak.Core
       public Session Session => _session;
 
       /// <summary>
-      /// Data services are refreshed before page hubs so hubs see the new project state; the order
-      /// is kept as written.
+      /// The data service manager follows the session's pipeline itself; the page hubs are updated
+      /// here.
       /// </summary>
       void IResultHandler<ProjectResult>.Handle(ProjectResult result)
       {
-         _dataServiceManager.HandleProjectChanged(result.Project);
          _pageUtilities.HandleProjectChanged(result);
       }
 

@@ -43,7 +43,7 @@ namespace Dratanor.Oak.Core
       {
          var hubsBuilder = ImmutableDictionary.CreateBuilder<PageKey, PageUtilityHub>();
 
-         foreach (var pageResult in documentResult.Pages.Values)
+         foreach (var pageResult in documentResult.Pages)
          {
             var hub = CreateUtilityHub(pageResult);
             // Add throws on a duplicate page key, so every page in a document must have a distinct
@@ -80,7 +80,7 @@ namespace Dratanor.Oak.Core
          // than editing the old one.
          var hubsBuilder = ImmutableDictionary.CreateBuilder<PageKey, PageUtilityHub>();
 
-         foreach (var pageResult in result.Pages.Values)
+         foreach (var pageResult in result.Pages)
          {
             // Hubs for pages still present are reused and notified, so their layout handlers keep
             // their identity.

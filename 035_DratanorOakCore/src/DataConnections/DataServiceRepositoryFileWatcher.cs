@@ -13,14 +13,14 @@ namespace Dratanor.Oak.Core.DataConnections;
 /// </summary>
 public sealed class DataServiceRepositoryFileWatcher : ISessionService
 {
-    private readonly IConfiguration _configuration;
+    private readonly Configuration.IConfiguration _configuration;
     private readonly IDataRequestService _dataRequestService;
     private readonly IDataServicesFetchSignal _dataServiceDataChangeSignal;
     private readonly IScheduler _scheduler;
     private readonly SerialDisposable _subscription = new();
 
     public DataServiceRepositoryFileWatcher(IDataServicesFetchSignal dataServiceDataChangeSignal,
-        IDataRequestService dataRequestService, IScheduler scheduler, IConfiguration configuration)
+        IDataRequestService dataRequestService, IScheduler scheduler, Configuration.IConfiguration configuration)
     {
         _dataServiceDataChangeSignal = dataServiceDataChangeSignal;
         _dataRequestService = dataRequestService;

@@ -16,7 +16,7 @@ public sealed class CustomColorSchemeLoader : IColorSchemeLoader, IDisposable {
 	private ColorSchemeStylePreferenceValue? _customColorSchemePreference;
 	private bool _customColorSchemesFlag;
 
-	public CustomColorSchemeLoader(IConfiguration configuration, IColorSchemeLoader inner) {
+	public CustomColorSchemeLoader(Configuration.IConfiguration configuration, IColorSchemeLoader inner) {
 		_inner = inner;
 		// Both subscriptions are combined so that Dispose releases them together.
 		_subscription = System.Reactive.Disposables.StableCompositeDisposable.Create(

@@ -19,7 +19,7 @@ public sealed class CustomDefaultColorSchemeResolver : IDefaultColorSchemeResolv
     private readonly ResourceItemKey? _fallbackDefaultSchemeKey;
     private ResourceItemKey? _defaultSchemeKey;
 
-    public CustomDefaultColorSchemeResolver(IConfiguration configuration, IDefaultColorSchemeResolver inner, ResourceItemKey? fallbackDefaultSchemeId)
+    public CustomDefaultColorSchemeResolver(Configuration.IConfiguration configuration, IDefaultColorSchemeResolver inner, ResourceItemKey? fallbackDefaultSchemeId)
     {
         _inner = inner;
         _fallbackDefaultSchemeKey = fallbackDefaultSchemeId;

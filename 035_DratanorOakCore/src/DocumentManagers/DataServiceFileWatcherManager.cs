@@ -18,7 +18,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
     public sealed class DataServiceFileWatcherManager : IDisposable
     {
         private readonly BulkFileWatcher                 _bulkFileWatcher;
-        private readonly IConfiguration _configuration;
+        private readonly Configuration.IConfiguration _configuration;
         private readonly IEventSubscriptionToken         _dataServiceManagerChangedToken;
         private readonly DataServiceManager              _dataServiceManager;
         /// <summary>
@@ -34,7 +34,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
         public DataServiceFileWatcherManager(
             DataServiceManager dataServiceManager,
             IFileService       fileService,
-            IConfiguration     configuration)
+            Configuration.IConfiguration     configuration)
         {
             _dataServiceManager = dataServiceManager ?? throw new ArgumentNullException(nameof(dataServiceManager));
             _fileService        = fileService;
@@ -131,7 +131,8 @@ namespace Dratanor.Oak.Core.DocumentManagers
             }
 
             var address = excelDataService.Definition.Address;
-            return _fileService.TryGetLocalFilepath(address.Workbook.FilePath, out localFilepath);
+            localFilepath = _fileService.GetLocalFilePath(address.Workbook.FilePath);
+            return localFilepath != null;
         }
 
         public void Dispose()

@@ -40,7 +40,7 @@ namespace Dratanor.Oak.Core.DocumentManagers
         public DataServiceManager(
             IProjectPipeline projectPipeline,
             IDataImporterManager dataImporter,
-            IConfiguration configuration)
+            Configuration.IConfiguration configuration)
         {
             _dataImporter = dataImporter ?? throw new ArgumentNullException(nameof(dataImporter));
             _trackerInfo = new TrackerInfo();

@@ -57,7 +57,7 @@ public sealed class ProjectMainProcess : IProcess<Project, ProjectIntermediaryRe
     public ProjectMainProcess(
         IFlagRepository flagRepository,
         IThemeColorVariationGenerator variationGenerator,
-        IConfiguration configuration,
+        Configuration.IConfiguration configuration,
         IExternalReferenceResolverFactory externalReferenceResolverFactory,
         IDesignFactory designFactory)
     {

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Processes
 	/// </summary>
 	public class ProjectPipelineProcessFactory : IProjectPipelineProcessFactory
 	{
-		private readonly IConfiguration _configuration;
+		private readonly Configuration.IConfiguration _configuration;
 		private readonly IDesignFactory _designFactory;
 		private readonly IFlagRepository _flagRepository;
 		private readonly IFontRepository _fontRepository;
@@ -26,7 +26,7 @@ namespace Dratanor.Oak.Core.Processes
 			IFontRepository fontRepository,
 			SyntaxTreeRenderer syntaxTreeRenderer,
 			IThemeColorVariationGenerator variationGenerator,
-			IConfiguration configuration,
+			Configuration.IConfiguration configuration,
 			IDesignFactory designFactory)
 		{
 			// Flags, fonts, renderer and variation generator are required; configuration and

@@ -14,7 +14,7 @@ namespace Dratanor.Oak.Core.Processes
 	/// </summary>
 	public class ProjectPipelineProcessFactory2 : IProjectPipelineProcessFactory2
 	{
-		private readonly IConfiguration _configuration;
+		private readonly Configuration.IConfiguration _configuration;
 		private readonly IDesignFactory _designFactory;
 		private readonly IFlagRepository _flagRepository;
 		private readonly SyntaxTreeRenderer _syntaxTreeRenderer;
@@ -24,7 +24,7 @@ namespace Dratanor.Oak.Core.Processes
 			IFlagRepository flagRepository,
 			SyntaxTreeRenderer syntaxTreeRenderer,
 			IThemeColorVariationGenerator variationGenerator,
-			IConfiguration configuration,
+			Configuration.IConfiguration configuration,
 			IDesignFactory designFactory)
 		{
 			// Configuration and design factory are not null-checked, unlike the three dependencies

@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Licensing.Models;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models;
 using Dratanor.Foundation;
+using LicenseState = Dratanor.Oak.Core.Licensing.Models.LicenseState;
 
 namespace Dratanor.Oak.Core.Licensing.Messages
 {

@@ -4,6 +4,9 @@ using Dratanor.Licensing;
 using Dratanor.Oak.Core.Licensing.Models;
 using Dratanor.StateMachine;
 using Dratanor.WebApi.Models;
+using Dratanor.Foundation;
+using LicenseState = Dratanor.Oak.Core.Licensing.Models.LicenseState;
+using StoredLicenseData = Dratanor.Oak.Core.StateMachine.Models.StoredLicenseData;
 
 namespace Dratanor.Oak.Core.Licensing.Messages
 {
@@ -59,7 +62,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
 
             // Verification uses the stored fingerprint; Update has already required it to equal
             // the machine fingerprint before this runs.
-            var verified = LicenseVerification.VerifySignature(signature, email, fingerprint, renewBefore, capabilities);
+            var verified = new LicenseVerification().VerifySignature(signature, email, fingerprint, renewBefore, capabilities);
 
             if (!verified)
             {
@@ -82,7 +85,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
                 // fetching.
                 if (this.Data.Email is null)
                 {
-                    var loggedOutState = new LicenseState(unloadedState.Fingerprint, Maybe<UserAccount>.Empty, new NoLicenseUnitState());
+                    var loggedOutState = new LicenseState(unloadedState.Fingerprint, Maybe<UserAccount>.Empty, new NoLicenseUnitState(), false);
 
                     return (loggedOutState, StateMachineEffect.None);
                 }
@@ -102,7 +105,7 @@ namespace Dratanor.Oak.Core.Licensing.Messages
 
                 var licenseUnit = CreateLicenseUnit(this.Data);
 
-                var loggingInState = new LicenseState(unloadedState.Fingerprint, user, licenseUnit);
+                var loggingInState = new LicenseState(unloadedState.Fingerprint, user, licenseUnit, false);
 
                 // The stored unit is used at once while a fresh one is fetched for the same user.
                 var effect = new Effects.FetchLicenseUnitLicenseEffect(loggingInState.Fingerprint, user.Email);

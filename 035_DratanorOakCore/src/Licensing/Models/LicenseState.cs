@@ -35,7 +35,7 @@ namespace Dratanor.Oak.Core.Licensing.Models
         public override string ToString()
         {
             // An absent user prints as "None".
-            string GetMaybeText<T>(Maybe<T> value)
+            string GetMaybeText<T>(Maybe<T> value) where T : class
             {
                 return value.HasValue ? value.Value.ToString() : "None";
             }
