@@ -8,4 +8,9 @@ namespace Dratanor.Oak.Core.DocumentModel.Templating;
 public interface IBoundsDefinition : IPositionDefinition
 {
     Rectangle Bounds { get; }
+
+    /// <summary>
+    /// The same kind of position with other bounds.
+    /// </summary>
+    IBoundsDefinition WithBounds(Rectangle bounds);
 }
