@@ -1,20 +1,28 @@
 using System;
+using Dratanor.Foundation;
+using Dratanor.Oak.Core.NotificationSystem;
 
-namespace Dratanor.Oak.Core.Positioning
+namespace Dratanor.Oak.Core.Positioning;
+
+/// <summary>
+/// Asks the UI to show a notification with its text, kind and actions; OnClose runs when the user
+/// closes it.
+/// </summary>
+public sealed class UINotificationOperation : IUIOperation
 {
-    /// <summary>
-    /// A notification shown to the user; OnClose runs when the user closes it.
-    /// </summary>
-    public sealed class UINotificationOperation : IUIOperation
+    public UINotificationOperation(string text, AppNotificationType type, FunctionalList<IAppNotificationCommand> commands, Action onClose)
     {
-        public UINotificationOperation(string text, Action onClose)
-        {
-            Text = text ?? throw new ArgumentNullException(nameof(text));
-            OnClose = onClose ?? throw new ArgumentNullException(nameof(onClose));
-        }
-
-        public Action OnClose { get; }
-
-        public string Text { get; }
+        Text = text;
+        Type = type;
+        Commands = commands;
+        OnClose = onClose ?? (() => { });
     }
+
+    public FunctionalList<IAppNotificationCommand> Commands { get; }
+
+    public Action OnClose { get; }
+
+    public string Text { get; }
+
+    public AppNotificationType Type { get; }
 }
