@@ -19,5 +19,7 @@ public readonly record struct Point(double X, double Y)
 
     public static explicit operator System.Numerics.Vector2(Point point) => new((float)point.X, (float)point.Y);
 
+    public static explicit operator Point(System.Numerics.Vector2 vector) => new(vector.X, vector.Y);
+
     public static Vector operator -(Point end, Point start) => new(end.X - start.X, end.Y - start.Y);
 }

@@ -45,7 +45,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
             sweepAngle: 280.0,
             thickness: 0.8,
             cornerStyle: DonutCornerStyle.Flat,
-            fillMode: DonutFillMode.ArcStartsFill,
+            fillMode: DonutFillMode.Normal,
             showLabel: true,
             fontSettingsContainer: FontSettingsContainer.Create());
     }
@@ -221,7 +221,7 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
 
         package = package.SetProperty<Dratanor.Oak.Core.SyntaxStructure.Properties.BorderThicknessProperty, double>(
             value: this.BorderThickness,
-            nodeSelector: nodeSelector,
+            selector: nodeSelector,
             origin: PropertyOrigin.Modifier);
 
         // The label is a text node appended under the gauge node. The font settings are then aimed
@@ -235,8 +235,8 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
                     dataPointer: dataPointer));
             package = package.InjectNode(
                 node: dataText,
-                nodeSelector: nodeSelector,
-                injectionMode: Dratanor.Oak.Core.Modification.InjectionMode.Append);
+                selector: nodeSelector,
+                mode: Dratanor.Oak.Core.Modification.InjectionMode.Append);
 
             // Apply font settings container.
             Dratanor.Oak.Core.SyntaxStructure.Selectors.DescendantsOfSelector textSelector = new Dratanor.Oak.Core.SyntaxStructure.Selectors.DescendantsOfSelector(
@@ -631,13 +631,13 @@ public sealed class DonutGaugeDefinition : IGaugeDefinition, IEquatable<DonutGau
             // above, so each source slot has a value.
             message.Migrate<
                 ModableValue<Color>,
-                ModableValue<IColorPointer>>(10, 16);
+                ModableValue<IColorPointer>>(10, 16, ColorPointerMigrator.Migrate);
             message.Migrate<
                 ModableValue<Color>,
-                ModableValue<IColorPointer>>(11, 17);
+                ModableValue<IColorPointer>>(11, 17, ColorPointerMigrator.Migrate);
             message.Migrate<
                 ModableValue<Color>,
-                ModableValue<IColorPointer>>(12, 18);
+                ModableValue<IColorPointer>>(12, 18, ColorPointerMigrator.Migrate);
         }
     }
 }

@@ -27,6 +27,7 @@ using Dratanor.Serialization.Composites;
 using System.Buffers;
 using System.Collections.Immutable;
 using System.Runtime.InteropServices;
+using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -189,7 +190,7 @@ public sealed class Mekko100PlotDefinition : IStandardPlotDefinition, ILinePlotD
         // the second slot for column series, the first for any other direction.
         return Series.Direction switch
         {
-            IndexDimension.Column => new DataPointerConstraint(null, CategorySizeDimension),
+            DimensionDirection.Column => new DataPointerConstraint(null, CategorySizeDimension),
             _ => new DataPointerConstraint(CategorySizeDimension, null),
         };
     }

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes;
 using Dratanor.Oak.Core.Modification.Styling.Targets;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
+using Dratanor.Oak.Core.Theming;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -321,7 +322,7 @@ partial class PlotDefinitionFactory
       lineThickness = lineThickness.Push(StaticCustomization.Create<double>(new CategoryAxisCustomizationTarget(), categoryAxisThickness));
 
     if (_preferences.LinePlotLineThickness is { } linePlotLineThickness)
-      lineThickness = lineThickness.Push(StaticCustomization.Create<double>(SeriesWithPlotKindCustomizationTarget.Create(PlotKind.Line), linePlotLineThickness));
+      lineThickness = lineThickness.Push(StaticCustomization.Create<double>(SeriesWithPlotKindCustomizationTarget.Create(PlotKind.LinePlot), linePlotLineThickness));
 
     plotStyle = plotStyle.WithLineThickness(lineThickness);
 

@@ -226,12 +226,12 @@ public static class PlotDefinitionResources
         if (injectPlotCrossNode)
         {
             var crossNodeTransformer = new CrossNodeTransformer(
-                    generatingProducer: producer,
-                    plotDefinitionKey: producer.PlotDefinitionKey,
-                    plotKind: plotAnnotation.PlotKind,
-                    chartDirection: plotAnnotation.ChartDirection,
-                    valueAxisKey: plotAnnotation.ValueAxisConfiguration.ValueAxisKey,
-                    plotConfiguration: plotAnnotation.PlotConfiguration
+                    Producer: producer,
+                    PlotDefinitionKey: producer.PlotDefinitionKey,
+                    PlotKind: plotAnnotation.PlotKind,
+                    ChartDirection: plotAnnotation.ChartDirection,
+                    ValueAxisKey: plotAnnotation.ValueAxisConfiguration.ValueAxisKey,
+                    PlotConfiguration: plotAnnotation.PlotConfiguration
                     );
             package = package.Transform(crossNodeTransformer, plotNodeSelector);
         }
@@ -250,10 +250,10 @@ public static class PlotDefinitionResources
         {
             package = auxiliary.Apply(
                 package: package,
-                generatingProducer: producer,
+                owner: producer,
                 plotAnnotation: plotAnnotation,
                 plotNodeSelector: crossNodeSelector,
-                sharedStyle: style
+                plotStyle: style
                 );
         }
 
@@ -328,8 +328,8 @@ public static class PlotDefinitionResources
                                         Producer: owner,
                                         DataPointer: SpecialDataPointer.ValueAxis,
                                         ValueAxisKey: axis.Key,
-                                        labelPlacement: valueAxisLabelPlacement,
-                                        valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
+                                        LabelPlacement: valueAxisLabelPlacement,
+                                        NumberFormatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                                 syntaxNode);
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
             var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new ValueAxisSelector(axis.Key));
@@ -635,8 +635,8 @@ public static class PlotDefinitionResources
                                     Producer: owner,
                                     DataPointer: SpecialDataPointer.ValueAxis,
                                     ValueAxisKey: axis.Key,
-                                    labelPlacement: labelPlacement,
-                                    valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
+                                    LabelPlacement: labelPlacement,
+                                    NumberFormatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                             syntaxNode);
         package = package.InjectNode(annotatedNode, new ValueAxisSelector(axis.Key), InjectionMode.Append);
         // Color is set on the text-flow child, and the negative z-order is set on the label node.
@@ -822,7 +822,7 @@ public static class PlotDefinitionResources
             var selector = new AllSelector(plotSelector, new AnnotationTypeSelector<IPlotSyntaxAnnotation>());
             var totalPositiveSyntaxNode = new SyntaxNode(new TotalLabelSyntaxAnnotation(SpecialDataPointer.MaximumValue, customization.Value, producer, TotalLabelType.Positive), syntaxNode);
             var innerSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var labelSelectorPositive = new AllSelector(selector, new FakeChildSelector(toAnnotate: totalPositiveSyntaxNode, selector: innerSelector));
+            var labelSelectorPositive = new AllSelector(selector, new FakeChildSelector(fakeChild: totalPositiveSyntaxNode, childSelector: innerSelector));
             package = package.InjectNode(totalPositiveSyntaxNode, labelSelectorPositive, InjectionMode.Append);
             //totalNegative
             var totalNegativeSyntaxNode = new SyntaxNode(new TotalLabelSyntaxAnnotation(SpecialDataPointer.MinimumValue, customization.Value, producer, TotalLabelType.Negative), syntaxNode);
@@ -1014,7 +1014,7 @@ public static class PlotDefinitionResources
         }
 
         package = package.InjectNode(
-                syntaxNode: syntaxNode,
+                node: syntaxNode,
                 selector: new AllSelector(
                         parentSelector,
                         new FakeChildSelector(

@@ -18,15 +18,11 @@ public sealed class ChartLabelDateTemplate
     {
         // Unknown levels fall back to the day format, so an unmapped DateAxisLevel still yields a
         // label instead of throwing.
-        var format = (level switch
-        {
-            DateAxisLevel.Day => _day,
-            DateAxisLevel.Weeks => _week,
-            DateAxisLevel.Month => _month,
-            DateAxisLevel.Quarters => _quarter,
-            DateAxisLevel.Year => _year,
-            _ => _day
-        });
+        var format = level.Equals(DateAxisLevel.Weeks) ? _week
+            : level.Equals(DateAxisLevel.Month) ? _month
+            : level.Equals(DateAxisLevel.Quarters) ? _quarter
+            : level.Equals(DateAxisLevel.Year) ? _year
+            : _day;
 
         // The factory receives the date paired with its format plus the level, so one factory can
         // style labels per level.

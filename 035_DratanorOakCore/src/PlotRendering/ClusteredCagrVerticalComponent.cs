@@ -59,16 +59,16 @@ public sealed class ClusteredCagrVerticalComponent
     {
         var offsets = ClusteredCagrModule.LegacyCalculateCagrOffset(vector, space.ValueAxis, auxiliary);
         var adjusted = GetCagrRenderingPositions(
-            offsets.sum,
-            offsets.origoOffset,
+            offsets.MaxCagrOffset,
+            offsets.VerticalHeight,
             space.Origo.X,
             startBarPoint,
             endBarPoint);
 
         // The root points use the raw start and end offsets, while the line ends use the pushed-up
         // positions, so ArrangeRoots can join the line back to the bar values.
-        var startPoint = new Point(space.Origo.X + offsets.start, adjusted.start.Y);
-        var endPoint = new Point(space.Origo.X + offsets.end, adjusted.end.Y);
+        var startPoint = new Point(space.Origo.X + offsets.FromValue, adjusted.start.Y);
+        var endPoint = new Point(space.Origo.X + offsets.ToValue, adjusted.end.Y);
 
         (adjusted.start, adjusted.end, arrangeMap) = CagrArrangeModule.ArrangeRoots(
             auxiliary,
@@ -125,8 +125,8 @@ public sealed class ClusteredCagrVerticalComponent
         // Peaks are read from the arrange map, so anything already added to it can push the line
         // outward.
         var peaksMapRelative = ClusteredCagrModule.CalculatePeaks(vector, arrangeMap, auxiliary);
-        var peakStartMapRelative = peaksMapRelative.start;
-        var peakEndMapRelative = peaksMapRelative.end;
+        var peakStartMapRelative = peaksMapRelative.FromOffset;
+        var peakEndMapRelative = peaksMapRelative.ToOffset;
         var verticalStartPos = new Point(peakStartMapRelative, startBarPoint.Bounds.CenterY);
         var verticalEndPos = new Point(peakEndMapRelative, endBarPoint.Bounds.CenterY);
 

@@ -200,7 +200,7 @@ public sealed class ConnectorVerticalComponent
 
 	#region Public Methods
 
-	public IPlotArrangeMap Arrange(ConnectorAuxiliary auxiliary, PlotVectorArrangePackage vectorPackage, IValuePointContainer<BarPoint> valuePoints, IPlotArrangeMap arrangeMap, bool waterfall)
+	public IPlotArrangeMap Arrange(ConnectorAuxiliary auxiliary, PlotVectorArrangePackage vectorPackage, IValuePointContainer<BarPoint> valuePoints, IPlotArrangeMap arrangeMap, bool waterfall = false)
 	{
 		// Connectors are placed only in vertical categorical spaces. Any other space leaves the
 		// map untouched.

@@ -65,7 +65,7 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
         var forceThres = 6;
         var z = AxisLevelCollection.Empty;
         // Year point alignment shows only the year level and skips every density rule below.
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy { Level: DateAxisLevel.Year } p0) {
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p0 && p0.Level.Equals(DateAxisLevel.Year)) {
             return AxisLevelCollection.Create([p0.Level]);
         }
         if (alignment.Strategy is PointOfPeriodAlignmentStrategy p) {
@@ -93,7 +93,7 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
 
     private AxisLevelCollection LabelVisibility(DateAxisAlignment alignment, double resolution, ICategoryAxisVisual categoryAxis) {
         var y = AxisLevelCollection.Empty;
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy { Level: DateAxisLevel.Year } p0) {
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p0 && p0.Level.Equals(DateAxisLevel.Year)) {
             return AxisLevelCollection.Create([p0.Level]);
         }
 
@@ -167,12 +167,12 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
             return AxisLevelCollection.Empty;
         }
 
-        if (categoryAxis.Style.TickMarkPosition == TickMarkPosition.None) {
+        if (categoryAxis.Style.TickMarkPosition == TickmarkPosition.None) {
             return AxisLevelCollection.Empty;
         }
 
         var y = AxisLevelCollection.Empty;
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy { Level: DateAxisLevel.Year } p0) {
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p0 && p0.Level.Equals(DateAxisLevel.Year)) {
             return AxisLevelCollection.Create([p0.Level]);
         }
 
@@ -249,21 +249,19 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
         }
         var vectorSize = DateCategoryAxisDefinition.VectorSize(plotVector, info);
         var alignment = DateCategoryAxisModule.GetAlignment(CategoryValues.ExceptNulls(), Granularity, RequiresDiscretization);
-        switch (alignment.Level) {
-            case DateAxisLevel.Year:
-                start = start.StartOfYear();
-                // End is pushed to one second before the next year so the last year gets its full
-                // width on the axis.
-                end = end.StartOfYear().AddYears(1).Subtract(TimeSpan.FromSeconds(1));
-                break;
-            case DateAxisLevel.Month:
-                start = start.StartOfMonth();
-                end = end.StartOfMonth().AddMonths(1).Subtract(TimeSpan.FromSeconds(1));
-                break;
-            case DateAxisLevel.Day:
-                start = start.StartOfDay();
-                end = end.StartOfDay().AddDays(1).Subtract(TimeSpan.FromSeconds(1));
-                break;
+        if (alignment.Level.Equals(DateAxisLevel.Year)) {
+            start = start.StartOfYear();
+            // End is pushed to one second before the next year so the last year gets its full
+            // width on the axis.
+            end = end.StartOfYear().AddYears(1).Subtract(TimeSpan.FromSeconds(1));
+        }
+        else if (alignment.Level.Equals(DateAxisLevel.Month)) {
+            start = start.StartOfMonth();
+            end = end.StartOfMonth().AddMonths(1).Subtract(TimeSpan.FromSeconds(1));
+        }
+        else if (alignment.Level.Equals(DateAxisLevel.Day)) {
+            start = start.StartOfDay();
+            end = end.StartOfDay().AddDays(1).Subtract(TimeSpan.FromSeconds(1));
         }
         // Resolution is pixels per day. For example, 600 pixels over a one-year range aligned to
         // years (just under 365 days) gives about 1.64, so days stay hidden (1.64 is not above 6)

@@ -13,7 +13,7 @@ public static class LabelVerticalComponent
     /// Base and End flip sides with the sign of the value, so a negative bar mirrors a positive
     /// one; a null value counts as negative. Other placements and alignments give Center.
     /// </summary>
-    public static HorizontalAnchorPoint ToHorizontalAnchorPoint(ILabelPlacement labelPlacement,
+    public static HorizontalAnchorPoint ToHorizontalAnchorPoint(this ILabelPlacement labelPlacement,
         double? value)
     {
         if (labelPlacement is LabelPlacementInside placementInside)

@@ -182,12 +182,12 @@ LevelDifferenceVerticalComponent.IComponentAdapter adapter)
         var (start, end, (y, _)) = verticalInfo;
 
         var pattern =
-            new Line(dashLength: 6, gapLength: 2);
+            new Line(dash: 6, distance: 2);
 
         // Dashed guide lines join the data anchors to the track at midY.
         var connectorLinesElement = new ConnectorLinesMapElement(start, end,
             zOrder: auxiliary.ZOrder, pattern, thickness: .25,
-            color: auxiliary.GuideLineColor, placement: y, orientation: Orientation.Horizontal);
+            color: auxiliary.GuideLineColor, placement: y, orientation: Orientation.Vertical);
 
         arrangeMap = arrangeMap.Add(connectorLinesElement);
 
@@ -259,13 +259,13 @@ LevelDifferenceVerticalComponent.IComponentAdapter adapter)
         {
             position = placement.Anchor switch
             {
-                VerticalAnchorPoint.Top => new Point(x: Math.Min(start.X, end.X) + (Math.Abs(start.X - end.X) / 2),
+                VerticalAnchorPoint.Top => new Point(X: Math.Min(start.X, end.X) + (Math.Abs(start.X - end.X) / 2),
                     placement.Y + (labelSize.Height / 2) + c_labelAdjustmentMargin + (arrowHeadLength / 2)),
                 VerticalAnchorPoint.Bottom => new Point(
-                    x: Math.Min(start.X, end.X) + (Math.Abs(start.X - end.X) / 2),
+                    X: Math.Min(start.X, end.X) + (Math.Abs(start.X - end.X) / 2),
                     placement.Y - ((labelSize.Height / 2) + c_labelAdjustmentMargin + (arrowHeadLength / 2))),
                 VerticalAnchorPoint.Middle => new Point(
-                    x: Math.Min(start.X, end.X) - (labelSize.Width / 2) - c_labelAdjustmentMargin, placement.Y),
+                    X: Math.Min(start.X, end.X) - (labelSize.Width / 2) - c_labelAdjustmentMargin, placement.Y),
                 _ => throw new NotSupportedException($"Unsupported anchor point: {placement.Anchor}")
             };
         }
@@ -613,7 +613,7 @@ LevelDifferenceVerticalComponent.IComponentAdapter adapter)
 
             // Values clipped by the value axis discard the marker, so no track is drawn to a
             // clipped bar. The area adapter does not check this.
-            if (space.ValueAxis.CalculateClippingLocation(value) is not ValuePointLocation.Default)
+            if (space.ValueAxis.CalculateClippingLocation(value) is not ClippingLocation.None)
             {
                 return null;
             }

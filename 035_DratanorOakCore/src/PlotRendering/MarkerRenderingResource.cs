@@ -84,7 +84,7 @@ public static class MarkerRenderingResource
     {
         var bounds = GetMarkerBounds(width, height, location);
 
-        yield return new EllipseArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.Create(Colors.Transparent));
+        yield return new EllipseArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.None);
     }
 
     private static IEnumerable<IRenderArtifact> RenderDiamondMarker(int zOrder, Color color, uint width, uint height, Point location)
@@ -146,20 +146,20 @@ public static class MarkerRenderingResource
     {
         var bounds = GetMarkerBounds(width, height, location);
 
-        yield return new RectangleArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.Create(Colors.Transparent));
+        yield return new RectangleArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.None);
     }
 
     private static IEnumerable<IRenderArtifact> RenderStarMarker(int zOrder, Color color, uint width, uint height, Point location)
     {
         var bounds = GetMarkerBounds(width, height, location);
 
-        yield return new StarArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.Create(Colors.Transparent));
+        yield return new StarArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.None);
     }
 
     private static IEnumerable<IRenderArtifact> RenderTriangularMarker(int zOrder, Color color, uint width, uint height, Point location)
     {
         var bounds = GetMarkerBounds(width, height, location);
 
-        yield return new TriangleArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.Create(Colors.Transparent));
+        yield return new TriangleArtifact(bounds, zOrder, new SolidColorBrush(color), Pen.None);
     }
 }

@@ -63,7 +63,7 @@ public static class PlotComponentResources
     /// <summary>
     /// Negatives and positives stack separately from 0. Values 3, -2, 5, -1 give (-3, 8).
     /// </summary>
-    public static (double min, double max) CalculateStackedMinMax(Category category)
+    public static (double min, double max) CalculateStackedMinMax(this Category category)
     {
         double min = 0, max = 0;
 
@@ -105,7 +105,7 @@ public static class PlotComponentResources
     /// Per-category stacked ranges are combined, so the result covers the tallest positive and
     /// deepest negative stack, and 0.
     /// </summary>
-    public static (double min, double max) CalculateStackedMinMax(ICategoricalPlotVector vector)
+    public static (double min, double max) CalculateStackedMinMax(this ICategoricalPlotVector vector)
     {
         double min = 0, max = 0;
 

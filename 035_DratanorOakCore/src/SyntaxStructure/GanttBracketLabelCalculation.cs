@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Oak.Core.SyntaxStructure.Modules;
 
 namespace Dratanor.Oak.Core.SyntaxStructure;
 

@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using System.Linq;
 using Dratanor.Data.Extensions;
 using Dratanor.Data.Infrastructure;
@@ -32,8 +33,8 @@ namespace Dratanor.Oak.Core.Calculations.LabelCalculations
 
       // Only numeric runs count; sibling series content of any other kind is skipped.
       var contents = path.GetSiblings<IPlotSeriesAnnotation>()
-                         .Select(x => LabelCalculation.GetContentForPath(x, ambientContext))
-                         .OfType<NumberRun>();
+                         .Select(x => DataPointer.GetData(x, ambientContext)?.AsSingleInline<NumberRun>())
+                         .ExceptNulls();
 
       // For any type other than Positive or Negative, total stays null and the label is empty.
       // Zero values count toward Positive. For example, 5, -8 and 3 give Positive 8 and Negative

@@ -16,6 +16,12 @@ public sealed class CalculatedValue<TValue> : IDataEquatable<CalculatedValue<TVa
 
     public static CalculatedValue<TValue> Create() => new(ImmutableArray<CalculatedValueCondition<TValue>>.Empty);
 
+    /// <summary>
+    /// The same value for every node: one condition, which every node meets.
+    /// </summary>
+    public static CalculatedValue<TValue> Create(TValue value) =>
+        new([CalculatedValueCondition<TValue>.Create(Modifiers.CalculatedValueConditionKey.CreateUnique(), value, CalculatedValueCriteriaEverything.Instance)]);
+
     public ImmutableArray<CalculatedValueCondition<TValue>> Conditions { get; }
 
     public bool IsDataEqual(CalculatedValue<TValue>? other)

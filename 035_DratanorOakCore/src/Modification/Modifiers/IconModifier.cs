@@ -238,8 +238,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
         var selector = ModifierCore.GetSelector();
         var imageNodeSelector = new ExactNodeSelector(imageNode);
 
-        package = package.SetProperty(
-            new ZOrderProperty(),
+        package = package.SetProperty<ZOrderProperty, int>(
             package.StackIndex,
             imageNodeSelector
         );
@@ -248,8 +247,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
         // works the same way.
         if (Width.Mode != SizeSettingMode.Inherit)
         {
-            package = package.SetProperty(
-                new WidthProperty(),
+            package = package.SetProperty<WidthProperty, ModableLength>(
                 ModableLength.FromModableValue(Width),
                 imageNodeSelector,
                 PropertyOrigin.Modifier
@@ -258,8 +256,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
 
         if (Height.Mode != SizeSettingMode.Inherit)
         {
-            package = package.SetProperty(
-                new HeightProperty(),
+            package = package.SetProperty<HeightProperty, ModableLength>(
                 ModableLength.FromModableValue(Height),
                 imageNodeSelector,
                 PropertyOrigin.Modifier
@@ -268,8 +265,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
 
         if (Margin.Mode == SettingMode.Manual)
         {
-            package = package.SetProperty(
-                new MarginProperty(),
+            package = package.SetProperty<MarginProperty, Thickness>(
                 Margin.Value,
                 imageNodeSelector,
                 PropertyOrigin.Modifier
@@ -298,14 +294,12 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
         else
         {
             iconNode = imageNode;
-            package = package.SetProperty(
-                new HorizontalAlignmentProperty(),
+            package = package.SetProperty<HorizontalAlignmentProperty, HorizontalAlignment>(
                 FromPosition(LayoutPlacementSettings.HorizontalPosition),
                 imageNodeSelector,
                 PropertyOrigin.Modifier
             );
-            package = package.SetProperty(
-                new VerticalAlignmentProperty(),
+            package = package.SetProperty<VerticalAlignmentProperty, VerticalAlignment>(
                 FromPosition(LayoutPlacementSettings.VerticalPosition),
                 imageNodeSelector,
                 PropertyOrigin.Modifier
@@ -355,8 +349,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
                  ? condition.Value.IconKey.Value
                  : IconRepository.DefaultKey;
 
-            package = package.SetProperty(
-                new IconProperty(),
+            package = package.SetProperty<IconProperty, IconDefinition>(
                 new IconPropertyValue(
                     iconKey,
                     PropertyOrigin.Modifier
@@ -372,8 +365,7 @@ public sealed class IconModifier : IModifier, IDataEquatable<IModifier>, IModifi
                     PropertyOrigin.Modifier
                 );
 
-                package = package.SetProperty(
-                    new FillProperty(),
+                package = package.SetProperty<FillProperty, Color>(
                     color,
                     content,
                     new NotificationTrace(owner, "Could not resolve color")

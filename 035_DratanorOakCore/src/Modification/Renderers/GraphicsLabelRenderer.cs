@@ -100,8 +100,8 @@ public sealed class HeaderUnderlinedSyntaxRenderer : IModifierSyntaxNodeRenderer
 public sealed class IconSyntaxRenderer : IModifierSyntaxNodeRenderer<IconSyntaxAnnotation>
 {
     /// <summary>
-    /// Resolves one axis of the icon from both axes. Take an Auto width against a height of
-    /// Absolute 20: the width becomes Absolute 20. Against a FitToContent or VerticalStretch
+    /// Resolves one axis of the icon from both axes. Take an Automatic width against a height of
+    /// Absolute 20: the width becomes Absolute 20. Against a FitToContent or Relative
     /// height, the width becomes Absolute(unitSize). A FitToContent axis always becomes
     /// Absolute(unitSize). Every other case keeps its own value.
     /// </summary>
@@ -109,17 +109,17 @@ public sealed class IconSyntaxRenderer : IModifierSyntaxNodeRenderer<IconSyntaxA
     {
         switch (a.State)
         {
-            case ModableLengthState.Auto:
+            case ModableLengthState.Automatic:
             {
                 switch (b.State)
                 {
                     case ModableLengthState.Absolute:
-                    case ModableLengthState.FillRemaining:
+                    case ModableLengthState.FitToSize:
                     {
                         return b;
                     }
                     case ModableLengthState.FitToContent:
-                    case ModableLengthState.VerticalStretch:
+                    case ModableLengthState.Relative:
                     {
                         return ModableLength.Absolute(unitSize);
                     }
@@ -179,17 +179,17 @@ public sealed class ImageSyntaxRenderer : IModifierSyntaxNodeRenderer<ImageSynta
     {
         switch (a.State)
         {
-            case ModableLengthState.Auto:
+            case ModableLengthState.Automatic:
             {
                 switch (b.State)
                 {
                     case ModableLengthState.Absolute:
-                    case ModableLengthState.FillRemaining:
+                    case ModableLengthState.FitToSize:
                     {
                         return b;
                     }
                     case ModableLengthState.FitToContent:
-                    case ModableLengthState.VerticalStretch:
+                    case ModableLengthState.Relative:
                     {
                         return ModableLength.Absolute(unitSize);
                     }

@@ -202,7 +202,7 @@ public sealed class ConnectorHorizontalComponent
 	/// choose the direction from the vector; other charts always use left to right.
 	/// </summary>
 	public IPlotArrangeMap Arrange(ConnectorAuxiliary auxiliary, PlotVectorArrangePackage vectorPackage,
-		ValuePointContainerStacked<BarPoint> valuePoints, IPlotArrangeMap arrangeMap, bool waterfall)
+		ValuePointContainerStacked<BarPoint> valuePoints, IPlotArrangeMap arrangeMap, bool waterfall = false)
 	{
 		if (vectorPackage.Space is not HorizontalCategoricalPlotSpace space)
 		{

@@ -4,7 +4,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Components
 {
     public static class LabelHorizontalComponent
     {
-        public static VerticalAnchorPoint ToVerticalAnchorPoint(ILabelPlacement labelPlacement, double? value)
+        public static VerticalAnchorPoint ToVerticalAnchorPoint(this ILabelPlacement labelPlacement, double? value)
         {
             if (labelPlacement is LabelPlacementInside li)
             {

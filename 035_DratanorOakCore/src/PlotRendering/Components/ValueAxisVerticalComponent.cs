@@ -122,16 +122,16 @@ public static class ValueAxisVerticalComponent
         var paddingRectangle = paddingBounds.SurroundingRectangle(GetPaddingRectangle(axisLineBounds, position));
 
         var valueAxisMapElement = new ValueAxisMapElement(
-            Axis: space.HorizontalValueAxis, 
-            AxisTypeVisual: axisVisual, 
-            EdgeX: x1, 
-            EdgeY: y, 
-            OriginX: space.Origo.X, 
-            AxisLineStart: p1, 
-            AxisLineEnd: p2, 
-            PaddingBounds: paddingRectangle, 
-            ChartDirection: ChartDirection.Vertical, 
-            Position: position);
+            valueAxis: space.HorizontalValueAxis, 
+            valueAxisVisual: axisVisual, 
+            x: x1, 
+            y: y, 
+            origin: space.Origo.X, 
+            minPoint: p1, 
+            maxPoint: p2, 
+            bounds: paddingRectangle, 
+            chartDirection: ChartDirection.Vertical, 
+            position: position);
 
         arrangeMap = arrangeMap.Add(valueAxisMapElement);
 

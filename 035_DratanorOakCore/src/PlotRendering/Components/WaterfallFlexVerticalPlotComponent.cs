@@ -75,7 +75,7 @@ public sealed class WaterfallFlexVerticalPlotComponent : IPlotVectorComponent,
     {
         // A category whose values sum to about zero is flagged empty for every bar in it.
         var isEmpty = category.Values.Sum(c => c.Value ?? 0).IsCloseTo(0);
-        return category.Values.Select((barPoint) => new WaterfallFlexStackletMapElement(barPoint, isEmpty, IsCrossing(barPoint, originClipper, origin), ChartDirection.LeftToRight, originClipper, axisBreakVisuals));
+        return category.Values.Select((barPoint) => new WaterfallFlexStackletMapElement(barPoint, isEmpty, IsCrossing(barPoint, originClipper, origin), ChartDirection.Vertical, originClipper, axisBreakVisuals));
     }
 
     private static IPlotArrangeMap ArrangeConnectors(IPlotArrangeMap arrangeMap, PlotVectorArrangePackage vectorPackage, WaterfallData waterfallData, WaterfallValuePointContainer valuePoints)
@@ -374,7 +374,7 @@ public sealed class WaterfallFlexVerticalPlotComponent : IPlotVectorComponent,
         var axisBreakElements = Modules.AxisBreakModule.ArrangeAxisBreaks(barMapElements,
                                                                           space,
                                                                           space.ValueAxis,
-                                                                          ChartDirection.LeftToRight,
+                                                                          ChartDirection.Vertical,
                                                                           vector.GetVisuals());
 
         arrangeMap = arrangeMap.AddRange(axisBreakElements);
@@ -459,13 +459,13 @@ public sealed class WaterfallFlexVerticalPlotComponent : IPlotVectorComponent,
             switch (auxiliary)
             {
                 case StackedValueJumpAuxiliary valueJump:
-                    spacing = Dratanor.Oak.Core.PlotRendering.Components.StackedValueJumpVerticalComponent.Instance.MeasureSpacing(valueJump, vector, axis);
+                    spacing = Dratanor.Oak.Core.PlotRendering.StackedValueJumpVerticalComponent.Instance.MeasureSpacing(valueJump, vector, axis);
                     break;
                 case StackedCagrAuxiliary cagr:
-                    spacing = Dratanor.Oak.Core.PlotRendering.Components.StackedCagrVerticalComponent.Instance.MeasureSpacing(cagr, vector, axis);
+                    spacing = Dratanor.Oak.Core.PlotRendering.StackedCagrVerticalComponent.Instance.MeasureSpacing(cagr, vector, axis);
                     break;
                 case ValueLineAuxiliary valueLine:
-                    spacing = Dratanor.Oak.Core.PlotRendering.Components.ValueLineVerticalComponent.Instance.MeasureSpacing(valueLine, vector, axis);
+                    spacing = Dratanor.Oak.Core.PlotRendering.ValueLineVerticalComponent.Instance.MeasureSpacing(valueLine, vector, axis);
                     break;
                 default:
                     continue;

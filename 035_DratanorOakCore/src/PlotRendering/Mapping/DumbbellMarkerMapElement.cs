@@ -43,8 +43,8 @@ public record DumbbellMarkerMapElement(DumbbellPoint DataPoint, DumbbellPlotElem
    {
       const int heightOffset = 2007;
       // The style z-order is shifted by a fixed amount and then placed relative to the shared
-      // marker z-order.
-      var zOrder = Style.ZOrder - heightOffset + OakRenderingResources.MarkerZOrder;
+      // marker z-order of 2010, as for line markers.
+      var zOrder = Style.ZOrder - heightOffset + 2010;
 
       if (Style.MarkerKind == MarkerKind.GizmoBox)
           return RenderMarkerGizmoBox(offset, zOrder);

@@ -97,13 +97,13 @@ public sealed record PieSegmentMapElement(
         builder.Add(new ArcSegment(pt1, pt0, new Size(radius, radius), 0, SweepDirection.Clockwise, false));
         // Joins the outer ring to the inner ring at current + 180.
         builder.Add(new LineSegment(pt0, pt2));
-        builder.Add(new ArcSegment(pt2, pt3, new Size(innerRadius, innerRadius), 0, SweepDirection.CounterClockwise, false));
-        builder.Add(new ArcSegment(pt3, pt2, new Size(innerRadius, innerRadius), 0, SweepDirection.CounterClockwise, false));
+        builder.Add(new ArcSegment(pt2, pt3, new Size(innerRadius, innerRadius), 0, SweepDirection.Counterclockwise, false));
+        builder.Add(new ArcSegment(pt3, pt2, new Size(innerRadius, innerRadius), 0, SweepDirection.Counterclockwise, false));
         builder.Add(new LineSegment(pt2, pt0));
 
         var figure = new Figure(true, true, builder.MoveToImmutable());
         
-        var geometry = new PathGeometry(FillRule.NonZero, ImmutableArray.Create(figure), bounds.Width, bounds.Height);
+        var geometry = new PathGeometry(FillRule.Nonzero, ImmutableArray.Create(figure), bounds.Width, bounds.Height);
 
         return PathArtifact.Create(bounds.Point, style.ZOrder, new SolidColorBrush(style.Color), 
             Pen.Create(style.BorderColor, style.BorderThickness), geometry);
@@ -141,12 +141,12 @@ public sealed record PieSegmentMapElement(
         // The inner arc goes back from the end angle to the start angle, counter-clockwise, so the
         // wedge outline forms a closed loop.
         builder.Add(new ArcSegment(pt2, pt3, new Size(innerRadius, innerRadius), 0,
-            SweepDirection.CounterClockwise, greaterThan180));
+            SweepDirection.Counterclockwise, greaterThan180));
         builder.Add(new LineSegment(pt3, pt0));
 
         var figure = new Figure(true, true, builder.MoveToImmutable());
 
-        var geometry = new PathGeometry(FillRule.NonZero, ImmutableArray.Create(figure), bounds.Width, bounds.Height);
+        var geometry = new PathGeometry(FillRule.Nonzero, ImmutableArray.Create(figure), bounds.Width, bounds.Height);
 
         return PathArtifact.Create(bounds.Point, style.ZOrder, new SolidColorBrush(style.Color), 
             Pen.Create(style.BorderColor, style.BorderThickness), geometry);

@@ -22,8 +22,8 @@ internal static class RadarGeometryHelper
     public static PathGeometry BuildClosedPolygon(
         ImmutableArray<Point> vertices,
         Rectangle bounds,
-        bool isClosed,
-        bool isFilled)
+        bool isClosed = true,
+        bool isFilled = true)
     {
         // Segments v0->v1->...->v(n-1)->v0.
         var segments = ImmutableArray.CreateBuilder<ISegment>(vertices.Length);

@@ -141,13 +141,13 @@ public sealed class RadarPlotGizmoMapElement : IRenderableMapElement, ICollidabl
     public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds)
     {
         // The rotation marker leads, beneath every following run.
-        if (Rotation.Degrees != 0)
+        if (Rotation.StartAngleDegrees != 0)
         {
             // The center is the middle of the bounds after the offset: bounds (0, 0, 200, 100)
             // with offset (10, 5) gives (110, 55).
             var center = new Point(
                 _bounds.Left + _bounds.Width / 2.0,
-                _bounds.Top + _bounds.Height / 2.0).Offset(offset);
+                _bounds.Top + _bounds.Height / 2.0) + offset;
             // The marker is emitted only for a rotation that is not zero degrees; at zero,
             // rendering starts with the runs.
             yield return RadarRotationMarkerEmitter.BuildArtifact(offset, center, Rotation);

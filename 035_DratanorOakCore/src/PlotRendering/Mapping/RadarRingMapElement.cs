@@ -62,12 +62,6 @@ public sealed class RadarRingMapElement : IRenderableMapElement
         // The path coordinates are relative to bounds, so the artifact is placed at bounds.Point
         // plus offset.
         var path = RadarGeometryHelper.BuildClosedPolygon(Vertices, bounds);
-        yield return new PathArtifact(
-            bounds.Point + offset,
-            zOffset: ZOrder,
-            fillBrush: new SolidColorBrush(Colors.Transparent),
-            dashStyle: DashStyle,
-            pen: Pen.Create(Color, Thickness),
-            begin: path);
+        yield return new PathArtifact(bounds.Point + offset, 1d, ZOrder, new SolidColorBrush(Colors.Transparent), DashStyle, Pen.Create(Color, Thickness), path);
     }
 }

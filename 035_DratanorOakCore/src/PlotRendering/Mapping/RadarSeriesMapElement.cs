@@ -198,12 +198,7 @@ public sealed class RadarSeriesMapElement : IRenderableMapElement
                 continue;
 
             var path = RadarGeometryHelper.BuildClosedPolygon(piece.ClippedPolygon, bounds, isClosed: true);
-            yield return PathArtifact.Create(
-                origin,
-                zOffset: ZOrder,
-                fillBrush: new SolidColorBrush(piece.Fill),
-                pen: Pen.None,
-                begin: path);
+            yield return PathArtifact.Create(origin, ZOrder, new SolidColorBrush(piece.Fill), Pen.None, path);
         }
 
         foreach (var piece in RadarCategoryGeometry.CreateOutlinePieces(Vertices, IsClosedRun, pieceStyles, ClipBoundary))
@@ -212,13 +207,7 @@ public sealed class RadarSeriesMapElement : IRenderableMapElement
                 continue;
 
             var path = RadarGeometryHelper.BuildOpenFigures(piece.ClippedFigures, bounds);
-            yield return new PathArtifact(
-                origin,
-                zOffset: ZOrder,
-                fillBrush: new SolidColorBrush(Colors.Transparent),
-                dashStyle: piece.Line,
-                pen: Pen.Create(piece.Color, piece.Thickness),
-                begin: path);
+            yield return new PathArtifact(origin, 1d, ZOrder, new SolidColorBrush(Colors.Transparent), piece.Line, Pen.Create(piece.Color, piece.Thickness), path);
         }
 
         // Clipping-axis lines are drawn only when a style exists with a positive thickness.
@@ -235,13 +224,7 @@ public sealed class RadarSeriesMapElement : IRenderableMapElement
             var path = figure.IsClosed
                 ? RadarGeometryHelper.BuildClosedPolygon(figure.Points, bounds)
                 : RadarGeometryHelper.BuildOpenFigures([figure.Points], bounds);
-            yield return new PathArtifact(
-                origin,
-                zOffset: ZOrder,
-                fillBrush: new SolidColorBrush(Colors.Transparent),
-                dashStyle: axisStyle.Line,
-                pen: pen,
-                begin: path);
+            yield return new PathArtifact(origin, 1d, ZOrder, new SolidColorBrush(Colors.Transparent), axisStyle.Line, pen, path);
         }
     }
 }

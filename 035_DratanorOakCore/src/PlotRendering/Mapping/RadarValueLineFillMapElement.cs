@@ -48,11 +48,6 @@ public sealed class RadarValueLineFillMapElement : IRenderableMapElement
         // Path coordinates are relative to bounds, so the artifact is positioned at bounds.Point
         // plus offset.
         var path = RadarGeometryHelper.BuildClosedPolygon(Vertices, bounds, isClosed: true);
-        yield return PathArtifact.Create(
-            bounds.Point + offset,
-            zOffset: ZOrder,
-            fillBrush: new SolidColorBrush(Fill),
-            pen: Pen.None,
-            begin: path);
+        yield return PathArtifact.Create(bounds.Point + offset, ZOrder, new SolidColorBrush(Fill), Pen.None, path);
     }
 }

@@ -18,7 +18,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping
                                                     [RenderMember] ImmutableArray<AxisBreakVisual> AxisBreakVisuals,
                                                     [RenderMember] ChartDirection ChartDirection,
                                                     [RenderMember] IOriginClipper OriginClipper)
-        : IBreakableBarMapElement
+        : IRenderableMapElement, ICollidablePlotElement, IBreakableBarMapElement, ISeriesMapElement
     {
         /// <inheritdoc />
         public Rectangle BoundingBox => this.BarPoint.Bounds;

@@ -34,12 +34,7 @@ public static class AreaSeriesLabelModule
             Point midPoint = new(currentPoint.Location.X, currentPoint.Location.Y + ((previousY - y) / 2));
             HorizontalAnchorPoint anchor = ToHorizontalAnchor(currentPoint.CategoryIndex, lastCategoryIndex);
 
-            InlineArray2<Point> points = new()
-            {
-                [0] = currentPoint.Location,
-                [1] = new Point(currentPoint.Location.X, previousY)
-            };
-            Rectangle bounds = Rectangle.From(points[..]);
+            Rectangle bounds = Rectangle.From([currentPoint.Location, new Point(currentPoint.Location.X, previousY)]);
             // The hover region spans the band vertically and is widened to the column width around
             // the point's X.
             bounds = AdjustBounds(bounds, currentPoint.CategoryIndex, lastCategoryIndex, columnWidth);

@@ -59,7 +59,7 @@ public static class AuxiliaryModule
     /// Marks are grouped by exact runtime type, so only marks of one type are ever clustered
     /// together. Types without cluster support become single-mark clusters.
     /// </summary>
-    public static IEnumerable<IEnumerable<IPlotAuxiliary>> OrderAndClusterAuxiliaries(ICategoricalPlotVector plotVector)
+    public static IEnumerable<IEnumerable<IPlotAuxiliary>> OrderAndClusterAuxiliaries(this ICategoricalPlotVector plotVector)
     {
         var enableAuxiliaryClustering = true;
 

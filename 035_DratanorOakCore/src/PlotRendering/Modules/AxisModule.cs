@@ -236,7 +236,7 @@ public static class AxisModule
     /// <param name="height"></param>
     /// <param name="axisPosition"></param>
     /// <returns></returns>
-    public static Rectangle GrowAxisBoundsToHeight(Rectangle bounds, double height, Position axisPosition)
+    public static Rectangle GrowAxisBoundsToHeight(this Rectangle bounds, double height, Position axisPosition)
     {
         // Bounds are only ever grown. Bounds that are already tall enough are returned unchanged.
         if (bounds.Height >= height)
@@ -259,7 +259,7 @@ public static class AxisModule
     /// <param name="width"></param>
     /// <param name="axisPosition"></param>
     /// <returns></returns>
-    public static Rectangle GrowAxisBoundsToWidth(Rectangle bounds, double width, Position axisPosition)
+    public static Rectangle GrowAxisBoundsToWidth(this Rectangle bounds, double width, Position axisPosition)
     {
         // Bounds are only ever widened. Bounds that are already wide enough are returned
         // unchanged.

@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.Plotting.LabelPlacement;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 
@@ -153,6 +154,8 @@ public static class LabelMapElementModule
         return null;
     }
 
+    public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Point point, LabelPosition position) => CreateLabelPoint(label, point, position, s_defaultMargin);
+
     public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Point point, LabelPosition position, Thickness margin, double availableWidth = double.PositiveInfinity, double availableHeight = double.PositiveInfinity, bool nudgeable = true, double extraAffinityLineSpace = 0)
     {
         var measured = label.Element.Measure(new Size(availableWidth, availableHeight));
@@ -203,6 +206,39 @@ public static class LabelMapElementModule
             return LabelMapElement.Create(label, bounds);
 
         return null;
+    }
+
+    /// <summary>
+    /// A series label beside its point, centred across: the anchor names the side of the label that sits on the
+    /// point, so a label at the first category keeps its left side on the point and stays inside the plot.
+    /// </summary>
+    public static LabelMapElement CreateHorizontalNonManualSeriesLabel(Point point, ChartLabel label, HorizontalAnchorPoint anchor)
+    {
+        var size = label.Size;
+        var x = anchor switch
+        {
+            HorizontalAnchorPoint.Left => point.X,
+            HorizontalAnchorPoint.Right => point.X - size.Width,
+            _ => point.X - size.Width / 2
+        };
+
+        return LabelMapElement.Create(label, new Rectangle(x, point.Y - size.Height / 2, size.Width, size.Height));
+    }
+
+    /// <summary>
+    /// The vertical counterpart: the anchor names the side, top or bottom, of the label that sits on the point.
+    /// </summary>
+    public static LabelMapElement CreateVerticalNonManualSeriesLabel(Point point, ChartLabel label, VerticalAnchorPoint anchor)
+    {
+        var size = label.Size;
+        var y = anchor switch
+        {
+            VerticalAnchorPoint.Top => point.Y,
+            VerticalAnchorPoint.Bottom => point.Y - size.Height,
+            _ => point.Y - size.Height / 2
+        };
+
+        return LabelMapElement.Create(label, new Rectangle(point.X - size.Width / 2, y, size.Width, size.Height));
     }
 
     public static HorizontalAnchorPoint GetAnchorPoint(HorizontalAlignment alignment) => alignment switch

@@ -37,7 +37,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules
         {
             Vector pixelOffsetFromEdge = Vector.Zero;
             Point parentRelativePosition = parentBounds.Point;
-            if(placement.X.Mode == Mode.Percentage)
+            if(placement.X.Mode == Mode.PercentageAcross)
             {
                 double x = parentBounds.Width * placement.X.Value;
                 parentRelativePosition += new Vector(x, 0.0);
@@ -55,7 +55,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules
                 pixelOffsetFromEdge += new Vector(pixelX, 0.0);
             }
 
-            if(placement.Y.Mode == Mode.Percentage)
+            if(placement.Y.Mode == Mode.PercentageAcross)
             {
                 double y = parentBounds.Height * placement.Y.Value;
                 parentRelativePosition += new Vector(0.0, y);
@@ -203,8 +203,8 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules
                     : labelCenter.Y - parentBounds.Top;
             }
 
-            return new LabelPlacementManual(new Coordinate(placementValueX, isWithinX ? Mode.Percentage : Mode.PixelsFromEdge),
-                new Coordinate(placementValueY, isWithinY ? Mode.Percentage : Mode.PixelsFromEdge));
+            return new LabelPlacementManual(new Coordinate(placementValueX, isWithinX ? Mode.PercentageAcross : Mode.PixelsFromEdge),
+                new Coordinate(placementValueY, isWithinY ? Mode.PercentageAcross : Mode.PixelsFromEdge));
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ public static class SeriesLabelModule
 
     // clustered
 
-    public static (Point, Vector) GetClusteredSeriesLabelAnchoring(BarPoint dataPoint, ChartDirection chartDirection)
+    public static (Point, Vector) GetClusteredSeriesLabelAnchoring(this BarPoint dataPoint, ChartDirection chartDirection)
     {
         Point anchorPoint;
         Vector offsetVector;
@@ -132,7 +132,7 @@ public static class SeriesLabelModule
 
     // stacked
 
-    public static IPlotArrangeMap PushTotalLabels(IPlotArrangeMap arrangeMap, Vector pushDirection)
+    public static IPlotArrangeMap PushTotalLabels(this IPlotArrangeMap arrangeMap, Vector pushDirection)
     {
         var totalLabelsData = arrangeMap
             .OfType<LabelMapElement>()

@@ -117,7 +117,7 @@ public static class StackedModule
          _ => throw new InvalidOperationException("State must be set")
       };
 
-   public static double GetWidth(ModableLength size, double safeWidth) =>
+   public static double GetWidth(this ModableLength size, double safeWidth) =>
       size.State switch
       {
          ModableLengthState.Automatic => c_automaticRelative * safeWidth,

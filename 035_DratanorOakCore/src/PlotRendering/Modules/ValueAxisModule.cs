@@ -109,7 +109,7 @@ public static class ValueAxisModule
    /// <summary>
    /// The number of decimals needed to render value-axis labels at the given major tick spacing.
    /// </summary>
-   public static int RequiredDecimals(double majorTick) =>
+   public static int RequiredDecimals(this double majorTick) =>
       NumberTextRenderer.RequiredDecimals(majorTick, 3);
 
    public readonly record struct TickLine(Point TickStart, Point TickEnd);

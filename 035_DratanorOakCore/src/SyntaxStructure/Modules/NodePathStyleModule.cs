@@ -30,23 +30,23 @@ public static class NodePathStyleModule
     public static TStyle ApplyDataTextStyle<TStyle>(this TStyle style, IStaticCustomizationTarget target, TextStyleSetMode textStyleSetMode) where TStyle : ITextStaticStyle
     {
         if (textStyleSetMode.ForegroundColor) {
-            style = style.WithFontColor(style.FontColor.Push(target, new FontColorFromDataValue(true)));
+            style = (TStyle)style.WithFontColor(style.FontColor.Push(target, new FontColorFromDataValue(true)));
         }
 
         if (textStyleSetMode.FontSize) {
-            style = style.WithFontSize(style.FontSize.Push(target, new FontSizeFromDataValue()));
+            style = (TStyle)style.WithFontSize(style.FontSize.Push(target, new FontSizeFromDataValue()));
         }
 
         if (textStyleSetMode.FontWeight) {
-            style = style.WithFontWeight(style.FontWeight.Push(target, new FontWeightFromDataValue()));
+            style = (TStyle)style.WithFontWeight(style.FontWeight.Push(target, new FontWeightFromDataValue()));
         }
 
         if (textStyleSetMode.FontStyle) {
-            style = style.WithFontStyle(style.FontStyle.Push(target, new FontStyleFromDataValue()));
+            style = (TStyle)style.WithFontStyle(style.FontStyle.Push(target, new FontStyleFromDataValue()));
         }
 
         if (textStyleSetMode.FontUnderline) {
-            style = style.WithFontUnderline(style.FontUnderline.Push(target, new FontUnderlineFromDataValue()));
+            style = (TStyle)style.WithFontUnderline(style.FontUnderline.Push(target, new FontUnderlineFromDataValue()));
         }
 
         return style;
@@ -266,7 +266,7 @@ public static class NodePathStyleModule
         // When the value comes from static formatting or a modifier, the matching inline style on
         // every run is reset so the text does not carry a second, conflicting copy of the same
         // setting.
-        if (value1.Origin is PropertyOrigin.StaticFormatting or PropertyOrigin.Modifier) {
+        if (value1.Origin == PropertyOrigin.StaticFormatting || value1.Origin == PropertyOrigin.Modifier) {
             content = content.TransformStyle(clearStyleTransformation);
         }
 

@@ -59,11 +59,11 @@ public sealed class DonutGaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<Donut
 		var radiusOrSo = angleOffset - (thickness / 2);
 		var startAngle = annotation.DonutGaugeStyle.StartAngle;
 
-		if (annotation.DonutGaugeStyle.FillMode == DonutFillMode.Symmetrical)
+		if (annotation.DonutGaugeStyle.FillMode == DonutFillMode.Overhanging)
 		{
-			// Symmetrical mode shrinks the radius by a quarter of the fill factor's excess over 1,
+			// Overhanging mode shrinks the radius by a quarter of the fill factor's excess over 1,
 			// so the widened primary ring stays inside the unit.
-			radiusOrSo -= radiusOrSo * (DonutStyleModesExtensions.GetFillFactor(DonutFillMode.Symmetrical) - 1) / 4;
+			radiusOrSo -= radiusOrSo * (DonutStyleModesExtensions.GetFillFactor(DonutFillMode.Overhanging) - 1) / 4;
 		}
 
 
@@ -78,8 +78,8 @@ public sealed class DonutGaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<Donut
 		                                  .WithEndAngle(annotation.DonutGaugeStyle.StartAngle + annotation.DonutGaugeStyle.SweepAngle)
 		                                  .WithCornerStyle(annotation.DonutGaugeStyle.CornerStyle);
 
-		// Secondary track is skipped only when a full or symmetrical gauge is completely filled.
-		if (!style.Fraction.IsCloseTo(1) || (annotation.DonutGaugeStyle.FillMode != DonutFillMode.Full && annotation.DonutGaugeStyle.FillMode != DonutFillMode.Symmetrical))
+		// Secondary track is skipped only when a normal or overhanging gauge is completely filled.
+		if (!style.Fraction.IsCloseTo(1) || (annotation.DonutGaugeStyle.FillMode != DonutFillMode.Normal && annotation.DonutGaugeStyle.FillMode != DonutFillMode.Overhanging))
 		{
 			var secondaryBrush = new SolidColorBrush(style.SecondaryFill);
 
@@ -93,7 +93,7 @@ public sealed class DonutGaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<Donut
 			                              .WithEndAngle(annotation.DonutGaugeStyle.StartAngle + annotation.DonutGaugeStyle.SweepAngle)
 			                              .WithCornerStyle(annotation.DonutGaugeStyle.CornerStyle);
 
-			if (annotation.DonutGaugeStyle.FillMode == DonutFillMode.Full)
+			if (annotation.DonutGaugeStyle.FillMode == DonutFillMode.Normal)
 			{
 				// For a closed ring the track is made slightly thinner so that its edges stay
 				// hidden under the primary fill.
@@ -124,9 +124,9 @@ public sealed class DonutGaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<Donut
 			panel = panel.AddChild(secondaryFill);
 		}
 
-		// Symmetrical mode puts the border below the fill; other modes add it after the fill so it
+		// Overhanging mode puts the border below the fill; other modes add it after the fill so it
 		// draws on top.
-		if (annotation.DonutGaugeStyle.FillMode == DonutFillMode.Symmetrical)
+		if (annotation.DonutGaugeStyle.FillMode == DonutFillMode.Overhanging)
 		{
 			panel = panel.AddChild(background);
 		}
@@ -139,12 +139,12 @@ public sealed class DonutGaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<Donut
 
 			switch (annotation.DonutGaugeStyle.FillMode)
 			{
-				case DonutFillMode.Outside:
-					// Outside and Inside shift the centre line by the scaled thickness so the
+				case DonutFillMode.OuterEdge:
+					// Outer and inner edge modes shift the centre line by the scaled thickness so the
 					// primary ring lines up with one edge of the track.
 					radiusOrSo -= thickness * (1 - factor);
 					break;
-				case DonutFillMode.Inside:
+				case DonutFillMode.InnerEdge:
 					radiusOrSo += thickness * (1 - factor);
 					break;
 			}
@@ -164,7 +164,7 @@ public sealed class DonutGaugeSyntaxRenderer : IModifierSyntaxNodeRenderer<Donut
 			panel = panel.AddChild(fill);
 		}
 
-		if (annotation.DonutGaugeStyle.FillMode != DonutFillMode.Symmetrical)
+		if (annotation.DonutGaugeStyle.FillMode != DonutFillMode.Overhanging)
 		{
 			panel = panel.AddChild(background);
 		}

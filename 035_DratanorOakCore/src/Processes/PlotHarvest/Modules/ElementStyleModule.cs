@@ -130,11 +130,11 @@ public static class ElementStyleModule
 		var brush = PatternConverter.CreateBrush(pattern, fill);
 
 		return new BarPlotElementStyle(
-			barLength: barLength,
-			brush: brush,
-			borderColor: borderColor,
-			borderThickness: borderThickness,
-			zOrder: zOrder);
+			Size: barLength,
+			Fill: brush,
+			BorderColor: borderColor,
+			BorderThickness: borderThickness,
+			ZOrder: zOrder);
 	}
 
 	/// <summary>
@@ -494,15 +494,10 @@ public static class ElementStyleModule
 	/// </summary>
 	private static ModableLength MarkerSizeAdjustMode(ModableLength a, ModableLength b, double unitSize)
 	{
-		// Automatic, AutomaticCenter and AutomaticMirror all count as "not set". Any other state
-		// is kept exactly as resolved.
-		if (a.State == ModableLengthState.Automatic || 
-		    a.State == ModableLengthState.AutomaticCenter ||
-		    a.State == ModableLengthState.AutomaticMirror)
+		// Automatic counts as "not set". Any other state is kept exactly as resolved.
+		if (a.State == ModableLengthState.Automatic)
 		{
-			if (b.State == ModableLengthState.Automatic ||
-			    b.State == ModableLengthState.AutomaticCenter ||
-			    b.State == ModableLengthState.AutomaticMirror)
+			if (b.State == ModableLengthState.Automatic)
 				return ModableLength.Absolute(unitSize);
 			return b;
 		}
