@@ -1,4 +1,7 @@
 using System.Collections.Immutable;
+using Dratanor.Data.DataServices;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Theming;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Localization;
 using Dratanor.Oak.Core.Chart;
@@ -96,6 +99,31 @@ namespace Dratanor.Oak.Core.Services
             ChartObject chartObject = ChartObject.Create(PageObjectKey.Empty, chartStructure, localization, !_plotPreferences.FixedChartArea, legendPosition);
 
             return chartObject;
+        }
+
+        /// <summary>
+        /// A chart of the plot type's default definition over the service's data and the given
+        /// data, with the upgrades the configuration enables.
+        /// </summary>
+        public ITemplate<IPageObject> Create(
+            PlotType plotType,
+            IColorSchemePointer defaultColorKey,
+            IDataService dataService,
+            EmbeddedOverridableData? pageObjectData = null,
+            ChartLegendPosition legendPosition = ChartLegendPosition.OnPageRight)
+        {
+            var plotDefinition = _plotDefinitionFactory.CreateDefaultChartPlotDefinition(plotType, defaultColorKey);
+            // The pipeline reads the service's data with the object's own data over it; the
+            // direction and the styles are chosen on that.
+            var pipelineData = new PipelineData(new CompositeData2(dataService.Data, pageObjectData ?? EmbeddedOverridableData.Empty));
+            var chartObject = CreateChartObject(plotDefinition, plotType, pipelineData, legendPosition)
+                .WithDataSourceKey(dataService.Key);
+            if (pageObjectData != null)
+            {
+                chartObject = chartObject.WithData(pageObjectData);
+            }
+
+            return Template.From(_pageObjectUpgrader.Upgrade(chartObject));
         }
 
         /// <summary>

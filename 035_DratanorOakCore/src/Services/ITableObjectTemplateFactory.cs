@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.Services;
 public interface ITableObjectTemplateFactory
 {
     /// <summary>
-    /// Unlike the financial table factory, pageObjectData is required here.
+    /// pageObjectData may be left out: the table then holds no data of its own.
     /// </summary>
-    ITemplate<IPageObject> Create(IDataService dataService, EmbeddedOverridableData pageObjectData);
+    ITemplate<IPageObject> Create(IDataService dataService, EmbeddedOverridableData pageObjectData = null);
 }
