@@ -28,6 +28,7 @@ using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
 
 using System.Collections.Immutable;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 namespace Dratanor.Oak.Core.Chart;
 
@@ -225,12 +226,12 @@ public static class PlotDefinitionResources
         if (injectPlotCrossNode)
         {
             var crossNodeTransformer = new CrossNodeTransformer(
-                    generatingProducer: producer,
-                    plotDefinitionKey: producer.PlotDefinitionKey,
-                    plotKind: plotAnnotation.PlotKind,
-                    chartDirection: plotAnnotation.ChartDirection,
-                    valueAxisKey: plotAnnotation.ValueAxisConfiguration.ValueAxisKey,
-                    plotConfiguration: plotAnnotation.PlotConfiguration
+                    Producer: producer,
+                    PlotDefinitionKey: producer.PlotDefinitionKey,
+                    PlotKind: plotAnnotation.PlotKind,
+                    ChartDirection: plotAnnotation.ChartDirection,
+                    ValueAxisKey: plotAnnotation.ValueAxisConfiguration.ValueAxisKey,
+                    PlotConfiguration: plotAnnotation.PlotConfiguration
                     );
             package = package.Transform(crossNodeTransformer, plotNodeSelector);
         }
@@ -249,10 +250,10 @@ public static class PlotDefinitionResources
         {
             package = auxiliary.Apply(
                 package: package,
-                generatingProducer: producer,
+                owner: producer,
                 plotAnnotation: plotAnnotation,
                 plotNodeSelector: crossNodeSelector,
-                sharedStyle: style
+                plotStyle: style
                 );
         }
 
@@ -326,9 +327,9 @@ public static class PlotDefinitionResources
                                     new ValueAxisLabelAnnotation(
                                         Producer: owner,
                                         DataPointer: SpecialDataPointer.ValueAxis,
-                                        valueAxisKey: axis.Key,
-                                        labelPlacement: valueAxisLabelPlacement,
-                                        valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
+                                        ValueAxisKey: axis.Key,
+                                        LabelPlacement: valueAxisLabelPlacement,
+                                        NumberFormatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                                 syntaxNode);
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
             var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new ValueAxisSelector(axis.Key));
@@ -633,9 +634,9 @@ public static class PlotDefinitionResources
                                 new ValueAxisLabelAnnotation(
                                     Producer: owner,
                                     DataPointer: SpecialDataPointer.ValueAxis,
-                                    valueAxisKey: axis.Key,
-                                    labelPlacement: labelPlacement,
-                                    valueAxisNumberformatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
+                                    ValueAxisKey: axis.Key,
+                                    LabelPlacement: labelPlacement,
+                                    NumberFormatFromData: plotConfiguration.ValueAxisNumberFormatFromData),
                             syntaxNode);
         package = package.InjectNode(annotatedNode, new ValueAxisSelector(axis.Key), InjectionMode.Append);
         // Color is set on the text-flow child, and the negative z-order is set on the label node.
@@ -821,7 +822,7 @@ public static class PlotDefinitionResources
             var selector = new AllSelector(plotSelector, new AnnotationTypeSelector<IPlotSyntaxAnnotation>());
             var totalPositiveSyntaxNode = new SyntaxNode(new TotalLabelSyntaxAnnotation(SpecialDataPointer.MaximumValue, customization.Value, producer, TotalLabelType.Positive), syntaxNode);
             var innerSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
-            var labelSelectorPositive = new AllSelector(selector, new FakeChildSelector(toAnnotate: totalPositiveSyntaxNode, selector: innerSelector));
+            var labelSelectorPositive = new AllSelector(selector, new FakeChildSelector(fakeChild: totalPositiveSyntaxNode, childSelector: innerSelector));
             package = package.InjectNode(totalPositiveSyntaxNode, labelSelectorPositive, InjectionMode.Append);
             //totalNegative
             var totalNegativeSyntaxNode = new SyntaxNode(new TotalLabelSyntaxAnnotation(SpecialDataPointer.MinimumValue, customization.Value, producer, TotalLabelType.Negative), syntaxNode);
@@ -1013,7 +1014,7 @@ public static class PlotDefinitionResources
         }
 
         package = package.InjectNode(
-                syntaxNode: syntaxNode,
+                node: syntaxNode,
                 selector: new AllSelector(
                         parentSelector,
                         new FakeChildSelector(
