@@ -13,4 +13,24 @@ public static class ModifierExtensions
     {
         return (TModifier)modifier.WithModifierCore(modifier.ModifierCore.WithActiveDomains(activeDomains));
     }
+
+    /// <summary>
+    /// Returns the modifier with the filters added to those that exclude targets from it.
+    /// </summary>
+    public static TModifier Exclude<TModifier>(this TModifier modifier, params IFilter[] filters)
+        where TModifier : IModifier
+    {
+        return (TModifier)modifier.WithModifierCore(modifier.ModifierCore.WithExclude(modifier.ModifierCore.Exclude.AddRange(filters)));
+    }
+
+    public static ModifierKey GetKey(this IModifier modifier) => modifier.ModifierCore.Key;
+
+    /// <summary>
+    /// Returns the modifier with the filters added to those that pick its targets.
+    /// </summary>
+    public static TModifier Include<TModifier>(this TModifier modifier, params IFilter[] filters)
+        where TModifier : IModifier
+    {
+        return (TModifier)modifier.WithModifierCore(modifier.ModifierCore.WithInclude(modifier.ModifierCore.Include.AddRange(filters)));
+    }
 }
