@@ -49,6 +49,11 @@ namespace Dratanor.Library.Extensions
                    dbl.Height.IsCloseTo(value.Height);
         }
 
+        public static Geometry.Rectangle ToRectangle(this Rect self)
+        {
+            return new Geometry.Rectangle(self.X, self.Y, self.Width, self.Height);
+        }
+
         public static Rect Rounded(this Rect self)
         {
             // Math.Round rounds halves to even: 2.5 gives 2 and 3.5 gives 4. An empty rectangle

@@ -269,4 +269,22 @@ public static class RectangleExtensions
         points[2] = new Point(self.Right, self.Top);
         points[3] = new Point(self.Right, self.Bottom);
     }
+
+    /// <summary>
+    /// The upright rectangle around the four corners after the transform, such as the area a
+    /// rotated shape covers.
+    /// </summary>
+    public static Rectangle Transform(this Rectangle self, System.Windows.Media.Matrix matrix)
+    {
+        var corners = new[]
+        {
+            matrix.Transform(new System.Windows.Point(self.Left, self.Top)),
+            matrix.Transform(new System.Windows.Point(self.Right, self.Top)),
+            matrix.Transform(new System.Windows.Point(self.Right, self.Bottom)),
+            matrix.Transform(new System.Windows.Point(self.Left, self.Bottom)),
+        };
+        var left = corners.Min(x => x.X);
+        var top = corners.Min(x => x.Y);
+        return new Rectangle(left, top, corners.Max(x => x.X) - left, corners.Max(x => x.Y) - top);
+    }
 }
