@@ -1,0 +1,46 @@
+using System;
+using System.Reactive.Linq;
+using Dratanor.Library.Serializable.Typography;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Oak.UI.Modules;
+
+namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Sources
+{
+    /// <summary>
+    /// The typeface of the text a Gantt toolbox edits: read from the Gantt chart's package for the
+    /// target's nodes, written through the Gantt font family command.
+    /// </summary>
+    public sealed class GanttToolboxTypefaceSource : IToolboxTypefaceSource
+    {
+        private readonly IStatefulCommandHandlerContainer _commands;
+        private readonly PageObjectKey _pageObjectKey;
+        private readonly IStaticCustomizationTarget _target;
+
+        public GanttToolboxTypefaceSource(PageObjectKey pageObjectKey, IStatefulCommandHandlerContainer commands, IResultInspector resultInspector, IStaticCustomizationTarget target)
+        {
+            _pageObjectKey = pageObjectKey;
+            _commands = commands ?? throw new ArgumentNullException(nameof(commands));
+            _target = target ?? throw new ArgumentNullException(nameof(target));
+
+            StateChangedFromSource = resultInspector.ObservePageObjectResult<IModifiablePageObjectResult>(pageObjectKey)
+                .Where(x => x != null)
+                .Select(x => (IToolboxEditorState<FontFamilyKey>)ToolboxSourceStateModule.StateFromSource<ImmutableFontFamily, FontFamilyProperty, FontFamilyKey>(
+                    x.Package,
+                    _target.GetSelector(),
+                    (package, path) => FontFamilyKey.Create(package.ResolveValue<ImmutableFontFamily, FontFamilyProperty>(path))));
+        }
+
+        public IObservable<IToolboxEditorState<FontFamilyKey>> StateChangedFromSource { get; }
+
+        public void ChangeStateFromTarget(FontFamilyKey fontFamilyKey)
+        {
+            _commands.Bake(new SetGanttFontFamilyCommand(fontFamilyKey, _target, _pageObjectKey)).Execute();
+        }
+    }
+}
