@@ -9,6 +9,7 @@ using Dratanor.UI.WpfControls;
 using System.Linq;
 using System.Windows.Markup;
 using Dratanor.Events;
+using Dratanor.Events.Natives;
 
 namespace Dratanor.UI.WpfControls
 {
