@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.Plotting.LabelPlacement;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 
@@ -47,7 +48,7 @@ public static class LabelMapElementModule
         return Rectangle.Empty;
     }
 
-    public static Point CalculateGlobalAnchorPoint(Rectangle globalAnchorBox, Vector direction) 
+    public static Point CalculateGlobalAnchorPoint(this Rectangle globalAnchorBox, Vector direction) 
     {
 
         // A zero direction cannot be normalized, so the centre is used instead.
@@ -153,6 +154,8 @@ public static class LabelMapElementModule
         return null;
     }
 
+    public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Point point, LabelPosition position) => CreateLabelPoint(label, point, position, s_defaultMargin);
+
     public static LabelMapElement? CreateLabelPoint(this ChartLabel label, Point point, LabelPosition position, Thickness margin, double availableWidth = double.PositiveInfinity, double availableHeight = double.PositiveInfinity, bool nudgeable = true, double extraAffinityLineSpace = 0)
     {
         var measured = label.Element.Measure(new Size(availableWidth, availableHeight));
@@ -174,7 +177,7 @@ public static class LabelMapElementModule
             LabelPosition.Above => point + new Vector(0, -margin.Top - extraAffinityLineSpace),
             LabelPosition.Left => point + new Vector(-margin.Left, 0),
             LabelPosition.Right => point + new Vector(margin.Right, 0),
-            LabelPosition.Center or LabelPosition.Undefined => point,
+            LabelPosition.Center => point,
             _ => throw new InvalidOperationException("LabelPosition must be set")
         };
         // The local anchor is the label side facing the point, relative to the label's top-left
@@ -183,7 +186,7 @@ public static class LabelMapElementModule
         {
             LabelPosition.Below => new Vector(bounds.Width / 2, 0),
             LabelPosition.Above => new Vector(bounds.Width / 2, bounds.Height),
-            LabelPosition.Center or LabelPosition.Undefined => new Vector(bounds.Width / 2, bounds.Height / 2),
+            LabelPosition.Center => new Vector(bounds.Width / 2, bounds.Height / 2),
             LabelPosition.Left => new Vector(bounds.Width, bounds.Height / 2),
             LabelPosition.Right => new Vector(0, bounds.Height / 2),
             _ => throw new InvalidOperationException("LabelPosition must be set")
@@ -205,6 +208,39 @@ public static class LabelMapElementModule
         return null;
     }
 
+    /// <summary>
+    /// A series label beside its point, centred across: the anchor names the side of the label that sits on the
+    /// point, so a label at the first category keeps its left side on the point and stays inside the plot.
+    /// </summary>
+    public static LabelMapElement CreateHorizontalNonManualSeriesLabel(Point point, ChartLabel label, HorizontalAnchorPoint anchor)
+    {
+        var size = label.Size;
+        var x = anchor switch
+        {
+            HorizontalAnchorPoint.Left => point.X,
+            HorizontalAnchorPoint.Right => point.X - size.Width,
+            _ => point.X - size.Width / 2
+        };
+
+        return LabelMapElement.Create(label, new Rectangle(x, point.Y - size.Height / 2, size.Width, size.Height));
+    }
+
+    /// <summary>
+    /// The vertical counterpart: the anchor names the side, top or bottom, of the label that sits on the point.
+    /// </summary>
+    public static LabelMapElement CreateVerticalNonManualSeriesLabel(Point point, ChartLabel label, VerticalAnchorPoint anchor)
+    {
+        var size = label.Size;
+        var y = anchor switch
+        {
+            VerticalAnchorPoint.Top => point.Y,
+            VerticalAnchorPoint.Bottom => point.Y - size.Height,
+            _ => point.Y - size.Height / 2
+        };
+
+        return LabelMapElement.Create(label, new Rectangle(point.X - size.Width / 2, y, size.Width, size.Height));
+    }
+
     public static HorizontalAnchorPoint GetAnchorPoint(HorizontalAlignment alignment) => alignment switch
     {
         HorizontalAlignment.Left => HorizontalAnchorPoint.Left,
@@ -223,7 +259,7 @@ public static class LabelMapElementModule
     {
         LabelPlacementInside inside => inside.OverflowStrategy,
         AxisLabelPlacementOutside target when target.Equals(AxisLabelPlacementOutside.All) || target.Equals(AxisLabelPlacementOutside.Endpoints) => OverflowStrategy.Hidden,
-        LabelPlacement.AxisTitleLabelPlacementNear or AxisTitleLabelPlacementFar or AxisTitleLabelPlacementOutside or LabelPlacementManualRelative or LabelPlacementOutside or GanttMilestoneLabelPlacement => OverflowStrategy.Overflow,
+        AxisTitleLabelPlacementNear or AxisTitleLabelPlacementFar or AxisTitleLabelPlacementOutside or LabelPlacementManualRelative or LabelPlacementOutside or GanttMilestoneLabelPlacement => OverflowStrategy.Overflow,
         LabelPlacementNone => OverflowStrategy.Hidden,
         _ => OverflowStrategy.Overflow
     };

@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.PlotRendering.Mapping;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Library.Geometry;
 
 namespace Dratanor.Oak.Core.PlotRendering.Modules;
 
@@ -116,7 +117,7 @@ public static class StackedModule
          _ => throw new InvalidOperationException("State must be set")
       };
 
-   public static double GetWidth(ModableLength size, double safeWidth) =>
+   public static double GetWidth(this ModableLength size, double safeWidth) =>
       size.State switch
       {
          ModableLengthState.Automatic => c_automaticRelative * safeWidth,
