@@ -48,8 +48,8 @@ public static class PageObjectAndDataServiceDataMigrationModule
     {
         var embeddedOverridable = dataService.Data.CreateOverrideData(); // Hvis der ikke er overrided content, skal der også laves en overrideable, da man ellers ikke kan vælge at overskrive senere.
         // The override data has already been taken from dataService.Data above. The service then
-        // keeps only its external data, passed migrated: true, and the page object holds the rest.
-        var clearedExternal = dataService.Data.ClearAllExceptExternalData(migrated: true);
+        // keeps only its external data, without formulas, and the page object holds the rest.
+        var clearedExternal = dataService.Data.ClearAllExceptExternalData(true);
         var migratedPageObject = dataDrivenPageObject.WithData(embeddedOverridable);
         return (dataService.WithData(clearedExternal), migratedPageObject);
     }
@@ -60,7 +60,7 @@ public static class PageObjectAndDataServiceDataMigrationModule
     )
     {
         var embeddedOverridable = dataService.Data.CreateOverrideData(); // Hvis der ikke er overrided content, skal der også laves en overrideable, da man ellers ikke kan vælge at overskrive senere.
-        var clearedExternal = dataService.Data.ClearAllExceptExternalData(migrated: true);
+        var clearedExternal = dataService.Data.ClearAllExceptExternalData(true);
         var migratedPageObject = dataDrivenPageObject.WithData(embeddedOverridable);
         return (dataService.WithData(clearedExternal), migratedPageObject);
     }
@@ -71,7 +71,7 @@ public static class PageObjectAndDataServiceDataMigrationModule
     )
     {
         var embeddedOverridable = dataService.Data.CreateOverrideData(); // Hvis der ikke er overrided content, skal der også laves en overrideable, da man ellers ikke kan vælge at overskrive senere.
-        var clearedExternal = dataService.Data.ClearAllExceptExternalData(migrated: true);
+        var clearedExternal = dataService.Data.ClearAllExceptExternalData(true);
         var migratedPageObject = dataDrivenPageObject.WithData(embeddedOverridable);
         return (dataService.WithData(clearedExternal), migratedPageObject);
     }
@@ -82,7 +82,7 @@ public static class PageObjectAndDataServiceDataMigrationModule
     )
     {
         var embeddedOverridable = dataService.Data.CreateOverrideData(); // Hvis der ikke er overrided content, skal der også laves en overrideable, da man ellers ikke kan vælge at overskrive senere.
-        var clearedExternal = dataService.Data.ClearAllExceptExternalData(migrated: true);
+        var clearedExternal = dataService.Data.ClearAllExceptExternalData(true);
         var migratedPageObject = dataDrivenPageObject.WithData(embeddedOverridable);
         return (dataService.WithData(clearedExternal), migratedPageObject);
     }
@@ -93,7 +93,7 @@ public static class PageObjectAndDataServiceDataMigrationModule
     )
     {
         var embeddedOverridable = dataService.Data.CreateOverrideData(); // Hvis der ikke er overrided content, skal der også laves en overrideable, da man ellers ikke kan vælge at overskrive senere.
-        var clearedExternal = dataService.Data.ClearAllExceptExternalData(migrated: true);
+        var clearedExternal = dataService.Data.ClearAllExceptExternalData(true);
         var migratedPageObject = dataDrivenPageObject.WithData(embeddedOverridable);
         return (dataService.WithData(clearedExternal), migratedPageObject);
     }
@@ -109,7 +109,7 @@ public static class PageObjectAndDataServiceDataMigrationModule
     {
         var migratedPageObject = dataDrivenPageObject
             .WithData(new EmbeddedOverridableData(dataService.Data))
-            .WithDataSourceKey(keyOrNone: null);
+            .WithDataSourceKey(DataServiceKey.Empty);
 
         return (EmptyDataService.Instance, migratedPageObject);
     }
@@ -125,7 +125,7 @@ public static class PageObjectAndDataServiceDataMigrationModule
     {
         var migratedPageObject = dataDrivenPageObject
             .WithData(new EmbeddedOverridableData(dataService.Data))
-            .WithDataSourceKey(keyOrNone: null);
+            .WithDataSourceKey(DataServiceKey.Empty);
 
         return (EmptyDataService.Instance, migratedPageObject);
     }

@@ -39,7 +39,7 @@ public sealed class LegacyColorSchemeGroup
         protected override void Migrate(IMigrationMessage message)
         {
             // Moves the legacy member 1 value into member 2 so older files fill ColorSchemes.
-            message.MigrateFromLegacy<ImmutableArray<IResourceItem>>(1, 2);
+            ResourceMigrator.MigrateFromLegacy<ImmutableArray<IResourceItem>>(message, 1, 2);
         }
     }
 }
