@@ -25,8 +25,8 @@ public sealed class LineArtifact : IRenderArtifact
         Line line,
         double thickness,
         Color color,
-        LineCap startCap,
-        LineCap endCap,
+        LineCap startCap = LineCap.Flat,
+        LineCap endCap = LineCap.Flat,
         object? data = null)
     {
         if (Point.IsNaN(startPoint))

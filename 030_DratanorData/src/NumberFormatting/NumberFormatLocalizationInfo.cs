@@ -27,6 +27,10 @@ public sealed class NumberFormatLocalizationInfo : IEquatable<NumberFormatLocali
     public string DecimalSeparator { get; }
     public string GroupSeparator { get; }
 
+    public NumberFormatLocalizationInfo WithDecimalSeparator(string decimalSeparator) => new(decimalSeparator, GroupSeparator, CurrencySymbol);
+
+    public NumberFormatLocalizationInfo WithGroupSeparator(string groupSeparator) => new(DecimalSeparator, groupSeparator, CurrencySymbol);
+
     public bool Equals(NumberFormatLocalizationInfo? other) =>
         other is not null
         && other.DecimalSeparator == DecimalSeparator

@@ -38,6 +38,9 @@ public sealed class NumberFormatSection : IEquatable<NumberFormatSection>
     public NumberFormatSection WithSegments(ImmutableArray<INumberFormatSegment> segments) =>
         new(segments, Scale, UseThousandSeperator);
 
+    public NumberFormatSection WithUseThousandSeperator(bool useThousandSeperator) =>
+        new(Segments, Scale, useThousandSeperator);
+
     public bool Equals(NumberFormatSection? other) =>
         other is not null
         && Scale == other.Scale

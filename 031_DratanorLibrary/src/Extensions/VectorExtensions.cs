@@ -17,4 +17,10 @@ public static class VectorExtensions
     /// </summary>
     public static Vector2 ToVector2(this Point point)
         => new((float)point.X, (float)point.Y);
+
+    /// <summary>
+    /// Compares each coordinate on its own with the double IsCloseTo.
+    /// </summary>
+    public static bool IsCloseTo(this Point point, Point other)
+        => point.X.IsCloseTo(other.X) && point.Y.IsCloseTo(other.Y);
 }

@@ -75,6 +75,10 @@ public readonly struct Rectangle : IEquatable<Rectangle>
     /// <summary>Whether the point lies within the rectangle, its edges included.</summary>
     public bool Contains(Point point) => point.X >= Left && point.X <= Right && point.Y >= Top && point.Y <= Bottom;
 
+    /// <summary>Whether the point lies within the rectangle widened by the tolerance on every side.</summary>
+    public bool Contains(Point point, double tolerance) =>
+        point.X >= Left - tolerance && point.X <= Right + tolerance && point.Y >= Top - tolerance && point.Y <= Bottom + tolerance;
+
     /// <summary>Whether the other rectangle lies wholly within this one, edges included.</summary>
     public bool Contains(Rectangle other) => other.Left >= Left && other.Right <= Right && other.Top >= Top && other.Bottom <= Bottom;
 

@@ -85,6 +85,9 @@ public readonly record struct Vector(double X, double Y)
 
     public static Vector operator /(Vector a, double divisor) => new(a.X / divisor, a.Y / divisor);
 
+    /// <summary>The point the vector leads to from the origin.</summary>
+    public static explicit operator Point(Vector vector) => new(vector.X, vector.Y);
+
     /// <summary>Component-wise product, e.g. scaling a direction by a size's half-extents.</summary>
     public static Vector operator *(Vector a, Vector b) => new(a.X * b.X, a.Y * b.Y);
 

@@ -393,8 +393,8 @@ public sealed class Mekko100PlotDefinition : IStandardPlotDefinition, ILinePlotD
                 fullSeriesArray[i] = PlotDefinitionResources.CreateFullSeriesNode(owner, plot.Series[i]);
             }
 
-            package = package.InjectNodes(array.AsSpan(0, plot.Series.Length), plotNodeSelector);
-            package = package.InjectNodes(fullSeriesArray.AsSpan(0, plot.Series.Length), plotNodeCrossSelector);
+            package = package.InjectNodes(array.AsSpan(0, plot.Series.Length), plotNodeSelector, InjectionMode.Append);
+            package = package.InjectNodes(fullSeriesArray.AsSpan(0, plot.Series.Length), plotNodeCrossSelector, InjectionMode.Append);
         }
         finally
         {
@@ -463,7 +463,7 @@ public sealed class Mekko100PlotDefinition : IStandardPlotDefinition, ILinePlotD
                 nodeArray[i] = PlotDefinitionResources.CreateLineSeriesNode(owner, ref package, plot.Series[i]);
             }
 
-            package = package.InjectNodes(nodeArray.AsSpan(0, plot.Series.Length), selector);
+            package = package.InjectNodes(nodeArray.AsSpan(0, plot.Series.Length), selector, InjectionMode.Append);
         }
         finally
         {

@@ -217,7 +217,7 @@ public static class PlotDefinitionResources
         IPlotSyntaxAnnotation plotAnnotation,
         ExactNodeSelector plotNodeSelector,
         StaticPlotStyle style,
-        bool injectPlotCrossNode,
+        bool injectPlotCrossNode = true,
         bool auxiliaryIsApplicable = true
         )
     {

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Chart.Modules;
 using Dratanor.Dynamic.Settings;
 using Grunt.Chromatics;
 using System;
@@ -92,7 +93,7 @@ namespace Dratanor.Oak.Core.Chart
         public static RadarPlotDefinition Create(IColorSchemePointer colorKey, IUniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator)
         {
 			// A default value axis settings
-			var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Center, isPrimary: true, isOutgoing: true)
+			var valueAxisSettings = Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Left, true, true)
 				.WithKey(valueAxisKeyGenerator.GetNext());
 			// The single generated axis satisfies the constructor's rule of exactly one value
 			// axis.
@@ -241,7 +242,7 @@ namespace Dratanor.Oak.Core.Chart
         {
             var settings = ValueAxisSettings.Length > 0
                 ? ValueAxisSettings[0]
-                : Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Center, isPrimary: true, isOutgoing: true);
+                : Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(Position.Left, true, true);
             if (!settings.AxisBreakSetting.AxisBreaks.IsEmpty)
             {
                 settings = settings.WithAxisBreakSetting(AxisBreakSetting.Default);
@@ -259,7 +260,7 @@ namespace Dratanor.Oak.Core.Chart
                 .GetDefensiveWebStyle()
                 .GetDefensiveNormalizedStyle();
             
-            package = InjectStandardPlot(package, effective, plotConfiguration, producer, nodeSelector);
+            package = package.InjectStandardPlot(effective, plotConfiguration, producer, nodeSelector);
             package = PlotDefinitionResources.InjectRadarValueAxisLabelNode(package, producer, effective.ValueAxisSettings[0], plotConfiguration);
 
             // With Normalize on, axis labels get a percent format first; the user's number format

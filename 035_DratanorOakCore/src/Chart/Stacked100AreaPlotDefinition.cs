@@ -173,7 +173,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 			// surroundings.
 			if (Margin.Mode == SettingMode.Manual)
 			{
-				package = package.SetProperty<MarginProperty, Thickness>(Margin.Value, nodeSelector: plotNodeSelector);
+				package = package.SetProperty<MarginProperty, Thickness>(Margin.Value, selector: plotNodeSelector);
 			}
 
 			// Labels of value lines are shown as percent, to match the axis.
@@ -183,7 +183,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 					new DescendantsOfSelector(new AnnotationTypeSelector<AuxiliaryLabelAnnotation>()),
 					new DescendantsOfSelector(new AuxiliarySelector(auxiliary.Key)));
 
-				package = package.SetProperty<NumberFormatProperty, INumberFormat>(new ProxyNumberFormat(Dratanor.Data.NumberFormatting.CompositeNumberFormat.Percent), nodeSelector: selector);
+				package = package.SetProperty<NumberFormatProperty, INumberFormat>(new ProxyNumberFormat(Dratanor.Data.NumberFormatting.CompositeNumberFormat.Percent), selector: selector);
 			}
 
 			return package;
@@ -201,7 +201,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 			foreach (var valueAxisSettings in ValueAxisSettings)
 			{
 				var selector = new DescendantsOfSelector(new ValueAxisLabelSelector(valueAxisSettings.Key));
-				package = package.SetProperty<NumberFormatProperty, INumberFormat>(new ProxyNumberFormat(Dratanor.Data.NumberFormatting.CompositeNumberFormat.Percent), nodeSelector: selector);
+				package = package.SetProperty<NumberFormatProperty, INumberFormat>(new ProxyNumberFormat(Dratanor.Data.NumberFormatting.CompositeNumberFormat.Percent), selector: selector);
 
 				package = valueAxisSettings.NumberFormatSettings.Apply(selector, package, PropertyOrigin.StaticFormatting);
 			}

@@ -46,7 +46,7 @@ public sealed class Stacked100BarPlotDefinition
     /// <summary>
     /// A 4-unit margin in Inherit mode, so it only takes effect when nothing overrides it.
     /// </summary>
-    static readonly ModableValue<Thickness> s_defaultMargin = (4d).AsModifierInherit();
+    static readonly ModableValue<Thickness> s_defaultMargin = ModableValue<Thickness>.Inherit((Thickness)4d);
 
     public ImmutableArray<IModifierAuxiliary> Auxiliaries { get; }
     public ImmutableArray<IAuxiliaryShape> AuxiliaryShapes { get; }
@@ -971,13 +971,13 @@ public sealed class Stacked100BarPlotDefinition
                 // nothing.
                 switch (migrated.LineColor.Mode)
                 {
-                    case Enums.LinkedColorMode.Manual:
+                    case LinkedColorMode.Manual:
                         fillColorStack = fillColorStack.Push(
                             new CategoryAxisCustomizationTarget(),
                             migrated.LineColor.Value);
 
                         break;
-                    case Enums.LinkedColorMode.LinkToLabel:
+                    case LinkedColorMode.LinkToLabel:
                         if (migrated.LabelColor.Mode == SettingMode.Manual)
                         {
                             fillColorStack = fillColorStack.Push(

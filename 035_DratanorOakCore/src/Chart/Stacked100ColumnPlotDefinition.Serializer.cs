@@ -134,8 +134,8 @@ public sealed partial class Stacked100ColumnPlotDefinition
 			// The placement migrator splits some placements into separate visibility entries, so
 			// both parts of its result are used.
 			var migratedPlacements = StaticPlotStyleMigrator.MigrateLabelPlacement(labels);
-			labels = migratedPlacements.placements;
-			var visibility = migratedPlacements.visibility;
+			labels = migratedPlacements.Placements;
+			var visibility = migratedPlacements.LabelVisibilities;
 
 			return StaticPlotStyle.Empty
 				.WithLabelPlacement(labels)

@@ -247,7 +247,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 				if (!streak.IsEnabled)
 					continue;
 
-				int streakLength = streak.Count;
+				int streakLength = streak.CategoryCount;
 				int streakStart = streak.StartCategoryIndex;
 				// The categories of a streak are taken to fill consecutive columns starting at the
 				// first category's Index.
@@ -368,7 +368,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 				if (!streak.IsEnabled)
 					continue;
 
-				int streakLength = streak.Count;
+				int streakLength = streak.CategoryCount;
 				int streakStart = streak.StartCategoryIndex;
 				int areaStart = vector.Categories[streakStart].Index;
 
@@ -409,7 +409,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 				if (!streak.IsEnabled)
 					continue;
 
-				int streakLength = streak.Count;
+				int streakLength = streak.CategoryCount;
 				int streakStart = streak.StartCategoryIndex;
 				int areaStart = vector.Categories[streakStart].Index;
 

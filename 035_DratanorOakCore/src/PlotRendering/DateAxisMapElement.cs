@@ -86,7 +86,7 @@ public class DateAxisMapElement : IAxisMapElement
 
 		var normalTickDirection = tickDirection.ClockwiseOrthogonal();
 
-		var tickBase = offset + BaselineMinPoint * (ChartDirection == ChartDirection.Horizontal ? Vector.Down : Vector.Right);
+		var tickBase = offset + (Vector)BaselineMinPoint * (ChartDirection == ChartDirection.Horizontal ? Vector.Down : Vector.Right);
 
 		// Each tick starts at tick.Position along the axis from tickBase and extends tick.Length
 		// along the normal.

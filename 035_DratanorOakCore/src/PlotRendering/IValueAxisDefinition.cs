@@ -18,5 +18,5 @@ public interface IValueAxisDefinition
 
     bool CoerceResolutionAcrossVectors { get; }
 
-    IValueAxis CreateValueAxis(double minValue, double maxValue, double resolution, AxisBreak? axisBreak);
+    IValueAxis CreateValueAxis(double minValue, double maxValue, double resolution, AxisBreak? axisBreak = null);
 }

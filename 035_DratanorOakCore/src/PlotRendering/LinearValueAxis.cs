@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.PlotRendering;
 public sealed class LinearValueAxis : IValueAxis, IMajorTickAxis
 {
     public LinearValueAxis(double minValue, double maxValue, double majorTick, double resolution,
-        AxisBreak? axisBreak)
+        AxisBreak? axisBreak = null)
     {
         // Equal bounds are allowed here; widening a zero-width range is left to the caller.
         if (maxValue < minValue)

@@ -105,7 +105,7 @@ public static class MarkerRenderingResource
         var geometry = new PathGeometry(FillRule.EvenOdd, figures, diameter, diameter);
  
         // Moves the local square so its centre sits on the point location.
-        yield return PathArtifact.Create(location - new Vector(d, d), zOrder, new SolidColorBrush(color), Pen.Create(Colors.Transparent), geometry);
+        yield return PathArtifact.Create(location - new Vector(d, d), zOrder, new SolidColorBrush(color), Pen.None, geometry);
     }
     
     private static IEnumerable<IRenderArtifact> RenderMarker(LinePoint linePoint, ISyntaxNodeProducer producer)

@@ -8,6 +8,7 @@ using Dratanor.Elements.VectorPath;
 using Dratanor.Library.Geometry;
 using Dratanor.Library.Extensions;
 using Grunt.Chromatics;
+using Vector = Dratanor.Library.Geometry.Vector;
 
 namespace Dratanor.Oak.Core.PlotRendering;
 

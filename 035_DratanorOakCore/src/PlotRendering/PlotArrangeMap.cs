@@ -162,7 +162,7 @@ public class PlotArrangeMap : IPlotArrangeMap
             .Select(x =>
                 new RectangleArtifact(bounds: x,
                     zOrder: 999, fill: new SolidColorBrush(global::Grunt.Chromatics.Color.FromArgb(50, 255, 0, 0)),
-                    stroke: Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0)), id: null)).Append(
+                    stroke: Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0), 1), data: null)).Append(
                 new RectangleArtifact(clipBounds.Inflate(1.5), 999, SolidColorBrush.Transparent,
                     Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 255, 0, 0), 3)))
             ;

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.PlotRendering;
 /// Places categories on a continuous axis by their numeric value rather than by index, so
 /// categories may be unevenly spaced.
 /// </summary>
-public sealed class ValueCategoryAxis : IContinuousCategoryAxis
+public sealed class ValueCategoryAxis : IContinuousCategoryAxis, IValueAxis
 {
     private readonly double _spaceOffset;
 

@@ -13,6 +13,11 @@ public sealed class ValuePointContainer<T> : IValuePointContainer<T>
     private readonly LinkedList<CategoryData<T>> _categories = new();
     private readonly LinkedList<SeriesData<T>> _series = new();
 
+    public ValuePointContainer(ValuePointOrderingMode order)
+    {
+        this.order = order;
+    }
+
     public IPlotArrangeMap ArrangeMap { get; private set; } = PlotArrangeMap.Empty;
 
     public IEnumerable<CategoryData<T>> Categories { get => _categories; }

@@ -106,7 +106,7 @@ public sealed class BorderStyleZOrderValue : ISyntaxPropertyValue<int>
     /// <summary>
     /// Every defined border maps to 1, so any side that has a border produces the same value.
     /// </summary>
-    private static int ToZOrder(BorderStyle style)
+    private static int ToZOrder(Dratanor.Data.Infrastructure.Content.BorderStyle style)
     {
         return 1;
     }

@@ -1,3 +1,4 @@
+using TextRun = Dratanor.Data.Infrastructure.TextRun;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.NumberFormatting;

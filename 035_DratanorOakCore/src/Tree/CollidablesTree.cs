@@ -195,7 +195,7 @@ public sealed class CollidablesTree
                 ? new SolidColorBrush(global::Grunt.Chromatics.Color.FromArgb(50, 255, 0, 0))
                 : SolidColorBrush.Transparent;
             yield return new RectangleArtifact(node.Box.ToRectangle().Offset(offset), 999, fill,
-                                               Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 0, 0, 255)), null);
+                                               Pen.Create(global::Grunt.Chromatics.Color.FromArgb(100, 0, 0, 255), 1), null);
             if (!node.IsLeaf)
             {
                 nodes.Push(node.Left!);

@@ -42,7 +42,7 @@ public class RectangleAuxiliaryShapeComponent
             // Determine offset direction (in pixels/vector space)
             // If OffsetDirection is Auto (0), use auto-calculation
             // Otherwise, convert OffsetDirection enum to Vector2
-            var offsetDirection = dataPointRelative.OffsetDirection == OffsetDirection.Auto
+            var offsetDirection = dataPointRelative.OffsetDirection == CalloutOffsetDirection.Auto
                 ? ResolveAutoCalloutOffsetDirection(chartElementPosition.Value, space, chartDirection)
                 : AuxiliaryShapeArrangeModule.OffsetDirectionToVector2(dataPointRelative.OffsetDirection);
 

@@ -171,7 +171,7 @@ public sealed class AreaStackedVerticalPlotComponent : IPlotVectorComponent, IPl
                 // the point survives the offset.
                 case Plotting.LabelPlacementManualRelative relative:
                     totalLabelRect = totalLabelRect.Offset(relative.Offset);
-                    PlotRendering.Mapping.LabelAnchoring anchoring = PlotRendering.Mapping.LabelAnchoring.Create(new Point(labelX, categoryPosition.Position), totalLabelRect, anchored: true);
+                    PlotRendering.Mapping.LabelAnchoring anchoring = PlotRendering.Mapping.LabelAnchoring.Create(new Point(labelX, categoryPosition.Position), totalLabelRect, drawLine: true);
                     PlotRendering.Mapping.LabelMapElement element = PlotRendering.Mapping.LabelMapElement.Create(totalLabel, totalLabelRect).WithAnchoring(anchoring);
                     container.Add(element);
                     break;

@@ -246,7 +246,7 @@ public sealed class ColumnClusteredHorizontalPlotComponent : IPlotVectorComponen
                 var manualRelativeMapElement = LabelMapElement.Create(dataPoint.Label, manualRelativeLocation);
 
                 return manualRelativeMapElement.WithAnchoring(
-                    LabelAnchoring.Create(startAttach, manualRelativeMapElement.Bounds, anchorFaceOutside: Vector.Dot(labelNormal, manualRelative.Offset) > 0.0));
+                    LabelAnchoring.Create(startAttach, manualRelativeMapElement.Bounds, drawLine: Vector.Dot(labelNormal, manualRelative.Offset) > 0.0));
 
             case LabelPlacementManualInner manualInner:
                 // XAcross and YAcross are fractions of the bar's size. 0 lands on the bar's left

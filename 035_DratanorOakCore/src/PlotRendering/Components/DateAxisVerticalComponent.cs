@@ -61,7 +61,7 @@ public static class DateAxisVerticalComponent
             tickmarkSpacingData = tickmarkSpacingData.Sum(MeasureLabels(dateAxisDefinition, configuration));
 
         if (settedAxisVisual.AxisTitle is not null)
-            tickmarkSpacingData = tickmarkSpacingData.Sum(AxisTitleModule.MeasureAxisTitle(settedAxisVisual.AxisTitle, Position.Left));
+            tickmarkSpacingData = tickmarkSpacingData.Sum(AxisTitleModule.MeasureAxisTitle(settedAxisVisual.AxisTitle, Position.Left, 6d));
 
         return tickmarkSpacingData;
     }
@@ -247,7 +247,7 @@ public static class DateAxisVerticalComponent
             // A zero interval height, or labels no taller than their interval (with 1 unit slack),
             // keeps the normal reduction.
             if (intervalHeight.IsCloseTo(0) || maxLabelHeight <= intervalHeight)
-                return ReduceLabels(labeled, level, space.Bounds.Height);
+                return ReduceLabels(labeled, level, space.Bounds.Height, false);
 
             // When year labels don't fit, only every tenth year is tried, and only if those labels
             // stack within the axis height. Otherwise the level shows no labels.
@@ -261,7 +261,7 @@ public static class DateAxisVerticalComponent
             return Enumerable.Empty<LabelMapElement>();
         }
 
-        var result = ReduceLabels(labeled, level, space.Bounds.Height);
+        var result = ReduceLabels(labeled, level, space.Bounds.Height, false);
         // Only the level nearest the axis is pushed left by the longest overlapping tickmark.
         // Outer levels are already offset by the inner labels.
         if (!alreadyMadeLabels.Any())

@@ -541,8 +541,8 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
         // A lone gizmo run has no outline or fill hit geometry and is never closed; only its
         // vertex can be picked.
         collectors.GizmoRuns.Add(new RadarGizmoRun(
-            seriesIndex, IsClosed: false, [loneVertex], [], [],
-            paint.Fill, paint.Outline, OutlineHitVisible: false, FillHitVisible: false,
+            seriesIndex, IsClosedRun: false, [loneVertex], [], [],
+            paint.Fill, paint.Outline, FillHitVisible: false, OutlineHitVisible: false,
             OutlineThickness: 0, paint.ZOrder, paint.ZOrder, gizmoRunIndex));
         return arrangeMap;
     }
@@ -710,7 +710,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
             if (origoGizmo is not null && vector.OrigoFillColor is { } origoFill && origoFill.A > 0 && figures.Origo[0].Points.Length >= c_minCategoriesForClipping)
                 polygonFillLayers.Add((PolygonRadius(figures.Origo[0].Points, center), new RadarWebGizmoMapElement(
                     space.Bounds, runMax + c_polygonFillGizmoZOffset, RadarWebGroup.PolygonFill,
-                    origoGizmo.NodePath, [], 0, rotation, valueLine: figures.Origo[0].Points)));
+                    origoGizmo.NodePath, [], 0, rotation, fillPolygon: figures.Origo[0].Points)));
             foreach (var (line, figure) in figures.ValueLines)
             {
                 // A value line without a value line annotation gets no gizmo; the annotation
@@ -721,7 +721,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
                 var valueLineTarget = new RadarValueLineTarget(
                     annotation.AuxiliaryKey, line.Value, space.ValueAxis, center, context.Inverted, line.LabelNumberFormat);
                 valueLineGizmos.Add(new RadarWebGizmoMapElement(
-                    space.Bounds, runMax, RadarWebGroup.ValueLines,
+                    space.Bounds, runMax, RadarWebGroup.ValueLine,
                     line.Path, [figure], line.LineThickness, rotation, valueLine: valueLineTarget));
                 // The value line gizmo is both added to the map and kept for the plot gizmo.
                 arrangeMap = arrangeMap.Add(valueLineGizmos[^1]);
@@ -744,7 +744,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
                     ? clippingStyle.LineThickness
                     : new RadarClippingLineMapElement(figures.Clipping, clippingStyle).MarkerSize;
                 reservedClippingWebGizmo = new RadarWebGizmoMapElement(
-                    space.Bounds, runMax, RadarWebGroup.Clipping,
+                    space.Bounds, runMax, RadarWebGroup.ClippingLine,
                     clippingPath, LocalizeWebFigures(figures.Clipping, origin), clippingThickness, rotation);
                 arrangeMap = arrangeMap.Add(reservedClippingWebGizmo);
             }

@@ -274,7 +274,7 @@ public sealed class ScatterPlotComponent: IPlotVectorComponent
         // the point.
         if(!pointBounds.CollidesWith(labelBounds))
         {
-            mapElement = mapElement.WithAnchoring(LabelAnchoring.Create(new Circle(pointBounds.Center, pointBounds.Width / 2.0), labelBounds));
+            mapElement = mapElement.WithAnchoring(LabelAnchoring.Create(new Circle(pointBounds.Center, pointBounds.Width / 2.0), labelBounds, drawLine: true));
         }
         return mapElement;
     }

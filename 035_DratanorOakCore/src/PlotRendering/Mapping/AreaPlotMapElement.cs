@@ -34,15 +34,15 @@ public sealed record AreaPlotMapElement(
       foreach (var series in Series.SelectMany(x => x))
       {
          var path = new PathArtifact(
-            position: 1,
-            ZOrder: series.Style.ZOrder,
-            Fill: new SolidColorBrush(series.Style.Background),
-            Line: Line.Solid,
-            Stroke: Pen.Create(Colors.Transparent),
-            Points: series.Geometry,
-            StartCap: LineCap.Round,
-            EndCap: LineCap.Round,
-            Origin: Bounds.Point + offset);
+            position: Bounds.Point + offset,
+            scale: 1,
+            zOrder: series.Style.ZOrder,
+            fill: new SolidColorBrush(series.Style.Background),
+            line: Line.Solid,
+            stroke: Pen.None,
+            pathGeometry: series.Geometry,
+            startCap: LineCap.Round,
+            endCap: LineCap.Round);
 
          yield return path;
       }

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Elements;
 using Dratanor.Library.Geometry;
 using Dratanor.Elements.Artifacts;

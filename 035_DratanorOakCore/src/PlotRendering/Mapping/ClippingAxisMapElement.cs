@@ -96,19 +96,19 @@ public sealed class ClippingAxisMapElement : IRenderableMapElement
         if (ClippingAxisStyle.ShowMarker && !NearAxisThickness.IsCloseTo(0))
         {
             yield return new EllipseArtifact(Rectangle.CenteredOn(Start, size).Offset(offset), ClippingAxisStyle.ZOrder,
-                new SolidColorBrush(ClippingAxisStyle.LineColor), Pen.Create(Colors.Transparent), null);
+                new SolidColorBrush(ClippingAxisStyle.LineColor), Pen.None, null);
         }
 
         if (ClippingAxisStyle.ShowMarker && !FarAxisThickness.IsCloseTo(0))
         {
             yield return new EllipseArtifact(Rectangle.CenteredOn(End, size).Offset(offset), ClippingAxisStyle.ZOrder,
-                new SolidColorBrush(ClippingAxisStyle.LineColor), Pen.Create(Colors.Transparent), null);
+                new SolidColorBrush(ClippingAxisStyle.LineColor), Pen.None, null);
         }
 
         if (!ClippingAxisStyle.LineThickness.IsCloseTo(0))
         {
             yield return new LineArtifact(Start + offset, End + offset, ClippingAxisStyle.ZOrder, ClippingAxisStyle.Line,
-                ClippingAxisStyle.LineThickness, ClippingAxisStyle.LineColor);
+                ClippingAxisStyle.LineThickness, ClippingAxisStyle.LineColor, LineCap.Flat, LineCap.Flat);
         }
 
         // A transparent rectangle over the bounding box carries the gizmo source so the axis can
@@ -117,7 +117,7 @@ public sealed class ClippingAxisMapElement : IRenderableMapElement
         {
             ClippingLineGizmoSource gizmoSource = new(this);
             yield return new RectangleArtifact(BoundingBox.Offset(offset),
-                ClippingAxisStyle.ZOrder, new SolidColorBrush(Colors.Transparent), Pen.Create(Colors.Transparent),
+                ClippingAxisStyle.ZOrder, new SolidColorBrush(Colors.Transparent), Pen.None,
                 gizmoSource);
         }
     }

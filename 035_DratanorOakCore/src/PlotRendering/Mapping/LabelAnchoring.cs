@@ -30,6 +30,11 @@ public sealed record LabelAnchoring(
     Point? OverrideRenderAnchor)
 {
     /// <summary>
+    /// The point the label is anchored to: the centre of its parent.
+    /// </summary>
+    public Point GlobalAnchorPoint => Parent.Center;
+
+    /// <summary>
     /// Factory method that creates a label anchoring by computing the nudge vector
     /// from the parent's center and the label's bounding box.
     /// </summary>

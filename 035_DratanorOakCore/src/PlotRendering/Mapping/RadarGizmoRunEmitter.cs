@@ -9,7 +9,8 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 /// <summary>
 /// The hit geometry of one radar series run: its clipped fill, when the fill is hit-visible, and its clipped outline
-/// figures, when the outline is; invisible, at the run's fill and outline z-orders, carrying the run as their data.
+/// figures, when the outline is; invisible, at the run's fill and outline z-orders, carrying the run as their data. The
+/// run's points are local to the plot's bounds, so they are placed at the offset alone.
 /// </summary>
 public static class RadarGizmoRunEmitter
 {

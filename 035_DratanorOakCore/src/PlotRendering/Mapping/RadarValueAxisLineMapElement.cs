@@ -36,6 +36,6 @@ public sealed record RadarValueAxisLineMapElement(
             thickness: style.LineThickness,
             color: style.LineColor,
             startCap: LineCap.Round,
-            endLineCap: LineCap.Round);
+            endCap: LineCap.Round);
     }
 }

@@ -9,7 +9,8 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 /// <summary>
 /// The hit geometry of a radar web line (a ring, a spoke, the zero line, a value line or the clipping outline): its
-/// figures as one invisible stroke of the line's thickness, carrying the gizmo element as its data.
+/// figures, which are local to the element's bounds, as one invisible stroke of the line's thickness, carrying the gizmo
+/// element as its data.
 /// </summary>
 public static class RadarWebLineEmitter
 {
@@ -18,7 +19,7 @@ public static class RadarWebLineEmitter
         var bounds = line.Bounds;
         var geometry = RadarGeometryHelper.BuildOpenFigures(
             line.Figures.Select(x => x.IsClosed && !x.Points.IsEmpty ? x.Points.Add(x.Points[0]) : x.Points).ToImmutableArray(),
-            bounds);
+            new Rectangle(bounds.Size));
 
         return PathArtifact.Create(bounds.Point + offset, line.ZOrder, new SolidColorBrush(Colors.Transparent),
             Pen.Create(Colors.Transparent, line.Thickness), geometry, line);

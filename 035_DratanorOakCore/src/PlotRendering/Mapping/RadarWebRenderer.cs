@@ -8,7 +8,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 
 /// <summary>
 /// Draws a radar web gizmo on its own: the fill band of a stacked radar's ring, when it has one, then the web line.
-/// Both are invisible hit geometry carrying the element as their data.
+/// Both are invisible hit geometry, local to the element's bounds, carrying the element as their data.
 /// </summary>
 public static class RadarWebRenderer
 {
@@ -16,7 +16,7 @@ public static class RadarWebRenderer
     {
         if (element.FillPolygon.Length >= 3)
         {
-            var geometry = RadarGeometryHelper.BuildClosedPolygon(element.FillPolygon, element.Bounds, isClosed: true, isFilled: true);
+            var geometry = RadarGeometryHelper.BuildClosedPolygon(element.FillPolygon, new Rectangle(element.Bounds.Size), isClosed: true, isFilled: true);
             yield return PathArtifact.Create(element.Bounds.Point + offset, element.ZOrder, new SolidColorBrush(Colors.Transparent),
                 Pen.None, geometry, element);
         }

@@ -29,7 +29,7 @@ public record ScatterPlotGizmoMapElement(
     public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds)
     {
         var background = new SolidColorBrush(Colors.Transparent);
-        var border = Pen.Create(Colors.Blue);
+        var border = Pen.Create(Colors.Blue, 1);
         yield return new RectangleArtifact(Bounds.Offset(offset), ZOrder, background, border, GizmoSource);
     }
 

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules;
 /// preferred one overlaps something already in the map.
 /// </summary>
 public static class AxisTitleModule {
-    public static SpacingData MeasureAxisTitle(ChartLabel? axisTitle, Position axisPosition, double margin) {
+    public static SpacingData MeasureAxisTitle(this ChartLabel? axisTitle, Position axisPosition, double margin) {
         // With no title, or a placement that is not an axis-title placement, the title takes no
         // space.
         if (axisTitle?.LabelPlacement is not IAxisTitleLabelPlacement axisTitleLabelPlacement) return SpacingData.Empty;

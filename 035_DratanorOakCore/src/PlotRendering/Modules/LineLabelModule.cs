@@ -109,7 +109,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules {
                 Dratanor.Library.Geometry.Point origin = point - anchor + directionalVector * pushOut;
                 Dratanor.Library.Geometry.Rectangle item = new Dratanor.Library.Geometry.Rectangle(origin.X, origin.Y, labelSize.Width, labelSize.Height);
                 // The anchor is a zero-radius circle at the box anchor point.
-                Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring item2 = new Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring(Dratanor.Elements.Primitives.CirclePrimitive.Create(point, 0.0), pushOut, anchor, intruding: false, otherLabelIntersection: false);
+                Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring item2 = new Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring(Dratanor.Elements.Primitives.CirclePrimitive.Create(point, 0.0), pushOut, anchor, DrawLine: false, HasBeenPushedOutFromAxis: false, OverrideRenderAnchor: null);
                 return (item, item2);
             }
         }

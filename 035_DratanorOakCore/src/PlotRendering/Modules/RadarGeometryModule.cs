@@ -36,7 +36,7 @@ public static class RadarGeometryModule
         {
             // A lone category has nothing to join, so even a complete series of one is a marker
             // only.
-            var kind = indexCount == 1 ? RadarRunKind.MarkerOnly : RadarRunKind.Closed;
+            var kind = indexCount == 1 ? RadarRunKind.Lone : RadarRunKind.Closed;
 
             return [new RadarRun(GetCategoryIndexes(vertices), kind)];
         }
@@ -192,7 +192,7 @@ public static class RadarGeometryModule
     private static RadarRun CreateRealRun(ImmutableArray<int>.Builder categoryIndexes)
     {
         // A single occupied category in the middle of empty ones is a marker, not a line - there is no second point to join to.
-        var kind = categoryIndexes.Count == 1 ? RadarRunKind.MarkerOnly : RadarRunKind.LineAndMarker;
+        var kind = categoryIndexes.Count == 1 ? RadarRunKind.Lone : RadarRunKind.Partial;
 
         return new RadarRun(categoryIndexes.ToImmutable(), kind);
     }

@@ -61,7 +61,7 @@ public static class WaterfallFlexCalculationModule
 	/// Midpoint of the from values of connectors sharing a target; for from values 3, 5 and 9 it
 	/// gives (9 + 3) / 2 = 6.
 	/// </summary>
-	public static double FindMiddleFromValue(IEnumerable<WaterfallConnectorData> connectorsOnSameTarget)
+	public static double FindMiddleFromValue(this IEnumerable<WaterfallConnectorData> connectorsOnSameTarget)
 	{
 		var (min, max) = connectorsOnSameTarget.Select(x => x.FromValue).MinMax();
 		return (max + min) / 2;

@@ -58,7 +58,7 @@ public static class PiePlotBuilder
 													   SyntaxTreeRenderer renderer) {
 		var exploded = nodePath.Annotation.Exploded;
 		// A missing or non-numeric data value stays null, so the slice keeps a null value.
-		var value = packageResult.GetDataValueAsNumber(nodePath)?.PipeNullable(x => x.Value);
+		var value = packageResult.GetDataValueAsNumber(nodePath).PipeNullable(x => x.Value);
 		
 		var elementStyle = SyntaxPropertyResolver.From(packageResult).CreatePiePlotElementStyle(chartDirection, nodePath);
 		var internalLabel = nodePath.HarvestSeriesLabel(renderer, properties);

@@ -139,7 +139,7 @@ public static class RadarPlotBuilder
 																				   bool isInverted,
 																				   ISyntaxPropertyResolver properties,
 																				   SyntaxTreeRenderer renderer) {
-		var value = properties.GetDataValueAsNumber(seriesPath)?.PipeNullable(x => x.Value);
+		var value = properties.GetDataValueAsNumber(seriesPath).PipeNullable(x => x.Value);
 
 		// NaN is treated like a missing value, so the point is stored as empty and the renderer's
 		// empty handling applies.

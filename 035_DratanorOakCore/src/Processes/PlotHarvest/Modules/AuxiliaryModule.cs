@@ -688,7 +688,7 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
             var numberFormat = labelNode?.Pipe(x => properties.ResolveValue<INumberFormat, NumberFormatProperty>(x));
 
             return new ValueLineAuxiliary(
-                syntaxNodePath, Library.Validation.ValidateArgument(value.Value, "value", Library.Validation.DoubleValidation.Finite), auxiliaryLabel, zOrder, fill, lineThickness, line, markerFill, markerStyle.MarkerKind, markerStyle.MarkerColor, markerStyle.LineThickness, markerStyle.MarkerSize, numberFormat);
+                syntaxNodePath, Library.Validation.ValidateArgument(value.Value, "value", Library.Validation.DoubleValidation.Finite), auxiliaryLabel, zOrder, fill, lineThickness, line, markerFill, markerStyle.Kind, markerStyle.Fill, markerStyle.Width, markerStyle.Height, numberFormat);
         }
 
         /// <summary>

@@ -154,7 +154,7 @@ public static class CategoryModule
         var label = ChartLabelModule.CreateSeriesLabel(
             seriesPath,
             renderer,
-            package.From()
+            SyntaxPropertyResolver.From(package)
         );
 
         return new ChartDataPoint(seriesPath, categoryIndex, seriesIndex, data, style, label);
@@ -171,7 +171,7 @@ public static class CategoryModule
     )
     {
         var style = ElementStyleModule.CreateElementStyle(
-            package.From(),
+            SyntaxPropertyResolver.From(package),
             chartDirection,
             plotSyntaxAnnotation.PlotKind,
             seriesPath

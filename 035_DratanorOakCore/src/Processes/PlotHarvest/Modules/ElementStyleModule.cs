@@ -379,7 +379,7 @@ public static class ElementStyleModule
 	/// throws when any of them is missing.
 	/// </summary>
 	public static RadarPlotElementStyle CreateRadarPlotElementStyle(
-		ISyntaxPropertyResolver properties,
+		this ISyntaxPropertyResolver properties,
 		ISyntaxNodePath plotSeriesPath)
 	{
 		var plotSeriesGraphicsBlock = plotSeriesPath.GetDirectDescendents<PlotSeriesGraphicsAnnotation>().First();
@@ -422,7 +422,7 @@ public static class ElementStyleModule
 	/// Builds a pie slice style. The series width doubles as the slice's offset from the centre.
 	/// </summary>
 	public static PiePlotElementStyle CreatePiePlotElementStyle(
-		ISyntaxPropertyResolver properties,
+		this ISyntaxPropertyResolver properties,
 		ChartDirection chartDirection,
 		ISyntaxNodePath plotSeriesPath)
 	{

@@ -104,7 +104,7 @@ public static class PlotBuilderModule
     // Vector index helpers
     // -----------------------------------------------------------------------
 
-    public static int GetCategoryIndex(PlotHarvesterPlotNode node, ChartDirection chartDirection) => chartDirection == ChartDirection.Vertical
+    public static int GetCategoryIndex(this PlotHarvesterPlotNode node, ChartDirection chartDirection) => chartDirection == ChartDirection.Vertical
             ? node.RowIndex
             : node.ColumnIndex;
 
