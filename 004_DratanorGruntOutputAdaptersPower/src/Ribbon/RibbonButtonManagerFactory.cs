@@ -35,8 +35,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon
         /// </summary>
         public IRibbonButtonManager Create(IStatefulCommandHandlerContainer statefulCommandHandlerContainer)
         {
-            return new RibbonButtonManager(statefulCommandHandlerContainer, _ribbonButtonFactories,
-                _ribbonToggleButtonFactories, _ribbonCommandlessButtonFactories, _repurposedCommandHandlerFactories);
+            return new RibbonButtonManager(new StatefulCommandOfficeActionFactory(statefulCommandHandlerContainer), _ribbonButtonFactories,
+                _ribbonToggleButtonFactories, _repurposedCommandHandlerFactories);
         }
 
     }
