@@ -1,9 +1,11 @@
+using System.IO;
 using System.Net.Mime;
 using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Dratanor.Data.Readers.Clipboard;
+using Dratanor.Foundation;
 using Dratanor.Library.Clipboard;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.IO;
@@ -59,7 +61,9 @@ public sealed class ClipboardService : IClipboardService
 
         // Connected immediately so checks run even with no subscribers; the connection is released
         // only in Dispose.
-        _connection = _clipboardChanged.Connect();
+        _connection = new System.Reactive.Disposables.CompositeDisposable(
+            _clipboardChanged.Subscribe(content => Content = content),
+            _clipboardChanged.Connect());
     }
 
     /// <inheritdoc />
@@ -67,6 +71,27 @@ public sealed class ClipboardService : IClipboardService
 
     /// <inheritdoc />
     public IClipboardConfiguration Configuration { get; }
+
+    /// <inheritdoc />
+    public ClipboardContent Content { get; private set; }
+
+    // The clipboard answers at once on the thread that holds it, so waiting for the reads below
+    // does not hold the caller up.
+    /// <inheritdoc />
+    public Maybe<IResourceData> GetResourceData()
+    {
+        var data = GetResourceDataAsync().GetAwaiter().GetResult();
+        return data == null ? Maybe<IResourceData>.Empty : new Maybe<IResourceData>(data);
+    }
+
+    /// <inheritdoc />
+    public Maybe<T> GetResourceData<T>() where T : class, IResourceData => GetResourceDataAsync<T>().GetAwaiter().GetResult();
+
+    /// <inheritdoc />
+    public bool HasExcelData() => HasExcelDataAsync().GetAwaiter().GetResult();
+
+    /// <inheritdoc />
+    public bool HasGruntData() => HasGruntDataAsync().GetAwaiter().GetResult();
 
     private IResourceData? GetResourceData(object? gruntData)
     {

@@ -14,7 +14,7 @@ using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {
     /// <summary>
-    /// Enables paste only for clipboard content it recognises, gated by the Update licence
+    /// Enables paste only for clipboard content it recognises, gated by the Create licence
     /// capability and the "PasteFromExcel" switch.
     /// </summary>
     public class CanPasteEvaluator : ICommandEvaluator, IDisposable
@@ -51,7 +51,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             // The licence flag has no starting value, so it first arrives on the first
             // StateChanged.
             return applicationStateManager.StateChanged
-                .Select(x => x.HasLicenseCapability(LicenseCapability.Update))
+                .Select(x => x.HasLicenseCapability(LicenseCapability.Create))
                 .DistinctUntilChanged();
         }
 

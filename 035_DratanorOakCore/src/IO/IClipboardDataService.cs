@@ -10,5 +10,10 @@ public interface IClipboardDataService
     /// <summary>
     /// Whether the clipboard holds data that parses to text content in <paramref name="culture"/>.
     /// </summary>
+    /// <summary>
+    /// The same, read now in the current culture, for evaluators that answer at once.
+    /// </summary>
+    bool CanParseClipboardDataToTextContent();
+
     Task<bool> CanParseClipboardDataToTextContentAsync(CultureInfo culture);
 }

@@ -1,3 +1,5 @@
+using Dratanor.Foundation;
+
 namespace Dratanor.Oak.Core.IO;
 
 /// <summary>
@@ -11,6 +13,23 @@ public interface IClipboardService : IDisposable
     IObservable<ClipboardContent> ClipboardChanged { get; }
 
     IClipboardConfiguration Configuration { get; }
+
+    /// <summary>
+    /// The content type last read, at once and after each clipboard change.
+    /// </summary>
+    ClipboardContent Content { get; }
+
+    /// <summary>
+    /// The resource data on the clipboard, read now; the commands and evaluators that decide at
+    /// once read the clipboard through these.
+    /// </summary>
+    Maybe<IResourceData> GetResourceData();
+
+    Maybe<T> GetResourceData<T>() where T : class, IResourceData;
+
+    bool HasExcelData();
+
+    bool HasGruntData();
 
     Task<ClipboardContent> GetContentTypeAsync();
 
