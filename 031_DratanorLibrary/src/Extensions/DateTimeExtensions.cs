@@ -12,6 +12,8 @@ public static class DateTimeExtensions
         return date.Year + (date - start).TotalDays / daysInYear;
     }
 
+    public static bool IsLastDayOfMonth(this DateTime date) => date.Day == DateTime.DaysInMonth(date.Year, date.Month);
+
     public static DateTime StartOfDay(this DateTime date) => new(date.Year, date.Month, date.Day, 0, 0, 0, date.Kind);
 
     /// <summary>

@@ -34,7 +34,7 @@ public sealed class HorizontalBlocksAgendaDesign : IAgendaDesign, IEquatable<Hor
 
 		// All chapter text uses a high-contrast colour so it stays readable on the accent fill of
 		// the active chapter.
-		builder.SetProperty<ForegroundProperty, Color>(new ColorPropertyValue(new HighContrastColorPointer()), chapterSelector);
+		builder.SetProperty<ForegroundProperty, Color>(new ColorPropertyValue(new HighContrastColorPointer(), PropertyOrigin.Default), chapterSelector);
 		builder.SetProperty<HorizontalAlignmentProperty, HorizontalAlignment>(HorizontalAlignment.Left, chapterSelector);
 		builder.SetProperty<FontSizeProperty, double>(9d, titleSelector);
 
@@ -42,7 +42,7 @@ public sealed class HorizontalBlocksAgendaDesign : IAgendaDesign, IEquatable<Hor
 		builder.SetProperty<FontWeightProperty, FontWeight>(Dratanor.Library.Serializable.Typography.FontWeights.Bold, levelSelector);
 		builder.SetProperty<HorizontalAlignmentProperty, HorizontalAlignment>(HorizontalAlignment.Center, levelSelector);
 
-		builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.BaseColor)), AgendaChapterStateSelector.Active);
+		builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), AgendaChapterStateSelector.Active);
 	}
 
 	public (Size Size, ImmutableArray<ArrangeResult> Children, Object? Context) ArrangeChapter(

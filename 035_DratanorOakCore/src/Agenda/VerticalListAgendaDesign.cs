@@ -55,10 +55,10 @@ public sealed class VerticalListAgendaDesign : IAgendaDesign, IEquatable<Vertica
         builder.SetProperty<MarginProperty, Thickness>(new Thickness(4, 0, 4, 0), columnSelector);
         // Text inside any chapter uses the high-contrast pointer, so its colour is derived from
         // whatever lies behind it.
-        builder.SetProperty<ForegroundProperty, Color>(new ColorPropertyValue(default(HighContrastColorPointer)), new TextWithinSelector(rootSelector));
+        builder.SetProperty<ForegroundProperty, Color>(new ColorPropertyValue(default(HighContrastColorPointer), PropertyOrigin.Default), new TextWithinSelector(rootSelector));
         // Level badges default to a light grey fill. Rules set later below override this for the
         // active chapter.
-        builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(ColorPointer.FromRgb(216, 216, 216)), columnSelector);
+        builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(ColorPointer.FromRgb(216, 216, 216), PropertyOrigin.Default), columnSelector);
 
         DescendantsOfSelector activeColumnSelector = new(AgendaChapterStateSelector.Active);
         // The selector matches only level columns that are descendants of an active chapter.
@@ -66,10 +66,10 @@ public sealed class VerticalListAgendaDesign : IAgendaDesign, IEquatable<Vertica
         AgendaChapterStateSelector dataSelector = AgendaChapterStateSelector.Active;
 
         // The active chapter row is filled with the theme's first accent colour.
-        builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.BaseColor)), dataSelector);
+        builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.BaseColor), PropertyOrigin.Default), dataSelector);
         // Badges inside the active chapter use a variation of the same accent. This keeps them
         // distinguishable from the row fill set just above.
-        builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.Variation5)), activeAgendaColumnSelector);
+        builder.SetProperty<FillProperty, Color>(new ColorPropertyValue(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.Variation5), PropertyOrigin.Default), activeAgendaColumnSelector);
     }
 
     public (Size Size, ImmutableArray<ArrangeResult> Children, object? Context) ArrangeChapter(MeasureResult measureResult, Rectangle finalBounds, ImmutableArray<Element> children, IAgendaStructureResult structureResult)

@@ -1,3 +1,5 @@
+using global::Grunt.Configuration;
+
 namespace Dratanor.Oak.Core.Configuration;
 
 public static class IConfigurationExtensions

@@ -2,6 +2,7 @@ namespace Dratanor.Oak.Core.Configuration;
 
 using Dratanor.Oak.Core.Theming;
 using global::Grunt.Chromatics;
+using global::Grunt.Configuration;
 using global::Grunt.Configuration.Preferences;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;

@@ -6,6 +6,8 @@ using Dratanor.Oak.Core.Configuration;
 
 namespace Dratanor.Oak.Core.Decorators;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// Hands out HttpClients that share one handler, which sends each request either directly or
 /// through the proxy depending on the current UseProxy setting.

@@ -4,6 +4,8 @@ using Dratanor.WebApi;
 
 namespace Dratanor.Oak.Core.Decorators
 {
+    using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
     /// <summary>
     /// Builds a new WebApiClient on each call to Create, using an HTTP client from the injected
     /// factory and the legacy API base URL.

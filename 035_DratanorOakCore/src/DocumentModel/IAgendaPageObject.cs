@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// Marked so that changes to the agenda object, such as IncludePositioning, change the fingerprint.
 /// </summary>
 [AffectsFingerprint]
-public interface IAgendaPageObject : IModifiablePageObject
+public interface IAgendaPageObject : IModifiablePageObject, ISyntaxNodeProducer
 {
     bool IncludePositioning { get; }
     IAgendaPageObject WithIncludePositioning(bool @new);

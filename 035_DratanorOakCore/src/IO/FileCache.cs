@@ -13,6 +13,8 @@ using System.IO;
 
 namespace Dratanor.Oak.Core.IO;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// Provides persistent directory-based caching with automatic size management.
 /// </summary>

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Linq;
 using System.Numerics;
 using Dratanor.Elements.Primitives;

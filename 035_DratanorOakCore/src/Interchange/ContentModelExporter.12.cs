@@ -83,7 +83,7 @@ public sealed partial class ContentModelExporter
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = alignment.ModifierCore;
 		// Only a Manual setting is exported; automatic alignment becomes null and is left out. An
 		// enum value not listed below also maps to null, not to a default.
-		string horizontal = ((alignment.HorizontalAlignment.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : (alignment.HorizontalAlignment.Value switch
+		string horizontal = ((alignment.HorizontalAlignment.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : (alignment.HorizontalAlignment.Value switch
 		{
 			Dratanor.Elements.Primitives.HorizontalAlignment.Left => "left", 
 			Dratanor.Elements.Primitives.HorizontalAlignment.Center => "center", 
@@ -91,7 +91,7 @@ public sealed partial class ContentModelExporter
 			Dratanor.Elements.Primitives.HorizontalAlignment.Stretch => "stretch", 
 			_ => null, 
 		}));
-		string vertical = ((alignment.VerticalAlignment.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : (alignment.VerticalAlignment.Value switch
+		string vertical = ((alignment.VerticalAlignment.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : (alignment.VerticalAlignment.Value switch
 		{
 			Dratanor.Elements.Primitives.VerticalAlignment.Top => "top", 
 			Dratanor.Elements.Primitives.VerticalAlignment.Center => "center", 
@@ -129,9 +129,9 @@ public sealed partial class ContentModelExporter
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = charStyle.ModifierCore;
 		// A colour that is not Manual becomes null. A manual colour goes through ExportColor, just
 		// as the font family uses its invariant name.
-		global::Grunt.Interchange.V1.ContentModel.Definitions.RuleColor color = ((charStyle.Color.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ExportColor(charStyle.Color.Value) : null);
-		string fontFamily = ((charStyle.FontKey.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? charStyle.FontKey.Value.InvariantName : null);
-		double? fontSize = ((charStyle.FontSize.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? new double?(charStyle.FontSize.Value) : ((double?)null));
+		global::Grunt.Interchange.V1.ContentModel.Definitions.RuleColor color = ((charStyle.Color.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? ExportColor(charStyle.Color.Value) : null);
+		string fontFamily = ((charStyle.FontKey.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? charStyle.FontKey.Value.InvariantName : null);
+		double? fontSize = ((charStyle.FontSize.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? new double?(charStyle.FontSize.Value) : ((double?)null));
 		bool? bold = default(bool?);
 		bool? italic = default(bool?);
 		bool? underline = default(bool?);
@@ -139,7 +139,7 @@ public sealed partial class ContentModelExporter
 		// The four style flags come from a single Style setting. When it is not Manual, all four
 		// stay null together. When it is Manual, a flag that is off is still omitted rather than
 		// written as false.
-		if (charStyle.Style.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual)
+		if (charStyle.Style.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual)
 		{
 			ImmutableFontStyle value = charStyle.Style.Value;
 			// Bold is set only when the weight is at least 700. A lighter manual weight gives
@@ -169,7 +169,7 @@ public sealed partial class ContentModelExporter
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = paragraphStyle.ModifierCore;
 		// Paragraph alignment reuses the cell alignment names, with the same null for automatic or
 		// unlisted values.
-		string alignment = ((paragraphStyle.Alignment.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : (paragraphStyle.Alignment.Value switch
+		string alignment = ((paragraphStyle.Alignment.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : (paragraphStyle.Alignment.Value switch
 		{
 			Dratanor.Elements.Primitives.HorizontalAlignment.Left => "left", 
 			Dratanor.Elements.Primitives.HorizontalAlignment.Center => "center", 
@@ -179,7 +179,7 @@ public sealed partial class ContentModelExporter
 		}));
 		// None is written out explicitly as "none", so a manual "no bullets" setting stays
 		// distinguishable from an automatic one, which is omitted.
-		string bulletStyle = ((paragraphStyle.BulletStyle.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : (paragraphStyle.BulletStyle.Value switch
+		string bulletStyle = ((paragraphStyle.BulletStyle.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : (paragraphStyle.BulletStyle.Value switch
 		{
 			Dratanor.Elements.Primitives.BulletStyle.None => "none", 
 			Dratanor.Elements.Primitives.BulletStyle.Bullet => "bullet", 
@@ -192,18 +192,18 @@ public sealed partial class ContentModelExporter
 		}));
 		// The remaining paragraph settings follow one rule: Manual gives the value, and anything
 		// else gives null so that the field is omitted.
-		bool? wrap = ((paragraphStyle.Wrap.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((bool?)null) : new bool?(paragraphStyle.Wrap.Value));
-		int? listLevel = ((paragraphStyle.ListLevel.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((int?)null) : new int?(paragraphStyle.ListLevel.Value));
-		double? paraSpacing = ((paragraphStyle.ParagraphSpacing.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.ParagraphSpacing.Value));
-		double? lineHeight = ((paragraphStyle.LineHeight.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.LineHeight.Value.Value));
+		bool? wrap = ((paragraphStyle.Wrap.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((bool?)null) : new bool?(paragraphStyle.Wrap.Value));
+		int? listLevel = ((paragraphStyle.ListLevel.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((int?)null) : new int?(paragraphStyle.ListLevel.Value));
+		double? paraSpacing = ((paragraphStyle.ParagraphSpacing.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.ParagraphSpacing.Value));
+		double? lineHeight = ((paragraphStyle.LineHeight.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.LineHeight.Value.Value));
 		// Line height is exported in points unless its hint is Percentage, so a Length hint or any
 		// other hint both give "points". The unit is null exactly when the line height itself is
 		// null, so the two fields are always present together.
-		string lhUnit = ((paragraphStyle.LineHeight.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : ((paragraphStyle.LineHeight.Value.TypeHint == DoubleTypeHint.Length) ? "points" : ((paragraphStyle.LineHeight.Value.TypeHint != DoubleTypeHint.Percentage) ? "points" : "percent")));
-		double? leftInd = ((paragraphStyle.LeftIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.LeftIndentation.Value));
-		double? rightInd = ((paragraphStyle.RightIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.RightIndentation.Value));
-		double? firstLineInd = ((paragraphStyle.FirstLineIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.FirstLineIndentation.Value));
-		double? hangingInd = ((paragraphStyle.HangingIndentation.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.HangingIndentation.Value));
+		string lhUnit = ((paragraphStyle.LineHeight.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : ((paragraphStyle.LineHeight.Value.TypeHint == DoubleTypeHint.Length) ? "points" : ((paragraphStyle.LineHeight.Value.TypeHint != DoubleTypeHint.Percentage) ? "points" : "percent")));
+		double? leftInd = ((paragraphStyle.LeftIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.LeftIndentation.Value));
+		double? rightInd = ((paragraphStyle.RightIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.RightIndentation.Value));
+		double? firstLineInd = ((paragraphStyle.FirstLineIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.FirstLineIndentation.Value));
+		double? hangingInd = ((paragraphStyle.HangingIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.HangingIndentation.Value));
 		return new global::Grunt.Interchange.V1.ContentModel.Definitions.ParagraphStyleRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
@@ -229,25 +229,25 @@ public sealed partial class ContentModelExporter
 		Dratanor.Oak.Core.Modification.Modifiers.NumberFormatSettingsContainer settings = numFormat.NumberFormatSettings;
 		// GetValueOrDefault suggests the separator is nullable even in Manual mode, so a manual
 		// setting can still export as null.
-		string thousandSeparator = ((settings.ThousandSeparator.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : settings.ThousandSeparator.Value.GetValueOrDefault());
+		string thousandSeparator = ((settings.ThousandSeparator.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : settings.ThousandSeparator.Value.GetValueOrDefault());
 		// A manual decimal symbol is passed through as is, even when empty, unlike prefix and
 		// postfix.
-		string decimalSymbol = ((settings.DecimalSymbol.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? settings.DecimalSymbol.Value : null);
-		int? decimalCount = ((settings.DecimalCount.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? new int?(settings.DecimalCount.Value) : ((int?)null));
-		int? magnitude = ((settings.Magnitude.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual) ? new int?(settings.Magnitude.Value) : ((int?)null));
+		string decimalSymbol = ((settings.DecimalSymbol.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? settings.DecimalSymbol.Value : null);
+		int? decimalCount = ((settings.DecimalCount.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? new int?(settings.DecimalCount.Value) : ((int?)null));
+		int? magnitude = ((settings.Magnitude.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? new int?(settings.Magnitude.Value) : ((int?)null));
 		// An empty manual prefix is treated like an automatic one and omitted, so the output never
 		// carries an empty string here.
-		string prefix = ((settings.Prefix.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual && !string.IsNullOrEmpty(settings.Prefix.Value)) ? settings.Prefix.Value : null);
+		string prefix = ((settings.Prefix.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual && !string.IsNullOrEmpty(settings.Prefix.Value)) ? settings.Prefix.Value : null);
 		// Same as the prefix: a manual but empty postfix is dropped.
-		string postfix = ((settings.Postfix.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual && !string.IsNullOrEmpty(settings.Postfix.Value)) ? settings.Postfix.Value : null);
-		string negativeDisplay = ((settings.NegativeDisplay.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : (settings.NegativeDisplay.Value switch
+		string postfix = ((settings.Postfix.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual && !string.IsNullOrEmpty(settings.Postfix.Value)) ? settings.Postfix.Value : null);
+		string negativeDisplay = ((settings.NegativeDisplay.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : (settings.NegativeDisplay.Value switch
 		{
 			NegativeDisplayMode.MinusSign => "minusSign", 
 			NegativeDisplayMode.Parentheses => "parentheses", 
 			NegativeDisplayMode.Absolute => "absolute", 
 			_ => null, 
 		}));
-		string zeroDisplay = ((settings.ZeroDisplay.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual) ? null : (settings.ZeroDisplay.Value switch
+		string zeroDisplay = ((settings.ZeroDisplay.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : (settings.ZeroDisplay.Value switch
 		{
 			ZeroDisplayMode.Zero => "zero", 
 			ZeroDisplayMode.Empty => "empty", 

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;

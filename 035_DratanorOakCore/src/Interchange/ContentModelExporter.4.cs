@@ -25,7 +25,7 @@ public sealed partial class ContentModelExporter
         bool isLineOverlay = plotDef is StackedBarWithLinePlotDefinition or ClusteredBarWithLinePlotDefinition;
         // This is true for an empty series list. With no series and no line overlay, the result is
         // the automatic definition.
-        bool allAuto = seriesArr.All(s => s.ColorPointer.Mode != Dratanor.Oak.Core.Enums.SettingMode.Manual && s.IsVisible);
+        bool allAuto = seriesArr.All(s => s.ColorPointer.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual && s.IsVisible);
 
         // An automatic definition is only used when no series has a manual colour, every series is
         // visible, and the plot is not a bar-with-line. Anything else needs per-series entries.
@@ -115,7 +115,7 @@ public sealed partial class ContentModelExporter
             global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesColor color = new global::Grunt.Interchange.V1.ContentModel.Definitions.SeriesColorAuto();
             // A manual colour is only kept when it exports as a solid colour. Other colour kinds
             // stay automatic.
-            if (s.ColorPointer.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual)
+            if (s.ColorPointer.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 if (ExportColor(s.ColorPointer.Value) is global::Grunt.Interchange.V1.ContentModel.Definitions.SolidColor sc)
                 {

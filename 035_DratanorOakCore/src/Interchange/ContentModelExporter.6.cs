@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Collections;
@@ -276,7 +277,7 @@ public sealed partial class ContentModelExporter
         var (stdAxes, _) = ExportPlotAxes(wf);
 
         // Direction: rightToLeft | leftToRight | null when inherit/default.
-        string? dir = wf.WaterfallDirection.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual
+        string? dir = wf.WaterfallDirection.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual
             ? wf.WaterfallDirection.Value == Dratanor.Oak.Core.Plotting.ChartFlowDirection.RightToLeft
                 ? "rightToLeft"
                 : "leftToRight"

@@ -299,14 +299,14 @@ public sealed partial class ContentModelExporter
 		// Structure.GenerateDeterministicStructureKey to get the structure key used by the maps,
 		// so it must match how those map keys were produced. A key that is not in the map leaves
 		// the result null, because TryGetValue sets its out value to default on a miss.
-		if ( valueSource.ColumnKey.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual )
+		if ( valueSource.ColumnKey.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual )
 		{
 			var colStructKey = Structure.GenerateDeterministicStructureKey( valueSource.ColumnKey.Value );
 
 			colKeyMap.TryGetValue( colStructKey, out columnKey );
 		}
 
-		if ( valueSource.RowKey.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual )
+		if ( valueSource.RowKey.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual )
 		{
 			var rowStructKey = Structure.GenerateDeterministicStructureKey( valueSource.RowKey.Value );
 			rowKeyMap.TryGetValue( rowStructKey, out rowKey );
@@ -439,14 +439,14 @@ public sealed partial class ContentModelExporter
 			var conditionItem = new IconCondition
 			{
 				Criteria = ExportCriteria( condition.Criteria ),
-				Icon = condition.Value.IconKey is { Mode: Dratanor.Oak.Core.Enums.SettingMode.Manual } ikp
+				Icon = condition.Value.IconKey is { Mode: Dratanor.Dynamic.Settings.SettingMode.Manual } ikp
 				       && IconRepository.Instance.TryGetIndex( ikp.Value, out var index )
 					? new IconReference
 					{
 						Index = index
 					}
 					: null,
-				Color = condition.Value.Color.Mode == Dratanor.Oak.Core.Enums.SettingMode.Manual
+				Color = condition.Value.Color.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual
 					? ExportColor( condition.Value.Color.Value )
 					: null
 			};

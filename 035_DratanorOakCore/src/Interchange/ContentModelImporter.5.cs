@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Data;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;

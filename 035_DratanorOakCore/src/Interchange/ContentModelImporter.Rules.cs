@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Collections.Immutable;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Elements;

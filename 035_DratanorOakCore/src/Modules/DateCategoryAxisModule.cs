@@ -1,3 +1,6 @@
+using Dratanor.Foundation;
+using Dratanor.Library.Extensions;
+using Dratanor.Oak.Core.Chart.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.PlotRendering;

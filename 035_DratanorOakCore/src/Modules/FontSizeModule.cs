@@ -85,10 +85,10 @@ public class FontSizeModule
     /// </summary>
     public static double ResolveFontSize(FontSizeChange change, double fontSize)
     {
-        // Any value other than Increment decreases the size.
+        // Any value other than Increase decreases the size.
         return change switch
             {
-                FontSizeChange.Increment => GetNextFontSize(fontSize),
+                FontSizeChange.Increase => GetNextFontSize(fontSize),
                 _ => GetPreviousFontSize(fontSize)
             };
     }

@@ -1,3 +1,5 @@
+using System.Collections.Immutable;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Processes;

@@ -5,6 +5,8 @@ using Dratanor.Oak.Core.Decorators;
 
 namespace Dratanor.Oak.Core.Services;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// Startup probe of the public service's ping endpoint; failures are logged and never thrown to the
 /// caller.

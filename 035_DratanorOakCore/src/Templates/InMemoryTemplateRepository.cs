@@ -8,6 +8,8 @@ using Grunt.Api.Models;
 
 namespace Dratanor.Oak.Core.Templates;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// In-memory implementation of <see cref="ITemplateRepository"/>, backed by a
 /// single list swapped under a lock. Templates are not persisted across

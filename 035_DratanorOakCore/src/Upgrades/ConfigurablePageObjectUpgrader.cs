@@ -7,6 +7,8 @@ using Dratanor.Oak.Core.Migration;
 
 namespace Dratanor.Oak.Core.Upgrades;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// Decorator that hides and skips upgrades whose feature switch is off. All other work is delegated
 /// to the core upgrader.

@@ -4,6 +4,8 @@ using Dratanor.Oak.Core.Configuration;
 
 namespace Dratanor.Oak.Core.Upgrades;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// Exposes the three upgrade switches as one combined, current state.
 /// </summary>
