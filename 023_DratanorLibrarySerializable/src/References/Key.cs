@@ -18,6 +18,8 @@ public sealed class Key : IEquatable<Key>
         _bytes = bytes;
     }
 
+    public ImmutableByteArray ByteRepresentation => _bytes;
+
     public static Key FromInt32(int value) => new(ImmutableByteArray.Create(BitConverter.GetBytes(value)));
 
     public static Key FromBytes(byte[] bytes) => new(ImmutableByteArray.Create(bytes ?? throw new ArgumentNullException(nameof(bytes))));

@@ -75,7 +75,7 @@ public sealed class BarGaugeDefinition : IGaugeDefinition, IEquatable<BarGaugeDe
         var secondaryFillBinding =
             SyntaxStructure.PropertyValueBinding
             .RelativePath<Color, SyntaxStructure.Properties.SecondaryFillProperty>(
-                new SyntaxStructure.AncestorRelativeNodePath<SyntaxStructure.Annotations.IFractionGraphicsSyntaxAnnotation>());
+                new SyntaxStructure.Values.SyntaxNodePaths.AncestorRelativeNodePath<SyntaxStructure.Annotations.IFractionGraphicsSyntaxAnnotation>());
 
         package = package.SetProperty<SyntaxStructure.Properties.FillProperty, Color>(
             secondaryFillBinding,

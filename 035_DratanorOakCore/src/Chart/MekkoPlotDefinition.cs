@@ -167,7 +167,7 @@ public sealed class MekkoPlotDefinition :
 		InjectionMode injectionMode)
 	{
 		var producer = new PlotDefinitionProducer(Key, owner);
-		return InjectStandardPlot(package, this, plotConfiguration, producer, nodeSelector);
+		return Modules.PlotGenerationModule.InjectStandardPlot(package, this, plotConfiguration, producer, nodeSelector);
 	}
 
 	private ISyntaxPackage ApplyBar(ISyntaxPackage package, PlotDefinitionProducer owner,
@@ -400,7 +400,7 @@ public sealed class MekkoPlotDefinition :
 	public DataPointerConstraint GetCategorySizeConstraint() =>
 		CategorySizeDimension is null
 			? DataPointerConstraint.NoConstraint
-			: Series.Direction == ChartDirection.Horizontal
+			: Series.Direction == Tables.DimensionDirection.Row
 				? new DataPointerConstraint(null, CategorySizeDimension)
 				: new DataPointerConstraint(CategorySizeDimension, null);
 

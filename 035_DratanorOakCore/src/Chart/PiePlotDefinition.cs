@@ -53,7 +53,9 @@ public sealed class PiePlotDefinition : IStandardPlotDefinition, IStaticStylePlo
     /// are not supported, WithValueAxisSettings ignores its input.
     /// </summary>
     public ImmutableArray<ValueAxisSettings> ValueAxisSettings =>
-        [Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(ChartDirection, oppositeSide: true)];
+        [Modification.Modifiers.Generation1.Settings.ValueAxisSettings.CreateDefault(
+            ChartDirection == ChartDirection.Horizontal ? Dratanor.Elements.Primitives.Position.Top : Dratanor.Elements.Primitives.Position.Right,
+            showMajorLabels: false)];
 
     public static PiePlotDefinition CreateHorizontalDonut(IColorSchemePointer colorKey)
     {
@@ -242,7 +244,7 @@ public sealed class PiePlotDefinition : IStandardPlotDefinition, IStaticStylePlo
     {
         var producer = new PlotDefinitionProducer(Key, owner);
         // Generation goes through the shared standard plot path, which calls back into ApplyPlot.
-        return InjectStandardPlot(package, this, plotConfiguration, producer, nodeSelector);
+        return PlotGenerationModule.InjectStandardPlot(package, this, plotConfiguration, producer, nodeSelector);
     }
 
     public PiePlotDefinition WithRotationData(PieRotationData rotationData)

@@ -16,6 +16,7 @@ using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.MigrationTypes;
 

@@ -21,6 +21,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.MigrationTypes;
 

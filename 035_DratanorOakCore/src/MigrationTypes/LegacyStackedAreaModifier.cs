@@ -24,6 +24,7 @@ using Dratanor.Foundation;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Migrators;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.MigrationTypes;
 

@@ -18,6 +18,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization.Composites;
 using Grunt.Chromatics;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.MigrationTypes
 {

@@ -21,6 +21,8 @@ public sealed class CategoryAxisSettings : ICategoryAxisSettings, IDataEquatable
     /// </summary>
     public static readonly Color s_color = Color.FromRgb(80, 80, 80);
 
+    internal static IColorPointer DefaultColor => ColorPointer.FromColor(s_color);
+
     public CategoryAxisSettings(bool showAxis, GridLines gridLines, PointDistribution availablePointDistributions,
         ModableValue<PointDistribution> pointDistribution, TickmarkPosition tickmarkPosition, bool showLabels,
         ModableValue<IColorPointer> labelColor, ModableValue<IColorPointer, LinkedColorMode> lineColor, AxisPlacement placement)

@@ -17,6 +17,14 @@ public sealed class ColorSchemeBrush : ISyntaxPropertyValidationValue<Color>
         _origin = origin;
     }
 
+    /// <summary>
+    /// A brush made without an origin records its colour as PropertyOrigin.Default.
+    /// </summary>
+    public ColorSchemeBrush(IColorSchemePointer colorPointer, int seriesIndex, int seriesCount)
+        : this(colorPointer, seriesIndex, seriesCount, PropertyOrigin.Default)
+    {
+    }
+
     public IColorSchemePointer ColorPointer { get; }
 
     PropertyOrigin _origin;

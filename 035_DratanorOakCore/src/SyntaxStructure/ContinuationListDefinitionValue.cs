@@ -14,10 +14,10 @@ public sealed class ContinuationListDefinitionValue : ISyntaxPropertyValue<IList
     /// </summary>
     public static ContinuationListDefinitionValue From(PropertyOrigin origin)
     {
-        if (origin is PropertyOrigin.Modifier)
+        if (origin == PropertyOrigin.Modifier)
             return Modifier;
 
-        if (origin is PropertyOrigin.StaticFormatting)
+        if (origin == PropertyOrigin.StaticFormatting)
             return StaticFormatting;
 
         return Default;

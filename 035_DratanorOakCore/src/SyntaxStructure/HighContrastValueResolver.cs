@@ -118,6 +118,6 @@ public static class HighContrastValueResolver
          ambientContext, properties, calculations);
       // A partly transparent fill is blended over the parent's result, e.g. half-alpha white over
       // black gives mid grey.
-      return BlendingModes.AlphaBlendingMode.StaticBlendColors(fillColor, parentBackground);
+      return Dratanor.Library.BlendingModes.AlphaBlendingMode.StaticBlendColors(fillColor, parentBackground);
    }
 }

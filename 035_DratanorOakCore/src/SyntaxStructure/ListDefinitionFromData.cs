@@ -232,7 +232,7 @@ public sealed class ListDefinitionFromData : ISyntaxPropertyValue<IListDefinitio
         if (depth <= 0)
             return BulletStyle.Bullet;
 
-        return BulletStyle.Numbered;
+        return BulletStyle.Numeric;
     }
 
     private interface IEvaluationData

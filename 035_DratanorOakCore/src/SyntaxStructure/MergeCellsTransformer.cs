@@ -46,7 +46,7 @@ public sealed class MergeCellsTransformer : ISyntaxTreeTransformer
             if (b is null || !b.Data.HasValue)
                 return false;
 
-            return a.Data.Value.IsDataEqual(b.Data.Value, ContentConfig.IgnoreStyle);
+            return a.Data.Value.IsDataEqual(b.Data.Value, ContentConfig.Value | ContentConfig.ValueFormat);
         }
 
         public static bool IsTextContentEqual(Cell? a, Cell? b)
@@ -59,7 +59,7 @@ public sealed class MergeCellsTransformer : ISyntaxTreeTransformer
 
             var tA = a.Data.Value;
             var tB = b.Data.Value;
-            return tA.IsDataEqual(tB, ContentConfig.IgnoreStyle);
+            return tA.IsDataEqual(tB, ContentConfig.Value | ContentConfig.ValueFormat);
         }
 
 

@@ -96,10 +96,10 @@ namespace Dratanor.Oak.Core.SyntaxStructure
         {
             var path = _relativeNodePath.Resolve(chainedProperty.Path);
 
-            if (path.HasValue)
+            if (path is not null)
             {
                 var value = properties.ResolveContainer<TValue, TSourceProperty>(
-                    path.Value,
+                    path,
                     ambientContext,
                     calculations);
 

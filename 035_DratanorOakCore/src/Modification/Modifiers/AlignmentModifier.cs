@@ -27,7 +27,7 @@ public class AlignmentModifier : IModifier, ISyntaxModifier
     /// Both alignments start as Inherit, so Apply on the default writes no alignment property and
     /// adds no rotation step.
     /// </summary>
-    static Lazy<AlignmentModifier> s_default = new(() => new(ModifierCore.Create(), ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Left), ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Top)));
+    static Lazy<AlignmentModifier> s_default = new(() => new(ModifierCore.Create(), ModableValue<HorizontalAlignment>.Inherit(Dratanor.Elements.Primitives.HorizontalAlignment.Left), ModableValue<VerticalAlignment>.Inherit(Dratanor.Elements.Primitives.VerticalAlignment.Top)));
     public static AlignmentModifier Default => s_default.Value;
 
     /// <summary>

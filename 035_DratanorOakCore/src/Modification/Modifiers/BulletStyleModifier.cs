@@ -36,7 +36,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
         private static readonly ModableValue<IColorPointer> s_defaultBulletColor = ModableValue<IColorPointer>.Inherit(
             ColorPointer.FromColor(Colors.Black));
         private static readonly ModableValue<double> s_defaultBulletSize = ModableValue<double>.Inherit(100);
-        private static readonly ModableValue<BulletStyle> s_defaultBulletStyle = ModableValue<BulletStyle>.Inherit(Dratanor.Elements.Primitives.BulletStyle.SmallDot);
+        private static readonly ModableValue<BulletStyle> s_defaultBulletStyle = ModableValue<BulletStyle>.Inherit(Dratanor.Elements.Primitives.BulletStyle.Bullet);
         private static readonly ModableValue<double> s_defaultFirstLineIndentation = ModableValue<double>.Inherit(0);
         private static readonly ModableValue<double> s_defaultHangingIndentation = ModableValue<double>.Inherit(0);
         private static readonly ModableValue<double> s_defaultLeftIndentation = ModableValue<double>.Inherit(0);

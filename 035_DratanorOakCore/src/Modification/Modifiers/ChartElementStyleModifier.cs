@@ -134,7 +134,7 @@ public sealed class ChartElementStyleModifier : IModifier
         // white fill instead.
         if (Style == ChartElementStyle.Estimate)
         {
-            package = package.SetProperty<PatternProperty, IPattern>(new HatchPattern(HatchStyle.DownwardDiagonal), radarGhostBorderItem, PropertyOrigin.Modifier);
+            package = package.SetProperty<PatternProperty, IPattern>(new HatchPattern(HatchStyle.ForwardDiagonal), radarGhostBorderItem, PropertyOrigin.Modifier);
             package = package.SetProperty<BorderColorProperty, Color>(borderColorValue, radarGhostBorderItem);
         }
         else

@@ -39,10 +39,10 @@ public sealed class ChevronModifier : IModifier, IDataEquatable<IModifier>, IMod
     public static ChevronModifier Default => s_default.Value;
 
     private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal =
-        ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Center);
+        ModableValue<HorizontalAlignment>.Inherit(Dratanor.Elements.Primitives.HorizontalAlignment.Center);
 
     private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical =
-        ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Center);
+        ModableValue<VerticalAlignment>.Inherit(Dratanor.Elements.Primitives.VerticalAlignment.Center);
 
     private static readonly FontSettingsContainer s_defaultFontSettings = FontSettingsContainer.Create();
     /// <summary>

@@ -101,8 +101,8 @@ public sealed class FillConditionalContinuousModifier : IModifier, IValueSourceP
 		return Fill switch
 		{
 			TwoColorContinuousFillColor twoColor => new TwoColorCalculatedGradientValue(
-				new(twoColor.StartColor, PropertyOrigin.Modifier),
-				new(twoColor.EndColor, PropertyOrigin.Modifier),
+				new ColorPropertyValue(twoColor.StartColor, PropertyOrigin.Modifier),
+				new ColorPropertyValue(twoColor.EndColor, PropertyOrigin.Modifier),
 				calculation,
 				PropertyOrigin.Modifier,
 				ValueSource.GetConstraint(),

@@ -19,9 +19,9 @@ namespace Dratanor.Oak.Core.Modification.Modifiers;
 /// </summary>
 public sealed class GaugeModifier : IMinMaxModifier, ISyntaxModifier, IValueSourceProvider, IModifierGraphicsProducer
 {
-    private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal = ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Center);
+    private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal = ModableValue<HorizontalAlignment>.Inherit(Dratanor.Elements.Primitives.HorizontalAlignment.Center);
 
-    private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Center);
+    private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<VerticalAlignment>.Inherit(Dratanor.Elements.Primitives.VerticalAlignment.Center);
 
     private static readonly ModableValue<double, SizeSettingMode> s_defaultSize =
         ModableValue<double, SizeSettingMode>.Create(12d * SizeCalculation.CalculateGraphicalUnitSize(GraphicsKind.Rectangle), SizeSettingMode.Inherit);

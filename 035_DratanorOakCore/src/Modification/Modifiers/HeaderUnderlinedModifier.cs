@@ -43,10 +43,10 @@ public sealed class HeaderUnderlinedModifier : IModifier, ISyntaxModifier, IModi
         .WithFontStyle(ModableValue<ImmutableFontStyle>.Inherit());
 
     private static readonly ModableValue<HorizontalAlignment> s_defaultHorizontalAlignment = ModableValue<HorizontalAlignment>
-        .Inherit(HorizontalAlignment.Left);
+        .Inherit(Dratanor.Elements.Primitives.HorizontalAlignment.Left);
 
     private static readonly ModableValue<VerticalAlignment> s_defaultVerticalAlignment = ModableValue<VerticalAlignment>
-        .Inherit(VerticalAlignment.Bottom);
+        .Inherit(Dratanor.Elements.Primitives.VerticalAlignment.Bottom);
 
     private HeaderUnderlinedModifier(
         ModifierCore modifierCore,

@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Serialization.Composites;
 using Dratanor.Dynamic.Settings;
+using IImageResource = Dratanor.Oak.Core.Resources.ResourceItems.IImageResource;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers;
 

@@ -16,6 +16,7 @@ using Dratanor.Serialization.Composites;
 using Dratanor.Dynamic.Settings;
 using HorizontalAlignment = Dratanor.Elements.Primitives.HorizontalAlignment;
 using VerticalAlignment = Dratanor.Elements.Primitives.VerticalAlignment;
+using IImageResource = Dratanor.Oak.Core.Resources.ResourceItems.IImageResource;
 
 namespace Dratanor.Oak.Core.Modification.Modifiers
 {

@@ -16,7 +16,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
     ///     Settings for the margin.
     /// </summary>
     public sealed class MarginModifier:
-        ISyntaxModifier
+        IModifier, ISyntaxModifier
     {
         /// <summary>
         /// Inherit mode means Apply leaves the margin untouched until the user switches to manual;

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
     ///     Modifier for merging cells in a grid.
     /// </summary>
     public sealed class MergeCellModifier:
-        ISyntaxModifier
+        IModifier, ISyntaxModifier
     {
         #region Default
         /// <summary>

@@ -68,7 +68,7 @@ public sealed class ParagraphStyleModifier : IModifier, ISyntaxModifier
     /// s_defaultRightIndentation, which is declared below this line, is already set when Default is
     /// first read.
     /// </summary>
-    private static readonly Lazy<ParagraphStyleModifier> s_default = new(() => new ParagraphStyleModifier(ModifierCore.Create(), ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Left), ModableValue<BulletStyle>.Inherit(Dratanor.Elements.Primitives.BulletStyle.Bulleted), ModableValue<bool>.Inherit(true), s_defaultListLevel, s_defaultParagraphSpacing, s_defaultLineHeight, s_defaultLeftIndentation, s_defaultRightIndentation, s_defaultFirstLineIndentation, s_defaultHangingIndentation, s_defaultBulletColor, s_defaultBulletSize));
+    private static readonly Lazy<ParagraphStyleModifier> s_default = new(() => new ParagraphStyleModifier(ModifierCore.Create(), ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Left), ModableValue<BulletStyle>.Inherit(Dratanor.Elements.Primitives.BulletStyle.Bullet), ModableValue<bool>.Inherit(true), s_defaultListLevel, s_defaultParagraphSpacing, s_defaultLineHeight, s_defaultLeftIndentation, s_defaultRightIndentation, s_defaultFirstLineIndentation, s_defaultHangingIndentation, s_defaultBulletColor, s_defaultBulletSize));
     private static readonly ModableValue<double> s_defaultRightIndentation = ModableValue<double>.Inherit(0);
 
     public static ParagraphStyleModifier Default => s_default.Value;
@@ -324,7 +324,7 @@ public sealed class ParagraphStyleModifier : IModifier, ISyntaxModifier
             message.SetMigrationDefaultValue(8, s_defaultLineHeight);
 
             // An old wrap flag in slot 1 is turned into a bullet style, but only when no bullet
-            // style was saved. Inherit stays Inherit, true becomes Bulleted, and false becomes
+            // style was saved. Inherit stays Inherit, true becomes Bullet, and false becomes
             // None.
             if (message.IsExplicitlySet(1) &&
                 !message.IsExplicitlySet(4))
@@ -335,7 +335,7 @@ public sealed class ParagraphStyleModifier : IModifier, ISyntaxModifier
                 if (wrapValue.Mode == SettingMode.Inherit)
                     bulletStyleValue = ModableValue<BulletStyle>.Inherit();
                 else if (wrapValue.Value)
-                    bulletStyleValue = ModableValue<BulletStyle>.Manual(Dratanor.Elements.Primitives.BulletStyle.Bulleted);
+                    bulletStyleValue = ModableValue<BulletStyle>.Manual(Dratanor.Elements.Primitives.BulletStyle.Bullet);
                 else
                     bulletStyleValue = ModableValue<BulletStyle>.Manual(Dratanor.Elements.Primitives.BulletStyle.None);
 

@@ -28,8 +28,8 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
         private const double c_defaultBorderThickness = 0;
 
         // Defaults.
-        private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal = ModableValue<HorizontalAlignment>.Inherit(HorizontalAlignment.Left);
-        private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<VerticalAlignment>.Inherit(VerticalAlignment.Top);
+        private static readonly ModableValue<HorizontalAlignment> s_defaultAligmentHorizontal = ModableValue<HorizontalAlignment>.Inherit(Dratanor.Elements.Primitives.HorizontalAlignment.Left);
+        private static readonly ModableValue<VerticalAlignment> s_defaultAligmentVertical = ModableValue<VerticalAlignment>.Inherit(Dratanor.Elements.Primitives.VerticalAlignment.Top);
         private static readonly Color s_defaultBorderColor = Colors.Black;
         private static readonly Color s_defaultFillColor = Color.FromRgb(70, 70, 70);
         private static readonly FontSettingsContainer s_defaultFontSettings = FontSettingsContainer.Create();

@@ -17,7 +17,8 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 	/// </summary>
 	public sealed class StackedCagrModifierAuxiliary
 		: ICagrModifierAuxiliary,
-		  IStackedModifierAuxiliary
+		  IStackedModifierAuxiliary,
+		  IInvertibleAuxiliary
 	{
 		/// <summary>
 		/// Version 1 is what new indicators get; data saved before the version member existed reads

@@ -16,6 +16,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 	/// </summary>
 	public sealed class StackedValueJumpModifierAuxiliary
 		: IStackedModifierAuxiliary,
+		  IInvertibleAuxiliary,
 		  IEquatable<StackedValueJumpModifierAuxiliary>
 	{
 		/// <summary>

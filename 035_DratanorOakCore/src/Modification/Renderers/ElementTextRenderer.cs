@@ -100,7 +100,7 @@ public static class ElementTextRenderer{
 
         // The number hint applies only to the characters appended inside this scope and ends when
         // the run finishes.
-        using var _ = builder.UseRenderingHint(RenderingHintKind.Number);
+        using var _ = builder.UseRenderingHint(RenderingHintKind.PreventWrapping);
         foreach (var child in path.GetDirectDescendents()){
             // Every child of a number or date-time run is assumed to be a character node; any
             // other annotation throws an invalid cast.
@@ -130,7 +130,7 @@ public static class ElementTextRenderer{
         var runStyle = CreateStyle(path, properties);
         builder.Append(runStyle);
 
-        using var _ = builder.UseRenderingHint(RenderingHintKind.Number);
+        using var _ = builder.UseRenderingHint(RenderingHintKind.PreventWrapping);
         foreach (var child in path.GetDirectDescendents()){
             var ann = (TextCharacterAnnotation)child.Current.Annotation;
             builder.Append(ann.Character);
