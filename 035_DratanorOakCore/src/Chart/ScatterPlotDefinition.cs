@@ -122,7 +122,7 @@ public sealed class ScatterPlotDefinition : IStandardPlotDefinition, IEquatable<
                         Constrain(PointLabelDimension), x.DataPointKey),
                     new SyntaxNode(new PlotSeriesGraphicsAnnotation(producer))))
                 .ToArray();
-            var seriesNode = new SyntaxNode(new PlotSeriesAnnotation(group.Key, producer, new PartialDataPointer(group.DataKey, Series.Direction)), points);
+            var seriesNode = new SyntaxNode(new PlotSeriesAnnotation(group.Key, producer, new PartialDataPointer(group.DataKey, Series.Direction)), [.. points]);
             var colorKey = group.ColorPointer.Mode != SettingMode.Automatic ? new SingleColorSchemePointer(group.ColorPointer.Value) : ColorKey;
             package = package.InjectNode(seriesNode, plotNodeSelector, InjectionMode.Append);
             package = package.SetProperty<FillProperty, Color>(new ColorSchemeBrush(colorKey, i, groups.Length), new ExactNodeSelector(seriesNode),

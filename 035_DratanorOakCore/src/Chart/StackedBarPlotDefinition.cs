@@ -375,7 +375,7 @@ public sealed class StackedBarPlotDefinition :
         var numericValueAxisType = AxisType.Normal;
         var valueAxisConfiguration = ValueAxisConfiguration.FromValueAxisSettings( valueAxisSettings, numericValueAxisType, true );
 
-        var seriesAnnotation = new StackedPlotSyntaxAnnotation( plotDefinitionProducer, PlotKind.Bar, ChartDirection.Stacked, valueAxisConfiguration, plotConfiguration );
+        var seriesAnnotation = new StackedPlotSyntaxAnnotation( plotDefinitionProducer, PlotKind.Bar, ChartDirection, valueAxisConfiguration, plotConfiguration );
         var seriesNode = new SyntaxNode( seriesAnnotation );
 
         package = package.InjectNode( seriesNode, nodeSelector, injectionMode );

@@ -999,9 +999,9 @@ public sealed partial class WaterfallFlexPlotDefinition :
             // is told ids 11, 16 and 10 so it can move that data, and those ids must stay in step
             // with the registrations above.
             AuxiliaryShapeMigrator.MigratePlotDefinitionAuxiliaries(
-                auxiliariesMemberId: 11u,
-                auxiliaryShapesMemberId: 16u,
-                styleMemberId: 10U,
+                auxField: 11u,
+                auxShapeField: 16u,
+                styleField: 10U,
                 ref message);
         }
     }

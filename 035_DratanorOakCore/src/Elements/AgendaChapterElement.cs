@@ -39,7 +39,7 @@ public sealed class AgendaChapterElement : Panel {
     /// the left and top padding.
     /// </summary>
     private static Rectangle HelperDeflateRect(Rectangle rt, Thickness th)
-        => new(rt.Left + th.Left, rt.Top + th.Top, HelperDeflateSize(rt.Size, th));
+        => new(new Point(rt.Left + th.Left, rt.Top + th.Top), HelperDeflateSize(rt.Size, th));
 
     /// <summary>
     /// Both padding sides are subtracted per axis and floored at 0. A width of 100 with 10 on the

@@ -8,6 +8,7 @@ using Dratanor.Library.Serializable.References;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Modification
 {
@@ -21,8 +22,8 @@ namespace Dratanor.Oak.Core.Modification
 		{
 			Key=legacyKey.ByteRepresentation
 				.ToArray()
-				.Pipe(ImmutableByteArray.Create)
-				.Pipe(ResourceItemKey.Create);
+				.Pipe(bytes => ImmutableByteArray.Create(bytes))
+				.Pipe(bytes => ResourceItemKey.Create(bytes));
 		}
 
 		public sealed class Serializer : CompositeSerializer<ColorSchemeKey>
@@ -46,8 +47,8 @@ namespace Dratanor.Oak.Core.Modification
 					var legacyKey=message.GetMemberValue<Key>(0);
 					var immutable=legacyKey.ByteRepresentation
 						.ToArray()
-						.Pipe(ImmutableByteArray.Create)
-						.Pipe(ResourceItemKey.Create);
+						.Pipe(bytes => ImmutableByteArray.Create(bytes))
+						.Pipe(bytes => ResourceItemKey.Create(bytes));
 
 					message.OverwriteValue(1, immutable);
 				}

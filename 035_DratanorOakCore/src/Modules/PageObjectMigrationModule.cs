@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Migration;
 namespace Dratanor.Oak.Core.Modules;
 
 /// <summary>

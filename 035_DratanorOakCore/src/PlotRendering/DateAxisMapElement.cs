@@ -97,7 +97,7 @@ public class DateAxisMapElement : IAxisMapElement
 
 			// Flat start cap keeps the tick flush with the baseline; the square end cap extends it
 			// by half the thickness.
-			yield return new LineArtifact(min, max, AxisVisual.Style.ZOrder, Line.Solid, AxisVisual.Style.LineThickness, AxisVisual.Style.LineColor, LineCap.Flat, LineCap.Square);
+			yield return new LineArtifact((Point)min, (Point)max, AxisVisual.Style.ZOrder, Line.Solid, AxisVisual.Style.LineThickness, AxisVisual.Style.LineColor, LineCap.Flat, LineCap.Square);
 		}
 	}
 

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.PlotRendering
     /// left (minimum) to right (maximum) and whose value axis accepts values from bottom
     /// (minimum) to top (maximum).
     /// </summary>
-    public sealed class HorizontalCategoricalPlotSpace : ICategoricalPlotSpace
+    public sealed class HorizontalCategoricalPlotSpace : ICategoricalPlotSpace, IVerticalValueAxisPlotSpace
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="HorizontalCategoricalPlotSpace"/> class.

@@ -50,4 +50,19 @@ public static class IClusteredPlotAuxiliaryExtensions
 
         return dataPoints.Select(x => x.DataPoint).ExceptNulls().DefaultIfEmpty(0);
     }
+
+    /// <summary>
+    /// Gathers the values of every series of the categories an auxiliary spans, from either end to the
+    /// other. Nulls are dropped, and an empty result yields a single 0 so callers can take min or max.
+    /// </summary>
+    public static IEnumerable<double> CalculateSpannedValues(this ICategoricalPlotAuxiliary categorical, ImmutableArray<Category> categories)
+    {
+        var (minCategory, maxCategory) = MathUtility.MinMax(categorical.FromCategoryIndex, categorical.ToCategoryIndex);
+
+        return Enumerable.Range(minCategory, maxCategory - minCategory + 1)
+            .SelectMany(i => categories[i].DataPoints)
+            .Select(x => x.DataPoint)
+            .ExceptNulls()
+            .DefaultIfEmpty(0);
+    }
 }

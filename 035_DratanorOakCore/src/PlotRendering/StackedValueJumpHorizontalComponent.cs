@@ -163,7 +163,7 @@ namespace Dratanor.Oak.Core.PlotRendering
             var arrangeDatas = valueJumps
                 .Select(x => CreateArrangeData(x, vector, space, toCategory))
                 .ExceptNulls();
-            arrangeMap = ValueJumpModule.ArrangeHorizontal(arrangeMap, arrangeDatas);
+            arrangeMap = ValueJumpModule.ArrangeHorizontal(arrangeMap, arrangeDatas, true);
             return arrangeMap;
         }
 

@@ -96,7 +96,7 @@ namespace Dratanor.Oak.Core.PlotRendering
             var arrangeDatas = valueJumps
                 .Select(x => CreateArrangeData(x, vector, space, plotPackage.Info, toCategory))
                 .ExceptNulls();
-            arrangeMap = ValueJumpModule.ArrangeVertical(arrangeMap, arrangeDatas);
+            arrangeMap = ValueJumpModule.ArrangeVertical(arrangeMap, arrangeDatas, true);
             return arrangeMap;
         }
 

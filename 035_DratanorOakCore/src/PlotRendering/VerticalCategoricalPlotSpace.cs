@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.PlotRendering
     /// top (minimum) to bottom (maximum) and whose value axis accepts values from left
     /// (minimum) to right (maximum).
     /// </summary>
-    public sealed class VerticalCategoricalPlotSpace : ICategoricalPlotSpace
+    public sealed class VerticalCategoricalPlotSpace : ICategoricalPlotSpace, IHorizontalValueAxisPlotSpace
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="VerticalCategoricalPlotSpace"/> class.

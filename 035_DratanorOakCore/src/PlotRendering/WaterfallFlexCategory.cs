@@ -35,7 +35,7 @@ public sealed record WaterfallFlexCategory(
     ChartLabel NegativeTotalChartLabel,
     ChartLabel PositiveTotalChartLabel,
     WaterfallData WaterfallData)
-    : Category(Index, CrossDimensionSpan, ChartDirectionSpan, Stacklets.Select(x => x.DataPoint).ToArray(), NegativeTotalChartLabel, PositiveTotalChartLabel, Margin)
+    : Category(Index, CrossDimensionSpan, ChartDirectionSpan, Stacklets.Select(x => x.DataPoint).ToArray(), Margin)
 {
     /// <summary>
     /// Gets the value of the CategoryKey.

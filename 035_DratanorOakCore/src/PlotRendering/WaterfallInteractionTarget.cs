@@ -82,7 +82,8 @@ public sealed record WaterfallAtSegment(WaterfallSegmentKey Key) : IWaterfallInt
         // alone.
         if (other is WaterfallAtSegment rhsSeg)
         {
-            return Key.CompareTo(rhsSeg.Key);
+            var byCategory = Key.CategoryKey.CompareTo(rhsSeg.Key.CategoryKey);
+            return byCategory != 0 ? byCategory : Key.SeriesKey.CompareTo(rhsSeg.Key.SeriesKey);
         }
         // Against another kind of target only the category is compared, so a segment and a
         // stack-base target in the same category compare as equal even though Equals is false.

@@ -390,7 +390,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         var x = rightStack.Bounds.Right + 30;
         var topPoint = new Point(x, rightStack.Bounds.Top);
         var bottomPoint = new Point(x, rightStack.Bounds.Bottom);
-        var splitStackAction = new SplitStackAction(topPoint, bottomPoint);
+        var splitStackAction = new SplitStackAction(topPoint, bottomPoint, IsAvailable: true);
 
         builder.Add(splitStackAction);
 
@@ -403,7 +403,7 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         var x2 = leftStack.Bounds.Left - 35;
         var topPoint2 = new Point(x2, leftStack.Bounds.Top);
         var bottomPoint2 = new Point(x2, leftStack.Bounds.Bottom);
-        var splitStackAction2 = new SplitStackAction(topPoint2, bottomPoint2);
+        var splitStackAction2 = new SplitStackAction(topPoint2, bottomPoint2, IsAvailable: true);
 
         builder.Add(splitStackAction2);
     }

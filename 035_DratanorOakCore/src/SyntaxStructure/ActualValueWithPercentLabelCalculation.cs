@@ -80,7 +80,7 @@ public sealed class ActualValueWithPercentLabelCalculation : ILabelCalculation
         protected override void Migrate(IMigrationMessage message)
         {
             // Data stored before member 0 existed deserializes as the absolute-sum variant.
-            message.SetMigrationDefaultValue(message: 0, defaultValue: true);
+            message.SetMigrationDefaultValue(fieldNumber: 0, defaultValue: true);
         }
     }
 }

@@ -69,7 +69,7 @@ public sealed class BlendedListDefinitionValue : ISyntaxPropertyValue<IListDefin
 
         double? size = _bulletSize ?? inheritedValue.BulletSize;
 
-        IListDefinition listDefinition = new ListDefinition(level, style, color, size);
+        ListDefinition listDefinition = new ListDefinition(level, style, color, size);
 
         // Rewrapping keeps the merged result recognizable as a continuation to later resolvers in
         // the chain.

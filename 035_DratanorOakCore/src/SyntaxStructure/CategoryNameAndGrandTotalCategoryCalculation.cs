@@ -58,8 +58,8 @@ public class CategoryNameAndGrandTotalCategoryCalculation : ILabelCalculation
             return Text.Empty;
         }
 
-        // Secondary axes are left out of the category sum, so it covers only the primary axes.
-        var categorySum = cache.GetCategorySum(closestCategory, ambientContext, properties, calculations, includeSecondaryAxes: false);
+        // The category sum counts every series of the category, line series too.
+        var categorySum = cache.GetCategorySum(closestCategory, ambientContext, properties, calculations, skipLine: false);
 
         // Either total missing means no percentage can be formed.
         if (grandTotal == null || categorySum == null)

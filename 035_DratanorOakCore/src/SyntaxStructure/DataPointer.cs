@@ -7,12 +7,12 @@ public static class DataPointer
 	/// <summary>
 	/// Resolves with no row or column constraint.
 	/// </summary>
-	public static Text? GetData(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
+	public static Text? GetData(this ISyntaxNodePath path, ISyntaxAmbientContext ambientContext)
 	{
 		return Resolve(path, DataPointerConstraint.NoConstraint)?.GetData(ambientContext);
 	}
 
-	public static Text? GetData(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext, DataPointerConstraint constraint)
+	public static Text? GetData(this ISyntaxNodePath path, ISyntaxAmbientContext ambientContext, DataPointerConstraint constraint)
 	{
 		return Resolve(path, constraint)?.GetData(ambientContext);
 	}

@@ -45,7 +45,7 @@ public sealed class PercentWithActualValueLabelCalculation : ILabelCalculation
             [
                 run,
                 new LineBreak(),
-                new TextRun($"({valueText})", TextStyle.Empty),
+                new Dratanor.Data.Infrastructure.TextRun($"({valueText})", TextStyle.Empty),
             ]
         );
     }

@@ -41,7 +41,7 @@ public sealed class SumSeriesDataPointer : IDataPointer
         {
             // Each series pointer is resolved against its own path; series that resolve to null
             // are dropped.
-            IDataPointer? dataPointer = descendent.Current.Annotation.DataPointer.Resolve(descendent, constraint);
+            IDataPointer? dataPointer = descendent.Annotation.DataPointer.Resolve(descendent, constraint);
 
             if (dataPointer is not null)
             {

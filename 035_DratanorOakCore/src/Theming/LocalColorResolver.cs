@@ -11,6 +11,6 @@ public static class LocalColorResolver
     public static Color ResolveReference(ILocalColorPointer pointer) => pointer switch
     {
         ColorPointer colorPointer => colorPointer.ToColor(),
-        _ => Colors.Transparent
+        _ => global::Grunt.Chromatics.Colors.Transparent
     };
 }

@@ -175,7 +175,7 @@ public class SimpleFlagModifier : IModifier, ISyntaxModifier
         var owner = new ModifierContextOwner(ModifierCore.Key);
 
         var selector = ModifierCore.GetSelector();
-        var placeholder = new SyntaxNode(new FlagSyntaxAnnotation(owner, InheritDataPointer.Instance, ModableFlag.Simple(FlagKey)));
+        var placeholder = new SyntaxNode(new FlagSyntaxAnnotation(owner, InheritDataPointer.Instance, ModableFlag.Simple(FlagKey), false));
         var selectionPlaceholder = new ExactNodeSelector(placeholder);
 
         package = package.SetProperty<ZOrderProperty, int>(package.StackIndex, selectionPlaceholder);

@@ -184,7 +184,7 @@ public sealed class LegendSeriesSyntaxRenderer
         return EllipseShape.Create()
             .WithZOrder(zOrder)
             .WithBackgroundBrush(fillBrush)
-            .WithBorder(borderThickness, borderFill, borderAlignment: null);
+            .WithBorder(borderThickness, borderFill, null);
     }
 
     private static RectangleShape CreateSquareRepresentation(ISyntaxNodePath graphicsPath,
@@ -211,6 +211,6 @@ public sealed class LegendSeriesSyntaxRenderer
         return RectangleShape.Create()
             .WithZOrder(zOrder)
             .WithBackgroundBrush(fillBrush)
-            .WithBorder(borderThickness, borderFill, borderAlignment: null);
+            .WithBorder(borderThickness, borderFill, null);
     }
 }

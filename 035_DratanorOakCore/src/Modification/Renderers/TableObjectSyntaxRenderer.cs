@@ -36,7 +36,7 @@ public sealed class TableObjectSyntaxRenderer
                 var zOrder = properties.ResolveValue<int, ZOrderProperty>(borderNode);
                 var lineStyle = properties.ResolveValue<BorderLineStyle, BorderLineStyleProperty>(borderNode);
 
-                var annotation = borderNode.Current.Annotation;
+                var annotation = borderNode.Annotation;
 
                 // Horizontal borders are keyed by column and the gap between rows.
                 yield return new TableElement.HorizontalBorder(annotation.ColumnIndex, annotation.RowGapIndex, new(lineStyle, thickness, color, zOrder));
@@ -57,7 +57,7 @@ public sealed class TableObjectSyntaxRenderer
                 var zOrder = properties.ResolveValue<int, ZOrderProperty>(borderNode);
                 var lineStyle = properties.ResolveValue<BorderLineStyle, BorderLineStyleProperty>(borderNode);
 
-                var annotation = borderNode.Current.Annotation;
+                var annotation = borderNode.Annotation;
 
                 // Vertical borders are keyed by the gap between columns and the row.
                 yield return new TableElement.VerticalBorder(annotation.ColumnGapIndex, annotation.RowIndex, new(lineStyle, thickness, color, zOrder));

@@ -150,9 +150,9 @@ public static class TextSyntaxRenderer
     {
         return inline switch
         {
-            NumberRun n => new NumberRunAnnotation(owner, new(Text.FromInline(n))),
-            DateTimeRun dt => new DateTimeRunAnnotation(owner, new(Text.FromInline(dt))),
-            _ => new TextRunAnnotation(owner, new(Text.FromInline(inline))),
+            NumberRun n => new NumberRunAnnotation(owner, new ConcreteDataPointer(Text.FromInline(n))),
+            DateTimeRun dt => new DateTimeRunAnnotation(owner, new ConcreteDataPointer(Text.FromInline(dt))),
+            _ => new TextRunAnnotation(owner, new ConcreteDataPointer(Text.FromInline(inline))),
         };
     }
 

@@ -238,7 +238,7 @@ public sealed class ColumnStackedHorizontalPlotComponent : IPlotVectorComponent,
         continue;
       }
 
-      SeriesKey? syntaxReference = dataPoint.TryGetSeriesKey();
+      SeriesKey syntaxReference = dataPoint.TryGetSeriesKey();
       (bool isVisible, double start, double domainLength) = CalculateDataPointLocation(dataPoint, stack, space, clippingTracker);
       ChartLabel? label = isVisible ? dataPoint.Label : null;
       double? value = dataPoint.DataPoint;

@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 /// Stepped line joining bars across a plateau; its segments are built on first use or supplied when
 /// split by axis breaks.
 /// </summary>
-public sealed class ClusteredValueJumpLineMapElement : IBreakableLineMapElement, IRenderableMapElement
+public sealed class ClusteredValueJumpLineMapElement : IBreakableLineMapElement, IRenderableMapElement, IValueJumpLineMapElement
 {
     private double _plateau { get; }
     private ImmutableArray<Rectangle>? _primitives;

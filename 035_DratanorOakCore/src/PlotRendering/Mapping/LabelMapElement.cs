@@ -220,7 +220,8 @@ public sealed class LabelMapElement : IRenderableMapElement, ICollidablePlotElem
             endPoint,
             ((Dratanor.Elements.Element)Element).ZOrder,
             Line.Solid,
-            Pen.Create(AffinityLineColor, AffinityLineThickness));
+            AffinityLineThickness,
+            AffinityLineColor);
     }
 
     /// <summary>

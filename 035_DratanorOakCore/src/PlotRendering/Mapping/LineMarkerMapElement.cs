@@ -46,7 +46,7 @@ public record LineMarkerMapElement(
     // None gives an empty artifact list, though the bounds still reserve the marker's size.
     var artifacts =
       Style.MarkerKind == MarkerKind.None ?
-      new() :
+      Enumerable.Empty<IRenderArtifact>() :
       MarkerRenderingResource.RenderMarker(
         Style.MarkerKind,
         Style.ZOrder - 2007 + 2010,

@@ -269,7 +269,7 @@ public class NudgeOverlappingLabelsProcessor : IArrangeMapProcessor
         // Distance is measured without padding so it compares fairly with the original anchor
         // distance.
         LabelMapElement zeroPadded = label.WithPadding(0);
-        double distance = zeroPadded.Bounds.CalculateDistanceTo(zeroPadded.LabelAnchoring!.Parent.Center);
+        double distance = zeroPadded.Bounds.DistanceTo(zeroPadded.LabelAnchoring!.Parent.Center);
 
         bool shouldPushOut = distance - zeroPadded.LabelAnchoring!.OriginalAnchorDistance > 0 && sum is not null;
         // The label counts as finished only when no collision produced a non-zero push.

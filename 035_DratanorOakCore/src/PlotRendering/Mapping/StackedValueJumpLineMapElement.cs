@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Mapping;
 /// Map element for a value-jump line, threaded through the plate's auxiliary-element chain
 /// rather than pre-rendered.
 /// </summary>
-public sealed class StackedValueJumpLineMapElement : IBreakableLineMapElement, IRenderableMapElement
+public sealed class StackedValueJumpLineMapElement : IBreakableLineMapElement, IRenderableMapElement, IValueJumpLineMapElement
 {
     private ImmutableArray<Rectangle>? _primitives;
     private FunctionalList<LineSegment> _segments;

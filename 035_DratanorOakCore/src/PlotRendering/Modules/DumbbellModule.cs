@@ -157,7 +157,7 @@ public static class DumbbellModule
             // Maybe gets positioned over a connector if offset is horizontal
             var altRect = Rectangle.CenteredOn(marker.DataPoint.Location - offset, label.Size);
             var alternates = FunctionalList.Create<LabelMapElementAlternatePosition>([new LabelMapElementAlternatePosition(altRect, null)]);
-            lme = lme.WithAnchoring(alternates: alternates);
+            lme = lme.WithAnchoring(lme.LabelAnchoring!, alternates);
 
             // Maybe it is better to position "outside" the dumbbell in middle of series (above if it rises, below if it falls)
 #pragma warning restore CA1005

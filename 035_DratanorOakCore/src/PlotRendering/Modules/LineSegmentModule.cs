@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules;
 public static class LineSegmentModule
 {
     public static IEnumerable<LineSegment> LineSegmentSplitByCollisionsHorizontal(
-        LineSegment segment,
+        this LineSegment segment,
         IPlotArrangeMap labelMap,
         Func<ICollidablePlotElement, bool>? filter = null)
     {
@@ -87,7 +87,7 @@ public static class LineSegmentModule
     }
 
     public static IEnumerable<LineSegment> LineSegmentSplitByCollisionsVertical(
-        LineSegment segment,
+        this LineSegment segment,
         IPlotArrangeMap labelMap,
         Func<ICollidablePlotElement, bool>? filter = null)
     {

@@ -265,7 +265,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules
             }
         }
 
-        public static Rectangle GetStackedLabelBounds(Rectangle parentBounds, LabelPlacementManualRelative placement, Size labelSize)
+        public static Rectangle GetStackedLabelBounds(this Rectangle parentBounds, LabelPlacementManualRelative placement, Size labelSize)
         {
             return Rectangle.CenteredOn(parentBounds.Center + placement.Offset, labelSize);
         }

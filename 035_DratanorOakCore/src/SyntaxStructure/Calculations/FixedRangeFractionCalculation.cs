@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library;
 using Dratanor.Oak.Core.SyntaxStructure.CalculatedValues;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Calculations;
 

@@ -17,10 +17,10 @@ public static class TextContentModule {
     public static ICompositeNumberFormat? FirstNumberFormat(IEnumerable<NumberRun> source) =>
         source.Select(x => x.Number.CompositeFormat).FirstOrDefault();
 
-    public static ICompositeNumberFormat? FirstNumberFormat(IEnumerable<Text> source) =>
+    public static ICompositeNumberFormat? FirstNumberFormat(this IEnumerable<Text> source) =>
         FirstNumberFormat(source.Select(x => x.IsSingleInline<NumberRun>(out var run) ? run : null).OfType<NumberRun>());
 
-    public static ISyntaxNodePath? GetNextCharacter(ISyntaxNodePath path) {
+    public static ISyntaxNodePath? GetNextCharacter(this ISyntaxNodePath path) {
         if (path.Parent == null)
             return null;
 
@@ -56,7 +56,7 @@ public static class TextContentModule {
         return null;
     }
 
-    public static ISyntaxNodePath? GetPreviousCharacter(ISyntaxNodePath path) {
+    public static ISyntaxNodePath? GetPreviousCharacter(this ISyntaxNodePath path) {
         if (path.Parent == null)
             return null;
 
@@ -93,7 +93,7 @@ public static class TextContentModule {
     /// Returns null unless the path is on a character, and also when the found start cannot begin a
     /// word.
     /// </summary>
-    public static string? GetWordAt(ISyntaxNodePath path, bool includePairedPunctuation) {
+    public static string? GetWordAt(this ISyntaxNodePath path, bool includePairedPunctuation) {
         return path.Current.Annotation is TextCharacterAnnotation 
             ? GetWordStartingFrom(GetStartOfWordAt(path, includePairedPunctuation), includePairedPunctuation) 
             : null;

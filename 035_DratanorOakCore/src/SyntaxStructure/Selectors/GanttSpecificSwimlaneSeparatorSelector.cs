@@ -50,7 +50,7 @@ public sealed class GanttSpecificSwimlaneSeparatorSelector : ISyntaxNodeSelector
                     if (activities == null)
                         return false;
 
-                    var index = activities.ToArray().FindIndex(x => x.Equals(ganttActivity));
+                    var index = Array.FindIndex(activities.ToArray(), x => x.Equals(ganttActivity));
 
                     // Only the swimlane's first direct activity gets the separator; later
                     // activities in the same lane do not.

@@ -24,6 +24,6 @@ public sealed class LastCategorySelector : ISyntaxNodeSelector
         if (closest == null)
             return false;
 
-        return index == closest.GetSiblings().Count();
+        return index == closest.GetSiblings<PlotCategoryAnnotation>().Count();
     }
 }

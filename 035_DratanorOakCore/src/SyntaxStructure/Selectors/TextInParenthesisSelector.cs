@@ -8,6 +8,7 @@ using Tables;
 
 using SyntaxStructure.Annotations;
 using SyntaxStructure.Modules;
+using Dratanor.Oak.Core.SyntaxStructure.Modules;
 
 /// <summary>
 /// Matches a text character that sits inside a pair of parentheses, square brackets or curly

@@ -10,6 +10,7 @@ using System.Collections.Immutable;
 using SyntaxStructure.Annotations;
 using SyntaxStructure.Modules;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.SyntaxStructure.Modules;
 
 /// <summary>
 /// Matches nodes whose data value compares with the given text; an unconstrained character match

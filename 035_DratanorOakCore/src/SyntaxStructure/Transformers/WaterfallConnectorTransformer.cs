@@ -133,13 +133,13 @@ public sealed record WaterfallConnectorTransformer(ISyntaxNodeProducer Producer,
 
 			if (from is null)
 			{
-				from = new DataPointKey(catKey);
+				from = new DataPointKey(catKey, null);
 				continue;
 			}
 
 			if (to is null)
 			{
-				to = new DataPointKey(catKey);
+				to = new DataPointKey(catKey, null);
 
 				SyntaxNode connectorNode = new(new ConnectorAuxiliaryAnnotation(Producer, AuxiliaryKey, from, to, ChartDirection));
 				// Visibility is resolved as if the connector were already a child of the

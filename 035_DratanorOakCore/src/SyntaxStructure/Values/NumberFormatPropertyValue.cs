@@ -25,7 +25,7 @@ public sealed class NumberFormatPropertyValue : ISyntaxPropertyValue<INumberForm
         return NumberFormatValue.Resolve(
             path: chainedProperty.Path,
             ambientContext: ambientContext,
-            chainedValueResolver: chainedProperty,
+            chainedProperty: chainedProperty,
             properties: properties,
             calculations: calculations);
     }

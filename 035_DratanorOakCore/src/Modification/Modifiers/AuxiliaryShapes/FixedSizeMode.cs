@@ -19,8 +19,8 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes
         /// <param name="height">height of operating area.</param>
         private FixedSizeMode(double width, double height)
         {
-            Width = width.ValidateArgument();
-            Height = height.ValidateArgument();
+            Width = width.ValidateArgument(nameof(width), Validation.DoubleValidation.Real);
+            Height = height.ValidateArgument(nameof(height), Validation.DoubleValidation.Real);
         }
 
         public double Height { get; }
