@@ -5,7 +5,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.PlotRendering;
-using Dratanor.Oak.Core.Processes.ChartHarvest;
 using Dratanor.Oak.Core.Tables;
 
 namespace Dratanor.Oak.Core.Processes
