@@ -326,7 +326,7 @@ public sealed class ChartObjectTabular : IStructuredTabluarData
                 2 => CreateTaggedMeta("Y", dimension.TabularKey),
                 3 => CreateTaggedMeta("Size", dimension.TabularKey),
                 4 => CreateTaggedMeta("Group", dimension.TabularKey),
-                _ => new DimensionMeta(dimension.TabularKey, null)
+                _ => new DimensionMeta(dimension.TabularKey, null, true, false, false, false)
             };
         }
 

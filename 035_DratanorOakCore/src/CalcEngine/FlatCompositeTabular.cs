@@ -43,12 +43,18 @@ public sealed class FlatCompositeTabular : ITabularData
     public int EditCount =>
         _externalData is null
             ? 0
-            : _data
-                .GetOverlayDataEnumerator()
+            : Enumerate(_data.GetOverlayDataEnumerator())
                 .Where(overlay =>
                     _externalData.Rows.FindIndex(x => x.Key == overlay.Key.RowKey) >= 0
                     && _externalData.Columns.FindIndex(x => x.Key == overlay.Key.ColumnKey) >= 0)
                 .Count();
+
+    private static IEnumerable<T> Enumerate<T>(IEnumerator<T> enumerator)
+    {
+        using (enumerator)
+            while (enumerator.MoveNext())
+                yield return enumerator.Current;
+    }
 
     public ContentCell GetCell(int rowIndex, int columnIndex)
     {

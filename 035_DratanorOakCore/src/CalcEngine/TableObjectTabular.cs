@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.Tables.Dimensions;
 using static Dratanor.Oak.Core.Tables.Structure;
 using Grunt.CalculationEngine.Helpers;
 using Grunt.CalculationEngine.Parser.Expressions;
+using Ordering = Dratanor.Oak.Core.Tables.Ordering;
 
 namespace Dratanor.Oak.Core.CalcEngine;
 

@@ -142,13 +142,13 @@ namespace Dratanor.Oak.Core.Chart
         /// The leading positions of the category direction that hold no category: the series dimension, when there
         /// is one. Keeps the index shifting of GetCategoryDirectionKey.
         /// </summary>
-        private int GetCategoryCountOffset() => _seriesDimension != null ? 1 : 0;
+        internal int GetCategoryCountOffset() => _seriesDimension != null ? 1 : 0;
 
         /// <summary>
         /// The leading positions of the series direction that hold no series: the category dimension, when there is
         /// one, and after it a Mekko plot's category size slot. Keeps the index shifting of GetSeriesDirectionKey.
         /// </summary>
-        private int GetSeriesCountOffset() => _categoryDimension == null ? 0 : _plotDefinition is IMekkoPlotDefinition ? 2 : 1;
+        internal int GetSeriesCountOffset() => _categoryDimension == null ? 0 : _plotDefinition is IMekkoPlotDefinition ? 2 : 1;
 
         public int GetCategoryDirectionCount()
         {

@@ -26,6 +26,7 @@ using Dratanor.Oak.Core.DataImport;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.Oak.Core.Tracking;
 using Dratanor.Library.Serializable.Storage;
+using WorksheetNotFoundException = Dratanor.Data.Readers.Excel.Exceptions.WorksheetNotFoundException;
 
 namespace Dratanor.Oak.Core.DocumentManagers
 {

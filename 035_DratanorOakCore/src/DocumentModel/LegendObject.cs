@@ -3,6 +3,7 @@ using Dratanor.Foundation;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.DocumentModel.Templating;
+using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Serialization.Composites;
 
 namespace Dratanor.Oak.Core.DocumentModel
@@ -11,7 +12,7 @@ namespace Dratanor.Oak.Core.DocumentModel
     /// Page object kept only so that older saved documents still load; new code creates the chart
     /// legend object instead. Instances are immutable and every With method returns a copy.
     /// </summary>
-    public sealed class LegendObject : IModifiablePageObject
+    public sealed class LegendObject : IModifiablePageObject, ISyntaxNodeProducer
     {
         /// <summary>
         /// Replaced by ChartLegendObject; This class is kept for backward compatibility.

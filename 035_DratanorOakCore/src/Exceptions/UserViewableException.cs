@@ -111,6 +111,16 @@ namespace Dratanor.Oak.Core.Exceptions
                                             "The path contained invalid characters", false, ex);
         }
 
+        /// <summary>
+        /// A data source that could not be read; the reader's own failure is the inner exception.
+        /// </summary>
+        public static Exception CreateFromException(InvalidDataSourceException ex)
+        {
+            return new UserViewableException(Guid.Parse("b6f0c8e2-5d1a-4c39-9e47-2a8d3f6c1e05"),
+                                              "The data source could not be read.\n\n" + ex.InnerException?.Message,
+                                              "Invalid data source", false, ex);
+        }
+
         public static Exception CreateFromException(NamedRangeMissingException ex)
         {
             return new UserViewableException(Guid.Parse("19b872c7-93aa-4936-a416-d22ad5e481a9"),

@@ -105,7 +105,7 @@ public static class LegendObjectProcessor
         // notification carries the font's invariant name, so the package is still built.
         if (fontValue.Validate(ambientContext))
         {
-            properties = properties.SetProperty(fontValue, new AllSelector());
+            properties = properties.SetProperty<FontFamilyProperty, ImmutableFontFamily>(fontValue, new AllSelector());
         }
         else 
         {

@@ -14,12 +14,12 @@ namespace Dratanor.Oak.Core.Processes
     public static class ProjectResultExtensions
     {
         /// <summary>
-        /// Returns the column name only for a constant key; a dynamic key, a missing page object or
+        /// Returns the column name only for a manually set key; an automatic key, a missing page object or
         /// no data gives null.
         /// </summary>
         public static string? FindColumnName(this ProjectResult projectResult, PageObjectKey pageObjectKey, ModableValue<DataDimensionKey> candidateKey)
         {
-            if (candidateKey.Mode == Dynamic.Settings.SettingMode.Constant)
+            if (candidateKey.Mode == Dynamic.Settings.SettingMode.Manual)
             {
                 var data = projectResult.GetLastData(pageObjectKey);
                 if (data.HasValue)
@@ -43,7 +43,7 @@ namespace Dratanor.Oak.Core.Processes
         /// </summary>
         public static string? FindRowName(this ProjectResult projectResult, PageObjectKey pageObjectKey, ModableValue<DataDimensionKey> candidateKey)
         {
-            if (candidateKey.Mode == Dynamic.Settings.SettingMode.Constant)
+            if (candidateKey.Mode == Dynamic.Settings.SettingMode.Manual)
             {
                 var data = projectResult.GetLastData(pageObjectKey);
                 if (data.HasValue)
@@ -85,8 +85,22 @@ namespace Dratanor.Oak.Core.Processes
         public static IEnumerable<T> GetPageObjects<T>(this ProjectResult projectResult) where T : IPageObjectResult
         {
             return (from x in projectResult.Document.Pages
-                    from y in x.Value.Objects
-                    select y.Value).OfType<T>();
+                    from y in x.Objects
+                    select y).OfType<T>();
+        }
+
+        /// <summary>
+        /// The result of the page object with the key; the first page that holds it wins, and none gives an empty Maybe.
+        /// </summary>
+        public static Maybe<IPageObjectResult> FindPageObjectResult(this ProjectResult projectResult, PageObjectKey pageObjectKey)
+        {
+            foreach (var page in projectResult.Document.Pages)
+            {
+                if (page.TryGetPageObject(pageObjectKey, out var pageObject))
+                    return new Maybe<IPageObjectResult>(pageObject);
+            }
+
+            return Maybe<IPageObjectResult>.Empty;
         }
 
         private static Maybe<PipelineData> GetLastData(this ProjectResult projectResult, PageObjectKey pageObjectKey)
