@@ -1,4 +1,5 @@
 using Dratanor.Library.Clipboard;
+using WindowsClipboardDataFormats = System.Windows.DataFormats;
 
 namespace Dratanor.Oak.Core;
 

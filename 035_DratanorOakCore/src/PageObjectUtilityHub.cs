@@ -56,7 +56,7 @@ namespace Dratanor.Oak.Core
         /// <summary>
         /// The page object result provider.
         /// </summary>
-        public IPipelineTarget<IPageObjectResult> ResultProvider => _resultProvider;
+        public ResultProvider<IPageObjectResult> ResultProvider => _resultProvider;
 
     
 

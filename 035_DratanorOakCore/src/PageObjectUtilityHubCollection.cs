@@ -117,7 +117,7 @@ namespace Dratanor.Oak.Core
         {
             ImmutableDictionary<PageObjectKey, PageObjectUtilityHub>.Builder builder = ImmutableDictionary.CreateBuilder<PageObjectKey, PageObjectUtilityHub>();
 
-            foreach (var pageObjectResult in pageResult.Objects.Values)
+            foreach (var pageObjectResult in pageResult.Objects)
             {
                 var utilityHub = CreateUtilityHub(pageObjectResult);
                 builder.Add(pageObjectResult.PageObject.Key, utilityHub);
@@ -166,7 +166,7 @@ namespace Dratanor.Oak.Core
             var addedHubs = new List<PageObjectUtilityHub>();
             var removedHubs = new List<PageObjectUtilityHub>();
 
-            foreach (var pageObjectResult in pageResult.Objects.Values)
+            foreach (var pageObjectResult in pageResult.Objects)
             {
                 if (_utilities.TryGetValue(pageObjectResult.PageObject.Key, out var utilityHub))
                 {

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using System.Text;
 
 namespace Dratanor.Data.NumberFormatting;
 
@@ -34,5 +35,37 @@ public static class NumberFormatSectionExtensions
         });
 
         return section.WithSegments([.. segments]);
+    }
+    /// <summary>
+    /// The text the section shows before and after its value: visible text, the currency symbol and the percent
+    /// sign on either side of the value (or general) segment.
+    /// </summary>
+    public static (string Prefix, string Postfix) GetDecorators(this NumberFormatSection section, NumberFormatLocalizationInfo localizationInfo)
+    {
+        ArgumentNullException.ThrowIfNull(section);
+
+        var prefix = new StringBuilder();
+        var postfix = new StringBuilder();
+        var target = prefix;
+        foreach (var segment in section.Segments)
+        {
+            switch (segment)
+            {
+                case NumberFormatValueSegment or NumberFormatGeneralSegment:
+                    target = postfix;
+                    break;
+                case NumberFormatTextSegment { IsVisible: true } text:
+                    target.Append(text.Text);
+                    break;
+                case NumberFormatCurrencySegment:
+                    target.Append(localizationInfo.CurrencySymbol);
+                    break;
+                case NumberFormatPercentSegment:
+                    target.Append('%');
+                    break;
+            }
+        }
+
+        return (prefix.ToString(), postfix.ToString());
     }
 }

@@ -13,7 +13,7 @@ public static class ExcelAddressExtensions
 	/// </summary>
 	public static IAddressDefinition? ToAddressDefinition(this IExcelRange? excelRange) => excelRange switch
 	{
-		NamedRange namedRange => new NamedRangeDefinition(namedRange.Name, namedRange.Scope),
+		NamedRange namedRange => new NamedRangeDefinition(namedRange.Name, (Dratanor.Excel.Augmentation.Scope)namedRange.Scope),
 		SpecificExcelRange specificRange => new RangeAddressDefinition(specificRange.Worksheet, specificRange.Range.ToRangeDefinition()),
 		_ => null
 	};

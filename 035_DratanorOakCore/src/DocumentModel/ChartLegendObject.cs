@@ -21,7 +21,7 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// Member indices 1, 3, 4, 7, 11 and 13 are older forms that are read only to fill the newer
 /// members during loading.
 /// </summary>
-public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePageObject, IVersionedObject
+public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePageObject, IVersionedObject, SyntaxStructure.ISyntaxNodeProducer
 {
    /// <summary>
    /// New legends get the ReverseSeriesOrder flag, while migrated legends get only the flags their

@@ -14,6 +14,7 @@ using Dratanor.Oak.Core.Migration;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
+using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.Results;
 using Dratanor.Oak.Core.Tables;
@@ -360,7 +361,7 @@ public sealed partial class ChartStructure
                 .WithMode(SettingMode.Manual)
                 .WithCategoryDimension(categoryDimension);
 
-            return scatterPlotDefinition
+            return (ScatterPlotDefinition)scatterPlotDefinition
                 .WithSeries(updatedSeriesStructure);
         }
 

@@ -8,6 +8,7 @@ using Dratanor.Library;
 using Dratanor.Library.Extensions;
 using Dratanor.Library.Hashing;
 using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Chart.Modules;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Migration;
 using Dratanor.Oak.Core.Modification;

@@ -25,6 +25,7 @@ public sealed class TableObject :
 	IDataDrivenPageObject,
 	ITemplatablePageObject,
 	IDesignPageObject,
+	SyntaxStructure.ISyntaxNodeProducer,
 	IEquatable<TableObject>
 {
 	/// <summary>

@@ -5,4 +5,5 @@ namespace Dratanor.Oak.Core.Gantt;
 /// </summary>
 public interface IGanttMilestonePosition
 {
+    GanttMilestoneLocation Location { get; }
 }

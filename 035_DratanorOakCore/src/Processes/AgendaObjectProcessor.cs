@@ -18,6 +18,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 namespace Dratanor.Oak.Core.Processes;
 

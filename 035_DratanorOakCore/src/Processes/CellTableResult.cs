@@ -20,7 +20,7 @@ public class CellTableResult
         foreach (var cellNode in new SyntaxNodePath(syntaxPackage.SyntaxTree.RootNode)
                      .GetDirectDescendents<CellSyntaxAnnotation>())
         {
-            var cellNodeAnnotation = cellNode.Current.Annotation;
+            var cellNodeAnnotation = cellNode.Annotation;
             // Only the anchor position of a spanned cell is filled; positions it covers stay
             // default. A later annotation with the same indices overwrites an earlier one.
             _cells[cellNodeAnnotation.ColumnIndex, cellNodeAnnotation.RowIndex] = new Cell(

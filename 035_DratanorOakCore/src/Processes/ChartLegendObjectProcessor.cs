@@ -22,6 +22,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Modules;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
@@ -43,7 +44,7 @@ public static partial class ChartLegendObjectProcessor
 		builder.AddToAmbientContext(colorResolver);
 		builder.AddToAmbientContext(project.Resources);
 
-		PageObjectProcessor.ApplyPageObjectDefaults(builder);
+		PageObjectProcessor.ApplyPageObjectDefaults(builder, 0);
 		builder.SetProperty<FontSizeProperty, double>(10,
 			new DescendantsOfSelector(new AllSelector(Array.Empty<ISyntaxNodeSelector>())));
 		builder.SetProperty<HorizontalAlignmentProperty, HorizontalAlignment>(HorizontalAlignment.Left,
@@ -135,7 +136,7 @@ public static partial class ChartLegendObjectProcessor
 
 			// Width and height of the series swatch are bound to the font size of the sibling text
 			// flow. With an 11 pt font the swatch is 13 by 13 absolute units.
-			var legendSeriesGraphicsSize = new LegendSeriesGraphicsSizeFromFont(new SiblingRelativeNodePath<TextFlowSyntaxAnnotation>().RelativePath<double, FontSizeProperty>());
+			var legendSeriesGraphicsSize = new LegendSeriesGraphicsSizeFromFont(PropertyValueBinding.RelativePath<double, FontSizeProperty>(new SiblingRelativeNodePath<TextFlowSyntaxAnnotation>()));
 			builder.SetProperty<WidthProperty, Modification.ModableLength>(legendSeriesGraphicsSize, new AnnotationTypeSelector<LegendSeriesGraphicsAnnotation>());
 			builder.SetProperty<HeightProperty, Modification.ModableLength>(legendSeriesGraphicsSize, new AnnotationTypeSelector<LegendSeriesGraphicsAnnotation>());
 
@@ -254,7 +255,7 @@ public static partial class ChartLegendObjectProcessor
 				// Read the current property value directly from the tree (not from entry cache)
 				// This should return our CalculatedLabelDataPropertyValue
 				var currentProp = builder.Properties.ResolveProperty<Dratanor.Data.Infrastructure.Text, DataProperty>(
-					textFlowPath, builder.AmbientContext, calculations);
+					textFlowPath, builder.AmbientContext, calculations, PropertyOrigin.Everything);
 
 				// Text is only replaced when the resolved label calculation is the
 				// series-name-with-CAGR kind. Other calculations keep the plain series name, even
@@ -396,6 +397,39 @@ public static partial class ChartLegendObjectProcessor
 		where TProperty : ISyntaxProperty<TValue>
 	{
 		SetFromCommonValue<TValue, TProperty, TProperty>(builder, fromPackage, fromPaths, toSelector);
+	}
+
+	/// <summary>
+	/// Sets each of the two properties on the selected legend nodes to the value that every source path of the chart
+	/// resolves to; a property whose sources differ, or that has no source path, is left to the legend's own rules.
+	/// </summary>
+	private static void SetFromCommonValue<TValue, TProperty1, TProperty2>(SyntaxPackageBuilder builder, ISyntaxPackageResult fromPackage,
+		IEnumerable<ISyntaxNodePath> fromPaths, ISyntaxNodeSelector toSelector)
+		where TProperty1 : ISyntaxProperty<TValue>
+		where TProperty2 : ISyntaxProperty<TValue>
+	{
+		var paths = fromPaths.ToImmutableArray();
+		if (TryGetCommonValue<TValue, TProperty1>(fromPackage, paths, out var value1))
+			builder.SetProperty<TProperty1, TValue>(value1, toSelector);
+		if (typeof(TProperty2) != typeof(TProperty1) && TryGetCommonValue<TValue, TProperty2>(fromPackage, paths, out var value2))
+			builder.SetProperty<TProperty2, TValue>(value2, toSelector);
+	}
+
+	private static bool TryGetCommonValue<TValue, TProperty>(ISyntaxPackageResult fromPackage, ImmutableArray<ISyntaxNodePath> paths, out TValue value)
+		where TProperty : ISyntaxProperty<TValue>
+	{
+		value = default!;
+		if (paths.IsEmpty)
+			return false;
+
+		value = fromPackage.ResolveValue<TValue, TProperty>(paths[0]);
+		for (var i = 1; i < paths.Length; i++)
+		{
+			if (!EqualityComparer<TValue>.Default.Equals(value, fromPackage.ResolveValue<TValue, TProperty>(paths[i])))
+				return false;
+		}
+
+		return true;
 	}
 
 	/// <summary>

@@ -29,6 +29,7 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Services;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Migration;
+using Dratanor.Oak.Core.SyntaxStructure.Calculations;
 
 public static class ChartObjectProcessor
 {
@@ -85,7 +86,7 @@ public static class ChartObjectProcessor
 
         ApplyAmbientContext(builder, data, modifiers, tagCollection, resources, fontResolver, colorSchemeResolver, colorResolver, series);
 
-        PageObjectProcessor.ApplyPageObjectDefaults(builder, pageNumber: 0);
+        PageObjectProcessor.ApplyPageObjectDefaults(builder, baseZOrder: 0);
 
         ApplyDefaultChartProperties(builder, chartObject);
 
@@ -192,7 +193,7 @@ public static class ChartObjectProcessor
         builder.SetProperty<DataProperty, Text>(new CounterLabelDataPropertyValue(), selectorForLabelsOfCounters);
 
         // Counter text never wraps, and text in fixed-size auxiliary shapes is never trimmed.
-        builder.SetProperty<TextWrappingProperty, TextWrapping>(TextWrapping.None, counterTextWithin);
+        builder.SetProperty<TextWrappingProperty, TextWrapping>(TextWrapping.NoWrap, counterTextWithin);
         builder.SetProperty<TextTrimmingProperty, TextTrimming>(TextTrimming.None, new TextWithinSelector(new AuxiliaryShapeFixedSizeSelector()));
         
         // Fill

@@ -6,6 +6,9 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Gantt;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Tables;
 using PlotDefinitionUniqueCloner = Dratanor.Oak.Core.Cloning.PlotDefinitionUniqueCloner;
 
 namespace Dratanor.Oak.Core.Processes
@@ -122,19 +125,29 @@ namespace Dratanor.Oak.Core.Processes
             s_series = new PlotSeriesCloner();
             // The plot definition cloner reuses the auxiliary, value axis and series cloners, so a
             // modifier or page object cloned through it shares one key scheme for those parts.
-            s_plotDefinition = new PlotDefinitionUniqueCloner(s_plotDefinitionKeyGenerator, s_auxiliary, s_valueAxis, s_series);
-            s_filter = new FilterUniqueCloner(s_filterKeyGenerator);
+            var staticCustomizationTarget = new StaticCustomizationTargetUniqueCloner();
+            var valueSource = new ValueSourceUniqueCloner();
+            s_plotDefinition = new PlotDefinitionUniqueCloner(s_plotDefinitionKeyGenerator, s_auxiliary, new AuxiliaryShapeUniqueCloner(UniqueKeyGenerator.Create(AuxiliaryShapeKey.CreateUnique)), s_valueAxis, s_series, staticCustomizationTarget);
+            s_filter = new FilterUniqueCloner(s_filterKeyGenerator, valueSource);
             // The filter array cloner delegates each element to s_filter, so filter keys come from
             // the single s_filterKeyGenerator.
             s_filterArray = new FilterArrayUniqueCloner(s_filter);
             // Modifiers clone their filters and plot definition through the shared cloners, which
             // is why it is built after both.
-            s_modifier = new ModifierUniqueCloner(s_modifierKeyGenerator, s_filterArray, s_plotDefinition);
+            s_modifier = new ModifierUniqueCloner(s_modifierKeyGenerator, s_filterArray, s_plotDefinition, valueSource);
             s_modifierCollection = new ModifierCollectionUniqueCloner(s_modifier);
             s_tag = new TagUniqueCloner(s_tagKeyGenerator, s_filterArray);
             // The page object cloner sits at the top of the graph and needs modifier collections,
             // plot definitions, tags and series already built.
-            s_pageObject = new PageObjectUniqueCloner(s_pageObjectKeyGenerator, s_modifierCollection, s_plotDefinition, s_tag, s_series);
+            var structureDimensionKeyGenerator = UniqueKeyGenerator.Create(StructureDimensionKey.CreateUnique);
+            var ganttStructure = new GanttStructureUniqueCloner(
+                new GanttColumnUniqueCloner(structureDimensionKeyGenerator),
+                new GanttMilestoneUniqueCloner(new GanttMilestonePositionUniqueCloner(), UniqueKeyGenerator.Create(GanttMilestoneKey.CreateUnique)),
+                new GanttSwimlaneUniqueCloner(UniqueKeyGenerator.Create(GanttSwimlaneKey.CreateUnique),
+                    new GanttActivityUniqueCloner(new GanttProcessUniqueCloner(UniqueKeyGenerator.Create(GanttProcessKey.CreateUnique)), structureDimensionKeyGenerator)));
+            s_pageObject = new PageObjectUniqueCloner(s_pageObjectKeyGenerator, s_modifierCollection, s_plotDefinition, s_tag, new ChartSeriesDefinitionCloner(),
+                new StaticTableObjectStyleCloner(staticCustomizationTarget), new StaticGanttObjectStyleCloner(staticCustomizationTarget),
+                new ChartCategoryStructureCloner(), ganttStructure);
         }
 
         /// <summary>

@@ -22,6 +22,8 @@ using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Dratanor.Data.NumberFormatting;
 using System.Collections.Immutable;
 using System.Text.Json;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
+using LabelPlacement = Dratanor.Oak.Core.Plotting.LabelPlacement;
 
 namespace Dratanor.Oak.Core.Processes;
 

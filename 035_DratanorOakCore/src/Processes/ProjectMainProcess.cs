@@ -1,6 +1,7 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Localization;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Typography;

@@ -17,6 +17,7 @@ using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Elements;
+using Dratanor.Oak.Core.PlotRendering.Plots;
 
 namespace Dratanor.Oak.Core.Processes;
 

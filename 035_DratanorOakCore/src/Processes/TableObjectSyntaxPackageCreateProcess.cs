@@ -34,6 +34,8 @@ using IModifier=Dratanor.Oak.Core.Modification.IModifier;
 using BaselineAlignment=Dratanor.Elements.Text.BaselineAlignment;
 using DateTimeInvariantFormat=Dratanor.Data.Infrastructure.Primitives.DateTimeInvariantFormat;
 using Grunt.Chromatics;
+using Dratanor.Oak.Core.Calculations.LabelCalculations;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
 
 namespace Dratanor.Oak.Core.Processes;
 

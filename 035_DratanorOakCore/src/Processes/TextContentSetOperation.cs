@@ -12,7 +12,7 @@ public record TextContentSetOperation(
         // A flagged style change counts as a change even when the content compares equal to the
         // original.
         if (TextStyleSetMode.AnyApplication) return true;
-        return !Content.IsDataEqual(original, ContentConfig.Default);
+        return !Content.IsDataEqual(original, ContentConfig.All);
     }
 
     private static IEnumerable<TextStyle> GetTextStyles(IBlock block)

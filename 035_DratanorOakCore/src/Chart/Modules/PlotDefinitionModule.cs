@@ -1,5 +1,7 @@
 using Grunt.Chromatics;
+using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 
 namespace Dratanor.Oak.Core.Chart.Modules
 {
@@ -50,5 +52,11 @@ namespace Dratanor.Oak.Core.Chart.Modules
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Lets every value axis of the plot draw past the chart's bounds, or keeps them all inside.
+		/// </summary>
+		public static IPlotDefinition SetPlotDefinitionAllowOverflow(this IPlotDefinition plotDefinition, bool allowOverflow)
+			=> plotDefinition.WithValueAxisSettings(plotDefinition.ValueAxisSettings.Select(x => x.WithAllowOverflow(allowOverflow)).ToImmutableArray());
 	}
 }

@@ -50,6 +50,7 @@ public sealed class RemovePageObjectProcess : IProcess<Project, Project>
         {
             // Remove related page objects that has the removed page objects plot-def as reference
             project = modifiablePageObject.Modifiers
+                .Flatten()
                 .OfType<IPlotDefinitionProvider>()
                 .Select(x => new RemovePlotReferencePageObjectsProcess(x.PlotDefinition.Key))
                 .Pipe(x => CompositeProjectProcess.Create(x))

@@ -96,7 +96,7 @@ public static class AuxiliaryShapeSelectionModule
             return singleTarget;
 
         var composite = selection.ConnectedKeys
-            .Select(x => new SingleAuxiliaryShapeCustomizationTarget(x))
+            .Select(IStaticCustomizationTarget (x) => new SingleAuxiliaryShapeCustomizationTarget(x))
             .Prepend<IStaticCustomizationTarget>(singleTarget);
 
         return new CompositeCustomizationTarget(composite.ToImmutableArray());

@@ -407,7 +407,7 @@ public static class GanttPlotBuilder
 				if (level == DateAxisLevel.Month)
 				{
 					intermediateResolver = intermediateResolver
-						.SetProperty<TextTrimmingProperty, TextTrimming>(TextTrimming.Ellipsis, nodeSelector);
+						.SetProperty<TextTrimmingProperty, TextTrimming>(TextTrimming.CharacterEllipsis, nodeSelector);
 				}
 
 				var element = renderer.RenderNode(textFlowPath, intermediateResolver);
