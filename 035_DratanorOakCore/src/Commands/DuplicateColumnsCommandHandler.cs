@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.WebApi.Models;
 using Grunt.Api.Models;
 using Microsoft.Extensions.DependencyInjection;
+using Ordering = Dratanor.Oak.Core.Tables.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 

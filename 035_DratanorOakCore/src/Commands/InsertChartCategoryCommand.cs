@@ -12,6 +12,7 @@ using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.WebApi.Models;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 

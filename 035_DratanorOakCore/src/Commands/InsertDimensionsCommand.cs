@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.Analytics;
 using Dratanor.Data.Infrastructure;
 using Dratanor.WebApi.Models;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 

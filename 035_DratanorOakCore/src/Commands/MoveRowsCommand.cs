@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.DocumentModel;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -22,13 +22,11 @@ namespace Dratanor.Oak.Core.Commands
     public sealed class SetLabelNumberFormatCommandHandler
         : ICommandHandler<SetLabelNumberFormatCommand, ICommandContext>
     {
-        private readonly NumberTextRenderer _numberTextRenderer;
         private readonly IResultInspector _resultInspector;
 
         public SetLabelNumberFormatCommandHandler(IResultInspector resultInspector)
         {
             _resultInspector = resultInspector;
-            _numberTextRenderer = new NumberTextRenderer();
         }
 
         /// <summary>
@@ -37,7 +35,7 @@ namespace Dratanor.Oak.Core.Commands
         /// </summary>
         private int Decimals(PlotVectorArrangeData arrangeData)
         {
-            return _numberTextRenderer.RequiredDecimals(arrangeData.ValueAxis.MajorTick, 3);
+            return NumberTextRenderer.RequiredDecimals(arrangeData.ValueAxis.MajorTick, 3);
         }
 
         private IProjectProcess MajorTickProcess(PlotDefinitionKey plotDefinitionKey, ICompositeNumberFormat numberFormat,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Evaluators;
+using ICommandEvaluator = Dratanor.Oak.Core.Behavior.ICommandEvaluator;
 
 namespace Dratanor.Oak.Core.Evaluation;
 

@@ -4,6 +4,7 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.Evaluators;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Behavior;
+using ICommandEvaluator = Dratanor.Oak.Core.Behavior.ICommandEvaluator;
 
 namespace Dratanor.Oak.Core.Processing;
 

@@ -22,20 +22,18 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     [VisualizeProgress]
     public sealed class SetLabelNumberFormatCommandHandler : ICommandHandler<SetLabelNumberFormatCommand, ICommandContext>
     {
-        private readonly NumberTextRenderer _numberTextRenderer;
         private readonly IProjectPipeline _projectPipeline;
 
         public SetLabelNumberFormatCommandHandler(IProjectPipeline projectPipeline)
         {
             _projectPipeline = projectPipeline ?? throw new ArgumentNullException(nameof(projectPipeline));
-            _numberTextRenderer = new NumberTextRenderer();
         }
 
         /// <summary>
         /// Number of decimals needed to print this plot's current value-axis major tick.
         /// </summary>
         private int Decimals(PlotVectorArrangeData arrangeData)
-            => _numberTextRenderer.RequiredDecimals(arrangeData.ValueAxis.MajorTick, 3);
+            => NumberTextRenderer.RequiredDecimals(arrangeData.ValueAxis.MajorTick, 3);
 
         /// <summary>
         /// Returns a tick-step change only when the new format shows fewer decimals than the

@@ -5,6 +5,7 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Processes;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Behavior.Processes
 {
@@ -72,6 +73,12 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 			var pageObject = this._pageObject.WithPosition(position);
 
 			return x.WithObjects(x.Objects.Add(pageObject));
+		}
+
+		public Project Resolve(Project input)
+		{
+			var project = _dataService.HasValue ? EnsureDataService(input, _dataService.Value) : input;
+			return project.WithDocument(project.Document.WithPages(project.Document.Pages.Select(InsertIntoPage).ToImmutableArray()));
 		}
 	}
 }

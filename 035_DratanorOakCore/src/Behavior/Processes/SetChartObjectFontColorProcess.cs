@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Behavior.Processes;
 
@@ -16,5 +17,21 @@ public sealed class SetChartObjectFontColorProcess : IProcess<ChartObject, Chart
     {
         // A null color fails at construction time rather than when the process is used.
         _color = color ?? throw new ArgumentNullException(nameof(color));
+    }
+
+    /// <summary>
+    /// Charts whose plot definition has no static style keep their text as it is.
+    /// </summary>
+    public ChartObject Resolve(ChartObject chartObject)
+    {
+        if (chartObject.Structure.PlotDefinition is not IStaticStylePlotDefinition staticStylePlotDefinition)
+        {
+            return chartObject;
+        }
+
+        return staticStylePlotDefinition.Style.PushFontColor(new AllTextCustomizationTarget(), new ActualFontColorValue(_color))
+               .Pipe(staticStylePlotDefinition.WithStyle)
+               .Pipe(chartObject.Structure.WithPlotDefinition)
+               .Pipe(chartObject.WithStructure);
     }
 }

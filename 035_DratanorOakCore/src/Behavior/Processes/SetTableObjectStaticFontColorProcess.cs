@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Behavior.Processes;
 
@@ -18,4 +19,7 @@ public sealed class SetTableObjectStaticFontColorProcess : IProcess<TableObject,
         _fontColor = fontColor ?? throw new ArgumentNullException(nameof(fontColor));
         _target = target ?? throw new ArgumentNullException(nameof(target));
     }
+
+    public TableObject Resolve(TableObject input) =>
+        input.WithStaticStyle(input.Style.PushFontColor(_target, new ActualFontColorValue(_fontColor)));
 }

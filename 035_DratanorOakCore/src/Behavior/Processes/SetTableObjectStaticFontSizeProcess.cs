@@ -5,6 +5,7 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 #endregion
 
@@ -28,4 +29,7 @@ public sealed class SetTableObjectStaticFontSizeProcess(double fontSize, IStatic
 
     /// <summary/>
     public IStaticCustomizationTarget Target => _target;
+
+    public TableObject Resolve(TableObject input) =>
+        input.WithStaticStyle(input.Style.PushFontSize(_target, new ActualFontSizeValue(_fontSize)));
 }

@@ -5,6 +5,7 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 #endregion
 
@@ -20,4 +21,7 @@ public sealed class
     /// check.
     /// </summary>
     private readonly IStaticCustomizationTarget _target = target ?? throw new ArgumentNullException(nameof(target));
+
+    public TableObject Resolve(TableObject input) =>
+        input.WithStaticStyle(input.Style.PushFontWeight(_target, new ActualFontWeightValue(_fontWeight)));
 }

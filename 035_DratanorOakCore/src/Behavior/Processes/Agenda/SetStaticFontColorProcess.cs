@@ -2,6 +2,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Resources.ResourceItems;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Behavior.Processes.Agenda;
 
@@ -13,4 +14,7 @@ public sealed class SetStaticFontColorProcess(IColorPointer fontColor, IStaticCu
 {
     public IColorPointer FontColor { get; } = fontColor;
     public IStaticCustomizationTarget Target { get; } = target;
+
+    public AgendaMasterResource Resolve(AgendaMasterResource input) =>
+        input.WithStaticStyle(input.Style.PushFontColor(Target, new ActualFontColorValue(FontColor)));
 }

@@ -1,6 +1,7 @@
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Resources.ResourceItems;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Behavior.Processes.Agenda;
 
@@ -11,4 +12,7 @@ public sealed class SetStaticFontSizeProcess(double fontSize, IStaticCustomizati
 {
     public double FontSize { get; } = fontSize;
     public IStaticCustomizationTarget Target { get; } = target;
+
+    public AgendaMasterResource Resolve(AgendaMasterResource input) =>
+        input.WithStaticStyle(input.Style.PushFontSize(Target, new ActualFontSizeValue(FontSize)));
 }

@@ -2,6 +2,7 @@ using Dratanor.Library.Serializable.Typography;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Resources.ResourceItems;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.Core.Behavior.Processes.Agenda;
 
@@ -13,4 +14,7 @@ public sealed class SetStaticFontWeightProcess(FontWeight fontWeight, IStaticCus
 {
     public FontWeight FontWeight { get; } = fontWeight;
     public IStaticCustomizationTarget Target { get; } = target;
+
+    public AgendaMasterResource Resolve(AgendaMasterResource input) =>
+        input.WithStaticStyle(input.Style.PushFontWeight(Target, new ActualFontWeightValue(FontWeight)));
 }
