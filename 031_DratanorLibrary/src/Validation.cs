@@ -24,7 +24,8 @@ namespace Dratanor.Library
             Finite = Real,
             NotNegative = Positive | Zero,
             NonZero = Negative | Positive,
-            Infinity = NegativeInfinity | PositiveInfinity
+            Infinity = NegativeInfinity | PositiveInfinity,
+            AssertPositive = Positive
         }
 
         public static double ValidateArgument(this double value, string name, DoubleValidation validation)

@@ -69,6 +69,11 @@ namespace Dratanor.Oak.Core.Behavior
             Run(new ProjectHistoryTransition(_session.Pipeline, project));
         }
 
+        public void Run(IProcess<DocumentModel.Project, DocumentModel.Project> process)
+        {
+            Run(new ProjectHistoryTransition(_session.Pipeline, process.Resolve(_session.Pipeline.LastResult.Project)));
+        }
+
         public void Run(ISelectionProcess selectionProcess)
         {
             Run(new SelectionHistoryTransition(_session.Interaction.GlobalUIManager, selectionProcess));

@@ -17,6 +17,8 @@ namespace Dratanor.Oak.Core.Behavior
 
         void Run(IProjectProcess projectProcess);
 
+        void Run(IProcess<DocumentModel.Project, DocumentModel.Project> process);
+
         void Run(ISelectionProcess selectionProcess);
     }
 }

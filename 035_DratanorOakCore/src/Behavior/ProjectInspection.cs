@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.PlotRendering;
 namespace Dratanor.Oak.Core.Behavior
 {
     using System.Collections.Generic;

@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.Commands
 {

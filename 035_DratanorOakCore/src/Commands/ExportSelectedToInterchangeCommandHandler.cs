@@ -19,6 +19,7 @@ using Dratanor.Oak.Core.Rendering;
 using Dratanor.Serialization;
 using Grunt.Interchange.V1.ContentModel.Definitions;
 using Grunt.Interchange.V1.ContentModel.Serialization;
+using Dratanor.Library.Graphs;
 using Canvas = Grunt.Interchange.V1.ContentModel.Definitions.Canvas;
 
 #endregion

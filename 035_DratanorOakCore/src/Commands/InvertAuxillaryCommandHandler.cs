@@ -1,5 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Behavior.Processes;
 namespace Dratanor.Oak.Core.Commands;
 
 [VisualizeProgress]

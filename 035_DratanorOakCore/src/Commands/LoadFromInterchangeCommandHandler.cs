@@ -1,6 +1,8 @@
 using System.Text.Json;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Interchange;
+using Dratanor.Data.DataServices;
+using Grunt.Interchange.V1.ContentModel.Serialization;
 
 namespace Dratanor.Oak.Core.Commands;
 

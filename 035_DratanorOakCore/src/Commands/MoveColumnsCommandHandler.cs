@@ -2,6 +2,8 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes.TabularProcesses;
 namespace Dratanor.Oak.Core.Commands;
 
 [RequiredLicenseCapability(LicenseCapability.Manipulation)]

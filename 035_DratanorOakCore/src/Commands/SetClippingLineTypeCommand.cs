@@ -8,6 +8,7 @@ using Dratanor.Library.Serializable.References;
 using Dratanor.WebApi.Models;
 using Grunt.Api.Client;
 using Microsoft.Extensions.DependencyInjection;
+using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Commands;
 

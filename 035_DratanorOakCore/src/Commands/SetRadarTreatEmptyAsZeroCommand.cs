@@ -1,6 +1,8 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.WebApi.Models;
+using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -2,6 +2,8 @@ using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>

@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Evaluators;
 

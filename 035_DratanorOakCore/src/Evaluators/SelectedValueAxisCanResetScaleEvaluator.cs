@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Evaluation;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Dynamic.Settings;
 using AtKey = Dratanor.Oak.Core.Modification.Modifiers.ValueAxisKey;
 
 namespace Dratanor.Oak.Core.Evaluators;

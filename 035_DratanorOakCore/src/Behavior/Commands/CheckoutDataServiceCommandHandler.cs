@@ -1,5 +1,6 @@
 using Dratanor.Analytics;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

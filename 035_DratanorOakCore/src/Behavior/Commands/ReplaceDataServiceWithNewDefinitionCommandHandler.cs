@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Behavior.HistoryCommands;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.Oak.Core.Tracking;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.Commands
 {

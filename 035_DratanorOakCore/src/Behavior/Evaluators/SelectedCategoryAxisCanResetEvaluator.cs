@@ -11,6 +11,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Behavior.Evaluators
 {

@@ -1,5 +1,6 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Commands;
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
     using System;

@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Elements.Primitives;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Behavior.Processes
 {

@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Behavior.Processes;
 

@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Behavior.Processes;
 

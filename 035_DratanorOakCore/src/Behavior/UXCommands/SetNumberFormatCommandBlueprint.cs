@@ -4,6 +4,7 @@ using System.Net.Http.Headers;
 using Dratanor.Library.Meta;
 using Dratanor.Library.Serializable.References;
 using Dratanor.Oak.Core.Behavior.Commands;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.UXCommands
 {

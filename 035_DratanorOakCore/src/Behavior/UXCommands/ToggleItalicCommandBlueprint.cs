@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Behavior.Commands;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Oak.Core.Behavior.UXCommands
 {
