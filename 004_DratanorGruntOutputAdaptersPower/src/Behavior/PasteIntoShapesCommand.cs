@@ -1,4 +1,5 @@
 using Dratanor.Data.Primitives.Excel;
+using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.PowerPoint.Augmentation;
 

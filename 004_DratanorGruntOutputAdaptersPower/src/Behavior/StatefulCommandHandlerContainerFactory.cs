@@ -21,6 +21,7 @@ using Dratanor.Oak.UI.Commands;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.WebApi.Models;
 using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+using ILicenseCapabilityEvaluatorFactory = Dratanor.Oak.Core.Behavior.ILicenseCapabilityEvaluatorFactory;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -7,6 +7,7 @@ using Dratanor.Office.Augmentation;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.Theming.Colors;
 using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
