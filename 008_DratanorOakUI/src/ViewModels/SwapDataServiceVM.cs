@@ -39,7 +39,7 @@ namespace Dratanor.Oak.UI.ViewModels
             // The observer reports changes to this page object, and each one makes every listed
             // entry refresh.
             _pageObjectObserver = new PageObjectObserver(projectPipeline, pageObjectKey, OnPageObjectChanged);
-            _dataServiceManager = session.DataServiceManager;
+            _dataServiceManager = session.ManagerHub.DataServiceManager;
             _sourceCollection = new ImmutableObservableCollection<IDataServiceTracker>();
             // The pooled proxy builds one SelectableDataSourceVM per tracker, and every entry
             // shares the same key, pipeline and commands.
