@@ -40,6 +40,15 @@ namespace Dratanor.Oak.Core.Behavior
             _resultInspector = resultInspector;
         }
 
+        /// <summary>
+        /// Watches the page object in the given pipeline's results from the start.
+        /// </summary>
+        public PageObjectRemovedEnvironmentTrigger(IProjectPipeline pipeline, PageObjectKey pageObjectKey)
+            : this(new ResultInspector(pipeline, new ResultInspection()))
+        {
+            Set(pageObjectKey);
+        }
+
         public IEvent<IEnvironmentTrigger, EnvironmentEventArgs> Triggered => _triggered.Get();
 
         private void Trigger()

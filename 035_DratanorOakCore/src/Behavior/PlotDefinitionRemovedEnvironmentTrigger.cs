@@ -28,6 +28,11 @@ namespace Dratanor.Oak.Core.Behavior
                 });
         }
 
+        public PlotDefinitionRemovedEnvironmentTrigger(IProjectPipeline pipeline, PlotDefinitionKey plotDefinitionKey)
+            : this(pipeline, new ResultInspector(pipeline, new ResultInspection()), plotDefinitionKey)
+        {
+        }
+
         public IEvent<IEnvironmentTrigger, EnvironmentEventArgs> Triggered => _triggered.Get();
 
         private void OnPlotDefintionRemoved()
