@@ -6,6 +6,7 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Environment;
+using Dratanor.Office.Augmentation;
 using Dratanor.Serialization;
 using System;
 using System.Threading.Tasks;
@@ -20,7 +21,7 @@ namespace Dratanor.Oak.Composition
     public class ApplicationRoot : IApplicationRoot, IDisposable
     {
         private readonly ICoreInitializer _coreInitializer;
-        private readonly HotkeyManager _hotkeyManager;
+        private readonly HotkeyCommandListener _hotkeyManager;
         private readonly ISessionManager _sessions;
 
         public ApplicationRoot(
@@ -35,7 +36,7 @@ namespace Dratanor.Oak.Composition
             IMetricsTracker metricsTracker,
             IEnvironment environment,
             IGlobalUIManager globalUIManager,
-            HotkeyManager hotkeyManager)
+            HotkeyCommandListener hotkeyManager)
         {
             // The core initializer is kept private and used only by InitializeAsync.
             this._coreInitializer = coreInitializer;

@@ -14,7 +14,6 @@ using Dratanor.Excel.Augmentation.Session;
 using Dratanor.Input;
 using Dratanor.Library;
 using Dratanor.Library.Clipboard;
-using Dratanor.Library.Configuration;
 using Dratanor.Library.Diagnostics;
 using Dratanor.Library.Environment;
 using Dratanor.Library.Identification;
@@ -31,7 +30,6 @@ using Dratanor.Office.Augmentation.Services;
 using Dratanor.Office.Augmentation.Threading;
 using Dratanor.Office.InteropServices;
 using Dratanor.Oak.Composition.Decorators;
-using Dratanor.Oak.Composition.Factories;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Evaluators;
@@ -43,7 +41,6 @@ using Dratanor.Oak.Core.Data;
 using Dratanor.Oak.Core.Data.Naming;
 using Dratanor.Oak.Core.DataConnections;
 using Dratanor.Oak.Core.DataConnections.Establishment;
-using Dratanor.Oak.Core.DataExchange;
 using Dratanor.Oak.Core.DataImport;
 using Dratanor.Oak.Core.Dimensions;
 using Dratanor.Oak.Core.DocumentManagers;
@@ -76,7 +73,6 @@ using Dratanor.Oak.Core.Templates;
 using Dratanor.Oak.Core.Testing;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Upgrades;
-using Dratanor.Oak.Core.UpToDates;
 using Dratanor.Oak.UI;
 using Dratanor.Oak.UI.Behaviors;
 using Dratanor.Oak.UI.ContextMenus;
@@ -85,11 +81,11 @@ using Dratanor.Oak.UI.Gizmos.Common;
 using Dratanor.Oak.UI.Icons;
 using Dratanor.Oak.UI.Notifications;
 using Dratanor.Oak.UI.Services;
-using Dratanor.Oak.UI.Services.QuickFind;
 using Dratanor.Oak.UI.ViewModels.ToolboxEdits;
 using Dratanor.PluginFramework;
 using Dratanor.Serialization;
 using Dratanor.WebApi;
+using Grunt.OutputAdapters.PowerPoint.Templates;
 using Grunt.ResourceTransformer;
 using Grunt.ResourceTransformer.SharpVectors;
 using Grunt.Sources.Excel;
@@ -203,7 +199,7 @@ namespace Dratanor.Oak.Composition
     /// </summary>
     public void Register(Container container, IStartupConfiguration configuration)
     {
-      container.Register<IConfiguration, MainConfiguration>(Lifestyle.Singleton);
+      container.Register<Core.Configuration.IConfiguration, MainConfiguration>(Lifestyle.Singleton);
 
       // Register both the consumer and provider interfaces here so that the singleton instance
       // is always the same.
@@ -255,11 +251,6 @@ namespace Dratanor.Oak.Composition
       container.Register<IApplicationRoot, ApplicationRoot>(Lifestyle.Singleton);
       container.Register<IDateTimeProvider, DateTimeProvider>(Lifestyle.Singleton);
 
-      // The test host wraps the real ApplicationRoot in a decorator instead of replacing it, so
-      // the normal root still runs inside.
-      if (configuration.IsEnabled("IntegrationTestHost"))
-        container.RegisterDecorator<IApplicationRoot, IntegrationTestApplicationRoot>(Lifestyle.Singleton);
-
       container.Register<IKeyHandler, TemporaryKeyHandler>(Lifestyle.Scoped);
       container.Register<IKeyRedirectServiceFactory, KeyRedirectServiceFactory>(Lifestyle.Scoped);
 
@@ -285,11 +276,9 @@ namespace Dratanor.Oak.Composition
       else
         container.Register<IKeyValueStore, RegistryKeyValueStore>(Lifestyle.Singleton);
 
-      // The checks run in a fixed order: the test host first, then DebugEnvironment, then the
-      // registry-backed environment.
-      if (configuration.IsEnabled("IntegrationTestHost"))
-        container.Register<IEnvironment, IntegrationTestEnvironment>(Lifestyle.Singleton);
-      else if (configuration.IsEnabled("DebugEnvironment"))
+      // The checks run in a fixed order: DebugEnvironment first, then the registry-backed
+      // environment.
+      if (configuration.IsEnabled("DebugEnvironment"))
         container.Register<IEnvironment, DebugEnvironment>(Lifestyle.Singleton);
       else
       {
@@ -338,7 +327,7 @@ namespace Dratanor.Oak.Composition
       container.RegisterInstance<IScheduler>(_dispatcherScheduler);
 
       container.Register<IHotkeyListener, HotkeyListener>(Lifestyle.Singleton);
-      container.Register<HotkeyManager>(Lifestyle.Singleton);
+      container.Register<Dratanor.Office.Augmentation.HotkeyCommandListener>(Lifestyle.Singleton);
 
       container.Register<IExcelRangeResolver, ExcelRangeResolver>(Lifestyle.Singleton);
       container.Register<Dratanor.Excel.Augmentation.Services.IExcelRangeService, ExcelRangeService>(Lifestyle.Singleton);
@@ -570,18 +559,11 @@ namespace Dratanor.Oak.Composition
       // the run.
       container.Register<IIOFactory>(() => container.GetInstance<IIOFactorySelector>().PageObjectDuplication, Lifestyle.Singleton);
 
-      // On the test host, only IWebApiClient is registered and IWebApiClientFactory is not.
-      // Anything that needs the factory will therefore fail to resolve under that flag.
-      if (configuration.IsEnabled("IntegrationTestHost"))
-        container.Register<IWebApiClient, IntegrationTestWebApiClient>(Lifestyle.Singleton);
-      else
-      {
-        container.Register<IWebApiClientFactory, WebApiClientFactory>(Lifestyle.Singleton);
-        container.Register<IWebApiClient, WebApiClientProxy>(Lifestyle.Singleton);
-      }
+      container.Register<Core.Decorators.IWebApiClientFactory, Core.Decorators.WebApiClientFactory>(Lifestyle.Singleton);
+      container.Register<IWebApiClient, Core.Decorators.WebApiClientProxy>(Lifestyle.Singleton);
 
-      // The version-check decorator is added when CheckVersion is off. It wraps whichever client
-      // was chosen above, including the one used for integration tests.
+      // The version-check decorator is added when CheckVersion is off. It wraps the client
+      // registered above.
       if (!configuration.IsEnabled("CheckVersion"))
         container.RegisterDecorator<IWebApiClient, WebApiClientNoVersionDecorator>(Lifestyle.Singleton);
 

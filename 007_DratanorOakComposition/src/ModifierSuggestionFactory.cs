@@ -13,7 +13,6 @@ namespace Dratanor.Oak.Composition
     using Core.Modification;
     using Core.Modification.Factories;
     using System.Collections.Immutable;
-    using Core.Modification.Modifiers.Elements;
     using Core.Services;
     using System.Collections.Generic;
 
@@ -27,7 +26,7 @@ namespace Dratanor.Oak.Composition
         /// Throws ArgumentNullException if configuration is null. The configuration is read here
         /// once, so the optional suggestions are fixed for the life of this factory.
         /// </summary>
-        public ModifierSuggestionFactory(IConfiguration configuration)
+        public ModifierSuggestionFactory(Core.IConfiguration configuration)
         {
             _configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
 
@@ -146,7 +145,7 @@ namespace Dratanor.Oak.Composition
             return new ModifierSource(suggestions.OrderBy(x => ModifierNameResolverService.ResolveName(x.ModifierTemplate)).ToImmutableArray());
         }
 
-        private readonly IConfiguration _configuration;
+        private readonly Core.IConfiguration _configuration;
         /// <summary>
         /// Filled only by the constructor and read by GetModifierSource, which copies the entries
         /// into a new builder instead of changing this list.
