@@ -318,8 +318,6 @@ namespace Dratanor.Oak.Composition
       container.Register<IClipboardDataService, ClipboardDataService>(Lifestyle.Singleton);
       container.Register<IExcelAddressResolver, ExcelAddressResolver>(Lifestyle.Singleton);
 
-      container.Register<IResourceDataFactory, ResourceDataFactory>(Lifestyle.Singleton);
-
       container.Register<IMouseCaptureServiceFactory, MouseCaptureServiceFactory>(Lifestyle.Singleton);
 
       // The shared dispatcher scheduler is registered as an instance. Every service that takes
@@ -414,8 +412,8 @@ namespace Dratanor.Oak.Composition
       container.Register<IUniqueKeyGenerator<ModifierAuxiliaryKey>>(
         () => UniqueKeyGenerator.Create(() => ModifierAuxiliaryKey.CreateUnique()), Lifestyle.Singleton);
 
-      container.Register<IUniqueKeyGenerator<ModifierKey>>(
-        () => UniqueKeyGenerator.Create(() => ModifierKey.CreateUnique()), Lifestyle.Singleton);
+      container.Register<IUniqueKeyGenerator<Dratanor.Oak.Core.Modification.ModifierKey>>(
+        () => UniqueKeyGenerator.Create(() => Dratanor.Oak.Core.Modification.ModifierKey.CreateUnique()), Lifestyle.Singleton);
 
       container.Register<IUniqueKeyGenerator<PageObjectKey>>(
         () => UniqueKeyGenerator.Create(() => PageObjectKey.CreateUnique()), Lifestyle.Singleton);
@@ -573,9 +571,9 @@ namespace Dratanor.Oak.Composition
         container.RegisterDecorator<IWebApiClient, WebApiClientChaosMonkeyDecorator>(Lifestyle.Singleton);
 
       // The licence is always verified for real: no setting swaps in a verification that accepts all.
-      container.Register<ILicenseVerification, LicenseVerification>(Lifestyle.Singleton);
+      container.Register<Dratanor.Licensing.ILicenseVerification, LicenseVerification>(Lifestyle.Singleton);
 
-      container.Register<IContextTemplatePreviewGenerator, ContextTemplatePreviewGenerator>(Lifestyle.Scoped);
+      container.Register<IContextTemplatePreviewGeneratorFactory, ContextTemplatePreviewGeneratorFactory>(Lifestyle.Scoped);
       container.Collection.Append<ITemplatePreviewGenerator, PageObjectResourceDataTemplatePreviewGenerator>(Lifestyle.Singleton);
 
       container.Register<ITemplateFilterService, TemplateFilterService>(Lifestyle.Singleton);
@@ -589,7 +587,7 @@ namespace Dratanor.Oak.Composition
       container.Register<ITemplateInserterContainer, TemplateInserterContainer>(Lifestyle.Scoped);
       container.Collection.Append<ITemplateInserter, PageObjectResourceDataTemplateInserter>(Lifestyle.Scoped);
 
-      container.Register<ITemplateLoader, TemplateLoader>(Lifestyle.Singleton);
+      container.Register<Core.Templates.ITemplateLoader, Core.Templates.TemplateLoader>(Lifestyle.Singleton);
       container.Register<XmlTemplateRepositoryFactory>(Lifestyle.Singleton);
       // The template repository is loaded through the factory on its first resolve. A failure in
       // Load therefore shows up when the repository is first requested, not during registration.
@@ -699,6 +697,11 @@ namespace Dratanor.Oak.Composition
       container.Register<IPageObjectUpgrading<GanttObject>, GanttObjectUpgrading>(Lifestyle.Singleton);
 
       container.Register<ILicenseCapabilityEvaluatorFactory, LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
+
+      // The core's command handlers, exception handlers, filter suggestors, application state
+      // effect handlers and command evaluator resolvers, as its generated registrations list them.
+      container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
+      container.Grunt_RegisterEvaluatorMapperCollection_From_DratanorOakCoreAssembly();
 
       // View models are registered last. Their scan runs over the whole UI assembly, so any type
       // there that implements IInjectableViewModel is picked up.

@@ -85,10 +85,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IRibbonButtonManagerFactory, RibbonButtonManagerFactory>(Lifestyle.Singleton);
 
             // The application state (licence, version, user guide): its machine hands each effect to
-            // the handler registered for the effect's type, found through the dependency factory.
+            // the handler registered for the effect's type (the default registrator registers them),
+            // found through the dependency factory.
             container.Register<IApplicationStateManager, ApplicationStateManager>(Lifestyle.Singleton);
             container.Register<IStateMachineEffectHandler<ApplicationState>, ApplicationStateEffectHandler>(Lifestyle.Singleton);
-            container.Register(typeof(IApplicationStateEffectHandler<>), typeof(IApplicationStateEffectHandler<>).Assembly);
             container.RegisterInstance<Oak.Core.Resources.IDependencyFactory>(new DependencyFactory(container));
 
             if (configuration.IsEnabled("MetricsTracking"))
