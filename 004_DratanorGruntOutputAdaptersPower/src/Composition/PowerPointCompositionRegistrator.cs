@@ -83,6 +83,16 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IRibbonHub, RibbonHub>(Lifestyle.Singleton);
             container.Register<IFallbackRibbonButtonManager, FallbackRibbonButtonManager>(Lifestyle.Singleton);
             container.Register<IRibbonButtonManagerFactory, RibbonButtonManagerFactory>(Lifestyle.Singleton);
+            // The ribbon's structure and its button managers take every button, toggle, commandless button
+            // and repurposed built-in command factory of the adapter.
+            var adapterAssembly = typeof(PowerPointAdapter).Assembly;
+            container.Collection.Register<IRibbonButtonFactory>(adapterAssembly);
+            container.Collection.Register<IRibbonToggleButtonFactory>(adapterAssembly);
+            container.Collection.Register<IRibbonCommandlessButtonFactory>(adapterAssembly);
+            container.Collection.Register<Behavior.Repurposing.IPowerPointRepurposedCommandHandlerFactory>(adapterAssembly);
+            container.Register<Extensibility.IExtensibilityElementFactory, Extensibility.ExtensibilityElementFactory>(Lifestyle.Singleton);
+            container.Register<Dratanor.Office.Extensibility.IContextMenusExtension, Extensibility.ContextMenus.PowerPointContextMenuExtension>(Lifestyle.Singleton);
+            container.Register<IRepurposedCommandCancellation, RepurposedCommandCancellation>(Lifestyle.Singleton);
 
             // The application state (licence, version, user guide): its machine hands each effect to
             // the handler registered for the effect's type (the default registrator registers them),
