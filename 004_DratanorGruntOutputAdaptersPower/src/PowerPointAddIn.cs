@@ -16,10 +16,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint;
 /// The object PowerPoint loads as the add-in. When PowerPoint connects it and hands over its
 /// Application (OnConnection), it composes the add-in's classes (the default and the PowerPoint
 /// registrators), initializes the core on PowerPoint's UI thread and starts the PowerPoint wrapper
-/// over that Application; PowerPoint then takes the ribbon from it. OnDisconnection disposes it.
+/// over that Application; PowerPoint then takes the ribbon from it: asked for its ribbon
+/// (IRibbonExtensibility), the add-in answers with the composed ribbon, which PowerPoint then asks for
+/// the ribbon's markup and calls back. OnDisconnection disposes it.
 /// </summary>
 [ComVisible(true)]
-public sealed class PowerPointAddIn : IDTExtensibility2, IDisposable
+public sealed class PowerPointAddIn : IDTExtensibility2, ICustomQueryInterface, IDisposable
 {
     private ApplicationBootstrap<PowerPointAdapter>? _bootstrap;
 
@@ -60,6 +62,18 @@ public sealed class PowerPointAddIn : IDTExtensibility2, IDisposable
         await applicationRoot.InitializeAsync(dispatcher);
         container.GetInstance<Dratanor.PowerPoint.Augmentation.Application>()
             .Start(com_application, container.GetInstance<IWin32Api>());
+    }
+
+    public CustomQueryInterfaceResult GetInterface(ref Guid iid, out IntPtr ppv)
+    {
+        if (Ribbon != null && iid == typeof(Microsoft.Office.Core.IRibbonExtensibility).GUID)
+        {
+            ppv = Marshal.GetComInterfaceForObject(Ribbon, typeof(Microsoft.Office.Core.IRibbonExtensibility));
+            return CustomQueryInterfaceResult.Handled;
+        }
+
+        ppv = IntPtr.Zero;
+        return CustomQueryInterfaceResult.NotHandled;
     }
 
     public void OnConnection(object Application, ext_ConnectMode ConnectMode, object AddInInst, ref Array custom)
