@@ -16,10 +16,12 @@ public sealed class ChartCategoryStructure : IEquatable<ChartCategoryStructure>
 {
     public static ChartCategoryStructure Empty { get; } = new([], []);
 
-    private ChartCategoryStructure(ImmutableArray<ChartCategoryDefinition> categories, ImmutableHashSet<StructureDimensionKey> excludeCategories)
+    private ChartCategoryStructure(ImmutableArray<ChartCategoryDefinition> categories, ImmutableHashSet<StructureDimensionKey> excludeCategories,
+        ChartSortingDefinition? sortingDefinition = null)
     {
         Categories = categories;
         ExcludeCategories = excludeCategories;
+        SortingDefinition = sortingDefinition;
     }
 
     public ImmutableArray<ChartCategoryDefinition> Categories { get; }
@@ -29,11 +31,18 @@ public sealed class ChartCategoryStructure : IEquatable<ChartCategoryStructure>
     /// </summary>
     public ImmutableHashSet<StructureDimensionKey> ExcludeCategories { get; }
 
+    /// <summary>
+    /// The order the user chose to sort the categories in (the chart's sort commands set it); null keeps the stored order.
+    /// </summary>
+    public ChartSortingDefinition? SortingDefinition { get; }
+
     public static ChartCategoryStructure Create(ImmutableArray<ChartCategoryDefinition> categories) => new(categories, []);
 
-    public ChartCategoryStructure WithCategories(ImmutableArray<ChartCategoryDefinition> categories) => new(categories, ExcludeCategories);
+    public ChartCategoryStructure WithCategories(ImmutableArray<ChartCategoryDefinition> categories) => new(categories, ExcludeCategories, SortingDefinition);
 
-    public ChartCategoryStructure WithExcludeCategories(ImmutableHashSet<StructureDimensionKey> excludeCategories) => new(Categories, excludeCategories);
+    public ChartCategoryStructure WithExcludeCategories(ImmutableHashSet<StructureDimensionKey> excludeCategories) => new(Categories, excludeCategories, SortingDefinition);
+
+    public ChartCategoryStructure WithSortingDefinition(ChartSortingDefinition? sortingDefinition) => new(Categories, ExcludeCategories, sortingDefinition);
 
     /// <summary>
     /// Keeps the stored categories whose data dimension is still there, in their order, and adds
@@ -100,7 +109,7 @@ public sealed class ChartCategoryStructure : IEquatable<ChartCategoryStructure>
     /// derive them again from the data.
     /// </summary>
     public ChartCategoryStructure Delete(ImmutableHashSet<StructureDimensionKey> toDelete, ImmutableHashSet<StructureDimensionKey>? toExclude = null)
-        => new(Categories.Where(x => !toDelete.Contains(x.StructureKey)).ToImmutableArray(), ExcludeCategories.Union(toExclude ?? toDelete));
+        => new(Categories.Where(x => !toDelete.Contains(x.StructureKey)).ToImmutableArray(), ExcludeCategories.Union(toExclude ?? toDelete), SortingDefinition);
 
     /// <summary>
     /// Stores false only where the data shows the category; where the data hides it, null follows
@@ -132,7 +141,8 @@ public sealed class ChartCategoryStructure : IEquatable<ChartCategoryStructure>
 
     public bool Equals(ChartCategoryStructure? other)
         => ReferenceEquals(this, other) ||
-           other is not null && Categories.SequenceEqual(other.Categories) && ExcludeCategories.SetEquals(other.ExcludeCategories);
+           other is not null && Categories.SequenceEqual(other.Categories) && ExcludeCategories.SetEquals(other.ExcludeCategories)
+           && SortingDefinition == other.SortingDefinition;
 
     public override bool Equals(object? obj) => Equals(obj as ChartCategoryStructure);
 
@@ -148,6 +158,7 @@ public sealed class ChartCategoryStructure : IEquatable<ChartCategoryStructure>
             SkipConstructor = true;
             RegisterMember<ImmutableArray<ChartCategoryDefinition>>(0, nameof(Categories));
             RegisterMember<ImmutableHashSet<StructureDimensionKey>>(1, nameof(ExcludeCategories));
+            RegisterMember<ChartSortingDefinition?>(2, nameof(SortingDefinition));
         }
     }
 }

@@ -130,7 +130,7 @@ public static class LegendObjectProcessor
 
             var selector = new ExactNodeSelector(rectInstance);
 
-            package = package.SetProperty(new ColorSchemeBrush(colorScheme, index, treeArray.Count), selector, new NotificationTrace(legendObject, "Failed to get the color referenced"));
+            package = package.SetProperty<FillProperty, Color>(new ColorSchemeBrush(colorScheme, index, treeArray.Count), selector, new NotificationTrace(legendObject, "Failed to get the color referenced"));
         }
 
         return package;
