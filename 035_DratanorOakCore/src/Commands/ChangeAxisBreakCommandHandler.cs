@@ -10,6 +10,7 @@ using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Commands
 {
+    using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
     /// <summary>
     /// Adds or removes one break on a value axis; removing does not depend on the ratio.
     /// </summary>

@@ -20,6 +20,8 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 [VisualizeProgress]
 [RequiredLicenseCapability(LicenseCapability.EditData)]
 [TrackMetric("0d873369-beb3-4f5f-817e-3e1b31c4f6d9")]

@@ -14,6 +14,7 @@ using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.Commands
 {
+    using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
     [HasActivePage]
     [VisualizeProgress]
     public sealed class DumpSystemInformationCommandHandler

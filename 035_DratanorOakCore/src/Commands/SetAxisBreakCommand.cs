@@ -19,6 +19,7 @@ using Dratanor.Oak.Core.Enums;
 
 namespace Dratanor.Oak.Core.Commands
 {
+    using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 	/// <summary>
 	/// Immutable request to set a break on one value axis; Ratio is passed through unchanged, so
 	/// any range check lies with the process, not here.

@@ -1,10 +1,11 @@
 using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
-namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+namespace Dratanor.Oak.Core.Commands
 {
 	/// <summary>
 	/// Sets whether the date axis shows day granularity. It runs one process chain through the
@@ -22,7 +23,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 				.Create<GanttObject>(
 					command.PageObjectKey,
 					new SetGanttStructureProcess(
-						new SetGanttDataAxisSettingsProcess(
+						new SetGanttDateAxisGranularityLevelsProcess(
 							new SetGanttDateAxisDaysGranularityProcess(command.Show)))));
 		}
 	}

@@ -1,10 +1,11 @@
 using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
-namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+namespace Dratanor.Oak.Core.Commands
 {
 	/// <summary>
 	/// Handler for the days-separator flag. It builds the same process chain as the other axis
@@ -23,7 +24,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 				.Create<GanttObject>(
 					command.PageObjectKey,
 					new SetGanttStructureProcess(
-						new SetGanttDataAxisSettingsProcess(
+						new SetGanttDateAxisGranularityLevelsProcess(
 							new SetGanttAxisGranularityDaysSeparatorProcess(command.ShowSeparator)))));
 		}
 	}

@@ -1,10 +1,11 @@
 using Dratanor.Analytics;
+using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
-namespace Dratanor.Oak.Core.Behavior.HistoryCommands
+namespace Dratanor.Oak.Core.Commands
 {
 	/// <summary>
 	/// Applies one days-shade flag to a single Gantt object. The nesting runs from the outermost
@@ -23,7 +24,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 				.Create<GanttObject>(
 					command.PageObjectKey,
 					new SetGanttStructureProcess(
-						new SetGanttDataAxisSettingsProcess(
+						new SetGanttDateAxisGranularityLevelsProcess(
 							new SetGanttAxisGranularityDaysShadeProcess(command.ShowShade)))));
 		}
 	}
