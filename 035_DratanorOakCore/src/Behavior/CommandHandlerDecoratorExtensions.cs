@@ -12,7 +12,7 @@ public static class CommandHandlerDecoratorExtensions
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static ICommandHandler<TCommand, ICommandContext> Decorate<TCommand>(this ICommandHandler<TCommand, ICommandContext> h, IMetricsTracker t, Guid eventTypeId)
     {
-        return new TrackMetricsCommandDecorator<TCommand>(h, t, eventTypeId);
+        return new TrackMetricsCommandDecorator<TCommand, ICommandContext>(h, t, eventTypeId);
     }
 
     /// <summary>
@@ -21,6 +21,6 @@ public static class CommandHandlerDecoratorExtensions
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static ICommandHandler<TCommand, ICommandContext> Decorate<TCommand>(this ICommandHandler<TCommand, ICommandContext> h, IProgressRecorder r)
     {
-        return new ProgressRecorderCommandDecorator<TCommand>(h, r);
+        return new ProgressRecorderCommandDecorator<TCommand, ICommandContext>(h, r);
     }
 }

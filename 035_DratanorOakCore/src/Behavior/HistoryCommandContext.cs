@@ -76,7 +76,7 @@ namespace Dratanor.Oak.Core.Behavior
 
         public void Run(ISelectionProcess selectionProcess)
         {
-            Run(new SelectionHistoryTransition(_session.Interaction.GlobalUIManager, selectionProcess));
+            Run(new SelectionHistoryTransition(_session.Interaction.GlobalUIManager.ActiveWindow.SelectionPipeline, selectionProcess));
         }
 
         #endregion

@@ -96,7 +96,7 @@ namespace Dratanor.Oak.Core.Behavior
             // and the evaluator attached.
             return handler.Pipe(ResolveMetricsTracking)
                           .Pipe(ResolveVisualizeProgress)
-                          .Pipe(h => new BakedCommandHandler<TCommand, ICommandContext>(h, command, factory))
+                          .Pipe(h => new BakedCommandHandler<TCommand>(h, command, factory))
                           .Pipe(h => new StatefulCommandHandler(h, evaluator));
         }
 

@@ -1,6 +1,7 @@
 using System.Reactive.Linq;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.StateMachine;
+using Dratanor.Oak.Core.StateMachine.Models;
 
 namespace Dratanor.Oak.Core.Behavior.Evaluators;
 
