@@ -49,7 +49,7 @@ public sealed class DeleteDataColumnsCommandHandler :
     /// </summary>
     public void Execute(DeleteDataColumnsCommand command, ICommandContext ctx)
     {
-        var deleteProcess = new DeleteDataDimensionsProcess(_dataBroker, command.Keys, DimensionDirection.Column);
+        var deleteProcess = new DeleteDataDimensionsProcess(command.Keys, DimensionDirection.Column);
 
         var changeDataServiceProcess = new ChangeDataServiceProcess(command.DataServiceKey, deleteProcess);
 

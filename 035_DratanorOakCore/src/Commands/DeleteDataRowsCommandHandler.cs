@@ -33,7 +33,7 @@ public sealed class DeleteDataRowsCommandHandler(IDataBroker dataBroker) :
 	public void Execute(DeleteDataRowsCommand command, ICommandContext ctx)
 	{
 		var deleteRowsProcess = new DeleteDataDimensionsProcess(
-			dataBroker, command.Keys, DimensionDirection.Row
+			command.Keys, DimensionDirection.Row
 		);
 		
 		var changeDataServiceProcess = new ChangeDataServiceProcess(

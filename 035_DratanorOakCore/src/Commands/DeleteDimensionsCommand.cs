@@ -90,7 +90,7 @@ public sealed class DeleteDimensionsCommandHandler : ICommandHandler<DeleteDimen
 		// kept one. An empty key array also ends here.
 		if (deleteDataKeys.Length > 0)
 		{
-			var deleteProcess = new DeleteDataDimensionsProcess(dataBroker, deleteDataKeys, direction);
+			var deleteProcess = new DeleteDataDimensionsProcess(deleteDataKeys, direction);
 			var changeProcess = new ChangeDataServiceProcess(result.DataService.Key, deleteProcess);
 			
 			ctx.Run(changeProcess);

@@ -68,7 +68,7 @@ public sealed class InsertDimensionsCommandHandler(
         var newStructure = afterTable.Populate(tableObjectResult.TableObject).Structure;
 
         var selections =
-            SelectionTransition.FromDifference(newStructure, tableObjectResult.Structure, command.Direction);
+            SelectionTransition.FromDifference((Structure)newStructure, tableObjectResult.Structure, command.Direction);
 
         var setResult = SelectionTransition.CreateSelectOnlyDimensionsProcess(command.TableObjectKey, selections,
             command.Direction);
