@@ -3,6 +3,8 @@ using Dratanor.Oak.Core.IO;
 using System.Globalization;
 using System.Reactive.Concurrency;
 using System.Reactive.Subjects;
+using System.Reactive;
+using System.Reactive.Linq;
 
 namespace Dratanor.Oak.Core.Evaluators;
 

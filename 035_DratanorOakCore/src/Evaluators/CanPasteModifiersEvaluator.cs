@@ -2,6 +2,8 @@ using Dratanor.Logging;
 using Dratanor.Oak.Core.IO;
 using System.Reactive.Concurrency;
 using System.Reactive.Subjects;
+using System.Reactive;
+using System.Reactive.Linq;
 
 namespace Dratanor.Oak.Core.Evaluators;
 

@@ -1,6 +1,9 @@
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
 using System.Collections.Immutable;
+using System.Reactive;
+using System.Reactive.Linq;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Evaluators;
 

@@ -37,7 +37,7 @@ public sealed class ChartObjectSelectionCanResetAllSeriesEvaluator(ISelectionPip
     {
         if (structure.Series.Length > 0)
             return true;
-        if (!structure.Categories.IsEmpty())
+        if (!structure.Categories.Categories.IsEmpty)
             return true;
 
         if (CanResetPlotDefinition(structure.PlotDefinition))

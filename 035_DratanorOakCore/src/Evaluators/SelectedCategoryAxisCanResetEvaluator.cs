@@ -42,14 +42,14 @@ public sealed class SelectedCategoryAxisCanResetEvaluator : ISelectedCategoryAxi
     {
         return axis switch
         {
-            DateCategoryAxisSettings dateCategoryAxisSettings => CheckCanResetAxis(dateCategoryAxisSettings),
-            ValueCategoryAxisSettings valueCategoryAxisSettings => CheckCanResetAxis(valueCategoryAxisSettings),
+            DateCategoryAxisSettings dateCategoryAxisSettings => CheckCanResetDateAxis(dateCategoryAxisSettings),
+            ValueCategoryAxisSettings valueCategoryAxisSettings => CheckCanResetValueAxis(valueCategoryAxisSettings),
             _ => false
         };
 
         // A date axis is resettable when granularity or either bound was set manually; all
         // automatic means nothing to reset.
-        static bool CheckCanResetAxis(DateCategoryAxisSettings settings)
+        static bool CheckCanResetDateAxis(DateCategoryAxisSettings settings)
         {
             if (settings.Granularity is ManualDateCategoryAxisGranularity)
                 return true;
@@ -64,7 +64,7 @@ public sealed class SelectedCategoryAxisCanResetEvaluator : ISelectedCategoryAxi
         }
 
         // A value axis is resettable when the major unit or either bound is manual.
-        static bool CheckCanResetAxis(ValueCategoryAxisSettings settings)
+        static bool CheckCanResetValueAxis(ValueCategoryAxisSettings settings)
         {
             if (settings.MajorValue.Mode is SettingMode.Manual)
                 return true;
