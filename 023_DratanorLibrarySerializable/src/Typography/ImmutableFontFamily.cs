@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Markup;
+using Dratanor.Serialization;
+using Dratanor.Serialization.MetaObjects;
 
 namespace Dratanor.Library.Serializable.Typography;
 
@@ -52,4 +54,18 @@ public sealed class ImmutableFontFamily : IEquatable<ImmutableFontFamily>
     public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(InvariantName);
 
     public override string ToString() => InvariantName;
+
+    /// <summary>
+    /// Writes the family as its invariant name, as text styles store their font family.
+    /// </summary>
+    public sealed class Serializer : ISerializer<ImmutableFontFamily>
+    {
+        public WireType WireType => WireType.LengthDelimited;
+
+        public IMetaObject Read(IReader reader, IReaderServices services)
+            => new SimpleMetaObject(new ImmutableFontFamily(reader.ReadString()));
+
+        public void Write(object value, IWriter writer, IWriterServices services)
+            => writer.WriteString(((ImmutableFontFamily)value).InvariantName);
+    }
 }

@@ -648,7 +648,7 @@ public abstract class CompositeSerializer<[DynamicallyAccessedMembers(Dynamicall
 
         var registerMember = typeof(CompositeSerializer<TSerialize>)
             .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-            .Single(m => m.Name == nameof(RegisterMember) && m.IsGenericMethodDefinition && m.GetParameters().Length == 2);
+            .Single(m => m.Name == nameof(RegisterMember) && m.IsGenericMethodDefinition && m.GetParameters() is [_, { ParameterType: var nameType }] && nameType == typeof(string));
         registerMember.MakeGenericMethod(memberType).Invoke(this, [fieldNumber, memberName]);
     }
 
