@@ -40,7 +40,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         {
             // Only indexes 0, 2 and 3 of the default presets are read, so that list needs at least
             // four entries.
-            var linePresets = LinePreset.Defaults();
+            var linePresets = LinePreset.Defaults;
 
             var presetIndex = 0;
 
@@ -48,13 +48,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             // style keep preset 0.
             switch ( lineStyle )
             {
-                case ChartBorderLineStyle.xlDot:
-                case ChartBorderLineStyle.xlDashDotDot:
+                case ChartBorderLineStyle.Dot:
+                case ChartBorderLineStyle.DashDotDot:
                     presetIndex = 2;
                     break;
-                case ChartBorderLineStyle.xlDash:
-                case ChartBorderLineStyle.xlDashDot:
-                case ChartBorderLineStyle.xlSlantDashDot:
+                case ChartBorderLineStyle.Dash:
+                case ChartBorderLineStyle.DashDot:
+                case ChartBorderLineStyle.SlantDashDot:
                     presetIndex = 3;
                     break;
             }
@@ -66,11 +66,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         {
             switch ( tickMark )
             {
-                case TickMark.Outside:
+                case TickMark.TickMarkOutside:
                     return TickmarkPosition.Outside;
-                case TickMark.Inside:
+                case TickMark.TickMarkInside:
                     return TickmarkPosition.Inside;
-                case TickMark.Cross:
+                case TickMark.TickMarkCross:
                     return TickmarkPosition.Cross;
                 // None and any unlisted tick mark value both become None.
                 default:

@@ -55,9 +55,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             var plotDefinition = chartObject.Structure.PlotDefinition;
 
 
-            // Gridlines of the category axis belong to the opposite direction. A Column chart sets
-            // Row gridlines, and any other direction sets Column gridlines.
-            var chartDirection = ( chartObject.ChartDirection == ChartDirection.Column ) ? ChartDirection.Row : ChartDirection.Column;
+            // Gridlines of the category axis belong to the opposite direction. A column chart
+            // (horizontal direction) sets vertical gridlines, and a bar chart horizontal ones.
+            var chartDirection = ( chartObject.ChartDirection == ChartDirection.Horizontal ) ? ChartDirection.Vertical : ChartDirection.Horizontal;
 
             var target = new CategoryAxisCustomizationTarget();
 

@@ -18,12 +18,12 @@ using Grunt.Chromatics;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters {
     public class ChartColorConverter {
         private readonly ImmutableArray<ThemeColor> _themeColors;
-        private readonly ImmutableArray<PowerPointThemeBaseIndex> _themeIndices;
-        private readonly ImmutableArray<PowerPointThemeVariationIndex> _themeVariations;
+        private readonly ImmutableArray<ThemeBaseIndex> _themeIndices;
+        private readonly ImmutableArray<ThemeVariationIndex> _themeVariations;
 
         public ChartColorConverter(IColorSwatchSource colorSource) {
-            _themeIndices = Enum.GetValues(typeof(PowerPointThemeBaseIndex)).Cast<PowerPointThemeBaseIndex>().ToImmutableArray();
-            _themeVariations = Enum.GetValues(typeof(PowerPointThemeVariationIndex)).Cast<PowerPointThemeVariationIndex>().ToImmutableArray();
+            _themeIndices = Enum.GetValues(typeof(ThemeBaseIndex)).Cast<ThemeBaseIndex>().ToImmutableArray();
+            _themeVariations = Enum.GetValues(typeof(ThemeVariationIndex)).Cast<ThemeVariationIndex>().ToImmutableArray();
             // The palette is flattened base by base, and each base lists every variation.
             _themeColors = _themeIndices.SelectMany(i => _themeVariations.Select(v => colorSource.PageColors[i, v])).ToImmutableArray();
         }

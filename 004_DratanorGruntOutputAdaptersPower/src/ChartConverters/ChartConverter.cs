@@ -67,13 +67,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                 var plotType = plotTypeNullable.GetValueOrDefault();
                 switch (plotType)
                 {
-                    case Oak.Core.Chart.PlotType.BubblePlot:
-                    case Oak.Core.Chart.PlotType.ScatterPlot:
+                    case Oak.Core.Chart.PlotType.Bubble:
+                    case Oak.Core.Chart.PlotType.Scatter:
                         (chartObject, dataService) = ConvertBubbleScatter(
                             chart, plotTypeNullable.GetValueOrDefault());
                         break;
-                    case Oak.Core.Chart.PlotType.PiePlot:
-                    case Oak.Core.Chart.PlotType.DoughnutPlot:
+                    case Oak.Core.Chart.PlotType.Pie:
+                    case Oak.Core.Chart.PlotType.Donut:
                         (chartObject, dataService) = ConvertPieDonut(
                             chart, plotTypeNullable.GetValueOrDefault());
                         break;
@@ -118,57 +118,57 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         {
             // Checks run from the strictest to the loosest, so a set of series that is all one
             // kind never ends up as a combination kind. All returns true on an empty sequence, so
-            // no series yields ClusteredColumnChart.
+            // no series yields ClusteredColumn.
             if (seriesChartTypes.All(x => IsSupportedClusteredColumnChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.ClusteredColumnChart;
+                return Oak.Core.Chart.PlotType.ClusteredColumn;
             }
 
             if (seriesChartTypes.All(x => IsSupportedClusteredBarChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.ClusteredBarChart;
+                return Oak.Core.Chart.PlotType.ClusteredBar;
             }
 
             if (seriesChartTypes.All(x => IsSupportedStackedColumnChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.StackedColumnChart;
+                return Oak.Core.Chart.PlotType.StackedColumn;
             }
 
             if (seriesChartTypes.All(x => IsSupportedStackedBarChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.StackedBarChart;
+                return Oak.Core.Chart.PlotType.StackedBar;
             }
 
             // Series that are all lines fail the four single-kind checks and land here, so a chart
-            // with only lines becomes ClusteredColumnLineCombinationChart.
+            // with only lines becomes ClusteredColumnWithLine.
             if (seriesChartTypes.All(x => IsSupportedClusteredColumnChartTypeForCombinationChart(x) ||
                                           IsSupportedLineChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.ClusteredColumnLineCombinationChart;
+                return Oak.Core.Chart.PlotType.ClusteredColumnWithLine;
             }
 
             if (seriesChartTypes.All(x => IsSupportedClusteredBarChartTypeForCombinationChart(x) ||
                                           IsSupportedLineChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.ClusteredBarLineCombinationChart;
+                return Oak.Core.Chart.PlotType.ClusteredBarWithLine;
             }
 
             if (seriesChartTypes.All(x => IsSupportedStackedColumnChartTypeForCombinationChart(x) ||
                                           IsSupportedLineChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.StackedColumnLineCombinationChart;
+                return Oak.Core.Chart.PlotType.StackedColumnWithLine;
             }
 
             if (seriesChartTypes.All(x => IsSupportedStackedBarChartTypeForCombinationChart(x) ||
                                           IsSupportedLineChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.StackedBarLineCombinationChart;
+                return Oak.Core.Chart.PlotType.StackedBarWithLine;
             }
 
             if (seriesChartTypes.All(x => IsSupportedClusteredBarChartTypeForCombinationChart(x) ||
                                           IsSupportedLineChartTypeForCombinationChart(x)))
             {
-                return Oak.Core.Chart.PlotType.ClusteredBarLineCombinationChart;
+                return Oak.Core.Chart.PlotType.ClusteredBarWithLine;
             }
 
             // Reached when series mix kinds that no combination covers, such as clustered with
@@ -189,8 +189,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             var axes = chart.Axes;
             // Here primaryX holds the value axis and primaryY the category axis. The category axis
             // is required. The value axis is optional and is only applied when present.
-            var primaryX = axes.GetAxis(AxisType.ValueAxis, AxisGroup.FromPrimaryVerticalAxis);
-            var primaryY = axes.GetAxis(AxisType.CategoryAxis, AxisGroup.FromPrimaryVerticalAxis);
+            var primaryX = axes.GetAxis(AxisType.Value, AxisGroup.Primary);
+            var primaryY = axes.GetAxis(AxisType.Category, AxisGroup.Primary);
             if (primaryY == null)
             {
                 throw new NotSupportedException("Chart must have a category axis");
@@ -254,9 +254,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             var chartValueAxisConverter = new ChartValueAxisConverter(chartLabelsConverter, chartColorConverter);
 
             var axes = chart.Axes;
-            var primaryX = axes.GetAxis(AxisType.ValueAxis, AxisGroup.FromPrimaryVerticalAxis);
-            var secondaryX = axes.GetAxis(AxisType.ValueAxis, AxisGroup.FromSecondaryVerticalAxis);
-            var primaryY = axes.GetAxis(AxisType.CategoryAxis, AxisGroup.FromPrimaryVerticalAxis);
+            var primaryX = axes.GetAxis(AxisType.Value, AxisGroup.Primary);
+            var secondaryX = axes.GetAxis(AxisType.Value, AxisGroup.Secondary);
+            var primaryY = axes.GetAxis(AxisType.Category, AxisGroup.Primary);
             if (primaryY == null)
             {
                 throw new NotSupportedException("Chart must have a category axis");
@@ -316,13 +316,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                 chartDataPack,
                 ChartObject,
                 useUpDownLabels ? Position.Bottom : Position.Left,
-                AxisGroup.FromPrimaryVerticalAxis);
+                AxisGroup.Primary);
 
             ChartObject = UpdateSeriesValueAxisAffinity(
                 chartDataPack,
                 ChartObject,
                 useUpDownLabels ? Position.Top : Position.Right,
-                AxisGroup.FromSecondaryVerticalAxis);
+                AxisGroup.Secondary);
 
             return (ChartObject, dataService);
         }
@@ -371,46 +371,46 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             switch (chartType)
             {
                 case Office.Augmentation.ChartType.xlXYScatter:
-                    return Oak.Core.Chart.PlotType.ScatterPlot;
+                    return Oak.Core.Chart.PlotType.Scatter;
                 case Office.Augmentation.ChartType.xlDoughnut:
                 case Office.Augmentation.ChartType.xlDoughnutExploded:
-                    return Oak.Core.Chart.PlotType.DoughnutPlot;
+                    return Oak.Core.Chart.PlotType.Donut;
                 case Office.Augmentation.ChartType.xlCombination:
                     return null;
                 case Office.Augmentation.ChartType.xlPie:
                 case Office.Augmentation.ChartType.xlPieExploded:
                 case Office.Augmentation.ChartType.xlPie3DEffect:
                 case Office.Augmentation.ChartType.xlPieExploded3DEffect:
-                    return Oak.Core.Chart.PlotType.PiePlot;
+                    return Oak.Core.Chart.PlotType.Pie;
                 case Office.Augmentation.ChartType.xlLine:
                 case Office.Augmentation.ChartType.xlLineMarkers:
                 case Office.Augmentation.ChartType.xlLine3DEffect:
-                    return Oak.Core.Chart.PlotType.LineChart;
+                    return Oak.Core.Chart.PlotType.LinePlot;
                 case Office.Augmentation.ChartType.xlColumnClustered:
                 case Office.Augmentation.ChartType.xlColumnClustered3DEffect:
                 case Office.Augmentation.ChartType.xlColumn:
-                    return Oak.Core.Chart.PlotType.ClusteredColumnChart;
+                    return Oak.Core.Chart.PlotType.ClusteredColumn;
                 case Office.Augmentation.ChartType.xlColumnStacked:
                 case Office.Augmentation.ChartType.xlColumnStacked3DEffect:
-                    return Oak.Core.Chart.PlotType.StackedColumnChart;
+                    return Oak.Core.Chart.PlotType.StackedColumn;
                 case Office.Augmentation.ChartType.xlColumnStacked100:
                 case Office.Augmentation.ChartType.xlColumnStacked100_3DEffect:
-                    return Oak.Core.Chart.PlotType.StackedColumn100Chart;
+                    return Oak.Core.Chart.PlotType.Stacked100Column;
                 case Office.Augmentation.ChartType.xlBarClustered:
                 case Office.Augmentation.ChartType.xlBarClustered3DEffect:
-                    return Oak.Core.Chart.PlotType.ClusteredBarChart;
+                    return Oak.Core.Chart.PlotType.ClusteredBar;
                 case Office.Augmentation.ChartType.xlBarStacked:
                 case Office.Augmentation.ChartType.xlBarStacked3DEffect:
-                    return Oak.Core.Chart.PlotType.StackedBarChart;
+                    return Oak.Core.Chart.PlotType.StackedBar;
                 case Office.Augmentation.ChartType.xlBarStacked100:
                 case Office.Augmentation.ChartType.xlBarStacked100_3DEffect:
-                    return Oak.Core.Chart.PlotType.StackedBar100Chart;
+                    return Oak.Core.Chart.PlotType.Stacked100Bar;
                 case Office.Augmentation.ChartType.xlAreaStacked:
                 case Office.Augmentation.ChartType.xlAreaStacked3DEffect:
-                    return Oak.Core.Chart.PlotType.StackedAreaChart;
+                    return Oak.Core.Chart.PlotType.StackedArea;
                 case Office.Augmentation.ChartType.xlAreaStacked100:
                 case Office.Augmentation.ChartType.xlAreaStacked100_3DEffect:
-                    return Oak.Core.Chart.PlotType.StackedArea100Chart;
+                    return Oak.Core.Chart.PlotType.Stacked100Area;
                 default:
                     throw new InvalidOperationException();
             }
@@ -449,10 +449,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         {
             switch (plotType)
             {
-                case Oak.Core.Chart.PlotType.ClusteredBarChart:
-                case Oak.Core.Chart.PlotType.ClusteredBarLineCombinationChart:
-                case Oak.Core.Chart.PlotType.StackedBarChart:
-                case Oak.Core.Chart.PlotType.StackedBarLineCombinationChart:
+                case Oak.Core.Chart.PlotType.ClusteredBar:
+                case Oak.Core.Chart.PlotType.ClusteredBarWithLine:
+                case Oak.Core.Chart.PlotType.StackedBar:
+                case Oak.Core.Chart.PlotType.StackedBarWithLine:
                     return true;
                 default:
                     return false;
@@ -493,8 +493,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                 seriesDefinitionCollection = seriesDefinitionCollection.SetItem(i, seriesDefinition);
             }
 
+            // The snapshot's series are baked back into the stored series definitions.
             return
-                seriesDefinitionCollection.Pipe(chartObject.Structure.WithSeries).
+                seriesDefinitionCollection.Select(series => series.Bake()).ToImmutableArray().
+                                           Pipe(chartObject.Structure.WithSeries).
                                            Pipe(chartObject.WithStructure);
         }
 
@@ -528,8 +530,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                 // here.
                 if (index >= 0 && index < seriesDefinitionCollection.Length)
                 {
-                    var seriesDefinition = seriesDefinitionCollection[index].
-                                           WithValueAxisKey(matchingValueAxisKey);
+                    var seriesDefinition = seriesDefinitionCollection[index] with { ValueAxisKey = matchingValueAxisKey };
                     seriesDefinitionCollection = seriesDefinitionCollection.SetItem(index, seriesDefinition);
                 }
             }
