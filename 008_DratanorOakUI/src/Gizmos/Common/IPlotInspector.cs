@@ -9,9 +9,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.PlotRendering;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure;
-using Dratanor.Oak.UI.Gizmos.Common.PlotInspection;
 using ImmutableDictionary = System.Collections.Immutable.ImmutableDictionary;
-using Dictionary = System.Collections.Generic.Dictionary<Dratanor.Oak.Core.Modification.Modifiers.PlotDefinitionKey, Dratanor.Oak.Core.PlotRendering.Renderings.IPlotDefinitionRendering>;
 
 namespace Dratanor.Oak.UI.Gizmos.Common
 {
@@ -22,7 +20,7 @@ namespace Dratanor.Oak.UI.Gizmos.Common
     public interface IPlotInspector
     {
         ImmutableArray<InteractionPoint> FindInteractionPoints(PageObjectKey pageObjectKey, PlotDefinitionKey plotDefinitionKey, ISyntaxNodePath nodePath, Rect bounds);
-        PlotInspection.IPlotInspection.PlotInfo FindPlotInfo(PageObjectKey pageObjectKey, PlotDefinitionKey plotDefinitionKey);
-        IObservable<PlotInspection.IPlotInspection.PlotInfo> ObservePlotInfo(PageObjectKey pageObjectKey, PlotDefinitionKey plotDefinitionKey);
+        IPlotInspection.PlotInfo FindPlotInfo(PageObjectKey pageObjectKey, PlotDefinitionKey plotDefinitionKey);
+        IObservable<IPlotInspection.PlotInfo> ObservePlotInfo(PageObjectKey pageObjectKey, PlotDefinitionKey plotDefinitionKey);
     }
 }
