@@ -301,14 +301,10 @@ namespace Dratanor.Oak.Composition
       else
         container.Register<IUiOperationIdTransformer, PassThroughIdTransformer>(Lifestyle.Singleton);
 
-      // Register data service factories.
+      // Register data service factories. The Excel data service factory reads the SpreadsheetML
+      // that the clipboard holds, and otherwise the workbook through interop.
 
-      container.Register<IDataServiceFactory, InteropReaderDataServiceFactory>(Lifestyle.Singleton);
-
-      // With this flag on, the clipboard-reader factory wraps the interop reader factory. Without
-      // it, data is only read through interop.
-      if (configuration.IsEnabled("ReadSpreadsheetML"))
-        container.RegisterDecorator<IDataServiceFactory, ClipboardReaderDataServiceFactory>(Lifestyle.Singleton);
+      container.Register<IExcelDataServiceFactory, ExcelDataServiceFactory>(Lifestyle.Singleton);
 
       container.Register<IClipboard, ClipboardShim>(Lifestyle.Singleton);
       container.Register<IExcelXmlSpreadsheetClipboardDataParser, ExcelXmlSpreadsheetClipboardDataParser>(Lifestyle.Singleton);
