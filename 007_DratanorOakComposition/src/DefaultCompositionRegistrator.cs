@@ -351,7 +351,7 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IExcelDataReader, DefaultExcelDataReader>(Lifestyle.Singleton);
       container.Register<IExcelDataReaderResolver, StrategicExcelDataReaderResolver>(Lifestyle.Singleton);
-      container.Register<IExcelWorkbookConnector, ExcelWorkbookConnector>(Lifestyle.Scoped);
+      container.Register<Core.DataConnections.Establishment.IExcelWorkbookConnector, Core.DataConnections.Establishment.ExcelWorkbookConnector>(Lifestyle.Scoped);
       container.Register<IExcelPropertyReader, ExcelPropertyReader>(Lifestyle.Singleton);
       container.Register<Dratanor.Data.Excel.Reading.IExcelRangeStyleReader, Dratanor.Data.Excel.Reading.ExcelRangeStyleReader>(Lifestyle.Singleton);
       container.Register<IExcelDataParser, ExcelDataParser>(Lifestyle.Singleton);
