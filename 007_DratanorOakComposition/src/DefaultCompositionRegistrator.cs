@@ -171,7 +171,7 @@ namespace Dratanor.Oak.Composition
         // because the application disposes view models itself. Anything that creates a view model
         // must dispose it.
         registration.SuppressDiagnosticWarning(
-          DiagnosticType.DisposableTransientComponent,
+          global::SimpleInjector.Diagnostics.DiagnosticType.DisposableTransientComponent,
           "Handled by application code");
 
         container.AddRegistration(viewModelType, registration);
@@ -469,14 +469,12 @@ namespace Dratanor.Oak.Composition
 
       container.Register<ICustomizationDuplication, CustomizationDuplication>(Lifestyle.Singleton);
 
-      // Register formatted number rendering
-      container.Register<IFormattedNumberRenderer, FormattedNumberRenderer>(Lifestyle.Singleton);
       // SyntaxTreeRenderer is built by hand, not by auto-wiring. If its constructor changes, this
       // lambda has to change with it. IFlagRepository is registered just below, which is fine
-      // because the lambda only runs on the first resolve.
-      container.Register<ISyntaxTreeRenderer>(() => new SyntaxTreeRenderer(
+      // because the lambda only runs on the first resolve. Numbers it formats through the static
+      // FormattedNumberRenderer.
+      container.Register<SyntaxTreeRenderer>(() => new SyntaxTreeRenderer(
         container.GetInstance<Dratanor.Elements.Text.ITextMeasurer>(),
-        container.GetInstance<IFormattedNumberRenderer>(),
         container.GetInstance<IFlagRepository>()), Lifestyle.Singleton);
 
       container.Register<IFontLoader, FontLoader>(Lifestyle.Singleton);
@@ -572,7 +570,7 @@ namespace Dratanor.Oak.Composition
       container.Register<IContextTemplatePreviewGeneratorFactory, ContextTemplatePreviewGeneratorFactory>(Lifestyle.Scoped);
       container.Collection.Append<ITemplatePreviewGenerator, PageObjectResourceDataTemplatePreviewGenerator>(Lifestyle.Singleton);
 
-      container.Register<ITemplateFilterService, TemplateFilterService>(Lifestyle.Singleton);
+      container.Register<ITemplateFilterService, FilteredTemplateLoader>(Lifestyle.Singleton);
       container.Register<IFilteredTemplateSourceService, FilteredTemplateSourceService>(Lifestyle.Singleton);
 
       container.Register<ITemplateResolverContainer, TemplateResolverContainer>(Lifestyle.Singleton);
