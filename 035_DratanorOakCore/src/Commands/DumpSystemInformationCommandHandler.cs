@@ -10,9 +10,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Dratanor.Excel;
 
 namespace Dratanor.Oak.Core.Commands
 {
+    using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
     [HasActivePage]
     [VisualizeProgress]
     public sealed class DumpSystemInformationCommandHandler

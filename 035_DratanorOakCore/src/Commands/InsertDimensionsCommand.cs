@@ -13,6 +13,7 @@ using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.Analytics;
 using Dratanor.Data.Infrastructure;
 using Dratanor.WebApi.Models;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -67,7 +68,7 @@ public sealed class InsertDimensionsCommandHandler(
         var newStructure = afterTable.Populate(tableObjectResult.TableObject).Structure;
 
         var selections =
-            SelectionTransition.FromDifference(newStructure, tableObjectResult.Structure, command.Direction);
+            SelectionTransition.FromDifference((Structure)newStructure, tableObjectResult.Structure, command.Direction);
 
         var setResult = SelectionTransition.CreateSelectOnlyDimensionsProcess(command.TableObjectKey, selections,
             command.Direction);

@@ -105,7 +105,7 @@ public static class LegendObjectProcessor
         // notification carries the font's invariant name, so the package is still built.
         if (fontValue.Validate(ambientContext))
         {
-            properties = properties.SetProperty(fontValue, new AllSelector());
+            properties = properties.SetProperty<FontFamilyProperty, ImmutableFontFamily>(fontValue, new AllSelector());
         }
         else 
         {
@@ -130,7 +130,7 @@ public static class LegendObjectProcessor
 
             var selector = new ExactNodeSelector(rectInstance);
 
-            package = package.SetProperty(new ColorSchemeBrush(colorScheme, index, treeArray.Count), selector, new NotificationTrace(legendObject, "Failed to get the color referenced"));
+            package = package.SetProperty<FillProperty, Color>(new ColorSchemeBrush(colorScheme, index, treeArray.Count), selector, new NotificationTrace(legendObject, "Failed to get the color referenced"));
         }
 
         return package;
