@@ -1,5 +1,4 @@
 using Dratanor.Library.Clipboard;
-using WindowsClipboardDataFormats = System.Windows.DataFormats;
 
 namespace Dratanor.Oak.Core;
 
