@@ -171,7 +171,7 @@ namespace Dratanor.Oak.Composition
         // because the application disposes view models itself. Anything that creates a view model
         // must dispose it.
         registration.SuppressDiagnosticWarning(
-          DiagnosticType.DisposableTransientComponent,
+          global::SimpleInjector.Diagnostics.DiagnosticType.DisposableTransientComponent,
           "Handled by application code");
 
         container.AddRegistration(viewModelType, registration);
@@ -301,14 +301,10 @@ namespace Dratanor.Oak.Composition
       else
         container.Register<IUiOperationIdTransformer, PassThroughIdTransformer>(Lifestyle.Singleton);
 
-      // Register data service factories.
+      // Register data service factories. The Excel data service factory reads the SpreadsheetML
+      // that the clipboard holds, and otherwise the workbook through interop.
 
-      container.Register<IDataServiceFactory, InteropReaderDataServiceFactory>(Lifestyle.Singleton);
-
-      // With this flag on, the clipboard-reader factory wraps the interop reader factory. Without
-      // it, data is only read through interop.
-      if (configuration.IsEnabled("ReadSpreadsheetML"))
-        container.RegisterDecorator<IDataServiceFactory, ClipboardReaderDataServiceFactory>(Lifestyle.Singleton);
+      container.Register<IExcelDataServiceFactory, ExcelDataServiceFactory>(Lifestyle.Singleton);
 
       container.Register<IClipboard, ClipboardShim>(Lifestyle.Singleton);
       container.Register<IExcelXmlSpreadsheetClipboardDataParser, ExcelXmlSpreadsheetClipboardDataParser>(Lifestyle.Singleton);
@@ -355,7 +351,7 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IExcelDataReader, DefaultExcelDataReader>(Lifestyle.Singleton);
       container.Register<IExcelDataReaderResolver, StrategicExcelDataReaderResolver>(Lifestyle.Singleton);
-      container.Register<IExcelWorkbookConnector, ExcelWorkbookConnector>(Lifestyle.Scoped);
+      container.Register<Core.DataConnections.Establishment.IExcelWorkbookConnector, Core.DataConnections.Establishment.ExcelWorkbookConnector>(Lifestyle.Scoped);
       container.Register<IExcelPropertyReader, ExcelPropertyReader>(Lifestyle.Singleton);
       container.Register<Dratanor.Data.Excel.Reading.IExcelRangeStyleReader, Dratanor.Data.Excel.Reading.ExcelRangeStyleReader>(Lifestyle.Singleton);
       container.Register<IExcelDataParser, ExcelDataParser>(Lifestyle.Singleton);
@@ -473,14 +469,12 @@ namespace Dratanor.Oak.Composition
 
       container.Register<ICustomizationDuplication, CustomizationDuplication>(Lifestyle.Singleton);
 
-      // Register formatted number rendering
-      container.Register<IFormattedNumberRenderer, FormattedNumberRenderer>(Lifestyle.Singleton);
       // SyntaxTreeRenderer is built by hand, not by auto-wiring. If its constructor changes, this
       // lambda has to change with it. IFlagRepository is registered just below, which is fine
-      // because the lambda only runs on the first resolve.
-      container.Register<ISyntaxTreeRenderer>(() => new SyntaxTreeRenderer(
+      // because the lambda only runs on the first resolve. Numbers it formats through the static
+      // FormattedNumberRenderer.
+      container.Register<SyntaxTreeRenderer>(() => new SyntaxTreeRenderer(
         container.GetInstance<Dratanor.Elements.Text.ITextMeasurer>(),
-        container.GetInstance<IFormattedNumberRenderer>(),
         container.GetInstance<IFlagRepository>()), Lifestyle.Singleton);
 
       container.Register<IFontLoader, FontLoader>(Lifestyle.Singleton);
@@ -576,7 +570,7 @@ namespace Dratanor.Oak.Composition
       container.Register<IContextTemplatePreviewGeneratorFactory, ContextTemplatePreviewGeneratorFactory>(Lifestyle.Scoped);
       container.Collection.Append<ITemplatePreviewGenerator, PageObjectResourceDataTemplatePreviewGenerator>(Lifestyle.Singleton);
 
-      container.Register<ITemplateFilterService, TemplateFilterService>(Lifestyle.Singleton);
+      container.Register<ITemplateFilterService, FilteredTemplateLoader>(Lifestyle.Singleton);
       container.Register<IFilteredTemplateSourceService, FilteredTemplateSourceService>(Lifestyle.Singleton);
 
       container.Register<ITemplateResolverContainer, TemplateResolverContainer>(Lifestyle.Singleton);
