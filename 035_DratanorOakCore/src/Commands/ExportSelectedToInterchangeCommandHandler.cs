@@ -1,5 +1,6 @@
 #region
 
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;

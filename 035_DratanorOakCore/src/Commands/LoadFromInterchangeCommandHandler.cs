@@ -1,8 +1,11 @@
+using System.IO;
 using System.Text.Json;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Interchange;
 using Dratanor.Data.DataServices;
 using Grunt.Interchange.V1.ContentModel.Serialization;
+using Grunt.Interchange.V1.ContentModel.Definitions;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -35,11 +35,11 @@ namespace Dratanor.Oak.Core.Commands
             // ArgumentException before anything runs.
             var process = customizationTarget.Granularity switch
             {
-                Plotting.DateAxisLevel.Day => (IProcess<Plotting.DateAxisGranularity, Plotting.DateAxisGranularity>)new SetGanttDateAxisDaysGranularityProcess(command.Visible),
-                Plotting.DateAxisLevel.Weeks => new SetGanttDateAxisWeeksGranularityProcess(command.Visible),
-                Plotting.DateAxisLevel.Month => new SetGanttDateAxisMonthsGranularityProcess(command.Visible),
-                Plotting.DateAxisLevel.Quarters => new SetGanttDateAxisQuartersGranularityProcess(command.Visible),
-                Plotting.DateAxisLevel.Year => new SetGanttDateAxisYearGranularityProcess(command.Visible),
+                var level when level == Plotting.DateAxisLevel.Day => (IProcess<Plotting.DateAxisGranularity, Plotting.DateAxisGranularity>)new SetGanttDateAxisDaysGranularityProcess(command.Visible),
+                var level when level == Plotting.DateAxisLevel.Weeks => new SetGanttDateAxisWeeksGranularityProcess(command.Visible),
+                var level when level == Plotting.DateAxisLevel.Month => new SetGanttDateAxisMonthsGranularityProcess(command.Visible),
+                var level when level == Plotting.DateAxisLevel.Quarters => new SetGanttDateAxisQuartersGranularityProcess(command.Visible),
+                var level when level == Plotting.DateAxisLevel.Year => new SetGanttDateAxisYearGranularityProcess(command.Visible),
 
                 var granularity => throw new ArgumentException($"No process implementation for {granularity}")
             };
