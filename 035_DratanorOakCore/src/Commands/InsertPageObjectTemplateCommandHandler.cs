@@ -5,6 +5,7 @@ using Dratanor.WebApi.Models;
 using Dratanor.Data.DataServices;
 using Dratanor.Oak.Core.Upgrades;
 using Dratanor.Oak.Core.Cloning;
+using Dratanor.Foundation;
 namespace Dratanor.Oak.Core.Commands;
 
 [RequiredLicenseCapability(LicenseCapability.Create)]

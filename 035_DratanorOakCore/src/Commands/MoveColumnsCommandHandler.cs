@@ -4,6 +4,7 @@ using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.TabularProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
 namespace Dratanor.Oak.Core.Commands;
 
 [RequiredLicenseCapability(LicenseCapability.Manipulation)]

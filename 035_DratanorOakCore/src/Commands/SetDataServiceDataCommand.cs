@@ -4,8 +4,11 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.Processes;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Commands;
+
+using InjectNewDataIntoDataServiceProcess = Dratanor.Oak.Core.Processes.DataServiceProcesses.InjectNewDataIntoDataServiceProcess;
 
 public sealed record SetDataServiceDataCommand(DataServiceKey DataServiceKey, IData Data);
 

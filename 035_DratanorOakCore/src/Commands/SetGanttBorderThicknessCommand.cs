@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.DocumentModel.Keys;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
+using ProjectProcesses = Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 
 namespace Dratanor.Oak.Core.Commands;

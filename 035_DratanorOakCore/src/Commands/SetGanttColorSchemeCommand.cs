@@ -11,6 +11,7 @@ using Dratanor.Foundation;
 using Dratanor.Elements.Primitives;
 using Dratanor.Elements;
 using Dratanor.Oak.Core.Modification.Styling;
+using ProjectProcesses = Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 
 namespace Dratanor.Oak.Core.Commands;

@@ -10,6 +10,7 @@ using Dratanor.WebApi.Models;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core.SelectionSystem;
 using Oa = Dratanor.Analytics;
+using ProjectProcesses = Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 namespace Dratanor.Oak.Core.Commands;
 

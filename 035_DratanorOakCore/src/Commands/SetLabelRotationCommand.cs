@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.WebApi.Models;
 using Oa = Dratanor.Analytics;
+using ProjectProcesses = Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 namespace Dratanor.Oak.Core.Commands;
 

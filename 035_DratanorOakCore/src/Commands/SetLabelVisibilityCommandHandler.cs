@@ -16,6 +16,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.WebApi.Models;
+using TextRun = Dratanor.Data.Infrastructure.TextRun;
 
 namespace Dratanor.Oak.Core.Commands;
 

@@ -4,6 +4,7 @@ using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+using Dratanor.Oak.Core.Processes.ProjectProcesses;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>
