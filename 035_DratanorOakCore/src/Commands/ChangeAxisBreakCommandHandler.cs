@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.ValueAxisSettingsProcesses;
 using Dratanor.WebApi.Models;
-using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Commands
 {

@@ -20,6 +20,7 @@ using Dratanor.Oak.Core.Enums;
 namespace Dratanor.Oak.Core.Commands
 {
     using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+    using ChangeValueAxisSettingsProcess = Dratanor.Oak.Core.Processes.ValueAxisSettingsProcesses.ChangeValueAxisSettingsProcess;
 	/// <summary>
 	/// Immutable request to set a break on one value axis; Ratio is passed through unchanged, so
 	/// any range check lies with the process, not here.

@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.WebApi.Models;
 using Grunt.Api.Client;
 using Microsoft.Extensions.DependencyInjection;
-using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Commands;
 

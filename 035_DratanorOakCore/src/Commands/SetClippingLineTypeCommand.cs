@@ -8,7 +8,6 @@ using Dratanor.Library.Serializable.References;
 using Dratanor.WebApi.Models;
 using Grunt.Api.Client;
 using Microsoft.Extensions.DependencyInjection;
-using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Commands;
 

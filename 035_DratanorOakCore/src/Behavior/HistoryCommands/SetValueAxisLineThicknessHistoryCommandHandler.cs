@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Processes.ValueAxisSettingsProcesses;
-using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
