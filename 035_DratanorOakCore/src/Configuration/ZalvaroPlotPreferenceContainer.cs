@@ -18,7 +18,7 @@ public sealed class ZalvaroPlotPreferenceContainer : IPlotPreferenceConfiguratio
         _inner = inner;
     }
 
-    public bool AllowOverflowForCharts => _inner.AllowOverflowForCharts;
+    public bool FixedChartArea => _inner.FixedChartArea;
     /// <summary>
     /// Fixed dark grey border regardless of the inner configuration.
     /// </summary>
