@@ -623,4 +623,9 @@ public static class IEnumerableExtensions
                 : transformer(x.start) + "-" + transformer(x.end))
             .Pipe(x => string.Join(", ", x));
     }
+
+    /// <summary>
+    /// Runs the sequence once and hands on its items, so later enumerations do not run it again.
+    /// </summary>
+    public static IEnumerable<T> ForceEvaluation<T>(this IEnumerable<T> source) => source.ToArray();
 }
