@@ -35,6 +35,7 @@ using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Evaluators;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Content;
 using Dratanor.Oak.Core.Data;
@@ -42,6 +43,7 @@ using Dratanor.Oak.Core.Data.Naming;
 using Dratanor.Oak.Core.DataConnections;
 using Dratanor.Oak.Core.DataConnections.Establishment;
 using Dratanor.Oak.Core.DataImport;
+using Dratanor.Oak.Core.DataServiceManagement;
 using Dratanor.Oak.Core.Dimensions;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.DocumentModel;
@@ -256,6 +258,7 @@ namespace Dratanor.Oak.Composition
 
       // Only one ILog is ever registered. LogErrorsToWeb is checked first, so it wins even on the
       // integration test host.
+      container.Register<LogAuthenticationState>(Lifestyle.Singleton);
       if (configuration.IsEnabled("LogErrorsToWeb"))
         container.Register<ILog, WebLog>(Lifestyle.Singleton);
       else if (configuration.IsEnabled("IntegrationTestHost"))
@@ -353,6 +356,9 @@ namespace Dratanor.Oak.Composition
       container.Register<IExcelDataReaderResolver, StrategicExcelDataReaderResolver>(Lifestyle.Singleton);
       container.Register<Core.DataConnections.Establishment.IExcelWorkbookConnector, Core.DataConnections.Establishment.ExcelWorkbookConnector>(Lifestyle.Scoped);
       container.Register<IExcelPropertyReader, ExcelPropertyReader>(Lifestyle.Singleton);
+      container.Register<global::Grunt.Sources.Excel.IExcelWriter, global::Grunt.Sources.Excel.ExcelWriter>(Lifestyle.Singleton);
+      container.Register<global::Grunt.Sources.Excel.IRangeService, global::Grunt.Sources.Excel.RangeService>(Lifestyle.Singleton);
+      container.Register<global::Grunt.Sources.Excel.IExcelApplicationExecutionManager, global::Grunt.Sources.Excel.ExcelApplicationExecutionManager>(Lifestyle.Singleton);
       container.Register<Dratanor.Data.Excel.Reading.IExcelRangeStyleReader, Dratanor.Data.Excel.Reading.ExcelRangeStyleReader>(Lifestyle.Singleton);
       container.Register<IExcelDataParser, ExcelDataParser>(Lifestyle.Singleton);
       container.Register<Dratanor.Data.Excel.IExcelRangeService, Dratanor.Excel.Services.ExcelInteropRangeService>(Lifestyle.Singleton);
@@ -382,6 +388,18 @@ namespace Dratanor.Oak.Composition
       // Serialization system: Register FileService as IFileService and as a preloadable singleton.
       container.Register<IFileService, FileService>(Lifestyle.Singleton);
       container.Collection.Append<IPreloadable, FileService>(Lifestyle.Singleton);
+
+      // Serialization system: the type model of the serializable types, built from the type
+      // analyzer, the IO factories and the serialization service over the model (as the core's
+      // own registrator lists them).
+      container.Register<Dratanor.Serialization.Resolvers.ITypeAnalyzer, GruntTypeAnalyser>(Lifestyle.Singleton);
+      container.Register<TypeModel>(() => new TypeModel(container.GetInstance<Dratanor.Serialization.Resolvers.ITypeAnalyzer>()), Lifestyle.Singleton);
+      container.Register<RootTypeModelProvider>(Lifestyle.Singleton);
+      container.Collection.Register<IExternalTypeModelRegistration>(typeof(DratanorTypeModelRegistrator).Assembly);
+      container.Register<DratanorTypeModelRegistrator>(Lifestyle.Singleton);
+      container.Register<Dratanor.Serialization.ITypeModelProvider>(() => container.GetInstance<DratanorTypeModelRegistrator>(), Lifestyle.Singleton);
+      container.Register<IIOFactorySelector, DratanorIOFactorySelector>(Lifestyle.Singleton);
+      container.Register<ISerializationService, SerializationService>(Lifestyle.Singleton);
 
       container.Register<IComRelease, ComReleaseShim>(Lifestyle.Singleton);
 
@@ -469,6 +487,7 @@ namespace Dratanor.Oak.Composition
 
       container.Register<ICustomizationDuplication, CustomizationDuplication>(Lifestyle.Singleton);
 
+      container.Register<Dratanor.Elements.Text.ITextMeasurer, Dratanor.Elements.Text.DefaultTextMeasurer>(Lifestyle.Singleton);
       // SyntaxTreeRenderer is built by hand, not by auto-wiring. If its constructor changes, this
       // lambda has to change with it. IFlagRepository is registered just below, which is fine
       // because the lambda only runs on the first resolve. Numbers it formats through the static
@@ -526,6 +545,16 @@ namespace Dratanor.Oak.Composition
       container.Register<IProgressReporter, ProgressHandler>(Lifestyle.Singleton);
 
       container.Register<ISessionManager, SessionManager>(Lifestyle.Singleton);
+      // What the session manager builds each session with: its UI managers, the data importers
+      // and the fetchers of the data services.
+      container.Register<IUIManagerFactory, UIManagerFactory>(Lifestyle.Singleton);
+      container.Register<IDataImporterManager, DataImporterManager>(Lifestyle.Singleton);
+      container.Register<IExcelDataImporter, ExcelDataImporter>(Lifestyle.Singleton);
+      container.Collection.Append<IDataServiceFetcher, ExcelDataServiceFetcher>(Lifestyle.Singleton);
+      container.Collection.Append<IDataServiceFetcher, SqlDataServiceFetcher>(Lifestyle.Singleton);
+      container.Collection.Append<IDataServiceFetcher, JsonDataServiceFetcher>(Lifestyle.Singleton);
+      // The calculation engine's broker stays out of the build; without it formulas are not calculated.
+      container.Register<IDataBroker, DummyDataBroker>(Lifestyle.Singleton);
 
       container.Register<ITableObjectContextMenuItemsFactory, TableObjectContextMenuItemsFactory>(Lifestyle.Singleton);
       container.Register<IChartObjectContextMenuItemsFactory, ChartObjectContextMenuItemsFactory>(Lifestyle.Scoped);
@@ -551,6 +580,8 @@ namespace Dratanor.Oak.Composition
       // the run.
       container.Register<IIOFactory>(() => container.GetInstance<IIOFactorySelector>().PageObjectDuplication, Lifestyle.Singleton);
 
+      container.Register<Core.Decorators.IProxyConfiguration, Core.Decorators.DefaultProxyConfiguration>(Lifestyle.Singleton);
+      container.Register<Core.Decorators.IHttpClientFactory, Core.Decorators.ProxyAwareHttpClientFactory>(Lifestyle.Singleton);
       container.Register<Core.Decorators.IWebApiClientFactory, Core.Decorators.WebApiClientFactory>(Lifestyle.Singleton);
       container.Register<IWebApiClient, Core.Decorators.WebApiClientProxy>(Lifestyle.Singleton);
 

@@ -152,6 +152,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBakingOven, BakingOven>(Lifestyle.Singleton);
             container.Register<IEmailGenerator, OutlookEmailGenerator>(Lifestyle.Singleton);
 
+            // The add-in's own serializers join the core's type model.
+            container.RegisterDecorator<Dratanor.Serialization.ITypeModelProvider, PowerPointTypeModelProvider>(Lifestyle.Singleton);
+
             container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
             container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);
             container.Register<PowerPointRibbonConfiguration>(Lifestyle.Singleton);
