@@ -77,7 +77,7 @@ public sealed class StatefulCommandHandlerContainer : IStatefulCommandHandlerCon
     /// <typeparam name="TCommand">The command type</typeparam>
     /// <returns>An evaluation mode</returns>
     private ICommandEvaluator ResolveEvaluator<TCommand>(ICommandHandlerBase<TCommand, ICommandContext> handler) =>
-        _commandEvaluatorResolver.Resolve(handler) ?? CanExecuteEvaluator.Instance;
+        _commandEvaluatorResolver.Resolve(handler) ?? new Behavior.Evaluators.CanExecuteEvaluator();
 
     private ICommandHandler<TCommand, ICommandContext> ResolveMetricsTracking<TCommand>(
         ICommandHandler<TCommand, ICommandContext> handler)
