@@ -723,6 +723,66 @@ namespace Dratanor.Oak.Composition
 
       container.Register<ILicenseCapabilityEvaluatorFactory, LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
 
+      // The data importers, template deleters and editors, schedulers, evaluators, readers and the
+      // communication server, as the core's own registrator lists them.
+      container.Register<global::Dratanor.Oak.Core.Services.ICloudClient, global::Dratanor.Oak.Core.Services.CloudClient>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Oak.Core.Services.IPublicApiConnectivityCheck, global::Dratanor.Oak.Core.Services.PublicApiConnectivityCheck>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.IJsonImporter, Core.DataImport.JsonImporter>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.SqlDatabase.ISqlImporter, Core.DataImport.SqlDatabase.SqlImporter>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.Api.V1.IPageObjectFactory, Core.DataImport.Api.V1.PageObjectFactory>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.Api.V1.IModifierFactory, Core.DataImport.Api.V1.ModifierFactory>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.ISqlDataFetcher, Core.DataImport.SqlDatabase.SqlDataFetcher>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.SqlDatabase.ISqlDataReader, Core.DataImport.SqlDatabase.SqlReader>(Lifestyle.Singleton);
+      container.Register<Core.Processes.Selection.ISelectionResultInspector, Core.Processes.Selection.SelectionResultInspector>(Lifestyle.Scoped);
+      container.Register<Core.Templates.IArkTemplateService, Core.Templates.ArkTemplateService>(Lifestyle.Singleton);
+      container.Register<Core.Templates.ITemplateDeleterContainer, Core.Templates.TemplateDeleterContainer>(Lifestyle.Scoped);
+      container.Collection.Append<Core.Templates.ITemplateDeleter, Core.Templates.LocalPptxSlideTemplateDeleter>(Lifestyle.Scoped);
+      container.Register<Core.Templates.ITemplateEventsContainer, Core.Templates.TemplateEventsContainer>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Oak.Core.Services.ITableExampleDataFactory, global::Dratanor.Oak.Core.Services.TableExampleDataFactory>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Oak.Core.Services.IAuxiliaryShapeTypeResolver, global::Dratanor.Oak.Core.Services.AuxiliaryShapeTypeResolver>(Lifestyle.Scoped);
+      container.Register<global::Dratanor.Oak.Core.IO.IGrtFileReader, global::Dratanor.Oak.Core.IO.GrtFileReader>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Oak.Core.IO.IGrtFileWriter, global::Dratanor.Oak.Core.IO.GrtFileWriter>(Lifestyle.Singleton);
+      container.Register<Core.NotificationSystem.IAppNotificationSource, Core.NotificationSystem.AppNotificationSource>(Lifestyle.Singleton);
+      container.Register<Core.Processes.IAuxiliaryShapeStyleInspector, Core.Processes.AuxiliaryShapeStyleInspector>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ISelectedPageObjectQuantityEvaluatorFactory, Core.Evaluators.SelectedPageObjectQuantityEvaluatorFactory>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.IPageObjectSelectionQuantifier, Core.Evaluators.PageObjectSelectionQuantifier>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.IHasActivePageEvaluator, Core.Evaluators.HasActivePageEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ISelectedLabelCanPlaceEvaluator, Core.Evaluators.SelectedLabelCanPlaceEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ISelectedValueAxisCanResetScaleEvaluator, Core.Evaluators.SelectedValueAxisCanResetScaleEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ISelectedCategoryAxisCanResetEvaluator, Core.Evaluators.SelectedCategoryAxisCanResetEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.IChartObjectSelectionCanResetAllSeriesEvaluator, Core.Evaluators.ChartObjectSelectionCanResetAllSeriesEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanHideSelectedGanttColumnEvaluator, Core.Evaluators.CanHideSelectedGanttColumnEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanDeleteSelectedColumnsEvaluator, Core.Evaluators.CanDeleteSelectedColumnsEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanDeleteSelectedRowsEvaluator, Core.Evaluators.CanDeleteSelectedRowsEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanUnhideSelectedColumnsEvaluator, Core.Evaluators.CanUnhideSelectedColumnsEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanUnhideSelectedRowsEvaluator, Core.Evaluators.CanUnhideSelectedRowsEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanSortSelectedColumnEvaluator, Core.Evaluators.CanSortSelectedColumnEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanSortSelectedRowEvaluator, Core.Evaluators.CanSortSelectedRowEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanSortSelectedChartByCategoryEvaluator, Core.Evaluators.CanSortSelectedChartByCategoryEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanResetSortedSelectedChartEvaluator, Core.Evaluators.CanResetSortedSelectedChartEvaluator>(Lifestyle.Scoped);
+      container.Register<global::Dratanor.Data.Readers.Json.IJsonFileReader, global::Dratanor.Data.Readers.Json.JsonFileReader>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Data.Api.V1.IDataConverter, global::Dratanor.Data.Api.V1.DataConverter>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Data.Api.IDataKeyMappingStrategy, global::Dratanor.Data.Api.IndexBasedKeyMappingStrategy>(Lifestyle.Singleton);
+      container.Register<global::Dratanor.Oak.Core.Services.IGlobalReadOnlySource, global::Dratanor.Oak.Core.Services.GlobalReadOnlySource>(Lifestyle.Singleton);
+      container.Register<Core.Templates.ITemplateSourceMerger, Core.Templates.TemplateSourceMerger>(Lifestyle.Singleton);
+
+      // The text style commands have two sets of handlers: on the visual grid's static customization
+      // stack, or through modifiers; the flag picks one (the generated registrations hold neither).
+      if (configuration.IsEnabled("IsStaticCustomizationStackEnabledInVisualGrid"))
+      {
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.ToggleBoldCommand, ICommandContext>, Dratanor.Oak.Core.Commands.ToggleStaticBoldCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.ToggleItalicCommand, ICommandContext>, Dratanor.Oak.Core.Commands.ToggleStaticItalicCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.ToggleUnderlineCommand, ICommandContext>, Dratanor.Oak.Core.Commands.ToggleStaticUnderlineCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.IncreaseStaticFontSizeCommand, ICommandContext>, Dratanor.Oak.Core.Commands.IncreaseStaticFontSizeCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.DecreaseStaticFontSizeCommand, ICommandContext>, Dratanor.Oak.Core.Commands.DecreaseStaticFontSizeCommandHandler>(Lifestyle.Scoped);
+      }
+      else
+      {
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.ToggleBoldCommand, ICommandContext>, Dratanor.Oak.Core.Commands.ToggleModifierBoldCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.ToggleItalicCommand, ICommandContext>, Dratanor.Oak.Core.Commands.ToggleModifierItalicCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<Dratanor.Oak.Core.Commands.ToggleUnderlineCommand, ICommandContext>, Dratanor.Oak.Core.Commands.ToggleModifierUnderlineCommandHandler>(Lifestyle.Scoped);
+      }
+
       // The core's command handlers, exception handlers, filter suggestors, application state
       // effect handlers and command evaluator resolvers, as its generated registrations list them.
       container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
