@@ -1,3 +1,4 @@
+using System.IO;
 using System.Diagnostics.CodeAnalysis;
 
 using Dratanor.Analytics;
@@ -19,6 +20,8 @@ using Dratanor.Oak.Core.Services;
 using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
+
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 [VisualizeProgress]
 [RequiredLicenseCapability(LicenseCapability.EditData)]
