@@ -20,6 +20,8 @@ public sealed class Key : IEquatable<Key>
 
     public ImmutableByteArray ByteRepresentation => _bytes;
 
+    public bool IsEmpty => _bytes.AsSpan().IsEmpty;
+
     public static Key FromInt32(int value) => new(ImmutableByteArray.Create(BitConverter.GetBytes(value)));
 
     public static Key FromBytes(byte[] bytes) => new(ImmutableByteArray.Create(bytes ?? throw new ArgumentNullException(nameof(bytes))));

@@ -6,6 +6,16 @@ namespace Dratanor.Oak.Core.Migrators;
 
 public static class AxisLevelMigrator
 {
+    /// <summary>
+    /// The date granularity older customizations stored, coarsest first as DateAxisLabelGranularity runs.
+    /// </summary>
+    private enum OldDateGranularityEnum { Year, Quarter, Month, Week, EveryDay }
+
+    /// <summary>
+    /// The date level older label customizations stored.
+    /// </summary>
+    private enum OldDateLevelEnum { Days, Months, Years }
+
     public static void MigrateFromOldDateGranularityEnum(this IMigrationMessage message, uint fromField, uint toField)
     {
         // A value already set on the target field wins, so running this migration twice or after

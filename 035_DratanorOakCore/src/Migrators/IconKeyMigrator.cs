@@ -9,6 +9,7 @@ using Dratanor.Serialization.Composites;
 using System.Collections.Immutable;
 using Dratanor.Library;
 using System.Diagnostics.CodeAnalysis;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Migrators;
 
