@@ -147,8 +147,8 @@ public class GanttElement : Panel, IPlotContainingElement
                     line,
                     borderLineDefinition.Style.Thickness,
                     borderLineDefinition.Style.Color,
-                    Start: cap,
-                    End: cap);
+                    startCap: cap,
+                    endCap: cap);
             }
         }
 
@@ -183,8 +183,8 @@ public class GanttElement : Panel, IPlotContainingElement
                     line,
                     definition.Style.Thickness,
                     definition.Style.Color,
-                    Start: cap,
-                    End: cap);
+                    startCap: cap,
+                    endCap: cap);
             }
         }
     }

@@ -19,7 +19,7 @@ public static class GanttElementExtensions
     [PublicAPI]
     public static T WithBorders<T>(this T self, IEnumerable<GanttElement.HorizontalBorder> horizontalBorders,
                                    IEnumerable<GanttElement.VerticalBorder> verticalBorders) where T : GanttElement =>
-        self.WithNode(self.GanttElementNode with
+        self.WithNode<T>(self.GanttElementNode with
         {
             HorizontalBorders = horizontalBorders.ToImmutableArray(), VerticalBorders = verticalBorders.ToImmutableArray(),
         });
@@ -27,7 +27,7 @@ public static class GanttElementExtensions
     [PublicAPI]
     public static T WithDimensions<T>(this T self, ImmutableArray<StructureDimensionResult> columnDimensions,
                                       ImmutableArray<StructureDimensionResult> rowDimensions) where T : GanttElement =>
-        self.WithNode(self.GanttElementNode with
+        self.WithNode<T>(self.GanttElementNode with
         {
             ColumnDimensions = columnDimensions, RowDimensions = rowDimensions,
         });
@@ -40,7 +40,7 @@ public static class GanttElementExtensions
     public static T WithPlots<T>(this T self, ImmutableArray<IPlot> horizontalPlots) where T : GanttElement
     {
         var plotControls = CreatePlotControls(horizontalPlots);
-        return self.WithNode(self.GanttElementNode with { Plots = plotControls, });
+        return self.WithNode<T>(self.GanttElementNode with { Plots = plotControls, });
     }
 
     /// <summary>

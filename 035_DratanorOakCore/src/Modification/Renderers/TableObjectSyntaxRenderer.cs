@@ -1,5 +1,6 @@
 using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Elements;
+using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
@@ -39,7 +40,7 @@ public sealed class TableObjectSyntaxRenderer
                 var annotation = borderNode.Annotation;
 
                 // Horizontal borders are keyed by column and the gap between rows.
-                yield return new TableElement.HorizontalBorder(annotation.ColumnIndex, annotation.RowGapIndex, new(lineStyle, thickness, color, zOrder));
+                yield return new TableElement.HorizontalBorder(annotation.ColumnIndex, annotation.RowGapIndex, new(ToLine(lineStyle), thickness, color, zOrder));
             }
         }
     }
@@ -60,7 +61,7 @@ public sealed class TableObjectSyntaxRenderer
                 var annotation = borderNode.Annotation;
 
                 // Vertical borders are keyed by the gap between columns and the row.
-                yield return new TableElement.VerticalBorder(annotation.ColumnGapIndex, annotation.RowIndex, new(lineStyle, thickness, color, zOrder));
+                yield return new TableElement.VerticalBorder(annotation.ColumnGapIndex, annotation.RowIndex, new(ToLine(lineStyle), thickness, color, zOrder));
             }
         }
     }
@@ -84,4 +85,18 @@ public sealed class TableObjectSyntaxRenderer
 
         return table;
     }
+
+    /// <summary>
+    /// The dash pattern a cell border's line style draws with; a double line draws as one solid line and the
+    /// dash-dot styles as dashes, the patterns the elements hold.
+    /// </summary>
+    private static Line ToLine(BorderLineStyle lineStyle) => lineStyle switch
+    {
+        BorderLineStyle.Dot => Line.Dot,
+        BorderLineStyle.SpacedDot => Line.SpacedDot,
+        BorderLineStyle.Dash or BorderLineStyle.DashDot or BorderLineStyle.DashDotDot => Line.Dash,
+        BorderLineStyle.MediumDash => Line.MediumDash,
+        BorderLineStyle.LongDash => Line.LongDash,
+        _ => Line.Solid,
+    };
 }
