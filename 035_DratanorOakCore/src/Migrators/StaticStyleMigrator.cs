@@ -19,7 +19,7 @@ public static class StaticStyleMigrator
 		TValueOld,
 		[DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.PublicConstructors | DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties)]
 		TValueNew>(
-		IMigrationMessage message,
+		this IMigrationMessage message,
 		uint oldField,
 		uint newField,
 		Func<TValueOld, TValueNew> migration)

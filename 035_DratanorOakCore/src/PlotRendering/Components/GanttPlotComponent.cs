@@ -505,7 +505,7 @@ public class GanttPlotComponent : IPlotVectorComponent<GanttPlotRenderingPackage
         ArrangeVectorLines(IDateAxis axis, ImmutableDictionary<int, double> processSize, GanttArrangeData plotArrangeData, GanttVector vector,
             IMatrixInfoProvider info, Rectangle tableBounds, Rectangle axisBounds, Rectangle contentBounds)
     {
-        IPlotArrangeMap baseArrange = PlotArrangeMap.Create(new GanttAxisMapElement(axisBounds, axis));
+        IPlotArrangeMap baseArrange = PlotArrangeMap.Create(new Mapping.GanttAxisMapElement(axisBounds, axis));
 
         return vector.Lines
             .Aggregate((baseArrange, arrange: ImmutableArray<GanttLineArrangeData>.Empty, processSizeMap: processSize), (a, line) =>

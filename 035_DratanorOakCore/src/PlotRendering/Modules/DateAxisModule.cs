@@ -171,7 +171,7 @@ public static class DateAxisModule
     /// <returns>The date of the next workday.</returns>
     /// <remarks>Please note that is operates on the date part of the <paramref name="dateTime"/>.
     /// That is so we can use this method just to determine which date range is badge wrt the professional time period.</remarks>
-    public static DateTime GetClosestNextWorkdayStartDate(DateTime dateTime, WeekdayStateMap map)
+    public static DateTime GetClosestNextWorkdayStartDate(this DateTime dateTime, WeekdayStateMap map)
     {
         // Make sure an available date is chosen.
         if (map.GetWeekdayState(dateTime.DayOfWeek) == WeekdayState.Workday)
@@ -206,7 +206,7 @@ public static class DateAxisModule
     /// <returns>The date of the next workday.</returns>
     /// <remarks>Please note that is operates on the date part of the <paramref name="dateTime"/>.
     /// That is so we can use this method just to determine which date range is badge wrt the professional time period.</remarks>
-    public static DateTime GetClosestPreviousWorkdayEndDate(DateTime dateTime, WeekdayStateMap map)
+    public static DateTime GetClosestPreviousWorkdayEndDate(this DateTime dateTime, WeekdayStateMap map)
     {
         // Make sure an available date is chosen.
         if (map.GetWeekdayState(dateTime.DayOfWeek) == WeekdayState.Workday)

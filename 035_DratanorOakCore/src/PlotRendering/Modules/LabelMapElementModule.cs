@@ -241,14 +241,14 @@ public static class LabelMapElementModule
         return LabelMapElement.Create(label, new Rectangle(point.X - size.Width / 2, y, size.Width, size.Height));
     }
 
-    public static HorizontalAnchorPoint GetAnchorPoint(HorizontalAlignment alignment) => alignment switch
+    public static HorizontalAnchorPoint GetAnchorPoint(this HorizontalAlignment alignment) => alignment switch
     {
         HorizontalAlignment.Left => HorizontalAnchorPoint.Left,
         HorizontalAlignment.Right => HorizontalAnchorPoint.Right,
         _ => HorizontalAnchorPoint.Center
     };
 
-    public static VerticalAnchorPoint GetAnchorPoint(VerticalAlignment alignment) => alignment switch
+    public static VerticalAnchorPoint GetAnchorPoint(this VerticalAlignment alignment) => alignment switch
     {
         VerticalAlignment.Top => VerticalAnchorPoint.Top,
         VerticalAlignment.Bottom => VerticalAnchorPoint.Bottom,
