@@ -73,7 +73,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             {
                 var height = pageSetup.SlideHeight;
                 var width = pageSetup.SlideWidth;
-                return new Rectangle(top: 0.0, left: 0.0, width: width, height: height);
+                return new Rectangle(0.0, 0.0, width, height);
             }
 
             if (referenceObject.HasValue)

@@ -106,6 +106,17 @@ public static class RectangleExtensions
         return new Rectangle(self.X - size.Width, self.Y - size.Height, self.Width + size.Width * 2, self.Height + size.Height * 2);
     }
 
+    /// <summary>
+    /// Grows the rectangle to hold the other one as well: the bounds of both. An empty side gives the other.
+    /// </summary>
+    public static Rectangle Inflate(this Rectangle self, Rectangle rect)
+    {
+        if (self.IsEmpty) return rect;
+        if (rect.IsEmpty) return self;
+        return Rectangle.From(new Point(Math.Min(self.Left, rect.Left), Math.Min(self.Top, rect.Top)),
+            new Point(Math.Max(self.Right, rect.Right), Math.Max(self.Bottom, rect.Bottom)));
+    }
+
     public static Rectangle Intersect(this Rectangle self, Rectangle rect)
     {
         // Only an empty input produces Rectangle.Empty.

@@ -249,7 +249,7 @@ namespace Dratanor.Oak.Core.Modules {
                 modifierCore = modifierCore.
                     VisitArray(x => x.Include.ToFunctionalList(), (x, r) => x.WithInclude(r.ToImmutableArray()), x => visitor(pageKey, pageObjectKey, x)).
                     VisitArray(x => x.Exclude.ToFunctionalList(), (x, r) => x.WithExclude(r.ToImmutableArray()), x => visitor(pageKey, pageObjectKey, x));
-                return modifier.WithCore(modifierCore);
+                return modifier.WithModifierCore(modifierCore);
             };
         }
         /// <summary>
