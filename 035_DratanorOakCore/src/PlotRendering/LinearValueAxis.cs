@@ -14,11 +14,11 @@ public sealed class LinearValueAxis : IValueAxis, IMajorTickAxis
         if (maxValue < minValue)
             throw new ArgumentOutOfRangeException(nameof(maxValue),
                 "max value must be greater than or equal to min value");
-        // Min and max must be finite, the major tick must be above zero, and the resolution must
-        // pass the resolution check.
+        // Min and max must be finite, the major tick must not be negative (an axis not yet fitted has
+        // a tick of 0, which gives no ticks), and the resolution must pass the resolution check.
         MinValue = minValue.ValidateArgument(nameof(minValue), DoubleValidation.Finite);
         MaxValue = maxValue.ValidateArgument(nameof(maxValue), DoubleValidation.Finite);
-        MajorTick = majorTick.ValidateArgument(nameof(majorTick), DoubleValidation.Positive);
+        MajorTick = majorTick.ValidateArgument(nameof(majorTick), DoubleValidation.NotNegative);
         Resolution = resolution.ValidateArgument(nameof(resolution), DoubleValidation.Positive | DoubleValidation.PositiveInfinity);
         AxisBreak = axisBreak;
     }

@@ -1,0 +1,167 @@
+using System.Collections.Immutable;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.NumberFormatting;
+using Dratanor.Elements;
+using Dratanor.Elements.Artifacts;
+using Dratanor.Elements.Primitives;
+using Dratanor.Elements.Results;
+using Dratanor.Elements.Text;
+using Dratanor.Library.Geometry;
+using Dratanor.Library.Serializable.Typography;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
+using Dratanor.Oak.Core.Modification.Renderers;
+using Dratanor.Oak.Core.PlotRendering;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.PlotHarvest;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Theming;
+using Grunt.Chromatics;
+using Xunit;
+
+namespace Dratanor.Tests.OakCore.Charts;
+
+/// <summary>
+/// A chart's data goes through its plot definition into the syntax tree, is harvested into plots and
+/// rendered: the bars drawn follow the values of a small table.
+/// </summary>
+public sealed class ChartRenderingTests
+{
+    private sealed class ChartOwner : ISyntaxNodeProducer;
+
+    // Text is measured as 6 points a character and the font size high, so layouts do not need WPF.
+    private sealed class FixedWidthTextMeasurer : ITextMeasurer
+    {
+        public TextMeasureResult Measure(ReadOnlySpan<char> text, ImmutableFont font) => Measure(text.ToString(), font);
+        public TextMeasureResult Measure(string text, ImmutableFont font) => new(text.Length * 6, font.Size * 0.8, font.Size * 0.2, 0);
+        public Size MeasureText(ReadOnlySpan<char> text, ImmutableFont font) => MeasureText(text.ToString(), font);
+        public Size MeasureText(string text, ImmutableFont font) => new(text.Length * 6, font.Size);
+        public Size MeasureText(string text, Size availableSize, ImmutableFont font, TextWrapping wrapping, TextTrimming textTrimming) => MeasureText(text, font);
+    }
+
+    // The page's theme: every theme colour grey. The charts here take their colours from a single-colour scheme.
+    private sealed class GreyTheme : IThemeColorCollection
+    {
+        public Color BackgroundColor => Colors.White;
+        public ThemeColor this[ThemeBaseIndex baseIndex, ThemeVariationIndex variationIndex] => new(Color.FromRgb(128, 128, 128), baseIndex, variationIndex, 0);
+    }
+
+    // The host's page and theme colours: all white.
+    private sealed class WhitePage : ISyntaxExternalReferenceResolver<IExternalColorPointer, Color>
+    {
+        public Color ResolveReference(IExternalColorPointer key) => Colors.White;
+        public bool ValidateReference(IExternalColorPointer key) => true;
+    }
+
+    // The host's fonts: every theme font is the default family.
+    private sealed class DefaultFonts : ISyntaxExternalReferenceResolver<FontFamilyKey, ImmutableFontFamily>
+    {
+        public ImmutableFontFamily ResolveReference(FontFamilyKey key) => ImmutableFontFamily.Default;
+        public bool ValidateReference(FontFamilyKey key) => true;
+    }
+
+    private static readonly Color s_blue = Color.FromRgb(0, 0, 200);
+
+    // One column of category names and one column a series; a row a category.
+    private sealed record Table(DataDimensionKey Names, ImmutableArray<DataDimensionKey> SeriesColumns, ImmutableArray<DataDimensionKey> Rows, PipelineData Data)
+    {
+        public static Table Of(string[] categories, params double[][] series)
+        {
+            var names = DataDimensionKey.CreateUnique();
+            var columns = series.Select(_ => DataDimensionKey.CreateUnique()).ToImmutableArray();
+            var rows = categories.Select(_ => DataDimensionKey.CreateUnique()).ToImmutableArray();
+            var storage = new DenseDataStorage(
+                [new DataDimensionDefinition(names, "Name", true), .. columns.Select((c, i) => new DataDimensionDefinition(c, $"S{i}", true))],
+                [.. rows.Select((r, i) => new DataDimensionDefinition(r, categories[i], true))],
+                ImmutableDictionary<CellDataKey, ContentCell>.Empty);
+            for (var row = 0; row < rows.Length; row++)
+            {
+                storage = storage.SetCell(new CellDataKey(names, rows[row]), new ContentCell(Text.FromString(categories[row]), InteriorStyle.Empty, null));
+                for (var column = 0; column < columns.Length; column++)
+                {
+                    var number = new NumberRun(new Number(series[column][row], CompositeNumberFormat.Default), TextStyle.Empty);
+                    storage = storage.SetCell(new CellDataKey(columns[column], rows[row]), new ContentCell(Text.FromInline(number), InteriorStyle.Empty, null));
+                }
+            }
+            return new Table(names, columns, rows, new PipelineData(new ExternalData(storage, DateTime.UtcNow)));
+        }
+
+        public SeriesStructure Series(ValueAxisKey valueAxisKey) => SeriesStructure.Create(DimensionDirection.Column)
+            .WithItems([.. SeriesColumns.Select(c => SeriesDefinition.Create(SeriesKey.CreateUnique(), valueAxisKey, c))])
+            .WithCategoryDimension(Names);
+    }
+
+    // The chart's syntax package as ChartObjectProcessor builds it: a category node a row, the data and
+    // series in the ambient context, the page object defaults (the data each node reads among them),
+    // the plot definition applied under the root.
+    private static ISyntaxPackageResult Package(IPlotDefinition definition, Table table, params ISyntaxModifier[] modifiers)
+    {
+        var chart = new ChartOwner();
+        var plotOwner = new PlotDefinitionProducer(definition.Key, chart);
+        var builder = new SyntaxPackageBuilder();
+        builder.PushRootNode(new SyntaxNode(
+            new ChartAnnotation(chart, definition.ChartDirection, AllowOverflow: false),
+            [.. table.Rows.Select(row => new SyntaxNode(new PlotCategoryAnnotation(plotOwner, StructureDimensionKey.CreateUnique(), new PartialDataPointer(row, DimensionDirection.Row))))]));
+        builder.AddToAmbientContext(new SeriesDefinitionReferenceResolver(definition.Series));
+        builder.AddToAmbientContext(new DataReferenceCollection(table.Data));
+        builder.AddToAmbientContext<IColorSchemePointer, IColorScheme>(new ColorSchemeResolver(ResourceCollection.Empty, new GreyTheme()));
+        builder.AddToAmbientContext<IExternalColorPointer, Color>(new WhitePage());
+        builder.AddToAmbientContext<FontFamilyKey, ImmutableFontFamily>(new DefaultFonts());
+        builder.AddToAmbientContext(ResourceCollection.Empty);
+        PageObjectProcessor.ApplyPageObjectDefaults(builder, baseZOrder: 0);
+        var package = builder.ToPackage();
+        package = definition.Apply(package, chart, PlotConfiguration.Default, new AnnotationTypeSelector<PlotCategoryAnnotation>(), InjectionMode.Append);
+        foreach (var modifier in modifiers)
+            package = modifier.Apply(package);
+        return package.ToResult();
+    }
+
+    private static RectangleArtifact[] Render(ISyntaxPackageResult result, double width = 400, double height = 300)
+    {
+        var renderer = new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), null!);
+        var plots = PlotHarvester.Harvest(result, renderer).Plots;
+        var root = new SyntaxNodePath(result.SyntaxTree.RootNode);
+        var element = ChartObjectSyntaxRenderer.Render(root, SyntaxPropertyResolver.From(result), plots)!;
+
+        static IEnumerable<IRenderArtifact> Collect(RenderResult r) => r.Artifacts.Concat(r.ChildResults.SelectMany(Collect));
+        // The bars are the rectangles filled with the series' colour (the chart's background and labels are not),
+        // from left to right.
+        return Collect(RenderingProcessor.Render(element, width, height)).OfType<RectangleArtifact>()
+        // Each bar stands on a thin stub of its colour at the baseline; those are not bars.
+            .Where(x => Equals(x.Fill, new SolidColorBrush(s_blue)) && x.Bounds.Height > 1).OrderBy(x => x.Bounds.X).ToArray();
+    }
+
+    private static ClusteredColumnPlotDefinition Columns(Table table)
+    {
+        var definition = ClusteredColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromColor(s_blue)), UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique));
+        // A visible value axis on the left, its steps automatic.
+        var axis = ValueAxisSettings.CreateDefault(Position.Left).WithKey(ValueAxisKey.CreateUnique());
+        return (ClusteredColumnPlotDefinition)definition.WithKey(PlotDefinitionKey.CreateUnique()).WithValueAxisSettings([axis]).WithSeries(table.Series(axis.Key));
+    }
+
+    [Fact]
+    public void A_column_chart_draws_a_bar_a_category_in_order_with_heights_in_proportion_to_the_values()
+    {
+        var table = Table.Of(["North", "South", "East"], [10, 30, 20]);
+
+        var bars = Render(Package(Columns(table), table));
+
+        Assert.Equal(3, bars.Length);
+        // From left to right, the categories in the table's order: the heights go as 10, 30, 20 (the bars'
+        // border takes half a point off each).
+        Assert.Equal(3.0, bars[1].Bounds.Height / bars[0].Bounds.Height, 0.02);
+        Assert.Equal(2.0, bars[2].Bounds.Height / bars[0].Bounds.Height, 0.02);
+        // Columns stand on one baseline.
+        Assert.Equal(bars[0].Bounds.Bottom, bars[1].Bounds.Bottom, 3);
+    }
+}
