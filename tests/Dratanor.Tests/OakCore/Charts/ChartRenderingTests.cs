@@ -164,4 +164,21 @@ public sealed class ChartRenderingTests
         // Columns stand on one baseline.
         Assert.Equal(bars[0].Bounds.Bottom, bars[1].Bounds.Bottom, 3);
     }
+    [Fact]
+    public void A_waterfall_starts_each_bar_where_the_running_total_of_the_bars_before_it_ends()
+    {
+        var table = Table.Of(["Start", "Gain", "Loss"], [10, 5, -3]);
+        var definition = WaterfallPlotDefinition.CreateHorizontal(new SingleColorSchemePointer(ColorPointer.FromColor(s_blue)), UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique), UniqueKeyGenerator.Create(ModifierAuxiliaryKey.CreateUnique));
+        var axis = ValueAxisSettings.CreateDefault(Position.Left).WithKey(ValueAxisKey.CreateUnique());
+        var waterfall = definition.WithKey(PlotDefinitionKey.CreateUnique()).WithValueAxisSettings([axis]).WithSeries(table.Series(axis.Key));
+
+        var bars = Render(Package(waterfall, table));
+
+        Assert.Equal(3, bars.Length);
+        Assert.Equal(0.5, bars[1].Bounds.Height / bars[0].Bounds.Height, 0.02);
+        Assert.Equal(0.3, bars[2].Bounds.Height / bars[0].Bounds.Height, 0.02);
+        // The gain rises from the start's top; the loss falls from the gain's top.
+        Assert.Equal(bars[0].Bounds.Top, bars[1].Bounds.Bottom, 1);
+        Assert.Equal(bars[1].Bounds.Top, bars[2].Bounds.Top, 1);
+    }
 }
