@@ -1,4 +1,5 @@
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.Migration;
 
 namespace Dratanor.Oak.Core.DocumentModel;
 
@@ -7,4 +8,5 @@ namespace Dratanor.Oak.Core.DocumentModel;
 /// </summary>
 public interface ITableStructure : IDataEquatable<ITableStructure>
 {
+    ObjectVersion Version { get; }
 }

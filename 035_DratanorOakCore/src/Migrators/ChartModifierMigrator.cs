@@ -28,9 +28,9 @@ public static class ChartModifierMigrator
 
         return
         (
-            ChartModifier
+            (ChartModifier)ChartModifier
                 .Create(plotDefinition)
-                .WithCore(type.ModifierCore)
+                .WithModifierCore(type.ModifierCore)
         );
     }
     
