@@ -42,7 +42,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var size = global::Dratanor.Office.Extensibility.Attributes.Size.Normal;
             var display = RibbonLabelDisplay.Hide;
             var labelAttribute = new LabelAttributeElement(s_name, display);
-            return ButtonElement.Create(_id, labelAttribute, size, ribbonButtonContainer: true);
+            return ButtonElement.Create(_id, labelAttribute, size, true, true, true);
         }
 
         public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)
