@@ -103,6 +103,16 @@ namespace Dratanor.Oak.Core.Processes
             return Maybe<IPageObjectResult>.Empty;
         }
 
+        /// <summary>
+        /// The result of the page object with the key when it is a <typeparamref name="T"/>; otherwise an empty Maybe.
+        /// </summary>
+        public static Maybe<T> FindPageObjectResult<T>(this ProjectResult projectResult, PageObjectKey pageObjectKey)
+            where T : class
+        {
+            Maybe<IPageObjectResult> result = projectResult.FindPageObjectResult(pageObjectKey);
+            return result.HasValue && result.Value is T typed ? new Maybe<T>(typed) : Maybe<T>.Empty;
+        }
+
         private static Maybe<PipelineData> GetLastData(this ProjectResult projectResult, PageObjectKey pageObjectKey)
         {
             if (projectResult == null)
