@@ -26,5 +26,10 @@ namespace Dratanor.Foundation
         /// The value, or the given fallback when empty.
         /// </summary>
         public T GetValueOrDefault(T defaultValue) => HasValue ? _value : defaultValue;
+
+        /// <summary>
+        /// True when empty.
+        /// </summary>
+        public bool None => !HasValue;
     }
 }
