@@ -103,6 +103,15 @@ namespace Dratanor.Oak.Core.Processes
             return Maybe<IPageObjectResult>.Empty;
         }
 
+        /// <summary>
+        /// The result of the page object with the key when it is a <typeparamref name="T"/>; else an empty Maybe.
+        /// </summary>
+        public static Maybe<T> FindPageObjectResult<T>(this ProjectResult projectResult, PageObjectKey pageObjectKey) where T : class, IPageObjectResult
+        {
+            var result = projectResult.FindPageObjectResult(pageObjectKey);
+            return result.HasValue && result.Value is T pageObjectResult ? new Maybe<T>(pageObjectResult) : Maybe<T>.Empty;
+        }
+
         private static Maybe<PipelineData> GetLastData(this ProjectResult projectResult, PageObjectKey pageObjectKey)
         {
             if (projectResult == null)

@@ -16,7 +16,7 @@ public class ExternalReferenceResolverFactory : IExternalReferenceResolverFactor
     }
 
     /// <summary>
-    /// Plot page objects resolve fonts only against the system fonts, while other objects use the
+    /// Page objects rendered as SVG resolve fonts only against the system fonts, while other objects use the
     /// full session repository. The page default family is the resolver's fallback key in both
     /// cases.
     /// </summary>
@@ -25,7 +25,7 @@ public class ExternalReferenceResolverFactory : IExternalReferenceResolverFactor
     {
         var strategy = PageObjectMigrationModule.RenderingStrategyForPageObject(pageObject);
         var key = pageSettings.DefaultFontFamily;
-        IFontRepository fontRepository = strategy == PageObjectRenderingStrategy.Plot
+        IFontRepository fontRepository = strategy == PageObjectRenderingStrategy.AsSvg
             ? _fontRepository.SystemFonts
             : _fontRepository;
         return new FontResolver(fontRepository, key);
