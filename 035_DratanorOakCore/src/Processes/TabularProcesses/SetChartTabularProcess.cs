@@ -46,7 +46,7 @@ public sealed class SetChartTabularProcess : IProcess<ChartObject, ChartObject>
         // it throws.
         if (_previousData is not null)
         {
-            data = (ChartObjectTabular?)FormulaRewriter.RewriteFormulas(_data, _previousData, addContextEntriesToBaseNodes: false)
+            data = (ChartObjectTabular?)FormulaRewriter.RewriteFormulas(_data, _previousData)
                    ?? throw new ArgumentException("Expected ChartObjectTabular after rewriting formulas.", nameof(chart));
         }
 

@@ -27,7 +27,7 @@ public sealed record SetTableTabularProcess(
         // When previous data exists, formulas are rewritten against it before calculating.
         if (PreviousData is not null)
         {
-            data = (TableObjectTabular?)FormulaRewriter.RewriteFormulas(Data, PreviousData, addContextEntriesToBaseNodes: false)
+            data = (TableObjectTabular?)FormulaRewriter.RewriteFormulas(Data, PreviousData)
                    ?? throw new ArgumentException("Expected TableObjectTabular after rewriting formulas.", nameof(table));
         }
         var calced = DataBroker.CalculateData(
