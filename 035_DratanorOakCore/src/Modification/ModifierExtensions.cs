@@ -26,6 +26,15 @@ public static class ModifierExtensions
     public static ModifierKey GetKey(this IModifier modifier) => modifier.ModifierCore.Key;
 
     /// <summary>
+    /// Returns the modifier with the given core (its key, filters and domains).
+    /// </summary>
+    public static TModifier WithCore<TModifier>(this TModifier modifier, ModifierCore modifierCore)
+        where TModifier : IModifier
+    {
+        return (TModifier)modifier.WithModifierCore(modifierCore);
+    }
+
+    /// <summary>
     /// Returns the modifier with the filters added to those that pick its targets.
     /// </summary>
     public static TModifier Include<TModifier>(this TModifier modifier, params IFilter[] filters)
