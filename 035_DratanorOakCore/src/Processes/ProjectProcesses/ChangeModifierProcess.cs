@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.DocumentModel;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
 
