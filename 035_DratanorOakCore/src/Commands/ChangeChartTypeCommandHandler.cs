@@ -90,11 +90,11 @@ public sealed class ChangeChartTypeCommandHandler : ICommandHandler<ChangeChartT
 			: "pie chart";
 
 		_notificationSource.Push(new AppNotification(
-			message: $"Converting a radar chart to a {chartTypeText} keeps only each series' first category " +
+			$"Converting a radar chart to a {chartTypeText} keeps only each series' first category " +
 				"value; the other categories are not shown.",
-			type: AppNotificationType.Warning,
-			buildCommandDetails: FunctionalList<IAppNotificationCommand>.Empty,
-			notificationId: $"chart-type-radar-to-pie-warning-{command.PageObjectKey}"
+			AppNotificationType.Warning,
+			FunctionalList<IAppNotificationCommand>.Empty,
+			$"chart-type-radar-to-pie-warning-{command.PageObjectKey}"
 		));
 	}
 }

@@ -57,6 +57,6 @@ public sealed class ChangeExcelDataServicePathsCommandHandler : ICommandHandler<
 		ctx.Run(compositeProject);
 		// Fetching happens after the new paths are in place, so the data is requested from the new
 		// file.
-		_dataRequestService.Fetch(keys);
+		_dataRequestService.Fetch(keys, CancellationToken.None);
 	}
 }

@@ -26,7 +26,7 @@ public sealed class ChangeModifiersCommandHandler : ICommandHandler<ChangeModifi
         // means they run as a single project change.
         var process = command.NewModifiers
            .Select(
-                modifier => new ChangeModifierProcess(
+                modifier => new Behavior.Processes.ChangeModifierProcess(
                     command.PageObjectKey,
                     modifier,
                     LocalizationInfo.FromCulture(_runtimeConfiguration.DefaultCulture)))

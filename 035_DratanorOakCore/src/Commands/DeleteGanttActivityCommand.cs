@@ -25,7 +25,7 @@ public sealed class DeleteGanttActivityCommandHandler : ICommandHandler<DeleteGa
 	/// Set at the start of each Execute so GetActivities reads the right Gantt object; the handler
 	/// is scoped, so this state lives for one scope.
 	/// </summary>
-	private PageObjectKey _pageObjectKey = null!;
+	private PageObjectKey _pageObjectKey;
 
 
 	public DeleteGanttActivityCommandHandler(

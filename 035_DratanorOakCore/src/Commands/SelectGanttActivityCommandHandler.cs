@@ -20,9 +20,9 @@ namespace Dratanor.Oak.Core.Commands
         public void Execute(SelectGanttActivityCommand command, ICommandContext ctx)
         {
             var pageObjectProcess = new GanttActivitySelectionProcess(
-                                        PageObjectKey: command.PageObjectKey,
-                                        ActivityKey: command.ActivityKey,
-                                        SelectionMode: command.SelectionMode);
+                                        command.PageObjectKey,
+                                        command.ActivityKey,
+                                        command.SelectionMode);
             // Resolved against the pipeline's last result before pushing, so each new selection is
             // derived from the one it follows.
             _selectionPipeline.Push(pageObjectProcess.Resolve(_selectionPipeline.LastResult));

@@ -37,12 +37,12 @@ public sealed class SetConnectorsEnabledCommandHandler : ICommandHandler<SetConn
             ? CompositeProcess.Create(ImmutableCollectionsMarshal.AsImmutableArray<IProcess<IPlotDefinition, IPlotDefinition>>(new IProcess<IPlotDefinition, IPlotDefinition>[2]
             {
                 new AddAuxiliaryProcess(new ConnectorModifierAuxiliary(ModifierAuxiliaryKey.CreateUnique())),
-                new SetLabelVisibilityProcess(isVisible: true, target)
+                new SetLabelVisibilityProcess(true, target)
             }))
             : CompositeProcess.Create(ImmutableCollectionsMarshal.AsImmutableArray<IProcess<IPlotDefinition, IPlotDefinition>>(new IProcess<IPlotDefinition, IPlotDefinition>[2]
             {
                 new RemoveAuxiliariesOfTypeProcess(AuxiliaryType.Connector),
-                new SetLabelVisibilityProcess(isVisible: false, target)
+                new SetLabelVisibilityProcess(false, target)
             })));
         ctx.Run(new ChangePlotDefinitionProcess(command.PlotDefinitionKey, process));
     }

@@ -36,7 +36,7 @@ namespace Dratanor.Oak.Core.Commands
                         new SetGanttDateAxisGranularityLevelsProcess(
                             CompositeProcess.Create<DateAxisGranularity>([
                                 new SetGanttAxisGranularityMonthsSeparatorProcess(command.ShowSeparator),
-                                new SetGanttAxisGranularitySeparatorAutoProcess(auto: false)])))));
+                                new SetGanttAxisGranularitySeparatorAutoProcess(false)])))));
         }
     }
 }

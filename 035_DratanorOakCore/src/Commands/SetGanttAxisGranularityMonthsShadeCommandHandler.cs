@@ -36,7 +36,7 @@ namespace Dratanor.Oak.Core.Commands
                         new SetGanttDateAxisGranularityLevelsProcess(
                             CompositeProcess.Create<DateAxisGranularity>([
                                 new SetGanttAxisGranularityMonthsShadeProcess(command.ShowShade),
-                                new SetGanttAxisGranularityShadeAutoProcess(auto: false)])))));
+                                new SetGanttAxisGranularityShadeAutoProcess(false)])))));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Dratanor.Oak.Core.Commands
                 // without its new text.
                 return CompositeProcess.Create<GanttObject>(ImmutableArray.Create<IProcess<GanttObject, GanttObject>>(
                     new SetGanttProcessLabelProcess(command.ProcessKey, command.Value),
-                    new SetGanttObjectLabelVisibilityProcess(new GanttProcessLabelCustomizationTarget(command.ProcessKey), isVisible: true)
+                    new SetGanttObjectLabelVisibilityProcess(new GanttProcessLabelCustomizationTarget(command.ProcessKey), true)
                 ));
             }
 
