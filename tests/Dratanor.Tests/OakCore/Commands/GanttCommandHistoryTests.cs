@@ -1,0 +1,135 @@
+using System.Collections.Immutable;
+using Dratanor.Analytics;
+using Dratanor.Data.DataServices;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Localization;
+using Dratanor.Dynamic.Settings;
+using Dratanor.Events;
+using Dratanor.Foundation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
+using Dratanor.History;
+using Dratanor.Logging;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Behavior.Evaluators;
+using Dratanor.Oak.Core.Commands.Gantt;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Gantt;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.Pipelines;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.WebApi.Models;
+using SimpleInjector;
+using SimpleInjector.Lifestyles;
+using Xunit;
+
+namespace Dratanor.Tests.OakCore.Commands;
+
+/// <summary>
+/// A Gantt command of Commands/Gantt run through the command container as the output adapter's
+/// factory joins it (a PowerPoint command context over the selection pipeline, the project pipeline
+/// and the history stack), then undone and redone through the history.
+/// </summary>
+public sealed class GanttCommandHistoryTests
+{
+    // No licence state has arrived: the capability evaluators stay disabled.
+    private sealed class NoLicenceYet : ILicenseCapabilityEvaluatorFactory
+    {
+        private sealed class Disabled(LicenseCapability capability) : ILicenseCapabilityEvaluator
+        {
+            private EventSource<ICommandEvaluator, EventArgs> _canExecuteChanged;
+            public LicenseCapability Capability { get; } = capability;
+            public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
+            public bool CanExecute() => false;
+            public void Dispose() { }
+        }
+
+        public ILicenseCapabilityEvaluator Create(LicenseCapability capability) => new Disabled(capability);
+        public void Dispose() { }
+    }
+
+    // The host's progress display.
+    private sealed class NoProgressDisplay : IProgressRecorder
+    {
+        private sealed class Recording : IProgressRecording
+        {
+            public void Report(ProgressState progress) { }
+            public void Dispose() { }
+        }
+
+        public IProgressRecording Record() => new Recording();
+    }
+
+    // The project's pages, results without rendering.
+    private sealed class PagesOnly : IProcess<Project, ProjectResult>
+    {
+        public ProjectResult Resolve(Project project) => new(project,
+            new DataServiceCollectionResult(ImmutableDictionary<DataServiceKey, DataServiceResult>.Empty),
+            new DocumentResult(project.Document, FunctionalList<PageResult>.Empty));
+    }
+
+    private static GanttStructure Gantt(ProjectPipeline pipeline, PageObjectKey key) =>
+        ((GanttObject)pipeline.LastResult.Project.Document.Pages.Single().Objects.Single(x => x.Key == key)).Structure;
+
+    // Where the bar stands: the activity holding it and its dates.
+    private static (StructureDimensionKey Activity, DateTime Start, DateTime End) Bar(GanttStructure gantt, GanttBarKey bar) =>
+        gantt.Swimlanes.SelectMany(x => x.Activities)
+            .SelectMany(activity => activity.Bars.Where(x => x.Key == bar).Select(x => (activity.StructureKey, x.StartDate, x.EndDate)))
+            .Single();
+
+    [Fact]
+    public void A_gantt_bar_moved_to_the_next_activity_is_one_history_step_that_undo_and_redo_walk()
+    {
+        var start = new DateTime(2026, 3, 2);
+        var bar = new GanttBar(GanttBarKey.CreateUnique(), start, start.AddDays(5), Text.FromString("Build"));
+        var design = new GanttActivity(StructureDimensionKey.CreateUnique(), Text.FromString("Design"), Text.Empty, Text.Empty,
+            FunctionalList<GanttProcess>.Empty, FunctionalList.Create(bar), 0);
+        var test = new GanttActivity(StructureDimensionKey.CreateUnique(), Text.FromString("Test"), Text.Empty, Text.Empty,
+            FunctionalList<GanttProcess>.Empty, FunctionalList<GanttBar>.Empty, 0);
+        var hidden = new DateAxisGranularityLevel(Show: false, Separator: false, Shade: false);
+        var structure = new GanttStructure(
+            ImmutableList.Create(GanttColumn.CreateActivityDescriptionColumn(), GanttColumn.CreatePlotColumn()),
+            ImmutableList.Create(GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(design, test))),
+            ImmutableList<GanttMilestone>.Empty,
+            ImmutableList<GanttBracket>.Empty,
+            new DateAxisSettings(
+                ModableValue.Create(start, AxisValueMode.Automatic),
+                ModableValue.Create(start, AxisValueMode.Automatic),
+                new DateAxisGranularity(hidden, hidden, hidden, hidden, hidden, AutomaticSeparators: true, AutomaticShades: true),
+                ShadeWeekends: false, ShowWeekends: true));
+        var key = PageObjectKey.CreateUnique();
+        var gantt = GanttObject.Create(key, structure, LocalizationInfo.Invariant, PageColorSchemePointer.Create(), StaticGanttObjectStyle.Empty);
+        var project = Project.Create(ProjectKey.CreateUnique(), Page.Create(PageKey.CreateUnique(), gantt));
+
+        var projectPipeline = new ProjectPipeline(project, new PagesOnly());
+        var selectionPipeline = new SelectionPipeline(projectPipeline, new ResultInspector(projectPipeline, new ResultInspection()), new ApplicationLogger());
+        var history = new HistoryStack();
+        using var container = new Container();
+        container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
+        container.RegisterInstance<ISelectionPipeline>(selectionPipeline);
+        container.Register<ICommandHandler<MoveGanttBarsCommand, ICommandContext>, MoveGanttBarsCommandHandler>(Lifestyle.Scoped);
+        using var scope = AsyncScopedLifestyle.BeginScope(container);
+        var commands = new StatefulCommandHandlerContainer<ICommandContext>(
+            inner => () => new PowerPointCommandContext(selectionPipeline, projectPipeline, history, inner),
+            new ScopedDependencyFactory(scope),
+            new NoProgressDisplay(),
+            new EmptyMetricsTracker(),
+            new CommandEvaluatorResolver(new NoLicenceYet()));
+
+        // One day later and one activity down.
+        commands.Bake(new MoveGanttBarsCommand(key, [(bar.Key, start.AddDays(1), start.AddDays(6))], 1)).Execute();
+        Assert.Equal((test.StructureKey, start.AddDays(1), start.AddDays(6)), Bar(Gantt(projectPipeline, key), bar.Key));
+        Assert.Equal(1, history.CurrentCount);
+
+        history.Undo();
+        Assert.Equal((design.StructureKey, start, start.AddDays(5)), Bar(Gantt(projectPipeline, key), bar.Key));
+
+        history.Redo();
+        Assert.Equal((test.StructureKey, start.AddDays(1), start.AddDays(6)), Bar(Gantt(projectPipeline, key), bar.Key));
+    }
+}
