@@ -96,9 +96,8 @@ public class LegacyClusteredBarModifier : IChartModifierMigrationType
             {
                 ValueAxisSettings valueAxisSettings = message.GetMemberValue<ValueAxisSettings>(3);
 
-                // A value axis with no position or on the right is moved to the left; any other
-                // position is kept.
-                if (valueAxisSettings.Position == Position.None || valueAxisSettings.Position == Position.Right)
+                // A value axis on the right is moved to the left; any other position is kept.
+                if (valueAxisSettings.Position == Position.Right)
                     valueAxisSettings = valueAxisSettings.WithPosition(Position.Left);
 
                 ClusteredBarLabelSettingsContainer extLabelSettings = message.GetMemberValue<ClusteredBarLabelSettingsContainer>(1);
@@ -116,18 +115,18 @@ public class LegacyClusteredBarModifier : IChartModifierMigrationType
                 IColorSchemePointer colorKey = ColorSchemePointerMigrator.MigrateToMultiColor(legacyColorKey);
 
                 ClusteredBarPlotDefinition plotDefinition = new ClusteredBarPlotDefinition(
-                    key: new PlotDefinitionKey(key.Id),
-                    colors: colorKey,
-                    barBorderColor: color,
-                    barBorderThicknessMode: legacyBarBorderThicknessMode.GetMigratedNumeric(),
-                    labelSettings: extLabelSettings,
-                    valueAxes: ImmutableArray.Create(valueAxisSettings),
-                    includedSeries: categories,
-                    auxiliaries: [],
-                    axisAuxiliaryShapes: [],
-                    containerSpacing: containerSpacing,
-                    containerBorderThickness: ModableValue<Thickness>.Manual(containerBorderThickness),
-                    barBorderThickness: barBorderThickness,
+                    new PlotDefinitionKey(key.Id),
+                    colorKey,
+                    color,
+                    legacyBarBorderThicknessMode.GetMigratedNumeric(),
+                    extLabelSettings,
+                    ImmutableArray.Create(valueAxisSettings),
+                    categories,
+                    [],
+                    [],
+                    containerSpacing,
+                    ModableValue<Thickness>.Manual(containerBorderThickness),
+                    barBorderThickness,
                     CategoryAxisSettings.Create(PointDistribution.Center, PointDistribution.Center, AxisPlacement.Origo, false));
 
                 // Writing slot 13 here lets the read below handle new and migrated documents the

@@ -112,10 +112,10 @@ public partial class LegacyClusteredColumnModifier : IChartModifierMigrationType
         protected override void Migrate(IMigrationMessage message)
         {
             // Defaults are set before any member is read, so files that lack 10, 11 or 12 still
-            // yield a gap, a black border and manual thickness mode.
+            // yield a gap, a black border and no border thickness.
             message.SetMigrationDefaultValue(10, s_defaultGap);
             message.SetMigrationDefaultValue(11, s_defaultBorderColor);
-            message.SetMigrationDefaultValue(12, BorderThicknessMode.Manual);
+            message.SetMigrationDefaultValue(12, BorderThicknessMode.None);
 
             // Only files without a stored definition are rebuilt, so a file already in the new
             // format is never overwritten from legacy members.

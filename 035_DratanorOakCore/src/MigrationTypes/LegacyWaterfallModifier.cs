@@ -118,23 +118,23 @@ public class LegacyWaterfallModifier : IChartModifierMigrationType, IPlotDefinit
                 // The plot definition key reuses the modifier key's Id, so the plot keeps the
                 // identity of the old modifier.
                 var plotDefinition = new WaterfallPlotDefinition(new PlotDefinitionKey(modifierKey.Id),
-                    chartColorKey: colorSchemePointer,
-                    contributionColor: colorPointer,
-                    borderThicknessMode: borderThicknessMode.GetMigratedNumeric(),
-                    flowDirection: flowDirection,
-                    axes: ImmutableArray.Create(valueAxisSettings),
-                    seriesStructure: seriesStructure,
-                    legends: ImmutableArray<IModifierAuxiliary>.Empty,
-                    auxiliaryShapes: ImmutableArray<IAuxiliaryShape>.Empty,
-                    barWidth: barWidth,
-                    border: ModableValue<Thickness>.Manual(border),
-                    labelSettings: labelSettings.ToPlotStyle(),
-                    direction: direction,
-                    categoryAxisSettings: CategoryAxisSettings.Create(
-                        labelProximity: PointDistribution.Center,
-                        pointOffset: PointDistribution.Center,
-                        lineShowingMode: AxisPlacement.Origo),
-                    visible: false,
+                    colorSchemePointer,
+                    colorPointer,
+                    borderThicknessMode.GetMigratedNumeric(),
+                    flowDirection,
+                    ImmutableArray.Create(valueAxisSettings),
+                    seriesStructure,
+                    ImmutableArray<IModifierAuxiliary>.Empty,
+                    ImmutableArray<IAuxiliaryShape>.Empty,
+                    barWidth,
+                    ModableValue<Thickness>.Manual(border),
+                    labelSettings.ToPlotStyle(),
+                    direction,
+                    CategoryAxisSettings.Create(
+                        PointDistribution.Center,
+                        PointDistribution.Center,
+                        AxisPlacement.Origo),
+                    false,
                     ImmutableHashSet<StructureDimensionKey>.Empty);
 
                 message.OverwriteValue(13, plotDefinition);

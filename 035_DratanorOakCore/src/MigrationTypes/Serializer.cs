@@ -127,8 +127,8 @@ namespace Dratanor.Oak.Core.MigrationTypes
                         oldAuxiliaryImmutableArray,
                         ImmutableArray<IAuxiliaryShape>.Empty,
                         oldBarWidth,
-                        maximumColumnThickness: ModableValue<Thickness>.Manual(oldBorderThickness),
-                        categoryAxisSettings: CategoryAxisSettings.Create(PointDistribution.Center, PointDistribution.Center, AxisPlacement.Origo, false));
+                        ModableValue<Thickness>.Manual(oldBorderThickness),
+                        CategoryAxisSettings.Create(PointDistribution.Center, PointDistribution.Center, AxisPlacement.Origo, false));
 
                     message.OverwriteValue(14, newPlotDefinition);
                 }

@@ -68,21 +68,21 @@ public sealed class PlotDefinitionInspector : IPlotDefinitionInspector
             case DumbbellPlotDefinition dd when plotDefinition.ChartDirection == ChartDirection.Horizontal: return PlotType.Dumbbell;
             case DumbbellPlotDefinition _ when plotDefinition.ChartDirection == ChartDirection.Vertical: return PlotType.DumbbellVertical;
             case DumbbellPlotDefinition _: return null;
-            case LinePlotDefinition lpd: return lpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LineHorizontal : PlotType.LineVertical;
-            case Stacked100AreaPlotDefinition sad1: return sad1.ChartDirection == ChartDirection.Horizontal ? PlotType.Stacked100AreaHorizontal : PlotType.Stacked100AreaVertical;
+            case LinePlotDefinition lpd: return lpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LinePlot : PlotType.LinePlotVertical;
+            case Stacked100AreaPlotDefinition sad1: return sad1.ChartDirection == ChartDirection.Horizontal ? PlotType.Stacked100Area : PlotType.Stacked100AreaVertical;
             case Stacked100BarPlotDefinition _: return PlotType.Stacked100Bar;
             case Stacked100ColumnPlotDefinition _: return PlotType.Stacked100Column;
-            case StackedAreaPlotDefinition sad2: return sad2.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedAreaHorizontal : PlotType.StackedAreaVertical;
+            case StackedAreaPlotDefinition sad2: return sad2.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedArea : PlotType.StackedAreaVertical;
             case StackedBarPlotDefinition _: return PlotType.StackedBar;
             case StackedColumnPlotDefinition _: return PlotType.StackedColumn;
             // This case comes before the Mekko and combined bar-with-line cases, so any definition
             // that also implements IWaterfallPlotDefinition is reported as a waterfall.
-            case IWaterfallPlotDefinition iwpd: return iwpd.ChartDirection == ChartDirection.Horizontal ? PlotType.WaterfallHorizontal : PlotType.WaterfallVertical;
+            case IWaterfallPlotDefinition iwpd: return iwpd.ChartDirection == ChartDirection.Horizontal ? PlotType.Waterfall : PlotType.WaterfallVertical;
             case Mekko100PlotDefinition _: return PlotType.Mekko100;
             case MekkoPlotDefinition _: return PlotType.MekkoStacked;
             case ClusteredBarWithLinePlotDefinition _: return PlotType.ClusteredBarWithLine;
             case StackedBarWithLinePlotDefinition _: return PlotType.StackedBarWithLine;
-            case RadarPlotDefinition d: return d.Normalize ? PlotType.RadarPercent : PlotType.Radar;
+            case RadarPlotDefinition d: return d.Normalize ? PlotType.Radar100 : PlotType.Radar;
             default:
                 return null;
         }
@@ -108,19 +108,19 @@ public sealed class PlotDefinitionInspector : IPlotDefinitionInspector
                     // indexed line with confidence is LinePlotIndexed.
                     if (lpd.IndexValue) return PlotType.LinePlotIndexed;
                     if (lpd.UseConfidence) return PlotType.LinePlotWithConfidence;
-                    return lpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LineHorizontal : PlotType.LineVertical;
+                    return lpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LinePlot : PlotType.LinePlotVertical;
                 }
-            case Stacked100AreaPlotDefinition sad1: return sad1.ChartDirection == ChartDirection.Horizontal ? PlotType.Stacked100AreaHorizontal : PlotType.Stacked100AreaVertical;
+            case Stacked100AreaPlotDefinition sad1: return sad1.ChartDirection == ChartDirection.Horizontal ? PlotType.Stacked100Area : PlotType.Stacked100AreaVertical;
             case Stacked100BarPlotDefinition _: return PlotType.Stacked100Bar;
             case Stacked100ColumnPlotDefinition _: return PlotType.Stacked100Column;
-            case StackedAreaPlotDefinition sad2: return sad2.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedAreaHorizontal : PlotType.StackedAreaVertical;
+            case StackedAreaPlotDefinition sad2: return sad2.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedArea : PlotType.StackedAreaVertical;
             case StackedColumnPlotDefinition _: return PlotType.StackedColumn;
             case StackedBarPlotDefinition _: return PlotType.StackedBar;
             case MekkoPlotDefinition _: return PlotType.MekkoStacked;
             case Mekko100PlotDefinition _: return PlotType.Mekko100;
             // A donut hole size close to zero counts as a pie.
             case PiePlotDefinition pdd: return pdd.DonutHoleSize.IsCloseTo(0) ? PlotType.Pie : PlotType.Donut;
-            case RadarPlotDefinition d: return d.Normalize ? PlotType.RadarPercent : PlotType.Radar;
+            case RadarPlotDefinition d: return d.Normalize ? PlotType.Radar100 : PlotType.Radar;
             case ScatterPlotDefinition _:
                 {
                     var package = _resultInspector.FindPackage(definition.PageObjectKey);
@@ -135,9 +135,9 @@ public sealed class PlotDefinitionInspector : IPlotDefinitionInspector
                     // With no series found All is true, so a waterfall without results is reported
                     // as a line chart.
                     if (series.All(x => x is CombineAsLinePlotSeriesSettings))
-                        return iwpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LineHorizontal : PlotType.LineVertical;
+                        return iwpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LinePlot : PlotType.LinePlotVertical;
 
-                    return iwpd.ChartDirection == ChartDirection.Horizontal ? PlotType.WaterfallHorizontal : PlotType.WaterfallVertical;
+                    return iwpd.ChartDirection == ChartDirection.Horizontal ? PlotType.Waterfall : PlotType.WaterfallVertical;
                 }
             case StackedBarWithLinePlotDefinition sbwl:
                 {
@@ -145,12 +145,12 @@ public sealed class PlotDefinitionInspector : IPlotDefinitionInspector
                     // If every series is combined as a line the whole chart shows as a line, also
                     // when no series exist; a mix gives the combined type.
                     if (series.All(x => x is CombineAsLinePlotSeriesSettings))
-                        return sbwl.ChartDirection == ChartDirection.Horizontal ? PlotType.LineHorizontal : PlotType.LineVertical;
+                        return sbwl.ChartDirection == ChartDirection.Horizontal ? PlotType.LinePlot : PlotType.LinePlotVertical;
 
                     if (series.Any(x => x is CombineAsLinePlotSeriesSettings))
-                        return sbwl.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedBarWithLineHorizontalCombined : PlotType.StackedBarWithLineVerticalCombined;
+                        return sbwl.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedColumnWithLine : PlotType.StackedBarWithLine;
 
-                    return sbwl.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedBarWithLineHorizontal : PlotType.StackedBarWithLineVertical;
+                    return sbwl.ChartDirection == ChartDirection.Horizontal ? PlotType.StackedColumn : PlotType.StackedBar;
                 }
             case ClusteredBarWithLinePlotDefinition cbwlpd:
                 {
@@ -158,10 +158,10 @@ public sealed class PlotDefinitionInspector : IPlotDefinitionInspector
                     // Same rule as stacked bars: all lines, or no series, gives a line type; some
                     // lines give the combined type.
                     if (series.All(x => x is CombineAsLinePlotSeriesSettings))
-                        return cbwlpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LineHorizontal : PlotType.LineVertical;
+                        return cbwlpd.ChartDirection == ChartDirection.Horizontal ? PlotType.LinePlot : PlotType.LinePlotVertical;
                     if (series.Any(x => x is CombineAsLinePlotSeriesSettings))
-                        return cbwlpd.ChartDirection == ChartDirection.Horizontal ? PlotType.ClusteredBarWithLineHorizontalCombined : PlotType.ClusteredBarWithLineVerticalCombined;
-                    return cbwlpd.ChartDirection == ChartDirection.Horizontal ? PlotType.ClusteredBarWithLineHorizontal : PlotType.ClusteredBarWithLineVertical;
+                        return cbwlpd.ChartDirection == ChartDirection.Horizontal ? PlotType.ClusteredColumnWithLine : PlotType.ClusteredBarWithLine;
+                    return cbwlpd.ChartDirection == ChartDirection.Horizontal ? PlotType.ClusteredColumn : PlotType.ClusteredBar;
                 }
         }
 

@@ -40,8 +40,6 @@ public sealed class CalculatedValueCondition<TValue> : IDataEquatable<Calculated
             && ModableValue.IsValueDataEqual(Value, other.Value);
     }
 
-    public CalculatedValueCondition<TValue> WithCriteria(ICalculatedValueCriteria criteria) => new(Key, Value, criteria);
-
     public CalculatedValueCondition<TValue> WithValue(TValue value) => new(Key, value, Criteria);
 
     public sealed class Serializer : CompositeSerializer<CalculatedValueCondition<TValue>>

@@ -1,3 +1,4 @@
+using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;
