@@ -33,8 +33,8 @@ namespace Dratanor.PowerPoint.Augmentation
         /// Ranges are disposable and should be disposed after use; indices select shapes by
         /// position.
         /// </summary>
-        IDisposable Range(params int[] shapeIndices);
-        IDisposable Range(ImmutableArray<IObject> objects);
+        IShapeRange Range(params int[] shapeIndices);
+        IShapeRange Range(ImmutableArray<IObject> objects);
         /// <summary>
         /// Removing through here keeps the Removed event consistent with the host.
         /// </summary>

@@ -991,7 +991,7 @@ namespace Dratanor.PowerPoint.Augmentation
     /// Unlike Remove, this throws when none of the objects are found, because an empty range has no
     /// meaning for the caller. The caller owns the returned range and must dispose it.
     /// </summary>
-    public IDisposable Range(ImmutableArray<IObject> objects)
+    public IShapeRange Range(ImmutableArray<IObject> objects)
     {
       Synchronize();
 
@@ -1007,7 +1007,7 @@ namespace Dratanor.PowerPoint.Augmentation
     /// Indices are positions in the core collection, and they are not checked against the wrapper
     /// or synchronized first. Callers passing raw indices must make sure they are current.
     /// </summary>
-    public IDisposable Range(params int[] shapeIndices)
+    public IShapeRange Range(params int[] shapeIndices)
     {
       return new ShapeRange(_coreShapes().Range(shapeIndices), this, _tagsSynchronizer);
     }
