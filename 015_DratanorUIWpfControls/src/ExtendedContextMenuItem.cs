@@ -45,6 +45,21 @@ namespace Dratanor.UI.WpfControls
             Icon = icon;
         }
 
+        public ExtendedContextMenuItem(string id, ICommand command, string header, AbstractIcons icon, Hotkey hotkey)
+            : this(id, command, header, icon)
+        {
+            InputGestureText = hotkey.ToString();
+        }
+
+        /// <summary>
+        /// The shortcut text shown beside the header.
+        /// </summary>
+        public string Category
+        {
+            get => InputGestureText;
+            set => InputGestureText = value;
+        }
+
         public new AbstractIcons Icon
         {
             get => (AbstractIcons)GetValue(IconProperty);

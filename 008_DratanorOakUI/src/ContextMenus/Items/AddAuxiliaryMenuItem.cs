@@ -4,6 +4,7 @@ using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;

@@ -6,6 +6,7 @@ using Dratanor.Foundation;
 using Dratanor.Input;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
@@ -14,6 +15,7 @@ using Dratanor.Library.Meta;
 using Dratanor.UI.WpfControls;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
+using Ordering = Dratanor.Oak.Core.Tables.Ordering;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items;
 
@@ -74,10 +76,9 @@ public class DuplicateColumnsMenuItem : IContextMenuItem
             .Select(x => x.StructureKey)
             .ToImmutableArray();
 
-        // Descending ordering corresponds to inserting copies on the left; ascending inserts on
-        // the right.
+        // Before inserts the copies on the left; After inserts them on the right.
         DuplicateColumnsCommand duplicateColumnsLeftCommand =
-            new(keys, _pageObjectKey, Ordering.Descending);
+            new(keys, _pageObjectKey, Ordering.Before);
 
         StatefulCommandAdapter duplicateColumnsLeftAdapter =
             new(_commands.Bake(duplicateColumnsLeftCommand));
@@ -94,7 +95,7 @@ public class DuplicateColumnsMenuItem : IContextMenuItem
             );
 
         DuplicateColumnsCommand duplicateColumnsRightCommand =
-            new(keys, _pageObjectKey, Ordering.Ascending);
+            new(keys, _pageObjectKey, Ordering.After);
 
         ExtendedContextMenuItem duplicateColumnsRightMenuItem =
             new(

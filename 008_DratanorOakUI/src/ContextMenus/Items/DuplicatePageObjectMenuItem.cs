@@ -28,7 +28,7 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
             // The command holds the key given at construction, so the item always acts on that one
             // object.
             var command = new DuplicatePageObjectCommand(_pageObjectKey);
-            return new ExtendedContextMenuItem(new StatefulCommandAdapter(_commands.Bake(command)), "Duplicate object", UI.Icons.DuplicatePageObject, ModifierKey.Ctrl + Key.D);
+            return new ExtendedContextMenuItem(new StatefulCommandAdapter(_commands.Bake(command)), "Duplicate object", Library.Meta.AbstractIcons.Duplicate, ModifierKey.Ctrl + Key.D);
         }
     }
 }

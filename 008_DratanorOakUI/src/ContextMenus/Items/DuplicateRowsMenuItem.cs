@@ -8,11 +8,13 @@ using Dratanor.UI.WpfControls;
 using Dratanor.Input;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
+using Ordering = Dratanor.Oak.Core.Tables.Ordering;
 using Dratanor.Oak.UI.Adapters;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items;
@@ -74,10 +76,10 @@ public class DuplicateRowsMenuItem : IContextMenuItem
             .Select(x => x.StructureKey)
             .ToImmutableArray();
 
-        // Descending ordering inserts the copies above; ascending inserts them below, matching the
-        // Above and Below labels.
+        // Before inserts the copies above; After inserts them below, matching the Above and Below
+        // labels.
         DuplicateRowsCommand duplicateRowsLeftCommand =
-            new(keys, _pageObjectKey, Ordering.Descending);
+            new(keys, _pageObjectKey, Ordering.Before);
 
         StatefulCommandAdapter duplicateRowsLeftAdapter =
             new(_commands.Bake(duplicateRowsLeftCommand));
@@ -93,7 +95,7 @@ public class DuplicateRowsMenuItem : IContextMenuItem
             );
 
         DuplicateRowsCommand duplicateRowsRightCommand =
-            new(keys, _pageObjectKey, Ordering.Ascending);
+            new(keys, _pageObjectKey, Ordering.After);
 
         ExtendedContextMenuItem duplicateRowsRightMenuItem =
             new(

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using Dratanor.Foundation;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
@@ -10,6 +11,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.Oak.UI.Adapters;
 using Dratanor.UI.WpfControls;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {
@@ -47,14 +49,14 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
         public object CreateMenuItem() {
             // The menu is built from the last selection result, so it reflects the selection at
             // the moment it is opened.
-            var pageSelectionResult = _selectionPipeline.LastResult.FindPageObjectResult<TableObjectSelectionResult>(_pageObjectKey);
+            Maybe<TableObjectSelectionResult> pageSelectionResult = _selectionPipeline.LastResult.FindPageObjectResult<TableObjectSelectionResult>(_pageObjectKey);
             // Throws rather than showing a menu whose commands would have no target columns.
             if (!pageSelectionResult.HasValue) throw new InvalidOperationException("Cannot create item without a selection result");
 
             var selectedColumns     = GetSelectedColumns(pageSelectionResult.Value.SelectionTable);
-            // Prepend places the new empty columns before the selection, which matches the "Left"
-            // item identifier.
-            var insertLeftCommand   = new InsertDimensionsCommand(selectedColumns, _pageObjectKey, Ordering.Normal, DimensionDirection.Prepend);
+            // The new empty columns go before the selection, which matches the "Left" item
+            // identifier.
+            var insertLeftCommand   = new InsertDimensionsCommand(selectedColumns, _pageObjectKey, Ordering.Before, DimensionDirection.Column);
             // Each command is baked into a stateful handler and wrapped so the menu item can bind
             // to it.
             var insertLeftAdapter   = new StatefulCommandAdapter(_commands.Bake(insertLeftCommand));
@@ -62,11 +64,11 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
 
             // Duplicated columns are described as "Linked", while copied columns appear under
             // "Duplicate".
-            var duplicateRightCommand  = new DuplicateColumnsCommand(selectedColumns, _pageObjectKey, Ordering.Normal);
+            var duplicateRightCommand  = new DuplicateColumnsCommand(selectedColumns, _pageObjectKey, Core.Tables.Ordering.Before);
             var duplicateRightAdapter  = new StatefulCommandAdapter(_commands.Bake(duplicateRightCommand));
             var duplicateRight         = new ExtendedContextMenuItem("DuplicateColumnsLeft", duplicateRightAdapter,  "Linked", AbstractIcons.DuplicateRight);
 
-            var copyRightCommand       = new CopyDimensionsCommand(selectedColumns, _pageObjectKey, Ordering.Normal, DimensionDirection.Prepend);
+            var copyRightCommand       = new CopyDimensionsCommand(selectedColumns, _pageObjectKey, Ordering.Before, DimensionDirection.Column);
             var copyRightAdapter       = new StatefulCommandAdapter(_commands.Bake(copyRightCommand));
             var copyRight              = new ExtendedContextMenuItem("CopyColumnsLeft",    copyRightAdapter,    "Duplicate", AbstractIcons.Excel_CopyColumns);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using Dratanor.Foundation;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
@@ -10,6 +11,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.Oak.UI.Adapters;
 using Dratanor.UI.WpfControls;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {
@@ -47,25 +49,25 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
         public object CreateMenuItem() {
             // The menu is built from the last selection result, so it reflects the selection at
             // the moment it is opened.
-            var pageSelectionResult = _selectionPipeline.LastResult.FindPageObjectResult<TableObjectSelectionResult>(_pageObjectKey);
+            Maybe<TableObjectSelectionResult> pageSelectionResult = _selectionPipeline.LastResult.FindPageObjectResult<TableObjectSelectionResult>(_pageObjectKey);
             // Throws rather than showing a menu whose commands would have no target rows.
             if (!pageSelectionResult.HasValue) throw new InvalidOperationException("Cannot create item without a selection result");
 
             var selectedRows = GetSelectedRows(pageSelectionResult.Value.SelectionTable);
-            // Append places the new empty rows after the selection, matching the InsertDown icon
-            // even though the variables say "Left".
-            var insertLeftCommand = new InsertDimensionsCommand(selectedRows, _pageObjectKey, Ordering.Normal, DimensionDirection.Append);
+            // The new empty rows go after the selection, matching the InsertDown icon even though
+            // the variables say "Left".
+            var insertLeftCommand = new InsertDimensionsCommand(selectedRows, _pageObjectKey, Ordering.After, DimensionDirection.Row);
             var insertLeftAdapter = new StatefulCommandAdapter(_commands.Bake(insertLeftCommand));
             var insertLeft        = new ExtendedContextMenuItem("InsertRowsLeft", insertLeftAdapter, "Empty", AbstractIcons.InsertDown);
 
-            var duplicateRightCommand  = new DuplicateRowsCommand(selectedRows, _pageObjectKey, Ordering.Normal);
+            var duplicateRightCommand  = new DuplicateRowsCommand(selectedRows, _pageObjectKey, Core.Tables.Ordering.After);
             var duplicateRightAdapter  = new StatefulCommandAdapter(_commands.Bake(duplicateRightCommand));
             // This is the only item built without an identifier string.
             var duplicateRight         = new ExtendedContextMenuItem(duplicateRightAdapter, "Linked", AbstractIcons.DuplicateRight);
 
-            // Append places the copied rows after the selection, which differs from the column
-            // menu's Prepend.
-            var copyRightCommand       = new CopyDimensionsCommand(selectedRows, _pageObjectKey, Ordering.Normal, DimensionDirection.Append);
+            // The copied rows go after the selection, where the column menu puts its copies
+            // before it.
+            var copyRightCommand       = new CopyDimensionsCommand(selectedRows, _pageObjectKey, Ordering.After, DimensionDirection.Row);
             var copyRightAdapter       = new StatefulCommandAdapter(_commands.Bake(copyRightCommand));
             var copyRight              = new ExtendedContextMenuItem("CopyRowsUp", copyRightAdapter, "Duplicate", AbstractIcons.Excel_CopyColumns);
 
