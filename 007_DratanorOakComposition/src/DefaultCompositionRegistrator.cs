@@ -538,6 +538,10 @@ namespace Dratanor.Oak.Composition
       container.Register<IContextColorSchemeFactory, ContextColorSchemeFactory>(Lifestyle.Scoped);
 
       container.Register<IModifierUtilities, ModifierUtilities>(Lifestyle.Singleton);
+      // What the modifier utilities hand on: the system's fonts (through the font loader) and the
+      // date-time presets.
+      container.Register<Core.Resources.IFontRepository, Core.Resources.FontRepository>(Lifestyle.Singleton);
+      container.Register<IDateTimePresetContainer, DateTimePresetContainer>(Lifestyle.Singleton);
 
       // ProgressHandler is registered under two interfaces. The shown code does not make these
       // resolve to one shared instance.
@@ -723,10 +727,9 @@ namespace Dratanor.Oak.Composition
 
       container.Register<ILicenseCapabilityEvaluatorFactory, LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
 
-      // The data importers, template deleters and editors, schedulers, evaluators, readers and the
-      // communication server, as the core's own registrator lists them.
+      // The data importers, readers, inspectors and evaluators that the core's classes take, as the
+      // core's own registrator lists them.
       container.Register<global::Dratanor.Oak.Core.Services.ICloudClient, global::Dratanor.Oak.Core.Services.CloudClient>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.Services.IPublicApiConnectivityCheck, global::Dratanor.Oak.Core.Services.PublicApiConnectivityCheck>(Lifestyle.Singleton);
       container.Register<Core.DataImport.IJsonImporter, Core.DataImport.JsonImporter>(Lifestyle.Singleton);
       container.Register<Core.DataImport.SqlDatabase.ISqlImporter, Core.DataImport.SqlDatabase.SqlImporter>(Lifestyle.Singleton);
       container.Register<Core.DataImport.Api.V1.IPageObjectFactory, Core.DataImport.Api.V1.PageObjectFactory>(Lifestyle.Singleton);
@@ -734,14 +737,6 @@ namespace Dratanor.Oak.Composition
       container.Register<Core.DataImport.ISqlDataFetcher, Core.DataImport.SqlDatabase.SqlDataFetcher>(Lifestyle.Singleton);
       container.Register<Core.DataImport.SqlDatabase.ISqlDataReader, Core.DataImport.SqlDatabase.SqlReader>(Lifestyle.Singleton);
       container.Register<Core.Processes.Selection.ISelectionResultInspector, Core.Processes.Selection.SelectionResultInspector>(Lifestyle.Scoped);
-      container.Register<Core.Templates.IArkTemplateService, Core.Templates.ArkTemplateService>(Lifestyle.Singleton);
-      container.Register<Core.Templates.ITemplateDeleterContainer, Core.Templates.TemplateDeleterContainer>(Lifestyle.Scoped);
-      container.Collection.Append<Core.Templates.ITemplateDeleter, Core.Templates.LocalPptxSlideTemplateDeleter>(Lifestyle.Scoped);
-      container.Register<Core.Templates.ITemplateEventsContainer, Core.Templates.TemplateEventsContainer>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.Services.ITableExampleDataFactory, global::Dratanor.Oak.Core.Services.TableExampleDataFactory>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.Services.IAuxiliaryShapeTypeResolver, global::Dratanor.Oak.Core.Services.AuxiliaryShapeTypeResolver>(Lifestyle.Scoped);
-      container.Register<global::Dratanor.Oak.Core.IO.IGrtFileReader, global::Dratanor.Oak.Core.IO.GrtFileReader>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.IO.IGrtFileWriter, global::Dratanor.Oak.Core.IO.GrtFileWriter>(Lifestyle.Singleton);
       container.Register<Core.NotificationSystem.IAppNotificationSource, Core.NotificationSystem.AppNotificationSource>(Lifestyle.Singleton);
       container.Register<Core.Processes.IAuxiliaryShapeStyleInspector, Core.Processes.AuxiliaryShapeStyleInspector>(Lifestyle.Scoped);
       container.Register<Core.Evaluators.ISelectedPageObjectQuantityEvaluatorFactory, Core.Evaluators.SelectedPageObjectQuantityEvaluatorFactory>(Lifestyle.Scoped);
