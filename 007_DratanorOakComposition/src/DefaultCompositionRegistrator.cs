@@ -254,7 +254,6 @@ namespace Dratanor.Oak.Composition
       container.Register<IDateTimeProvider, DateTimeProvider>(Lifestyle.Singleton);
 
       container.Register<IKeyHandler, TemporaryKeyHandler>(Lifestyle.Scoped);
-      container.Register<IKeyRedirectServiceFactory, KeyRedirectServiceFactory>(Lifestyle.Scoped);
 
       // Only one ILog is ever registered. LogErrorsToWeb is checked first, so it wins even on the
       // integration test host.
@@ -569,12 +568,10 @@ namespace Dratanor.Oak.Composition
       container.Register<IPlotDefinitionVIewModelFactory, PlotDefinitionViewModelFactory>(Lifestyle.Scoped);
       container.Register<IGaugeDefinitionViewModelFactory, GaugeDefinitionViewModelFactory>(Lifestyle.Singleton);
       container.Register<IEditorViewModelFactory, EditorViewModelFactory>(Lifestyle.Scoped);
-      container.Register<IFilterToolboxManager, FilterToolboxManager>(Lifestyle.Scoped);
       container.Register<IFilterDependencyResolver, FilterDependencyResolver>(Lifestyle.Scoped);
       container.Register<IFilterSuggestionFactory, FilterSuggestionRootSource>(Lifestyle.Scoped);
       container.Register<IFilterNaming, FilterNaming>(Lifestyle.Scoped);
 
-      container.Register<ICommandBagFactory, CommandBagFactory>(Lifestyle.Scoped);
 
       container.Register<IProjectPipelineProcessFactory, ProjectPipelineProcessFactory>(Lifestyle.Singleton);
       container.Register<IProjectPipelineProcessFactory2, ProjectPipelineProcessFactory2>(Lifestyle.Singleton);
@@ -630,9 +627,6 @@ namespace Dratanor.Oak.Composition
       container.Register<IIconRenderer, IconRenderer>(Lifestyle.Singleton);
       container.Register<IIconGeometryLibrary, IconGeometryLibrary>(Lifestyle.Singleton);
       container.Register<IBitmapRenderer, BitmapRenderer>(Lifestyle.Singleton);
-      // The caching decorator has to be registered after IconRenderer, because it wraps that
-      // registration.
-      container.RegisterDecorator<IIconRenderer, CachingIconRendererDecorator>(Lifestyle.Singleton);
 
       container.Register<IPageObjectResourceDataFactory, PageObjectResourceDataFactory>(Lifestyle.Singleton);
 
@@ -640,9 +634,7 @@ namespace Dratanor.Oak.Composition
       container.Register<IPlotDefinitionStyleAnalyzer, LabelVisibilityAnalyzer>(Lifestyle.Singleton);
 
       container.Register<IPageObjectNotificationVMFactory, PageObjectNotificationVMFactory>(Lifestyle.Scoped);
-      container.Register<INotificationOpenService, NotificationOpenService>(Lifestyle.Scoped);
 
-      container.Register<IModifierQuickFindItemFactory, ModifierQuickFindItemFactory>(Lifestyle.Scoped);
 
       container.Register<ITableObjectTemplateFactory, TableObjectTemplateFactory>(Lifestyle.Scoped);
       container.Register<IChartObjectTemplateFactory, ChartObjectTemplateFactory>(Lifestyle.Scoped);
@@ -651,7 +643,6 @@ namespace Dratanor.Oak.Composition
       // instance per scope for each interface; the shown code does not make the two interfaces
       // share an object.
       container.Register<IChartObjectConverterFactory, ChartObjectTemplateFactory>(Lifestyle.Scoped);
-      container.Register<IChartExampleDataFactory, ChartExampleDataFactory>(Lifestyle.Singleton);
 
       container.Register<ICombinedPlotSeriesConfigurationService, CombinedPlotSeriesConfigurationService>(Lifestyle.Singleton);
 
@@ -669,7 +660,6 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IProjectInspection, ProjectInspection>(Lifestyle.Singleton);
       container.Register<IPlotInspection, PlotInspection>(Lifestyle.Singleton);
-      container.Register<IRenderBoundsInspection, ArtifactRenderBoundsInspection>(Lifestyle.Singleton);
       container.Register<ILabelInspection, LabelInspection>(Lifestyle.Singleton);
 
       container.Register<IDataTransformationService, DataTransformationService>(Lifestyle.Scoped);
@@ -679,10 +669,8 @@ namespace Dratanor.Oak.Composition
       // Register resource resolvers.
       container.Register<ILocalRemoteResourceLocator, LocalRemoteResourceLocator>(Lifestyle.Singleton);
       container.Register<IRemoteResourceLocator, RemoteResourceLocator>(Lifestyle.Singleton);
-      // Decorators are applied in order, so a request first reaches
-      // ConfigurableRemoteResourceLocator, then the cache, then RemoteResourceLocator.
+      // A request first reaches the cache, then RemoteResourceLocator.
       container.RegisterDecorator<IRemoteResourceLocator, CachedRemoteResourceLocatorDecorator>(Lifestyle.Singleton);
-      container.RegisterDecorator<IRemoteResourceLocator, ConfigurableRemoteResourceLocator>(Lifestyle.Singleton);
 
       container.Register<ILogoResolver, LogoResolver>(Lifestyle.Scoped);
 
@@ -693,12 +681,9 @@ namespace Dratanor.Oak.Composition
       container.Register<IModifierObserver, ModifierObserver>(Lifestyle.Scoped);
       container.Register<IModifierValueSourceObserverFactory, ModifierValueSourceObserverFactory>(Lifestyle.Scoped);
       container.Register<IFilterValueSourceObserverFactory, FilterValueSourceObserverFactory>(Lifestyle.Scoped);
-      container.Register<IExcelFileLocatorFactory, ExcelFileLocatorFactory>(Lifestyle.Singleton);
       container.Register<IExcelWorkbookOpenService, ExcelWorkbookOpenService>(Lifestyle.Singleton);
       container.Register<Dratanor.Excel.Augmentation.Services.IWindowService, Dratanor.Excel.Augmentation.Services.WindowService>(
         Lifestyle.Singleton);
-      container.Register<IChangeDataConnectionGroupFilePathService, ChangeDataConnectionGroupFilePathService>(
-        Lifestyle.Scoped);
 
       container.Register<IDataServiceNotificationProvider, DataServiceNotificationProvider>(Lifestyle.Scoped);
 
