@@ -25,6 +25,8 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.SyntaxStructure.Values;
+using Dratanor.Oak.Core.SyntaxStructure.Values.SyntaxNodePaths;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
@@ -68,7 +70,7 @@ public static class GanttObjectProcessor {
         var bracketNodes = CreateBracketNodes(ganttObject, brackets).ToArray();
         // The plot cross holds the global milestones and brackets. They span the plot column
         // instead of belonging to any activity row.
-        var plotCross = new PlotCrossAnnotation(ganttObject, PlotDefinitionKey.Empty, PlotKind.Gantt, ChartDirection.Y, GanttColumn.PlotColumnKey, null, 0, PlotConfiguration.Default);
+        var plotCross = new PlotCrossAnnotation(ganttObject, PlotDefinitionKey.Empty, PlotKind.Gantt, ChartDirection.Vertical, GanttColumn.PlotColumnKey, null, 0, PlotConfiguration.Default);
         var plotCrossNode = SyntaxNode.Create(plotCross, [.. milestoneNodes, .. bracketNodes]);
         // This is a lazy chain that is only enumerated at ToImmutableList. The appends below add
         // to it, so the node order is header cells, swimlanes, plot cross, footer cells, then
@@ -241,7 +243,7 @@ public static class GanttObjectProcessor {
         builder.SetProperty<FillProperty, Color>(Color.FromRgb(70, 70, 70), allGanttBracketShapesSelector);
 
         var selectorBracketShade = new AnnotationTypeSelector<GanttBracketShadeAnnotation>();
-        builder.SetProperty<PatternProperty, IPattern>(new HatchPattern(HatchStyle.UpwardsDiagonalBrick), selectorBracketShade);
+        builder.SetProperty<PatternProperty, IPattern>(new HatchPattern(HatchStyle.BackwardDiagonal), selectorBracketShade);
         builder.SetProperty<FillProperty, Color>(Color.FromRgb(160, 160, 160), selectorBracketShade);
         builder.SetProperty<VisibilityProperty, bool>(true, selectorBracketShade);
     }
@@ -323,7 +325,7 @@ public static class GanttObjectProcessor {
         builder.SetProperty<ZOrderProperty, int>(5, new AnnotationTypeSelector<GanttMilestoneAnnotation>());
         builder.SetProperty<ZOrderProperty, int>(5, new AnnotationTypeSelector<GanttBracketAnnotation>());
         builder.SetProperty<ZOrderProperty, int>(8, new AnnotationTypeSelector<CategoryLabelAnnotation>());
-        builder.SetProperty<TextWrappingProperty, TextWrapping>(TextWrapping.None, new ColumnTypeSelector(DimensionType.GanttPlotArea));
+        builder.SetProperty<TextWrappingProperty, TextWrapping>(TextWrapping.NoWrap, new ColumnTypeSelector(DimensionType.GanttPlotArea));
         builder.SetProperty<TextTrimmingProperty, TextTrimming>(TextTrimming.CharacterEllipsis, new TextWithinSelector(new AnnotationTypeSelector<GanttProcessAnnotation>()));
         // The graphics child of a process takes its fill, border and line settings from the
         // nearest process ancestor. Styling a process therefore restyles its shape.
@@ -516,7 +518,7 @@ public static class GanttObjectProcessor {
         var processLabelSelector = new TextWithinSelector(new AnnotationTypeSelector<GanttProcessAnnotation>());
         // Process text is set to wrap with StaticFormatting origin even when the user style sets
         // nothing. This is layered over the default TextWrapping.None on the plot column.
-        builder.SetProperty<TextWrappingProperty, TextWrapping>(TextWrapping.AutoWrap, processLabelSelector, PropertyOrigin.StaticFormatting);
+        builder.SetProperty<TextWrappingProperty, TextWrapping>(TextWrapping.Wrap, processLabelSelector, PropertyOrigin.StaticFormatting);
         // Label calculations apply to the selected nodes themselves, replacing the default
         // calculated label data set by the defaults.
         foreach (var customization in style.LabelCalculation.Customizations) {
@@ -608,7 +610,7 @@ public static class GanttObjectProcessor {
 
                 // The last column has no trailing neighbour, so its right edge gets a null
                 // trailing key.
-                var columnTrailingKey = c + 1 < columns.Length ? columns[c + 1].StructureKey : null;
+                var columnTrailingKey = c + 1 < columns.Length ? columns[c + 1].StructureKey : (StructureDimensionKey?)null;
                 yield return new SyntaxNode(new VerticalBorderSyntaxAnnotation(
                     ganttObject,
                     c + 1,
@@ -619,7 +621,7 @@ public static class GanttObjectProcessor {
 
                 // The last row has no trailing neighbour, so its bottom edge gets a null trailing
                 // key.
-                var rowTrailingKey = r + 1 < rows.Length ? rows[r + 1].StructureKey : null;
+                var rowTrailingKey = r + 1 < rows.Length ? rows[r + 1].StructureKey : (StructureDimensionKey?)null;
                 yield return new SyntaxNode(new HorizontalBorderSyntaxAnnotation(
                     ganttObject,
                     r + 1,
@@ -772,7 +774,7 @@ public static class GanttObjectProcessor {
                 horizontalAlignment = HorizontalAlignment.Left;
             }
 
-            package = package.SetProperty<ISyntaxPackage, HorizontalAlignmentProperty, HorizontalAlignment>(horizontalAlignment, new DescendantsOfSelector(customization.Selector));
+            package = package.SetProperty<HorizontalAlignmentProperty, HorizontalAlignment>(horizontalAlignment, new DescendantsOfSelector(customization.Selector));
         }
 
         return package.InjectNode(labelNode, selectorAcceptFakedLabelNode, InjectionMode.Append);

@@ -147,7 +147,7 @@ public sealed class NumberRunCache : INumberRunCache
         ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
     {
         // Anything other than exactly one NumberRun inline counts as no value.
-        if (!properties.ResolveValue<Data.Infrastructure.Text, DataProperty>(seriesPath, ambientContext, calculations).IsSingleInline<NumberRun>(out var numberRun))
+        if (!properties.ResolveValue<Dratanor.Data.Infrastructure.Text, DataProperty>(seriesPath, ambientContext, calculations).IsSingleInline<NumberRun>(out var numberRun))
         {
             return null;
         }

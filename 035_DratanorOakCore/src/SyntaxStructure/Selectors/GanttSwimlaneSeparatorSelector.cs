@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;
 

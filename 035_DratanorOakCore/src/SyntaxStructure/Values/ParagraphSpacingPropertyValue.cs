@@ -23,7 +23,7 @@ public sealed class ParagraphSpacingPropertyValue : ISyntaxPropertyValue<double>
     {
         return ParagraphSpacingValue.Resolve(
             path: chainedProperty.Path,
-            chainedValueResolver: chainedProperty,
+            chainedProperty: chainedProperty,
             ambientContext: ambientContext,
             calculations: calculations);
     }
