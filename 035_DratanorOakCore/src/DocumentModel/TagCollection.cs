@@ -105,6 +105,8 @@ public sealed class TagCollection : IDataEquatable<TagCollection>, ISyntaxExtern
 
 	public TagCollection SetTag(Tag tag) => new(_tags.SetItem(tag.TagKey, tag));
 
+	public TagCollection WithTags(IEnumerable<Tag> tags) => Create(tags);
+
 	public bool ValidateReference(TagKey key) => _tags.ContainsKey(key);
 
 	public sealed class Serializer : CompositeSerializer<TagCollection> {

@@ -1,5 +1,6 @@
 namespace Dratanor.Oak.Core.Behavior.Commands
 {
+    using Dratanor.Foundation;
     using Dratanor.Library.Functional;
     using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
     using Dratanor.Oak.Core.Processes.ProjectProcesses;

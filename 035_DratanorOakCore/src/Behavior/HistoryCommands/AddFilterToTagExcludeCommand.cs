@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;
@@ -49,7 +50,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
             // The process receives the cloner's result, not command.Filters itself.
             var clonedFilters = _uniqueCloner.Clone(command.Filters);
 
-            var addFilterProcess = new AddFiltersToTagExcludeProcess(command.TagKey, clonedFilters);
+            var addFilterProcess = new AddFiltersToTagExcludeProcess(command.TagKey, clonedFilters.ToFunctionalList());
             // Wrapping the tag process in a page object change makes it apply to the object named
             // by PageObjectKey. One Run call executes both.
             var changePageObjectProcess = new ChangePageObjectProcess<IModifiablePageObject>(command.PageObjectKey, addFilterProcess);

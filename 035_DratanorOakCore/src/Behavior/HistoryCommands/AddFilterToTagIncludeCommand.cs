@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering;
@@ -51,7 +52,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
             // The process receives the cloner's result, never the command's own Filters array.
             var clonedFilters = _uniqueCloner.Clone(command.Filters);
 
-            var addFilterProcess = new AddFiltersToTagIncludeProcess(command.TagKey, clonedFilters);
+            var addFilterProcess = new AddFiltersToTagIncludeProcess(command.TagKey, clonedFilters.ToFunctionalList());
             // The tag process runs inside a page object change, so it applies to the object named
             // by PageObjectKey in a single Run.
             var changePageObjectProcess = new ChangePageObjectProcess<IModifiablePageObject>(command.PageObjectKey, addFilterProcess);

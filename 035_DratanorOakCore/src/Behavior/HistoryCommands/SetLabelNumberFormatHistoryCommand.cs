@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Dratanor.Data.NumberFormatting;
+using Dratanor.Foundation;
 using Dratanor.Library.Functional;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;

@@ -133,7 +133,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 
                 // The group is always rebuilt, even when no child changed; this is one reason the
                 // output is always new data.
-                modifier = modifierGroup.WithModifiers(modifiers);
+                modifier = modifierGroup.WithModifiers(modifiers.ToImmutableArray());
             }
 
             return modifier;

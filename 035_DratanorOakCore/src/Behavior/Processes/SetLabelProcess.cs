@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Tables;
 namespace Dratanor.Oak.Core.Behavior.Processes
 {
     using Dratanor.Library.Functional;
+    using Dratanor.Foundation;
     using Dratanor.Oak.Core.Modification;
 
     /// <summary>

@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Plotting;
 namespace Dratanor.Oak.Core.Behavior.Processes
 {
     using Dratanor.Library.Functional;
+    using Dratanor.Foundation;
     using Dratanor.Oak.Core.Modification;
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace Dratanor.Oak.Core.Modification.Styling;
 /// The targets that style the cells selected in a table: the cells themselves (fill, borders) or
 /// the text within them (font, alignment, spacing); and the composite target of a multiple selection.
 /// </summary>
-public static class StaticCustomizationTarget
+public static partial class StaticCustomizationTarget
 {
     public static IStaticCustomizationTarget CreateCellTarget(CellSelectionTable selectionTable)
         => new SpecificCellsCustomizationTarget(selectionTable.SelectedCellKeys);

@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Foundation;
 using Dratanor.Library.Functional;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;

@@ -1,6 +1,7 @@
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
 {
    using System;
+   using Dratanor.Foundation;
    using Dratanor.Library.Functional;
    using Dratanor.Library.Serializable.Typography;
    using Dratanor.Oak.Core.Chart;

@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using Dratanor.Library.Functional;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Styling;
