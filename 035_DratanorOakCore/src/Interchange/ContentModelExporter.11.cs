@@ -210,7 +210,7 @@ public sealed partial class ContentModelExporter
                 _                        => "center",
             },
             AutoHideLabels = funnel.LabelSetting.Label is LabelPlacementInside inside
-                && inside.OverflowStrategy == LabelOverflowStrategy.LineWrap ? true : null,
+                && inside.OverflowStrategy == PlotRendering.OverflowStrategy.Hidden ? true : null,
         };
     }
 

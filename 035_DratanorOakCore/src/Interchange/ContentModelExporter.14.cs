@@ -34,20 +34,20 @@ public sealed partial class ContentModelExporter
   private readonly record struct PlotTypeExportProps(
     string? PlotType,
     string? Direction,
-    double? Height,
-    string? HeightMode,
-    IconMargin Margin,
-    double? Gap,
-    string? InsideLabel,
-    string? TotalLabel,
-    double? LineThickness,
-    string? MarkerKind,
-    double? MarkerSize,
-    bool? UseSmoothLines,
-    double? DonutHoleSize,
-    string? WaterfallDirection,
-    double? Width,
-    string? WidthMode);
+    double? size,
+    string? size_kind,
+    IconMargin margin,
+    double? spacing,
+    string? label,
+    string? total_label,
+    double? thickness,
+    string? marker,
+    double? marker_size,
+    bool? smooth_lines,
+    double? donut_hole_size,
+    string? waterfall_direction,
+    double? fixed_width,
+    string? fixed_width_mode);
 
   /// <summary>
   /// Converts a fill-darkness modifier into its exchange rule; filter domains, include and exclude

@@ -182,7 +182,7 @@ public sealed partial class ContentModelExporter
                 if (cust.Target is SeriesLabelsWithPlotKindCustomizationTarget
                     or AllSeriesLabelCustomizationTarget
                     or DataPointLabelCustomizationTarget
-                    || (cust.Target is SeriesLabelOfTypeCustomizationTarget svt && svt.Type == SeriesLabelType.Segment))
+                    || (cust.Target is SeriesLabelOfTypeCustomizationTarget svt && svt.Type == SeriesLabelType.Default))
                 {
                     // A series-of-type target counts as inside only for the Segment type; External
                     // goes to the outside branch, and any other type lands in neither.
@@ -223,7 +223,7 @@ public sealed partial class ContentModelExporter
         {
             var cust = style.Visibility.Customizations[i];
             if (cust.Target is SeriesLabelOfTypeCustomizationTarget sot
-                && sot.Type == SeriesLabelType.Segment
+                && sot.Type == SeriesLabelType.Default
                 || cust.Target is AllSeriesLabelCustomizationTarget
                 || cust.Target is AllLabelsCustomizationTarget)
             {
@@ -234,7 +234,7 @@ public sealed partial class ContentModelExporter
             // among its kinds; the same target for other plot kinds is passed over and the scan
             // continues toward earlier entries.
             if (cust.Target is SeriesLabelsWithPlotKindCustomizationTarget swp
-                && swp.LabelType == SeriesLabelType.Segment
+                && swp.LabelType == SeriesLabelType.Default
                 && swp.PlotKinds.Contains(PlotKind.Radar))
             {
                 return cust.Value;

@@ -66,9 +66,9 @@ public sealed partial class ContentModelExporter
         string? negativeDisplay = nfs.NegativeDisplay.Mode == SettingMode.Manual
             ? nfs.NegativeDisplay.Value switch
             {
-                Data.NumberFormatting.NegativeDisplayMode.MinusSign => "minusSign",
-                Data.NumberFormatting.NegativeDisplayMode.Parentheses => "parentheses",
-                Data.NumberFormatting.NegativeDisplayMode.Absolute => "absolute",
+                Dratanor.Data.NumberFormatting.NegativeDisplayMode.MinusSign => "minusSign",
+                Dratanor.Data.NumberFormatting.NegativeDisplayMode.Parentheses => "parentheses",
+                Dratanor.Data.NumberFormatting.NegativeDisplayMode.Absolute => "absolute",
                 _ => null
             }
             : null;
@@ -76,9 +76,9 @@ public sealed partial class ContentModelExporter
         string? zeroDisplay = nfs.ZeroDisplay.Mode == SettingMode.Manual
             ? nfs.ZeroDisplay.Value switch
             {
-                Data.NumberFormatting.ZeroDisplayMode.None => "zero",
-                Data.NumberFormatting.ZeroDisplayMode.Dash => "dash",
-                Data.NumberFormatting.ZeroDisplayMode.Empty => "empty",
+                Dratanor.Data.NumberFormatting.ZeroDisplayMode.Zero => "zero",
+                Dratanor.Data.NumberFormatting.ZeroDisplayMode.Dash => "dash",
+                Dratanor.Data.NumberFormatting.ZeroDisplayMode.Empty => "empty",
                 _ => null
             }
             : null;

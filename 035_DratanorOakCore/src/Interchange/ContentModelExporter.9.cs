@@ -206,9 +206,9 @@ public sealed partial class ContentModelExporter
 
 		var context = str.Context switch
 		{
-			Dratanor.Oak.Core.Filtering.StringFilterContext.DataType => "dataType",
-			Dratanor.Oak.Core.Filtering.StringFilterContext.Paragraph => "paragraph",
-			Dratanor.Oak.Core.Filtering.StringFilterContext.Word => "word",
+			Dratanor.Oak.Core.Filtering.Filters.StringFilterContext.DataType => "dataType",
+			Dratanor.Oak.Core.Filtering.Filters.StringFilterContext.Paragraph => "paragraph",
+			Dratanor.Oak.Core.Filtering.Filters.StringFilterContext.Word => "word",
 			_ => null
 		};
 
@@ -243,7 +243,7 @@ public sealed partial class ContentModelExporter
 		// Only DataType has an exchange name, and every other context is exported as null.
 		var context = num.Context switch
 		{
-			Dratanor.Oak.Core.Filtering.NumberValueFilterContext.DataType => "dataType",
+			Dratanor.Oak.Core.Filtering.Filters.NumberFilterContext.DataType => "dataType",
 			_ => null
 		};
 

@@ -170,7 +170,7 @@ public sealed partial class ContentModelExporter
                     Dratanor.Oak.Core.Plotting.AxisPlacement.Origo   => "origo",
                     _                                             => null,
                 },
-                LabelColor = ax.LabelColor.Mode == Enums.SettingMode.Manual ? ExportColor(ax.LabelColor.Value) : null,
+                LabelColor = ax.LabelColor.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? ExportColor(ax.LabelColor.Value) : null,
                 LineColor  = ax.LineColor.Mode  == Dratanor.Dynamic.Settings.LinkedColorMode.Manual ? ExportColor(ax.LineColor.Value) : null,
             };
         }
@@ -222,10 +222,10 @@ public sealed partial class ContentModelExporter
                     MaxValueMode = va.MaxValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Automatic ? "automatic"
                                                     : va.MaxValue.Mode is Dratanor.Dynamic.Settings.AxisValueMode.Manual    ? "manual"
                                                     : null,
-                    LabelColor = va.LabelColor.Mode == Enums.SettingMode.Manual ? ExportColor(va.LabelColor.Value) : null,
+                    LabelColor = va.LabelColor.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? ExportColor(va.LabelColor.Value) : null,
                     LineColor  = va.LineColor.Mode  == Dratanor.Dynamic.Settings.LinkedColorMode.Manual ? ExportColor(va.LineColor.Value) : null,
-                    LineThickness = va.LineThickness.Mode == Enums.SettingMode.Manual ? va.LineThickness.Value : null,
-                    Interval     = va.MajorValue.Mode == Enums.SettingMode.Manual ? va.MajorValue.Value : null,
+                    LineThickness = va.LineThickness.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? va.LineThickness.Value : null,
+                    Interval     = va.MajorValue.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? va.MajorValue.Value : null,
                     AxisBreak    = axisBreak,
                 });
             }
@@ -234,7 +234,7 @@ public sealed partial class ContentModelExporter
         SeriesDefinition? series = null;
         var seriesMod = def.Series;
         // Series are exported only when set to Manual and non-empty. Otherwise series stays null.
-        if (seriesMod.Mode is Enums.SettingMode.Manual && seriesMod.Items.Length > 0)
+        if (seriesMod.Mode is Dratanor.Dynamic.Settings.SettingMode.Manual && seriesMod.Items.Length > 0)
         {
             var items   = new List<SeriesItem>(seriesMod.Items.Length);
             // The key map follows the series direction. Column uses ColDataKeyMap and every other
@@ -248,7 +248,7 @@ public sealed partial class ContentModelExporter
                 var s = seriesMod.Items[i];
                 // A manual color that does not export as a SolidColor falls back to
                 // SeriesColorAuto, the same as automatic mode.
-                SeriesColor colorSpec = s.ColorPointer.Mode == Enums.SettingMode.Manual
+                SeriesColor colorSpec = s.ColorPointer.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual
                     ? ExportColor(s.ColorPointer.Value) is SolidColor sc
                         ? new SeriesColorSingle { Color = sc.Hex }
                         : new SeriesColorAuto()
@@ -264,7 +264,7 @@ public sealed partial class ContentModelExporter
                     RecordIndex = i,
                     Visible     = s.IsVisible,
                     Color       = colorSpec,
-                    Name        = s.SeriesName.Mode == Enums.SettingMode.Manual ? s.SeriesName.Value.ToPlainText() : null,
+                    Name        = s.SeriesName.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? s.SeriesName.Value.ToPlainText() : null,
                 });
             }
 
@@ -273,22 +273,22 @@ public sealed partial class ContentModelExporter
 
         var nfs = chart.NumberFormatSettings;
         // Each number format field is set only when its mode is Manual, and is null otherwise.
-        var thousandSeparator = nfs.ThousandSeparator.Mode == Enums.SettingMode.Manual ? nfs.ThousandSeparator.Value.GetValueOrDefault() : null;
-        var decimalSymbol     = nfs.DecimalSymbol.Mode     == Enums.SettingMode.Manual ? nfs.DecimalSymbol.Value     : null;
-        int?    decimalCount  = nfs.DecimalCount.Mode == Enums.SettingMode.Manual ? nfs.DecimalCount.Value : null;
-        int?    magnitude     = nfs.Magnitude.Mode    == Enums.SettingMode.Manual ? nfs.Magnitude.Value    : null;
+        var thousandSeparator = nfs.ThousandSeparator.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? nfs.ThousandSeparator.Value.GetValueOrDefault() : null;
+        var decimalSymbol     = nfs.DecimalSymbol.Mode     == Dratanor.Dynamic.Settings.SettingMode.Manual ? nfs.DecimalSymbol.Value     : null;
+        int?    decimalCount  = nfs.DecimalCount.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? nfs.DecimalCount.Value : null;
+        int?    magnitude     = nfs.Magnitude.Mode    == Dratanor.Dynamic.Settings.SettingMode.Manual ? nfs.Magnitude.Value    : null;
         // An empty prefix or postfix is treated as unset, the same as a non-manual one.
-        var prefix            = nfs.Prefix.Mode  == Enums.SettingMode.Manual && !string.IsNullOrEmpty(nfs.Prefix.Value)  ? nfs.Prefix.Value  : null;
-        var postfix           = nfs.Postfix.Mode == Enums.SettingMode.Manual && !string.IsNullOrEmpty(nfs.Postfix.Value) ? nfs.Postfix.Value : null;
+        var prefix            = nfs.Prefix.Mode  == Dratanor.Dynamic.Settings.SettingMode.Manual && !string.IsNullOrEmpty(nfs.Prefix.Value)  ? nfs.Prefix.Value  : null;
+        var postfix           = nfs.Postfix.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual && !string.IsNullOrEmpty(nfs.Postfix.Value) ? nfs.Postfix.Value : null;
         // Unknown enum values map to null instead of throwing.
-        var negativeDisplay   = nfs.NegativeDisplay.Mode == Enums.SettingMode.Manual ? nfs.NegativeDisplay.Value switch
+        var negativeDisplay   = nfs.NegativeDisplay.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? nfs.NegativeDisplay.Value switch
         {
             Dratanor.Data.NumberFormatting.NegativeDisplayMode.MinusSign   => "minusSign",
             Dratanor.Data.NumberFormatting.NegativeDisplayMode.Parentheses => "parentheses",
             Dratanor.Data.NumberFormatting.NegativeDisplayMode.Absolute    => "absolute",
             _ => null,
         } : null;
-        var zeroDisplay = nfs.ZeroDisplay.Mode == Enums.SettingMode.Manual ? nfs.ZeroDisplay.Value switch
+        var zeroDisplay = nfs.ZeroDisplay.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual ? nfs.ZeroDisplay.Value switch
         {
             Dratanor.Data.NumberFormatting.ZeroDisplayMode.Zero  => "zero",
             Dratanor.Data.NumberFormatting.ZeroDisplayMode.Empty => "empty",

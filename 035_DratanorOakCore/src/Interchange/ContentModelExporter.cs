@@ -276,7 +276,7 @@ public sealed partial class ContentModelExporter
             label: null,
             total_label: null,
             thickness: pd.LineThickness,
-            marker: pd.MarkerKind == MarkerKind.None ? null : pd.MarkerKind.ToString().ToLowerInvariant(),
+            marker: pd.MarkerKind == Enums.MarkerKind.None ? null : pd.MarkerKind.ToString().ToLowerInvariant(),
             marker_size: pd.MarkerSize,
             smooth_lines: pd.UseSmoothLines ? true : null,
             donut_hole_size: null,
@@ -326,7 +326,7 @@ public sealed partial class ContentModelExporter
 
         // A direction is written only when set manually. Any manual value other than RightToLeft
         // is written as "leftToRight".
-        var waterfallDirection = pd.WaterfallDirection.Mode == Enums.SettingMode.Manual
+        var waterfallDirection = pd.WaterfallDirection.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual
             ? pd.WaterfallDirection.Value == Plotting.ChartFlowDirection.RightToLeft ? "rightToLeft" : "leftToRight"
             : null;
 
@@ -365,7 +365,7 @@ public sealed partial class ContentModelExporter
         }
 
         // As with Waterfall, a direction is emitted only for a manual setting.
-        var waterfallDirection = pd.WaterfallDirection.Mode == Enums.SettingMode.Manual
+        var waterfallDirection = pd.WaterfallDirection.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual
             ? pd.WaterfallDirection.Value == Plotting.ChartFlowDirection.RightToLeft ? "rightToLeft" : "leftToRight"
             : null;
 
@@ -614,14 +614,14 @@ public sealed partial class ContentModelExporter
     {
         // Inherited or automatic alignment writes nothing, so only explicit user choices reach the
         // output.
-        if (alignment.Mode != Enums.SettingMode.Manual)
+        if (alignment.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual)
             return null; // Only export when explicitly set
         return alignment.Value switch
         {
-            Elements.Primitives.HorizontalAlignment.Left => "left",
-            Elements.Primitives.HorizontalAlignment.Center => "center",
-            Elements.Primitives.HorizontalAlignment.Right => "right",
-            Elements.Primitives.HorizontalAlignment.Stretch => "stretch",
+            Dratanor.Elements.Primitives.HorizontalAlignment.Left => "left",
+            Dratanor.Elements.Primitives.HorizontalAlignment.Center => "center",
+            Dratanor.Elements.Primitives.HorizontalAlignment.Right => "right",
+            Dratanor.Elements.Primitives.HorizontalAlignment.Stretch => "stretch",
             _ => null,
         };
     }
@@ -632,14 +632,14 @@ public sealed partial class ContentModelExporter
     private static string? ExportVerticalAlignment(Modification.ModableValue<Dratanor.Elements.Primitives.VerticalAlignment> alignment)
     {
         // The same rule applies here: anything other than Manual yields null.
-        if (alignment.Mode != Enums.SettingMode.Manual)
+        if (alignment.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual)
             return null; // Only export when explicitly set
         return alignment.Value switch
         {
-            Elements.Primitives.VerticalAlignment.Top => "top",
-            Elements.Primitives.VerticalAlignment.Center => "center",
-            Elements.Primitives.VerticalAlignment.Bottom => "bottom",
-            Elements.Primitives.VerticalAlignment.Stretch => "stretch",
+            Dratanor.Elements.Primitives.VerticalAlignment.Top => "top",
+            Dratanor.Elements.Primitives.VerticalAlignment.Center => "center",
+            Dratanor.Elements.Primitives.VerticalAlignment.Bottom => "bottom",
+            Dratanor.Elements.Primitives.VerticalAlignment.Stretch => "stretch",
             _ => null,
         };
     }

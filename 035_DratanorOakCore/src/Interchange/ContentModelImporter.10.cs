@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Collections.Immutable;
 
 using Dratanor.Data.Infrastructure;
@@ -112,7 +113,7 @@ private static HarveyBallModifier ConvertHarveyBallRule(HarveyBallRule rule, Rul
         ImmutableArray<IFilter> include = ConvertRuleTargets(rule.Include, ctx);
         ImmutableArray<IFilter> exclude = ConvertRuleTargets(rule.Exclude, ctx);
 
-        FilterValueMode mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
+        FilterDomain mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
         ModifierCore modifierCore = ModifierCore.Create(ModifierKey.CreateUnique(), mode, include, exclude);
 
         // The icon is fixed at creation. A rule without an icon uses index 0.
@@ -204,7 +205,7 @@ private static HarveyBallModifier ConvertHarveyBallRule(HarveyBallRule rule, Rul
         ImmutableArray<IFilter> include = ConvertRuleTargets(rule.Include, ctx);
         ImmutableArray<IFilter> exclude = ConvertRuleTargets(rule.Exclude, ctx);
 
-        FilterValueMode mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
+        FilterDomain mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
         ModifierCore modifierCore = ModifierCore.Create(ModifierKey.CreateUnique(), mode, include, exclude);
 
         BarGaugeDefinition barDef = BarGaugeDefinition.Create();
@@ -326,7 +327,7 @@ private static HarveyBallModifier ConvertHarveyBallRule(HarveyBallRule rule, Rul
         ImmutableArray<IFilter> include = ConvertRuleTargets(rule.Include, ctx);
         ImmutableArray<IFilter> exclude = ConvertRuleTargets(rule.Exclude, ctx);
 
-        FilterValueMode mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
+        FilterDomain mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
         ModifierCore modifierCore = ModifierCore.Create(ModifierKey.CreateUnique(), mode, include, exclude);
 
         SimpleIconModifier modifier = SimpleIconModifier.Default;
@@ -393,7 +394,7 @@ private static HarveyBallModifier ConvertHarveyBallRule(HarveyBallRule rule, Rul
         ImmutableArray<IFilter> include = ConvertRuleTargets(rule.Include, ctx);
         ImmutableArray<IFilter> exclude = ConvertRuleTargets(rule.Exclude, ctx);
 
-        FilterValueMode mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
+        FilterDomain mode = ParseMode(rule.FilterDomains, FilterDomain.Cells);
         ModifierCore modifierCore = ModifierCore.Create(ModifierKey.CreateUnique(), mode, include, exclude);
 
         PieGaugeDefinition pieDef = PieGaugeDefinition.Create();

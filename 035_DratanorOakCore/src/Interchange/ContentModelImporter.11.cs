@@ -66,9 +66,9 @@ public sealed partial class ContentModelImporter
             // import.
             NegativeDisplayMode mode = rule.NegativeDisplay switch
             {
-                "parentheses" => NegativeDisplayMode.SignedParentheses,
+                "parentheses" => NegativeDisplayMode.Parentheses,
                 "absolute" => NegativeDisplayMode.Absolute,
-                _ => NegativeDisplayMode.SignedMinus
+                _ => NegativeDisplayMode.MinusSign
             };
             container = container.WithNegativeDisplay(ModableValue<NegativeDisplayMode>.Manual(mode));
         }
@@ -79,14 +79,14 @@ public sealed partial class ContentModelImporter
             {
                 "empty" => ZeroDisplayMode.Empty,
                 "dash" => ZeroDisplayMode.Dash,
-                _ => ZeroDisplayMode.Normal
+                _ => ZeroDisplayMode.Zero
             };
             container = container.WithZeroDisplay(ModableValue<ZeroDisplayMode>.Manual(mode));
         }
 
         // The core is attached last, after the settings, so the returned modifier carries both the
         // rule's targets and its format.
-        return modifier.WithNumberFormatSettings(container).WithModifierCore(core);
+        return (NumberFormatModifier)modifier.WithNumberFormatSettings(container).WithModifierCore(core);
     }
     /// <summary>
     /// Maps line style names to integer keys 0 to 5; an unrecognised name maps to 0, the same as
@@ -124,7 +124,7 @@ public sealed partial class ContentModelImporter
         if (rule.BlendingMode is not null)
             modifier = modifier.WithBlendingMode(Key.FromSerializedString(rule.BlendingMode));
 
-        return modifier.WithModifierCore(core);
+        return (FillModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ public sealed partial class ContentModelImporter
         if (rule.BlendingMode is not null)
             modifier = modifier.WithBlendingMode(Key.FromSerializedString(rule.BlendingMode));
 
-        return modifier.WithModifierCore(core);
+        return (FillConditionalDiscreteModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithValueSource(new ValueSource(column, row));
         }
 
-        return modifier.WithModifierCore(core);
+        return (FontColorConditionalDiscreteModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -327,7 +327,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithVerticalAlignment(ModableValue<VerticalAlignment>.Manual(alignment));
         }
 
-        return modifier.WithModifierCore(core);
+        return (HeaderUnderlinedModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -388,7 +388,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithNoMatchBehavior(behavior);
         }
 
-        return modifier.WithModifierCore(core);
+        return (FlagModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -426,6 +426,6 @@ public sealed partial class ContentModelImporter
         if (rule.BlendingMode is not null)
             modifier = modifier.WithBlendingMode(Key.FromSerializedString(rule.BlendingMode));
 
-        return modifier.WithModifierCore(core);
+        return (FillAlternatingModifier)modifier.WithModifierCore(core);
     }
 }

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Parsing;
 using Dratanor.Elements.Primitives;
@@ -62,7 +63,7 @@ public sealed partial class ContentModelImporter
             // string falls back to Bullet.
             var bulletStyle = rule.BulletStyle switch
             {
-                "none" => BulletStyle.Nothing,
+                "none" => BulletStyle.None,
                 "bullet" => BulletStyle.Bullet,
                 "dash" => BulletStyle.Dash,
                 "ABC" => BulletStyle.ABC,
@@ -119,7 +120,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithHangingIndentation(ModableValue<double>.Manual(rule.HangingIndentation.Value));
         }
 
-        return modifier.WithModifierCore(core);
+        return (ParagraphStyleModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -201,7 +202,7 @@ public sealed partial class ContentModelImporter
 
         // The core is applied last so the include, exclude and mode replace whatever the default
         // modifier carried.
-        return modifier.WithModifierCore(core);
+        return (FillConditionalContinuousModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -234,7 +235,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithHeight(ModableValue<double, SizeSettingMode>.Create(rule.Height.Value, heightMode));
         }
 
-        return modifier.WithModifierCore(core);
+        return (SizeModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -260,7 +261,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithStrength(rule.Strength.Value);
         }
 
-        return modifier.WithModifierCore(core);
+        return (FillLightnessModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -285,7 +286,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithTextRotation(ModableValue<double>.Manual(rule.Angle.Value));
         }
 
-        return modifier.WithModifierCore(core);
+        return (TextRotationModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -310,7 +311,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithStrength(rule.Strength.Value);
         }
 
-        return modifier.WithModifierCore(core);
+        return (FillDarknessModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -335,7 +336,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithTransparency(rule.Transparency.Value);
         }
 
-        return modifier.WithModifierCore(core);
+        return (TransparencyModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -372,12 +373,12 @@ public sealed partial class ContentModelImporter
         for (int i = 0; i < tagDefs.Count; i++)
         {
             var def = tagDefs[i];
-            // No value modifier map or diagnostics are passed here, so tag filters are converted
-            // without value modifier lookups and without reporting problems.
+            // No rule index map or diagnostics are passed here, so tag filters are converted
+            // without modifier key lookups and without reporting problems.
             var inc = ConvertRuleTargets(def.Include, rowKeyToIndex, colKeyToIndex,
-                dataRows, dataColumns, keyMap, valueModifierMap: null, diagnostics: null);
+                dataRows, dataColumns, keyMap, ruleIndexToModifierKey: null, diagnostics: null);
             var exc = ConvertRuleTargets(def.Exclude, rowKeyToIndex, colKeyToIndex,
-                dataRows, dataColumns, keyMap, valueModifierMap: null, diagnostics: null);
+                dataRows, dataColumns, keyMap, ruleIndexToModifierKey: null, diagnostics: null);
 
             // An empty or default result leaves the tag's filters as created, rather than
             // replacing them with an empty list.

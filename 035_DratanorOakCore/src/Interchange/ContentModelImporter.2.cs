@@ -254,8 +254,8 @@ public sealed partial class ContentModelImporter
         ImmutableArray<IAuxiliaryShape>.Builder shapeBuilder)
     {
         AuxiliaryShapeKey shapeKey = AuxiliaryShapeKey.CreateUnique();
-        // Any shape type other than "textbox", including null, becomes a text area.
-        AuxiliaryShapeType shapeType = callout.ShapeType == "textbox" ? AuxiliaryShapeType.Text : AuxiliaryShapeType.TextArea;
+        // Any shape type other than "textbox", including null, becomes a rectangle.
+        AuxiliaryShapeType shapeType = callout.ShapeType == "textbox" ? AuxiliaryShapeType.Textbox : AuxiliaryShapeType.Rectangle;
         // Any render layer other than "front", including null, puts the shape on the back layer,
         // at position 0 within it.
         RenderLayer renderLayer = callout.RenderLayer == "front" ? RenderLayer.Front : RenderLayer.Back;
@@ -279,8 +279,8 @@ public sealed partial class ContentModelImporter
         if (callout.ArrowTipStyle is not null || callout.ArrowBaseStyle is not null)
         {
             AuxiliaryShapeKey arrowKey = AuxiliaryShapeKey.CreateUnique();
-            CapStyle baseCap = callout.ArrowBaseStyle == "arrow" ? CapStyle.StealthArrow : CapStyle.None;
-            CapStyle tipCap = callout.ArrowTipStyle == "arrow" ? CapStyle.StealthArrow : CapStyle.None;
+            CapStyle baseCap = callout.ArrowBaseStyle == "arrow" ? CapStyle.ArrowAtTip : CapStyle.None;
+            CapStyle tipCap = callout.ArrowTipStyle == "arrow" ? CapStyle.ArrowAtTip : CapStyle.None;
 
             ArrowAuxiliaryShape arrow = new(
                 new AuxiliaryShapeRelativeInteractionPoint(shapeKey),

@@ -370,7 +370,7 @@ public sealed partial class ContentModelImporter
             "percentageAndValue"      => PercentWithActualValueLabelCalculation.Percentage,
             "seriesNameAndValue"      => SeriesNameWithActualValueLabelCalculation.Instance,
             "seriesNameAndPercentage" => SeriesNameWithPercentLabelCalculation.Percentage,
-            "pointLabel"              => ScatterPointLabelCalculation.Instance,
+            "pointLabel"              => SyntaxStructure.Values.ScatterPointLabelCalculation.Instance,
             _                         => null
         };
 

@@ -105,8 +105,8 @@ public sealed partial class ContentModelImporter
                 : existing.Magnitude,
             prefix: nf.Prefix is not null ? ModableValue<string>.Manual(nf.Prefix) : existing.Prefix,
             postfix: nf.Suffix is not null ? ModableValue<string>.Manual(nf.Suffix) : existing.Postfix,
-            negativeDisplay: nf.NegativeDisplay is not null ? ModableValue<NegativeDisplayMode>.Manual(nf.NegativeDisplay switch { "parentheses" => NegativeDisplayMode.Parentheses, "absolute" => NegativeDisplayMode.AbsoluteValue, _ => NegativeDisplayMode.Hyphen }) : existing.NegativeDisplay,
-            zeroDisplay: nf.ZeroDisplay is not null ? ModableValue<ZeroDisplayMode>.Manual(nf.ZeroDisplay switch { "dash" => ZeroDisplayMode.Dash, "empty" => ZeroDisplayMode.Empty, _ => ZeroDisplayMode.Hyphen }) : existing.ZeroDisplay);
+            negativeDisplay: nf.NegativeDisplay is not null ? ModableValue<NegativeDisplayMode>.Manual(nf.NegativeDisplay switch { "parentheses" => NegativeDisplayMode.Parentheses, "absolute" => NegativeDisplayMode.Absolute, _ => NegativeDisplayMode.MinusSign }) : existing.NegativeDisplay,
+            zeroDisplay: nf.ZeroDisplay is not null ? ModableValue<ZeroDisplayMode>.Manual(nf.ZeroDisplay switch { "dash" => ZeroDisplayMode.Dash, "empty" => ZeroDisplayMode.Empty, _ => ZeroDisplayMode.Zero }) : existing.ZeroDisplay);
 
     /// <summary>
     /// Returns the definition unchanged unless both the Oak plot and the v1 plot are waterfalls. A
@@ -163,7 +163,7 @@ public sealed partial class ContentModelImporter
         // DisabledGlue
         if (pw.DisabledGlue is { Count: > 0 })
         {
-            var builder = ImmutableHashSet.CreateBuilder<SegmentKey>();
+            var builder = ImmutableHashSet.CreateBuilder<WaterfallSegmentKey>();
             foreach (var disabledRef in pw.DisabledGlue)
             {
                 var cat = CategoryKeyAt(disabledRef.CategoryIndex);
@@ -171,7 +171,7 @@ public sealed partial class ContentModelImporter
                 // A reference is dropped when either index is out of range. Because the set is a
                 // hash set, duplicate references collapse into one.
                 if (cat != default && ser.Id != Guid.Empty)
-                    builder.Add(new SegmentKey(cat, ser));
+                    builder.Add(new WaterfallSegmentKey(cat, ser));
             }
 
             // Setting the value only when something resolved keeps the plot's current set if every
@@ -183,13 +183,13 @@ public sealed partial class ContentModelImporter
         // ForcedGravity
         if (pw.ForcedGravity is { Count: > 0 })
         {
-            var builder = ImmutableHashSet.CreateBuilder<SegmentKey>();
+            var builder = ImmutableHashSet.CreateBuilder<WaterfallSegmentKey>();
             foreach (var forcedRef in pw.ForcedGravity)
             {
                 var cat = CategoryKeyAt(forcedRef.CategoryIndex);
                 var ser = SeriesKeyAt(forcedRef.SeriesIndex);
                 if (cat != default && ser.Id != Guid.Empty)
-                    builder.Add(new SegmentKey(cat, ser));
+                    builder.Add(new WaterfallSegmentKey(cat, ser));
             }
 
             if (builder.Count > 0)
@@ -302,7 +302,7 @@ public sealed partial class ContentModelImporter
             global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.StackNet =>
                 new WaterfallAtStackNet(categoryKey),
             global::Grunt.Interchange.V1.ContentModel.Definitions.WaterfallConnectorTarget.Segment when seriesKey.Id != Guid.Empty =>
-                new WaterfallAtSegment(new SegmentKey(categoryKey, seriesKey)),
+                new WaterfallAtSegment(new WaterfallSegmentKey(categoryKey, seriesKey)),
             _ => null
         };
     }
@@ -368,13 +368,13 @@ public sealed partial class ContentModelImporter
             }
 
             var seriesDef = new ChartSeriesDefinition(
-                key: oakSeriesKey,
-                valueAxisKey: valueAxisKey,
-                legend: ModableValue<Text>.Automatic(),
-                dimensionKey: dimensionKey.Value,
-                visible: item.Visible,
-                color: color,
-                plotSeriesSettings: plotSeriesSettings);
+                oakSeriesKey,
+                valueAxisKey,
+                ModableValue<Text>.Automatic(),
+                dimensionKey.Value,
+                item.Visible,
+                color,
+                plotSeriesSettings);
 
             seriesBuilder.Add(seriesDef);
         }

@@ -182,9 +182,9 @@ public sealed partial class ContentModelImporter
                 structureKey,
                 dataRowKey,
                 size,
-                Description: null,
+                customName: null,
                 dimensionType,
-                Visible: visible));
+                isVisible: visible));
         }
 
         return builder.ToImmutable();
@@ -220,9 +220,9 @@ public sealed partial class ContentModelImporter
                 structureKey,
                 dataColKey,
                 size,
-                Description: null,
+                customName: null,
                 dimensionType,
-                Visible: visible));
+                isVisible: visible));
         }
 
         return builder.MoveToImmutable();

@@ -101,7 +101,7 @@ public sealed partial class ContentModelImporter
 				var horizontalAlignment = cellStyle.HorizontalAlignment switch
 					{
 					"left" => HorizontalAlignment.Left,
-					"center" => HorizontalAlignment.Middle,
+					"center" => HorizontalAlignment.Center,
 					"right" => HorizontalAlignment.Right,
 					"stretch" => HorizontalAlignment.Stretch,
 					_ => HorizontalAlignment.Left,
@@ -151,7 +151,7 @@ public sealed partial class ContentModelImporter
 		"left" => HorizontalAlignment.Left,
 		"right" => HorizontalAlignment.Right,
 		"stretch" => HorizontalAlignment.Stretch,
-		_ => HorizontalAlignment.Middle,
+		_ => HorizontalAlignment.Center,
 		};
 
 	/// <summary>
@@ -162,7 +162,7 @@ public sealed partial class ContentModelImporter
 		"top" => VerticalAlignment.Top,
 		"bottom" => VerticalAlignment.Bottom,
 		"stretch" => VerticalAlignment.Stretch,
-		_ => VerticalAlignment.Middle,
+		_ => VerticalAlignment.Center,
 		};
 
 	// ── Rule target conversion ──────────────────────────────────────
@@ -202,7 +202,7 @@ public sealed partial class ContentModelImporter
 				{
 				RowsTarget t => ConvertRowsTarget(t, rowKeyToIndex, dataRows),
 				ColumnsTarget t => ConvertColumnsTarget(t, colKeyToIndex, dataColumns),
-				AlternatingTarget t => AlternatingFilter.Default.WithMode(t.Mode == "columns" ? AlternationMode.Columns : AlternationMode.Rows),
+				AlternatingTarget t => AlternatingFilter.Default.WithMode(t.Mode == "columns" ? AlternationMode.Cols : AlternationMode.Rows),
 				TagTarget t when tagNameToKey?.TryGetValue(t.Tag, out TagKey tagKey) == true => TagFilter.Create(tagKey),
 				CellsTarget t => ConvertCellsTarget(t, rowKeyToIndex, colKeyToIndex, dataRows, dataColumns),
 				RowTypeTarget t => RowTypeFilter.Create(ParseDimensionType(t.DimensionType)),
@@ -215,8 +215,8 @@ public sealed partial class ContentModelImporter
 						FilterKey.CreateUnique(),
 						modifierKey,
 						t.AppliesTo == "producedBy"
-							? ContextApplicationSetting.EnumeratedContext
-							: ContextApplicationSetting.ProducingContext),
+							? ContextApplicationSetting.ProducedBy
+							: ContextApplicationSetting.SameAs),
 
 				FirstParagraphTarget t => FirstParagraphCriteria.Default.WithNumber(t.Count),
 				LastParagraphTarget t => LastParagraphCriteria.Default.WithNumber(t.Count),

@@ -237,7 +237,7 @@ public sealed partial class ContentModelImporter
 
         // The core with filters and domain is attached last, after all the optional settings have
         // been applied.
-        return modifier.WithModifierCore(modifierCore);
+        return (IconModifier)modifier.WithModifierCore(modifierCore);
     }
 
     private static ICalculatedValueCriteria ConvertCriteria(Criteria criteria)
@@ -490,6 +490,6 @@ public sealed partial class ContentModelImporter
         }
 
         // As with icon rules, the core is attached after every optional setting has been applied.
-        return modifier.WithModifierCore(modifierCore);
+        return (ShapeModifier)modifier.WithModifierCore(modifierCore);
     }
 }

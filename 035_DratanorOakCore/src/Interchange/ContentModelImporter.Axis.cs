@@ -69,7 +69,7 @@ public sealed partial class ContentModelImporter
                 {
                     PlotStandard { Axes.Category.LineColor: { } hex } => ParseHexColorPointer(hex),
                     PlotWaterfall { Axes.Category.LineColor: { } hex } => ParseHexColorPointer(hex),
-                    _ => null
+                    _ => (ColorPointer?)null
                 };
 
                 // A missing or unparsed colour leaves the existing line colour untouched.
@@ -153,7 +153,7 @@ public sealed partial class ContentModelImporter
                     // the primary axis. Its labels follow its visibility when ShowLabels is
                     // absent.
                     var secondarySettings = Oak.Core.Modification.Modifiers.Generation1.Settings.ValueAxisSettings
-                        .CreateDefault(position, secondaryAxis.Visible, secondaryAxis.ShowLabels ?? secondaryAxis.Visible)
+                        .CreateDefault(position, secondaryAxis.Visible ?? true, secondaryAxis.ShowLabels ?? secondaryAxis.Visible ?? true)
                         .WithKey(ValueAxisKey.CreateUnique());
 
                     secondarySettings = ApplyLinearAxisScale(secondarySettings, secondaryAxis);

@@ -372,7 +372,7 @@ public sealed partial class ContentModelImporter
                     ? ModableValue<Text>.Manual(Text.FromString(item.Name))
                     : ModableValue<Text>.Automatic(),
                 dimKey.Value,
-                item.Visible,
+                item.Visible ?? true,
                 colorRef,
                 PlotSeriesSettings.Default);
 

@@ -194,10 +194,10 @@ public sealed partial class ContentModelImporter
       // Enum.Parse throws on an unrecognised name, and that aborts the plot conversion.
       var position = r2.RotationPosition is not null
         ? Enum.Parse<PieRotationPosition>(r2.RotationPosition, ignoreCase: true)
-        : PieRotationPosition.First;
+        : PieRotationPosition.Start;
       var anchor = r2.RotationAnchor is not null
         ? Enum.Parse<PieRotationAnchor>(r2.RotationAnchor, ignoreCase: true)
-        : PieRotationAnchor.End;
+        : PieRotationAnchor.N;
 
       plotDef = pieWithRotation.WithRotationData(new PieRotationData(resolvedSeriesIndex, position, anchor));
     }
@@ -209,7 +209,7 @@ public sealed partial class ContentModelImporter
       // would otherwise overwrite the outline and marker settings applied inside the switch.
       // Normalize falls back to false here, not true as in the switch, so an absent Normalize ends
       // up false.
-      radarDef = (RadarPlotDefinition)radarDef.ApplyRadarDefaultStyle();
+      radarDef = (RadarPlotDefinition)radarDef.WithStyle(RadarWebStyle.Seed(radarDef.Style, RadarWebStyle.DefaultThickness, RadarWebStyle.DefaultThickness));
       radarDef = radarDef.WithNormalize(rPlot.Normalize ?? false);
       plotDef = ApplyRadarStyle(radarDef, rPlot);
     }

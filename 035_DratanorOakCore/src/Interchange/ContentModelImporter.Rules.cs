@@ -36,22 +36,22 @@ public sealed partial class ContentModelImporter
         var gaugeDefinition = DonutGaugeDefinition.Create();
         if (rule.PrimaryColor is not null)
         {
-            gaugeDefinition = gaugeDefinition.WithFillColor(ModableValue<IColorPointer>.Manual(ConvertColor(rule.PrimaryColor)));
+            gaugeDefinition = (DonutGaugeDefinition)gaugeDefinition.WithFillColor(ModableValue<IColorPointer>.Manual(ConvertColor(rule.PrimaryColor)));
         }
         
         if (rule.SecondaryColor is not null)
         {
-            gaugeDefinition = gaugeDefinition.WithSecondaryFillColor(ModableValue<IColorPointer>.Manual(ConvertColor(rule.SecondaryColor)));
+            gaugeDefinition = (DonutGaugeDefinition)gaugeDefinition.WithSecondaryFillColor(ModableValue<IColorPointer>.Manual(ConvertColor(rule.SecondaryColor)));
         }
 
         if (rule.BorderColor is not null)
         {
-            gaugeDefinition = gaugeDefinition.WithBorderColor(ModableValue<IColorPointer>.Manual(ConvertColor(rule.BorderColor)));
+            gaugeDefinition = (DonutGaugeDefinition)gaugeDefinition.WithBorderColor(ModableValue<IColorPointer>.Manual(ConvertColor(rule.BorderColor)));
         }
 
         if (rule.BorderThickness is not null)
         {
-            gaugeDefinition = gaugeDefinition.WithBorderThickness(rule.BorderThickness.Value);
+            gaugeDefinition = (DonutGaugeDefinition)gaugeDefinition.WithBorderThickness(rule.BorderThickness.Value);
         }
 
         if (rule.StartAngle is not null)
@@ -72,7 +72,7 @@ public sealed partial class ContentModelImporter
         if (rule.CornerStyle is not null)
         {
             // Any value other than "rounded", including misspellings, gives square corners.
-            gaugeDefinition = gaugeDefinition.WithCornerStyle(rule.CornerStyle == "rounded" ? DonutCornerStyle.Rounded : DonutCornerStyle.Square);
+            gaugeDefinition = gaugeDefinition.WithCornerStyle(rule.CornerStyle == "rounded" ? DonutCornerStyle.Rounded : DonutCornerStyle.Flat);
         }
 
         if (rule.FillMode is not null)
@@ -84,7 +84,7 @@ public sealed partial class ContentModelImporter
                 "outerEdge" => DonutFillMode.OuterEdge,
                 "center" => DonutFillMode.Center,
                 "overhanging" => DonutFillMode.Overhanging,
-                _ => DonutFillMode.Auto,
+                _ => DonutFillMode.Normal,
             });
         }
 
@@ -220,7 +220,7 @@ public sealed partial class ContentModelImporter
 
         // The core is applied after every other setting so that the returned modifier carries this
         // rule's key and targets.
-        return modifier.WithModifierCore(core);
+        return (GaugeModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -253,7 +253,7 @@ public sealed partial class ContentModelImporter
         {
             // Auto-hiding takes effect only for inside labels. Outside and none placements do not
             // take an overflow strategy.
-            var overflowStrategy = rule.AutoHideLabels == true ? OverflowStrategy.AutoHide : OverflowStrategy.None;
+            var overflowStrategy = rule.AutoHideLabels == true ? OverflowStrategy.Hidden : OverflowStrategy.Overflow;
             // Inside labels are always centred. Unknown placement strings turn labels off.
             ILabelPlacement placement = rule.LabelPlacement switch
             {
@@ -264,7 +264,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithLabelPlacement(placement);
         }
 
-        return modifier.WithModifierCore(core);
+        return (FunnelPlotModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -414,7 +414,7 @@ public sealed partial class ContentModelImporter
             }
         }
 
-        return modifier.WithModifierCore(core);
+        return (ChevronModifier)modifier.WithModifierCore(core);
     }
 
     /// <summary>
@@ -435,7 +435,7 @@ public sealed partial class ContentModelImporter
             ? new BorderSwitch(rule.Edges.North, rule.Edges.East, rule.Edges.South, rule.Edges.West, rule.Edges.InnerVertical, rule.Edges.InnerHorizontal)
             : BorderSwitch.Default;
 
-        return BorderModifier.Default
+        return (BorderModifier)BorderModifier.Default
             .WithColor(color)
             .WithLine(line)
             .WithThickness(thickness)
@@ -468,7 +468,7 @@ public sealed partial class ContentModelImporter
             _ => PrimaryMergeDirection.RowsThenColumns,
         };
 
-        return MergeCellModifier.Default
+        return (MergeCellModifier)MergeCellModifier.Default
             .WithMode(mode)
             .WithDirection(direction)
             .WithModifierCore(core);
@@ -510,7 +510,7 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithVerticalAlignment(ModableValue<VerticalAlignment>.Manual(vertical));
         }
 
-        return modifier.WithModifierCore(core);
+        return (AlignmentModifier)modifier.WithModifierCore(core);
     }
 
     private static MarginModifier ConvertMarginRule(global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule rule, RuleConversionContext ctx)
@@ -523,7 +523,7 @@ public sealed partial class ContentModelImporter
         // Thickness constructor.
         var thickness = new Thickness(rule.Left, rule.Top, rule.Right, rule.Bottom);
 
-        return MarginModifier.Default
+        return (MarginModifier)MarginModifier.Default
             .WithMargin(ModableValue<Thickness>.Manual(thickness))
             .WithModifierCore(core);
     }
@@ -583,6 +583,6 @@ public sealed partial class ContentModelImporter
             modifier = modifier.WithStyle(ModableValue<ImmutableFontStyle>.Manual(style));
         }
 
-        return modifier.WithModifierCore(core);
+        return (CharacterStyleModifier)modifier.WithModifierCore(core);
     }
 }

@@ -86,16 +86,16 @@ public class FunnelPlotModifier :
         // Both axis limits and the interval are automatic, so the funnel axis is sized from the
         // data.
         var valueAxisConfiguration = new ValueAxisConfiguration(
-            minimum: ModableValue<double, AxisValueMode>.Create(AxisValueMode.Automatic),
-            maximum: ModableValue<double, AxisValueMode>.Create(AxisValueMode.Automatic),
-            interval: ModableDouble.Automatic,
+            minValue: ModableValue<double, AxisValueMode>.Create(AxisValueMode.Automatic),
+            maxValue: ModableValue<double, AxisValueMode>.Create(AxisValueMode.Automatic),
+            majorValue: ModableDouble.Automatic,
             clipping: ClippingVisibility.None,
             axisType: AxisType.Funnel,
-            clippingAxisSettings: ClippingAxisSettings.Default,
+            clippingSettings: ClippingAxisSettings.Default,
             valueAxisKey: ValueAxisKey.Empty,
-            reversed: false,
-            breaks: [],
-            synchronization: AxisSynchronization.SyncResolutionAndSettings);
+            allowOverflow: false,
+            axisBreaks: [],
+            axisSynchronization: AxisSynchronization.SyncResolutionAndSettings);
         var plotSyntaxAnnotation = new PlotSyntaxAnnotation(
             producer,
             PlotKind.FunnelPlot,
@@ -134,9 +134,9 @@ public class FunnelPlotModifier :
         }
 
         var seriesSyntaxAnnotation = new PlotSeriesAnnotation(
-            Empty: SeriesKey.Empty,
-            owner: owner,
-            dataPointer: dataPointer);
+            SeriesKey.Empty,
+            owner,
+            dataPointer);
 
         seriesNode = new SyntaxNode(
             annotation: seriesSyntaxAnnotation,
@@ -166,9 +166,9 @@ public class FunnelPlotModifier :
         // of the funnel.
         var selector = new AllSelector(
             ModifierCore.GetSelector(),
-            new NumberValueSelector(NumberValueFilterOperator.GreaterThanOrEquals, 0d));
+            new NumberValueSelector(NumberValueFilterOperator.GreaterThanOrEquals, 0d, ValueSource.Empty.ToConstraint()));
 
-        package = package.InjectNode(plotNode, injectionPoint: selector);
+        package = package.InjectNode(plotNode, selector, InjectionMode.Replace);
 
         // The cast cannot fail: CreatePlotNode always builds this node with a
         // PlotSyntaxAnnotation.

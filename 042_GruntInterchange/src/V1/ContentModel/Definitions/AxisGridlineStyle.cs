@@ -5,7 +5,7 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class AxisGridlineStyle
 {
-    public string? Color { get; set; }
+    public HexColor? Color { get; set; }
 
     public double Thickness { get; set; }
 }

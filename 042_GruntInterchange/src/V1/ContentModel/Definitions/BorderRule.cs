@@ -7,7 +7,7 @@ public sealed class BorderRule : Rule
 {
     public RuleColor? Color { get; set; }
 
-    public double? Thickness { get; set; }
+    public double Thickness { get; set; }
 
     public string? LineStyle { get; set; }
 

@@ -5,5 +5,5 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class CategoryAxis : PlotAxis
 {
-    public string? LineColor { get; set; }
+    public HexColor? LineColor { get; set; }
 }

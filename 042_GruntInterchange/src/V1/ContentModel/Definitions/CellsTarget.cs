@@ -5,5 +5,5 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class CellsTarget : RuleTarget
 {
-    public IReadOnlyList<string>? Cells { get; set; }
+    public IReadOnlyList<string[]>? Cells { get; set; }
 }

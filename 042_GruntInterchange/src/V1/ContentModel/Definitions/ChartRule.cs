@@ -51,7 +51,7 @@ public sealed class ChartRule : Rule
 
     public IReadOnlyList<ChartValueAxisSettings>? ValueAxes { get; set; }
 
-    public IReadOnlyList<ChartSeriesSettings>? Series { get; set; }
+    public SeriesDefinition? Series { get; set; }
 
     public string? ThousandSeparator { get; set; }
 
@@ -59,15 +59,15 @@ public sealed class ChartRule : Rule
 
     public int? DecimalCount { get; set; }
 
-    public string? Magnitude { get; set; }
+    public int? Magnitude { get; set; }
 
     public string? Prefix { get; set; }
 
     public string? Postfix { get; set; }
 
-    public NegativeDisplayMode? NegativeDisplay { get; set; }
+    public string? NegativeDisplay { get; set; }
 
-    public ZeroDisplayMode? ZeroDisplay { get; set; }
+    public string? ZeroDisplay { get; set; }
 
     public IReadOnlyList<ChartAnnotation>? Annotations { get; set; }
 }

@@ -7,5 +7,5 @@ public sealed class DataPoint
 {
     public string? Key { get; set; }
 
-    public double? Value { get; set; }
+    public CellValue Value { get; set; }
 }

@@ -11,7 +11,7 @@ public sealed class HeaderUnderlinedRule : Rule
 
     public double? LineThickness { get; set; }
 
-    public double? Margin { get; set; }
+    public IconMargin? Margin { get; set; }
 
     public RuleColor? FontColor { get; set; }
 

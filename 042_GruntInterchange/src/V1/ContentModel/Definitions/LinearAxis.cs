@@ -5,8 +5,6 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class LinearAxis : PlotAxis
 {
-    public double? LineThickness { get; set; }
-
     public AxisTickmarks? Tickmarks { get; set; }
 
     public LinearScale? Scale { get; set; }

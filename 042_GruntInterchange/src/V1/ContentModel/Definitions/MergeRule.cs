@@ -5,4 +5,7 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class MergeRule : Rule
 {
+    public string? Mode { get; set; }
+
+    public string? Direction { get; set; }
 }

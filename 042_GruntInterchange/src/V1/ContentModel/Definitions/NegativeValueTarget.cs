@@ -5,4 +5,7 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class NegativeValueTarget : RuleTarget
 {
+    public string? ColumnKey { get; set; }
+
+    public string? RowKey { get; set; }
 }

@@ -11,13 +11,13 @@ public sealed class NumberFormatRule : Rule
 
     public int? DecimalCount { get; set; }
 
-    public string? Magnitude { get; set; }
+    public int? Magnitude { get; set; }
 
     public string? Prefix { get; set; }
 
     public string? Postfix { get; set; }
 
-    public NegativeDisplayMode? NegativeDisplay { get; set; }
+    public string? NegativeDisplay { get; set; }
 
-    public ZeroDisplayMode? ZeroDisplay { get; set; }
+    public string? ZeroDisplay { get; set; }
 }

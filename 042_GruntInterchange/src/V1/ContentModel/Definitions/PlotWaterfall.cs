@@ -13,7 +13,7 @@ public sealed class PlotWaterfall : Plot
 
     public double? BarWidth { get; set; }
 
-    public RuleColor? BorderColor { get; set; }
+    public string? BorderColor { get; set; }
 
     public double? BorderThickness { get; set; }
 

@@ -5,5 +5,5 @@ namespace Grunt.Interchange.V1.ContentModel.Definitions;
 /// </summary>
 public sealed class SeriesColorSingle : SeriesColor
 {
-    public string? Color { get; set; }
+    public HexColor Color { get; set; }
 }

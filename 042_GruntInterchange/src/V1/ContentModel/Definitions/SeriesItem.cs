@@ -17,6 +17,8 @@ public sealed class SeriesItem
 
     public SeriesType? SeriesType { get; set; }
 
+    public string? PlotType { get; set; }
+
     public string? GroupKey { get; set; }
 
     public string? AxisKey { get; set; }

@@ -21,7 +21,7 @@ public sealed class ShapeRule : Rule
 
     public string? HeightMode { get; set; }
 
-    public IconMargin? Margin { get; set; }
+    public ShapeMargin? Margin { get; set; }
 
     public string? HorizontalAlignment { get; set; }
 
