@@ -26,7 +26,7 @@ namespace Dratanor.Oak.UI.Gizmos
 	{
 		private const double c_outside = 28;
 		private readonly IStatefulCommandHandlerContainer _commands;
-		private readonly CategoryAxisGizmoSource.ClusteredGapGizmoSource _gapGizmo;
+		private readonly ClusteredGapGizmoSource _gapGizmo;
 		private readonly CategoryAxisGizmoSource _gizmoSource;
 		private readonly Canvas _interactionCanvas = new Canvas();
 		private double _barSize;

@@ -42,7 +42,7 @@ namespace Dratanor.Oak.UI.Gizmos
         private double _columnWidth;
         private double _gapGizmo1Position;
         private double _gapGizmo2Position;
-        private CategoryAxisGizmoSource.GapGizmoSource _gapGizmo;
+        private GapGizmoSource _gapGizmo;
         private EventListener _listener;
         private bool _showLabel;
 

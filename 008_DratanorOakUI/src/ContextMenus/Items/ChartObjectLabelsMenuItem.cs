@@ -16,6 +16,7 @@ using Dratanor.UI.WpfControls;
 using System;
 using System.Linq;
 using System.Reactive.Linq;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {

@@ -11,6 +11,10 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.UI.Adapters;
 using System;
 using System.Linq;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {

@@ -13,6 +13,8 @@ using System.Linq;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {

@@ -12,6 +12,9 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
     using Dratanor.Oak.Core.Processes;
     using Dratanor.Oak.UI.Adapters;
     using Dratanor.UI.WpfControls;
+    using Dratanor.Oak.Core.SyntaxStructure;
+    using Dratanor.Oak.Core.SyntaxStructure.Properties;
+    using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
     /// <summary>
     /// Context menu toggle for the value axis line; checking sets the line thickness to 0.1 and

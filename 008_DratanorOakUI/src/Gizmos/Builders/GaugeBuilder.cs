@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Dratanor.Elements;
+using Dratanor.Foundation;
 using Dratanor.Elements.Results;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Modification.Modifiers;

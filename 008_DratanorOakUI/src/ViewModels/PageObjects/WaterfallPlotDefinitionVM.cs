@@ -21,6 +21,7 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.UI.ViewModels.ExtraServices;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.UI.ViewModels.PageObjects
 {
@@ -148,7 +149,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 
         public LabelPlacementPropertyEditVM TotalsLabelPlacementProperty { get; }
 
-        public Dratanor.Oak.UI.ViewModels.PropertyEdits.PropertyModeEditVM<ChartFlowDirection> WaterfallDirectionProperty { get; }
+        public PropertyModeEditVM<ChartFlowDirection> WaterfallDirectionProperty { get; }
 
         public SizePropertyModeEditVM WidthProperty { get; }
 

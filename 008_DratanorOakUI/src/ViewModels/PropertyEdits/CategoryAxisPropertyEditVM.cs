@@ -5,6 +5,7 @@ using Dratanor.Oak.Core.OptionProviders;
 using Dratanor.Oak.Core.Plotting;
 using System;
 using System.Windows.Input;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 {

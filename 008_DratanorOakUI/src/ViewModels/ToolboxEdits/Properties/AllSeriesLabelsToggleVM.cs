@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 {

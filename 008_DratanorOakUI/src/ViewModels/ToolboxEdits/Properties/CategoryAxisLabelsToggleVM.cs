@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.UI.Services;
+using Dratanor.Oak.Core.SyntaxStructure;
 using SetLabelPlacementHistoryCommand = Dratanor.Oak.Core.Behavior.HistoryCommands.SetLabelPlacementHistoryCommand;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties

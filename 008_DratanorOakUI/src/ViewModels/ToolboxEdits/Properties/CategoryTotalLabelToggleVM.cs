@@ -10,6 +10,7 @@ using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 {

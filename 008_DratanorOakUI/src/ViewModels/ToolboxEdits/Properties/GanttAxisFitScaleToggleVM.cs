@@ -18,6 +18,7 @@ using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.UI.Services;
 using System;
 using System.Linq;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 {

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.UI.Modules;
+using Dratanor.Oak.Core.SyntaxStructure;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Sources
 {
