@@ -627,6 +627,8 @@ namespace Dratanor.Oak.Composition
       container.Register<IIconRenderer, IconRenderer>(Lifestyle.Singleton);
       container.Register<IIconGeometryLibrary, IconGeometryLibrary>(Lifestyle.Singleton);
       container.Register<IBitmapRenderer, BitmapRenderer>(Lifestyle.Singleton);
+      // The WPF application the add-in's windows live in, made when the output adapter starts.
+      container.Register<IWpfApplicationFactory, WpfApplicationFactory>(Lifestyle.Singleton);
 
       container.Register<IPageObjectResourceDataFactory, PageObjectResourceDataFactory>(Lifestyle.Singleton);
 
