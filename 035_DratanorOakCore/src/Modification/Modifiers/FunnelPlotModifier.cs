@@ -166,7 +166,7 @@ public class FunnelPlotModifier :
         // of the funnel.
         var selector = new AllSelector(
             ModifierCore.GetSelector(),
-            new NumberValueSelector(NumberValueFilterOperator.GreaterThanOrEquals, 0d, DataPointerConstraint.NoConstraint));
+            new NumberValueSelector(NumberValueFilterOperator.GreaterThanOrEquals, 0d, ValueSource.Empty.ToConstraint()));
 
         package = package.InjectNode(plotNode, selector, InjectionMode.Replace);
 
