@@ -1,0 +1,171 @@
+using System.Collections.Immutable;
+using Dratanor.Data.DataServices;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.Localization;
+using Dratanor.Data.NumberFormatting;
+using Dratanor.Elements.Primitives;
+using Dratanor.Foundation;
+using Dratanor.Elements.Text;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
+using Dratanor.Library.Geometry;
+using Dratanor.Library.Serializable.Storage;
+using Dratanor.Library.Serializable.Typography;
+using Dratanor.Logging;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Content;
+using Dratanor.Oak.Core.Designs;
+using Dratanor.Oak.Core.DocumentManagers;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.DocumentModel.Templating;
+using Dratanor.Oak.Core.Environment;
+using Dratanor.Oak.Core.Migrators;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.OptionProviders;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
+using Dratanor.Oak.Core.Pipelines;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Tests.PowerPoint;
+using Grunt.Chromatics;
+using Xunit;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
+
+namespace Dratanor.Tests.OakCore.Session;
+
+/// <summary>
+/// A chart on a page of a presentation the host has open runs through the session's project
+/// pipeline to a result the result inspector finds; selecting page objects through a window's
+/// selection pipeline changes the selection.
+/// </summary>
+public sealed class SessionPipelineTests
+{
+    // Text is measured as 6 points a character, so layouts do not need WPF.
+    private sealed class FixedWidthTextMeasurer : ITextMeasurer
+    {
+        public TextMeasureResult Measure(ReadOnlySpan<char> text, ImmutableFont font) => Measure(text.ToString(), font);
+        public TextMeasureResult Measure(string text, ImmutableFont font) => new(text.Length * 6, font.Size * 0.8, font.Size * 0.2, 0);
+        public Size MeasureText(ReadOnlySpan<char> text, ImmutableFont font) => MeasureText(text.ToString(), font);
+        public Size MeasureText(string text, ImmutableFont font) => new(text.Length * 6, font.Size);
+        public Size MeasureText(string text, Size availableSize, ImmutableFont font, TextWrapping wrapping, TextTrimming textTrimming) => MeasureText(text, font);
+    }
+
+    // The session's project pipeline and result inspector for a presentation the host has open, joined
+    // as the session joins them (the session itself captures a WPF dispatcher for its file watcher,
+    // which the plain runtime cannot load): the adapter's project and fonts for the presentation,
+    // the composition's process factory.
+    private static (ProjectPipeline Pipeline, ResultInspector Inspector) Open()
+    {
+        IPresentation presentation = new HostDeck(HostDeck.Slide(256, 1)).Presentation;
+        var initializer = new ProjectInitializer(FakeHost.Create<ILegacyMigration>(),
+            FakeHost.Create<IColorEnvironment>(("ColorSchemes", new List<IResourceColorScheme>())));
+        var project = initializer.Initialize(presentation);
+        // The machine's fonts: Calibri.
+        var calibri = new SystemFontFamilyReference(ImmutableFontFamily.Default, FontFamilyKey.Create(ImmutableFontFamily.Default), "Calibri");
+        var systemFonts = FakeHost.Create<IFontRepository>(("Fonts", ImmutableArray.Create(calibri)),
+            ("ResolveReference", new Func<FontFamilyKey, Maybe<SystemFontFamilyReference>>(key => key == calibri.Key ? calibri : Maybe<SystemFontFamilyReference>.Empty)));
+        var fonts = new PresentationSessionFontRepositoryFactory(systemFonts).Create(presentation);
+
+        var configuration = FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>();
+        var flags = new FlagRepository();
+        var processes = new ProjectPipelineProcessFactory2(flags, new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), flags),
+            new ThemeColorVariationGenerator(), configuration, FakeHost.Create<IDesignFactory>());
+        var pipeline = new ProjectPipeline(project, processes.CreateProcess(new ExternalReferenceResolverFactory(fonts)));
+        return (pipeline, new ResultInspector(pipeline, new ResultInspection()));
+    }
+
+    // A page with a column chart over a table of three regions and their sales, under a header row.
+    private static (Project Project, PageObjectKey Chart) WithColumnChart(Project project)
+    {
+        var names = DataDimensionKey.CreateUnique();
+        var sales = DataDimensionKey.CreateUnique();
+        string[] regions = ["Region", "North", "South", "East"];
+        double[] values = [0, 10, 30, 20];
+        var rows = regions.Select(_ => DataDimensionKey.CreateUnique()).ToImmutableArray();
+        var storage = new DenseDataStorage(
+            [new DataDimensionDefinition(names, "Region", true), new DataDimensionDefinition(sales, "Sales", true)],
+            [.. rows.Select((r, i) => new DataDimensionDefinition(r, regions[i], true))],
+            ImmutableDictionary<CellDataKey, ContentCell>.Empty);
+        for (var row = 0; row < rows.Length; row++)
+        {
+            storage = storage.SetCell(new CellDataKey(names, rows[row]), new ContentCell(Text.FromString(regions[row]), InteriorStyle.Empty, null));
+            var number = new NumberRun(new Number(values[row], CompositeNumberFormat.Default), TextStyle.Empty);
+            storage = storage.SetCell(new CellDataKey(sales, rows[row]),
+                new ContentCell(row == 0 ? Text.FromString("Sales") : Text.FromInline(number), InteriorStyle.Empty, null));
+        }
+        var service = PushDataService.Create(DataServiceKey.CreateUnique(), new ExternalData(storage, DateTime.UtcNow));
+
+        var axis = ValueAxisSettings.CreateDefault(Position.Left).WithKey(ValueAxisKey.CreateUnique());
+        var series = SeriesStructure.Create(DimensionDirection.Column)
+            .WithItems([SeriesDefinition.Create(SeriesKey.CreateUnique(), axis.Key, sales)])
+            .WithCategoryDimension(names);
+        var definition = ClusteredColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+                UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique))
+            .WithKey(PlotDefinitionKey.CreateUnique()).WithValueAxisSettings([axis]).WithSeries(series);
+        var chart = ChartObject.Create(PageObjectKey.CreateUnique(), service.Key, CustomPositionDefinition.Create(100, 80, 400, 300),
+            ModifierCollection.Empty, ChartStructure.Create(definition, DimensionDirection.Column), TagCollection.Create(), LocalizationInfo.Invariant);
+
+        var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+        var page = Page.Create(PageKey.CreateUnique(), settings, chart);
+        return (project.WithDocument(Document.Create([page])).WithDataServices(service), chart.Key);
+    }
+
+    [Fact]
+    public void A_chart_on_a_page_runs_through_the_project_pipeline_to_a_result_the_inspector_reads()
+    {
+        var (pipeline, inspector) = Open();
+        // The presentation's project as opened: no pages yet.
+        Assert.Empty(inspector.FindPageResults());
+        var (project, chart) = WithColumnChart(inspector.GetProject());
+
+        pipeline.Push(project);
+
+        var result = inspector.FindPageObjectResult<ChartObjectResult>(chart);
+        Assert.NotNull(result);
+        Assert.Empty(result.Warnings);
+        // The result reads the chart's series and the three categories of its table.
+        var plot = Assert.Single(result.PlotDefinitions);
+        Assert.Equal("Sales", Assert.IsType<SeriesResult>(Assert.Single(plot.Series)).Name.ToPlainText());
+        Assert.Equal(3, result.Structure.Categories.Categories.Count);
+        // The page lays the chart out at its position's size.
+        var rendered = inspector.FindRenderResult(chart);
+        Assert.NotNull(rendered);
+        Assert.Equal((400d, 300d), (rendered.ArrangeResult.ActualBounds.Width, rendered.ArrangeResult.ActualBounds.Height));
+        Assert.Same(project, inspector.GetProject());
+    }
+
+    [Fact]
+    public void Selecting_page_objects_changes_the_selection_of_a_window_on_the_session()
+    {
+        var (pipeline, inspector) = Open();
+        var (project, chart) = WithColumnChart(inspector.GetProject());
+        pipeline.Push(project);
+        // A window's selection pipeline, as its UI manager builds it over the session.
+        var selection = new SelectionPipeline(pipeline, inspector, new ApplicationLogger());
+        var results = new List<PageSelectionResult>();
+        using var subscription = selection.Subscribe(results.Add);
+
+        selection.Push(new SelectPageObjectsProcess([ChartObjectSelection.Create(chart)]));
+
+        var selected = Assert.IsType<ChartObjectSelectionResult>(Assert.Single(selection.LastResult.PageObjectSelections));
+        Assert.Same(inspector.FindPageObjectResult(chart), selected.ChartObjectResult);
+        Assert.True(selection.LastResult.IsPageObjectSelected(chart));
+
+        selection.Push(new SelectPageObjectsProcess([]));
+
+        Assert.Empty(selection.LastResult.PageObjectSelections);
+        Assert.False(results[^1].IsPageObjectSelected(chart));
+    }
+}
