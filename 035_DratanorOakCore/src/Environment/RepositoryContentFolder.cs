@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace Dratanor.Oak.Core.Environment;
 
 public static class RepositoryContentFolder

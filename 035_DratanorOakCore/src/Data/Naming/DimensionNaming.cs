@@ -48,7 +48,7 @@ public sealed class DimensionNaming : IDimensionNaming
     public string GetColumnName(int index)
     {
         // The helper numbers columns from 1, so index 0 maps to the first column letter.
-        return ExcelHelper.GetColumnName(index + 1, XlReferenceStyle.XlA1);
+        return ExcelHelper.GetColumnName(index + 1, XlReferenceStyle.A1);
     }
 
     public string GetColumnValueSourceDescription(DataDimensionKey columnDataDimensionsKey, int index, PipelineData data, int maxRows, bool ellipses = false)
@@ -69,7 +69,7 @@ public sealed class DimensionNaming : IDimensionNaming
     public string GetRowName(int index)
     {
         // Shifted by one for the same reason as column names: index 0 becomes row 1.
-        return ExcelHelper.GetRowName(index + 1, XlReferenceStyle.XlA1);
+        return ExcelHelper.GetRowName(index + 1, XlReferenceStyle.A1);
     }
 
     public string GetRowValueSourceDescription(DataDimensionKey rowDataDimensionKey, int index, PipelineData data, int maxColumns, bool ellipses = false)
@@ -136,11 +136,11 @@ public sealed class DimensionNaming : IDimensionNaming
     {
         // Text that is too long or multi-line is cut to its first non-empty line, then to
         // maxStringLength, and always gains "..." even when the line alone was short enough.
-        if (text.Length > maxStringLength || text.Contains(Environment.NewLine))
+        if (text.Length > maxStringLength || text.Contains(System.Environment.NewLine))
         {
             // A value made only of line breaks would leave no entries here and First would throw;
             // blank values are filtered out earlier in Join.
-            text = text.Split([Environment.NewLine], StringSplitOptions.RemoveEmptyEntries).First();
+            text = text.Split([System.Environment.NewLine], StringSplitOptions.RemoveEmptyEntries).First();
             text = $"{text.Substring(0, Math.Min(text.Length, maxStringLength))}...";
         }
         return text;

@@ -1,3 +1,5 @@
+using Dratanor.Foundation;
+using Dratanor.Oak.Core.Filtering;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
