@@ -107,7 +107,7 @@ namespace Dratanor.Oak.Core.Behavior
             // kept.
             return GetSelectionPackage(p)
                 .PipeMaybe(x => x.FindBySelector(selector))
-                .PipeMaybe(x => x.Where(p.IsNodeSelected));
+                .PipeMaybe(x => x.Where(path => SelectionSystem.NodeSelectionResolver.IsNodeSelected(p, path)));
         }
 
         /// <summary>

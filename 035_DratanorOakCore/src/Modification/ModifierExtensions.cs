@@ -17,7 +17,7 @@ public static class ModifierExtensions
     /// <summary>
     /// Returns the modifier with the filters added to those that exclude targets from it.
     /// </summary>
-    public static TModifier Exclude<TModifier>(this TModifier modifier, params IFilter[] filters)
+    public static TModifier Exclude<TModifier>(this TModifier modifier, params IEnumerable<IFilter> filters)
         where TModifier : IModifier
     {
         return (TModifier)modifier.WithModifierCore(modifier.ModifierCore.WithExclude(modifier.ModifierCore.Exclude.AddRange(filters)));
@@ -37,7 +37,7 @@ public static class ModifierExtensions
     /// <summary>
     /// Returns the modifier with the filters added to those that pick its targets.
     /// </summary>
-    public static TModifier Include<TModifier>(this TModifier modifier, params IFilter[] filters)
+    public static TModifier Include<TModifier>(this TModifier modifier, params IEnumerable<IFilter> filters)
         where TModifier : IModifier
     {
         return (TModifier)modifier.WithModifierCore(modifier.ModifierCore.WithInclude(modifier.ModifierCore.Include.AddRange(filters)));

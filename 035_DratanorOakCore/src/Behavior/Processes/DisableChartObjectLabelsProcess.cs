@@ -36,7 +36,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
                 new SetLabelVisibilityProcess(false, new AllValueAxisLabelCustomizationTarget()),
                 new SetLabelVisibilityProcess(false, new AllCategoryLabelCustomizationTarget())
               )
-            ).ProcessProject(project);
+            ).Resolve(project);
 
             return project;
         }

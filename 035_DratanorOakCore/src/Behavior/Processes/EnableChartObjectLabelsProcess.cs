@@ -36,7 +36,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
                 new SetLabelVisibilityProcess(true, new AllValueAxisLabelCustomizationTarget()),
                 new SetLabelVisibilityProcess(true, new AllCategoryLabelCustomizationTarget())
               )
-            ).ProcessProject(project);
+            ).Resolve(project);
 
             return project;
         }
