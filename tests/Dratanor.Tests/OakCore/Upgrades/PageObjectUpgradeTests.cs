@@ -14,8 +14,7 @@ namespace Dratanor.Tests.OakCore.Upgrades;
 /// </summary>
 public sealed class PageObjectUpgradeTests
 {
-    // ChartObjectUpgrading stays out of the build (WaterfallFlexMigrator), so no chart upgrading is handed in.
-    private static PageObjectUpgrader Upgrader() => new(new TableObjectUpgrading(), null!, new GanttObjectUpgrading(),
+    private static PageObjectUpgrader Upgrader() => new(new TableObjectUpgrading(), new ChartObjectUpgrading(), new GanttObjectUpgrading(),
         new ChartLegendObjectUpgrading(), new AgendaChapterObjectUpgrading(), new AgendaTableOfContentObjectUpgrading());
 
     private static TableObject OldTable(ObjectVersion version) => TableObject.Create(PageObjectKey.CreateUnique(), LocalizationInfo.Invariant)
