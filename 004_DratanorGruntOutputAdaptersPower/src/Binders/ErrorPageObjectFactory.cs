@@ -6,7 +6,6 @@ using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Data.Localization;
 using System;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

@@ -2,7 +2,6 @@ using Dratanor.Data.Localization;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.PowerPoint.Augmentation;
 using System;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 

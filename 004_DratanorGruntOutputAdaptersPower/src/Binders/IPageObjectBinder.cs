@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.PowerPoint.Augmentation;
 using System;
 using System.Threading.Tasks;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

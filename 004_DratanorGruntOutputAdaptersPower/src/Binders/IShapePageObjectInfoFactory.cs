@@ -1,6 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.PowerPoint.Augmentation;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

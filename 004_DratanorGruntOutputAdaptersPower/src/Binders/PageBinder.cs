@@ -17,7 +17,6 @@ using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.PowerPoint.Augmentation.EventArguments;
 using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
-using IShape = Dratanor.PowerPoint.IShape;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders;
 
 public sealed class PageBinder : IPageBinder
@@ -72,7 +71,7 @@ public sealed class PageBinder : IPageBinder
     private static void Clear(IShape shape)
     {
         // Resets the look so the placeholder shows no default line, fill, rotation or effect.
-        shape.ShapeStyle = ShapeStyleIndex.Style9;
+        shape.ShapeStyle = ShapeStyleIndex.ShapeStylePreset9;
         shape.LineFormat.SetNone();
         shape.FillFormat.FillBrush = Brushes.None;
         shape.Rotation = 0.0f;

@@ -20,7 +20,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
     using System;
     using System.Threading.Tasks;
     using System.Reactive.Linq;
-    using IShape = Dratanor.PowerPoint.IShape;
 
     /// <summary>
     /// Binds one shape to one page object: shape tag changes flow into the project, and project

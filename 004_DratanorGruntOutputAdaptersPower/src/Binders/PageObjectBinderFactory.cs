@@ -25,7 +25,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
     using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
     using Logger = Dratanor.Logging.Logger;
-    using IShape = Dratanor.PowerPoint.IShape;
 
     public class PageObjectBinderFactory : IPageObjectBinderFactory
     {

@@ -1,7 +1,7 @@
 using System;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Oak.Core.IO;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

@@ -3,7 +3,6 @@ using Dratanor.PowerPoint.Augmentation;
 using static Dratanor.PowerPoint.Augmentation.Shapes.AutoShapes;
 using System;
 using System.Linq;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.PowerPoint.Augmentation;
-using IShape = Dratanor.PowerPoint.IShape;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {

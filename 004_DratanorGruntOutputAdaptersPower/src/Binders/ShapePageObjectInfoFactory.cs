@@ -1,6 +1,6 @@
 using System;
 using Dratanor.Oak.Core.DocumentModel;
-using IShape = Dratanor.PowerPoint.IShape;
+using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {
