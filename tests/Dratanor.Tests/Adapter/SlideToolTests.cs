@@ -2,9 +2,12 @@ using System.Collections.Immutable;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.HistoryCommands;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Primitives;
+using Dratanor.Data.Localization;
 using Dratanor.History;
+using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Tests.PowerPoint;
@@ -14,21 +17,26 @@ using PPT = Microsoft.Office.Interop.PowerPoint;
 namespace Dratanor.Tests.Adapter;
 
 /// <summary>
-/// The slide tools that line shapes up with the key shape the user picks (align, same size, gap and
-/// size) over the shapes of a host slide: what they write reaches the host's shapes.
+/// The slide tools that line shapes and page objects up with the key shape the user picks (align,
+/// same size, gap and size) over the shapes of a host slide: what they write reaches the host's
+/// shapes, and the page objects take custom positions in the project.
 /// </summary>
 public sealed class SlideToolTests
 {
-    /// <summary>Counts the history steps a tool opens; the shapes' moves are the host's to undo.</summary>
+    /// <summary>
+    /// Counts the history steps a tool opens (the shapes' moves are the host's to undo) and runs the
+    /// processes it hands on the project it holds.
+    /// </summary>
     private sealed class Steps : IHistoryCommandContext
     {
         public int Opened;
+        public Project Project = Project.Create(ProjectKey.CreateUnique(), Page.Create(PageKey.CreateUnique()));
 
         public void EnsureHistoryStep() => Opened++;
+        public void Run(IProcess<Project, Project> process) => Project = process.Resolve(Project);
         public void Run(Action progress, Action regress) => throw new NotSupportedException();
         public void Run(IHistoryTransition transition) => throw new NotSupportedException();
         public void Run(IProjectProcess projectProcess) => throw new NotSupportedException();
-        public void Run(IProcess<Project, Project> process) => throw new NotSupportedException();
         public void Run(ISelectionProcess selectionProcess) => throw new NotSupportedException();
     }
 
@@ -66,6 +74,26 @@ public sealed class SlideToolTests
         Assert.Equal((240f, 75f, 200f, 30f), OnHost(HostShapes[1]));
         Assert.Equal((180f, 70f, 200f, 40f), OnHost(HostShapes[2]));
         Assert.Equal(3, steps.Opened);
+    }
+
+    [Fact]
+    public void Gap_and_size_spreads_shapes_and_page_objects_left_to_right_at_the_key_shapes_width()
+    {
+        var host = new HostWindow(HostShapes);
+        var shapes = host.Shapes(1, 2).ToImmutableArray();
+        var table = TableObject.Create(PageObjectKey.CreateUnique(), LocalizationInfo.Invariant)
+            .WithPosition(CustomPositionDefinition.Create(new Rectangle(500, 300, 120, 40)));
+        var steps = new Steps { Project = Project.Create(ProjectKey.CreateUnique(), Page.Create(PageKey.CreateUnique(), table)) };
+
+        // The span runs from 40 to 620; three objects 60 wide (the key's width) leave gaps of 200,
+        // in the order of their centres: the small box, the wide box, the table.
+        new ChangeHorizontalGapAndSizeHistoryCommandHandler().Execute(
+            new ChangeHorizontalGapAndSizeHistoryCommand(shapes, ImmutableArray.Create<IPageObject>(table), new PPShape(shapes[1], true)), steps);
+
+        Assert.Equal((40f, 200f, 60f, 30f), OnHost(HostShapes[1]));
+        Assert.Equal((300f, 50f, 60f, 80f), OnHost(HostShapes[0]));
+        var moved = steps.Project.Document.Pages.Single().Objects.Single(x => x.Key == table.Key);
+        Assert.Equal(new Rectangle(560, 300, 60, 40), ((CustomPositionDefinition)moved.Position).Bounds);
     }
 
     [Fact]
