@@ -15,7 +15,6 @@ namespace Dratanor.UI.WpfControls.Controls {
 
     public static AnchorPoint GetAnchorPoint(UIElement element) => (AnchorPoint)element.GetValue(AnchorPointProperty);
 
-    public static void SetAnchorPoint(UIElement element, AnchorPoint value) => element.SetValue(AnchorPointProperty, value);
 
     protected override Size ArrangeOverride(Size arrangeSize) {
       foreach (UIElement child in InternalChildren) {
