@@ -15,10 +15,10 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         {
             if (pageObjectResult is IDataDrivenPageObjectResult { DataService: ExcelDataService })
             {
-                return new FromDataNumberFormatPreset(FromDataType.ExcelFromData);
+                return new FromDataNumberFormatPreset(FromDataType.Excel);
             }
 
-            return new FromDataNumberFormatPreset(FromDataType.CopyFromChart);
+            return new FromDataNumberFormatPreset(FromDataType.Default);
         }
 
         public static FromDataNumberFormatPreset GetFromDataNumberFormatPreset(
@@ -26,13 +26,13 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
             IResultInspector resultInspector)
         {
             // A missing result or a result that is not data-driven yields null here and falls
-            // through to CopyFromChart.
+            // through to Default.
             if (resultInspector.FindPageObjectResult<IDataDrivenPageObjectResult>(pageObjectKey)?.DataService is ExcelDataService)
             {
-                return new FromDataNumberFormatPreset(FromDataType.ExcelFromData);
+                return new FromDataNumberFormatPreset(FromDataType.Excel);
             }
 
-            return new FromDataNumberFormatPreset(FromDataType.CopyFromChart);
+            return new FromDataNumberFormatPreset(FromDataType.Default);
         }
     }
 }

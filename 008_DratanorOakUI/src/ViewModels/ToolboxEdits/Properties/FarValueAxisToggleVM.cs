@@ -43,9 +43,9 @@ public sealed class FarValueAxisToggleVM(IResultInspector resultInspector, IStat
 
 		_commands.Bake(
 			new HideValueAxisCommand(
-				valueAxisKey: _valueAxisKey!.Value,
-				plotDefinitionKey: _plotDefinitionKey!.Value,
-				pageObjectKey: _pageObjectKey.Value))
+				ValueAxisKey: _valueAxisKey!.Value,
+				PlotDefinitionKey: _plotDefinitionKey!.Value,
+				PageObjectKey: _pageObjectKey.Value))
 			.Execute();
 	}
 
@@ -55,10 +55,10 @@ public sealed class FarValueAxisToggleVM(IResultInspector resultInspector, IStat
 
 		_commands.Bake(
 			new ShowValueAxisWithPositionCommand(
-				valueAxisKey: _valueAxisKey,
-				position: _position!.Value,
-				plotDefinitionKey: _plotDefinitionKey!.Value,
-				pageObjectKey: _pageObjectKey.Value))
+				ValueAxisKey: _valueAxisKey,
+				Position: _position!.Value,
+				PlotDefinitionKey: _plotDefinitionKey!.Value,
+				PageObjectKey: _pageObjectKey.Value))
 			.Execute();
 	}
 

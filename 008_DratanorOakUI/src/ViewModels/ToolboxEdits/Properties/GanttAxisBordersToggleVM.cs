@@ -43,7 +43,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
             // Hiding the border writes a thickness of zero, which is also the value UpdateState
             // treats as off.
             _commands
-                .Bake(new SetGanttBorderThicknessCommand(thickness: 0,
+                .Bake(new SetGanttBorderThicknessCommand(Thickness: 0,
                      new GanttAxisCustomizationTarget(), _pageObjectKey.Value))
                 .Execute();                
         }
@@ -55,7 +55,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 
             // Showing the border always writes 0.75 rather than restoring an earlier thickness.
             _commands
-                .Bake(new SetGanttBorderThicknessCommand(thickness: 0.75,
+                .Bake(new SetGanttBorderThicknessCommand(Thickness: 0.75,
                      new GanttAxisCustomizationTarget(), _pageObjectKey.Value))
                 .Execute();
         }

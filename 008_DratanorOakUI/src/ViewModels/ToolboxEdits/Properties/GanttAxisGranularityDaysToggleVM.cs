@@ -34,7 +34,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
                 return;
 
             _commands
-                .Bake(new SetGanttAxisDaysGranularityCommand(show: false, _pageObjectKey.Value))
+                .Bake(new SetGanttAxisDaysGranularityCommand(Show: false, _pageObjectKey.Value))
                 .Execute();
         }
 
@@ -44,7 +44,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
                 return;
 
             _commands
-                .Bake(new SetGanttAxisDaysGranularityCommand(show: true, _pageObjectKey.Value))
+                .Bake(new SetGanttAxisDaysGranularityCommand(Show: true, _pageObjectKey.Value))
                 .Execute();
         }
 

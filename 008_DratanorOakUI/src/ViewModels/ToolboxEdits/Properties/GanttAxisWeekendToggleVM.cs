@@ -34,7 +34,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 			{
 				return;
 			}
-			_commands.Bake(new SetGanttAxisWeekendShowDaysCommand(false, _pageObjectKey.Value)).Execute();
+			_commands.Bake(new SetGanttAxisWeekendShowDaysCommand(_pageObjectKey.Value, false)).Execute();
 		}
 
 		protected override void ExecuteEnabled()
@@ -44,7 +44,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 				return;
 			}
 
-			_commands.Bake(new SetGanttAxisWeekendShowDaysCommand(true, _pageObjectKey.Value)).Execute();
+			_commands.Bake(new SetGanttAxisWeekendShowDaysCommand(_pageObjectKey.Value, true)).Execute();
 		}
 
 		public void Set(PageObjectKey pageObjectKey)

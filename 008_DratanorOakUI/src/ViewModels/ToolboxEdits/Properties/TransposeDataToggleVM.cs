@@ -43,7 +43,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
         #region Action
 
         /// <summary>
-        /// Disabling sets the series direction to Vertical for the chart last passed to Set.
+        /// Disabling sets the series direction to Column (a series a column) for the chart last passed to Set.
         /// </summary>
         protected override void ExecuteDisabled()
         {
@@ -55,13 +55,13 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
             _commands
                 .Bake(
                     new SetChartObjectSeriesDirectionCommand(
-                        DimensionDirection.Vertical,
+                        DimensionDirection.Column,
                         _pageObjectKey.Value))
                 .Execute();
         }
 
         /// <summary>
-        /// Enabling sets the series direction to Horizontal, matching UpdateState's true value.
+        /// Enabling sets the series direction to Row (a series a row, transposed), matching UpdateState's true value.
         /// </summary>
         protected override void ExecuteEnabled()
         {
@@ -73,7 +73,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
             _commands
                 .Bake(
                     new SetChartObjectSeriesDirectionCommand(
-                        DimensionDirection.Horizontal,
+                        DimensionDirection.Row,
                         _pageObjectKey.Value))
                 .Execute();
         }
@@ -96,9 +96,9 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 
         protected override bool? UpdateState(ChartObjectResult chartObjectResult)
         {
-            // Any direction other than Horizontal reads as unchecked; the toggle is never shown in
+            // Any direction other than Row reads as unchecked; the toggle is never shown in
             // a null state from here.
-            return chartObjectResult.ChartObject.Structure.SeriesDirection == DimensionDirection.Horizontal;
+            return chartObjectResult.ChartObject.Structure.SeriesDirection == DimensionDirection.Row;
         }
 
         #endregion
