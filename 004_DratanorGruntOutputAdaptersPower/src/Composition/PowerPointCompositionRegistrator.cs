@@ -130,6 +130,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<GdiGraphicsRenderer>(Lifestyle.Singleton);
             container.Register<IGdiElementsRenderer, GdiGraphicsConfigurableRenderer>(Lifestyle.Singleton);
             container.Register<SvgElementsRenderer>(Lifestyle.Singleton);
+            container.Register<ISvgFontNameGenerator, SvgFontNameGenerator>(Lifestyle.Singleton);
             container.Register<ISvgElementsRenderer, SvgConfigurableElementsRenderer>(Lifestyle.Singleton);
             container.Register<Oak.UI.IPageBoundsRoundingLayout, ConfigurablePageBoundsRoundingLayout>(Lifestyle.Singleton);
             container.Register<IProjectBinderFactory, ProjectBinderFactory>(Lifestyle.Singleton);
