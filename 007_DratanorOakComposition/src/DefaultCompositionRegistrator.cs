@@ -702,9 +702,9 @@ namespace Dratanor.Oak.Composition
       // across all scopes. Each scope gets its own configurable wrapper around it.
       container.RegisterDecorator<IPageObjectUpgrader, ConfigurablePageObjectUpgrader>(Lifestyle.Scoped);
 
-      // This is a separate scoped registration of ConfigurablePageObjectUpgrader. The shown code
-      // does not tie it to the instance used as the decorator above.
-      container.Register<IPageObjectUpgradeInspector, ConfigurablePageObjectUpgrader>(Lifestyle.Scoped);
+      // The upgrade inspector observes a page object's available upgrades through the (decorated)
+      // upgrader above; ConfigurablePageObjectUpgrader is no inspector.
+      container.Register<IPageObjectUpgradeInspector, PageObjectUpgradeInspector>(Lifestyle.Scoped);
 
       container.Register<IUpgradeConfiguration, UpgradeConfiguration>(Lifestyle.Singleton);
       container.Register<IPageObjectUpgrading<TableObject>, TableObjectUpgrading>(Lifestyle.Singleton);
