@@ -508,6 +508,8 @@ namespace Dratanor.Oak.Composition
       container.Register<IDataDimensionMetaDataProvider, DataDimensionMetaDataProvider>(Lifestyle.Scoped);
 
       container.Register<IColorEnvironment, ColorEnvironment>(Lifestyle.Singleton);
+      // The theme colours' variations, which the project pipeline and the colour swatches take.
+      container.Register<IThemeColorVariationGenerator, ThemeColorVariationGenerator>(Lifestyle.Singleton);
 
       container.Register<IColorSchemeLoader, LimitedColorSchemeLoader>(Lifestyle.Singleton);
       container.Register<IDefaultColorSchemeResolver, DefaultColorSchemeResolver>(Lifestyle.Singleton);
