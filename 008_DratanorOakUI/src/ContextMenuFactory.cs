@@ -9,7 +9,6 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.UI.Interfaces;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.UI.ViewModels.ExtraServices;
-using Dratanor.Oak.UI.ViewModels.ExtraServices.ModifierMenuItems;
 using Dratanor.UI.WpfControls;
 
 namespace Dratanor.Oak.UI

@@ -1,6 +1,7 @@
 using System;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Commands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.UI.Adapters;
 using Dratanor.UI.WpfControls;
