@@ -1,4 +1,6 @@
+using Dratanor.Library.Extensions;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Library.Extensions;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Selectors;
 
