@@ -3,6 +3,7 @@ using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 
 namespace Dratanor.Oak.Core.DocumentModel;
 
@@ -47,6 +48,15 @@ public static class ProjectFindExtensions
         PageObjects(project)
             .SelectMany(x => x.Result.GetPlotDefinitions().Select(plotDefinition => new FindResult<IPlotDefinition>(plotDefinition, x)))
             .FirstOrDefault(x => x.Result.Key == plotDefinitionKey);
+
+    /// <summary>
+    /// A value axis with its plot definition as parent (and that one's page object and page).
+    /// </summary>
+    public static Maybe<FindResult<ValueAxisSettings>> FindValueAxisSettings(this Project project, ValueAxisKey valueAxisKey) =>
+        PageObjects(project)
+            .SelectMany(x => x.Result.GetPlotDefinitions().Select(plotDefinition => new FindResult<IPlotDefinition>(plotDefinition, x)))
+            .SelectMany(x => x.Result.ValueAxisSettings.Where(v => v.Key == valueAxisKey).Select(v => new FindResult<ValueAxisSettings>(v, x)))
+            .FirstOrDefault();
 
     /// <summary>
     /// The page objects (e.g. legends) that show the plot definition of another; each is its own
