@@ -3,7 +3,6 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Plotting;
-using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
