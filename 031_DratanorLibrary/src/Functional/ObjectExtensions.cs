@@ -78,6 +78,13 @@ namespace Dratanor.Foundation
             => func(target);
 
         /// <summary>
+        /// Applies the function to a reference that is not null; a null reference gives null and
+        /// the function never runs.
+        /// </summary>
+        public static TR? PipeIfNotNull<T, TR>(this T? target, Func<T, TR> func) where T : class where TR : class
+            => target is null ? null : func(target);
+
+        /// <summary>
         /// Returns the held value, or throws the given exception when the Maybe is empty. The
         /// caller builds the exception before the call, so its construction cost is paid even when
         /// nothing is thrown. If ex is null and the Maybe is empty, the throw raises

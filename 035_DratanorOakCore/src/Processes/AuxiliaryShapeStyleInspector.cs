@@ -106,7 +106,7 @@ public sealed class AuxiliaryShapeStyleInspector : IAuxiliaryShapeStyleInspector
         // Font values come from the first label annotation found below the shape. Any further
         // labels are ignored.
         var auxiliaryShapeLabelAnnotationPaths = nodePath
-            .GetDescendents<AuxiliaryShapeLabelAnnotation>(maxDepth: -1);
+            .GetDescendents<AuxiliaryShapeLabelAnnotation>(levels: -1);
         ISyntaxNodePath? labelAnnotationPath = auxiliaryShapeLabelAnnotationPaths.FirstOrDefault();
         // Without a label, the font properties are resolved on the shape node itself, so a
         // rectangle always gets font values even when it has no label.

@@ -5,7 +5,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 /// <summary>
 /// Where an auxiliary shape is drawn: in front of or behind the plot, and its order in that layer.
 /// </summary>
-public sealed record RenderPosition(RenderLayer Layer, int Index)
+public record struct RenderPosition(RenderLayer Layer, int Index)
 {
     public sealed class Serializer : CompositeSerializer<RenderPosition>
     {
