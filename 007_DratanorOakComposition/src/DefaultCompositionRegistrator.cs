@@ -508,6 +508,8 @@ namespace Dratanor.Oak.Composition
       container.Register<IDataDimensionMetaDataProvider, DataDimensionMetaDataProvider>(Lifestyle.Scoped);
 
       container.Register<IColorEnvironment, ColorEnvironment>(Lifestyle.Singleton);
+      // The theme colours' variations, which the project pipeline and the colour swatches take.
+      container.Register<IThemeColorVariationGenerator, ThemeColorVariationGenerator>(Lifestyle.Singleton);
 
       container.Register<IColorSchemeLoader, LimitedColorSchemeLoader>(Lifestyle.Singleton);
       container.Register<IDefaultColorSchemeResolver, DefaultColorSchemeResolver>(Lifestyle.Singleton);
@@ -702,9 +704,9 @@ namespace Dratanor.Oak.Composition
       // across all scopes. Each scope gets its own configurable wrapper around it.
       container.RegisterDecorator<IPageObjectUpgrader, ConfigurablePageObjectUpgrader>(Lifestyle.Scoped);
 
-      // This is a separate scoped registration of ConfigurablePageObjectUpgrader. The shown code
-      // does not tie it to the instance used as the decorator above.
-      container.Register<IPageObjectUpgradeInspector, ConfigurablePageObjectUpgrader>(Lifestyle.Scoped);
+      // The upgrade inspector observes a page object's available upgrades through the (decorated)
+      // upgrader above; ConfigurablePageObjectUpgrader is no inspector.
+      container.Register<IPageObjectUpgradeInspector, PageObjectUpgradeInspector>(Lifestyle.Scoped);
 
       container.Register<IUpgradeConfiguration, UpgradeConfiguration>(Lifestyle.Singleton);
       container.Register<IPageObjectUpgrading<TableObject>, TableObjectUpgrading>(Lifestyle.Singleton);
