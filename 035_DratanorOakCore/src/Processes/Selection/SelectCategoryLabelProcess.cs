@@ -384,7 +384,7 @@ public class SelectCategoryLabelProcess : IProcess<PlotSelectionResult, PlotSele
                     labelSelections.AddRange(series.CategoryKeys.Select(x =>
                         new DataPointLabelSelection(series.Key, x)));
                     labelSelections.AddRange(series.LabelTypes
-                        .Where(x => x != SeriesLabelType.None)
+                        .Where(x => x != SeriesLabelType.Default)
                         .Select(x => new SeriesLabelSelection(series.Key, x)));
                 }
             }
@@ -444,7 +444,7 @@ public class SelectCategoryLabelProcess : IProcess<PlotSelectionResult, PlotSele
         {
             // A series label of type None is paired with the whole category level rather than the
             // single clicked category.
-            if (s.Type == SeriesLabelType.None)
+            if (s.Type == SeriesLabelType.Default)
             {
                 return CompositeLabelSelection.Create([s, new CategoryLevelLabelSelection(_level)]);
             }

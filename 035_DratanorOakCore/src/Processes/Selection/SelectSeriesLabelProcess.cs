@@ -245,7 +245,7 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 				 _categoryKey is not null
 			=> new DataPointLabelSelection(_seriesKey, _categoryKey.Value),
 			TotalLabelSelection or CategoryLabelSelection when _categoryKey is not null => new DataPointLabelSelection(_seriesKey, _categoryKey.Value),
-			DataPointLabelSelection when _categoryKey is not null && _type is SeriesLabelType.None => new DataPointLabelSelection(_seriesKey, _categoryKey.Value),
+			DataPointLabelSelection when _categoryKey is not null && _type is SeriesLabelType.Default => new DataPointLabelSelection(_seriesKey, _categoryKey.Value),
 			CompositeLabelSelection composite when _categoryKey is not null && composite.HasSinglePointTypes() => new DataPointLabelSelection(_seriesKey, _categoryKey.Value),
 			SeriesLabelOfTypeSelection selection when selection.Type != _type => new SeriesLabelOfTypeSelection(_type),
 			_ => new SeriesLabelSelection(_seriesKey, _type)
@@ -344,7 +344,7 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 		IEnumerable<StructureDimensionKey> categoryKeys,
 		IEnumerable<SeriesKey> seriesKeys)
 	{
-		return GenerateSelections(categoryKeys, seriesKeys, new[] { SeriesLabelType.None });
+		return GenerateSelections(categoryKeys, seriesKeys, new[] { SeriesLabelType.Default });
 	}
 
 	private static IEnumerable<DataPointLabelSelection> GenerateSelections(
@@ -385,7 +385,7 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 
 		// The whole-series rebuild applies only to a plain None click when the composite has no
 		// single-point parts and is already in union series mode.
-		if (_type == SeriesLabelType.None && !s.HasSinglePointTypes() && info.IsUnionSeriesMode(input))
+		if (_type == SeriesLabelType.Default && !s.HasSinglePointTypes() && info.IsUnionSeriesMode(input))
 		{
 			// We are inside a union mode compatible with this change, keep this expansive,
 			// but in plot order instead of selection order...
@@ -423,7 +423,7 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 						var categoryKeys = series.CategoryKeys;
 						// A None point click toggles that category: it is removed if present and
 						// added if absent.
-						if (_type == SeriesLabelType.None && _categoryKey.HasValue)
+						if (_type == SeriesLabelType.Default && _categoryKey.HasValue)
 						{
 							categoryKeys = categoryKeys.Contains(_categoryKey.Value)
 								? categoryKeys.Remove(_categoryKey.Value)
@@ -436,8 +436,8 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 
 						// None is filtered out because it is carried by the data-point entries,
 						// not by a series label entry.
-						var seriesTypes = series.LabelTypes.Where(x => x != SeriesLabelType.None).ToImmutableHashSet();
-						if (_type != SeriesLabelType.None)
+						var seriesTypes = series.LabelTypes.Where(x => x != SeriesLabelType.Default).ToImmutableHashSet();
+						if (_type != SeriesLabelType.Default)
 						{
 							// A typed click toggles that label type on the series.
 							seriesTypes = seriesTypes.Contains(_type)
@@ -453,7 +453,7 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 					{
 						// ...otherwise we add them.
 						results.AddRange(series.CategoryKeys.Select(x => new DataPointLabelSelection(series.Key, x)));
-						results.AddRange(series.LabelTypes.Where(x => x != SeriesLabelType.None).Select(x => new SeriesLabelSelection(series.Key, x)));
+						results.AddRange(series.LabelTypes.Where(x => x != SeriesLabelType.Default).Select(x => new SeriesLabelSelection(series.Key, x)));
 					}
 				}
 				if (!info.SeriesKeys.Contains(_seriesKey))
@@ -558,7 +558,7 @@ public class SelectSeriesLabelProcess : IProcess<PlotSelectionResult, PlotSelect
 
 		// If neither selection has a specific label type and we are given a category,
 		// we create the composite selection including the full series.
-		if (_categoryKey.HasValue && _type == SeriesLabelType.None && s.Type == _type)
+		if (_categoryKey.HasValue && _type == SeriesLabelType.Default && s.Type == _type)
 		{
 			return CompositeLabelSelection.Create(s, new SeriesLabelSelection(_seriesKey));
 		}

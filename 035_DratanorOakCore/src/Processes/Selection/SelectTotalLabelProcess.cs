@@ -398,7 +398,7 @@ public class SelectTotalLabelProcess : IProcess<PlotSelectionResult, PlotSelecti
 
                     total.AddRange(
                         series.LabelTypes
-                            .Where(x => x != SeriesLabelType.None)
+                            .Where(x => x != SeriesLabelType.Default)
                             .Select(x => new SeriesLabelSelection(series.Key, x))
                     );
                 }
@@ -454,7 +454,7 @@ public class SelectTotalLabelProcess : IProcess<PlotSelectionResult, PlotSelecti
 
     private CompositeLabelSelection GenerateUnionFromSeriesLabelSelection(SeriesLabelSelection s)
     {
-        if (s.Type == SeriesLabelType.None)
+        if (s.Type == SeriesLabelType.Default)
         {
             // A series label without a type is paired with all totals. A typed one is paired with
             // just the clicked total.
