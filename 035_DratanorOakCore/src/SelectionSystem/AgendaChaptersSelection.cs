@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Agenda;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.SelectionSystem;
 
@@ -23,3 +24,6 @@ public sealed record AgendaAllChaptersSelection : IAgendaChapterSelection;
 
 /// <summary>Every chapter of the agenda but the active one.</summary>
 public sealed record AgendaAllInactiveChapterSelection : IAgendaChapterSelection;
+
+/// <summary>Every chapter at one level of the agenda.</summary>
+public sealed record AgendaChapterLevelSelection(ChapterLevel ChapterLevel) : IAgendaChapterSelection;
