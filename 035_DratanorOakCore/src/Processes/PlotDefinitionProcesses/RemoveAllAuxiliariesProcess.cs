@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Auxiliaries;
 using System.Collections.Immutable;
 

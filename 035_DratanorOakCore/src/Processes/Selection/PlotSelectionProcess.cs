@@ -1,3 +1,6 @@
+using System.Collections.Immutable;
+using Dratanor.Foundation;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.SelectionSystem;
 namespace Dratanor.Oak.Core.Processes.Selection;

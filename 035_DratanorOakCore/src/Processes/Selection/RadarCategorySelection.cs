@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.Tables;

@@ -132,7 +132,7 @@ public class SelectDumbbellConnectorProcess(
                         .Memoize();
                     return !selection.Any()
                         ? null
-                        : selection.ExclusiveOrDefault()
+                        : (IDumbbellConnectorSelection)selection.ExclusiveOrDefault()
                             ?? CompositeDumbbellConnectorSelection.Create(selection);
                 }
                 // Appending the last missing category makes the composite equal to all, so it is
