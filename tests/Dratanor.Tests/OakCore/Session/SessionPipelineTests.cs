@@ -35,6 +35,7 @@ using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.PowerPoint.Augmentation;
@@ -167,5 +168,36 @@ public sealed class SessionPipelineTests
 
         Assert.Empty(selection.LastResult.PageObjectSelections);
         Assert.False(results[^1].IsPageObjectSelected(chart));
+    }
+
+    [Fact]
+    public void A_union_click_on_a_selected_data_label_takes_it_out_of_the_selection_and_keeps_the_others()
+    {
+        var (pipeline, inspector) = Open();
+        var (project, chart) = WithColumnChart(inspector.GetProject());
+        pipeline.Push(project);
+        var result = inspector.FindPageObjectResult<ChartObjectResult>(chart)!;
+        var plot = Assert.Single(result.PlotDefinitions);
+        var series = Assert.IsType<SeriesResult>(Assert.Single(plot.Series)).Key;
+        var categories = result.Structure.Categories.Categories.Select(x => x.StructureKey).ToArray();
+        var selection = new SelectionPipeline(pipeline, inspector, new ApplicationLogger());
+        selection.Push(new SelectPageObjectsProcess([ChartObjectSelection.Create(chart)]));
+        // A data label clicked with the union key held, as the chart's gizmo runs it.
+        ILabelSelection UnionClick(int category)
+        {
+            selection.Push(new PlotSelectionProcess(chart, inspector, new SelectSeriesLabelProcess(
+                plot.PlotDefinitionKey, null, series, categories[category], SelectionMode.Union, SeriesLabelType.Default, false)));
+            return Assert.IsType<ChartObjectSelectionResult>(Assert.Single(selection.LastResult.PageObjectSelections))
+                .PlotSelectionResult.PlotSelection.LabelSelection;
+        }
+
+        UnionClick(0);
+        var both = Assert.IsType<CompositeLabelSelection>(UnionClick(1));
+        Assert.Equal<ILabelSelection>([new DataPointLabelSelection(series, categories[0]), new DataPointLabelSelection(series, categories[1])], both.Selections);
+
+        // The first label clicked again leaves only the second; a third joins it, in plot order.
+        Assert.Equal(new DataPointLabelSelection(series, categories[1]), UnionClick(0));
+        var again = Assert.IsType<CompositeLabelSelection>(UnionClick(2));
+        Assert.Equal<ILabelSelection>([new DataPointLabelSelection(series, categories[1]), new DataPointLabelSelection(series, categories[2])], again.Selections);
     }
 }
