@@ -7,8 +7,8 @@ namespace Dratanor.Tests.Adapter;
 
 /// <summary>
 /// A host document window in slide view over the one slide of a <see cref="HostDeck"/>; the host
-/// selects the shapes of a range when the range's Select is called, and tells the selected ones
-/// through the window's Selection, as PowerPoint does.
+/// selects the shapes of a range when the range's Select is called (and removes them from the slide
+/// on Delete), and tells the selected ones through the window's Selection, as PowerPoint does.
 /// </summary>
 internal sealed class HostWindow
 {
@@ -23,7 +23,8 @@ internal sealed class HostWindow
         {
             var inRange = ((int[])indices).Select(i => hostShapes[i - 1]).ToList();
             return FakeHost.Create<PPT.ShapeRange>(("Item", inRange), ("Count", inRange), ("Parent", slide),
-                ("Select", (Action<MSO.MsoTriState>)(_ => { _selected.Clear(); _selected.AddRange(inRange); })));
+                ("Select", (Action<MSO.MsoTriState>)(_ => { _selected.Clear(); _selected.AddRange(inRange); })),
+                ("Delete", (Action)(() => { hostShapes.RemoveAll(inRange.Contains); _selected.RemoveAll(inRange.Contains); })));
         });
         Deck = new HostDeck(slide);
         var pane = FakeHost.Create<PPT.Pane>(("ViewType", (PPT.PpViewType)SlideView));
