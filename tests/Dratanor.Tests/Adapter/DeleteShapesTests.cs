@@ -18,7 +18,7 @@ namespace Dratanor.Tests.Adapter;
 public sealed class DeleteShapesTests
 {
     /// <summary>Hands each sub-command to its handler, as the command container does, and counts history steps.</summary>
-    private sealed class Commands : ICommandContext
+    private sealed class SubCommands : ICommandContext
     {
         public int Steps;
 
@@ -48,7 +48,7 @@ public sealed class DeleteShapesTests
     public void Deleting_shapes_removes_them_from_the_host_slide_and_keeps_the_others()
     {
         var host = new HostWindow(HostWindow.Box(1, 10, 10, 50, 20), HostWindow.Box(2, 100, 40, 30, 30), HostWindow.Box(3, 200, 80, 40, 40));
-        var commands = new Commands();
+        var commands = new SubCommands();
 
         new DeleteShapesAndGruntObjectsCommandHandler().Execute(new DeleteShapesAndGruntObjectsCommand(
             new Maybe<ISlide>(host.Window.ActiveSlide), host.Shapes(1, 3), Enumerable.Empty<PageObjectKey>()), commands);
