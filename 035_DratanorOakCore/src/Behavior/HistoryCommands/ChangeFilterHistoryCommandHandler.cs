@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     {
         public void Execute(ChangeFilterHistoryCommand command, IHistoryCommandContext ctx)
         {
-            ctx.Run(new ChangeFilterProcess(command.PageObjectKey, command.NewFilter));
+            ctx.Run(new ChangeFilterProcess(command.NewFilter));
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     {
         public void Execute(ResetValueAxisScaleHistoryCommand command, IHistoryCommandContext ctx)
         {
-            ctx.Run(new ResetValueAxisScaleProcess(command.ValueAxisKey));
+            ctx.Run(new ResetValueAxisScaleProcess(command.ValueAxisKey, ResetValueAxisScaleDimension.All));
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     {
         public void Execute(SetChartObjectFontColorHistoryCommand command, IHistoryCommandContext ctx)
         {
-            ctx.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey, new SetChartObjectFontColorProcess(command.Color)));
+            ctx.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey, new SetChartObjectFontColorProcess(Theming.ColorPointer.FromArgb(command.Color.A, command.Color.R, command.Color.G, command.Color.B))));
         }
     }
 }

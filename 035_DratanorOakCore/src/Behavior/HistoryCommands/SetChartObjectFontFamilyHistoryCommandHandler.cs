@@ -13,7 +13,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     {
         public void Execute(SetChartObjectFontFamilyHistoryCommand command, IHistoryCommandContext ctx)
         {
-            ctx.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey, new SetChartObjectFontFamilyProcess(command.FontKey)));
+            ctx.Run(new ChangePageObjectProcess<ChartObject>(command.PageObjectKey, new SetChartObjectFontFamilyProcess(Migrators.FontFamilyKeyMigrator.Migrate(command.FontKey))));
         }
     }
 }

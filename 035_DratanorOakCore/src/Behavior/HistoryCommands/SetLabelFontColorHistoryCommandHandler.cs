@@ -10,7 +10,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     {
         public void Execute(SetLabelFontColorHistoryCommand command, IHistoryCommandContext ctx)
         {
-            ctx.Run(new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetLabelFontColorProcess(command.Color, command.Target)));
+            ctx.Run(new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetLabelFontColorProcess(Theming.ColorPointer.FromArgb(command.Color.A, command.Color.R, command.Color.G, command.Color.B), command.Target)));
         }
     }
 }

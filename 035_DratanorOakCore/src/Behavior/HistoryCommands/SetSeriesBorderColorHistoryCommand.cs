@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Theming;
 using System;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
@@ -27,7 +28,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands {
         public void Execute(SetSeriesBorderColorHistoryCommand command, IHistoryCommandContext ctx) {
             // The border colour is applied only to the given target within the keyed plot
             // definition.
-            var process = new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetSeriesBorderColorProcess(command.Color, command.Target));
+            var process = new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetSeriesBorderColorProcess(ColorPointer.FromArgb(command.Color.A, command.Color.R, command.Color.G, command.Color.B), command.Target));
 
             ctx.Run(process);
         }

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Theming;
 using System;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
@@ -27,7 +28,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands {
         public void Execute(SetSeriesColorHistoryCommand command, IHistoryCommandContext ctx) {
             // The series colour is set through the static fill-colour process, the same process
             // the marker-colour handler uses.
-            var process = new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetStaticFillColorProcess(command.Color, command.Target));
+            var process = new ChangePlotDefinitionProcess(command.PlotDefinitionKey, new SetStaticFillColorProcess(ColorPointer.FromArgb(command.Color.A, command.Color.R, command.Color.G, command.Color.B), command.Target));
 
             ctx.Run(process);
         }

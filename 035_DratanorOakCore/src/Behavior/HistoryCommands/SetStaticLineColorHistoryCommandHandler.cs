@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 
@@ -10,7 +11,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
             // The command is named for a line colour, but the shown code runs the static
             // fill-colour process against the given target inside the plot definition.
             var process = new ChangePlotDefinitionProcess(command.PlotDefinitionKey,
-                new SetStaticFillColorProcess(command.Color, command.Target));
+                new SetStaticFillColorProcess(ColorPointer.FromArgb(command.Color.A, command.Color.R, command.Color.G, command.Color.B), command.Target));
 
             ctx.Run(process);
         }
