@@ -254,7 +254,6 @@ namespace Dratanor.Oak.Composition
       container.Register<IDateTimeProvider, DateTimeProvider>(Lifestyle.Singleton);
 
       container.Register<IKeyHandler, TemporaryKeyHandler>(Lifestyle.Scoped);
-      container.Register<IKeyRedirectServiceFactory, KeyRedirectServiceFactory>(Lifestyle.Scoped);
 
       // Only one ILog is ever registered. LogErrorsToWeb is checked first, so it wins even on the
       // integration test host.
@@ -538,6 +537,10 @@ namespace Dratanor.Oak.Composition
       container.Register<IContextColorSchemeFactory, ContextColorSchemeFactory>(Lifestyle.Scoped);
 
       container.Register<IModifierUtilities, ModifierUtilities>(Lifestyle.Singleton);
+      // What the modifier utilities hand on: the system's fonts (through the font loader) and the
+      // date-time presets.
+      container.Register<Core.Resources.IFontRepository, Core.Resources.FontRepository>(Lifestyle.Singleton);
+      container.Register<IDateTimePresetContainer, DateTimePresetContainer>(Lifestyle.Singleton);
 
       // ProgressHandler is registered under two interfaces. The shown code does not make these
       // resolve to one shared instance.
@@ -565,12 +568,10 @@ namespace Dratanor.Oak.Composition
       container.Register<IPlotDefinitionVIewModelFactory, PlotDefinitionViewModelFactory>(Lifestyle.Scoped);
       container.Register<IGaugeDefinitionViewModelFactory, GaugeDefinitionViewModelFactory>(Lifestyle.Singleton);
       container.Register<IEditorViewModelFactory, EditorViewModelFactory>(Lifestyle.Scoped);
-      container.Register<IFilterToolboxManager, FilterToolboxManager>(Lifestyle.Scoped);
       container.Register<IFilterDependencyResolver, FilterDependencyResolver>(Lifestyle.Scoped);
       container.Register<IFilterSuggestionFactory, FilterSuggestionRootSource>(Lifestyle.Scoped);
       container.Register<IFilterNaming, FilterNaming>(Lifestyle.Scoped);
 
-      container.Register<ICommandBagFactory, CommandBagFactory>(Lifestyle.Scoped);
 
       container.Register<IProjectPipelineProcessFactory, ProjectPipelineProcessFactory>(Lifestyle.Singleton);
       container.Register<IProjectPipelineProcessFactory2, ProjectPipelineProcessFactory2>(Lifestyle.Singleton);
@@ -626,9 +627,8 @@ namespace Dratanor.Oak.Composition
       container.Register<IIconRenderer, IconRenderer>(Lifestyle.Singleton);
       container.Register<IIconGeometryLibrary, IconGeometryLibrary>(Lifestyle.Singleton);
       container.Register<IBitmapRenderer, BitmapRenderer>(Lifestyle.Singleton);
-      // The caching decorator has to be registered after IconRenderer, because it wraps that
-      // registration.
-      container.RegisterDecorator<IIconRenderer, CachingIconRendererDecorator>(Lifestyle.Singleton);
+      // The WPF application the add-in's windows live in, made when the output adapter starts.
+      container.Register<IWpfApplicationFactory, WpfApplicationFactory>(Lifestyle.Singleton);
 
       container.Register<IPageObjectResourceDataFactory, PageObjectResourceDataFactory>(Lifestyle.Singleton);
 
@@ -636,9 +636,7 @@ namespace Dratanor.Oak.Composition
       container.Register<IPlotDefinitionStyleAnalyzer, LabelVisibilityAnalyzer>(Lifestyle.Singleton);
 
       container.Register<IPageObjectNotificationVMFactory, PageObjectNotificationVMFactory>(Lifestyle.Scoped);
-      container.Register<INotificationOpenService, NotificationOpenService>(Lifestyle.Scoped);
 
-      container.Register<IModifierQuickFindItemFactory, ModifierQuickFindItemFactory>(Lifestyle.Scoped);
 
       container.Register<ITableObjectTemplateFactory, TableObjectTemplateFactory>(Lifestyle.Scoped);
       container.Register<IChartObjectTemplateFactory, ChartObjectTemplateFactory>(Lifestyle.Scoped);
@@ -647,7 +645,6 @@ namespace Dratanor.Oak.Composition
       // instance per scope for each interface; the shown code does not make the two interfaces
       // share an object.
       container.Register<IChartObjectConverterFactory, ChartObjectTemplateFactory>(Lifestyle.Scoped);
-      container.Register<IChartExampleDataFactory, ChartExampleDataFactory>(Lifestyle.Singleton);
 
       container.Register<ICombinedPlotSeriesConfigurationService, CombinedPlotSeriesConfigurationService>(Lifestyle.Singleton);
 
@@ -665,7 +662,6 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IProjectInspection, ProjectInspection>(Lifestyle.Singleton);
       container.Register<IPlotInspection, PlotInspection>(Lifestyle.Singleton);
-      container.Register<IRenderBoundsInspection, ArtifactRenderBoundsInspection>(Lifestyle.Singleton);
       container.Register<ILabelInspection, LabelInspection>(Lifestyle.Singleton);
 
       container.Register<IDataTransformationService, DataTransformationService>(Lifestyle.Scoped);
@@ -675,10 +671,8 @@ namespace Dratanor.Oak.Composition
       // Register resource resolvers.
       container.Register<ILocalRemoteResourceLocator, LocalRemoteResourceLocator>(Lifestyle.Singleton);
       container.Register<IRemoteResourceLocator, RemoteResourceLocator>(Lifestyle.Singleton);
-      // Decorators are applied in order, so a request first reaches
-      // ConfigurableRemoteResourceLocator, then the cache, then RemoteResourceLocator.
+      // A request first reaches the cache, then RemoteResourceLocator.
       container.RegisterDecorator<IRemoteResourceLocator, CachedRemoteResourceLocatorDecorator>(Lifestyle.Singleton);
-      container.RegisterDecorator<IRemoteResourceLocator, ConfigurableRemoteResourceLocator>(Lifestyle.Singleton);
 
       container.Register<ILogoResolver, LogoResolver>(Lifestyle.Scoped);
 
@@ -689,12 +683,9 @@ namespace Dratanor.Oak.Composition
       container.Register<IModifierObserver, ModifierObserver>(Lifestyle.Scoped);
       container.Register<IModifierValueSourceObserverFactory, ModifierValueSourceObserverFactory>(Lifestyle.Scoped);
       container.Register<IFilterValueSourceObserverFactory, FilterValueSourceObserverFactory>(Lifestyle.Scoped);
-      container.Register<IExcelFileLocatorFactory, ExcelFileLocatorFactory>(Lifestyle.Singleton);
       container.Register<IExcelWorkbookOpenService, ExcelWorkbookOpenService>(Lifestyle.Singleton);
       container.Register<Dratanor.Excel.Augmentation.Services.IWindowService, Dratanor.Excel.Augmentation.Services.WindowService>(
         Lifestyle.Singleton);
-      container.Register<IChangeDataConnectionGroupFilePathService, ChangeDataConnectionGroupFilePathService>(
-        Lifestyle.Scoped);
 
       container.Register<IDataServiceNotificationProvider, DataServiceNotificationProvider>(Lifestyle.Scoped);
 
@@ -711,9 +702,9 @@ namespace Dratanor.Oak.Composition
       // across all scopes. Each scope gets its own configurable wrapper around it.
       container.RegisterDecorator<IPageObjectUpgrader, ConfigurablePageObjectUpgrader>(Lifestyle.Scoped);
 
-      // This is a separate scoped registration of ConfigurablePageObjectUpgrader. The shown code
-      // does not tie it to the instance used as the decorator above.
-      container.Register<IPageObjectUpgradeInspector, ConfigurablePageObjectUpgrader>(Lifestyle.Scoped);
+      // The upgrade inspector observes a page object's available upgrades through the (decorated)
+      // upgrader above; ConfigurablePageObjectUpgrader is no inspector.
+      container.Register<IPageObjectUpgradeInspector, PageObjectUpgradeInspector>(Lifestyle.Scoped);
 
       container.Register<IUpgradeConfiguration, UpgradeConfiguration>(Lifestyle.Singleton);
       container.Register<IPageObjectUpgrading<TableObject>, TableObjectUpgrading>(Lifestyle.Singleton);
@@ -723,10 +714,9 @@ namespace Dratanor.Oak.Composition
 
       container.Register<ILicenseCapabilityEvaluatorFactory, LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
 
-      // The data importers, template deleters and editors, schedulers, evaluators, readers and the
-      // communication server, as the core's own registrator lists them.
+      // The data importers, readers, inspectors and evaluators that the core's classes take, as the
+      // core's own registrator lists them.
       container.Register<global::Dratanor.Oak.Core.Services.ICloudClient, global::Dratanor.Oak.Core.Services.CloudClient>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.Services.IPublicApiConnectivityCheck, global::Dratanor.Oak.Core.Services.PublicApiConnectivityCheck>(Lifestyle.Singleton);
       container.Register<Core.DataImport.IJsonImporter, Core.DataImport.JsonImporter>(Lifestyle.Singleton);
       container.Register<Core.DataImport.SqlDatabase.ISqlImporter, Core.DataImport.SqlDatabase.SqlImporter>(Lifestyle.Singleton);
       container.Register<Core.DataImport.Api.V1.IPageObjectFactory, Core.DataImport.Api.V1.PageObjectFactory>(Lifestyle.Singleton);
@@ -734,14 +724,6 @@ namespace Dratanor.Oak.Composition
       container.Register<Core.DataImport.ISqlDataFetcher, Core.DataImport.SqlDatabase.SqlDataFetcher>(Lifestyle.Singleton);
       container.Register<Core.DataImport.SqlDatabase.ISqlDataReader, Core.DataImport.SqlDatabase.SqlReader>(Lifestyle.Singleton);
       container.Register<Core.Processes.Selection.ISelectionResultInspector, Core.Processes.Selection.SelectionResultInspector>(Lifestyle.Scoped);
-      container.Register<Core.Templates.IArkTemplateService, Core.Templates.ArkTemplateService>(Lifestyle.Singleton);
-      container.Register<Core.Templates.ITemplateDeleterContainer, Core.Templates.TemplateDeleterContainer>(Lifestyle.Scoped);
-      container.Collection.Append<Core.Templates.ITemplateDeleter, Core.Templates.LocalPptxSlideTemplateDeleter>(Lifestyle.Scoped);
-      container.Register<Core.Templates.ITemplateEventsContainer, Core.Templates.TemplateEventsContainer>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.Services.ITableExampleDataFactory, global::Dratanor.Oak.Core.Services.TableExampleDataFactory>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.Services.IAuxiliaryShapeTypeResolver, global::Dratanor.Oak.Core.Services.AuxiliaryShapeTypeResolver>(Lifestyle.Scoped);
-      container.Register<global::Dratanor.Oak.Core.IO.IGrtFileReader, global::Dratanor.Oak.Core.IO.GrtFileReader>(Lifestyle.Singleton);
-      container.Register<global::Dratanor.Oak.Core.IO.IGrtFileWriter, global::Dratanor.Oak.Core.IO.GrtFileWriter>(Lifestyle.Singleton);
       container.Register<Core.NotificationSystem.IAppNotificationSource, Core.NotificationSystem.AppNotificationSource>(Lifestyle.Singleton);
       container.Register<Core.Processes.IAuxiliaryShapeStyleInspector, Core.Processes.AuxiliaryShapeStyleInspector>(Lifestyle.Scoped);
       container.Register<Core.Evaluators.ISelectedPageObjectQuantityEvaluatorFactory, Core.Evaluators.SelectedPageObjectQuantityEvaluatorFactory>(Lifestyle.Scoped);

@@ -1,8 +1,10 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Dynamic.Settings;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 
