@@ -63,7 +63,7 @@ public static class PruneActivePropertyProcessModule
 			// A narrowed customization gets a text target in place of its whole original target,
 			// so any enclosing text-within or composite wrapping is not carried over.
 			var nextCustomization = prunedTarget is not null
-				? new StaticCustomization<T>(prunedTarget.ToTextTarget(), customization.Value)
+				? new StaticCustomization<T>(Dratanor.Oak.Core.Commands.Agenda.AgendaChapterTargetingModule.ToTextTarget(prunedTarget), customization.Value)
 				: customization;
 
 			result = result.Add(nextCustomization);
