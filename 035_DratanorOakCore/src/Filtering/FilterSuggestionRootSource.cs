@@ -1,3 +1,5 @@
+using static Dratanor.Oak.Core.Tables.Structure;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using System.Collections.Immutable;
 
 using Dratanor.Data.Infrastructure;
@@ -541,7 +543,7 @@ public sealed class FilterSuggestionRootSource : IFilterSuggestionFactory
         if (chartObjectResult.Structure.CategoryDimension is not null)
         {
             CellDataKey cellDataKey =
-                chartObjectResult.Structure.SeriesDirection == DataDirection.Row //Cells are horizontal
+                chartObjectResult.Structure.SeriesDirection == Dratanor.Oak.Core.Tables.DimensionDirection.Row //Cells are horizontal
                     ? new CellDataKey(dataDimensionKey, chartObjectResult.Structure.CategoryDimension.Value)
                     : new CellDataKey(chartObjectResult.Structure.CategoryDimension.Value, dataDimensionKey);
 

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Processes.Selection;

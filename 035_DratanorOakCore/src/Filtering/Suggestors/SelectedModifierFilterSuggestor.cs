@@ -1,3 +1,5 @@
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.Selection;
 

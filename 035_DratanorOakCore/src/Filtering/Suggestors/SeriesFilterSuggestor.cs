@@ -1,3 +1,10 @@
+using Dratanor.Foundation;
+using Dratanor.Library.Meta;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using System.Collections.Immutable;
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.SyntaxStructure;
@@ -117,7 +124,8 @@ public class SeriesFilterSuggestor(ISelectionPipeline selectionPipeline, ISelect
                 suggestionScore,
                 "Selected segments",
                 AbstractIcons.TableArray,
-                "Selection"
+                "Selection",
+                ImmutableArray<string>.Empty
             );
         }
     }

@@ -1,3 +1,10 @@
+using Dratanor.Foundation;
+using Dratanor.Library.Meta;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure;
+using System.Collections.Immutable;
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
@@ -103,7 +110,8 @@ public class SeriesLabelFilterSuggestor(
                     suggestionScore,
                     "Selected series labels",
                     AbstractIcons.TableArray,
-                    "Selection");
+                    "Selection",
+                    ImmutableArray<string>.Empty);
                 yield break;
             }
 

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering.Naming;
 using Dratanor.Oak.Core.Processes.Selection;

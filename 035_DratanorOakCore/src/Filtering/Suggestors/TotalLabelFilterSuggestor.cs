@@ -1,6 +1,7 @@
+using Dratanor.Library.Meta;
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Foundation;
-using Dratanor.Library;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Processes;
@@ -110,8 +111,9 @@ public class TotalLabelFilterSuggestor : ISyntaxFilterSuggestor
 			[],
 			score,
 			"Selected total labels",
-			Meta.AbstractIcons.Chart,
-			"Selection");
+			AbstractIcons.Chart,
+			"Selection",
+			[]);
 
 		static FilterSuggestion MakeTotalLabelFilter(InclusionType inclusionType, SuggestionScore score)
 			=> FilterSuggestion.CreateSimple(TotalLabelFilter.Default, inclusionType, score);
