@@ -1,3 +1,4 @@
+using System.IO;
 using Dratanor.Library.Events;
 
 namespace Dratanor.Oak.Core.IO;

@@ -3,6 +3,7 @@ using Dratanor.Serialization;
 using System.Collections.Immutable;
 using System.Text;
 using System.IO;
+using BinaryReader = System.IO.BinaryReader;
 
 namespace Dratanor.Oak.Core.IO;
 

@@ -2,6 +2,8 @@ using Dratanor.Library.IO;
 using Dratanor.Serialization;
 using System.Collections.Immutable;
 using System.Text;
+using System.IO;
+using BinaryWriter = System.IO.BinaryWriter;
 
 namespace Dratanor.Oak.Core.IO;
 
