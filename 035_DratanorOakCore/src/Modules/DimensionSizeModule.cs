@@ -99,7 +99,7 @@ public static class DimensionSizeModule
         // else is returned unchanged.
         if (pageObject is TableObject tab && data is IReadableData readableData && structureProperties.NotEmpty)
         {
-            var structure = tab.ExtractStructure();
+            var structure = Processes.TableObjectProcessor.ExtractStructure(tab);
             var pipedData = new PipelineData(new CompositeData2(readableData, tab.Data));
             var snapshot = structure.ToSnapshot(pipedData, tab.Kind, tab.LocalizationInfo);
             var structWithCols = snapshot.ResizeDimensions(GetDimensionSizes(structureProperties.ColumnWidths),

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations.AuxiliaryShapes;
