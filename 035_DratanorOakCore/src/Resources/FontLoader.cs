@@ -44,7 +44,7 @@ namespace Dratanor.Oak.Core.Resources
       return new ImmutableFontFamily(fontFamily);
     }
 
-    private readonly InterlockedBoolean _loaded = new InterlockedBoolean(initialState: false);
+    private readonly InterlockedBoolean _loaded = new InterlockedBoolean(initialValue: false);
     private readonly object _lock = new object();
     private ImmutableList<ImmutableFontFamily> _fonts = ImmutableList<ImmutableFontFamily>.Empty;
   }

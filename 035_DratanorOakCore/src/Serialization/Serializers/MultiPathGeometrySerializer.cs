@@ -22,8 +22,8 @@ public class MultiPathGeometrySerializer : CompositeSerializer<MultiPathGeometry
         // are filled.
         SkipConstructor = true;
 
-        RegisterMember<ImmutableArray<MultiPathGeometryItem>>(tag: 0, name: nameof(MultiPathGeometry.Children));
-        RegisterMember<Size>(tag: 1, name: nameof(MultiPathGeometry.Size));
+        RegisterMember<ImmutableArray<MultiPathGeometryItem>>(0, nameof(MultiPathGeometry.Children));
+        RegisterMember<Size>(1, nameof(MultiPathGeometry.Size));
     }
 }
 
@@ -33,13 +33,13 @@ public class MultiPathGeometryItemSerializer : CompositeSerializer<MultiPathGeom
     {
         SkipConstructor = true;
 
-        RegisterMember<PathGeometry>(tag: 0, name: nameof(MultiPathGeometryItem.PathGeometry));
+        RegisterMember<PathGeometry>(0, nameof(MultiPathGeometryItem.PathGeometry));
 
         // Tags 1 to 4 hold the fill and stroke settings that go with the path geometry in tag 0.
-        RegisterMember<Color>(tag: 1, name: nameof(MultiPathGeometryItem.Color));
-        RegisterMember<double>(tag: 2, name: nameof(MultiPathGeometryItem.StrokeWidth));
-        RegisterMember<Color>(tag: 3, name: nameof(MultiPathGeometryItem.StrokeColor));
-        RegisterMember<PenLineJoin>(tag: 4, name: nameof(MultiPathGeometryItem.PenLineJoin));
+        RegisterMember<Color>(1, nameof(MultiPathGeometryItem.Color));
+        RegisterMember<double>(2, nameof(MultiPathGeometryItem.StrokeWidth));
+        RegisterMember<Color>(3, nameof(MultiPathGeometryItem.StrokeColor));
+        RegisterMember<PenLineJoin>(4, nameof(MultiPathGeometryItem.PenLineJoin));
     }
 }
 
@@ -49,10 +49,10 @@ public class PathGeometrySerializer : CompositeSerializer<PathGeometry>
     {
         SkipConstructor = true;
 
-        RegisterMember<ImmutableArray<Figure>>(tag: 0, name: nameof(PathGeometry.Figures));
-        RegisterMember<FillRule>(tag: 1, name: nameof(PathGeometry.FillRule));
-        RegisterMember<double>(tag: 2, name: nameof(PathGeometry.Width));
-        RegisterMember<double>(tag: 3, name: nameof(PathGeometry.Height));
+        RegisterMember<ImmutableArray<Figure>>(0, nameof(PathGeometry.Figures));
+        RegisterMember<FillRule>(1, nameof(PathGeometry.FillRule));
+        RegisterMember<double>(2, nameof(PathGeometry.Width));
+        RegisterMember<double>(3, nameof(PathGeometry.Height));
     }
 }
 
@@ -62,11 +62,11 @@ public class FigureSerializer : CompositeSerializer<Figure>
     {
         SkipConstructor = true;
 
-        RegisterMember<bool>(tag: 0, name: nameof(Figure.IsClosed));
-        RegisterMember<bool>(tag: 1, name: nameof(Figure.IsFilled));
+        RegisterMember<bool>(0, nameof(Figure.IsClosed));
+        RegisterMember<bool>(1, nameof(Figure.IsFilled));
         // Segments are stored through the ISegment interface, so each concrete segment type below
         // needs its own registered serializer.
-        RegisterMember<ImmutableArray<ISegment>>(tag: 2, name: nameof(Figure.Segments));
+        RegisterMember<ImmutableArray<ISegment>>(2, nameof(Figure.Segments));
     }
 }
 
@@ -76,9 +76,9 @@ public class QuadraticBezierSegmentSerializer : CompositeSerializer<QuadraticBez
     {
         SkipConstructor = true;
 
-        RegisterMember<Point>(tag: 0, name: nameof(QuadraticBezierSegment.StartPoint));
-        RegisterMember<Point>(tag: 1, name: nameof(QuadraticBezierSegment.ControlPoint));
-        RegisterMember<Point>(tag: 2, name: nameof(QuadraticBezierSegment.EndPoint));
+        RegisterMember<Point>(0, nameof(QuadraticBezierSegment.StartPoint));
+        RegisterMember<Point>(1, nameof(QuadraticBezierSegment.ControlPoint));
+        RegisterMember<Point>(2, nameof(QuadraticBezierSegment.EndPoint));
     }
 }
 
@@ -88,8 +88,8 @@ public class LineSegmentSerializer : CompositeSerializer<LineSegment>
     {
         SkipConstructor = true;
 
-        RegisterMember<Point>(tag: 0, name: nameof(LineSegment.StartPoint));
-        RegisterMember<Point>(tag: 1, name: nameof(LineSegment.EndPoint));
+        RegisterMember<Point>(0, nameof(LineSegment.StartPoint));
+        RegisterMember<Point>(1, nameof(LineSegment.EndPoint));
     }
 }
 
@@ -99,10 +99,10 @@ public class BezierSegmentSerializer : CompositeSerializer<BezierSegment>
     {
         SkipConstructor = true;
 
-        RegisterMember<Point>(tag: 0, name: nameof(BezierSegment.StartPoint));
-        RegisterMember<Point>(tag: 1, name: nameof(BezierSegment.ControlPoint1));
-        RegisterMember<Point>(tag: 2, name: nameof(BezierSegment.ControlPoint2));
-        RegisterMember<Point>(tag: 3, name: nameof(BezierSegment.EndPoint));
+        RegisterMember<Point>(0, nameof(BezierSegment.StartPoint));
+        RegisterMember<Point>(1, nameof(BezierSegment.ControlPoint1));
+        RegisterMember<Point>(2, nameof(BezierSegment.ControlPoint2));
+        RegisterMember<Point>(3, nameof(BezierSegment.EndPoint));
     }
 }
 
@@ -114,12 +114,12 @@ public class ArcSegmentSerializer : CompositeSerializer<ArcSegment>
 
         // Member tags follow the path order: start point, arc size and rotation, sweep and
         // large-arc flags, then end point.
-        RegisterMember<Point>(tag: 0, name: nameof(ArcSegment.StartPoint));
-        RegisterMember<Size>(tag: 1, name: nameof(ArcSegment.Size));
-        RegisterMember<double>(tag: 2, name: nameof(ArcSegment.RotationAngle));
-        RegisterMember<SweepDirection>(tag: 3, name: nameof(ArcSegment.SweepDirection));
-        RegisterMember<bool>(tag: 4, name: nameof(ArcSegment.IsLargeArc));
-        RegisterMember<Point>(tag: 5, name: nameof(ArcSegment.EndPoint));
+        RegisterMember<Point>(0, nameof(ArcSegment.StartPoint));
+        RegisterMember<Size>(1, nameof(ArcSegment.Size));
+        RegisterMember<double>(2, nameof(ArcSegment.RotationAngle));
+        RegisterMember<SweepDirection>(3, nameof(ArcSegment.SweepDirection));
+        RegisterMember<bool>(4, nameof(ArcSegment.IsLargeArc));
+        RegisterMember<Point>(5, nameof(ArcSegment.EndPoint));
     }
 }
 
@@ -129,8 +129,8 @@ public class SizeSerializer : CompositeSerializer<Size>
     {
         SkipConstructor = true;
 
-        RegisterMember<double>(tag: 0, name: nameof(Size.Width));
-        RegisterMember<double>(tag: 1, name: nameof(Size.Height));
+        RegisterMember<double>(0, nameof(Size.Width));
+        RegisterMember<double>(1, nameof(Size.Height));
     }
 }
 
@@ -140,7 +140,7 @@ public class PointSerializer : CompositeSerializer<Point>
     {
         SkipConstructor = true;
 
-        RegisterMember<double>(tag: 0, name: nameof(Point.X));
-        RegisterMember<double>(tag: 1, name: nameof(Point.Y));
+        RegisterMember<double>(0, nameof(Point.X));
+        RegisterMember<double>(1, nameof(Point.Y));
     }
 }
