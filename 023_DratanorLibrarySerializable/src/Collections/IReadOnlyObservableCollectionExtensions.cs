@@ -13,5 +13,15 @@ namespace Dratanor.Library.Serializable.Collections
         {
             return new CastUpReadOnlyRichCollection<TBase, TDerived>(source);
         }
+
+        /// <summary>
+        /// Wraps a rich collection in a read-only view of the same item type; the view follows the
+        /// collection's later changes.
+        /// </summary>
+        public static IReadOnlyObservableCollection<TItem> ToReadOnly<TItem>(this IRichCollection<TItem> source)
+            where TItem : class
+        {
+            return new CastUpRichCollection<TItem, TItem>(source);
+        }
     }
 }
