@@ -10,6 +10,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;
 using static Dratanor.Oak.Core.Tables.Structure;
+using static Dratanor.Oak.Core.Commands.BorderUtility;
 
 namespace Dratanor.Oak.Core.Commands;
 
