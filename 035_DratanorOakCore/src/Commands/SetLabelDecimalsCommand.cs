@@ -9,6 +9,9 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Data.NumberFormatting;
+using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -46,4 +49,46 @@ public sealed class SetLabelDecimalsCommandHandler(
     /// </summary>
     private readonly IResultInspection _resultInspection = resultInspection;
     private readonly IResultInspector _resultInspector = resultInspector;
+
+    /// <summary>
+    /// The format the first targeted label shows now; null when no label of the page object is
+    /// targeted or its format is not a composite one.
+    /// </summary>
+    private CompositeNumberFormat? FindCurrentNumberFormat(SetLabelDecimalsCommand command)
+    {
+        var package = _resultInspector.FindPackage(command.PageObjectKey);
+        if (package == null)
+        {
+            return null;
+        }
+
+        var resolver = new SyntaxPropertyResolver(package.Properties, package.AmbientContext, package.Calculations);
+        var selectors = command.Targets.Select(x => x.GetSelector()).ToImmutableArray();
+        var label = package.SyntaxTree.FlattenToPaths()
+            .FirstOrDefault(path => selectors.Any(x => x.Accepts(path, package.AmbientContext, resolver)));
+
+        return label == null
+            ? null
+            : resolver.ResolveValue<INumberFormat, NumberFormatProperty>(label) switch
+            {
+                ProxyNumberFormat { NumberFormat: CompositeNumberFormat composite } => composite,
+                _ => null
+            };
+    }
+
+    /// <summary>
+    /// The labels keep their current format with the new decimal count, set as the number format
+    /// handler sets a chosen format (the value axis tick is widened where the labels need it).
+    /// </summary>
+    public void Execute(SetLabelDecimalsCommand command, ICommandContext ctx)
+    {
+        var numberFormat = FindCurrentNumberFormat(command);
+        if (numberFormat == null)
+        {
+            return;
+        }
+
+        ctx.Run(new SetLabelNumberFormatValueAdjustValueAxisProcess(command.PlotDefinitionKey, _resultInspection, command.Targets,
+            new ActualNumberFormatValue(numberFormat.DictateDecimals(command.decimals))));
+    }
 }
