@@ -164,7 +164,7 @@ namespace Dratanor.Oak.UI.ViewModels
 
                 // Setting the serial disposable disposes the previous pair of subscriptions, so
                 // results for the old keys stop updating this VM.
-                _subscription.Disposable = new StableCompositeDisposable(subscription1, subscription2);
+                _subscription.Disposable = StableCompositeDisposable.Create(subscription1, subscription2);
             }
         }
 
