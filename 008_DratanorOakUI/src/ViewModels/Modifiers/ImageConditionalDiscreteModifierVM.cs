@@ -114,7 +114,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             // how it is to be applied.
             WidthProperty = new SizePropertyModeEditVM(modifier.Width, vm)
             {
-                SetValueCommand = ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                SetValueCommand = ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                     (m, v) => m.WithWidth(v))
             };
 
@@ -128,7 +128,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
 
             HeightProperty = new SizePropertyModeEditVM(modifier.Height, heightVm)
             {
-                SetValueCommand = ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                SetValueCommand = ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                     (m, v) => m.WithHeight(v))
             };
 

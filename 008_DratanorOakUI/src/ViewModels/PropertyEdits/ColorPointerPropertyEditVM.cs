@@ -23,7 +23,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             ColorSource = ColorPickerSource.FromStructuredSource(source);
         }
 
-        public SettingMode SelectedMode { get; private set; } = SettingMode.Value;
+        public SettingMode SelectedMode { get; private set; } = SettingMode.Manual;
 
         public IColorPointer ColorPointer
         {
