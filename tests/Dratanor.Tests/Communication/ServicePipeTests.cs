@@ -38,6 +38,14 @@ public sealed class ServicePipeTests
         return new SerializationService(new Provider(model));
     }
 
+    // The server takes up and lets go of a client on its own pipe threads; under load that can come a
+    // moment after the client's call has returned.
+    private static async Task CountReaches(ServiceServer server, int count)
+    {
+        for (int i = 0; i < 100 && server.ClientCount != count; i++) await Task.Delay(50);
+        Assert.Equal(count, server.ClientCount);
+    }
+
     private static string NewAddress() => "dratanor_test_" + Guid.NewGuid().ToString("N")[..8];
 
     [Fact]
@@ -59,7 +67,7 @@ public sealed class ServicePipeTests
         try
         {
             await client.StartAsync();
-            Assert.Equal(1, server.ClientCount);
+            await CountReaches(server, 1);
 
             ServiceRequestResponse response = await client.SendAsync(new GetClipboardDataRequest());
 
@@ -69,7 +77,7 @@ public sealed class ServicePipeTests
             Assert.Equal("Sales", data.SheetName);
 
             await client.StopAsync();
-            Assert.Equal(0, server.ClientCount);
+            await CountReaches(server, 0);
         }
         finally
         {

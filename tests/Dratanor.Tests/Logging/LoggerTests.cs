@@ -4,6 +4,12 @@ using Xunit;
 
 namespace Dratanor.Tests.Logging;
 
+// The logger is static and other tests' code logs through it: these run while no other test does.
+[CollectionDefinition("Logger", DisableParallelization = true)]
+public class LoggerCollection
+{
+}
+
 [Collection("Logger")]
 public class LoggerTests
 {
