@@ -44,6 +44,7 @@ using Dratanor.Oak.Core.DataConnections;
 using Dratanor.Oak.Core.DataConnections.Establishment;
 using Dratanor.Oak.Core.DataImport;
 using Dratanor.Oak.Core.DataServiceManagement;
+using Dratanor.Oak.Core.Designs;
 using Dratanor.Oak.Core.Dimensions;
 using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.DocumentModel;
@@ -575,6 +576,7 @@ namespace Dratanor.Oak.Composition
       container.Register<IFilterNaming, FilterNaming>(Lifestyle.Scoped);
 
 
+      container.Register<IDesignFactory, DesignFactory>(Lifestyle.Singleton);
       container.Register<IProjectPipelineProcessFactory, ProjectPipelineProcessFactory>(Lifestyle.Singleton);
       container.Register<IProjectPipelineProcessFactory2, ProjectPipelineProcessFactory2>(Lifestyle.Singleton);
 

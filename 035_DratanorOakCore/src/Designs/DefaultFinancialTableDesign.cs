@@ -257,29 +257,28 @@ public sealed class DefaultFinancialTableDesign
                 thousandSeparator: null,
                 decimalSymbol: null,
                 decimalCount: 1,
-                scaling: null,
+                magnitude: null,
                 prefix: null,
-                suffix: null,
-                negativeDisplayMode: null,
-                zeroDisplayMode: null);
+                postfix: null,
+                negativeDisplay: null,
+                zeroDisplay: null);
 
         builder.SetProperty<NumberFormatProperty, INumberFormat>(
             defaultNumberFormat,
             new SingleRunSelector<NumberRun>());
 
-        // Scaling 2 with a "%" suffix is meant for ratios, for example 0.125 shown as 12.5%,
-        // assuming scaling counts powers of ten.
+        // Magnitude 2 with a "%" suffix is meant for ratios, for example 0.125 shown as 12.5%.
         var kpiNumberFormat
             = new BlendedNumberFormatValue(
                 PropertyOrigin.Default,
                 thousandSeparator: null,
                 decimalSymbol: null,
                 decimalCount: 1,
-                scaling: 2,
+                magnitude: 2,
                 prefix: null,
-                suffix: "%",
-                negativeDisplayMode: null,
-                zeroDisplayMode: null);
+                postfix: "%",
+                negativeDisplay: null,
+                zeroDisplay: null);
 
         // Set after the default format so that KPI rows can use the percent format instead of the
         // plain one.

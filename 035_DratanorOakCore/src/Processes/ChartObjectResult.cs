@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Processes;
 /// Result of processing one chart object, exposed through several page object result interfaces
 /// that all return the same chart for their page object members.
 /// </summary>
-public sealed class ChartObjectResult : IDataDrivenPageObjectResult, IModifiablePageObjectResult, IPlotPageObjectResult, IRenderablePageObjectResult
+public sealed class ChartObjectResult : IDataDrivenPageObjectResult, IDataPageObjectResult, IModifiablePageObjectResult, IPlotPageObjectResult, IRenderablePageObjectResult
 {
 	public ChartObjectResult(
 		ChartObject chartObject,
