@@ -15,9 +15,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
 
 
             FontFamily minorFont;
-            if (_themeFontScheme.MinorFont.Latin != null)
+            if (_themeFontScheme.MinorFont.Item(FontLanguageIndex.ThemeLatin) != null)
             {
-                minorFont = new FontFamily(_themeFontScheme.MinorFont.Latin.Value.Name);
+                minorFont = new FontFamily(_themeFontScheme.MinorFont.Item(FontLanguageIndex.ThemeLatin).Name);
             }
             else
             {
@@ -25,9 +25,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
             }
 
             FontFamily majorFont;
-            if (_themeFontScheme.MajorFont.Latin != null)
+            if (_themeFontScheme.MajorFont.Item(FontLanguageIndex.ThemeLatin) != null)
             {
-                majorFont = new FontFamily(_themeFontScheme.MajorFont.Latin.Value.Name);
+                majorFont = new FontFamily(_themeFontScheme.MajorFont.Item(FontLanguageIndex.ThemeLatin).Name);
             }
             else
             {

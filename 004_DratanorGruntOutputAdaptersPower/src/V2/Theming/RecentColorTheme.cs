@@ -6,7 +6,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
     using System.Windows.Media;
     using Oak.Core.Theming;
     using Dratanor.PowerPoint.Augmentation;
-    using Dratanor.PowerPoint.Augmentation.Types;
+    using Dratanor.Library.Extensions;
 
 
     /// <summary>
@@ -32,7 +32,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
         public string Name => _name;
 
         public void Add(Color color) {
-            _extraColors.Add((PowerPointColor)color);
+            _extraColors.Add(color.ToColor().ToOfficeRGB());
             RefreshColors();
         }
 
@@ -44,7 +44,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
         private IEnumerable<IColorPack> GetRecentColors() {
             // NOTE: This can't guranteed to work at this point since the collection can't be observed ATM
             foreach (var color in _extraColors) {
-                yield return new DefaultColorPack((Color)color);
+                yield return new DefaultColorPack(color.ToColor().ToWpf());
             }
         }
 

@@ -9,6 +9,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
     using Dratanor.Office;
     using Dratanor.PowerPoint.Augmentation.Types;
     using System.Diagnostics.CodeAnalysis;
+    using Dratanor.Library.Extensions;
+    using Dratanor.Office.Augmentation.Types;
 
     /// <summary>
     /// Creates a color theme from mutable theme colors, showing variations
@@ -34,7 +36,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming {
         public string Name => _name;
 
         private IEnumerable<IColorPack> GetColors() {
-            var colorScheme = _themeColorScheme.Colors.Select(x => x.ToColor());
+            var colorScheme = _themeColorScheme.Select(x => OfficeRGB.FromBGR(x.RGB).ToColor().ToWpf());
 
             var solidColors = new List<IColorPack>();
 
