@@ -54,7 +54,7 @@ public sealed class InsertPageObjectTemplateCommandHandler :
     clonedPageObject = _pageObjectUpgrader.Upgrade(clonedPageObject);
 
     // Retarget resources
-    resources = ResourceItems.PageObjectThemeResource.RetargetAll(resources, clonedPageObject.Key);
+    resources = Resources.ResourceItems.PageObjectThemeResource.RetargetAll(resources, clonedPageObject.Key);
 
     // Only templatable objects carry a connection; others go on unchanged even when breaking is
     // asked for.
