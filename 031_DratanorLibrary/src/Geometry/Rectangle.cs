@@ -46,6 +46,9 @@ public readonly struct Rectangle : IEquatable<Rectangle>
     public double CenterX => X + Width / 2;
     public double CenterY => Y + Height / 2;
 
+    /// <summary>True when the width or the height is exactly zero (the SVG renderer draws nothing then).</summary>
+    public bool SizeIsZero() => Width == 0 || Height == 0;
+
     public static Rectangle From(Point a, Point b) => new(a, b);
 
     /// <summary>The bounding box of the points; no points give <see cref="Empty"/>.</summary>

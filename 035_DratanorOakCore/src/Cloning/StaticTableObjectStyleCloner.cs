@@ -48,11 +48,11 @@ public sealed class StaticTableObjectStyleCloner : IUniqueCloner<IStaticTableObj
     {
         return original!
             .Pipe(x => x.WithBackground(CloneWithKeyMap(x.Background, keyMap)))
-            .Pipe(x => x.WithFontSize(CloneWithKeyMap(x.FontSize, keyMap)))
-            .Pipe(x => x.WithFontStyle(CloneWithKeyMap(x.FontStyle, keyMap)))
-            .Pipe(x => x.WithFontUnderline(CloneWithKeyMap(x.FontUnderline, keyMap)))
-            .Pipe(x => x.WithFontWeight(CloneWithKeyMap(x.FontWeight, keyMap)))
-            .Pipe(x => x.WithFontColor(CloneWithKeyMap(x.FontColor, keyMap)))
+            .Pipe(x => (IStaticTableObjectStyle)x.WithFontSize(CloneWithKeyMap(x.FontSize, keyMap)))
+            .Pipe(x => (IStaticTableObjectStyle)x.WithFontStyle(CloneWithKeyMap(x.FontStyle, keyMap)))
+            .Pipe(x => (IStaticTableObjectStyle)x.WithFontUnderline(CloneWithKeyMap(x.FontUnderline, keyMap)))
+            .Pipe(x => (IStaticTableObjectStyle)x.WithFontWeight(CloneWithKeyMap(x.FontWeight, keyMap)))
+            .Pipe(x => (IStaticTableObjectStyle)x.WithFontColor(CloneWithKeyMap(x.FontColor, keyMap)))
             .Pipe(x => x.WithHorizontalAlignment(CloneWithKeyMap(x.HorizontalAlignment, keyMap)))
             .Pipe(x => x.WithSecondaryBackground(CloneWithKeyMap(x.SecondaryBackground, keyMap)))
             .Pipe(x => x.WithGraphicsBorderColor(CloneWithKeyMap(x.GraphicsBorderColor, keyMap)))

@@ -56,11 +56,11 @@ namespace Dratanor.Oak.Core.Decorators
                                                  string architecture,
                                                  string email)
         {
-            // The reply is always up to date, on the Stable track with the Normal group policy,
+            // The reply is always up to date, on the Stable track with no group policy,
             // whatever version or track the caller is on. It comes back as an already completed
             // task.
             return Task.FromResult<IVersionResult>(new VersionUpToDateResult(ReleaseTrackType.Stable,
-                                                                             ReleaseTrackGroupPolicy.Normal));
+                                                                             ReleaseTrackGroupPolicy.None));
         }
 
         public Task CreateReaderLicense(string email, string fingerprint)

@@ -313,7 +313,7 @@ public sealed class SvgElementsRenderer : ISvgElementsRenderer
 			sb.Append(pathArtifact.FillRule switch
 			{
 				FillRule.EvenOdd => ";fill-rule:evenodd;",
-				FillRule.NonZero => ";fill-rule:nonzero;",
+				FillRule.Nonzero => ";fill-rule:nonzero;",
 				_ => ";fill-rule:unset;"
 			});
 		}
@@ -563,7 +563,8 @@ public sealed class SvgElementsRenderer : ISvgElementsRenderer
 
 		// The arc ends at the right-middle point of the local square rotated by the sweep; the
 		// start angle is applied separately as a rotate around the centre.
-		var pieEndPoint = new Point(radius, radiusHalf).RotatePoint(sweepAngle, new Point(radiusHalf, radiusHalf));
+		var pieCenter = new Point(radiusHalf, radiusHalf);
+		var pieEndPoint = pieCenter + (new Point(radius, radiusHalf) - pieCenter).Rotate(sweepAngle);
 
 		sb.Append("<path transform=\"translate(");
 		sb.AppendGeometry(pieArtifact.Bounds.X, pieArtifact.Bounds.Y, separator: ',');

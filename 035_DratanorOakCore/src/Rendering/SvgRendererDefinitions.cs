@@ -119,7 +119,7 @@ public sealed class SvgRendererDefinitions
         // The symbol is 100 units high and 100 times the aspect ratio wide; a 4 by 3 image gives a
         // viewBox of 0 0 133.33 100.
         sb.AppendGeometry(100 * image.AspectRatio);
-        sb.AppendGeometry(sb.Append($" 100\"><image width=\""), 100 * image.AspectRatio);
+        sb.Append($" 100\"><image width=\"").AppendGeometry(100 * image.AspectRatio);
         // The data URL is always labelled JPEG, whatever the bytes are.
         sb.Append($"\" height=\"100\" href=\"data:image/jpeg;base64,");
         sb.Append(dataUrl);
@@ -148,8 +148,8 @@ public sealed class SvgRendererDefinitions
                 Line.Solid,
                 Pen.Create(item.StrokeColor, item.StrokeWidth),
                 item.PathData,
-                LineCap.NoCap,
-                LineCap.NoCap,
+                LineCap.Flat,
+                LineCap.Flat,
                 null);
 
             sb.Append("<path d=\"");
@@ -180,8 +180,8 @@ public sealed class SvgRendererDefinitions
                 Line.Solid,
                 Pen.Create(item.StrokeColor, item.StrokeWidth),
                 item.PathGeometry,
-                LineCap.NoCap,
-                LineCap.NoCap,
+                LineCap.Flat,
+                LineCap.Flat,
                 null);
 
             sb.Append("<path d=\"");
@@ -205,7 +205,7 @@ public sealed class SvgRendererDefinitions
         sb.Append(pathData.FillRule switch
         {
             FillRule.EvenOdd => " fill-rule=\"evenodd\"",
-            FillRule.NonZero => " fill-rule=\"nonzero\"",
+            FillRule.Nonzero => " fill-rule=\"nonzero\"",
             _ => " fill-rule=\"unset\"",
         });
         sb.Append(" shape-rendering=\"geometricPrecision\"");
@@ -222,7 +222,7 @@ public sealed class SvgRendererDefinitions
         sb.Append(path.FillRule switch
         {
             FillRule.EvenOdd => " fill-rule=\"evenodd\"",
-            FillRule.NonZero => " fill-rule=\"nonzero\"",
+            FillRule.Nonzero => " fill-rule=\"nonzero\"",
             _ => " fill-rule=\"unset\"",
         });
         sb.Append(" shape-rendering=\"geometricPrecision\"");

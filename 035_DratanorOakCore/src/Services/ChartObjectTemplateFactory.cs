@@ -115,7 +115,7 @@ namespace Dratanor.Oak.Core.Services
             var plotDefinition = _plotDefinitionFactory.CreateDefaultChartPlotDefinition(plotType, defaultColorKey);
             // The pipeline reads the service's data with the object's own data over it; the
             // direction and the styles are chosen on that.
-            var pipelineData = new PipelineData(new CompositeData2(dataService.Data, pageObjectData ?? EmbeddedOverridableData.Empty));
+            var pipelineData = new PipelineData(new CompositeData2(dataService.Data as IReadableData ?? EmptyData.Instance, pageObjectData ?? EmbeddedOverridableData.Empty));
             var chartObject = CreateChartObject(plotDefinition, plotType, pipelineData, legendPosition)
                 .WithDataSourceKey(dataService.Key);
             if (pageObjectData != null)

@@ -1,4 +1,5 @@
 using System;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -16,7 +17,7 @@ namespace Dratanor.Oak.Core.Services
 
         /// <summary>
         /// Resolves a display name for <paramref name="modifier"/>. If the modifier has
-        /// a <see cref="ModifierName"/> in <see cref="NameSettingMode.Manual"/> mode, the manual value
+        /// a name in <see cref="NameSettingMode.Manual"/> mode, the manual value
         /// is returned directly. Otherwise a structural fallback is derived from
         /// <paramref name="modifier"/> (chart modifiers use the plot definition's name).
         /// </summary>
@@ -26,7 +27,7 @@ namespace Dratanor.Oak.Core.Services
             // it gets "Rule".
             if (modifier != null)
             {
-                ModifierName name = modifier.ModifierCore.Name;
+                var name = modifier.ModifierCore.Name;
                 bool hasManualName = name.Mode == NameSettingMode.Manual;
                 if (hasManualName)
                 {
@@ -78,7 +79,7 @@ namespace Dratanor.Oak.Core.Services
                 GaugeModifier gaugeModifier => gaugeModifier.GaugeDefinition.Name,
                 TextRotationModifier => "Text rotation",
                 RatingGaugeModifier => "Rating gauge",
-                ChartElementStyleModifier { Style: ChartElementStyle.Budget } => "Chart style (Budget)",
+                ChartElementStyleModifier { Style: ChartElementStyle.Planned } => "Chart style (Budget)",
                 ChartElementStyleModifier { Style: ChartElementStyle.Estimate } => "Chart style (Forecast)",
                 null => "Rule",
                 _ => modifier.GetType().Name.Replace("Modifier", string.Empty).Replace("Rule", string.Empty),

@@ -12,7 +12,7 @@ namespace Dratanor.Oak.Core.Services
     {
         public static string ResolveName(IModifier modifier)
         {
-            if (modifier.ModifierCore.Name.Mode == NameSettingMode.Override)
+            if (modifier.ModifierCore.Name.Mode == NameSettingMode.Manual)
             {
                 return modifier.ModifierCore.Name.Value;
             }
@@ -63,7 +63,7 @@ namespace Dratanor.Oak.Core.Services
                 case RatingGaugeModifier m: return "Rating gauge";
                 // Chart element styles with any other style value fall through to the default name
                 // built from the type name.
-                case ChartElementStyleModifier s when s.Style == ChartElementStyle.Actual: return "Chart style (Budget)";
+                case ChartElementStyleModifier s when s.Style == ChartElementStyle.Planned: return "Chart style (Budget)";
                 case ChartElementStyleModifier s when s.Style == ChartElementStyle.Estimate: return "Chart style (Forecast)";
 
                 // Fallback

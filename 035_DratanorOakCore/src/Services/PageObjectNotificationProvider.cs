@@ -45,7 +45,7 @@ public sealed class PageObjectNotificationProvider : IPageObjectNotificationProv
             .PipeMaybe(p => p.Modifiers.Flatten());
 
         var keys = modifiers
-            .GetValueOrResolve(() => Enumerable.Empty<IModifier>())
+            .GetValueOrDefault(Enumerable.Empty<IModifier>())
             .OfType<LogoModifier>()
             .Select(x => x.ModifierCore.Key)
             .ToImmutableList();

@@ -37,14 +37,13 @@ namespace Dratanor.Oak.Core.Services
         }
 
         /// <summary>
-        /// Lets the definition work out its plot type from the given result, which can name plot
-        /// types such as scatter, pie or the column-with-line variants that the first overload
-        /// never returns.
+        /// Works out the plot type from the definition's result, which can name plot types such as
+        /// scatter, pie or the column-with-line variants that the first overload never returns.
         /// </summary>
         public static string ResolveName(
             IPlotDefinition plotDefinition,
             IResultInspector resultInspector)
-            => ResolveName(plotDefinition.GetPlotType(resultInspector));
+            => new PlotDefinitionInspector(resultInspector).ResolvePlotType(plotDefinition.Key) is { } plotType ? ResolveName(plotType) : "Plot";
 
         private static string ResolveName(PlotType plotType)
         {

@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using System;
 using System.Collections.Generic;

@@ -46,7 +46,7 @@ public class AgendaColumnSuggestor : ISyntaxFilterSuggestor
             {
                 // Only a single distinct selected key gives a suggestion; zero or several keys
                 // give nothing, since one filter names one column.
-                var maybeKey = columnSelection.SelectedKeys.MaybeExclusive();
+                var maybeKey = columnSelection.SelectedKeys.Select(x => (AgendaStructureColumnKey?)x).ExclusiveOrDefault();
                 if (maybeKey.HasValue)
                 {
                     var filter = AgendaColumnFilter.Create(maybeKey.Value);
