@@ -37,6 +37,14 @@ public static class AppVersionExtensions
     }
 
     /// <summary>
+    /// The plain Version that the shape and presentation tags are stamped with: Minor and Build give
+    /// year and release back through ToAppVersion(Version); the year leads as Major, so a stamp of
+    /// a later year compares greater.
+    /// </summary>
+    public static Version ToVersion(this AppVersion version) =>
+        new Version(version.Year, version.Year - 2000, version.Release, version.BuildIdentifier);
+
+    /// <summary>
     /// Inverse of ToAppVersion(ReleaseVersion): the five fields split into a VersionNumber and a
     /// BuildIdentifier.
     /// </summary>

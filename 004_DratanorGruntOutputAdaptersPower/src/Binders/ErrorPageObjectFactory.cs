@@ -1,5 +1,6 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Exceptions;
 using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.NotificationSystem;
@@ -27,13 +28,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
                 {
                     // A missing current version falls back to a default Version rather than null.
                     var currentVersion = VersionFromExceptionData(ex, "CurrentVersion") ?? new Version();
-                    return new SavedWithNewerVersionPageObjectNotification(savedVersion, currentVersion);
+                    return new SavedWithNewerVersionPageObjectNotification(savedVersion.ToAppVersion(), currentVersion.ToAppVersion());
                 }
 
-                return new SimplePageObjectNotification(ex.Message, NotificationSeverity.Failure);
+                return new SimplePageObjectNotification(ex.Message, NotificationSeverity.Error);
             }
 
-            return new SimplePageObjectNotification("Unknown error", NotificationSeverity.Failure);
+            return new SimplePageObjectNotification("Unknown error", NotificationSeverity.Error);
         }
 
         /// <summary>

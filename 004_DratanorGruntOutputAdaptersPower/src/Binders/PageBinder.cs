@@ -170,7 +170,7 @@ public sealed class PageBinder : IPageBinder
             .Where(x => x.Key.HasValue);
         // An object is rendered only when it has a keyed result and a tracked binder. Objects
         // lacking either get no entry.
-        var matches = pageResult.Objects.Values
+        var matches = pageResult.Objects
             .Join(keyedResults, p => p.PageObject.Key, r => r.Key.Value, (p, r) => (PageObject: p.PageObject, Result: r.Result))
             .Join(_pageObjectBinders, x => x.PageObject.Key, b => b.PageObjectKey, (a, b) => (PageObject: a.PageObject, Result: a.Result, Binder: b));
         // A binder that throws synchronously yields null and is dropped. A continuation produces a
@@ -264,7 +264,7 @@ public sealed class PageBinder : IPageBinder
         // HandleEnd call no binder.
         if (_lastPageResult.HasValue && pageResult.IsDataEqual(_lastPageResult.Value))
             return Task.FromResult(new HandleTaskResult(ImmutableDictionary<PageObjectKey, PageObjectBinderHandleResult>.Empty));
-        var pageObjectKeySet = new HashSet<PageObjectKey>(pageResult.Objects.Keys);
+        var pageObjectKeySet = new HashSet<PageObjectKey>(pageResult.Objects.Select(x => x.PageObject.Key));
         // The binders are copied to an array because OnPageObjectDeletedFromGrunt removes from the
         // collection during the loop. Keys left in the set afterwards are objects with no binder
         // yet.
@@ -276,14 +276,14 @@ public sealed class PageBinder : IPageBinder
             else
                 OnPageObjectDeletedFromGrunt(array);
         }
-        foreach (IPageObjectResult pageObjectResult in pageResult.Objects.Values)
+        foreach (IPageObjectResult pageObjectResult in pageResult.Objects)
         {
             if (pageObjectKeySet.Contains(pageObjectResult.PageObject.Key))
                 OnPageObjectCreatedFromGrunt(pageObjectResult.PageObject.Key);
         }
         // The slide gets its page tag only for non-empty pages coming from the Grunt source. It is
         // written again only when the page key differs from the last one tagged.
-        if (pageResult.Objects.Count > 0 && pageResult.Page.Key != _taggedPageKey && source == GatedProjectPipelineSource.Grunt)
+        if (pageResult.Objects.Length > 0 && pageResult.Page.Key != _taggedPageKey && source == GatedProjectPipelineSource.Grunt)
         {
             _presentationWriteBuffer.Write(() => _slide.Tags.Add("GRUNT-PAGE", pageResult.Page.Key.ToSerializedString()));
             _taggedPageKey = pageResult.Page.Key;

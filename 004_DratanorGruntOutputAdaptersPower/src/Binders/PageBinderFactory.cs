@@ -66,7 +66,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
         private Page CreatePageFromSlide(ISlide slide, PageKey pageKey)
         {
             var pageSettings = _pageSettingsFactory.CreatePageSettings(slide);
-            var page = Page.Create(pageKey, ImmutableArray<IPageObject>.Empty, pageSettings);
+            var page = Page.Create(pageKey, ImmutableArray<IPageObject>.Empty, pageSettings, true);
             return page;
         }
 

@@ -99,7 +99,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
             }
             catch( Exception ex ) {
                 // Render failures are logged rather than thrown so the write buffer keeps going.
-                Logger.Log(new RenderException("Could not render", ex));
+                Logger.Log(new ElementsRenderException("Could not render", ex));
             } finally {
                 // The painting file is deleted whether or not applying it succeeded.
                 _fileSystem.DeleteFile(background);
@@ -165,7 +165,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
                     pageObjectKey)
                 .Resolve(project);
             // A data service is dictated only when the data carries one.
-            if( data.DataService is not null ) {
+            if( data.DataService.HasValue ) {
                 project = new DictateDataServiceProcess(data.DataService.Value)
                     .Resolve(project);
             }

@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.IO;
 using Dratanor.PowerPoint.Augmentation;
@@ -31,7 +32,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             return new PageObjectTagSynchronizer(
                 this._tagSynchronizerFactory.Create(tags),
                 this._pageObjectResourceDataFactory,
-                this._environment.GetCurrentVersion());
+                this._environment.GetCurrentVersion().ToVersion());
         }
     }
 }

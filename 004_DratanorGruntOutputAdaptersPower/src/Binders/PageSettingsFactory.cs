@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Logging;
 using Dratanor.Office.Augmentation;
+using Dratanor.Office.Augmentation.Types;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Theming;
@@ -26,10 +27,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
         /// </summary>
         private static IEnumerable<ThemeColorSchemeIndex> BaseColorIndices()
         {
-            yield return ThemeColorSchemeIndex.Lt1;
-            yield return ThemeColorSchemeIndex.Lt2;
-            yield return ThemeColorSchemeIndex.Dk1;
-            yield return ThemeColorSchemeIndex.Dk2;
+            yield return ThemeColorSchemeIndex.Light1;
+            yield return ThemeColorSchemeIndex.Light2;
+            yield return ThemeColorSchemeIndex.Dark1;
+            yield return ThemeColorSchemeIndex.Dark2;
             yield return ThemeColorSchemeIndex.Accent1;
             yield return ThemeColorSchemeIndex.Accent2;
             yield return ThemeColorSchemeIndex.Accent3;
@@ -74,7 +75,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
             var colorScheme = slide.CustomLayout.SlideMaster.Theme.ColorScheme;
             var baseColors = BaseColorIndices()
-                .Select(i => colorScheme[i].ToColor())
+                .Select(i => OfficeRGB.FromBGR(colorScheme.Colors(i).RGB).ToColor())
                 .ToImmutableArray();
 
             var collection = new PowerPointThemeBaseColorCollection(c, baseColors);
@@ -91,7 +92,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
             var pagebaseColors = ResolvePageColors(slide);
 
-            return new PageSettings(customLayout.Width, customLayout.Height, defaultFontKey, pagebaseColors);
+            return new PageSettings(customLayout.Width, customLayout.Height, defaultFontKey, pagebaseColors, null);
         }
     }
 }

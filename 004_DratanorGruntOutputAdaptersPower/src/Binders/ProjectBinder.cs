@@ -288,7 +288,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
                 var pageKey = x.Page.Key;
                 // Binders whose page is missing from this result get no work and no entry in the
                 // result data.
-                if (result.Result.Document.Pages.TryGetValue(pageKey, out var pageResult))
+                if (result.Result.Document.TryGetPage(pageKey, out var pageResult))
                 {
                     var pageHandleTask = x.HandleBegin(pageResult, result.Source)
                         .ContinueWith(x => (pageKey, x.Result));

@@ -44,7 +44,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
                         gatedPipeline, presentationWriteBuffer))
                     .ToArray();
                 return ProjectBinder.Create(gatedPipeline, presentation, _tagSynchronizerFactory, pageBinders,
-                    _topLevelExceptionHandler, _pageBinderFactory, _environment.GetCurrentVersion(), presentationWriteBuffer);
+                    _topLevelExceptionHandler, _pageBinderFactory, _environment.GetCurrentVersion().ToVersion(), presentationWriteBuffer);
             }
         }
     }
