@@ -533,9 +533,6 @@ namespace Dratanor.Oak.Composition
       container.RegisterDecorator<IColorSchemeLoader, CustomColorSchemeLoader>(Lifestyle.Singleton);
       container.RegisterDecorator<IDefaultColorSchemeResolver, CustomDefaultColorSchemeResolver>(Lifestyle.Singleton);
 
-      // Register dimensions
-      container.Register<INodeSelectionResolver, NodeSelectionResolver>(Lifestyle.Scoped);
-
       container.Register<IContextColorSchemeFactory, ContextColorSchemeFactory>(Lifestyle.Scoped);
 
       container.Register<IModifierUtilities, ModifierUtilities>(Lifestyle.Singleton);
@@ -602,10 +599,8 @@ namespace Dratanor.Oak.Composition
       container.Register<Dratanor.Licensing.ILicenseVerification, LicenseVerification>(Lifestyle.Singleton);
 
       container.Register<IContextTemplatePreviewGeneratorFactory, ContextTemplatePreviewGeneratorFactory>(Lifestyle.Scoped);
-      container.Collection.Append<ITemplatePreviewGenerator, PageObjectResourceDataTemplatePreviewGenerator>(Lifestyle.Singleton);
 
       container.Register<ITemplateFilterService, FilteredTemplateLoader>(Lifestyle.Singleton);
-      container.Register<IFilteredTemplateSourceService, FilteredTemplateSourceService>(Lifestyle.Singleton);
 
       container.Register<ITemplateResolverContainer, TemplateResolverContainer>(Lifestyle.Singleton);
       container.Register<ITemplatePointerResolverContainer, TemplatePointerResolverContainer>(Lifestyle.Singleton);
@@ -697,7 +692,6 @@ namespace Dratanor.Oak.Composition
       container.Register<ILabelInspector, LabelInspector>(Lifestyle.Scoped);
 
       container.Register<IInputElementDragDropFactory, InputElementDragDropFactory>(Lifestyle.Singleton);
-      container.Register<ILabelPlacementProvider, LabelPlacementProvider>(Lifestyle.Scoped);
 
       container.Register<IPageObjectUpgrader, PageObjectUpgrader>(Lifestyle.Singleton);
       // A scoped decorator wraps a singleton here, so the singleton PageObjectUpgrader is shared

@@ -26,9 +26,10 @@ namespace Dratanor.Oak.Composition
         /// Throws ArgumentNullException if configuration is null. The configuration is read here
         /// once, so the optional suggestions are fixed for the life of this factory.
         /// </summary>
-        public ModifierSuggestionFactory(Core.IConfiguration configuration)
+        public ModifierSuggestionFactory(Core.IConfiguration configuration, Core.DocumentManagers.IDefaultColorSchemeResolver defaultColorSchemeResolver)
         {
             _configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
+            _defaultColorSchemeResolver = defaultColorSchemeResolver ?? throw new ArgumentNullException(nameof(defaultColorSchemeResolver));
 
             // Every entry uses the "Modifiers" group. The tags are extra search words, and the
             // trailing types are the objects the suggestion is offered for: tables, chart legends
@@ -81,8 +82,8 @@ namespace Dratanor.Oak.Composition
 
         public IModifierSource GetModifierSource(Core.DocumentModel.Project project)
         {
-            // Fresh generators on every call, so the axis and auxiliary keys made for the
-            // waterfall template are not shared between modifier sources.
+            // Fresh generators on every call, so the axis and auxiliary keys made for the chart
+            // templates are not shared between modifier sources.
             UniqueKeyGenerator<ValueAxisKey> valueAxisKeyGenerator = UniqueKeyGenerator.Create(() => ValueAxisKey.CreateUnique());
             UniqueKeyGenerator<ModifierAuxiliaryKey> modifierAuxiliaryKeyGenerator = UniqueKeyGenerator.Create(() => ModifierAuxiliaryKey.CreateUnique());
 
@@ -94,50 +95,49 @@ namespace Dratanor.Oak.Composition
             suggestions.AddRange(_staticSuggestions);
 
             // Chart templates are built per project, not once in the constructor, because each one
-            // takes the project's default colour scheme key; the static list holds only
+            // takes the project's default colour scheme; the static list holds only
             // suggestions that need no project data.
-            var colorKey = new ColorSchemeKey(project.GetDefaultColorScheme().Key);
+            var colorKey = _defaultColorSchemeResolver.GetDefaultMultiColorScheme(project);
 
             // All chart templates share these tags and are offered only on tables.
             var chartTags = ImmutableArray.Create("Chart", "Graph");
             
             // CHARTS
-            StackedBarPlotDefinition stackedBarPlotDefinition = StackedBarPlotDefinition.CreateDefault(colorKey);
+            StackedBarPlotDefinition stackedBarPlotDefinition = StackedBarPlotDefinition.CreateDefault(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(stackedBarPlotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            StackedColumnPlotDefinition stackedColumnPlotDefinition = StackedColumnPlotDefinition.CreateDefault(colorKey);
+            StackedColumnPlotDefinition stackedColumnPlotDefinition = StackedColumnPlotDefinition.CreateDefault(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(stackedColumnPlotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            Stacked100ColumnPlotDefinition stacked100ColumnPlotDefinition = Stacked100ColumnPlotDefinition.CreateDefault(colorKey);
+            Stacked100ColumnPlotDefinition stacked100ColumnPlotDefinition = Stacked100ColumnPlotDefinition.CreateDefault(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(stacked100ColumnPlotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            Stacked100BarPlotDefinition stacked100BarPlotDefinition = Stacked100BarPlotDefinition.CreateDefault(colorKey);
+            Stacked100BarPlotDefinition stacked100BarPlotDefinition = Stacked100BarPlotDefinition.CreateDefault(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(stacked100BarPlotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            Stacked100AreaPlotDefinition stacked100ShapedAreaChartDefinition = Stacked100AreaPlotDefinition.CreateHorizontal(colorKey);
+            Stacked100AreaPlotDefinition stacked100ShapedAreaChartDefinition = Stacked100AreaPlotDefinition.CreateHorizontal(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(stacked100ShapedAreaChartDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            StackedAreaPlotDefinition stackedShapedAreaChartDefinition = StackedAreaPlotDefinition.CreateHorizontal(colorKey);
+            StackedAreaPlotDefinition stackedShapedAreaChartDefinition = StackedAreaPlotDefinition.CreateHorizontal(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(stackedShapedAreaChartDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            ClusteredColumnPlotDefinition clusteredColumnPlotDefinition = ClusteredColumnPlotDefinition.CreateDefault(colorKey);
+            ClusteredColumnPlotDefinition clusteredColumnPlotDefinition = ClusteredColumnPlotDefinition.CreateDefault(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(clusteredColumnPlotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            ClusteredBarPlotDefinition clusteredBarPlotDefinition = ClusteredBarPlotDefinition.CreateDefault(colorKey);
+            ClusteredBarPlotDefinition clusteredBarPlotDefinition = ClusteredBarPlotDefinition.CreateDefault(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(clusteredBarPlotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            // Only the waterfall template takes the key generators, and it is built with the flag
-            // set to false.
+            // Only the waterfall template also takes the auxiliary key generator.
             WaterfallPlotDefinition waterfallhorizontalPLotDefinition = WaterfallPlotDefinition.CreateHorizontal(
-                    colorKey, false, valueAxisKeyGenerator, modifierAuxiliaryKeyGenerator);
+                    colorKey, valueAxisKeyGenerator, modifierAuxiliaryKeyGenerator);
 
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(waterfallhorizontalPLotDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
-            LinePlotDefinition linehorizontalChartDefinition = LinePlotDefinition.CreateHorizontal(colorKey);
+            LinePlotDefinition linehorizontalChartDefinition = LinePlotDefinition.CreateHorizontal(colorKey, valueAxisKeyGenerator);
             suggestions.Add(new RawModifierSuggestion(ChartModifier.Create(linehorizontalChartDefinition), "Modifiers", chartTags, typeof(TableObject)));
 
             // Uses an empty tag array like the gauge entries and is offered only on tables.
-            suggestions.Add(new RawModifierSuggestion(RatingGaugeModifier.CreateDefault(Key.FromInt32(2)), "Modifiers", ImmutableArray<string>.Empty, typeof(TableObject)));
+            suggestions.Add(new RawModifierSuggestion(RatingGaugeModifier.CreateDefault(Core.OptionProviders.IconKey.FromLegacyKey(Key.FromInt32(2))), "Modifiers", ImmutableArray<string>.Empty, typeof(TableObject)));
 
             // Ordered by resolved display name so the list a user searches is stable however
             // suggestions were added; a name change can move an entry. The builder is enumerated,
@@ -146,6 +146,7 @@ namespace Dratanor.Oak.Composition
         }
 
         private readonly Core.IConfiguration _configuration;
+        private readonly Core.DocumentManagers.IDefaultColorSchemeResolver _defaultColorSchemeResolver;
         /// <summary>
         /// Filled only by the constructor and read by GetModifierSource, which copies the entries
         /// into a new builder instead of changing this list.

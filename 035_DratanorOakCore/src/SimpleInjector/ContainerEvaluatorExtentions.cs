@@ -1,5 +1,7 @@
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Evaluation;
+using Dratanor.Oak.Core.Processing;
+using ICommandEvaluatorResolver = Dratanor.Oak.Core.Evaluation.ICommandEvaluatorResolver;
 using SimpleInjector;
 using System.CodeDom.Compiler;
 

@@ -30,7 +30,6 @@ public static partial class ContainerExtentions {
         container.Register(typeof(global::Dratanor.Oak.Core.StateMachine.IApplicationStateEffectHandler<>), typeof(global::Dratanor.Oak.Core.StateMachine.EffectHandlers.SignUpForTrialEffectHandler), Lifestyle.Transient);
         container.Register(typeof(global::Dratanor.Oak.Core.StateMachine.IApplicationStateEffectHandler<>), typeof(global::Dratanor.Oak.Core.StateMachine.EffectHandlers.StartProcessEffectHandler), Lifestyle.Transient);
         container.Register(typeof(global::Dratanor.Oak.Core.StateMachine.IApplicationStateEffectHandler<>), typeof(global::Dratanor.Oak.Core.StateMachine.EffectHandlers.StartTrialEffectHandler), Lifestyle.Transient);
-        container.Register(typeof(global::Dratanor.Oak.Core.StateMachine.IApplicationStateEffectHandler<>), typeof(global::Dratanor.Oak.Core.StateMachine.EffectHandlers.SyncCloudConfigurationEffectHandler), Lifestyle.Transient);
     }
 
     [global::System.CodeDom.Compiler.GeneratedCode("SimpleInjectorAutoRegisterSourceGenerator", "1.0.0")]

@@ -48,7 +48,6 @@ public static partial class ContainerExtentions
         AddCollectionRegistration<IFilterSuggestor, SeriesLabelFilterSuggestor>(container, Lifestyle.Scoped, global::System.Array.Empty<global::SimpleInjector.Diagnostics.DiagnosticType>());
         AddCollectionRegistration<IFilterSuggestor, SinglePlotAuxiliaryFilterSuggestor>(container, Lifestyle.Scoped, global::System.Array.Empty<global::SimpleInjector.Diagnostics.DiagnosticType>());
         AddCollectionRegistration<IFilterSuggestor, SpecificCellsFilterSuggestor>(container, Lifestyle.Scoped, global::System.Array.Empty<global::SimpleInjector.Diagnostics.DiagnosticType>());
-        AddCollectionRegistration<IFilterSuggestor, TagFilterSuggestor>(container, Lifestyle.Scoped, global::System.Array.Empty<global::SimpleInjector.Diagnostics.DiagnosticType>());
         AddCollectionRegistration<IFilterSuggestor, TotalLabelFilterSuggestor>(container, Lifestyle.Scoped, global::System.Array.Empty<global::SimpleInjector.Diagnostics.DiagnosticType>());
         AddCollectionRegistration<IFilterSuggestor, ValueAxisLabelFilterSuggestor>(container, Lifestyle.Scoped, global::System.Array.Empty<global::SimpleInjector.Diagnostics.DiagnosticType>());
     }
