@@ -83,7 +83,7 @@ public sealed class InsertChartCategoryCommandHandler(
 		// [P, P, Q] give two categories under P and one under Q. Keys are drawn from the
 		// generators as the query runs, once per element.
 		var newCategories = insertionPoints
-			.GroupBy(x => x, _ => new ChartCategoryDefinition(_structureKeyGenerator.GetNext(), _dataKeyGenerator.GetNext()))
+			.GroupBy(x => x, _ => ChartCategoryDefinition.Create(_structureKeyGenerator.GetNext(), _dataKeyGenerator.GetNext()))
 			.ToImmutableDictionary(x => x.Key, x => x.ToImmutableArray());
 			
 		var dataKeys = newCategories
@@ -91,8 +91,6 @@ public sealed class InsertChartCategoryCommandHandler(
 			.ToImmutableArray();
 		
 		var changeDataServiceProcess = new InsertDataKeysToDataServiceProcess(
-			_dataBroker,
-			chartResult.DataService.Key,
 			dataKeys,
 			chartStructure.SeriesDirection.Opposite()
 		) ;

@@ -95,8 +95,6 @@ public sealed class InsertChartSeriesCommandHandler(
 		// Series data keys are inserted along the series direction itself, unlike categories,
 		// which use the opposite direction.
 		var changeDataServiceProcess = new InsertDataKeysToDataServiceProcess(
-			_dataBroker,
-			chartResult.DataService.Key,
 			dataKeys,
 			chartStructure.SeriesDirection
 		) ;

@@ -1,0 +1,247 @@
+using System.Collections.Immutable;
+using Dratanor.Analytics;
+using Dratanor.Data.DataServices;
+using Dratanor.Data.Extensions;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Localization;
+using Dratanor.Data.Readers;
+using Dratanor.Elements.Primitives;
+using Dratanor.Elements.Text;
+using Dratanor.Events;
+using Dratanor.Foundation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
+using Dratanor.History;
+using Dratanor.Library.Geometry;
+using Dratanor.Library.Serializable.Typography;
+using Dratanor.Logging;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Behavior.Evaluators;
+using Dratanor.Oak.Core.CalcEngine;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.Content;
+using Dratanor.Oak.Core.Designs;
+using Dratanor.Oak.Core.DocumentManagers;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.DocumentModel.Templating;
+using Dratanor.Oak.Core.Environment;
+using Dratanor.Oak.Core.Migrators;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.OptionProviders;
+using Dratanor.Oak.Core.Pipelines;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Tests.PowerPoint;
+using Dratanor.WebApi.Models;
+using SimpleInjector;
+using SimpleInjector.Lifestyles;
+using Xunit;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
+
+namespace Dratanor.Tests.OakCore.Commands;
+
+/// <summary>
+/// Commands that read a page object's result run over the session's project pipeline (the main
+/// process lays the page out) and a window's selection pipeline, baked by the command container and
+/// recorded as one history step each.
+/// </summary>
+public sealed class ResultCommandHistoryTests
+{
+    private sealed class NoLicenceYet : ILicenseCapabilityEvaluatorFactory
+    {
+        private sealed class Disabled(LicenseCapability capability) : ILicenseCapabilityEvaluator
+        {
+            private EventSource<ICommandEvaluator, EventArgs> _canExecuteChanged;
+            public LicenseCapability Capability { get; } = capability;
+            public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
+            public bool CanExecute() => false;
+            public void Dispose() { }
+        }
+
+        public ILicenseCapabilityEvaluator Create(LicenseCapability capability) => new Disabled(capability);
+        public void Dispose() { }
+    }
+
+    private sealed class NoProgressDisplay : IProgressRecorder
+    {
+        private sealed class Recording : IProgressRecording
+        {
+            public void Report(ProgressState progress) { }
+            public void Dispose() { }
+        }
+
+        public IProgressRecording Record() => new Recording();
+    }
+
+    // Text is measured as 6 points a character, so layouts do not need WPF.
+    private sealed class FixedWidthTextMeasurer : ITextMeasurer
+    {
+        public TextMeasureResult Measure(ReadOnlySpan<char> text, ImmutableFont font) => Measure(text.ToString(), font);
+        public TextMeasureResult Measure(string text, ImmutableFont font) => new(text.Length * 6, font.Size * 0.8, font.Size * 0.2, 0);
+        public Size MeasureText(ReadOnlySpan<char> text, ImmutableFont font) => MeasureText(text.ToString(), font);
+        public Size MeasureText(string text, ImmutableFont font) => new(text.Length * 6, font.Size);
+        public Size MeasureText(string text, Size availableSize, ImmutableFont font, TextWrapping wrapping, TextTrimming textTrimming) => MeasureText(text, font);
+    }
+
+    private sealed class Session : IDisposable
+    {
+        private readonly Container _container = new();
+        private readonly Scope _scope;
+
+        // The project pipeline of a presentation the host has open, as the session joins it, and a
+        // window's selection pipeline over it.
+        public Session(Func<Project, Project> content)
+        {
+            IPresentation presentation = new HostDeck(HostDeck.Slide(256, 1)).Presentation;
+            var project = new ProjectInitializer(FakeHost.Create<ILegacyMigration>(),
+                FakeHost.Create<IColorEnvironment>(("ColorSchemes", new List<IResourceColorScheme>()))).Initialize(presentation);
+            var calibri = new SystemFontFamilyReference(ImmutableFontFamily.Default, FontFamilyKey.Create(ImmutableFontFamily.Default), "Calibri");
+            var systemFonts = FakeHost.Create<IFontRepository>(("Fonts", ImmutableArray.Create(calibri)),
+                ("ResolveReference", new Func<FontFamilyKey, Maybe<SystemFontFamilyReference>>(key => key == calibri.Key ? calibri : Maybe<SystemFontFamilyReference>.Empty)));
+            var fonts = new PresentationSessionFontRepositoryFactory(systemFonts).Create(presentation);
+            var flags = new FlagRepository();
+            var processes = new ProjectPipelineProcessFactory2(flags, new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), flags),
+                new ThemeColorVariationGenerator(), FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>(),
+                FakeHost.Create<IDesignFactory>(("Table", FakeHost.Create<ITableObjectDesignFactory>(("GetDesign", new Func<DesignKey, TableObjectKind, ITableObjectDesign>((_, _) => FakeHost.Create<ITableObjectDesign>()))))));
+            ProjectPipeline = new ProjectPipeline(content(project), processes.CreateProcess(new ExternalReferenceResolverFactory(fonts)));
+            Inspector = new ResultInspector(ProjectPipeline, new ResultInspection());
+            Selection = new SelectionPipeline(ProjectPipeline, Inspector, new ApplicationLogger());
+
+            _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
+            _container.Register<ICommandHandler<InsertDimensionsCommand, ICommandContext>, InsertDimensionsCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<InsertChartSeriesCommand, ICommandContext>, InsertChartSeriesCommandHandler>(Lifestyle.Scoped);
+            _container.RegisterInstance<IUniqueKeyGenerator<SeriesKey>>(UniqueKeyGenerator.Create(() => SeriesKey.CreateUnique()));
+            _container.RegisterInstance<IUniqueKeyGenerator<DataDimensionKey>>(UniqueKeyGenerator.Create(() => DataDimensionKey.CreateUnique()));
+            _container.RegisterInstance<IDataBroker>(new DummyDataBroker());
+            _container.RegisterInstance<IResultInspector>(Inspector);
+            _scope = AsyncScopedLifestyle.BeginScope(_container);
+
+            Commands = new StatefulCommandHandlerContainer<ICommandContext>(
+                commands => () => new PowerPointCommandContext(Selection, ProjectPipeline, History, commands),
+                new ScopedDependencyFactory(_scope),
+                new NoProgressDisplay(),
+                new EmptyMetricsTracker(),
+                new CommandEvaluatorResolver(new NoLicenceYet()));
+        }
+
+        public ProjectPipeline ProjectPipeline { get; }
+        public ResultInspector Inspector { get; }
+        public SelectionPipeline Selection { get; }
+        public HistoryStack History { get; } = new();
+        public StatefulCommandHandlerContainer<ICommandContext> Commands { get; }
+
+        public StructureDimensionKey[] Rows(PageObjectKey key) =>
+            Inspector.FindPageObjectResult<TableObjectResult>(key)!.Structure.Rows.Select(x => x.StructureKey).ToArray();
+
+        public SeriesKey[] Series(PageObjectKey key) =>
+            Inspector.FindPageObjectResult<ChartObjectResult>(key)!.PlotDefinitions.Single().Series.Cast<SeriesResult>().Select(x => x.Key).ToArray();
+
+        public int DataRows(PageObjectKey key) => Inspector.FindPageObjectResult<ChartObjectResult>(key)!.Data.Rows.Length;
+
+        public StructureDimensionKey[] SelectedRows(PageObjectKey key) =>
+            Selection.LastResult.PageObjectSelections.OfType<TableObjectSelectionResult>().Single(x => x.PageObjectKey == key)
+                .TableObjectSelection.RowSelections.Select(x => x.StructureDimensionKey).ToArray();
+
+        public void Dispose()
+        {
+            _scope.Dispose();
+            _container.Dispose();
+        }
+    }
+
+    // A page with a table of two columns and three rows of its own data.
+    private static Func<Project, Project> WithTable(PageObjectKey key) => project =>
+    {
+        var table = TableObject.Create(key, LocalizationInfo.Invariant)
+            .WithPosition(CustomPositionDefinition.Create(100, 80, 400, 300))
+            .WithData(new EmbeddedOverridableData(EmbeddedData.CreateEmpty(2, 3)));
+        var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+        return project.WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, table)]));
+    };
+
+    // A page with a column chart over the static sample data, its series in rows, as the ribbon's chart button creates it.
+    private static Func<Project, Project> WithChart(PageObjectKey key) => project =>
+    {
+        var service = StaticDataService.Create(DataServiceKey.CreateUnique(),
+            new EmbeddedData(StaticChartDataReader.Instance.Read().ToDenseDataStorage(), 1, 1));
+        var plot = ClusteredColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+            UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique));
+        var chart = ChartObject.Create(key, service.Key, CustomPositionDefinition.Create(100, 80, 400, 300),
+            ModifierCollection.Empty, ChartStructure.Create(plot, DimensionDirection.Row), TagCollection.Create(), LocalizationInfo.Invariant);
+        var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+        return project.WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, chart)])).WithDataServices(service);
+    };
+
+    [Fact]
+    public void A_series_added_to_a_chart_is_one_history_step_that_undo_and_redo_walk_back_and_forth()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(WithChart(key));
+        var series = session.Series(key);
+        var rows = session.DataRows(key);
+        Assert.NotEmpty(series);
+
+        session.Commands.Bake(new InsertChartSeriesCommand([series[0]], key, Ordering.After)).Execute();
+
+        // A new series stands after the first, the others keep their keys and order; the chart's data
+        // gained a row for it.
+        var added = session.Series(key);
+        Assert.Equal(series.Length + 1, added.Length);
+        Assert.Equal(series, added.Where(x => x != added[1]));
+        Assert.DoesNotContain(added[1], series);
+        Assert.Equal(rows + 1, session.DataRows(key));
+        Assert.Equal(1, session.History.CurrentCount);
+
+        session.History.Undo();
+        Assert.Equal(series, session.Series(key));
+        Assert.Equal(rows, session.DataRows(key));
+
+        session.History.Redo();
+        Assert.Equal(added, session.Series(key));
+        Assert.Equal(rows + 1, session.DataRows(key));
+    }
+
+    [Fact]
+    public void A_row_added_to_a_table_is_one_history_step_that_undo_and_redo_walk_back_and_forth()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(WithTable(key));
+        var rows = session.Rows(key);
+        Assert.Equal(3, rows.Length);
+
+        // The first row selected, as the row's context menu is opened on it.
+        session.Selection.Push(new SelectPageObjectsProcess([TableObjectSelection.Create(key).SelectRows([new DimensionSelection(rows[0])])]));
+        Assert.Equal([rows[0]], session.SelectedRows(key));
+
+        session.Commands.Bake(new InsertDimensionsCommand([rows[0]], key, Ordering.After, DimensionDirection.Row)).Execute();
+
+        // A new row stands after the first and is the one selected; the others keep their keys and order.
+        var added = session.Rows(key);
+        Assert.Equal(4, added.Length);
+        Assert.Equal([rows[0], rows[1], rows[2]], added.Where(x => x != added[1]));
+        Assert.DoesNotContain(added[1], rows);
+        Assert.Equal([added[1]], session.SelectedRows(key));
+        Assert.Equal(1, session.History.CurrentCount);
+
+        session.History.Undo();
+        Assert.Equal(rows, session.Rows(key));
+        Assert.Equal([rows[0]], session.SelectedRows(key));
+
+        session.History.Redo();
+        Assert.Equal(added, session.Rows(key));
+        Assert.Equal([added[1]], session.SelectedRows(key));
+    }
+}
