@@ -15,8 +15,7 @@ namespace Dratanor.Oak.Core.OptionProviders
 		public LineOption(Key id, LinePreset line)
 			: base(id)
 		{
-			// A null preset is rejected here, so Name never has to guard against it.
-			this.Preset = line ?? throw new ArgumentNullException(nameof(line));
+			this.Preset = line;
 		}
 
 		public LinePreset Preset { get; }

@@ -92,7 +92,7 @@ public sealed class ClusteredGapGizmoSource
 		GapGizmoSource? gapGizmoSource
 	)
 	{
-		var gap = GetGap(vector.GetAttribute<ModableLength>("Attribute_ClusteredColumn_Gap"));
+		var gap = GetGap(vector.ClusteredGap.GetValueOrDefault());
 		// Bar count comes from the first category alone, assuming every category has the same
 		// number of points.
 		var count = vector.Categories.FirstOrDefault()?.DataPoints.Length ?? 0;
@@ -132,7 +132,7 @@ public sealed class ClusteredGapGizmoSource
 	)
 	{
 		// Same as the horizontal case but reads the clustered bar gap attribute.
-		var gap = GetGap(vector.GetAttribute<ModableLength>("Attribute_ClusteredBar_Gap"));
+		var gap = GetGap(vector.ClusteredGap.GetValueOrDefault());
 		var count = vector.Categories.FirstOrDefault()?.DataPoints.Length ?? 0;
 		if (count < 2)
 		{
