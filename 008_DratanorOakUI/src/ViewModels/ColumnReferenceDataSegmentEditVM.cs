@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Foundation;
@@ -43,7 +44,7 @@ namespace Dratanor.Oak.UI.ViewModels
                 .Subscribe();
 
             // The option list is live, so the editor sees columns change as results arrive.
-            ColumnKeyProperty = new PropertyModeEditVM<DataDimensionKey>(_source.ReferenceKey, new DataDimensionKeyPropertyEditVM(_optionColumns), SettingMode.Auto, SettingMode.Manual);
+            ColumnKeyProperty = new PropertyModeEditVM<DataDimensionKey>(_source.ReferenceKey, new DataDimensionKeyPropertyEditVM(_optionColumns), SettingMode.Automatic, SettingMode.Manual);
             ColumnKeyProperty.SetValueCommand = new RelayCommand<ModableValue<DataDimensionKey>>(OnSetColumnKey);
         }
 

@@ -24,89 +24,89 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             // one flag and writes another.
             FillProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.Fill))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearFill(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearFill(v))
             };
 
             HorizontalAlignmentProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.HorizontalAlignment))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearHorizontalAlignment(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearHorizontalAlignment(v))
             };
 
             VerticalAlignmentProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.VerticalAlignment))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearVerticalAlignment(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearVerticalAlignment(v))
             };
 
             FontFaceProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.FontFace))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearFontFace(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearFontFace(v))
             };
 
             FontSizeProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.FontSize))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearFontSize(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearFontSize(v))
             };
 
             ForegroundColorProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.ForegroundColor))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearForegroundColor(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearForegroundColor(v))
             };
 
             FontWeightProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.FontWeight))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearFontWeight(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearFontWeight(v))
             };
 
             FontStyleProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.FontStyle))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearFontStyle(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearFontStyle(v))
             };
 
             UnderlineProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.Underline))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearUnderline(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearUnderline(v))
             };
 
             StrikethroughProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.Strikethrough))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearStrikethrough(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearStrikethrough(v))
             };
 
             BorderColorProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.BorderColor))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearBorderColor(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearBorderColor(v))
             };
 
             BorderThicknessProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.BorderThickness))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearBorderThickness(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearBorderThickness(v))
             };
 
             BorderStyleProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.BorderStyle))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearBorderStyle(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearBorderStyle(v))
             };
 
             NumberFormatProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.NumberFormat))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearNumberFormat(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearNumberFormat(v))
             };
 
             DateFormatProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.DateFormat))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearDateFormat(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearDateFormat(v))
             };
 
             MarginProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.Margin))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearMargin(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearMargin(v))
             };
 
             // Any aspect added to ClearModifier needs a property here, a matching line in
             // UpdateFromModifier, and a public property for the view to bind to.
             SizeProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(modifier.Size))
             {
-                SetValueCommand = this.ChangeCommand((m, v) => m.WithClearSize(v))
+                SetValueCommand = this.ChangeCommand<bool>((m, v) => m.WithClearSize(v))
             };
         }
 

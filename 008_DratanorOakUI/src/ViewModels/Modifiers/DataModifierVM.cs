@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Commands;
 using Dratanor.Library.MVVM;
@@ -82,7 +83,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             {
                 // An inherited reference has no key of its own to resolve, so it shows the same
                 // "Default" caption as an inherited segment.
-                if (columnReferenceDataSegment.ReferenceKey.Mode == SettingMode.Inherited)
+                if (columnReferenceDataSegment.ReferenceKey.Mode == SettingMode.Inherit)
                     return CreateDefaultCaption();
                 string columnName = this.FindColumnName(columnReferenceDataSegment.ReferenceKey);
                 // A null name means the key was not found in the last pipeline result. That
@@ -104,7 +105,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             RowReferenceDataSegment rowReferenceDataSegment = dataSegment as RowReferenceDataSegment;
             if (rowReferenceDataSegment == null)
                 throw new NotSupportedException(string.Format("Could not generate content for the type: {0}", segment.GetType()));
-            if (rowReferenceDataSegment.ReferenceKey.Mode == SettingMode.Inherited)
+            if (rowReferenceDataSegment.ReferenceKey.Mode == SettingMode.Inherit)
                 return CreateDefaultCaption();
             string rowName = this.FindRowName(rowReferenceDataSegment.ReferenceKey);
             return rowName == null ? new Run[3]
@@ -161,7 +162,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         /// </summary>
         private string FindColumnName(PageObjectKey pageObjectKey, ModableValue<DataDimensionKey> candidateKey)
         {
-            if (candidateKey.Mode == SettingMode.Static)
+            if (candidateKey.Mode == SettingMode.Manual)
             {
                 PipelineData lastData = this.GetLastData(pageObjectKey);
                 if (lastData != null)
@@ -196,7 +197,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         /// </summary>
         public string FindRowName(PageObjectKey pageObjectKey, ModableValue<DataDimensionKey> candidateKey)
         {
-            if (candidateKey.Mode == SettingMode.Static)
+            if (candidateKey.Mode == SettingMode.Manual)
             {
                 PipelineData lastData = this.GetLastData(pageObjectKey);
                 if (lastData != null)

@@ -14,14 +14,14 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         {
             // Localization can be set either dynamically or statically. Edits are written back
             // through WithLocalization.
-            LocalizationProperty = new PropertyModeEditVM<LocalizationInfo>(modifier.Localization, new LocalizationInfoPropertyEditVM(modifierUtilities.LocalizationInfoProvider, modifier.Localization.Value), Core.Enums.SettingMode.Dynamic, Core.Enums.SettingMode.Static)
+            LocalizationProperty = new PropertyModeEditVM<LocalizationInfo>(modifier.Localization, new LocalizationInfoPropertyEditVM(modifierUtilities.LocalizationInfoProvider, modifier.Localization.Value), Dratanor.Dynamic.Settings.SettingMode.Automatic, Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand((DateTimeFormatModifier m, ModableValue<LocalizationInfo> v) => m.WithLocalization(v))
             };
             // The pattern editor is given the whole modifier and the page object, and it refreshes
             // from the modifier result. This lets it offer presets from the preset generator and
             // render them with an invariant renderer.
-            PatternProperty = new DateTimePatternPropertyEditVM(modifier, pageObject, modifierUtilities.PresetGenerator, new DateTimeInvariantTextRenderer(), Core.Enums.SettingMode.Dynamic, Core.Enums.SettingMode.Static)
+            PatternProperty = new DateTimePatternPropertyEditVM(modifier, pageObject, modifierUtilities.PresetGenerator, new DateTimeInvariantTextRenderer(), Dratanor.Dynamic.Settings.SettingMode.Automatic, Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand((DateTimeFormatModifier m, ModableValue<string> v) => m.WithPattern(v))
             };

@@ -1,4 +1,5 @@
 using System;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Enums;
@@ -74,10 +75,11 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             // Only these two no-match behaviours are offered, whatever other values the enum may
             // hold.
             var optionEditor =
-                new EnumPropertyEditVM<FlagModifier.FlagNoMatchBehavior>(modifier.NoMatchBehavior,
-                    EnumPropertyEditVM.CreateOption(FlagModifier.FlagNoMatchBehavior.ShowOutsideMatch),
-                    EnumPropertyEditVM.CreateOption(FlagModifier.FlagNoMatchBehavior.ShowInsideMatch)
-                );
+                new EnumPropertyEditVM<FlagModifier.FlagNoMatchBehavior>(modifier.NoMatchBehavior, new[]
+                {
+                    EnumPropertyEditVM.CreateOption(FlagModifier.FlagNoMatchBehavior.ShowText),
+                    EnumPropertyEditVM.CreateOption(FlagModifier.FlagNoMatchBehavior.ShowAsEmpty)
+                });
 
             NoMatchBehaviorProperty = new DefaultPropertyEditVM<FlagModifier.FlagNoMatchBehavior>(optionEditor)
             {

@@ -72,12 +72,11 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                 TickFrequency = 1
             };
 
-            // Width, colour and both alignments accept WhenHover as well as Always, while
-            // thickness below is offered only Always, so the mode list differs per setting on
-            // purpose.
+            // Width, colour and both alignments accept Inherit as well as Manual, while thickness
+            // below is offered only Manual, so the mode list differs per setting on purpose.
             LineWidthProperty = new PropertyModeEditVM<double>(modifier.LineWidth, vm, 
-                Core.Enums.SettingMode.WhenHover,
-                Core.Enums.SettingMode.Always)
+                Dratanor.Dynamic.Settings.SettingMode.Inherit,
+                Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand<ModableValue<double>>(
                 (m, v) => m.WithLineWidth(v))
@@ -85,8 +84,8 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
 
             LineColorProperty = new PropertyModeEditVM<IColorPointer>(modifier.LineColor, 
                 new ColorPointerPropertyEditVM(colorSource, modifier.LineColor.Value), 
-                Core.Enums.SettingMode.WhenHover,
-                Core.Enums.SettingMode.Always)
+                Dratanor.Dynamic.Settings.SettingMode.Inherit,
+                Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand<ModableValue<IColorPointer>>(
                 (m, v) => m.WithLineColor(v))
@@ -103,7 +102,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             };
 
             LineThicknessProperty = new PropertyModeEditVM<double>(modifier.LineThickness, thicknessVm,
-                Core.Enums.SettingMode.Always)
+                Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand<ModableValue<double>>(
                 (m, v) => m.WithLineThickness(v))
@@ -127,13 +126,11 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                     (m, v) => m.WithMargin(v))
             };
 
-            // Alignment edits appear while hovering or editing, unlike the hover-only line
-            // settings above.
             HorizontalAlignmentProperty = new PropertyModeEditVM<Elements.Primitives.HorizontalAlignment>(
                 modifier.HorizontalAlignment,
                 new HorizontalAlignmentPropertyEditVM(modifier.HorizontalAlignment.Value),
-                Core.Enums.SettingMode.WhenHoverOrEdit,
-                Core.Enums.SettingMode.Always)
+                Dratanor.Dynamic.Settings.SettingMode.Inherit,
+                Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand<ModableValue<Elements.Primitives.HorizontalAlignment>>(
                 (m, v) => m.WithHorizontalAlignment(v))
@@ -142,8 +139,8 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             VerticalAlignmentProperty = new PropertyModeEditVM<Elements.Primitives.VerticalAlignment>(
                 modifier.VerticalAlignment,
                 new VerticalAlignmentPropertyEditVM(modifier.VerticalAlignment.Value),
-                Core.Enums.SettingMode.WhenHoverOrEdit,
-                Core.Enums.SettingMode.Always)
+                Dratanor.Dynamic.Settings.SettingMode.Inherit,
+                Dratanor.Dynamic.Settings.SettingMode.Manual)
             {
                 SetValueCommand = ChangeCommand<ModableValue<Elements.Primitives.VerticalAlignment>>(
                 (m, v) => m.WithVerticalAlignment(v))

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Library.Meta;
 using Dratanor.Library.Serializable;
@@ -12,7 +13,7 @@ using Dratanor.UI.WpfControls;
 namespace Dratanor.Oak.UI.ViewModels.Modifiers
 {
     /// <summary>
-    /// Paragraph style editor. Each property can be Fixed or Inherit, and every edit returns a new
+    /// Paragraph style editor. Each property can be Manual or Inherit, and every edit returns a new
     /// modifier through the matching With method.
     /// </summary>
     public sealed class ParagraphStyleModifierVM : ModifierImmutableBaseVM<ParagraphStyleModifier>
@@ -34,47 +35,47 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         public ParagraphStyleModifierVM(ParagraphStyleModifier modifier) : base(modifier)
         {
             AlignmentProperty = new PropertyModeEditVM<HorizontalAlignment>(modifier.Alignment,
-                new TextAlignmentPropertyEditVM(modifier.Alignment.Value), new[] { SettingMode.Fixed, SettingMode.Inherit })
+                new TextAlignmentPropertyEditVM(modifier.Alignment.Value), new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<HorizontalAlignment>>(
                     (m, v) => m.WithAlignment(v)),
             };
             BulletStyleProperty = new PropertyModeEditVM<BulletStyle>(modifier.BulletStyle,
-                new EnumPropertyEditVM<BulletStyle>(modifier.BulletStyle.Value), new[] { SettingMode.Fixed, SettingMode.Inherit })
+                new EnumPropertyEditVM<BulletStyle>(modifier.BulletStyle.Value), new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<BulletStyle>>(
                     (m, v) => m.WithBulletStyle(v)),
             };
             WrapProperty = new PropertyModeEditVM<bool>(modifier.Wrap,
-                new BoolPropertyEditVM(modifier.Wrap.Value), new[] { SettingMode.Fixed, SettingMode.Inherit })
+                new BoolPropertyEditVM(modifier.Wrap.Value), new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<bool>>((m, v) => m.WithWrap(v)),
             };
-            // Indent level runs from 0 to 20 in whole steps.
-            var indentEdit = new IntegerPropertyEditVM(modifier.Indents.Value)
+            // Indent level (the list level) runs from 0 to 20 in whole steps.
+            var indentEdit = new IntegerPropertyEditVM(modifier.ListLevel.Value)
             {
                 SmallChange = 1,
                 MinValue = 0,
                 MaxValue = 20,
             };
 
-            IndentProperty = new PropertyModeEditVM<int>(modifier.Indents, indentEdit, new[] { SettingMode.Fixed, SettingMode.Inherit })
+            IndentProperty = new PropertyModeEditVM<int>(modifier.ListLevel, indentEdit, new[] { SettingMode.Manual, SettingMode.Inherit })
             {
-                SetValueCommand = this.ChangeCommand<ModableValue<int>>((m, v) => m.WithIndents(v)),
+                SetValueCommand = this.ChangeCommand<ModableValue<int>>((m, v) => m.WithListLevel(v)),
             };
 
-            // Bullet spacing runs from 0 to 200 in steps of 1. It is written back with
-            // WithBulletIndentSize.
-            var bulletSpacingEdit = new NumberPropertyEditVM(modifier.BulletSpacing.Value)
+            // Bullet spacing (the hanging indentation between bullet and text) runs from 0 to 200
+            // in steps of 1.
+            var bulletSpacingEdit = new NumberPropertyEditVM(modifier.HangingIndentation.Value)
             {
                 SmallChange = 1.0,
                 MinValue = 0,
                 MaxValue = 200,
             };
 
-            BulletSpacingProperty = new PropertyModeEditVM<double>(modifier.BulletSpacing, bulletSpacingEdit, new[] { SettingMode.Fixed, SettingMode.Inherit })
+            BulletSpacingProperty = new PropertyModeEditVM<double>(modifier.HangingIndentation, bulletSpacingEdit, new[] { SettingMode.Manual, SettingMode.Inherit })
             {
-                SetValueCommand = this.ChangeCommand<ModableValue<double>>((m, v) => m.WithBulletIndentSize(v)),
+                SetValueCommand = this.ChangeCommand<ModableValue<double>>((m, v) => m.WithHangingIndentation(v)),
             };
 
             // Paragraph spacing is entered in points, from 0 to 400. The step is 1, and the large
@@ -93,7 +94,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                     Icon = AbstractIcons.ParagraphSpacing,
                 };
 
-            ParagraphSpacingProperty = new PropertyModeEditVM<double>(modifier.ParagraphSpacing, paragraphSpacingVM, new[] { SettingMode.Fixed, SettingMode.Inherit })
+            ParagraphSpacingProperty = new PropertyModeEditVM<double>(modifier.ParagraphSpacing, paragraphSpacingVM, new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<double>>((m, v) => m.WithParagraphSpacing(v)),
             };
@@ -121,7 +122,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                     Icon = AbstractIcons.Linespacing,
                 };
 
-            LineHeightProperty = new PropertyModeEditVM<DoubleT>(modifier.LineHeight, lineHeightVM, new[] { SettingMode.Fixed, SettingMode.Inherit })
+            LineHeightProperty = new PropertyModeEditVM<DoubleT>(modifier.LineHeight, lineHeightVM, new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<DoubleT>>((m, v) => m.WithLineHeight(v)),
             };
@@ -135,8 +136,8 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             AlignmentProperty.UpdateValue(modifier.Alignment);
             BulletStyleProperty.UpdateValue(modifier.BulletStyle);
             WrapProperty.UpdateValue(modifier.Wrap);
-            IndentProperty.UpdateValue(modifier.Indents);
-            BulletSpacingProperty.UpdateValue(modifier.BulletSpacing);
+            IndentProperty.UpdateValue(modifier.ListLevel);
+            BulletSpacingProperty.UpdateValue(modifier.HangingIndentation);
             ParagraphSpacingProperty.UpdateValue(modifier.ParagraphSpacing);
             LineHeightProperty.UpdateValue(modifier.LineHeight);
         }

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Modification;
@@ -24,21 +25,21 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         {
             FillColorProperty = new PropertyModeEditVM<IColorPointer>(definition.FillColor,
                 new ColorPointerPropertyEditVM(colorSource, definition.FillColor.Value),
-                new[] { SettingMode.Fixed, SettingMode.Inherit })
+                new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<IColorPointer>>((m, v) => (PieGaugeDefinition)m.WithFillColor(v)),
             };
 
             SecondaryFillColorProperty = new PropertyModeEditVM<IColorPointer>(definition.SecondaryFillColor,
                 new ColorPointerPropertyEditVM(colorSource, definition.SecondaryFillColor.Value),
-                new[] { SettingMode.Fixed, SettingMode.Inherit })
+                new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<IColorPointer>>((m, v) => (PieGaugeDefinition)m.WithSecondaryFillColor(v)),
             };
 
             BorderColorProperty = new PropertyModeEditVM<IColorPointer>(definition.BorderColor,
                 new ColorPointerPropertyEditVM(colorSource, definition.BorderColor.Value),
-                new[] { SettingMode.Fixed, SettingMode.Inherit })
+                new[] { SettingMode.Manual, SettingMode.Inherit })
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<IColorPointer>>((m, v) => (PieGaugeDefinition)m.WithBorderColor(v)),
             };

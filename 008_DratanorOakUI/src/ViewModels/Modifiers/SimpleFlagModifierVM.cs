@@ -34,7 +34,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                 // The command receives the edited value together with its size mode, and WithWidth
                 // returns a new modifier that carries both.
                 SetValueCommand =
-                    ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                    ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                         (m, v) => m.WithWidth(v))
             };
             HeightProperty =
@@ -47,7 +47,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                 })
                 {
                     SetValueCommand =
-                        ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                        ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                             (m, v) => m.WithHeight(v))
                 };
             // The flag editor is filled in through the factory callback, so it holds the current

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Reactive.Linq;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core;
@@ -23,12 +24,12 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         public SimpleIconModifierVM(SimpleIconModifier modifier, IColorSwatchSource colorSource,
             IStatefulCommandHandlerContainer commands) : base(modifier)
         {
-            // Fill colour is limited to the Explicit and Reference modes, so the editor offers no
+            // Fill colour is limited to the Manual and Inherit modes, so the editor offers no
             // other setting modes for it.
             ColorProperty = new PropertyModeEditVM<IColorPointer>(modifier.FillColor,
                 new ColorPointerPropertyEditVM(colorSource, modifier.FillColor.Value), new[]
                 {
-                    SettingMode.Explicit, SettingMode.Reference
+                    SettingMode.Manual, SettingMode.Inherit
                 })
             {
                 SetValueCommand =
@@ -42,7 +43,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                 new IconPropertyEditVM(IconRepository.Instance, modifier.ModableIcon.Value, true, commands),
                 new[]
                 {
-                    SettingMode.Explicit, SettingMode.Reference
+                    SettingMode.Manual, SettingMode.Inherit
                 })
             {
                 SetValueCommand =
@@ -59,7 +60,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             })
             {
                 SetValueCommand =
-                    ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                    ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                         (m, v) => m.WithWidth(v))
             };
             HeightProperty =
@@ -72,7 +73,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                 })
                 {
                     SetValueCommand =
-                        ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                        ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                             (m, v) => m.WithHeight(v))
                 };
             MarginProperty = new MarginPropertyEditVM(modifier.Margin)

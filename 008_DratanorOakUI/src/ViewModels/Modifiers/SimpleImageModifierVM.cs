@@ -30,7 +30,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
             })
             {
                 SetValueCommand =
-                    ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                    ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                         (m, v) => m.WithWidth(v))
             };
             HeightProperty =
@@ -43,7 +43,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
                 })
                 {
                     SetValueCommand =
-                        ChangeCommand<ModableValue<double, Core.Enums.SizeSettingMode>>(
+                        ChangeCommand<ModableValue<double, Dratanor.Dynamic.Settings.SizeSettingMode>>(
                             (m, v) => m.WithHeight(v))
                 };
             MarginProperty = new MarginPropertyEditVM(modifier.Margin)

@@ -16,7 +16,7 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
         {
             RotationProperty = new PropertyModeEditVM<double>(modifier.TextRotation,
                     new TextRotationPropertyEditVM(modifier.TextRotation.Value),
-                    new[] { Core.Enums.SettingMode.collection, Core.Enums.SettingMode.none })
+                    new[] { Dratanor.Dynamic.Settings.SettingMode.Manual, Dratanor.Dynamic.Settings.SettingMode.Inherit })
                 {
                     // The mode editor's value is a ModableValue, so the setting mode travels with
                     // the number into WithTextRotation.

@@ -28,7 +28,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             AddBinding(nameof(SelectedValue), nameof(ToolTip));
         }
 
-        public SettingMode SelectedMode { get; private set; } = SettingMode.Value;
+        public SettingMode SelectedMode { get; private set; } = SettingMode.Manual;
 
         public ReadOnlyObservableCollection<DataDimensionMetaData> Options { get; }
 
@@ -70,7 +70,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             SelectedMode = selectedMode;
             // Switching to explicit mode with no key picks the first option so the value is never
             // empty; Options.First throws if the list is empty.
-            if (selectedMode is SettingMode.Value && _selectedKey == default(DataDimensionKey))
+            if (selectedMode is SettingMode.Manual && _selectedKey == default(DataDimensionKey))
             {
                 var firstKey = Options.First();
 

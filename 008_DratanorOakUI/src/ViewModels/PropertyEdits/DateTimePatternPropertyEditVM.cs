@@ -129,7 +129,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             var invariantCulture = CultureInfo.InvariantCulture;
             LocalizationInfo localizationInfo;
             // An explicit localization on the modifier overrides the page object's localization.
-            if (modifier.Localization.Mode == SettingMode.Value)
+            if (modifier.Localization.Mode == SettingMode.Manual)
             {
                 localizationInfo = modifier.Localization.Value;
             }
@@ -168,7 +168,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
         private void SetSelectedOption(DateTimeFormatModifier modifier, bool notify)
         {
             // In default mode the current selection is kept as it is.
-            if (modifier.Pattern.Mode is not SettingMode.Value) return;
+            if (modifier.Pattern.Mode is not SettingMode.Manual) return;
 
             var pattern = modifier.Pattern.Value;
             if (pattern is null)

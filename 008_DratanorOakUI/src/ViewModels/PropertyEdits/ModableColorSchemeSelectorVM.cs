@@ -48,7 +48,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             this._content = GetContent(pointer);
             var selectedMode = GetSelectedMode(pointer);
             this._settingModeSelector = new SettingModeSelectorVM<ColorSchemeSettingMode>(selectedMode,
-                    ColorSchemeSettingMode.Single, ColorSchemeSettingMode.Multi)
+                    ColorSchemeSettingMode.SingleColorScheme, ColorSchemeSettingMode.MultiColorScheme)
                 { ModeSelectedCommand = new RelayCommand<ColorSchemeSettingMode>(OnModeSelectedCommand) };
         }
 
@@ -115,11 +115,11 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
         {
             if (pointer is SingleColorSchemePointer)
             {
-                return ColorSchemeSettingMode.Single;
+                return ColorSchemeSettingMode.SingleColorScheme;
             }
             else
             {
-                return ColorSchemeSettingMode.Multi;
+                return ColorSchemeSettingMode.MultiColorScheme;
             }
         }
 
@@ -146,10 +146,10 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
         {
             switch (mode)
             {
-                case ColorSchemeSettingMode.Single:
+                case ColorSchemeSettingMode.SingleColorScheme:
                     this.SetValueCommand?.Execute(this.GetDefaultSingleColorScheme(this._projectPipeline));
                     break;
-                case ColorSchemeSettingMode.Multi:
+                case ColorSchemeSettingMode.MultiColorScheme:
                     this.SetValueCommand?.Execute(this.GetDefaultMultiColorScheme(this._projectPipeline));
                     break;
                 default:
