@@ -24,4 +24,17 @@ public sealed class AbsoluteFilePath : IFilePath
     public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(Path);
 
     public override string ToString() => Path;
+
+    /// <summary>
+    /// Workbooks, JSON import definitions and local template folders store their file as an
+    /// <see cref="IFilePath"/>; this writes the path itself.
+    /// </summary>
+    public sealed class Serializer : Dratanor.Serialization.Composites.CompositeSerializer<AbsoluteFilePath>
+    {
+        protected override void Configure()
+        {
+            SkipConstructor = true;
+            RegisterMember<string>(0, nameof(Path));
+        }
+    }
 }
