@@ -1,4 +1,6 @@
+using System.Collections.Immutable;
 using Dratanor.Oak.Core.Content;
+using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Theming;
 using Grunt.Chromatics;
 

@@ -4,6 +4,7 @@ using Dratanor.Data.DataServices;
 using Dratanor.Foundation;
 using Dratanor.Library.Asynchronous;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
 
 namespace Dratanor.Oak.Core.Processes.Observers {
    /// <summary>

@@ -61,8 +61,8 @@ public static class ModifierResults
     {
       return new SimplePageObjectModifierNotification(
         modifierKey: key,
-        message: $"Error located in {modifierNameResolverService.ResolveName(found.GetKey())}",
-        related: null,
+        description: $"Error located in {modifierNameResolverService.ResolveName(found.GetKey())}",
+        supportlink: null,
         severity: NotificationSeverity.Warning
       );
     }

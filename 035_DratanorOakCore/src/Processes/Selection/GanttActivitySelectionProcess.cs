@@ -109,7 +109,7 @@ namespace Dratanor.Oak.Core.Processes.Selection
 			gs = Resolve(gsResult, gs);
 			// The page selection ends up holding only this Gantt selection; other page object
 			// selections are dropped.
-			return input.Selection.WithPageObjectSelections(ImmutableList.Create<IPageObjectSelection>(gs));
+			return PageSelection.Create(ImmutableList.Create<IPageObjectSelection>(gs));
 		}
 	}
 }

@@ -51,7 +51,7 @@ public sealed class GanttColumnSelectionProcess(PageObjectKey PageObjectKey, Str
     {
         // Reads the selected columns as their structure keys without copying, which relies on
         // GanttColumnSelection having the same layout as StructureDimensionKey.
-        var columnKeys = ganttObjectSelection.Columns.AsSpan().Reinterpret<StructureDimensionKey>();
+        var columnKeys = ganttObjectSelection.Columns.AsSpan().Reinterpret<GanttColumnSelection, StructureDimensionKey>();
 
         Int32 start = 0;
         // Finds the first column that is the clicked one or already selected; if none, start

@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Processes.StructureProcesses;
 using Dratanor.Foundation;

@@ -74,7 +74,7 @@ namespace Dratanor.Oak.Core.Selections.Services
 
 		public void Handle(PageSelectionResult result)
 		{
-			var data=result.FindPageObjectResult<TableObjectSelectionResult>(_pageObjectKey);
+			Maybe<TableObjectSelectionResult> data=result.FindPageObjectResult<TableObjectSelectionResult>(_pageObjectKey);
 			if (data.HasValue)
 			{
 				_currentTable=data.Value.SelectionTable;
