@@ -68,10 +68,10 @@ public sealed class CreateStaticChartObjectCommandHandler(
         // the plot itself, read before the reassignment.
         plot = plot.WithCategoryAxis(
             CategoryAxisSettings.Create(
-                DefaultPointDistribution: plot.DefaultPointDistribution,
-                AvailablePointDistributions: plot.AvailablePointDistributions,
-                AxisPlacement: AxisPlacement.Origo,
-                AxisEnabled: true
+                defaultPointDistribution: plot.DefaultPointDistribution,
+                availablePointDistributions: plot.AvailablePointDistributions,
+                placement: AxisPlacement.Origo,
+                showAxis: true
             )
         );
 
@@ -83,10 +83,10 @@ public sealed class CreateStaticChartObjectCommandHandler(
         // Built with an empty key. Only the clone made below is placed.
         ChartObject chart = ChartObject.Create(
             key: PageObjectKey.Empty,
-            ChartStructure: structure,
+            chartStructure: structure,
             LocalizationInfo.FromCulture(_runtimeConfiguration.DefaultCulture),
-            EnableChartArea: !_plotPreferences.FixedChartArea,
-            ChartLegendPosition: ChartLegendPosition.OnPageRight
+            allowOverflow: !_plotPreferences.FixedChartArea,
+            legendPosition: ChartLegendPosition.OnPageRight
         ).WithDataSourceKey(dataService.Key);
 
         IPageObject newChart = _uniqueCloner.Clone(chart);

@@ -1,5 +1,6 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Foundation;
 using Dratanor.WebApi.Models;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Cloning;
@@ -46,7 +47,7 @@ namespace Dratanor.Oak.Core.Commands
         else if (command.LinkState is DataServiceLinkOptions.BreakLink)
         {
           dsKey = dataServiceKeyGenerator.GetNext();
-          ds = ds.Value.WithKey(dsKey);
+          ds = new Maybe<IDataService>(ds.Value.WithKey(dsKey));
         }
 
         // Without Embed or BreakLink, the clone keeps the original service key.

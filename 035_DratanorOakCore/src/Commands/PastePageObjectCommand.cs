@@ -40,7 +40,7 @@ public sealed class PastePageObjectCommandHandler(IUniqueCloner<IPageObject> Uni
         // retargeted, because they are moved onto the clone's key.
         newPageObject = _uniqueCloner.Clone(newPageObject);
 
-        ImmutableArray<IResourceItem> resources = command.Resources.RetargetAll(newPageObject.Key);
+        ImmutableArray<IResourceItem> resources = PageObjectThemeResource.RetargetAll(command.Resources, newPageObject.Key);
 
         // Objects that are not data-driven, or pastes without a data service, hand the data
         // service on unchanged.
