@@ -69,7 +69,7 @@ namespace Dratanor.Oak.Core.Commands
 
       if (command.PageObject is ChartObject chartObject)
       {
-        string chartType = plotDefinitionInspector.ResolvePlotType(chartObject.Structure.PlotDefinition.Key).GetChartTypeFromPlotType();
+        string chartType = PlotTypeModule.GetChartTypeFromPlotType(plotDefinitionInspector.ResolvePlotType(chartObject.Structure.PlotDefinition.Key));
         if (chartType != null)
         {
           result = result.WithValue("ChartType", chartType);
