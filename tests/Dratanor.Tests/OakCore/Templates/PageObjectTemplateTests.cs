@@ -161,7 +161,7 @@ public sealed class PageObjectTemplateTests : IDisposable
     private static PageObjectUpgrader Upgrader() => new(new TableObjectUpgrading(), new ChartObjectUpgrading(), new GanttObjectUpgrading(),
         new ChartLegendObjectUpgrading(), new AgendaChapterObjectUpgrading(), new AgendaTableOfContentObjectUpgrading());
 
-    // The page object cloner with the cloners the composition registers under it.
+    // The page object cloner over the cloners it takes (007 registers them, but for the chart series and auxiliary shape ones).
     private static PageObjectUniqueCloner PageObjectCloner()
     {
         var structureKeys = UniqueKeyGenerator.Create(StructureDimensionKey.CreateUnique);
