@@ -48,15 +48,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
             s_version = new Version(20, 19, 35, 0);
             
             s_initialState = ApplicationState.Create(
-                ApplicationStateProgress.Initialized,
+                ApplicationStateProgress.Loading,
                 "fingerprint",
-                VersionState.Create(
-                    s_version,
-                    ArchitectureType.Unknown,
-                    ReleaseTrackType.Preview,
+                Dratanor.Oak.Core.StateMachine.Models.VersionStates.VersionState.Create(
+                    new AppVersion(s_version.Major, s_version.Minor, string.Empty, s_version.Build, s_version.Revision),
+                    default(Dratanor.Oak.Core.StateMachine.Models.ArchitectureType),
+                    ReleaseTrackType.Early,
                     ReleaseTrackGroupPolicy.None,
-                    InstallerVariant.Unknown,
-                    false),
+                    default(InstallerVariant),
+                    UpdateStrategy.Disabled),
                 new NoUserLicenseState(),
                 UserGuideState.Empty,
                 ApplicationUiState.Empty);
@@ -93,7 +93,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
             _subscription = StableCompositeDisposable.Create(
                 _currentStateTuple
                     .Where(x => !x.Previous.Ui.View.Equals(x.Current.Ui.View))
-                    .Select(x => new ApplicationStateUiOperation(x.Current.Ui.View, x.Current.Ui.Arguments))
+                    .Select(x => new ApplicationStateUiOperation(x.Current.Ui.View, _stateMachine.Update))
                     .Subscribe(_uiStateChanged),
                 _currentStateTuple
                     .Select(x => x.Current)
@@ -161,7 +161,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Services
             _subscription.Dispose();
         }
 
-        public Version GetVersion()
+        public AppVersion GetVersion()
         {
             return State.Version.Current;
         }
