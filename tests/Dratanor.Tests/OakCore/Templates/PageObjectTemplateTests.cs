@@ -182,10 +182,10 @@ public sealed class PageObjectTemplateTests : IDisposable
             new StaticTableObjectStyleCloner(targets), new StaticGanttObjectStyleCloner(targets), new ChartCategoryStructureCloner(), gantt);
     }
 
-    // A window on one empty page of the presentation and the command container over it, as the output adapter joins them (the
-    // upgrader under its switch-aware decorator, the SVG rendering switch on): a
+    // A window on one empty page of the presentation and the command container over it, as the output adapter joins them: a
     // PowerPoint command context over the window's selection pipeline, the project pipeline and the history stack, the
-    // handlers of the insertion resolved from the scoped container.
+    // handlers of the insertion resolved from the scoped container, the upgrader under its switch-aware decorator (the SVG
+    // rendering switch on).
     private sealed class Session : IDisposable
     {
         private readonly Container _container = new();
