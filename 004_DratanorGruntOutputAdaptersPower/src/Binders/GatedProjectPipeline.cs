@@ -33,13 +33,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
         public Task<GatedProjectPipelineSource> HandleBegin(ProjectResult result)
         {
-            // A result whose project equals the last pushed project came from this code; anything
-            // else is treated as a change made in the presentation.
-            _source = result.Project.IsDataEqual(_pushedProject) ? GatedProjectPipelineSource.Grunt : GatedProjectPipelineSource.PowerPoint;
-            // The pushed project is cleared once matched, so a later identical change made in the
-            // presentation is not mistaken for a code push; it is kept while results differ so the
-            // push can still be recognised.
-            if (_source != GatedProjectPipelineSource.PowerPoint)
+            // A result whose project equals the last project pushed here came from the binders, which
+            // read it from the presentation; anything else was pushed on the session's pipeline by
+            // the add-in.
+            _source = result.Project.IsDataEqual(_pushedProject) ? GatedProjectPipelineSource.PowerPoint : GatedProjectPipelineSource.Grunt;
+            // The pushed project is cleared once matched, so a later identical change made by the
+            // add-in is not mistaken for one read from the presentation; it is kept while results
+            // differ so the push can still be recognised.
+            if (_source == GatedProjectPipelineSource.PowerPoint)
             {
                 _pushedProject = null;
             }

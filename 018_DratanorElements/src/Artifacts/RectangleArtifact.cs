@@ -28,7 +28,9 @@ namespace Dratanor.Elements.Artifacts
             Stroke = stroke ?? throw new ArgumentNullException(nameof(stroke));
             Data = data;
 
-            BorderStyle = borderStyle;
+            // Callers that pass null as the fifth argument (meaning no data) bind to this
+            // constructor; no border style given means a solid one, as in the overload below.
+            BorderStyle = borderStyle ?? Line.Solid;
         }
         /// <summary>
         /// Uses a solid border style when none is given.

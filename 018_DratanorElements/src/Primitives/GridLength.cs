@@ -1,3 +1,5 @@
+using Dratanor.Serialization.Composites;
+
 namespace Dratanor.Elements.Primitives;
 
 /// <summary>
@@ -14,4 +16,17 @@ public readonly record struct GridLength(double Value, GridUnitType GridUnitType
     public bool IsStar => GridUnitType == GridUnitType.Star;
 
     public bool IsAbsolute => GridUnitType == GridUnitType.Pixel;
+
+    /// <summary>
+    /// Table dimensions and Gantt columns store their sizes through it.
+    /// </summary>
+    public sealed class Serializer : CompositeSerializer<GridLength>
+    {
+        protected override void Configure()
+        {
+            SkipConstructor = true;
+            RegisterMember<double>(0, nameof(Value));
+            RegisterMember<GridUnitType>(1, nameof(GridUnitType));
+        }
+    }
 }

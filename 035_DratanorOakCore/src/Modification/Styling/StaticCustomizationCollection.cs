@@ -36,7 +36,7 @@ public class StaticCustomizationStack<
 {
 	public static StaticCustomizationStack<TValue> Empty => new([]);
 
-	public ImmutableArray<StaticCustomization<TValue>> Customizations => customizations;
+	public ImmutableArray<StaticCustomization<TValue>> Customizations { get; } = customizations;
 
     public bool Equals(StaticCustomizationStack<TValue>? other)
 	{

@@ -67,9 +67,9 @@ public sealed class SessionPipelineTests
     // as the session joins them (the session itself captures a WPF dispatcher for its file watcher,
     // which the plain runtime cannot load): the adapter's project and fonts for the presentation,
     // the composition's process factory.
-    private static (ProjectPipeline Pipeline, ResultInspector Inspector) Open()
+    internal static (ProjectPipeline Pipeline, ResultInspector Inspector) Open(IPresentation presentation = null, IDesignFactory designs = null)
     {
-        IPresentation presentation = new HostDeck(HostDeck.Slide(256, 1)).Presentation;
+        presentation ??= new HostDeck(HostDeck.Slide(256, 1)).Presentation;
         var initializer = new ProjectInitializer(FakeHost.Create<ILegacyMigration>(),
             FakeHost.Create<IColorEnvironment>(("ColorSchemes", new List<IResourceColorScheme>())));
         var project = initializer.Initialize(presentation);
@@ -82,13 +82,13 @@ public sealed class SessionPipelineTests
         var configuration = FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>();
         var flags = new FlagRepository();
         var processes = new ProjectPipelineProcessFactory2(flags, new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), flags),
-            new ThemeColorVariationGenerator(), configuration, FakeHost.Create<IDesignFactory>());
+            new ThemeColorVariationGenerator(), configuration, designs ?? FakeHost.Create<IDesignFactory>());
         var pipeline = new ProjectPipeline(project, processes.CreateProcess(new ExternalReferenceResolverFactory(fonts)));
         return (pipeline, new ResultInspector(pipeline, new ResultInspection()));
     }
 
     // A page with a column chart over a table of three regions and their sales, under a header row.
-    private static (Project Project, PageObjectKey Chart) WithColumnChart(Project project)
+    internal static (Project Project, PageObjectKey Chart) WithColumnChart(Project project)
     {
         var names = DataDimensionKey.CreateUnique();
         var sales = DataDimensionKey.CreateUnique();
