@@ -37,11 +37,10 @@ namespace Dratanor.Tests.Adapter;
 /// </summary>
 public sealed class RenderToSlideTests
 {
-
     /// <summary>A host slide whose shapes the host adds to, one id after another, as AddShape does.</summary>
     private sealed class HostSlide
     {
-        public readonly List<PPT.Shape> Shapes = new();
+        public readonly List<PPT.Shape> Shapes;
         public readonly Dictionary<PPT.Shape, Dictionary<string, string>> Tags = new();
         public readonly Dictionary<PPT.Shape, string> Pictures = new();
         public readonly Dictionary<string, string> SlideTags = new();
@@ -109,7 +108,7 @@ public sealed class RenderToSlideTests
         var environment = FakeHost.Create<IEnvironment>(("GetCurrentVersion", new Func<AppVersion>(() => new AppVersion(2026, 2, "r", 4, 1))));
         var pageObjectTags = new PageObjectTagSynchronizerFactory(tagSynchronizers, resourceData, environment);
         var fileSystem = new FileSystem();
-        var graphics = new PowerPointSvgGraphics(fileSystem, new SvgElementsRenderer(new SvgFontNameGenerator()));
+        var graphics = new PowerPointSvgGraphics(fileSystem, new SvgElementsRenderer(new SvgFontNameGenerator(new SessionPipelineTests.FixedWidthTextMeasurer())));
         var configuration = FakeHost.Create<IRuntimeConfiguration>(("DefaultCulture", CultureInfo.InvariantCulture));
         var pageObjects = new PageObjectBinderFactory(graphics, FakeHost.Create<IUniqueCloner<IPageObject>>(),
             UniqueKeyGenerator.Create(PageObjectKey.CreateUnique), UniqueKeyGenerator.Create(Dratanor.Data.DataServices.DataServiceKey.CreateUnique),
@@ -121,7 +120,7 @@ public sealed class RenderToSlideTests
     }
 
     [Fact]
-    public void A_chart_the_project_gains_is_drawn_into_a_shape_at_its_bounds_and_read_back_from_its_tags()
+    public void A_table_the_project_gains_is_drawn_into_a_shape_at_its_bounds_and_read_back_from_its_tags()
     {
         var host = new HostSlide();
         var deck = new HostDeck(host.Slide);

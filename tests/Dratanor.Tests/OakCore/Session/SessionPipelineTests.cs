@@ -54,7 +54,7 @@ namespace Dratanor.Tests.OakCore.Session;
 public sealed class SessionPipelineTests
 {
     // Text is measured as 6 points a character, so layouts do not need WPF.
-    private sealed class FixedWidthTextMeasurer : ITextMeasurer
+    internal sealed class FixedWidthTextMeasurer : ITextMeasurer
     {
         public TextMeasureResult Measure(ReadOnlySpan<char> text, ImmutableFont font) => Measure(text.ToString(), font);
         public TextMeasureResult Measure(string text, ImmutableFont font) => new(text.Length * 6, font.Size * 0.8, font.Size * 0.2, 0);
