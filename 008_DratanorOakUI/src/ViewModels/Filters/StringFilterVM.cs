@@ -30,14 +30,14 @@ namespace Dratanor.Oak.UI.ViewModels.Filters
             // declared order.
             var options = new[]
             {
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.CONTAINS), 
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.DOES_NOT_CONTAIN), 
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.IS), 
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.IS_NOT), 
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.MATCHES), 
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.DOES_NOT_MATCH),
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.BEGINS_WITH), 
-                EnumPropertyEditVM.CreateOption(StringComparisonOperator.ENDS_WITH)
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.Contains), 
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.NotContains), 
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.Equals), 
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.NotEqual), 
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.IsNotBlank), 
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.IsBlank),
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.StartsWith), 
+                EnumPropertyEditVM.CreateOption(StringComparisonOperator.EndsWith)
             };
 
             // Gantt results never show value source settings, whatever the context.
@@ -54,7 +54,7 @@ namespace Dratanor.Oak.UI.ViewModels.Filters
                 {
                     // Computed from the chosen value v, because Filter still holds the old context
                     // at this point.
-                    ShowValueSourceProperties = !isGantt && v == StringFilterContext.VALUE;
+                    ShowValueSourceProperties = !isGantt && v == StringFilterContext.Text;
                     OnPropertyChanged(nameof(ShowValueSourceProperties));
                     // These two read Filter, which is replaced only after the return, so they are
                     // raised again in UpdateFromFilter.
@@ -69,7 +69,7 @@ namespace Dratanor.Oak.UI.ViewModels.Filters
             ValueSourceProperty.SetValueCommand = ChangeCommand<ValueSource>((f, v) => (StringFilter)f.WithValueSource(v));
             
             // Initial visibility uses the same rule as the context change handler.
-            ShowValueSourceProperties = !isGantt && filter.Context == StringFilterContext.VALUE;
+            ShowValueSourceProperties = !isGantt && filter.Context == StringFilterContext.Text;
         }
 
         public StringPropertyEditVM ComparandProperty { get; }
@@ -77,17 +77,17 @@ namespace Dratanor.Oak.UI.ViewModels.Filters
         public EnumPropertyEditVM<StringFilterContext> ContextProperty { get; }
 
         /// <summary>
-        /// HAS_CONTENT needs no operator, so the operator choice is hidden.
+        /// A data type filter needs no operator, so the operator choice is hidden.
         /// </summary>
-        public bool IsOperationVisible => Filter.Context != StringFilterContext.HAS_CONTENT;
+        public bool IsOperationVisible => Filter.Context != StringFilterContext.DataType;
         
         /// <summary>
-        /// The search term is hidden for HAS_CONTENT and for the MATCHES and DOES_NOT_MATCH
+        /// The search term is hidden for a data type filter and for the IsBlank and IsNotBlank
         /// operators.
         /// </summary>
-        public bool IsSearchTermVisible => Filter.Context != StringFilterContext.HAS_CONTENT 
-                                        && Filter.Operator != StringComparisonOperator.DOES_NOT_MATCH
-                                        && Filter.Operator != StringComparisonOperator.MATCHES;
+        public bool IsSearchTermVisible => Filter.Context != StringFilterContext.DataType 
+                                        && Filter.Operator != StringComparisonOperator.IsBlank
+                                        && Filter.Operator != StringComparisonOperator.IsNotBlank;
 
         public EnumPropertyEditVM<StringComparisonOperator> OperatorProperty { get; }
         

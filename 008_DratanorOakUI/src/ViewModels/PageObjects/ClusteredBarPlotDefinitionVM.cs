@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Collections.Immutable;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Behavior;
@@ -73,7 +74,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
                 LargeChange = 5,
                 MinValue = 0,
                 MaxValue = 1000
-            }, SizeSettingMode.Length, SizeSettingMode.ProportionalLength)
+            }, SizeSettingMode.Absolute, SizeSettingMode.Relative)
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<double, SizeSettingMode>>((m, v) => m.WithGap(v))
             };

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System;
 using System.Linq;
 using Dratanor.Foundation;

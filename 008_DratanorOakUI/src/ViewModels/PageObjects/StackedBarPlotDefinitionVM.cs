@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System.Collections.Immutable;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Behavior;

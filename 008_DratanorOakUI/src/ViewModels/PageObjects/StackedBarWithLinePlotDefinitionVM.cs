@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Chart;

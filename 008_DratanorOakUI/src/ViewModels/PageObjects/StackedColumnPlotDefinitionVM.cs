@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using System;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.Chart;

@@ -58,7 +58,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 
             // Direction may be left on Auto or set explicitly; the inner editor starts from the
             // current stored value in both modes.
-            this.WaterfallDirectionProperty = new PropertyModeEditVM<ChartFlowDirection>(plotDefinition.WaterfallDirection, new EnumPropertyEditVM<ChartFlowDirection>(plotDefinition.WaterfallDirection.Value), SettingMode.Auto, SettingMode.Specified) { SetValueCommand = ChangeCommand<ModableValue<ChartFlowDirection>>((m, v) => m.WithChartFlowDirection(v)) };
+            this.WaterfallDirectionProperty = new PropertyModeEditVM<ChartFlowDirection>(plotDefinition.WaterfallDirection, new EnumPropertyEditVM<ChartFlowDirection>(plotDefinition.WaterfallDirection.Value), SettingMode.Automatic, SettingMode.Manual) { SetValueCommand = ChangeCommand<ModableValue<ChartFlowDirection>>((m, v) => m.WithChartFlowDirection(v)) };
 
             // Connectors are stored as auxiliaries, not as a flag: switching on adds one with a
             // fresh unique key, and switching off removes every connector auxiliary, so duplicates
