@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Supplies a ribbon toggle for data warnings: a static ribbon element description plus a live
     /// button bound to configuration.
     /// </summary>
-    public sealed class ToggleDataWarningsFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleDataWarningsFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.DataWarnings;
         private static readonly string s_keyTip = "DW";

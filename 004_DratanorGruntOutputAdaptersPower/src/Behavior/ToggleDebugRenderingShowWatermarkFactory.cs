@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Debug switch for the rendering watermark, backed by a named runtime setting rather than a
     /// dedicated command.
     /// </summary>
-    public sealed class ToggleDebugRenderingShowWatermarkFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleDebugRenderingShowWatermarkFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.UserTransparencyNormal;
         /// <summary>

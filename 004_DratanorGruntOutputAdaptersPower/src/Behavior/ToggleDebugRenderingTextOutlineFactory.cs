@@ -13,7 +13,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// <summary>
     /// Debug switch for drawing text outlines, driven by the generic runtime setting toggle.
     /// </summary>
-    public sealed class ToggleDebugRenderingTextOutlineFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleDebugRenderingTextOutlineFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.UserTransparencyNormal;
         private static readonly string s_keyTip = "DT";

@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Ribbon toggle that decides whether pasting spreadsheet data creates a connected Grunt
     /// instead of a native paste.
     /// </summary>
-    public sealed class ToggleExcelPastingOverriddenFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleExcelPastingOverriddenFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.Excel;
         private static readonly string s_keyTip = "GP";

@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Ribbon toggle for Visual Insertion, which lets position and size be chosen before a pasted
     /// Grunt is inserted.
     /// </summary>
-    public sealed class ToggleImprovedInsertionFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleImprovedInsertionFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.GruntPlaceholderReplacement;
         

@@ -13,7 +13,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// <summary>
     /// Ribbon toggle for smart selection, which replaces native shape selection behaviour while on.
     /// </summary>
-    public sealed class ToggleMultiSelectionEnabledForNativeShapesFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleMultiSelectionEnabledForNativeShapesFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.SelectShapes;
         private static readonly string s_keyTip = "TS";

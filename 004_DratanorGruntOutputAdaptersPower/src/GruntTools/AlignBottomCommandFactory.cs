@@ -12,7 +12,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Ribbon button for bottom alignment; the label is hidden, so the icon and tips carry the
     /// meaning.
     /// </summary>
-    public sealed class AlignBottomCommandFactory : IRibbonButtonFactory
+    public sealed class AlignBottomCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         static readonly AbstractIcons s_icon = AbstractIcons.BottomAlign;
         static readonly string s_keyTip = "VB";

@@ -12,7 +12,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Ribbon button for center alignment; the label is hidden, so the icon and tips carry the
     /// meaning.
     /// </summary>
-    public sealed class AlignCenterCommandFactory : IRibbonButtonFactory
+    public sealed class AlignCenterCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         static readonly AbstractIcons s_icon = AbstractIcons.CenterAlign;
         static readonly string s_keyTip = "HC";

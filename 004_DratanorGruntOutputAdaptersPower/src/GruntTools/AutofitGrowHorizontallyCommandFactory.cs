@@ -9,7 +9,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// <summary>
 	/// Command factory responsible for autofitting shapes, growing horizontally with text
 	/// </summary>
-	public sealed class AutofitGrowHorizontallyCommandFactory : IRibbonButtonFactory
+	public sealed class AutofitGrowHorizontallyCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
 	{
 		private readonly string _id;
 

@@ -9,7 +9,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// <summary>
 	/// Command factory responsible for autofitting shapes, growing vertically with text
 	/// </summary>
-	public sealed class AutofitGrowVerticallyCommandFactory : IRibbonButtonFactory
+	public sealed class AutofitGrowVerticallyCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
 	{
 		private readonly string _id;
 

@@ -7,7 +7,7 @@ using Dratanor.Office.Extensibility.Elements;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 {
-	public sealed class ClearTextCommandFactory : IRibbonButtonFactory
+	public sealed class ClearTextCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
 	{
 		private readonly string _id;
 

@@ -12,7 +12,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Large ribbon button that distributes the selected objects vertically; per the super tip,
     /// CTRL distributes across the slide instead.
     /// </summary>
-    public sealed class DistributeVerticalCommandFactory : IRibbonButtonFactory
+    public sealed class DistributeVerticalCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffDistributeVertical;
         /// <summary>
@@ -58,7 +58,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Large ribbon button that distributes the selected objects horizontally; per the super tip,
     /// CTRL distributes across the slide instead.
     /// </summary>
-    public sealed class DistributeHorizontalCommandFactory : IRibbonButtonFactory
+    public sealed class DistributeHorizontalCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffDistributeHorizontal;
         /// <summary>

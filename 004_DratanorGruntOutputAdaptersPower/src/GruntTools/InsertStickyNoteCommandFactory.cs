@@ -10,7 +10,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// <summary>
     /// Ribbon button that issues an InsertStickyNoteCommand.
     /// </summary>
-    public sealed class InsertStickyNoteCommandFactory : IRibbonButtonFactory
+    public sealed class InsertStickyNoteCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.InsertStickyNote24;
         private static readonly string s_keyTip = "IS";

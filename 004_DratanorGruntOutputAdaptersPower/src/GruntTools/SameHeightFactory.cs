@@ -13,7 +13,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// Ribbon button that resizes the selection to the reference object's height only, or to the
 	/// slide height when Ctrl is held.
 	/// </summary>
-	public sealed class SameHeightFactory : IRibbonButtonFactory
+	public sealed class SameHeightFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
 	{
 		public SameHeightFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
 		{

@@ -13,7 +13,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// Ribbon button that sets both width and height from the reference object, or from the slide
 	/// when Ctrl is held.
 	/// </summary>
-	public sealed class SameSizeFactory : IRibbonButtonFactory
+	public sealed class SameSizeFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
 	{
 		public SameSizeFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
 		{

@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Normal-size ribbon button for Same Size. It runs the same command as SameSizeFactory but
     /// carries the key tip.
     /// </summary>
-    public sealed class SameSizeMainFactory : IRibbonButtonFactory
+    public sealed class SameSizeMainFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
 	{
 		public SameSizeMainFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
 		{

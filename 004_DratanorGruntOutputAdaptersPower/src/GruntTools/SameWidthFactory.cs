@@ -11,7 +11,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// Ribbon button that matches only the width to the reference object, or to the slide width
 	/// when Ctrl is held.
 	/// </summary>
-	public sealed class SameWidthFactory : IRibbonButtonFactory
+	public sealed class SameWidthFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
 	{
 		public SameWidthFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
 		{

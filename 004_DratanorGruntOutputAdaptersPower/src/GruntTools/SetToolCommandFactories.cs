@@ -12,7 +12,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Ribbon button that sets the proofing language of the selection to English (US); the id,
     /// label and action are fixed for the life of the factory.
     /// </summary>
-    public class SetEnglishUSLanguageCommandFactory : IRibbonButtonFactory
+    public class SetEnglishUSLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageEnglishUS;
         private static readonly string s_name = "English (US)";
@@ -49,7 +49,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// <summary>
     /// Ribbon button that sets the proofing language of the selection to English (UK).
     /// </summary>
-    public class SetEnglishUKLanguageCommandFactory : IRibbonButtonFactory
+    public class SetEnglishUKLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageEnglishUK;
         private static readonly string s_name = "English (UK)";
@@ -81,7 +81,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// <summary>
     /// Ribbon button that sets the proofing language of the selection to Norwegian (Bokmål).
     /// </summary>
-    public class SetBokmalLanguageCommandFactory : IRibbonButtonFactory
+    public class SetBokmalLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageNorwegianBokmål;
         private static readonly string s_name = "Norwegian (Bokmål)";
@@ -113,7 +113,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// <summary>
     /// Ribbon button that sets the proofing language of the selection to Danish.
     /// </summary>
-    public class SetDanishLanguageCommandFactory : IRibbonButtonFactory
+    public class SetDanishLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageDanish;
         private static readonly string s_name = "Danish";
@@ -146,7 +146,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Ribbon button that sets the proofing language to the culture of the current thread, read
     /// again on each call.
     /// </summary>
-    public class SetComputerLanguageCommandFactory : IRibbonButtonFactory
+    public class SetComputerLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         public SetComputerLanguageCommandFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
         {

@@ -10,7 +10,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// <summary>
     /// Ribbon button that stacks the selection left to right around the reference object.
     /// </summary>
-    public sealed class StackHorizontalCommandFactory : IRibbonButtonFactory
+    public sealed class StackHorizontalCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.StackHorizontal24;
         private static readonly string s_keyTip = "HS";

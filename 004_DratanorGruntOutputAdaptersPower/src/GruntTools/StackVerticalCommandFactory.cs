@@ -10,7 +10,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// <summary>
     /// Ribbon button that stacks the selection top to bottom around the reference object.
     /// </summary>
-    public sealed class StackVerticalCommandFactory : IRibbonButtonFactory
+    public sealed class StackVerticalCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.StackVertical24;
         private static readonly string s_keyTip = "VS";
