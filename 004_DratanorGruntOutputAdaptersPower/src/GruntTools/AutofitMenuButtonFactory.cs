@@ -11,7 +11,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// Builds the menu button that groups the autofit modes (fixed size by default, or growing
 	/// horizontally or vertically).
 	/// </summary>
-	public sealed class AutofitMenuButtonFactory : IRibbonButtonFactory
+	public sealed class AutofitMenuButtonFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<MenuButtonElement>
 	{
 		private readonly string _id;
 

@@ -11,7 +11,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 	/// <summary>
 	/// Menu button that groups the sizing actions. Its own command does nothing.
 	/// </summary>
-	public sealed class SameSizeMenuButtonFactory : IRibbonButtonFactory
+	public sealed class SameSizeMenuButtonFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<MenuButtonElement>
 	{
 		public SameSizeMenuButtonFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
 		{
