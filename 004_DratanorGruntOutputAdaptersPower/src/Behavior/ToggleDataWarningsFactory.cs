@@ -42,7 +42,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         /// </summary>
         public ToggleButtonElement CreateElement()
         {
-            var size = Size.Regular;
+            var size = Size.Normal;
             var display = RibbonLabelDisplay.OnRight;
             var showLabel = true;
             var visible = true;

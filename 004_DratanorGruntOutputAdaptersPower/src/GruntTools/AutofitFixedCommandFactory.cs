@@ -34,7 +34,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 		{
 			var action = buttonActionFactory.Create(new AutofitCommand(AutofitMode.Fixed));
 			// No access key is passed, unlike the arrange buttons.
-			return new SimpleRibbonButton(_id, s_name, action, s_icon, s_screenTip, s_superTip);
+			return new SimpleRibbonButton(_id, s_name, action, s_icon, s_screenTip, s_superTip, null);
 		}
 
 		/// <summary>

@@ -24,12 +24,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 
 		public UnsizedButtonElement CreateElement()
 		{
-			// LargeOnly shows the label only when the button is drawn large, which matches isLarge
-			// below.
+			// LargeOnly shows the label only when the button is drawn large.
 			RibbonLabelDisplay display = RibbonLabelDisplay.LargeOnly;
 			var labelAttribute = new LabelAttributeElement(s_name, display);
 			return UnsizedButtonElement.CreateAction(
-				_id, labelAttribute, isLarge: true, hasScreenTip: true, hasKeyTip: false);
+				_id, labelAttribute, showScreenTip: true, showKeyTip: false);
 		}
 
 		public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -27,7 +27,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			RibbonLabelDisplay display = RibbonLabelDisplay.LargeOnly;
 			var labelAttribute = new LabelAttributeElement(s_name, display);
 			return UnsizedButtonElement.CreateAction(
-				_id, labelAttribute, isLarge: true, hasScreenTip: true, hasKeyTip: false);
+				_id, labelAttribute, showScreenTip: true, showKeyTip: false);
 		}
 
 		public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

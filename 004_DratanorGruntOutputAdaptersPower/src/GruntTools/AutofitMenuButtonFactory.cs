@@ -29,10 +29,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			return MenuButtonElement.Create(
 				_id,
 				labelAttribute,
-				isLarge: true,
-				hasScreenTip: true,
-				hasKeyTip: true,
-				imageSize: Size.Normal);
+				showScreenTip: true,
+				showSuperTip: true,
+				showKeyTip: true);
 		}
 
 		public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -25,7 +25,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			RibbonLabelDisplay display = RibbonLabelDisplay.Always;
 			var labelAttribute = new LabelAttributeElement(s_name, display);
 			// keyTip: true here requires Create to pass s_keyTip to the button.
-			return ButtonElement.Create(_id, labelAttribute, size, screenTip: true, keyTip: true, expanded: true);
+			return ButtonElement.Create(_id, labelAttribute, size, showScreenTip: true, showSuperTip: true, showKeyTip: true);
 		}
 
 		public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -41,7 +41,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             const Size size = Size.Large;
             const RibbonLabelDisplay display = RibbonLabelDisplay.IconAndLabel;
             var label = new LabelAttributeElement(s_name, display);
-            return ButtonElement.Create(_id, label, size);
+            return ButtonElement.Create(_id, label, size, true, true, true);
         }
 
         public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)
@@ -81,7 +81,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             const Size size = Size.Large;
             const RibbonLabelDisplay display = RibbonLabelDisplay.IconAndLabel;
             var label = new LabelAttributeElement(s_name, display);
-            return ButtonElement.Create(_id, label, size);
+            return ButtonElement.Create(_id, label, size, true, true, true);
         }
 
         public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -36,7 +36,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
       {
          var displays = RibbonLabelDisplay.Text;
          var label = new LabelAttributeElement(s_name, displays);
-         var element = UnsizedButtonElement.CreateAction(_id, label, microsoftVisible: true, unsizedVisible: true);
+         var element = UnsizedButtonElement.CreateAction(_id, label);
          return element;
       }
 
@@ -47,7 +47,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
          return new SimpleRibbonButton(
             id: _id,
             name: s_name,
-            action: action,
+            buttonAction: action,
             icon: s_icon,
             screenTip: s_screenTip,
             superTip: s_superTip,

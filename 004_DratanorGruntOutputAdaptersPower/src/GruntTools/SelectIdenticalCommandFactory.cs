@@ -33,13 +33,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var labelDisplay =RibbonLabelDisplay.Normal;
             var labelElement = new LabelAttributeElement(s_name, labelDisplay);
-            return UnsizedButtonElement.CreateAction(_id, labelElement, big: true);
+            return UnsizedButtonElement.CreateAction(_id, labelElement);
         }
 
         public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)
         {
             var action = buttonActionFactory.Create(new SelectSimilarShapesCommand(ShapeSelectionTrait.All));
-            return new SimpleRibbonButton(_id, s_name, action, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, action, s_icon, s_screenTip, s_superTip, null);
         }
     }
 }

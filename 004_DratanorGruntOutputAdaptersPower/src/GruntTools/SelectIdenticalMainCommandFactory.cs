@@ -35,8 +35,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var size =Size.Large;
             var labelDisplay =RibbonLabelDisplay.OffScreen;
             var labelElement = new LabelAttributeElement(s_name, labelDisplay);
-            return ButtonElement.Create(_id, labelElement, size, big: true,
-                primary: true);
+            return ButtonElement.Create(_id, labelElement, size, true, true,
+                true);
         }
 
         public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

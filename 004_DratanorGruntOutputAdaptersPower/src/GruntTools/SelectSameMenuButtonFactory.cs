@@ -31,14 +31,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var labelDisplay =RibbonLabelDisplay.OffScreen;
             var labelElement = new LabelAttributeElement(s_name, labelDisplay);
             return MenuButtonElement.Create(_id, labelElement, 
-                big: true, primary: true, supportsChecked: true);
+                true, true, true);
         }
 
         public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)
         {
             // This button's action is SameSizeMenuCommand, not SelectSimilarShapesMenuCommand.
             var action = buttonActionFactory.Create(new SameSizeMenuCommand());
-            return new SimpleRibbonButton(_id, s_name, action, screenTip:s_screenTip, superTip:s_superTip, keyTip:s_keyTip);
+            return new SimpleRibbonButton(_id, s_name, action, icon: null, screenTip:s_screenTip, superTip:s_superTip, keyTip:s_keyTip);
         }
     }
 }

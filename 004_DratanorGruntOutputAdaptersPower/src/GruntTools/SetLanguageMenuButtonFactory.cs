@@ -33,7 +33,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
       {
          var displays = RibbonLabelDisplay.None;
          var label = new LabelAttributeElement(s_name, displays);
-         var element = MenuButtonElement.Create(_id, label, true, true, true, Size.Normal);
+         var element = MenuButtonElement.Create(_id, label, true, true, true);
          return element;
       }
 
@@ -44,7 +44,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
          return new SimpleRibbonButton(
             id: _id,
             name: s_name,
-            action: action,
+            buttonAction: action,
             icon: s_icon,
             screenTip: s_screenTip,
             superTip: s_superTip,

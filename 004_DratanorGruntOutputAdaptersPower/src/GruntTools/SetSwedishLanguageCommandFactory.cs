@@ -44,10 +44,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
          return new SimpleRibbonButton(
             id: _id,
             name: s_name,
-            action: action,
+            buttonAction: action,
             icon: s_icon,
             screenTip: s_screenTip,
-            superTip: s_superTip
+            superTip: s_superTip,
+            keyTip: null
          );
       }
    }

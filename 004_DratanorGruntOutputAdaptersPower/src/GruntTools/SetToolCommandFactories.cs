@@ -42,7 +42,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             // texts stay shared.
             var command = new SetLanguageCommand(Language.UnitedStates);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
@@ -74,7 +74,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var command = new SetLanguageCommand(Language.UnitedKingdom);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
@@ -83,7 +83,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// </summary>
     public class SetBokmalLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
-        private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageNorwegianBokmål;
+        private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageNorwegianBokm;
         private static readonly string s_name = "Norwegian (Bokmål)";
         private static readonly string s_screenTip = s_name;
         private static readonly string s_superTip = "Set proofing language to Norwegian (Bokmål).";
@@ -106,7 +106,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var command = new SetLanguageCommand(Language.NorwegianBokmål);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
@@ -138,7 +138,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var command = new SetLanguageCommand(Language.Danish);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
@@ -178,7 +178,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var language = (Language)currentCulture.LCID;
             var command = new SetLanguageCommand(language);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, name, officeAction, icon, screenTip, superTip);
+            return new SimpleRibbonButton(_id, name, officeAction, icon, screenTip, superTip, null);
         }
 
         private readonly string _id;
