@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Supplies a ribbon toggle for data warnings: a static ribbon element description plus a live
     /// button bound to configuration.
     /// </summary>
-    public sealed class ToggleDataWarningsFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleDataWarningsFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.DataWarnings;
         private static readonly string s_keyTip = "DW";
@@ -42,7 +42,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         /// </summary>
         public ToggleButtonElement CreateElement()
         {
-            var size = Size.Regular;
+            var size = Size.Normal;
             var display = RibbonLabelDisplay.OnRight;
             var showLabel = true;
             var visible = true;

@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Debug switch for the rendering watermark, backed by a named runtime setting rather than a
     /// dedicated command.
     /// </summary>
-    public sealed class ToggleDebugRenderingShowWatermarkFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleDebugRenderingShowWatermarkFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.UserTransparencyNormal;
         /// <summary>
@@ -39,7 +39,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         /// </summary>
         public ToggleButtonElement CreateElement()
         {
-            var size = Size.Regular;
+            var size = Size.Normal;
             var display = RibbonLabelDisplay.OnRight;
             var showLabel = false;
             var visible = true;

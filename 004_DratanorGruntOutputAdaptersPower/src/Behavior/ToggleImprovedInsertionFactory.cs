@@ -14,7 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Ribbon toggle for Visual Insertion, which lets position and size be chosen before a pasted
     /// Grunt is inserted.
     /// </summary>
-    public sealed class ToggleImprovedInsertionFactory : IRibbonToggleButtonFactory
+    public sealed class ToggleImprovedInsertionFactory : IRibbonToggleButtonFactory, IIdentifiableElementFactory, IElementFactory<ToggleButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.GruntPlaceholderReplacement;
         
@@ -45,7 +45,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         /// </summary>
         public ToggleButtonElement CreateElement()
         {
-            var size = Size.Regular;
+            var size = Size.Normal;
             var display = RibbonLabelDisplay.OnRight;
             var showLabel = true;
             var visible = true;

@@ -7,7 +7,7 @@ using Dratanor.Office.Extensibility.Elements;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 {
-	public sealed class ClearTextCommandFactory : IRibbonButtonFactory
+	public sealed class ClearTextCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<ButtonElement>
 	{
 		private readonly string _id;
 
@@ -25,7 +25,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			RibbonLabelDisplay display = RibbonLabelDisplay.Always;
 			var labelAttribute = new LabelAttributeElement(s_name, display);
 			// keyTip: true here requires Create to pass s_keyTip to the button.
-			return ButtonElement.Create(_id, labelAttribute, size, screenTip: true, keyTip: true, expanded: true);
+			return ButtonElement.Create(_id, labelAttribute, size, showScreenTip: true, showSuperTip: true, showKeyTip: true);
 		}
 
 		public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -12,7 +12,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Ribbon button that sets the proofing language of the selection to English (US); the id,
     /// label and action are fixed for the life of the factory.
     /// </summary>
-    public class SetEnglishUSLanguageCommandFactory : IRibbonButtonFactory
+    public class SetEnglishUSLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageEnglishUS;
         private static readonly string s_name = "English (US)";
@@ -42,14 +42,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             // texts stay shared.
             var command = new SetLanguageCommand(Language.UnitedStates);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
     /// <summary>
     /// Ribbon button that sets the proofing language of the selection to English (UK).
     /// </summary>
-    public class SetEnglishUKLanguageCommandFactory : IRibbonButtonFactory
+    public class SetEnglishUKLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageEnglishUK;
         private static readonly string s_name = "English (UK)";
@@ -74,16 +74,16 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var command = new SetLanguageCommand(Language.UnitedKingdom);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
     /// <summary>
     /// Ribbon button that sets the proofing language of the selection to Norwegian (Bokmål).
     /// </summary>
-    public class SetBokmalLanguageCommandFactory : IRibbonButtonFactory
+    public class SetBokmalLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
-        private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageNorwegianBokmål;
+        private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageNorwegianBokm;
         private static readonly string s_name = "Norwegian (Bokmål)";
         private static readonly string s_screenTip = s_name;
         private static readonly string s_superTip = "Set proofing language to Norwegian (Bokmål).";
@@ -106,14 +106,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var command = new SetLanguageCommand(Language.NorwegianBokmål);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
     /// <summary>
     /// Ribbon button that sets the proofing language of the selection to Danish.
     /// </summary>
-    public class SetDanishLanguageCommandFactory : IRibbonButtonFactory
+    public class SetDanishLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly AbstractIcons s_icon = AbstractIcons.OffLanguageDanish;
         private static readonly string s_name = "Danish";
@@ -138,7 +138,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         {
             var command = new SetLanguageCommand(Language.Danish);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip);
+            return new SimpleRibbonButton(_id, s_name, officeAction, s_icon, s_screenTip, s_superTip, null);
         }
     }
 
@@ -146,7 +146,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
     /// Ribbon button that sets the proofing language to the culture of the current thread, read
     /// again on each call.
     /// </summary>
-    public class SetComputerLanguageCommandFactory : IRibbonButtonFactory
+    public class SetComputerLanguageCommandFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         public SetComputerLanguageCommandFactory(IElementIdProvider<IIdentifiableElementFactory> buttonIdProvider)
         {
@@ -178,7 +178,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var language = (Language)currentCulture.LCID;
             var command = new SetLanguageCommand(language);
             var officeAction = buttonActionFactory.Create(command);
-            return new SimpleRibbonButton(_id, name, officeAction, icon, screenTip, superTip);
+            return new SimpleRibbonButton(_id, name, officeAction, icon, screenTip, superTip, null);
         }
 
         private readonly string _id;
