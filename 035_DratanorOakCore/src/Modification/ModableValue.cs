@@ -19,8 +19,6 @@ public static class ModableValue
 
     public static ModableValue<TValue> Inherit<TValue>() => ModableValue<TValue>.Inherit();
 
-    public static ModableValue<TValue> Automatic<TValue>() => ModableValue<TValue>.Automatic();
-
     /// <summary>
     /// Values compare by data where they can, else by plain equality.
     /// </summary>

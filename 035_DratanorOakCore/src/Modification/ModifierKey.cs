@@ -11,8 +11,6 @@ public readonly struct ModifierKey : IEquatable<ModifierKey>
 {
     public static ModifierKey Empty => new(Guid.Empty);
 
-    public static ModifierKey Create(Guid guid) => new(guid);
-
     public static ModifierKey CreateUnique() => new(Guid.NewGuid());
 
     public ModifierKey(Guid id)

@@ -8,6 +8,4 @@ namespace Dratanor.Oak.Core.PlotRendering;
 public sealed class GanttPlotBracketShadeStyle(IBrush fillBrush, int zOrder)
 {
     public IBrush Brush { get; } = fillBrush;
-
-    public int ZOrder { get; } = zOrder;
 }

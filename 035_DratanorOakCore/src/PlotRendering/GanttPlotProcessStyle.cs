@@ -14,8 +14,6 @@ public sealed class GanttPlotProcessStyle(IBrush fillBrush, Pen borderPen, Line 
 
     public Line BorderDashStyle { get; } = line;
 
-    public double LineThickness { get; } = lineThickness;
-
     public int ZOrder { get; } = zOrder;
 
     public HorizontalAlignment LabelHorizontalAlignment { get; } = labelHA;

@@ -29,8 +29,6 @@ LevelDifferenceHorizontalComponent.IComponentAdapter adapter)
 
     private readonly LevelDifferenceHorizontalComponent.IComponentAdapter _adapter = adapter;
 
-    public LevelDifferenceHorizontalComponent.IComponentAdapter Adapter => _adapter;
-
     /// <summary>
     /// Each factory wraps the chart's point container in the adapter that knows how to read anchors
     /// from that kind of point.

@@ -13,8 +13,6 @@ public sealed record GanttMilestoneLabelPlacement(HorizontalAnchorPoint Horizont
 
     public static GanttMilestoneLabelPlacement Right { get; } = new(HorizontalAnchorPoint.Right, VerticalAnchorPoint.Middle);
 
-    public static GanttMilestoneLabelPlacement Top { get; } = new(HorizontalAnchorPoint.Center, VerticalAnchorPoint.Top);
-
     public static GanttMilestoneLabelPlacement Bottom { get; } = new(HorizontalAnchorPoint.Center, VerticalAnchorPoint.Bottom);
 
     public string Description => "Milestone";

@@ -37,9 +37,6 @@ namespace Dratanor.Oak.Core.SyntaxStructure
     public static TraceableValue<TValue> Default<TValue>(TValue value) =>
       new TraceableValue<TValue>(value, PropertyOrigin.Default);
 
-    public static TraceableValue<TValue> Modifier<TValue>(TValue value) =>
-      new TraceableValue<TValue>(value, PropertyOrigin.Modifier);
-
     public static TraceableValue<TValue> StaticFormatting<TValue>(TValue value) =>
       new TraceableValue<TValue>(value, PropertyOrigin.StaticFormatting);
   }

@@ -28,8 +28,6 @@ public sealed class CalculatedValueIconContainer : IDataEquatable<CalculatedValu
 
     public CalculatedValueIconContainer WithColor(ModableValue<IColorPointer> color) => new(IconKey, color);
 
-    public CalculatedValueIconContainer WithIconKey(ModableValue<IconKey> iconKey) => new(iconKey, Color);
-
     public sealed class Serializer : CompositeSerializer<CalculatedValueIconContainer>
     {
         protected override void Configure()
