@@ -2,15 +2,9 @@ using Dratanor.Oak.Core.IO;
 namespace Dratanor.Oak.Core.Commands;
 
 /// <summary>
-/// Inserts a saved template; PlaceOnSeperatePage picks a new page over the active one. The template
-/// inserter sets it by disabling placement (several templates inserted at once).
+/// Inserts a saved template; PlaceOnSeperatePage picks a new page over the active one.
 /// </summary>
-public sealed class InsertPageObjectTemplateCommand(
-  PageObjectResourceData pageObjectResourceData,
-  bool disablePlacement,
-  bool breakTemplateConnection)
-{
-  public PageObjectResourceData PageObjectResourceData { get; } = pageObjectResourceData;
-  public bool PlaceOnSeperatePage { get; } = disablePlacement;
-  public bool BreakTemplateConnection { get; } = breakTemplateConnection;
-}
+public sealed record InsertPageObjectTemplateCommand(
+  PageObjectResourceData PageObjectResourceData,
+  bool PlaceOnSeperatePage,
+  bool BreakTemplateConnection);

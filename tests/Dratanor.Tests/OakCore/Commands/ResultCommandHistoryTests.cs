@@ -114,8 +114,7 @@ public sealed class ResultCommandHistoryTests
             var fonts = new PresentationSessionFontRepositoryFactory(systemFonts).Create(presentation);
             var flags = new FlagRepository();
             var processes = new ProjectPipelineProcessFactory2(flags, new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), flags),
-                new ThemeColorVariationGenerator(), FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>(),
-                FakeHost.Create<IDesignFactory>(("Table", FakeHost.Create<ITableObjectDesignFactory>(("GetDesign", new Func<DesignKey, TableObjectKind, ITableObjectDesign>((_, _) => FakeHost.Create<ITableObjectDesign>()))))));
+                new ThemeColorVariationGenerator(), FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>(), new DesignFactory());
             ProjectPipeline = new ProjectPipeline(content(project), processes.CreateProcess(new ExternalReferenceResolverFactory(fonts)));
             Inspector = new ResultInspector(ProjectPipeline, new ResultInspection());
             Selection = new SelectionPipeline(ProjectPipeline, Inspector, new ApplicationLogger());
