@@ -39,7 +39,9 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.PowerPoint.Augmentation;
@@ -122,6 +124,8 @@ public sealed class ResultCommandHistoryTests
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
             _container.Register<ICommandHandler<InsertDimensionsCommand, ICommandContext>, InsertDimensionsCommandHandler>(Lifestyle.Scoped);
             _container.Register<ICommandHandler<InsertChartSeriesCommand, ICommandContext>, InsertChartSeriesCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<ToggleBoldCommand, ICommandContext>, ToggleStaticBoldCommandHandler>(Lifestyle.Scoped);
+            _container.RegisterInstance<ISelectionPipeline>(Selection);
             _container.RegisterInstance<IUniqueKeyGenerator<SeriesKey>>(UniqueKeyGenerator.Create(() => SeriesKey.CreateUnique()));
             _container.RegisterInstance<IUniqueKeyGenerator<DataDimensionKey>>(UniqueKeyGenerator.Create(() => DataDimensionKey.CreateUnique()));
             _container.RegisterInstance<IDataBroker>(new DummyDataBroker());
@@ -149,6 +153,15 @@ public sealed class ResultCommandHistoryTests
             Inspector.FindPageObjectResult<ChartObjectResult>(key)!.PlotDefinitions.Single().Series.Cast<SeriesResult>().Select(x => x.Key).ToArray();
 
         public int DataRows(PageObjectKey key) => Inspector.FindPageObjectResult<ChartObjectResult>(key)!.Data.Rows.Length;
+
+        // The weights the selected cells' text shows, as the table's package resolves them.
+        public FontWeight[] SelectedWeights(PageObjectKey key)
+        {
+            var selection = Selection.LastResult.FindPageObjectResult<TableObjectSelectionResult>(key)!;
+            var package = Inspector.FindPageObjectResult<TableObjectResult>(key)!.Package;
+            return package.FindBySelector(StaticCustomizationTarget.CreateTextTarget(selection.SelectionTable).GetSelector())
+                .Select(path => package.ResolveValue<FontWeight, FontWeightProperty>(path)).ToArray();
+        }
 
         public StructureDimensionKey[] SelectedRows(PageObjectKey key) =>
             Selection.LastResult.PageObjectSelections.OfType<TableObjectSelectionResult>().Single(x => x.PageObjectKey == key)
@@ -242,5 +255,28 @@ public sealed class ResultCommandHistoryTests
         session.History.Redo();
         Assert.Equal(added, session.Rows(key));
         Assert.Equal([added[1]], session.SelectedRows(key));
+    }
+
+    [Fact]
+    public void Bold_toggles_on_the_selected_cells_then_off_and_each_toggle_is_undone_on_its_own()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(WithTable(key));
+        var rows = session.Rows(key);
+        session.Selection.Push(new SelectPageObjectsProcess([TableObjectSelection.Create(key).SelectRows([new DimensionSelection(rows[1])])]));
+        var before = session.SelectedWeights(key);
+        Assert.NotEmpty(before);
+        Assert.DoesNotContain(FontWeights.Bold, before);
+
+        session.Commands.Bake(new ToggleBoldCommand(key)).Execute();
+        Assert.All(session.SelectedWeights(key), weight => Assert.Equal(FontWeights.Bold, weight));
+
+        session.Commands.Bake(new ToggleBoldCommand(key)).Execute();
+        Assert.Equal(before, session.SelectedWeights(key));
+
+        session.History.Undo();
+        Assert.All(session.SelectedWeights(key), weight => Assert.Equal(FontWeights.Bold, weight));
+        session.History.Undo();
+        Assert.Equal(before, session.SelectedWeights(key));
     }
 }
