@@ -31,8 +31,8 @@ public sealed class PageObjectResourceDataTemplateInserter : ITemplateInserter
             _ => throw new ArgumentOutOfRangeException(nameof(formatting), formatting, null)
         };
 
-        // Placement is the inverse of allowPlacement: false disables placement.
-        var command = new InsertPageObjectTemplateCommand(resourceData, disablePlacement: !allowPlacement, breakTemplateConnection);
+        // Placement is the inverse of allowPlacement: false places the object directly on a new page.
+        var command = new InsertPageObjectTemplateCommand(resourceData, PlaceOnSeperatePage: !allowPlacement, breakTemplateConnection);
         _commands
             .Bake(command)
             .Execute();
