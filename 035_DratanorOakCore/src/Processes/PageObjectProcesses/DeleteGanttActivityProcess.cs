@@ -1,5 +1,6 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
@@ -62,7 +63,7 @@ public sealed class DeleteGanttActivityProcess : IProcess<GanttObject, GanttObje
 				Swimlanes = [
 					new GanttSwimlane(
 						GanttSwimlaneKey.CreateUnique(),
-						[new GanttActivity(_keyGenerator.GetNext(), Text.Empty)])
+						[new GanttActivity(_keyGenerator.GetNext(), Text.Empty, Text.Empty, Text.Empty, FunctionalList<GanttProcess>.Empty, FunctionalList<GanttBar>.Empty, 0)])
 				]
 			};
 

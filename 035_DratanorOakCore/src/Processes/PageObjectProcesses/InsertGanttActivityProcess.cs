@@ -72,11 +72,11 @@ public sealed class InsertGanttActivityProcess(StructureDimensionKey key,
             var current = structure.ActivityFromIndex(InsertAfterIndex);
             if (current is not null)
             {
-                swimlaneIndex = current.Value.swimlaneIndex;
+                swimlaneIndex = current.Value.Swimlane;
                 // The local index is the number of activities before the found one in its
                 // swimlane. The new activity is inserted at that position.
                 localActivityIndex = structure.Swimlanes[swimlaneIndex]
-                                                .Activities.TakeWhile(o => o.StructureKey != current.Value.activity.StructureKey)
+                                                .Activities.TakeWhile(o => o.StructureKey != current.Value.Activity.StructureKey)
                                                 .Count();
 
                 // Counting in the previous swimlane finds no match there, so the count is that
@@ -86,14 +86,14 @@ public sealed class InsertGanttActivityProcess(StructureDimensionKey key,
                     //The activity opens its swimlane, so count within the previous swimlane instead
                     swimlaneIndex -= 1;
                     localActivityIndex = structure.Swimlanes[swimlaneIndex]
-                                                    .Activities.TakeWhile(o => o.StructureKey != current.Value.activity.StructureKey)
+                                                    .Activities.TakeWhile(o => o.StructureKey != current.Value.Activity.StructureKey)
                                                     .Count();
                 }
             }
             // The indentation is copied from the activity at InsertAfterIndex - 1, if there is
             // one.
             var refActivity = structure.ActivityFromIndex(InsertAfterIndex - 1);
-            if (refActivity is not null) indentationLevel = refActivity.Value.activity.IndentationLevel;
+            if (refActivity is not null) indentationLevel = refActivity.Value.Activity.IndentationLevel;
         }
         var targetSwimlane = structure.Swimlanes[swimlaneIndex];
         var newActivity = CreateActivity(indentationLevel);

@@ -3,7 +3,7 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using System.Collections.Immutable;
-using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
+using Ordering = Dratanor.Oak.Core.Tables.Ordering;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

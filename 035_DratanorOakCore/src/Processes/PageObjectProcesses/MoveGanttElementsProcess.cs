@@ -71,11 +71,11 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
                         return structure;
                     }
 
-                    activity = newActivityResult.Value.activity;
+                    activity = newActivityResult.Value.Activity;
 
                     var newActivity = activity with { Processes = activity.Processes.Add(updatedProcess) };
 
-                    var swimlane = structure.Swimlanes[newActivityResult.Value.swimlaneIndex];
+                    var swimlane = structure.Swimlanes[newActivityResult.Value.Swimlane];
                     var updatedSwimlane = swimlane with { Activities = swimlane.Activities.Replace(activity, newActivity) };
 
                     structure = structure with { Swimlanes = structure.Swimlanes.Replace(swimlane, updatedSwimlane) };

@@ -53,7 +53,7 @@ public sealed class MoveGanttProcessesProcess(ImmutableArray<(GanttProcessKey Ke
 
                     activity = newSwimlane.Value.Activity;
                     var newActivity = activity with { Processes = activity.Processes.Add(newProcess) };
-                    var swimlane = structure.Swimlanes[newSwimlane.Value.swimlaneIndex];
+                    var swimlane = structure.Swimlanes[newSwimlane.Value.Swimlane];
                     var x = swimlane with { Activities = swimlane.Activities.Replace(activity, newActivity) };
                     // The lane is fetched again from the updated structure, so the replace matches
                     // its current instance.

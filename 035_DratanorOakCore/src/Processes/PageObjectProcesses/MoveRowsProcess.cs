@@ -4,7 +4,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using System;
 using System.Collections.Immutable;
-using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
+using Ordering = Dratanor.Oak.Core.Tables.Ordering;
 
 namespace Dratanor.Oak.Core.Processes.PageObjectProcesses;
 

@@ -33,7 +33,7 @@ public sealed class SetGanttActivitiesSeparatorProcess(Dictionary<StructureDimen
                 {
                     var target = new GanttActivityBorderCustomizationTarget(kvp.Key);
                     var style = input.Style;
-                    style = new StaticCustomization<Elements.Primitives.Line>(target, kvp.Value.Line)
+                    style = new StaticCustomization<Dratanor.Elements.Primitives.Line>(target, kvp.Value.Line)
                         .Pipe(style.LineDashStyle.Push)
                         .Pipe(style.WithLineDashStyle);
                     style = new StaticCustomization<Theming.IColorPointer>(target, kvp.Value.FillColor)

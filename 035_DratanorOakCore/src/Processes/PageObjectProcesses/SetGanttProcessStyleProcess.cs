@@ -35,7 +35,7 @@ public sealed class SetGanttProcessStyleProcess : IProcess<GanttObject,GanttObje
             Pipe(style.WithBorderColor);
         
         // The Line value is stored in the LineDashStyle entry, not in the line thickness entry.
-        style = new StaticCustomization<Elements.Primitives.Line>(Target,Style.Line).
+        style = new StaticCustomization<Dratanor.Elements.Primitives.Line>(Target,Style.Line).
             Pipe(style.LineDashStyle.Push).
             Pipe(style.WithLineDashStyle);
         
