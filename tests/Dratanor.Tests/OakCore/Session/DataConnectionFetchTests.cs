@@ -20,6 +20,7 @@ using Dratanor.Tests.PowerPoint;
 using Grunt.Sources.Excel;
 using Xunit;
 using Workbook = Dratanor.Data.Primitives.Workbook;
+using Range = Dratanor.Data.Primitives.Excel.Range;
 
 namespace Dratanor.Tests.OakCore.Session;
 
@@ -122,5 +123,16 @@ public sealed class DataConnectionFetchTests
         Assert.True(fetcher.CanFetch(service));
         var missing = await Assert.ThrowsAsync<NamedRangeMissingException>(() => fetcher.FetchAsync(service, CancellationToken.None));
         Assert.Equal("Totals", missing.Name);
+    }
+
+    [Fact]
+    public async Task A_linked_range_on_a_worksheet_that_was_deleted_fails_the_fetch()
+    {
+        // The workbook holds the sheet Sales only; the range was linked on Budget.
+        var service = LinkedTo(new SpecificExcelRange("Budget", new Range(new ConstrainedColumnSpan(1, 2), new ConstrainedRowSpan(1, 3))));
+
+        var missing = await Assert.ThrowsAsync<WorksheetMissingException>(() => FetcherOver(WorkbookWithTotals(firstTotal: 40)).FetchAsync(service, CancellationToken.None));
+
+        Assert.Equal("Budget", missing.Name);
     }
 }
