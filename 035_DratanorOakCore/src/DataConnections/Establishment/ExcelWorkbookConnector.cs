@@ -19,6 +19,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Excel.Augmentation;
 using Grunt.Sources.Excel;
 using static Dratanor.Foundation.ObjectExtensions;
+using Range = Dratanor.Data.Primitives.Excel.Range;
 
 namespace Dratanor.Oak.Core.DataConnections.Establishment;
 
@@ -107,15 +108,13 @@ public sealed class ExcelWorkbookConnector : IExcelWorkbookConnector
 		var rowUsage = Enumerable.Repeat(true, range.Range.Rows.Count)
 			.Pipe(ImmutableArray.CreateRange);
 
-		var columns = dataKeyMappingStrategy.CreateColumnDefinitions(range.Range.Columns, columnUsage, ReferenceStyle.A1);
+		var columns = dataKeyMappingStrategy.CreateColumnDefinitions(range.Range.Columns, columnUsage, XlReferenceStyle.A1);
 
-		var rows = dataKeyMappingStrategy.CreateRowDefinitions(range.Range.Rows, rowUsage, ReferenceStyle.A1);
+		var rows = dataKeyMappingStrategy.CreateRowDefinitions(range.Range.Rows, rowUsage, XlReferenceStyle.A1);
 
 		// Only the dimension definitions are replaced, so CreateDataKeyMap can pair the keys
 		// before and after.
-		return rawData
-			.WithColumnDimensionDefinitions(columns)
-			.WithRowDimensionDefinitions(rows);
+		return rawData.WithDimensionDefinitions(columns, rows);
 	}
 
 	public async Task<ExcelConnectionResult?> PushConnectAsync(PageObjectKey pageObjectKey, string workbookPath)
