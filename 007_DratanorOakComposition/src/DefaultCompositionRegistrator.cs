@@ -58,6 +58,7 @@ using Dratanor.Oak.Core.Gantt;
 using Dratanor.Oak.Core.IO;
 using Dratanor.Oak.Core.Labeling;
 using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers.AuxiliaryShapes;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Styling;
@@ -471,6 +472,10 @@ namespace Dratanor.Oak.Composition
       container.Register<IUniqueCloner<ModifierCollection>, ModifierCollectionUniqueCloner>(Lifestyle.Singleton);
       container.Register<IUniqueCloner<ValueSource>, ValueSourceUniqueCloner>(Lifestyle.Singleton);
       container.Register<IUniqueCloner<IPageObject>, PageObjectUniqueCloner>(Lifestyle.Singleton);
+      container.Register<IUniqueCloner<ChartSeriesDefinition>, ChartSeriesDefinitionCloner>(Lifestyle.Singleton);
+      container.Register<IUniqueCloner<IAuxiliaryShape>, AuxiliaryShapeUniqueCloner>(Lifestyle.Singleton);
+      container.Register<IUniqueKeyGenerator<AuxiliaryShapeKey>>(
+        () => UniqueKeyGenerator.Create(() => AuxiliaryShapeKey.CreateUnique()), Lifestyle.Singleton);
       container.Register<IUniqueCloner<IStaticCustomizationTarget>, StaticCustomizationTargetUniqueCloner>(Lifestyle.Singleton);
       container.Register<IUniqueCloner<IStaticTableObjectStyle>, StaticTableObjectStyleCloner>(Lifestyle.Singleton);
       container.Register<IUniqueCloner<IStaticGanttObjectStyle>, StaticGanttObjectStyleCloner>(Lifestyle.Singleton);
@@ -571,6 +576,9 @@ namespace Dratanor.Oak.Composition
       container.Register<IFilterDependencyResolver, FilterDependencyResolver>(Lifestyle.Scoped);
       container.Register<IFilterSuggestionFactory, FilterSuggestionRootSource>(Lifestyle.Scoped);
       container.Register<IFilterNaming, FilterNaming>(Lifestyle.Scoped);
+      container.Register<IPlotDefinitionInspector, PlotDefinitionInspector>(Lifestyle.Scoped);
+      container.Register<IPlotDefinitionNameResolver, PlotDefinitionNameResolver>(Lifestyle.Scoped);
+      container.Register<IModifierNameResolver, ModifierNameResolver>(Lifestyle.Scoped);
 
 
       container.Register<IDesignFactory, DesignFactory>(Lifestyle.Singleton);
@@ -669,6 +677,7 @@ namespace Dratanor.Oak.Composition
 
       // Register resource resolvers.
       container.Register<ILocalRemoteResourceLocator, LocalRemoteResourceLocator>(Lifestyle.Singleton);
+      container.Register<IImageResourceFactory, ImageResourceFactory>(Lifestyle.Singleton);
       container.Register<IRemoteResourceLocator, RemoteResourceLocator>(Lifestyle.Singleton);
       // A request first reaches the cache, then RemoteResourceLocator.
       container.RegisterDecorator<IRemoteResourceLocator, CachedRemoteResourceLocatorDecorator>(Lifestyle.Singleton);
