@@ -39,7 +39,7 @@ namespace Dratanor.Oak.Core.Commands
 
                 if (hasIndex)
                 {
-                    var cell = data.GetCell(index.Row, index.Column);
+                    var cell = data.GetCell(index.rowStructureList, index.columnStructureList);
 
                     var newValue = value;
 
@@ -59,7 +59,7 @@ namespace Dratanor.Oak.Core.Commands
                     // InteriorStyle.Empty.
                     cell = new ContentCell(newValue, cell?.InteriorStyle ?? InteriorStyle.Empty);
 
-                    data = data.SetCell(index.Row, index.Column, cell);
+                    data = data.SetCell(index.rowStructureList, index.columnStructureList, cell);
                 }
             }
 
