@@ -56,7 +56,7 @@ public sealed class ReplaceLogoInModifierProcess : IProcess<Project, Project>
             {
                 // No condition for this name yet: a new one is added, with a fresh unique key and
                 // an Equals criterion on the name.
-                var newCondition = CalculatedValueCondition.Create<CalculatedValueImageContainer>(CalculatedValueConditionKey.CreateUnique(), new CalculatedValueImageContainer(_resourceItem.Key), new CalculatedValueCriteriaString(StringComparisonOperator.Equals, _name));
+                var newCondition = CalculatedValueCondition<CalculatedValueImageContainer>.Create(CalculatedValueConditionKey.CreateUnique(), new CalculatedValueImageContainer(_resourceItem.Key), new CalculatedValueCriteriaString(StringComparisonOperator.Equals, _name));
 
                 modifier = modifier.CalculatedValue.Conditions.Add(newCondition)
                     .Pipe(modifier.CalculatedValue.WithConditions)

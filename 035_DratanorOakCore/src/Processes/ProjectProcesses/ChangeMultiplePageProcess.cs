@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modules;
 using System.Collections.Immutable;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
 

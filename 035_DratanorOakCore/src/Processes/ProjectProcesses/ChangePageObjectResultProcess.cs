@@ -1,4 +1,5 @@
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modules;
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
 
 /// <summary>

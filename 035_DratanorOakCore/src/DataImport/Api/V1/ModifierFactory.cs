@@ -6,6 +6,7 @@ using System.Text;
 using Dratanor.Foundation;
 using Dratanor.Library.Serializable.Typography;
 using Dratanor.Data.Api.V1;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Elements;
 using Dratanor.Oak.Core.Enums;
 using Dratanor.Oak.Core.Filtering;
