@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
         /// Defaults to the empty table style.
         /// </summary>
         public CreateTableFromExcelAddressCommand(IUIManager uiManager, IExcelAddress excelAddress, DataServiceEmbedState embedState)
-            : this(uiManager, excelAddress, embedState, TableObjectStyles.EmptyTableObjectStyle.Instance)
+            : this(uiManager, excelAddress, embedState, DocumentModel.Templating.TableObjectStyles.EmptyTableObjectStyle.Instance)
         {
             // No Work To Be Done Here
         }
