@@ -2,6 +2,7 @@ using Dratanor.Library.Meta;
 using Dratanor.UI.WpfControls;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.UI.Adapters;
 using System;
