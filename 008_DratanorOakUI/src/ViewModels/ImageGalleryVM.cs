@@ -1,4 +1,4 @@
-using IImageResource = Dratanor.Oak.Core.Resources.IImageResource;
+using IImageResource = Dratanor.Oak.Core.Resources.ResourceItems.IImageResource;
 using System;
 using System.Collections.Generic;
 using System.Linq;
