@@ -21,6 +21,7 @@ namespace Dratanor.Input {
         public static ModifierKey Ctrl { get; } = new ModifierKey((int)ModifierKeys.Control);
         public static ModifierKey Shift { get; } = new ModifierKey((int)ModifierKeys.Shift);
 
+        public bool IsAlt => Has(Alt);
         public bool IsCtrl => Has(Ctrl);
         public bool IsShift => Has(Shift);
 

@@ -18,6 +18,8 @@ using Dratanor.Oak.UI.Controls;
 using Dratanor.Oak.UI.EventArguments;
 using Dratanor.Oak.UI.Gizmos.Common;
 using Dratanor.Oak.UI.Scaling;
+using Dratanor.Dynamic.Settings;
+using ModifierKey = Dratanor.Input.ModifierKey;
 
 
 namespace Dratanor.Oak.UI.Gizmos
@@ -40,7 +42,7 @@ namespace Dratanor.Oak.UI.Gizmos
 		{
 			_commands = commands ?? throw new ArgumentNullException(nameof(commands));
 			_gizmoSource = gizmoSource;
-			_gapGizmo = gizmoSource.ClusteredGapGizmo.Value;
+			_gapGizmo = gizmoSource.ClusteredGapGizmo;
 			_gapGizmo1Position = _gapGizmo.Gizmo1Position;
 			_gapGizmo2Position = _gapGizmo.Gizmo2Position;
 			_gapAbsolute = _gapGizmo.OriginalSize;
@@ -48,7 +50,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
 			// The margin extends the gizmo 28 units past the plot edge (left for vertical bars,
 			// bottom otherwise) so the grips and handles sit outside the bars.
-			if (gizmoSource.ChartDirection == ChartDirection.VerticalBar)
+			if (gizmoSource.ChartDirection == ChartDirection.Vertical)
 				Margin = new Thickness(-c_outside, 0, 0, 0);
 			else
 				Margin = new Thickness(0, 0, 0, -c_outside);
@@ -89,7 +91,7 @@ namespace Dratanor.Oak.UI.Gizmos
 				Margin = new Thickness(-12),
 			};
 
-			if (chartDirection == ChartDirection.VerticalBar)
+			if (chartDirection == ChartDirection.Vertical)
 			{
 				thumb.Cursor = Cursors.SizeNS;
 				// The thumb's -12 margin centres its 24x24 box on this point, so the grip is
@@ -117,7 +119,7 @@ namespace Dratanor.Oak.UI.Gizmos
 			var transformGroup = new TransformGroup();
 			transformGroup.Children.Add(new TranslateTransform(0.5, 0.5));
 			transformGroup.Children.Add(new ScaleTransform(-hairline, flip ? -hairline : hairline));
-			transformGroup.Children.Add(new RotateTransform(_gizmoSource.ChartDirection == ChartDirection.HorizontalBar ? 90 : 180));
+			transformGroup.Children.Add(new RotateTransform(_gizmoSource.ChartDirection == ChartDirection.Horizontal ? 90 : 180));
 			transformGroup.Children.Add(new TranslateTransform(position.X, position.Y));
 
 			drawingContext.PushTransform(transformGroup);
@@ -156,7 +158,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
 			// For vertical bars the box sits to the left of the anchor, vertically centred;
 			// otherwise it is centred horizontally just below the anchor.
-			if (_gizmoSource.ChartDirection == ChartDirection.VerticalBar) innerBounds = new Rect(-formattedText.Width - 6 - 6 - 2, -formattedText.Height / 2 - 2, formattedText.Width + 12, formattedText.Height + 4);
+			if (_gizmoSource.ChartDirection == ChartDirection.Vertical) innerBounds = new Rect(-formattedText.Width - 6 - 6 - 2, -formattedText.Height / 2 - 2, formattedText.Width + 12, formattedText.Height + 4);
 			else innerBounds = new Rect(-formattedText.Width / 2 - 6, 2, formattedText.Width + 12, formattedText.Height + 4);
 
 			// The 0.5 offsets align the one-unit pen strokes to pixel centres so the label border
@@ -178,7 +180,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
 		private Point GetFarPoint(double position, double offset, Rect bounds)
 		{
-			if (_gizmoSource.ChartDirection == ChartDirection.VerticalBar)
+			if (_gizmoSource.ChartDirection == ChartDirection.Vertical)
 				return new Point(bounds.Left + offset, position);
 
 			return new Point(position, bounds.Bottom - offset);
@@ -186,7 +188,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
 		private Point GetNearPoint(double position, double offset, Rect bounds)
 		{
-			if (_gizmoSource.ChartDirection == ChartDirection.VerticalBar)
+			if (_gizmoSource.ChartDirection == ChartDirection.Vertical)
 				return new Point(bounds.Right - offset, position);
 
 			return new Point(position, bounds.Top + offset);
@@ -201,7 +203,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
 			// The gap may not exceed 90% of an even share of the category, e.g. category 100 with
 			// 3 bars allows at most 30.
-			var barSizeMax = _gizmoSource.GapGizmo!.Value.InitialCategorySize / _gapGizmo.BarCount * 0.9;
+			var barSizeMax = _gizmoSource.GapGizmo!.InitialCategorySize / _gapGizmo.BarCount * 0.9;
 
 			// Positions are computed from the original grip positions, so the delta is applied as
 			// an offset from the drag start rather than accumulated.
@@ -216,7 +218,7 @@ namespace Dratanor.Oak.UI.Gizmos
 			_gapGizmo2Position = _gapGizmo.GizmoMidPosition + (_gapAbsolute / 2);
 			// The category size stays fixed: it holds BarCount bars plus BarCount - 1 gaps. With
 			// category 100, 3 bars and gap 10, the bar size is (100 - 20) / 3 = 26.67.
-			_barSize = (_gizmoSource.GapGizmo!.Value.InitialCategorySize - _gapAbsolute * (_gapGizmo.BarCount - 1)) / _gapGizmo.BarCount;
+			_barSize = (_gizmoSource.GapGizmo!.InitialCategorySize - _gapAbsolute * (_gapGizmo.BarCount - 1)) / _gapGizmo.BarCount;
 
 			// Snapping changes the bar size, not the gap, so the grips stay where dragged while
 			// the percentage lands on a multiple of 5. In the example 37.5% rounds to 40%, giving
@@ -232,13 +234,13 @@ namespace Dratanor.Oak.UI.Gizmos
 
 		private void Thumb1OnDragDelta(DragThumb sender, DragThumbEventArgs args)
 		{
-			var delta = _gizmoSource.ChartDirection == ChartDirection.VerticalBar ? args.VerticalDelta : args.HorizontalDelta;
+			var delta = _gizmoSource.ChartDirection == ChartDirection.Vertical ? args.VerticalDelta : args.HorizontalDelta;
 			OnDragDelta(delta);
 		}
 
 		private void Thumb2OnDragDelta(DragThumb sender, DragThumbEventArgs args)
 		{
-			var delta = _gizmoSource.ChartDirection == ChartDirection.VerticalBar ? args.VerticalDelta : args.HorizontalDelta;
+			var delta = _gizmoSource.ChartDirection == ChartDirection.Vertical ? args.VerticalDelta : args.HorizontalDelta;
 			// The delta is negated so that dragging either grip away from the middle widens the
 			// gap.
 			OnDragDelta(-delta);
@@ -255,10 +257,10 @@ namespace Dratanor.Oak.UI.Gizmos
 			_showLabel = false;
 			InvalidateVisual();
 
-			// The committed value is the percentage of bar width, marked as overridden so it takes
-			// precedence over the automatic gap size.
+			// The committed value is the percentage of bar width, marked relative (a percentage) so it
+			// takes precedence over the automatic gap size.
 			var command = new SetClusteredChartGapValueCommand(
-				ModableValue<double, SizeSettingMode>.Create(GapPercentage, SizeSettingMode.Overridden),
+				ModableValue<double, SizeSettingMode>.Create(GapPercentage, SizeSettingMode.Relative),
 				_gapGizmo.PlotKey);
 
 			_commands.Bake(command).Execute();
@@ -272,7 +274,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
 		protected override void FillGuidelines(GuidelineSet guidelines, Rect bounds)
 		{
-			if (_gizmoSource.ChartDirection == ChartDirection.VerticalBar)
+			if (_gizmoSource.ChartDirection == ChartDirection.Vertical)
 			{
 				guidelines.GuidelinesY.Add(_gapGizmo1Position);
 				guidelines.GuidelinesY.Add(_gapGizmo2Position);

@@ -19,6 +19,8 @@ using Dratanor.Oak.UI.Controls;
 using Dratanor.Oak.UI.EventArguments;
 using Dratanor.Oak.UI.Gizmos.Common;
 using Dratanor.Oak.UI.Scaling;
+using Dratanor.Dynamic.Settings;
+using ModifierKey = Dratanor.Input.ModifierKey;
 
 namespace Dratanor.Oak.UI.Gizmos
 {
@@ -53,7 +55,7 @@ namespace Dratanor.Oak.UI.Gizmos
             : base(scaleService)
         {
             _gizmoSource = gizmoSource;
-            _gapGizmo = gizmoSource.GapGizmo.Value;
+            _gapGizmo = gizmoSource.GapGizmo;
             _pageObjectKey = pageObjectKey;
             _commands = commands;
 
@@ -65,7 +67,7 @@ namespace Dratanor.Oak.UI.Gizmos
             _gapGizmo1Position = _gapGizmo.Gizmo1Position;
             _gapGizmo2Position = _gapGizmo.Gizmo2Position;
 
-            if (gizmoSource.ChartDirection == ChartDirection.Bar)
+            if (gizmoSource.ChartDirection == ChartDirection.Vertical)
             {
                 Margin = new Thickness(-c_outside, 0, 0, 0);
             }
@@ -113,7 +115,7 @@ namespace Dratanor.Oak.UI.Gizmos
                 Margin = new Thickness(-12),
             };
 
-            if (chartDirection == ChartDirection.Bar)
+            if (chartDirection == ChartDirection.Vertical)
             {
                 dragThumb.Cursor = Cursors.SizeNS;
                 Canvas.SetLeft(dragThumb, 12);
@@ -139,7 +141,7 @@ namespace Dratanor.Oak.UI.Gizmos
             var group = new TransformGroup();
             group.Children.Add(new TranslateTransform(0.5, 0.5));
             group.Children.Add(new ScaleTransform(-hairline, flip ? -hairline : hairline));
-            group.Children.Add(new RotateTransform(_gizmoSource.ChartDirection == ChartDirection.Column ? 90 : 180));
+            group.Children.Add(new RotateTransform(_gizmoSource.ChartDirection == ChartDirection.Horizontal ? 90 : 180));
             group.Children.Add(new TranslateTransform(position.X, position.Y));
             drawingContext.PushTransform(group);
             drawingContext.DrawGeometry(
@@ -197,7 +199,7 @@ namespace Dratanor.Oak.UI.Gizmos
                 1.0);
 
             Rect baseRect;
-            if (_gizmoSource.ChartDirection == ChartDirection.Bar)
+            if (_gizmoSource.ChartDirection == ChartDirection.Vertical)
             {
                 // Bars place the label box to the left of the anchor, vertically centred; columns
                 // place it centred below the anchor.
@@ -249,7 +251,7 @@ namespace Dratanor.Oak.UI.Gizmos
         /// </summary>
         private Point GetFarPoint(double position, double offset, Rect bounds)
         {
-            if (_gizmoSource.ChartDirection != ChartDirection.Bar)
+            if (_gizmoSource.ChartDirection != ChartDirection.Vertical)
             {
                 return new Point(position, bounds.Bottom - offset);
             }
@@ -259,7 +261,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
         private Point GetNearPoint(double position, double offset, Rect bounds)
         {
-            if (_gizmoSource.ChartDirection != ChartDirection.Bar)
+            if (_gizmoSource.ChartDirection != ChartDirection.Vertical)
             {
                 return new Point(position, bounds.Top + offset);
             }
@@ -312,7 +314,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
         private void Thumb1OnDragDelta(DragThumb sender, DragThumbEventArgs args)
         {
-            var delta = _gizmoSource.ChartDirection == ChartDirection.Bar
+            var delta = _gizmoSource.ChartDirection == ChartDirection.Vertical
                 ? args.VerticalDelta
                 : args.HorizontalDelta;
 
@@ -321,7 +323,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
         private void Thumb2OnDragDelta(DragThumb sender, DragThumbEventArgs args)
         {
-            var delta = _gizmoSource.ChartDirection == ChartDirection.Bar
+            var delta = _gizmoSource.ChartDirection == ChartDirection.Vertical
                 ? args.VerticalDelta
                 : args.HorizontalDelta;
 
@@ -351,7 +353,7 @@ namespace Dratanor.Oak.UI.Gizmos
                 _gapGizmo.PlotKey,
                 ModableValue<double, SizeSettingMode>.Create(
                     ColumnPercentage,
-                    SizeSettingMode.Percentage)));
+                    SizeSettingMode.Relative)));
 
             command.Execute();
         }
@@ -368,7 +370,7 @@ namespace Dratanor.Oak.UI.Gizmos
         /// </summary>
         protected override void FillGuidelines(GuidelineSet guidelines, Rect bounds)
         {
-            if (_gizmoSource.ChartDirection == ChartDirection.Bar)
+            if (_gizmoSource.ChartDirection == ChartDirection.Vertical)
             {
                 guidelines.GuidelinesY.Add(_gapGizmo1Position);
                 guidelines.GuidelinesY.Add(_gapGizmo2Position);

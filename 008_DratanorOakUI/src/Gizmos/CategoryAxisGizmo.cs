@@ -62,10 +62,10 @@ namespace Dratanor.Oak.UI.Gizmos
 
             // Each adorner exists only when the source supplies the matching gap data; otherwise
             // the Maybe stays empty and GetAdorners skips it.
-            _gapAdjustmentAdorner = _gizmoSource.GapGizmo.PipeMaybe(x =>
+            _gapAdjustmentAdorner = ((Maybe<GapGizmoSource>)_gizmoSource.GapGizmo).PipeMaybe(x =>
                 new CategoryAxisGapAdjustmentGizmo(_pageObjectKey, _scaleService, _commands, _gizmoSource));
 
-            _clusteredGapAdjustmentAdorner = _gizmoSource.ClusteredGapGizmo.PipeMaybe(x =>
+            _clusteredGapAdjustmentAdorner = ((Maybe<ClusteredGapGizmoSource>)_gizmoSource.ClusteredGapGizmo).PipeMaybe(x =>
                 new CategoryAxisClusteredChartGapGizmo(_scaleService, _commands, _gizmoSource));
 
             _selectionState = new NodeGizmoSelectionState(pageObjectKey, NodePath, selectionPipeline, OnSelection);
@@ -154,7 +154,7 @@ namespace Dratanor.Oak.UI.Gizmos
 
             // An axis no taller or wider than its line thickness is drawn as a line with end dots
             // instead of a rectangle.
-            if (_gizmoSource.ChartDirection == ChartDirection.Column &&
+            if (_gizmoSource.ChartDirection == ChartDirection.Horizontal &&
                 bounds.Height.IsLessThanOrCloseTo(_gizmoSource.Thickness))
             {
                 var start = new Point(bounds.Left, (bounds.Top + bounds.Bottom) / 2);
@@ -164,7 +164,7 @@ namespace Dratanor.Oak.UI.Gizmos
                 return;
             }
 
-            if (_gizmoSource.ChartDirection == ChartDirection.Bar &&
+            if (_gizmoSource.ChartDirection == ChartDirection.Vertical &&
                 bounds.Width.IsLessThanOrCloseTo(_gizmoSource.Thickness))
             {
                 var start = new Point((bounds.Left + bounds.Right) / 2, bounds.Top);

@@ -45,6 +45,7 @@ namespace Dratanor.Oak.UI.Gizmos
 		private readonly PageObjectKey _pageObjectKey;
 		private readonly IProjectPipeline _projectPipeline;
 		private readonly ISelectionPipeline _selectionPipeline;
+		private readonly ISelectionResultInspector _selectionInspector = new SelectionResultInspector();
 		private readonly IUIHandler _uiHandler;
 		private readonly IViewModelFactory _viewModelFactory;
 		private readonly IWindow _window;
@@ -83,7 +84,7 @@ namespace Dratanor.Oak.UI.Gizmos
 			if (chartObjectSelectionResult is null) { return; }
 			// A click on a chart with sub selections collapses the selection back to the whole
 			// chart object.
-			if (chartObjectSelectionResult.HasSubSelections)
+			if (_selectionInspector.HasSubSelections(chartObjectSelectionResult))
 			{
 				var process = new SelectOnlyPageObjectProcess(ChartObjectSelection.Create(_pageObjectKey));
 				_selectionPipeline.Push(process.Resolve(selectionResult));

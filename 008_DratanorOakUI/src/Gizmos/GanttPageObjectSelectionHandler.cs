@@ -36,6 +36,7 @@ namespace Dratanor.Oak.UI.Gizmos
         private readonly PageObjectControl _pageObjectControl;
         private readonly PageObjectKey _pageObjectKey;
         private readonly ISelectionPipeline _selectionPipeline;
+        private readonly ISelectionResultInspector _selectionInspector = new SelectionResultInspector();
         private readonly IUIHandler _uiHandler;
         private readonly IWindow _window;
         private MouseData _mouseDownData = MouseData.Empty;
@@ -114,7 +115,7 @@ namespace Dratanor.Oak.UI.Gizmos
                 return;
 
             // A click on a part of the object collapses the selection back to the whole object.
-            if (result.HasSubSelections)
+            if (_selectionInspector.HasSubSelections(result))
             {
                 // Make sure only the whole object is selected
                 var process = new SelectOnlyPageObjectProcess(GanttObjectSelection.Create(_pageObjectKey));
