@@ -21,6 +21,8 @@ using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PlotHarvest;
+using Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
@@ -180,5 +182,22 @@ public sealed class ChartRenderingTests
         // The gain rises from the start's top; the loss falls from the gain's top.
         Assert.Equal(bars[0].Bounds.Top, bars[1].Bounds.Bottom, 1);
         Assert.Equal(bars[1].Bounds.Top, bars[2].Bounds.Top, 1);
+    }
+
+    [Fact]
+    public void The_width_the_category_gap_handle_commits_sizes_each_column_as_that_share_of_its_category()
+    {
+        var table = Table.Of(["North", "South", "East"], [10, 30, 20]);
+        // The gap handle sends the column's share of its category slot in percent, as a relative length.
+        RectangleArtifact[] Bars(double percent) => Render(Package(
+            new SetCategoryAxisGapValueProcess(ModableValue<double, SizeSettingMode>.Create(percent, SizeSettingMode.Relative)).Resolve(Columns(table)), table));
+
+        var half = Bars(50);
+        var full = Bars(100);
+
+        Assert.Equal(3, half.Length);
+        // The columns keep their places; only their width follows the share.
+        Assert.Equal(full[1].Bounds.X + full[1].Bounds.Width / 2, half[1].Bounds.X + half[1].Bounds.Width / 2, 1);
+        Assert.Equal(0.5, half[0].Bounds.Width / full[0].Bounds.Width, 0.02);
     }
 }
