@@ -49,21 +49,21 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                     return new SelectCategoryLabelProcess(
                         cpp.PlotDefinitionKey,
                         plotCategoryLabel.Level,
-                        plotCategory.HasValue ? plotCategory.Value.StructureDimensionKey : (StructureDimensionKey?)null,
+                        plotCategory != null ? plotCategory.StructureDimensionKey : (StructureDimensionKey?)null,
                         mode);
 
                 // Series clicks need both the enclosing plot and its category key; if either is
                 // absent the click selects nothing rather than a series without a category.
                 case IPlotSeriesAnnotation plotSeries:
                     var seriesPlot = nodePath.GetClosest<IPlotSyntaxAnnotation>();
-                    if (!seriesPlot.HasValue)
+                    if (seriesPlot == null)
                     {
                         return Maybe<IProcess<PlotSelectionResult, PlotSelection>>.Empty;
                     }
 
-                    var seriesPlotAnnotation = seriesPlot.Value.Annotation;
+                    var seriesPlotAnnotation = seriesPlot.Annotation;
 
-                    var seriesCategoryKey = seriesPlot.Value.GetPlotCategoryKey();
+                    var seriesCategoryKey = seriesPlot.GetPlotCategoryKey();
                     if (!seriesCategoryKey.HasValue)
                     {
                         return Maybe<IProcess<PlotSelectionResult, PlotSelection>>.Empty;
@@ -79,27 +79,27 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                 // paths get the plot definition key from different places.
                 case SeriesLabelAnnotation seriesLabel:
                     var labelSeriesPath = nodePath.GetClosest<IPlotSeriesAnnotation>();
-                    if (!labelSeriesPath.HasValue)
+                    if (labelSeriesPath == null)
                     {
                         return new Maybe<IProcess<PlotSelectionResult, PlotSelection>>(null);
                     }
-                    var labelSeriesAnnotation = labelSeriesPath.Value.Annotation;
+                    var labelSeriesAnnotation = labelSeriesPath.Annotation;
 
-                    var labelClosestPlot = labelSeriesPath.Value.GetClosest<IPlotSyntaxAnnotation>();
+                    var labelClosestPlot = labelSeriesPath.GetClosest<IPlotSyntaxAnnotation>();
                     PlotDefinitionKey labelPlotDefinitionKey;
                     ISyntaxNodePath labelPlotPath;
 
-                    if (labelClosestPlot.HasValue)
+                    if (labelClosestPlot != null)
                     {
-                        labelPlotDefinitionKey = labelClosestPlot.Value.Annotation.Owner.PlotDefinitionKey;
+                        labelPlotDefinitionKey = labelClosestPlot.Annotation.Owner.PlotDefinitionKey;
 
                         // Scatter labels are picked out by their data point instead of by
                         // category, so a label with no scatter data point above it selects
                         // nothing.
-                        if (labelClosestPlot.Value.Annotation.PlotKind == PlotKind.Scatter)
+                        if (labelClosestPlot.Annotation.PlotKind == PlotKind.Scatter)
                         {
                             var scatter = nodePath.GetClosest<ScatterDataPointAnnotation>();
-                            if (!scatter.HasValue)
+                            if (scatter == null)
                             {
                                 return new Maybe<IProcess<PlotSelectionResult, PlotSelection>>(null);
                             }
@@ -107,26 +107,26 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                             return new SelectScatterSeriesLabelProcess(
                                 labelPlotDefinitionKey,
                                 labelSeriesAnnotation.Key,
-                                scatter.Value.Annotation.DataPointKey,
+                                scatter.Annotation.DataPointKey,
                                 seriesLabel.Type,
                                 mode);
                         }
 
-                        labelPlotPath = labelClosestPlot.Value;
+                        labelPlotPath = labelClosestPlot;
                     }
                     else
                     {
                         // With no plot above the series, the plot cross supplies both the path for
                         // the category key and, through its producer, the plot definition key.
-                        var labelCross = labelSeriesPath.Value.GetClosest<PlotCrossAnnotation>();
-                        if (!labelCross.HasValue)
+                        var labelCross = labelSeriesPath.GetClosest<PlotCrossAnnotation>();
+                        if (labelCross == null)
                         {
                             return new Maybe<IProcess<PlotSelectionResult, PlotSelection>>(null);
                         }
 
-                        labelPlotPath = labelCross.Value;
+                        labelPlotPath = labelCross;
 
-                        if (!(labelCross.Value.Annotation.Producer is PlotDefinitionProducer labelCrossProducer))
+                        if (!(labelCross.Annotation.Producer is PlotDefinitionProducer labelCrossProducer))
                         {
                             return new Maybe<IProcess<PlotSelectionResult, PlotSelection>>(null);
                         }
@@ -143,7 +143,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                     var structure = selectionPipeline.LastResult.FindPageObjectResult<ChartObjectSelectionResult>(pageObjectKey);
                     var package = structure?.ChartObjectResult.Package;
 
-                    var labelNodes = labelSeriesPath.Value.GetDescendents<SeriesLabelAnnotation>();
+                    var labelNodes = labelSeriesPath.GetDescendents<SeriesLabelAnnotation>();
 
                     // True when labels under this series have more than one type, e.g. types A, A,
                     // B give 2 distinct values, so anchorsChange is true; all labels of one type
@@ -152,7 +152,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
 
                     return new SelectSeriesLabelProcess(
                         labelPlotDefinitionKey,
-                        labelClosestPlot.HasValue ? labelClosestPlot.Value.Annotation.PlotKind : (PlotKind?)null,
+                        labelClosestPlot != null ? labelClosestPlot.Annotation.PlotKind : (PlotKind?)null,
                         labelSeriesAnnotation.Key,
                         labelPlotCategoryKey,
                         mode,
@@ -161,14 +161,14 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
 
                 case TotalLabelSyntaxAnnotation totalLabel:
                     var plotAnnotation = nodePath.GetClosest<IPlotSyntaxAnnotation>();
-                    if (!plotAnnotation.HasValue)
+                    if (plotAnnotation == null)
                     {
                         return new Maybe<IProcess<PlotSelectionResult, PlotSelection>>(null);
                     }
 
-                    var p = plotAnnotation.Value.Annotation;
+                    var p = plotAnnotation.Annotation;
 
-                    var categoryKey = plotAnnotation.Value.GetPlotCategoryKey();
+                    var categoryKey = plotAnnotation.GetPlotCategoryKey();
                     if (!categoryKey.HasValue)
                     {
                         return new Maybe<IProcess<PlotSelectionResult, PlotSelection>>(null);
@@ -179,7 +179,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                 case AxisTitleLabelAnnotation _:
                     // An axis title takes its axis from the direct parent node only, not from a
                     // wider search up the path; a parent of any other kind gives an empty result.
-                    return nodePath.Parent.PipeMaybe(x => x.Current.Annotation).PipeMaybe(x =>
+                    return new Maybe<ISyntaxNodePath>(nodePath.Parent).PipeMaybe(x => x.Current.Annotation).PipeMaybe(x =>
                     {
                         switch (x)
                         {
@@ -252,7 +252,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                     {
                         // The auxiliary key comes from the nearest auxiliary annotation on the
                         // path; without one the result is empty even when the producer is known.
-                        return nodePath.GetClosestAnnotationOfType<IAuxiliarySyntaxAnnotation>().PipeMaybe(x => new SelectOnlyAuxiliaryLabelProcess(producer.PlotDefinitionKey, x.AuxiliaryKey)).As<IProcess<PlotSelectionResult, PlotSelection>>();
+                        return new Maybe<IAuxiliarySyntaxAnnotation>(nodePath.GetClosestAnnotationOfType<IAuxiliarySyntaxAnnotation>()).PipeMaybe(x => new SelectOnlyAuxiliaryLabelProcess(producer.PlotDefinitionKey, x.AuxiliaryType, x.AuxiliaryKey, mode)).As<IProcess<PlotSelectionResult, PlotSelection>>();
                     }
 
                     break;
@@ -268,7 +268,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                             return auxiliaryAnnotation switch
                             {
                                 ConnectorAuxiliaryAnnotation connectorAuxiliary => new SelectConnectorAuxiliaryProcess(auxiliaryProducer.PlotDefinitionKey, connectorAuxiliary.AuxiliaryKey, connectorAuxiliary.FromKey, connectorAuxiliary.ToKey, mode),
-                                _ => new SelectOnlyChartAuxiliaryProcess(auxiliaryProducer.PlotDefinitionKey, auxiliaryAnnotation.AuxiliaryKey),
+                                _ => new SelectOnlyChartAuxiliaryProcess(auxiliaryProducer.PlotDefinitionKey, auxiliaryAnnotation.AuxiliaryType, auxiliaryAnnotation.AuxiliaryKey, mode),
                             };
                         }
 
