@@ -19,5 +19,7 @@ namespace Dratanor.Oak.Core
         void ExecuteOnFirstActiveWindow(Action<IUIHandler, IStatefulCommandHandlerContainer> operationFactory);
 
         void Initialize();
+
+        void DumpNativeStructure();
     }
 }

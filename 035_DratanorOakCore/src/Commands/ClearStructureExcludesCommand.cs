@@ -60,7 +60,7 @@ public sealed class ClearStructureExcludesCommandHandler : ICommandHandler<Clear
 		}
 
 		// The runtime type of the cleared data picks the process; any other type runs nothing. The
-		// uncleared tabular is passed along, and the structure scaffold is kept.
+		// uncleared tabular is passed along, and the data is recalculated.
 		if (clearedData is TableObjectTabular tableObjectTabular)
 		{
 			ctx.Run(new ChangePageObjectProcess<TableObject>
@@ -68,7 +68,7 @@ public sealed class ClearStructureExcludesCommandHandler : ICommandHandler<Clear
 					command.PageObjectKey,
 					new SetTableTabularProcess
 						(_dataBroker, tableObjectTabular, dataService, tabular,
-							KeepStructureScaffold: true)
+							ShouldRecalculate: true)
 				)
 			);
 		}
@@ -78,7 +78,7 @@ public sealed class ClearStructureExcludesCommandHandler : ICommandHandler<Clear
 			(
 				command.PageObjectKey,
 				new SetChartTabularProcess(_dataBroker, chartObjectTabular, dataService,
-					tabular, KeepStructureScaffold: true)
+					tabular, ShouldRecalculate: true)
 			));
 		}
 	}

@@ -43,9 +43,9 @@ public sealed class ClearTableObjectCellsCommandHandler : ICommandHandler<ClearT
 		{
 			if (data.TryGetIndex(key, out var index))
 			{
-				ContentCell cell = data.GetCell(index.ColumnIndex, index.RowIndex);
+				ContentCell cell = data.GetCell(index.rowStructureList, index.columnStructureList);
 				cell = new ContentCell(Text.Empty, cell.InteriorStyle); // Keep the interior style, clear content
-				data = data.SetCell(index.ColumnIndex, index.RowIndex, cell);
+				data = data.SetCell(index.rowStructureList, index.columnStructureList, cell);
 			}
 		}
 		return data;
@@ -98,7 +98,7 @@ public sealed class ClearTableObjectCellsCommandHandler : ICommandHandler<ClearT
 				clearedData,
 				sheets,
 				null,
-				KeepStructureScaffold: false
+				ShouldRecalculate: false
 			)
 		);
 

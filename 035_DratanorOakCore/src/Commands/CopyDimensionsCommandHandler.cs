@@ -17,6 +17,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Tables.Dimensions;
 using Dratanor.WebApi.Models;
 using System.Collections.Immutable;
+using Ordering = Dratanor.Oak.Core.Tables.Dimensions.Ordering;
 
 namespace Dratanor.Oak.Core.Commands;
 
@@ -149,7 +150,7 @@ public sealed class CopyDimensionsCommandHandler : ICommandHandler<CopyDimension
 
         // update selection for inserted dimensions
         var transition = SelectionTransition.FromDifference(
-            table
+            (Structure)table
                 .Populate(result.TableObject)
                 .Structure,
             result.Structure,
@@ -159,7 +160,7 @@ public sealed class CopyDimensionsCommandHandler : ICommandHandler<CopyDimension
         // command. The difference is the inserted dimensions, and only those end up selected.
         var selectionProc = SelectionTransition.CreateSelectOnlyDimensionsProcess(
             pageObjectKey: command.PageObjectKey,
-            transition: transition,
+            selections: transition,
             direction: direction);
 
         var externalSheets = result
@@ -170,11 +171,11 @@ public sealed class CopyDimensionsCommandHandler : ICommandHandler<CopyDimension
         ctx.Run(selectionProc);
 
         var procTabularData = new SetTableTabularProcess(
-                dataBroker: dataBroker,
-                tabularTableObject: table,
-                externalSheets: externalSheets,
-                tabularData: sourceTable, // dont query
-                queryData: false);
+                DataBroker: dataBroker,
+                Data: table,
+                ExternalSheets: externalSheets,
+                PreviousData: sourceTable, // dont query
+                ShouldRecalculate: false);
 
         ctx.Run(new ChangePageObjectProcess<TableObject>(
             pageObjectKey: command.PageObjectKey,

@@ -109,7 +109,7 @@ public sealed class DeleteSelectedColumnsCommandHandler(
             newTableTabular,
             otherSheets,
             oldTableTabular,
-            deleteCustomPositions: true
+            ShouldRecalculate: true
         );
 
         ctx.Run(new ChangePageObjectProcess<TableObject>(command.TableObjectKey, changeTableProcess));

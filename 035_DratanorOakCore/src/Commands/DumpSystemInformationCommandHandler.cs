@@ -117,8 +117,8 @@ namespace Dratanor.Oak.Core.Commands
                 builder.AppendLine("DATA SOURCES");
 
                 foreach (var ds in project.DataServices)
-                    if (ds is Data.DataServices.ExcelDataService eds)
-                        builder.AppendLine($" -> {eds.Key} : {eds.FilePath} : {eds.Definition.Address.ToRangeRepresentation(ReferenceStyle.A1)}");
+                    if (ds is Dratanor.Data.DataServices.ExcelDataService eds)
+                        builder.AppendLine($" -> {eds.Key} : {eds.FilePath} : {eds.Definition.Address.ToRangeRepresentation(XlReferenceStyle.A1)}");
 
                 builder.AppendLine();
             }

@@ -64,11 +64,11 @@ public sealed class ResetChartSortByCategoryCommandHandler :
         // The unmodified tabular is passed as the original so internal tables can be flattened
         // against the state before the reset.
         var chartTabularProcess = new SetChartTabularProcess(
-            dataBroker: dataBroker,
-            table: chartTabularWithSortReset,
-            externalSheets: externalSheets,
-            original: chartTabular, // Used for flattening internal tables
-            changeIsUserDriven: true
+            DataBroker: dataBroker,
+            Data: chartTabularWithSortReset,
+            ExternalSheets: externalSheets,
+            PreviousData: chartTabular, // Used for flattening internal tables
+            ShouldRecalculate: true
         );
 
         // Keyed on the chart taken from the selection result.

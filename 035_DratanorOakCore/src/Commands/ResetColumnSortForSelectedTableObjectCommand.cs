@@ -62,11 +62,11 @@ public sealed class ResetColumnSortForSelectedTableObjectCommandHandler :
         // The original tabular serves for flattening internal tables and for working out which
         // parts of the table need updating.
         var tableTabularProcess = new SetTableTabularProcess(
-            dataBroker: dataBroker,
-            newTabularData: customizedTableTabular,
-            externalSheets: externalSheets,
-            original: tableTabular, // Used for flattening internal tables, and finding the update scope
-            changeIsUserDriven: true);
+            DataBroker: dataBroker,
+            Data: customizedTableTabular,
+            ExternalSheets: externalSheets,
+            PreviousData: tableTabular, // Used for flattening internal tables, and finding the update scope
+            ShouldRecalculate: true);
 
         var process =
             new ChangePageObjectProcess<TableObject>(

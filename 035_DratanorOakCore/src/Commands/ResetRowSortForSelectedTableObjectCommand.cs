@@ -57,11 +57,11 @@ public sealed class ResetRowSortForSelectedTableObjectCommandHandler :
 
         // Apply changes
         var tableTabularProcess = new SetTableTabularProcess(
-            dataBroker: dataBroker,
-            newTabularData: customizedTableTabular,
-            externalSheets: externalSheets,
-            original: tableTabular, // Used for flattening internal tables, and finding the update scope
-            changeIsUserDriven: true);
+            DataBroker: dataBroker,
+            Data: customizedTableTabular,
+            ExternalSheets: externalSheets,
+            PreviousData: tableTabular, // Used for flattening internal tables, and finding the update scope
+            ShouldRecalculate: true);
 
         // Runs as one tracked change on the selected table's key.
         var process = new ChangePageObjectProcess<TableObject>(

@@ -61,7 +61,7 @@ namespace Dratanor.Oak.Core.Commands
                 sorted,
                 externalSheets,
                 original,
-                preventThisProject: true);
+                ShouldRecalculate: true);
 
             // Wrapping the change in one page object process applies the whole sort to the
             // document as a single step.
@@ -111,7 +111,7 @@ namespace Dratanor.Oak.Core.Commands
                 sorted,
                 externalSheets,
                 original,
-                preventThisProject: true);
+                ShouldRecalculate: true);
 
             ctx.Run(new ChangePageObjectProcess<TableObject>(pageObjectKey, process));
         }
@@ -170,7 +170,7 @@ namespace Dratanor.Oak.Core.Commands
                 sorted,
                 externalSheets,
                 original,
-                preventThisProject: true);
+                ShouldRecalculate: true);
 
             // The key is read from the chart object itself, so the change targets the same object
             // the tabular was built from.
