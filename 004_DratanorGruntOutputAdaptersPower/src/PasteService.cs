@@ -5,6 +5,8 @@ using Dratanor.Foundation;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Commands;
+using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.IO;
 using Dratanor.Data.DataServices;
@@ -43,7 +45,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
         /// A spreadsheet address counts only while Excel pasting is overridden, so this matches the
         /// first branch of Paste.
         /// </summary>
-        public bool CanPaste => (_clipboard.Content == ClipboardContent.ExcelAddress && _runtimeSettings.IsExcelPastingOverridden) || _clipboard.Content == ClipboardContent.GruntObject;
+        public bool CanPaste => (_clipboard.Content == ClipboardContent.Excel && _runtimeSettings.IsExcelPastingOverridden) || _clipboard.Content == ClipboardContent.Grunt;
         public IClipboardService ClipboardService => _clipboard;
 
         /// <summary>
@@ -73,11 +75,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
         private ICommandHandler GetPasteModifiersCommand(ModifierResourceData modifiersClipboardData)
         {
-            ImmutableArray<Dratanor.Oak.Core.Modification.IModifier> modifiers
-                = modifiersClipboardData.Modifiers;
-
             AddModifiersToSelectedPageObjectCommand normalCommand
-                = new AddModifiersToSelectedPageObjectCommand(_uiManager, modifiers);
+                = new AddModifiersToSelectedPageObjectCommand(modifiersClipboardData);
 
             return _uiManager.StatefulCommandHandlerContainer.Bake(normalCommand);
         }
@@ -86,10 +85,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
         {
             IPageObject pageObject = pageObjectClipboardData.PageObject;
             Maybe<IDataService> dataService = pageObjectClipboardData.DataService;
-            ImmutableArray<CustomColorScheme> colorSchemes = pageObjectClipboardData.ColorSchemes;
+            ImmutableArray<IResourceItem> resources = pageObjectClipboardData.Resources;
 
             PastePageObjectCommand normalCommand
-                = new PastePageObjectCommand(_uiManager, pageObject, dataService, colorSchemes, DataServiceEmbedState.CurrentSetting, DataServiceLinkOptions.UpdateIfNecessary);
+                = new PastePageObjectCommand(pageObject, dataService, resources, Oak.Core.DataConnections.DataServiceEmbedState.Keep, Oak.Core.DataConnections.DataServiceLinkOptions.KeepLink);
 
             return _uiManager.StatefulCommandHandlerContainer.Bake(normalCommand);
         }
@@ -97,7 +96,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
         private ICommandHandler GetPasteNormalExcelCommand(ExcelAddress excelAddress)
         {
             CreateTableFromExcelAddressCommand normalCommand
-                = new CreateTableFromExcelAddressCommand(_uiManager, excelAddress, DataServiceEmbedState.CurrentSetting);
+                = new CreateTableFromExcelAddressCommand(_uiManager, excelAddress, DataServiceEmbedState.Keep);
 
             return _uiManager.StatefulCommandHandlerContainer.Bake(normalCommand);
         }
@@ -146,9 +145,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
                 cancelDefault = true;
             }
-            else if (_clipboard.TryGetGruntData(out IResourceData clipboardData))
+            else if (_clipboard.GetResourceData() is { HasValue: true } clipboardData)
             {
-                ICommandHandler pasteCommand = GetPasteGruntClipboardDataCommand(clipboardData);
+                ICommandHandler pasteCommand = GetPasteGruntClipboardDataCommand(clipboardData.Value);
                 pasteCommand.Execute();
 
                 cancelDefault = true;

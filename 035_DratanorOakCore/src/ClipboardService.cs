@@ -4,6 +4,7 @@ using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Clipboard;
 using Dratanor.Foundation;
 using Dratanor.Library.Clipboard;
@@ -89,6 +90,26 @@ public sealed class ClipboardService : IClipboardService
 
     /// <inheritdoc />
     public bool HasExcelData() => HasExcelDataAsync().GetAwaiter().GetResult();
+
+    /// <inheritdoc />
+    public bool TryGetExcelAddress(out ExcelAddress excelAddress)
+    {
+        try
+        {
+            var result = _excelClipboardReader.ReadExcelAddressAsync().GetAwaiter().GetResult();
+
+            // The reader leaves the workbook null for a workbook that is not saved yet.
+            excelAddress = result?.Workbook == null ? null : new ExcelAddress(result.Workbook, result.ExcelRange);
+        }
+        catch (Exception e) when (e is ClipboardCantOpenException or ClipboardCantCloseException or
+                                      ClipboardBadDataException or ClipboardOutOfMemoryException)
+        {
+            // Ignore clipboard query exceptions
+            excelAddress = null;
+        }
+
+        return excelAddress != null;
+    }
 
     /// <inheritdoc />
     public bool HasGruntData() => HasGruntDataAsync().GetAwaiter().GetResult();

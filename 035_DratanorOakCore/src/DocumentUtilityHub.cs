@@ -20,11 +20,12 @@ namespace Dratanor.Oak.Core
       /// Throws ArgumentNullException for a null session or file service; the other arguments are
       /// passed on unchecked.
       /// </summary>
-      internal DocumentUtilityHub(Session session, DocumentResult documentResult, IFunctionalTaskRunner taskRunner, IDataImporterManager dataImporterManager, IFileService fileService, Configuration.IConfiguration configuration)
+      internal DocumentUtilityHub(Session session, DocumentResult documentResult, IFunctionalTaskRunner taskRunner, IDataImporterManager dataImporterManager, IFileService fileService, Configuration.IConfiguration configuration, IO.IClipboardService clipboardService)
       {
          _session = session ?? throw new ArgumentNullException(nameof(session));
          FileService = fileService ?? throw new ArgumentNullException(nameof(fileService));
          DataImporterManager = dataImporterManager;
+         ClipboardService = clipboardService;
 
          _dataServiceManager = new DataServiceManager(_session.Pipeline, dataImporterManager, configuration);
          _pageUtilities = new PageUtilityHubCollection(_session, documentResult, _dataServiceManager, taskRunner);
@@ -33,6 +34,11 @@ namespace Dratanor.Oak.Core
          // service, both already set above.
          _dataServiceFileWatcherManager = new DataServiceFileWatcherManager(_dataServiceManager, FileService, configuration);
       }
+
+      /// <summary>
+      /// Reads what the clipboard holds, for the paste of the session's windows.
+      /// </summary>
+      public IO.IClipboardService ClipboardService { get; }
 
       public IDataImporterManager DataImporterManager { get; }
 

@@ -32,7 +32,8 @@ namespace Dratanor.Oak.Core
             IFileService fileService,
             Configuration.IConfiguration configuration,
             IProgressRecorder progressRecorder,
-            IEnumerable<IDataServiceFetcher> dataServiceFetchers)
+            IEnumerable<IDataServiceFetcher> dataServiceFetchers,
+            IO.IClipboardService clipboardService)
         {
             if (project == null) throw new ArgumentNullException(nameof(project));
             Fonts = fonts ?? throw new ArgumentNullException(nameof(fonts));
@@ -49,7 +50,7 @@ namespace Dratanor.Oak.Core
             DataRequestService = new ProgressTrackingDataRequestService(_dataServiceRepository, progressRecorder);
 
             Interaction = new DocumentInteractionHub(this, globalUIManager, uiManagerFactory);
-            ManagerHub = new DocumentUtilityHub(this, Pipeline.LastResult.Document, FunctionalTaskRunner.Instance, dataImporterManager, fileService, configuration);
+            ManagerHub = new DocumentUtilityHub(this, Pipeline.LastResult.Document, FunctionalTaskRunner.Instance, dataImporterManager, fileService, configuration, clipboardService);
             _managerHubSubscription = Pipeline.Subscribe(((IResultHandler<ProjectResult>)ManagerHub).Handle);
         }
 

@@ -19,6 +19,7 @@ namespace Dratanor.Oak.Core
     {
         private readonly Configuration.IConfiguration _configuration;
         private readonly IDataImporterManager _dataImporterManager;
+        private readonly IO.IClipboardService _clipboardService;
         private readonly IEnumerable<IDataServiceFetcher> _dataServiceFetchers;
         private readonly IFileService _fileService;
         private readonly IGlobalUIManager _globalUIManager;
@@ -37,7 +38,8 @@ namespace Dratanor.Oak.Core
             IFileService fileService,
             Configuration.IConfiguration configuration,
             IProgressRecorder progressRecorder,
-            IEnumerable<IDataServiceFetcher> dataServiceFetchers)
+            IEnumerable<IDataServiceFetcher> dataServiceFetchers,
+            IO.IClipboardService clipboardService)
         {
             _processFactory = processFactory ?? throw new ArgumentNullException(nameof(processFactory));
             _resultInspection = resultInspection ?? throw new ArgumentNullException(nameof(resultInspection));
@@ -48,12 +50,13 @@ namespace Dratanor.Oak.Core
             _configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
             _progressRecorder = progressRecorder ?? throw new ArgumentNullException(nameof(progressRecorder));
             _dataServiceFetchers = dataServiceFetchers ?? throw new ArgumentNullException(nameof(dataServiceFetchers));
+            _clipboardService = clipboardService ?? throw new ArgumentNullException(nameof(clipboardService));
         }
 
         public ISession CreateSession(Project project, ISessionFontRepository sessionFontRepository)
         {
             var session = new Session(project, sessionFontRepository, _processFactory, _resultInspection, _globalUIManager,
-                _uiManagerFactory, _dataImporterManager, _fileService, _configuration, _progressRecorder, _dataServiceFetchers);
+                _uiManagerFactory, _dataImporterManager, _fileService, _configuration, _progressRecorder, _dataServiceFetchers, _clipboardService);
             _sessions = _sessions.Add(session);
             return session;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Globalization;
 using System.Linq;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Primitives.Excel;
@@ -62,7 +63,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             var importer = documentUtilities.DataImporterManager.ExcelDataImporter;
 
             // This blocks the calling thread until the fetch completes.
-            var exData = Async.RunSync(() => importer.Fetch(definition));
+            var exData = importer.FetchAsync(definition).GetAwaiter().GetResult();
 
             return exData;
         }
@@ -72,8 +73,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         /// </summary>
         private IEnumerable<string> GetExcelData(ExternalData exData)
         {
-            var rows = exData.Rows.Count;
-            var columns = exData.Columns.Count;
+            var rows = exData.Rows.Length;
+            var columns = exData.Columns.Length;
             for (var i = 0; i < rows; i++)
             {
                 for (var j = 0; j < columns; j++)
@@ -84,7 +85,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
                     var columnKey = exData.Columns[j].Key;
                     var currentCellKey = new CellDataKey(columnKey, rowKey);
                     var currentCell = exData.GetCell(currentCellKey);
-                    yield return s_renderer.Render(currentCell.Content);
+                    yield return s_renderer.Render(currentCell.Content, CultureInfo.CurrentCulture);
                 }
             }
         }

@@ -1,3 +1,4 @@
+using Dratanor.Data.Primitives.Excel;
 using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.IO;
@@ -28,6 +29,12 @@ public interface IClipboardService : IDisposable
     Maybe<T> GetResourceData<T>() where T : class, IResourceData;
 
     bool HasExcelData();
+
+    /// <summary>
+    /// The workbook and range of the Excel cells on the clipboard, read now; false when the
+    /// clipboard holds none or they come from a workbook not saved yet.
+    /// </summary>
+    bool TryGetExcelAddress(out ExcelAddress excelAddress);
 
     bool HasGruntData();
 
