@@ -97,7 +97,7 @@ public sealed class AuxiliaryVM : ViewModelBase
                 break;
 
             case ClusteredCagrModifierAuxiliary aux:
-                newAuxiliary = aux.WithFromCategory(fromCategory).WithToCategory(toCategory).WithFromSeries(fromSeries).WithToSeries(toSeries);
+                newAuxiliary = aux with { FromCategory = fromCategory, ToCategory = toCategory, FromSeries = fromSeries, ToSeries = toSeries };
                 break;
 
             case ClusteredValueJumpModifierAuxiliary aux:

@@ -66,15 +66,16 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
                 SetValueCommand = this.ChangeCommand<ILabelPlacement>((m, v) => m.WithLabelPlacement(v))
             };
 
-            // Gap may be zero and offers only length and proportional length modes, unlike height,
-            // which passes no mode list and starts at one.
+            // Gap may be zero and offers only the automatic gap and a gap relative to the bar height
+            // (the two the clustered renderer reads), unlike height, which passes no mode list and
+            // starts at one.
             this.GapProperty = new SizePropertyModeEditVM(plotDefinition.Gap, new SizePropertyEditVM(plotDefinition.Gap.Value)
             {
                 SmallChange = 1,
                 LargeChange = 5,
                 MinValue = 0,
                 MaxValue = 1000
-            }, SizeSettingMode.Absolute, SizeSettingMode.Relative)
+            }, SizeSettingMode.Automatic, SizeSettingMode.Relative)
             {
                 SetValueCommand = this.ChangeCommand<ModableValue<double, SizeSettingMode>>((m, v) => m.WithGap(v))
             };

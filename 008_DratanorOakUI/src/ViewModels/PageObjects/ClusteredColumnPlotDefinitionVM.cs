@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.DocumentManagers;
@@ -71,8 +72,9 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
                 SetValueCommand = ChangeCommand<ILabelPlacement>((m, v) => m.WithLabelPlacement(v))
             };
 
-            // Gap is edited together with its mode, and the mode list limits the choice to Sizable
-            // or Overlap. The editor starts from the current Gap value and allows 0 to 1000 in
+            // Gap is edited together with its mode, and the mode list limits the choice to the
+            // automatic gap or a gap relative to the bar width (in percent), the two the clustered
+            // renderer reads. The editor starts from the current Gap value and allows 0 to 1000 in
             // steps of 1 or 5.
             GapProperty = new SizePropertyModeEditVM(plotDefinition.Gap, new SizePropertyEditVM(plotDefinition.Gap.Value)
                 {
@@ -80,9 +82,9 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
                     LargeChange = 5,
                     MinValue = 0,
                     MaxValue = 1000
-                }, new[] {Dratanor.Oak.Core.Enums.SizeSettingMode.Sizable, Dratanor.Oak.Core.Enums.SizeSettingMode.Overlap})
+                }, new[] {SizeSettingMode.Automatic, SizeSettingMode.Relative})
                 {
-                    SetValueCommand = this.ChangeCommand<Dratanor.Oak.Core.Modification.ModableValue<double, Dratanor.Oak.Core.Enums.SizeSettingMode>>(
+                    SetValueCommand = this.ChangeCommand<Dratanor.Oak.Core.Modification.ModableValue<double, SizeSettingMode>>(
                         (m, v) =>m.WithGap(v))
                 };
 
@@ -94,9 +96,9 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
                 LargeChange = 5,
                 MinValue = 1,
                 MaxValue = 1000
-            }, Array.Empty<Dratanor.Oak.Core.Enums.SizeSettingMode>())
+            }, Array.Empty<SizeSettingMode>())
             {
-                SetValueCommand = this.ChangeCommand<Dratanor.Oak.Core.Modification.ModableValue<double, Dratanor.Oak.Core.Enums.SizeSettingMode>>(
+                SetValueCommand = this.ChangeCommand<Dratanor.Oak.Core.Modification.ModableValue<double, SizeSettingMode>>(
                     (m, v) => m.WithWidth(v))
             };
 

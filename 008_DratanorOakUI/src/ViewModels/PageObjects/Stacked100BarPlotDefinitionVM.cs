@@ -40,7 +40,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
             // The label placement editor does not start from the definition. It begins at
             // LabelPlacementNone and only gets a real value once UpdateValue finds one consistent
             // placement in the page result.
-            this.LabelPlacementProperty = new LabelPlacementPropertyEditVM(LabelPlacementNone.Instance, LabelPlacementNone.Instance, LabelPlacementInside.Base, LabelPlacementInside.Center, LabelPlacementInside.End) { SetValueCommand = this.ChangeCommand<ILabelPlacement>(this.LabelPlacementChanged), };
+            this.LabelPlacementProperty = new LabelPlacementPropertyEditVM(LabelPlacementNone.Instance, new ILabelPlacement[] { LabelPlacementNone.Instance, LabelPlacementInside.Base, LabelPlacementInside.Center, LabelPlacementInside.End }) { SetValueCommand = this.ChangeCommand<ILabelPlacement>(this.LabelPlacementChanged), };
             // Height pairs a size mode with a value. The inner editor is bounded to 1..1000,
             // stepping by 1 and 5.
             this.HeightProperty = new SizePropertyModeEditVM(plotDefinition.Height, new SizePropertyEditVM(plotDefinition.Height.Value) { SmallChange = 1d, LargeChange = 5d, MinValue = 1d, MaxValue = 1000d, }) { SetValueCommand = this.ChangeCommand<Core.Modification.ModableValue<Double, SizeSettingMode>>((m, v) => m.WithHeight(v)), };
@@ -63,19 +63,18 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
         public ExtraServices.IShowAxisSettingsPlotPropertyVM ShowAxisSettingProperty { get; }
 
         /// <summary>
-        /// Label placement is stored as style customizations aimed at value-type series labels, not
+        /// Label placement is stored as style customizations aimed at the series (segment) labels, not
         /// as a plain property. Two customizations are pushed. One sets the placement. The other
         /// sets visibility, which is false only for LabelPlacementNone. This is how choosing "none"
         /// hides the labels.
         /// </summary>
         private Core.Chart.Stacked100BarPlotDefinition LabelPlacementChanged(Core.Chart.Stacked100BarPlotDefinition pd, ILabelPlacement value)
         {
-            // Order matters here. The second Pipe reads pd.Style from the definition returned by
+            // Order matters here. The second step reads pd.Style from the definition returned by
             // the first, so the visibility push builds on the style that already carries the new
             // placement. Reading the original style would drop the placement change.
-            pd = pd
-                .Pipe(_ => pd.Style.LabelPlacement.Push(new Core.Modification.Styling.StaticCustomization<ILabelPlacement>(new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Value), value)), _ => pd.Style.WithLabelPlacement(_), _ => pd.WithStyle(_))
-                .Pipe(_ => pd.Style.Visibility.Push(new Core.Modification.Styling.StaticCustomization<Boolean>(new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Value), !(value is LabelPlacementNone))), _ => pd.Style.WithVisibility(_), _ => pd.WithStyle(_));
+            pd = new Core.Modification.Styling.StaticCustomization<ILabelPlacement>(new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default), value).Pipe(pd.Style.LabelPlacement.Push).Pipe(pd.Style.WithLabelPlacement).Pipe(pd.WithStyle);
+            pd = new Core.Modification.Styling.StaticCustomization<Boolean>(new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default), !(value is LabelPlacementNone)).Pipe(pd.Style.Visibility.Push).Pipe(pd.Style.WithVisibility).Pipe(pd.WithStyle);
             return pd;
         }
 

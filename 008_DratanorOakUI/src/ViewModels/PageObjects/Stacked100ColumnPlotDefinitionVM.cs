@@ -139,14 +139,14 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
     }
     
     /// <summary>
-    /// Writes both the placement and the label visibility for plot-level series labels. Choosing
+    /// Writes both the placement and the label visibility for the series (segment) labels. Choosing
     /// LabelPlacementNone hides the labels rather than only clearing a placement. Each step pushes
     /// onto the style returned by the step before it, so the second customization builds on the
     /// first.
     /// </summary>
     private Stacked100ColumnPlotDefinition LabelPlacementChanged(Stacked100ColumnPlotDefinition pd, ILabelPlacement value)
     {
-      pd = new StaticCustomization<ILabelPlacement>(new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Plot), value)
+      pd = new StaticCustomization<ILabelPlacement>(new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default), value)
         .Pipe(pd.Style.LabelPlacement.Push)
         .Pipe(pd.Style.WithLabelPlacement)
         .Pipe(pd.WithStyle);
@@ -154,7 +154,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
       // Visibility follows the placement. Any choice other than LabelPlacementNone turns plot
       // labels on.
       pd = new StaticCustomization<Boolean>(
-          new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Plot), !(value is LabelPlacementNone))
+          new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default), !(value is LabelPlacementNone))
         .Pipe(pd.Style.Visibility.Push)
         .Pipe(pd.Style.WithVisibility)
         .Pipe(pd.WithStyle);

@@ -41,8 +41,8 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             PointDistributionProperty = new PropertyModeEditVM<PointDistribution>(
                 categoryAxisSettings.PointDistribution, 
                 pdVM, 
-                Dratanor.Oak.Core.Enums.SettingMode.Custom, 
-                Dratanor.Oak.Core.Enums.SettingMode.Automatic
+                SettingMode.Manual, 
+                SettingMode.Automatic
                 )
             {
                 SetValueCommand = new RelayCommand<ModableValue<PointDistribution>>(x =>

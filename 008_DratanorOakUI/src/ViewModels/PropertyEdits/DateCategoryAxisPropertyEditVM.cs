@@ -50,7 +50,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
                         // only the maximum replaced.
                         var settings = CalculateNewMaxValue(x);
 
-                        SetValueCommand?.Execute(_dateCategoryAxis.WithMaxValue(settings));
+                        SetValueCommand?.Execute(_dateCategoryAxis with { MaxValue = settings });
                     }
                 )
             };
@@ -66,7 +66,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
                 {
                     var settings = CalculateNewMinValue(x);
                     
-                    SetValueCommand?.Execute(_dateCategoryAxis.WithMinValue(settings));
+                    SetValueCommand?.Execute(_dateCategoryAxis with { MinValue = settings });
                 })
             };
         }
@@ -89,7 +89,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
                 // Takes the largest maximum across all date axes of the plot's vector data; with
                 // no date axes it falls back to one year from now.
                 var highValue = vectorData
-                        .Select(x => x.CategoryAxis)
+                        .Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis)
                         .OfType<DateCategoryAxis>()
                         .Select(x => x.MaxValue)
                         .DefaultIfEmpty(DateTime.Now.AddYears(1))
@@ -113,7 +113,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
                 // Takes the smallest minimum across the plot's date axes, or one year before now
                 // when none exist.
                 var lowValue = vectorData
-                        .Select(x => x.CategoryAxis)
+                        .Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis)
                         .OfType<DateCategoryAxis>()
                         .Select(x => x.MinValue)
                         .DefaultIfEmpty(DateTime.Now.AddYears(-1))

@@ -64,9 +64,9 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 			// The major tick spacing is never negative in the editor, so the lower limit is zero.
 			var valueMajorNumberViewModel = new NumberPropertyEditVM(_valueCategoryAxis.MajorValue.Value){ MinValue = 0};
 
-			// The major spacing offers only Auto and Defined. Max and min use AxisValueMode
+			// The major spacing offers only Automatic and Manual. Max and min use AxisValueMode
 			// instead.
-			ValueAxisMajorProperty = new PropertyModeEditVM<double>(_valueCategoryAxis.MajorValue, valueMajorNumberViewModel, SettingMode.Auto, SettingMode.Defined)
+			ValueAxisMajorProperty = new PropertyModeEditVM<double>(_valueCategoryAxis.MajorValue, valueMajorNumberViewModel, SettingMode.Automatic, SettingMode.Manual)
 			{
 				SetValueCommand = new RelayCommand<ModableValue<double>>(x =>
 				{
@@ -79,33 +79,33 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 		public ICommand SetValueCommand { get; set; }
 
 		/// <summary>
-		/// A value is filled in only when the mode switches into Defined. An edit made while
-		/// already Defined passes through unchanged.
+		/// A value is filled in only when the mode switches into Manual. An edit made while
+		/// already Manual passes through unchanged.
 		/// </summary>
 		private ModableValue<double> CalculateNewMajorValue(ModableValue<double> value)
 		{
-			if (_valueCategoryAxis.MajorValue.Mode != SettingMode.Defined && value.Mode == SettingMode.Defined)
+			if (_valueCategoryAxis.MajorValue.Mode != SettingMode.Manual && value.Mode == SettingMode.Manual)
 			{
 				// The largest major tick across every value axis in the plot data is used. With no
 				// value axes, DefaultIfEmpty makes it 0, so ticks at 1 and 2.5 give 2.5.
 				return
-					ModableValue<double>.Create(_resultInspector.FindVectorArrangeDataForPlot(_plotDefinitionKey).Select(x => x.CategoryAxis)
+					ModableValue<double>.Create(_resultInspector.FindVectorArrangeDataForPlot(_plotDefinitionKey).Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis)
 							.OfType<ValueCategoryAxis>().Select(x => x.MajorTick).DefaultIfEmpty(0).Max(),
-						SettingMode.Defined);
+						SettingMode.Manual);
 			}
 
 			return value;
 		}
 		/// <summary>
-		/// Switching max to Defined fixes it at the largest current axis maximum, so the plot keeps
+		/// Switching max to Manual fixes it at the largest current axis maximum, so the plot keeps
 		/// its visible range. With no value axes the value becomes 0.
 		/// </summary>
 		private ModableValue<double, AxisValueMode> CalculateNewMax(ModableValue<double, AxisValueMode> value)
 		{
-			if (_valueCategoryAxis.MaxValue.Mode != AxisValueMode.Defined && value.Mode == AxisValueMode.Defined)
+			if (_valueCategoryAxis.MaxValue.Mode != AxisValueMode.Manual && value.Mode == AxisValueMode.Manual)
 			{
-				return ModableValue<double, AxisValueMode>.Create(_resultInspector.FindVectorArrangeDataForPlot(_plotDefinitionKey).Select(x => x.CategoryAxis)
-						.OfType<ValueCategoryAxis>().Select(x => x.MaxValue).DefaultIfEmpty(0).Max(), AxisValueMode.Defined);
+				return ModableValue<double, AxisValueMode>.Create(_resultInspector.FindVectorArrangeDataForPlot(_plotDefinitionKey).Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis)
+						.OfType<ValueCategoryAxis>().Select(x => x.MaxValue).DefaultIfEmpty(0).Max(), AxisValueMode.Manual);
 			}
 
 			return value;
@@ -116,10 +116,10 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 		/// </summary>
 		private ModableValue<double, AxisValueMode> CalculateNewMin(ModableValue<double, AxisValueMode> value)
 		{
-			if (_valueCategoryAxis.MinValue.Mode != AxisValueMode.Defined && value.Mode == AxisValueMode.Defined)
+			if (_valueCategoryAxis.MinValue.Mode != AxisValueMode.Manual && value.Mode == AxisValueMode.Manual)
 			{
-				var returnVal = ModableValue<double, AxisValueMode>.Create(_resultInspector.FindVectorArrangeDataForPlot(_plotDefinitionKey).Select(x => x.CategoryAxis)
-						.OfType<ValueCategoryAxis>().Select(x => x.MinValue).DefaultIfEmpty(0).Min(), AxisValueMode.Defined);
+				var returnVal = ModableValue<double, AxisValueMode>.Create(_resultInspector.FindVectorArrangeDataForPlot(_plotDefinitionKey).Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis)
+						.OfType<ValueCategoryAxis>().Select(x => x.MinValue).DefaultIfEmpty(0).Min(), AxisValueMode.Manual);
 				return returnVal;
 			}
 
@@ -150,7 +150,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 				return;
 			}
 			// The field is replaced before the children update. The Calculate methods compare
-			// against it to detect a switch into Defined.
+			// against it to detect a switch into Manual.
 			_valueCategoryAxis = valueCategoryAxisSettings;
 			ValueAxisMinProperty.UpdateValue(_valueCategoryAxis.MinValue);
 			ValueAxisMajorProperty.UpdateValue(_valueCategoryAxis.MajorValue);
