@@ -47,10 +47,7 @@ public sealed class SqlConnector(
         var current = pageResult.DataService;
         // The old data is captured before the import so its keys can be mapped onto the imported
         // data.
-        var oldData = _dataTransformationService.BakeFromStructure(
-            pageObjectKey,
-            isLookupTable: false
-        );
+        var oldData = _dataTransformationService.BakeFromStructure(pageObjectKey);
 
         if (oldData is null)
         {

@@ -11,7 +11,7 @@ public static class StaticCustomizationDuplication
   /// Empty stacks come back as the same instance. Otherwise every customization is kept in its
   /// original order, and its copy, if any, is placed right after it.
   /// </summary>
-  public static StaticCustomizationStack<TValue> DuplicateStackCustomizations<[DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.PublicConstructors | DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties)] TValue>(StaticCustomizationStack<TValue> stack, Func<StaticCustomization<TValue>, StaticCustomization<TValue>?> Duplicate)
+  public static StaticCustomizationStack<TValue> DuplicateStackCustomizations<[DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.PublicConstructors | DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties)] TValue>(this StaticCustomizationStack<TValue> stack, Func<StaticCustomization<TValue>, StaticCustomization<TValue>?> Duplicate)
     => stack.Customizations switch
     {
         { Length: 0 } => stack,

@@ -68,7 +68,7 @@ public sealed class EmbedDataServicesProcess : IProcess<Project, Project>
                         // References to the source sheet inside formulas become constants taken
                         // from the data, since the sheet no longer exists once the service is
                         // dropped.
-                        tableTabular = FormulaRewriter.RewriteSheetReferenceWithConstant(
+                        tableTabular = (TableObjectTabular)FormulaRewriter.RewriteSheetReferenceWithConstant(
                             tableTabular, "", dataWrapper);
 
                         pageObjectData = tableTabular.PageObjectData;
@@ -88,7 +88,7 @@ public sealed class EmbedDataServicesProcess : IProcess<Project, Project>
                         ChartObjectTabular chartTabular =
                             new ChartObjectTabular(pageObjectAsChart, data);
 
-                        chartTabular = FormulaRewriter.RewriteSheetReferenceWithConstant(
+                        chartTabular = (ChartObjectTabular)FormulaRewriter.RewriteSheetReferenceWithConstant(
                             chartTabular, "", dataWrapper);
 
                         pageObjectData = chartTabular.PageObjectData;

@@ -77,7 +77,7 @@ public sealed class EmbedPageObjectDataServicesProcess : IProcess<Project, Proje
             {
                 TableObjectTabular tableTabular = new TableObjectTabular(pageObjectAsTable, data);
 
-                tableTabular = FormulaRewriter.RewriteSheetReferenceWithConstant(tableTabular, "",
+                tableTabular = (TableObjectTabular)FormulaRewriter.RewriteSheetReferenceWithConstant(tableTabular, "",
                     dataWrapper);
 
                 pageObjectData = tableTabular.PageObjectData;
@@ -97,7 +97,7 @@ public sealed class EmbedPageObjectDataServicesProcess : IProcess<Project, Proje
             {
                 ChartObjectTabular chartTabular = new ChartObjectTabular(pageObjectAsChart, data);
 
-                chartTabular = FormulaRewriter.RewriteSheetReferenceWithConstant(chartTabular, "",
+                chartTabular = (ChartObjectTabular)FormulaRewriter.RewriteSheetReferenceWithConstant(chartTabular, "",
                     dataWrapper);
 
                 pageObjectData = chartTabular.PageObjectData;

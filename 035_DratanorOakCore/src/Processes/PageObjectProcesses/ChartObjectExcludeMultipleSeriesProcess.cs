@@ -1,4 +1,5 @@
 using System.Collections.Immutable;
+using Dratanor.Foundation;
 using Dratanor.Library.Functional;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
@@ -21,14 +22,14 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
         /// <inheritdoc />
         public ChartObject Resolve(ChartObject input)
         {
-            var excludeHashSet = input.Structure.Exclude;
+            var excludeHashSet = input.Structure.ExcludeSeries;
             // The set ignores keys that are already there, so excluding a series twice has no
             // effect.
             foreach (var excludeItemKey in _excludeItemKeys)
                 excludeHashSet = excludeHashSet.Add(excludeItemKey);
 
             return excludeHashSet
-                .Pipe(input.Structure.WithExclude)
+                .Pipe(input.Structure.WithExcludeSeries)
                 .Pipe(input.WithStructure);
         }
     }

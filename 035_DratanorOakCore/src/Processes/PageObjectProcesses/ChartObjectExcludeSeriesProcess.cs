@@ -1,3 +1,4 @@
+using Dratanor.Foundation;
 using Dratanor.Library.Functional;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
@@ -19,8 +20,8 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
         /// <inheritdoc />
         public ChartObject Resolve(ChartObject input)
         {
-            return input.Structure.Exclude.Add(_excludeItemKey)
-                .Pipe(input.Structure.WithExclude)
+            return input.Structure.ExcludeSeries.Add(_excludeItemKey)
+                .Pipe(input.Structure.WithExcludeSeries)
                 .Pipe(input.WithStructure);
         }
     }

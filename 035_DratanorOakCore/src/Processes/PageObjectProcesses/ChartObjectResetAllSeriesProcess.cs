@@ -16,8 +16,8 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
         public ChartObject Resolve(ChartObject input)
         {
             return input.Structure
-                .WithExclude(ImmutableHashSet<SeriesKey>.Empty)
-                .WithSeries(ImmutableArray<SeriesDefinition>.Empty)
+                .WithExcludeSeries(ImmutableHashSet<SeriesKey>.Empty)
+                .WithSeries(ImmutableArray<ChartSeriesDefinition>.Empty)
                 .Pipe(input.WithStructure);
         }
     }

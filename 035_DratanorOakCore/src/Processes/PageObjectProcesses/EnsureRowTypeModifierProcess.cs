@@ -24,13 +24,9 @@ public class EnsureRowTypeModifierProcess : IProcess<IModifiablePageObject, IMod
 	{
 		return _dimensionType switch
 		{
-			DimensionType.Horizontal => throw new NotSupportedException(_dimensionType.GetType().ToString()),
-			DimensionType.Vertical => throw new NotSupportedException(_dimensionType.GetType().ToString()),
-			DimensionType.Series => throw new NotSupportedException(_dimensionType.GetType().ToString()),
 			DimensionType.Header => throw new NotSupportedException(_dimensionType.GetType().ToString()),
 			DimensionType.Subheader => throw new NotSupportedException(_dimensionType.GetType().ToString()),
 			DimensionType.Footer => throw new NotSupportedException(_dimensionType.GetType().ToString()),
-			DimensionType.None => throw new NotSupportedException(_dimensionType.GetType().ToString()),
 			_ => throw new NotSupportedException(_dimensionType.GetType().ToString())
 		};
 	}
@@ -53,7 +49,7 @@ public class EnsureRowTypeModifierProcess : IProcess<IModifiablePageObject, IMod
 	public IModifiablePageObject Resolve(IModifiablePageObject pageObject)
 	{
 		// These dimension kinds are returned untouched and never reach modifier creation.
-		if (_dimensionType is DimensionType.Header or DimensionType.Subheader or DimensionType.Footer or DimensionType.None)
+		if (_dimensionType is DimensionType.Header or DimensionType.Subheader or DimensionType.Footer)
 		{
 			return pageObject;
 		}

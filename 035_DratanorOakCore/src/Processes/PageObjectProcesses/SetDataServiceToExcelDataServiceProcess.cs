@@ -1,5 +1,6 @@
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modules;
@@ -53,7 +54,7 @@ public sealed class SetDataServiceToExcelDataServiceProcess : IProcess<Project, 
 			return tableObject;
 		}
 		var pipelineData = new PipelineData(currentData);
-		structure = structure.ToSnapshot(pipelineData).Bake();
+		structure = structure.ToSnapshot(pipelineData, tableObject.Kind, tableObject.LocalizationInfo).Bake();
 		tableObject = tableObject.WithStructure(structure);
 		return (TableObject)PageObjectUniqueCloner.CloneWithKeyMap(tableObject, DataKeyMap);
 	}

@@ -3,6 +3,7 @@ using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Modification.Modifiers.Generation1.Settings;
 using Dratanor.Oak.Core.Modification.Modifiers;
+using System.Collections.Immutable;
 
 namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses;
 
@@ -24,10 +25,10 @@ public sealed class AddPrimaryValueAxisProcess(
             case 0:
             {
                 var valueAxis = ValueAxisSettings
-                    .CreateDefault(input.ChartDirection, isPrimaryReferenceAxis: true)
+                    .CreateDefault(input.ChartDirection)
                     .WithKey(valueAxisKeyGenerator.GetNext());
 
-                input = input.WithValueAxisSettings(valueAxis);
+                input = input.WithValueAxisSettings(ImmutableArray.Create(valueAxis));
 
                 return new ShowValueAxisProcess(valueAxis.Key, preferences)
                     .Resolve(input);

@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Modification.Styling.Targets;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Foundation;
 using System.Collections.Immutable;
 

@@ -7,6 +7,7 @@ namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
    using Dratanor.Oak.Core.Chart;
    using Dratanor.Oak.Core.Modification.Modifiers.Settings;
    using Dratanor.Oak.Core.Modification.Styling;
+   using Dratanor.Oak.Core.SyntaxStructure;
 
    public sealed class SetLabelFontStyleProcess : IProcess<IPlotDefinition, IPlotDefinition>
    {
@@ -27,14 +28,14 @@ namespace Dratanor.Oak.Core.Processes.PlotDefinitionProcesses
          // Definitions without static styling pass through unchanged.
          if (!(input is IStaticStylePlotDefinition staticLabel)) return input;
 
-         // The customization is pushed onto the existing font style stack, that stack is put into
-         // a copy of the style, and that style into a copy of the definition; the input itself is
-         // not changed.
-         return
-            new StaticCustomization<ImmutableFontStyle>(_target, _fontStyle)
-               .Pipe(staticLabel.Style.FontStyle.Push)
-               .Pipe(staticLabel.Style.WithFontStyle)
-               .Pipe(staticLabel.WithStyle);
+         // The weight, style and underline of the font style are pushed onto the style's font weight,
+         // font style and font underline stacks, that style is put into a copy of the definition; the
+         // input itself is not changed.
+         return staticLabel.Style
+            .Pipe(s => s.WithFontWeight(s.FontWeight.Push(_target, new ActualFontWeightValue(_fontStyle.Weight))))
+            .Pipe(s => s.WithFontStyle(s.FontStyle.Push(_target, new ActualFontStyleValue(_fontStyle.Style))))
+            .Pipe(s => s.WithFontUnderline(s.FontUnderline.Push(_target, new ActualFontUnderlineValue(_fontStyle.Underline))))
+            .Pipe(staticLabel.WithStyle);
       }
    }
 }

@@ -1,3 +1,4 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Configuration;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Duplication;
 using Dratanor.Oak.Core.DocumentModel;
