@@ -5,5 +5,4 @@ namespace Dratanor.Oak.Core.ErrorHandling;
 /// </summary>
 public interface IExceptionHandler
 {
-    void Handle(Exception e);
 }

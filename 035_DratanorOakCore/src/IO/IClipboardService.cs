@@ -31,13 +31,7 @@ public interface IClipboardService : IDisposable
 
     bool HasGruntData();
 
-    Task<ClipboardContent> GetContentTypeAsync();
-
-    Task<IResourceData?> GetResourceDataAsync();
-
     Task<T?> GetResourceDataAsync<T>() where T : class, IResourceData;
-
-    Task<bool> HasExcelDataAsync();
 
     Task<bool> HasGruntDataAsync();
 }

@@ -12,10 +12,4 @@ public interface IFileCache
 	/// <paramref name="source"/> first when it is not cached yet.
 	/// </summary>
 	Task<IFileCacheLease> GetAsync(string path, Func<Stream, Task> source);
-
-	/// <summary>
-	/// Like <see cref="GetAsync"/>, but null when <paramref name="source"/> reports that it could not
-	/// write the file.
-	/// </summary>
-	Task<IFileCacheLease?> TryGetAsync(string path, Func<Stream, Task<bool>> source);
 }

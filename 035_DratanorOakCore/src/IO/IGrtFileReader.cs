@@ -1,4 +1,3 @@
-using System.IO;
 namespace Dratanor.Oak.Core.IO;
 
 /// <summary>
@@ -6,9 +5,4 @@ namespace Dratanor.Oak.Core.IO;
 /// </summary>
 public interface IGrtFileReader
 {
-    GrtFileHeader ReadHeader(Stream stream);
-
-    GrtFileMeta ReadMeta(string path);
-
-    ResourceDataPackage ReadResourcePackage(string path);
 }

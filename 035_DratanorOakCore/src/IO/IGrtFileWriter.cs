@@ -5,5 +5,4 @@ namespace Dratanor.Oak.Core.IO;
 /// </summary>
 public interface IGrtFileWriter
 {
-    void Write(string path, GrtFileMeta meta, ResourceDataPackage resourceDataPackage);
 }

@@ -2,7 +2,4 @@ namespace Dratanor.Oak.Core.IO;
 
 public interface IPasteServiceConfiguration
 {
-    bool Charts { get; }
-
-    bool ReadSpreadsheetML { get; }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Xml.Linq;
-
 namespace Dratanor.Oak.Core.ReflectConverters
 {
 	/// <summary>
@@ -9,10 +6,5 @@ namespace Dratanor.Oak.Core.ReflectConverters
 	/// </summary>
 	public interface IXmlContentConverter
 	{
-		bool CanConvert(Type type);
-
-		object Read(XElement element, Type type, IXmlContentSerializer serializer);
-
-		void Write(object value, XElement element, Type type, IXmlContentSerializer serializer);
 	}
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Xml.Linq;
-
 namespace Dratanor.Oak.Core.ReflectConverters
 {
 	/// <summary>
@@ -8,8 +5,5 @@ namespace Dratanor.Oak.Core.ReflectConverters
 	/// </summary>
 	public interface IXmlContentSerializer
 	{
-		object Deserialize(XElement element, Type type);
-
-		void Serialize(object value, XElement element, Type type);
 	}
 }

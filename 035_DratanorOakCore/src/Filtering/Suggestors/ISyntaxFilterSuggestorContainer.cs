@@ -9,8 +9,4 @@ namespace Dratanor.Oak.Core.Filtering.Suggestors;
 public interface ISyntaxFilterSuggestorContainer
 {
     IEnumerable<FilterSuggestion> SuggestFilters(InclusionType inclusionType);
-
-    IEnumerable<FilterSuggestion> SuggestFilters(ISelectionPipeline selectionPipeline, InclusionType inclusionType);
-
-    IEnumerable<FilterSuggestion> SuggestFilters(PageObjectKey pageObjectKey, InclusionType inclusionType);
 }
