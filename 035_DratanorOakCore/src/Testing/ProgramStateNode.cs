@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
 using System.Collections.Immutable;
 using Dratanor.Serialization.Composites;
 
@@ -7,9 +5,9 @@ namespace Dratanor.Oak.Core.Testing
 {
     /// <summary>
     /// One named part of the program state that a test snapshot reports: named values and the parts
-    /// below it. It is filled with collection initializers, as nodes or as name and value pairs.
+    /// below it.
     /// </summary>
-    public class ProgramStateNode : IEnumerable<ProgramStateNode>
+    public class ProgramStateNode
     {
         public ProgramStateNode(string name)
         {
@@ -21,29 +19,6 @@ namespace Dratanor.Oak.Core.Testing
         public string Name { get; }
 
         public ImmutableDictionary<string, int> Values { get; private set; } = ImmutableDictionary<string, int>.Empty;
-
-        public void Add(ProgramStateNode child)
-        {
-            this.Children = this.Children.Add(child);
-        }
-
-        /// <summary>
-        /// Setting a name again replaces its value.
-        /// </summary>
-        public void Add(string name, int value)
-        {
-            this.Values = this.Values.SetItem(name, value);
-        }
-
-        public IEnumerator<ProgramStateNode> GetEnumerator()
-        {
-            return ((IEnumerable<ProgramStateNode>)this.Children).GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return this.GetEnumerator();
-        }
 
         public sealed class Serializer : CompositeSerializer<ProgramStateNode>
         {
