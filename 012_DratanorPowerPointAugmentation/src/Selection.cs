@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using System.Linq;
 using Dratanor.Office;
 using Dratanor.Office.Exceptions;
 using Dratanor.PowerPoint.Augmentation;
@@ -25,6 +26,14 @@ namespace Dratanor.PowerPoint.Augmentation {
                 default:
                     return ImmutableArray<IObject>.Empty;
             }
+        }
+
+        /// <summary>
+        /// The selected shapes that have a text frame (the margin tools read and set its margins).
+        /// </summary>
+        internal static ImmutableArray<IFeatureTextFrame> GetSelectedTextFrames(this ISelection selection)
+        {
+            return selection.GetSelectedObjects().OfType<IFeatureTextFrame>().Where(x => x.HasTextFrame).ToImmutableArray();
         }
 
         /// <summary>
