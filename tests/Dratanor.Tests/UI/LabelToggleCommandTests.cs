@@ -1,6 +1,6 @@
 using Dratanor.Events;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
@@ -25,21 +25,6 @@ public class LabelToggleCommandTests
             public void Execute() => execute();
             public bool TryExecute() { execute(); return true; }
         }
-    }
-
-    [Fact]
-    public void SwitchingTheTotalLabelsOnSendsTheirVisibilityCommandForThePlot()
-    {
-        var commands = new RecordingCommands();
-        var plotDefinitionKey = PlotDefinitionKey.CreateUnique();
-        var toggle = new BarTotalLabelsToggleVM(plotDefinitionKey, PageObjectKey.CreateUnique(), commands);
-
-        toggle.State = true;
-
-        var command = Assert.IsType<SetLabelVisibilityCommand>(Assert.Single(commands.Executed));
-        Assert.True(command.LabelVisible);
-        Assert.Equal(plotDefinitionKey, command.PlotDefinitionKey);
-        Assert.IsType<AllTotalLabelsCustomizationTarget>(command.Target);
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Dratanor.Foundation;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Contexts;
 using Dratanor.Oak.Core.Modification.Modifiers;

@@ -1,0 +1,191 @@
+using System.Collections.Immutable;
+using Dratanor.Analytics;
+using Dratanor.Data.DataServices;
+using Dratanor.Data.Extensions;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Localization;
+using Dratanor.Data.Readers;
+using Dratanor.Elements.Primitives;
+using Dratanor.Elements.Text;
+using Dratanor.Events;
+using Dratanor.Foundation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
+using Dratanor.History;
+using Dratanor.Library.Geometry;
+using Dratanor.Library.Serializable.Typography;
+using Dratanor.Logging;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.Behavior.Evaluators;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.Designs;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Environment;
+using Dratanor.Oak.Core.Migrators;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Pipelines;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties;
+using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Tests.PowerPoint;
+using Dratanor.WebApi.Models;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
+using Dratanor.Oak.Core.CalcEngine;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Content;
+using Dratanor.Oak.Core.DocumentManagers;
+using Dratanor.Oak.Core.DocumentModel.Templating;
+using Dratanor.Oak.Core.OptionProviders;
+using Dratanor.Oak.Core.SelectionSystem;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using SimpleInjector;
+using SimpleInjector.Lifestyles;
+using Xunit;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
+
+namespace Dratanor.Tests.UI;
+
+/// <summary>
+/// A chart toolbox toggle sends its command through the command container as the output adapter
+/// joins it, over a session's project pipeline that lays the chart out.
+/// </summary>
+public sealed class ChartToolboxCommandTests
+{
+    private sealed class NoLicenceYet : ILicenseCapabilityEvaluatorFactory
+    {
+        private sealed class Disabled(LicenseCapability capability) : ILicenseCapabilityEvaluator
+        {
+            private EventSource<ICommandEvaluator, EventArgs> _canExecuteChanged;
+            public LicenseCapability Capability { get; } = capability;
+            public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
+            public bool CanExecute() => false;
+            public void Dispose() { }
+        }
+
+        public ILicenseCapabilityEvaluator Create(LicenseCapability capability) => new Disabled(capability);
+        public void Dispose() { }
+    }
+
+    private sealed class NoProgressDisplay : IProgressRecorder
+    {
+        private sealed class Recording : IProgressRecording
+        {
+            public void Report(ProgressState progress) { }
+            public void Dispose() { }
+        }
+
+        public IProgressRecording Record() => new Recording();
+    }
+
+    // Text is measured as 6 points a character, so layouts do not need WPF.
+    private sealed class FixedWidthTextMeasurer : ITextMeasurer
+    {
+        public TextMeasureResult Measure(ReadOnlySpan<char> text, ImmutableFont font) => Measure(text.ToString(), font);
+        public TextMeasureResult Measure(string text, ImmutableFont font) => new(text.Length * 6, font.Size * 0.8, font.Size * 0.2, 0);
+        public Size MeasureText(ReadOnlySpan<char> text, ImmutableFont font) => MeasureText(text.ToString(), font);
+        public Size MeasureText(string text, ImmutableFont font) => new(text.Length * 6, font.Size);
+        public Size MeasureText(string text, Size availableSize, ImmutableFont font, TextWrapping wrapping, TextTrimming textTrimming) => MeasureText(text, font);
+    }
+
+    // A presentation the host has open with a page holding a stacked column chart over the static
+    // sample data, its project pipeline and a window's selection pipeline, and the command container
+    // with the label visibility handler as the generated registrations name it.
+    private sealed class Session : IDisposable
+    {
+        private readonly Container _container = new();
+        private readonly Scope _scope;
+
+        public Session(PageObjectKey key)
+        {
+            IPresentation presentation = new HostDeck(HostDeck.Slide(256, 1)).Presentation;
+            var project = new ProjectInitializer(FakeHost.Create<ILegacyMigration>(),
+                FakeHost.Create<IColorEnvironment>(("ColorSchemes", new List<IResourceColorScheme>()))).Initialize(presentation);
+            var calibri = new SystemFontFamilyReference(ImmutableFontFamily.Default, FontFamilyKey.Create(ImmutableFontFamily.Default), "Calibri");
+            var systemFonts = FakeHost.Create<IFontRepository>(("Fonts", ImmutableArray.Create(calibri)),
+                ("ResolveReference", new Func<FontFamilyKey, Maybe<SystemFontFamilyReference>>(x => x == calibri.Key ? calibri : Maybe<SystemFontFamilyReference>.Empty)));
+            var fonts = new PresentationSessionFontRepositoryFactory(systemFonts).Create(presentation);
+            var flags = new FlagRepository();
+            var processes = new ProjectPipelineProcessFactory2(flags, new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), flags),
+                new ThemeColorVariationGenerator(), FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>(), new DesignFactory());
+
+            var service = StaticDataService.Create(DataServiceKey.CreateUnique(),
+                new EmbeddedData(StaticChartDataReader.Instance.Read().ToDenseDataStorage(), 1, 1));
+            var plot = StackedBarWithLinePlotDefinition.CreateVertical(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+                UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)).WithKey(PlotDefinitionKey.CreateUnique());
+            var chart = ChartObject.Create(key, service.Key, CustomPositionDefinition.Create(100, 80, 400, 300),
+                ModifierCollection.Empty, ChartStructure.Create(plot, DimensionDirection.Row), TagCollection.Create(), LocalizationInfo.Invariant);
+            var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+            project = project.WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, chart)])).WithDataServices(service);
+
+            ProjectPipeline = new ProjectPipeline(project, processes.CreateProcess(new ExternalReferenceResolverFactory(fonts)));
+            Inspector = new ResultInspector(ProjectPipeline, new ResultInspection());
+            var selection = new SelectionPipeline(ProjectPipeline, Inspector, new ApplicationLogger());
+
+            _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
+            _container.Register<ICommandHandler<SetLabelVisibilityCommand, ICommandContext>, SetLabelVisibilityCommandHandler>(Lifestyle.Scoped);
+            _container.RegisterInstance<IResultInspector>(Inspector);
+            _scope = AsyncScopedLifestyle.BeginScope(_container);
+
+            Commands = new StatefulCommandHandlerContainer<ICommandContext>(
+                commands => () => new PowerPointCommandContext(selection, ProjectPipeline, History, commands),
+                new ScopedDependencyFactory(_scope),
+                new NoProgressDisplay(),
+                new EmptyMetricsTracker(),
+                new CommandEvaluatorResolver(new NoLicenceYet()));
+        }
+
+        public ProjectPipeline ProjectPipeline { get; }
+        public ResultInspector Inspector { get; }
+        public HistoryStack History { get; } = new();
+        public StatefulCommandHandlerContainer<ICommandContext> Commands { get; }
+
+        public PlotDefinitionKey Plot(PageObjectKey key) =>
+            Inspector.FindPageObjectResult<ChartObjectResult>(key)!.PlotDefinitions.Single().PlotDefinitionKey;
+
+        public int TotalLabels(PageObjectKey key) =>
+            Inspector.FindPageObjectResult<ChartObjectResult>(key)!.Package.FindBySelector(new TotalLabelSelector()).Count();
+
+        public void Dispose()
+        {
+            _scope.Dispose();
+            _container.Dispose();
+        }
+    }
+
+    [Fact]
+    public void The_total_labels_toggle_shows_the_stacked_charts_totals_through_its_command_and_reads_them_back()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(key);
+        var toggle = new BarTotalLabelsToggleVM(session.Plot(key), key, session.Commands);
+        toggle.Update(session.ProjectPipeline.LastResult);
+        Assert.Equal(0, session.TotalLabels(key));
+        Assert.False(toggle.State);
+
+        toggle.State = true;
+
+        // One total label a category, laid out in the chart; one history step.
+        Assert.True(session.TotalLabels(key) > 0);
+        Assert.Equal(1, session.History.CurrentCount);
+        toggle.Update(session.ProjectPipeline.LastResult);
+        Assert.True(toggle.State);
+
+        toggle.State = false;
+        Assert.Equal(0, session.TotalLabels(key));
+
+        session.History.Undo();
+        toggle.Update(session.ProjectPipeline.LastResult);
+        Assert.True(toggle.State);
+    }
+}
