@@ -37,15 +37,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
         public void Render(Graphics graphics, IEnumerable<IRenderArtifact> artifacts)
         {
-            // Text outline turns on all three outline options together; the watermark is
-            // independent of it.
+            // Text outline turns on all the text outlines together; the watermark is independent
+            // of it.
             var options = DebugRenderOptions.None;
             if (_isTextOutlineEnabled)
-                options |= DebugRenderOptions.GraphicsTextOutline | DebugRenderOptions.RendererTextOutline |
-                           DebugRenderOptions.FocusAreasTextOutline;
+                options |= DebugRenderOptions.Text;
 
             if (_isWatermarkEnabled)
-                options |= DebugRenderOptions.RenderWatermark;
+                options |= DebugRenderOptions.Watermark;
 
             _inner.Render(graphics, artifacts, options);
         }

@@ -93,15 +93,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
 		private void AddDebugWaterMark(Graphics graphics, IEnumerable<IRenderArtifact> artifacts, DebugRenderOptions renderOptions)
 		{
-			// The watermark is drawn only when the HighlightRenderingEngine flag is set, and any
-			// other flags may be set with it.
-			if ((renderOptions & DebugRenderOptions.HighlightRenderingEngine) != DebugRenderOptions.HighlightRenderingEngine)
+			// The watermark is drawn only when the Watermark flag is set, and any other flags may be
+			// set with it.
+			if ((renderOptions & DebugRenderOptions.Watermark) != DebugRenderOptions.Watermark)
 				return;
 
 			// The label is anchored 10 units inside the top-left corner of the combined bounds of
 			// all artifacts, so it follows the drawn content rather than the surface origin.
 			var bounds = ArtifactRenderingModule.GetDrawBounds(Rectangle.Empty, artifacts);
-			var native = WinformsUnitConversion.Convert(bounds);
+			var native = bounds.Convert();
 			var brush = new SolidBrush(System.Drawing.Color.FromArgb(100, 0, 0, 255));
 
 			graphics.DrawString("GDI", new Font("Arial", 10, FontStyle.Bold), brush, native.X + 10, native.Y + 10);
@@ -112,7 +112,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 			if ( SizeIsZero ( chevronArtifact.Bounds ) )
 				return;
 
-			ImmutableArray<PointF> chevronPoints = SvgElementsRenderer.CalculateChevronPoints(chevronArtifact).Select(WinformsUnitConversion.Convert).ToImmutableArray();
+			// A chevron has at most six vertices; only the first written ones are drawn.
+			Span<Dratanor.Library.Geometry.Point> vertices = stackalloc Dratanor.Library.Geometry.Point[6];
+			chevronArtifact.WriteChevronPoints(vertices, out var written);
+			ImmutableArray<PointF> chevronPoints = vertices.Slice(0, written).ToArray().Select(point => point.Convert()).ToImmutableArray();
 
 			using (GraphicsPath gp = new GraphicsPath())
 			{
@@ -166,7 +169,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
 			// The decoded image is disposed after drawing, so every call decodes the content
 			// again.
-			using (Image image = Image.FromStream(imageArtifact.ImageContent.GetStream()))
+			using (Image image = Image.FromStream(new MemoryStream(imageArtifact.ImageContent.ToArray())))
 			{
 				graphics.DrawImage(image, imageArtifact.Bounds.Convert());
 			}
@@ -249,7 +252,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 				// Dash pattern values are taken as multiples of the pen width, as GDI+ defines
 				// them.
 				if (!lineArtifact.Line.IsSolid)
-					pen.DashPattern = lineArtifact.Line.Definition;
+					pen.DashPattern = lineArtifact.Line.Definition.ToArray();
 				
 				pen.StartCap = lineArtifact.StartCap.Convert();
 				pen.EndCap = lineArtifact.EndCap.Convert();
@@ -322,7 +325,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 					using (var pen = new Pen(scaledColor, (float)pathArtifact.Stroke.Thickness))
 					{
 						if (! pathArtifact.Line.IsSolid)
-							pen.DashPattern = pathArtifact.Line.Definition;
+							pen.DashPattern = pathArtifact.Line.Definition.ToArray();
 						pen.StartCap = pathArtifact.StartCap.Convert();
 						pen.EndCap = pathArtifact.EndCap.Convert();
 			
@@ -390,7 +393,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 					{
 						//n.b. Leaving Pen StartCap and EndCap to default value of Flat, as per PowerPoint implementation.
 						pen.DashStyle = DashStyle.Custom;
-						pen.DashPattern = shapeArtifact.BorderStyle.Definition;
+						pen.DashPattern = shapeArtifact.BorderStyle.Definition.ToArray();
 					}
 		
 					graphics.DrawPath(pen, gp);
@@ -582,7 +585,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
 		private static bool IsColorVisible(Dratanor.Elements.Primitives.HatchBrush brush)
 		{
-			return IsColorVisible(brush.Foreground) || IsColorVisible(brush.Background);
+			return IsColorVisible(brush.ForegroundColor) || IsColorVisible(brush.BackgroundColor);
 		}
 
 		private static bool IsColorVisible(Dratanor.Elements.Primitives.IBrush brush)

@@ -294,8 +294,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
             private void ProgressReporterOnStatusChanged(IProgressReporter sender, Library.Events.EventArguments.DataEventArgs<ProgressStatus> args)
             {
-                // Any status other than Busy hides the indicator.
-                Boolean isBusy = args.Value == ProgressStatus.Busy;
+                // Any status other than Running hides the indicator.
+                Boolean isBusy = args.Value == ProgressStatus.Running;
                 InvokeOnIndicatorDispatcher(delegate(BusyIndicator indicator) { indicator.IsBusy = isBusy; });
             }
 

@@ -202,10 +202,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
                 throw new InvalidOperationException("Cannot initialize global ui manager more than once");
             }
 
+            // The listener keeps the subscription for the manager's lifetime; its token is not kept.
             _listener.SubscribeWeak<IApplication, Library.Events.EventArguments.DataEventArgs<IApplicationWindow>>(
                          _application.ActiveWindowChanged,
-                         OnActiveWindowChanged)
-                     .ManagedByCallerUnsafe();
+                         OnActiveWindowChanged);
 
             // Syncs with the window that is already active, because the subscription only reports
             // later changes.

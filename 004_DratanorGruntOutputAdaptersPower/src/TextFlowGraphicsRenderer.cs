@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Linq;
-using System.Windows;
 using Dratanor.Elements.Artifacts;
 using Dratanor.Elements.Text;
 using Dratanor.Elements.Text.Results;
@@ -34,12 +33,11 @@ public static class TextFlowGraphicsRenderer
     stringFormat.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
     return stringFormat;
   });
-  private static ITextMeasurer s_textMeasurer = new WinformsTextMeasurer();
   private static ConcurrentDictionary<ImmutableTypeface, TypeFaceInfo> s_typefaceCache = new();
 
   public static void DrawTextFlowArtifact(Graphics graphics, TextFlowArtifact textFlowArtifact, DebugRenderOptions renderOptions)
   {
-    var bounds = WinformsUnitConversion.Convert(textFlowArtifact.Bounds);
+    var bounds = textFlowArtifact.Bounds.Convert();
     var blocks = textFlowArtifact.TextBlocks;
     var layoutSize = textFlowArtifact.LayoutSize;
 
@@ -53,7 +51,7 @@ public static class TextFlowGraphicsRenderer
     graphics.TranslateTransform(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
     graphics.RotateTransform((float)textFlowArtifact.Rotation);
     graphics.TranslateTransform(-(float)layoutSize.Width / 2f, -(float)layoutSize.Height / 2f);
-    DrawTextFlowBlocks(graphics, WinformsUnitConversion.Convert(layoutSize), blocks, renderOptions);
+    DrawTextFlowBlocks(graphics, new SizeF((float)layoutSize.Width, (float)layoutSize.Height), blocks, renderOptions);
 
     graphics.Restore(graphicsScope);
   }
@@ -93,83 +91,45 @@ public static class TextFlowGraphicsRenderer
     return new TypeFaceInfo(fontFamily, fontStyle, ascent, lineSpacing);
   }
 
+  /// <summary>
+  /// The lines are placed as the SVG renderer places them: each line's own offset (indentation and
+  /// list bullets are laid out into it) for left alignment, the free width for right alignment.
+  /// </summary>
   private static void DrawTextFlowBlocks(Graphics graphics, SizeF size, ImmutableArray<TextFlowBlock> blocks, DebugRenderOptions renderOptions)
   {
-    if (renderOptions.HasFlag(DebugRenderOptions.Container))
+    if (renderOptions.HasFlag(DebugRenderOptions.TextContainer))
       graphics.DrawRectangle(s_penDebugTextContainer, 0, 0, size.Width, size.Height);
 
     var containerWidth = size.Width;
-    var marginLeft = 0f;
-    var marginTop = 0f;
 
-    var partX = marginLeft;
-    var partY = marginTop;
+    var partY = 0f;
     foreach (var block in blocks)
     {
-      // Each indent level shifts the line by 35 units.
-      var indentation = (float)(block.IndentLevel * 35d);
       for (var i = 0; i < block.Lines.Count; i++)
       {
         var line = block.Lines[i];
-        switch (block.TextAlignment)
+        var partX = block.TextAlignment switch
         {
-          case TextAlignment.Left:
-            partX = marginLeft + indentation;
-            break;
-          case TextAlignment.Right:
-            // For Right and Center alignment, the free space is measured after the indentation is
-            // removed from the container width.
-            partX = marginLeft + indentation + (float)(containerWidth - indentation - line.Width);
-            break;
-          case TextAlignment.Center:
-            partX = marginLeft + indentation + (float)(containerWidth - indentation - line.Width) / 2f;
-            break;
-          default:
-            throw new NotSupportedException();
-        }
+          TextAlignment.Left => (float)line.XOffset,
+          TextAlignment.Right => (float)(containerWidth - line.Width),
+          TextAlignment.Center => (float)((containerWidth - line.Width + line.XOffset) / 2d),
+          _ => throw new NotSupportedException()
+        };
 
-        // The bullet goes only on a block's first line and takes its font and colour from that
-        // line's first segment; this assumes the line has at least one segment.
-        if (i == 0)
-        {
-          var bulletText = TextFlowBlock.GetBullet(block.BulletStyle, block.ListIndex);
-          if (!string.IsNullOrEmpty(bulletText))
-          {
-            var segment = line.Segments.First();
-            var fontInfo = GetFontInfo(segment.Font);
-            var brush = WinformsUnitConversion.ConvertToBrush(segment.Color);
-            var width = s_textMeasurer.MeasureText(bulletText, segment.Font).Width;
-            var bulletIndentation = fontInfo.LineSpacing / 6f;
-            // The bullet uses at least the block's BulletIndentation, so text after a short bullet
-            // still lines up. Adding it to the indentation carries the shift into every later line
-            // of the block.
-            var bulletWidth = (float)Math.Max(width, block.BulletIndentation);
-            // With right alignment, the bullet is drawn to the left of the text rather than
-            // pushing the text past the right edge.
-            if (block.TextAlignment == TextAlignment.Right)
-              partX -= bulletWidth;
-            var marginY = fontInfo.Baseline;
-            // The segment's top is placed so its font ascent lands on the line baseline; the
-            // baseline offset then raises the text (superscript) or lowers it.
-            var actualSegmentY = partY + (float)line.Baseline - marginY - (float)segment.BaselineOffset;
-            graphics.DrawString(bulletText, fontInfo.Font, brush, partX - bulletIndentation, actualSegmentY);
-            partX += bulletWidth;
-            indentation += bulletWidth;
-          }
-        }
-
-        if (renderOptions.HasFlag(DebugRenderOptions.Text))
+        if (renderOptions.HasFlag(DebugRenderOptions.TextLine))
           graphics.DrawRectangle(s_penDebugTextLine, partX, partY, (float)line.Width, (float)line.Height);
 
         foreach (var segment in line.Segments)
         {
           var fontInfo = GetFontInfo(segment.Font);
           var text = segment.Text;
-          var brush = WinformsUnitConversion.ConvertToBrush(segment.Color);
+          using var brush = new SolidBrush(segment.Color.Convert());
+          // The segment's top is placed so its font ascent lands on the line baseline; the
+          // baseline offset then raises the text (superscript) or lowers it.
           var marginY = fontInfo.Baseline;
           var actualSegmentY = partY + (float)line.Baseline - marginY - (float)segment.BaselineOffset;
           graphics.DrawString(text, fontInfo.Font, brush, partX, actualSegmentY, s_stringFormat.Value);
-          if (renderOptions.HasFlag(DebugRenderOptions.Text))
+          if (renderOptions.HasFlag(DebugRenderOptions.TextSegment))
             graphics.DrawRectangle(s_penDebugTextSegment, partX, actualSegmentY, (float)segment.Width, (float)segment.TextHeight);
           partX += (float)segment.Width;
         }

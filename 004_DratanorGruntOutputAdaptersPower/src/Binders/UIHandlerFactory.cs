@@ -2,6 +2,7 @@ using System;
 using Dratanor.Analytics;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Services;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming;
 using Dratanor.Input;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
@@ -58,6 +59,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
 		private readonly IProjectBinder _projectBinder;
 
+		private readonly IProjectInspection _projectInspection;
+
 		private readonly IProjectPipeline _projectPipeline;
 
 		private readonly ISelectionPipeline _selectionPipeline;
@@ -73,7 +76,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 		/// <summary>
 		/// Every dependency is checked here, so Create never has to deal with a missing service.
 		/// </summary>
-		public UIHandlerFactory(ITopLevelExceptionHandler topLevelExceptionHandler, IKeyHandler keyHandler, IProgressReporter progressReporter, IClipboardDataService clipboardDataService, IThemeColorVariationGenerator variationGenerator, IConfiguration configuration, IEnvironment environment, IUiOperationIdTransformer idTransformer, IMetricsTracker metricsTracker, ICellToolboxProducer cellToolboxProducer, IHotkeyListener hotkeyListener, INonBlockingDispatcher nonBlockingDispatcher, IOverlayWindowFactory overlayWindowFactory, IPageObjectControlHandlerFactory pageObjectControlHandlerFactory, IHighlightPipeline highlightPipeline, ISelectionPipeline selectionPipeline, Dratanor.Grunt.OutputAdapters.PowerPoint.UI.IUIOperationHandlerConfigurationFactory iUIOperationHandlerConfigurationFactory, IWindowsNativeService windowsNativeService, IProjectPipeline projectPipeline, ISlideInterfaceModel slideInterfaceModel, IDocumentWindow documentWindow, IProjectBinder projectBinder)
+		public UIHandlerFactory(ITopLevelExceptionHandler topLevelExceptionHandler, IKeyHandler keyHandler, IProgressReporter progressReporter, IClipboardDataService clipboardDataService, IThemeColorVariationGenerator variationGenerator, IConfiguration configuration, IEnvironment environment, IUiOperationIdTransformer idTransformer, IMetricsTracker metricsTracker, ICellToolboxProducer cellToolboxProducer, IHotkeyListener hotkeyListener, INonBlockingDispatcher nonBlockingDispatcher, IOverlayWindowFactory overlayWindowFactory, IPageObjectControlHandlerFactory pageObjectControlHandlerFactory, IHighlightPipeline highlightPipeline, ISelectionPipeline selectionPipeline, Dratanor.Grunt.OutputAdapters.PowerPoint.UI.IUIOperationHandlerConfigurationFactory iUIOperationHandlerConfigurationFactory, IWindowsNativeService windowsNativeService, IProjectPipeline projectPipeline, ISlideInterfaceModel slideInterfaceModel, IDocumentWindow documentWindow, IProjectBinder projectBinder, IProjectInspection projectInspection)
 		{
 			this._topLevelExceptionHandler = topLevelExceptionHandler ?? throw new ArgumentNullException("topLevelExceptionHandler");
 			this._keyHandler = keyHandler ?? throw new ArgumentNullException("keyHandler");
@@ -97,6 +100,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 			this._slideInterfaceModel = slideInterfaceModel ?? throw new ArgumentNullException("slideInterfaceModel");
 			this._documentWindow = documentWindow ?? throw new ArgumentNullException("documentWindow");
 			this._projectBinder = projectBinder ?? throw new ArgumentNullException("projectBinder");
+			this._projectInspection = projectInspection ?? throw new ArgumentNullException("projectInspection");
 		}
 
 		/// <summary>
@@ -105,10 +109,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 		/// </summary>
 		public IUIHandler Create(Dratanor.Oak.Core.IWindow window)
 		{
-			// Recent colours come from the project binder, so swatches include the recently used
-			// colours alongside the theme variations.
-			ColorSwatchSourceFactory colorSwatchSource = new ColorSwatchSourceFactory(window, this._configuration, this._projectBinder.RecentColors, this._variationGenerator);
-			ColorSchemeResolverFactory colorSchemeResolver = new ColorSchemeResolverFactory(window, this._variationGenerator);
+			// Recent colours come from the window's presentation, so swatches include the recently
+			// used colours alongside the theme variations.
+			ColorSwatchSourceFactory colorSwatchSource = new ColorSwatchSourceFactory(window, this._configuration, new PowerPointRecentColorCollection(this._documentWindow), this._variationGenerator);
+			ColorSchemeResolverFactory colorSchemeResolver = new ColorSchemeResolverFactory(window, this._projectInspection, this._variationGenerator);
 			// The argument order must match the UIHandler constructor exactly; several parameters
 			// share interface types only by position, and a swap will not always fail to compile.
 			return new UIHandler(window, this._documentWindow, this._keyHandler, this._nonBlockingDispatcher, this._progressReporter, this._projectPipeline, this._slideInterfaceModel, this._clipboardDataService, colorSwatchSource, colorSchemeResolver, this._configuration, this._idTransformer, this._environment, this._metricsTracker, this._cellToolboxProducer, this._topLevelExceptionHandler, this._hotkeyListener, this._overlayWindowFactory, this._pageObjectControlHandlerFactory, this._highlightPipeline, this._selectionPipeline, this._iUIOperationHandlerConfigurationFactory, this._windowsNativeService);

@@ -145,6 +145,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IWindowBinderFactory, ScopedWindowBinderFactory>(Lifestyle.Singleton);
             container.Register<IWindowBinder, WindowBinder>(Lifestyle.Scoped);
             container.Register<IUIHandlerFactory, UIHandlerFactory>(Lifestyle.Scoped);
+            RegisterWindowScope(container);
 
             // Export and mail: copies saved as presentation or PDF, baked on request.
             container.Register<IPresentationExport, PresentationExport>(Lifestyle.Singleton);
@@ -159,6 +160,79 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
             container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);
             container.Register<PowerPointRibbonConfiguration>(Lifestyle.Singleton);
+        }
+
+        /// <summary>
+        /// The services of one document window, resolved in the scope that ScopedWindowBinderFactory
+        /// opens for it: the items it sets there (session, project binder, document window, location
+        /// resolver, native finder, page name service), and what the window's binder, command
+        /// container, interface handler and overlay are built over.
+        /// </summary>
+        private static void RegisterWindowScope(Container container)
+        {
+            RegisterScopeItem<ISession>(container);
+            RegisterScopeItem<IProjectBinder>(container);
+            RegisterScopeItem<IDocumentWindow>(container);
+            RegisterScopeItem<Oak.Core.Storage.IProjectLocationResolver>(container);
+            RegisterScopeItem<INativeFinder>(container);
+            RegisterScopeItem<Oak.Core.DocumentModel.IPageNameService>(container);
+
+            // The session's pipeline, result inspector and history, and the window's own UI manager
+            // with its selection and highlight pipelines over them.
+            container.Register<Oak.Core.Processes.IProjectPipeline>(() => container.GetInstance<ISession>().Pipeline, Lifestyle.Scoped);
+            container.Register<Oak.Core.Processes.IResultInspector>(() => container.GetInstance<ISession>().ResultInspector, Lifestyle.Scoped);
+            container.Register<Dratanor.History.HistoryStack>(() => container.GetInstance<ISession>().History, Lifestyle.Scoped);
+            container.Register<IUIManager>(() => container.GetInstance<IUIManagerFactory>().Create(container.GetInstance<ISession>()), Lifestyle.Scoped);
+            container.Register<Oak.Core.Processes.Selection.ISelectionPipeline>(() => container.GetInstance<IUIManager>().SelectionPipeline, Lifestyle.Scoped);
+            container.Register<Oak.Core.Processes.Highlighting.IHighlightPipeline>(() => container.GetInstance<IUIManager>().HighlightPipeline, Lifestyle.Scoped);
+            container.Register<IWindow, Window>(Lifestyle.Scoped);
+            container.Register<Oak.Core.Resources.IScopedDependencyFactory, ScopedDependencyFactory>(Lifestyle.Scoped);
+
+            // The window's slide interface (the grunt tools need their licence capability), its
+            // command container (each command passed through the dispatcher) and the ribbon buttons
+            // bound to that container.
+            container.Register<ISlideInterfaceModel>(() => new SlideInterfaceModel(
+                container.GetInstance<IDocumentWindow>(),
+                container.GetInstance<Oak.Core.Processes.Selection.ISelectionPipeline>(),
+                container.GetInstance<Oak.Core.Configuration.IConfiguration>(),
+                new Oak.Core.Behavior.Evaluators.LicenseCapabilityEvaluator(container.GetInstance<IApplicationStateManager>(), Dratanor.WebApi.Models.LicenseCapability.GruntTool)), Lifestyle.Scoped);
+            container.Register<IStatefulCommandHandlerContainerFactory, StatefulCommandHandlerContainerFactory>(Lifestyle.Scoped);
+            container.RegisterDecorator<IStatefulCommandHandlerContainerFactory, DispatcherStatefulCommandHandlerContainerFactory>(Lifestyle.Scoped);
+            container.Register<Oak.Core.Behavior.IStatefulCommandHandlerContainer>(() => container.GetInstance<IStatefulCommandHandlerContainerFactory>().Create(), Lifestyle.Scoped);
+            container.Register<IRibbonButtonManager>(() => container.GetInstance<IRibbonButtonManagerFactory>().Create(container.GetInstance<Oak.Core.Behavior.IStatefulCommandHandlerContainer>()), Lifestyle.Scoped);
+
+            // The interface: the handler the window's factory makes, and the overlay beside it, with
+            // the operation table over both.
+            container.Register<IUIHandler>(() => container.GetInstance<IUIHandlerFactory>().Create(container.GetInstance<IWindow>()), Lifestyle.Scoped);
+            container.Register<IOverlayUserInterface, OverlayUserInterface>(Lifestyle.Scoped);
+            container.Register<Oak.UI.Behaviors.IVisualStateInfluencer, Oak.UI.Behaviors.VisualStateInfluencer>(Lifestyle.Scoped);
+            container.Register<UI.IUIOperationHandlerConfigurationFactory, UI.UIOperationHandlerConfigurationFactory>(Lifestyle.Scoped);
+            container.Register<Dratanor.UI.WindowOverlay.IOverlayWindowFactory, Dratanor.UI.WindowOverlay.OverlayWindowFactory>(Lifestyle.Singleton);
+            container.Register<Oak.UI.Services.IWindowsNativeService, WindowsNativeService>(Lifestyle.Singleton);
+            container.Register<INonBlockingDispatcher, NonBlockingDispatcher>(Lifestyle.Singleton);
+            container.Register<IForceDropMenuAlignmentService, ForceDropMenuAlignmentService>(Lifestyle.Singleton);
+            container.Register<Oak.Core.DataServiceManagement.IConnectedDataServiceRepository, Oak.Core.DataServiceManagement.ConnectedDataServiceRepository>(Lifestyle.Scoped);
+
+            // Once the window's binder is built, its UI manager learns the window, command container
+            // and handler, and the handler its operation table over the overlay.
+            container.RegisterInitializer<WindowBinder>(windowBinder =>
+            {
+                var scope = Lifestyle.Scoped.GetCurrentScope(container);
+                var uiManager = scope.GetInstance<IUIManager>();
+                uiManager.SetWindow(windowBinder.Window);
+                uiManager.SetCommandHandlerContainer(windowBinder.Commands);
+                uiManager.SetHandler(windowBinder.UIHandler);
+                (windowBinder.UIHandler as UIHandler)?.Load(windowBinder.Commands, scope.GetInstance<IOverlayUserInterface>());
+            });
+        }
+
+        /// <summary>
+        /// A service that the window's scope holds as an item, set by ScopedWindowBinderFactory.
+        /// </summary>
+        private static void RegisterScopeItem<TService>(Container container)
+            where TService : class
+        {
+            container.Register<TService>(() => (TService)Lifestyle.Scoped.GetCurrentScope(container).GetItem(typeof(TService)), Lifestyle.Scoped);
         }
     }
 }

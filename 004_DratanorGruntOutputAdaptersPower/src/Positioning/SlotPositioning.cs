@@ -108,31 +108,27 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Positioning
             var isVisible = false;
             switch (placeholder.PlaceholderShapeType)
             {
-                case PlaceholderShapeType.Header:
-                case PlaceholderShapeType.Footer:
-                case PlaceholderShapeType.Subtitle:
-                case PlaceholderShapeType.DateTime:
-                case PlaceholderShapeType.Date:
-                case PlaceholderShapeType.SlideNumber:
-                case PlaceholderShapeType.Number:
-                case PlaceholderShapeType.SmartArtNode:
-                case PlaceholderShapeType.SmartArtOrgChart:
+                case PlaceholderShapeType.PlaceholderHeader:
+                case PlaceholderShapeType.PlaceholderFooter:
+                case PlaceholderShapeType.PlaceholderSubtitle:
+                case PlaceholderShapeType.PlaceholderDate:
+                case PlaceholderShapeType.PlaceholderSlideNumber:
                     isVisible = false;
                     break;
                 // Table and chart leave isVisible false, so they are rejected too.
-                case PlaceholderShapeType.Table:
-                case PlaceholderShapeType.Chart:
+                case PlaceholderShapeType.PlaceholderTable:
+                case PlaceholderShapeType.PlaceholderChart:
                     break;
-                case PlaceholderShapeType.MediaClip:
-                case PlaceholderShapeType.Bitmap:
-                case PlaceholderShapeType.Body:
-                case PlaceholderShapeType.Title:
-                case PlaceholderShapeType.CenterTitle:
-                case PlaceholderShapeType.Vertical:
-                case PlaceholderShapeType.VerticalText:
-                case PlaceholderShapeType.Object:
-                case PlaceholderShapeType.OrgChart:
-                case PlaceholderShapeType.Media:
+                case PlaceholderShapeType.PlaceholderMediaClip:
+                case PlaceholderShapeType.PlaceholderBitmap:
+                case PlaceholderShapeType.PlaceholderBody:
+                case PlaceholderShapeType.PlaceholderTitle:
+                case PlaceholderShapeType.PlaceholderCenterTitle:
+                case PlaceholderShapeType.PlaceholderVerticalObject:
+                case PlaceholderShapeType.PlaceholderVerticalBody:
+                case PlaceholderShapeType.PlaceholderObject:
+                case PlaceholderShapeType.PlaceholderOrgChart:
+                case PlaceholderShapeType.PlaceholderPicture:
                     isVisible = true;
                     break;
             }

@@ -55,7 +55,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Selection
                 // The host selection is cleared and the page object alone becomes the pipeline's
                 // selection, replacing whatever was selected before.
                 _documentWindow.Unselect();
-                PageSelection pageSelection = _selectionPipeline.LastResult.Selection.SelectOnly(selectableItem);
+                PageSelection pageSelection = PageSelection.Create(selectableItem);
                 _selectionPipeline.Push(pageSelection);
             }
             else

@@ -30,7 +30,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 
         public override int GetHashCode()
         {
-            return Foundation.HashCode.Combine(Value);
+            return System.HashCode.Combine(Value);
         }
     }
 }

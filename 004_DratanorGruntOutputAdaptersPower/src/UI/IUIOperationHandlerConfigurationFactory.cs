@@ -8,11 +8,11 @@ using Dratanor.UI.WindowOverlay;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 {
 	/// <summary>
-	/// Builds the operation type to handler table for one interface handler, using its overlay,
-	/// panels and slide control.
+	/// Builds the operation type to handler table for one interface handler, using the window's
+	/// command container and its overlay (with its panels and slide control).
 	/// </summary>
 	public interface IUIOperationHandlerConfigurationFactory
 	{
-		Dratanor.Library.Collections.TypeMapper<IUIOperationHandler> Create(UIHandler uiHandler, IStatefulCommandHandlerContainer commands, IOverlay overlay, IVisualStateInfluencer visualStateInfluencer, NotificationPanel notificationPanel, SlideInterfaceControl slideInterfaceControl);
+		Dratanor.Library.Collections.TypeMapper<IUIOperationHandler> Create(UIHandler uiHandler, IStatefulCommandHandlerContainer commands, IOverlayUserInterface userInterface);
 	}
 }

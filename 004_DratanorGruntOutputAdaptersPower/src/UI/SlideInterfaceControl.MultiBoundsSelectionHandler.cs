@@ -155,7 +155,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 					}
 					else
 					{
-						pageSelection = pageSelection.SelectOnly(selection);
+						pageSelection = PageSelection.Create(selection);
 						_selectionPipeline.Push(pageSelection);
 						_documentWindow.Unselect();
 					}

@@ -9,6 +9,7 @@ using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.UI.Behavior.Operations;
 using Dratanor.Oak.UI.Behaviors;
+using Dratanor.Oak.UI.Operations;
 using Dratanor.Oak.UI.Services;
 using Dratanor.UI.WindowOverlay;
 
@@ -50,26 +51,26 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 		/// mapper, so a new operation type with no entry falls through to it rather than failing at
 		/// registration.
 		/// </summary>
-		public TypeMapper<IUIOperationHandler> Create(UIHandler uiHandler, Dratanor.Oak.Core.Behavior.IStatefulCommandHandlerContainer commands, IOverlay overlay, IVisualStateInfluencer visualStateInfluencer, NotificationPanel notificationPanel, SlideInterfaceControl slideInterfaceControl)
+		public TypeMapper<IUIOperationHandler> Create(UIHandler uiHandler, Dratanor.Oak.Core.Behavior.IStatefulCommandHandlerContainer commands, IOverlayUserInterface userInterface)
 		{
 			TypeMapper<IUIOperationHandler> typeMapper = new TypeMapper<IUIOperationHandler>(new FallbackUIOperationHandler());
 			typeMapper.Add<UIFloatingAutoCloseOperation>(new UIFloatingAutoCloseOperationHandler());
 			// One floating handler serves both opening floating windows and closing the unpinned
 			// ones, so both operations act on the same handler instance and its state.
-			UIFloatingOperationHandler uIFloatingOperationHandler = new UIFloatingOperationHandler(overlay, this._documentWindow, this._keyHandler, visualStateInfluencer, this._idTransformer);
+			UIFloatingOperationHandler uIFloatingOperationHandler = new UIFloatingOperationHandler(userInterface.Overlay, this._documentWindow, this._keyHandler, userInterface.VisualStateInfluencer, this._idTransformer);
 			typeMapper.Add<UIFloatingOperation>(uIFloatingOperationHandler);
 			typeMapper.Add<CloseUnpinnedFloatingWindowsUiOperation>(uIFloatingOperationHandler);
-			typeMapper.Add<UINotificationOperation>(new UINotificationOperationHandler(notificationPanel));
-			// The collision box and native paste handlers take the interface handler itself, so
-			// they act on the same window this table belongs to.
-			typeMapper.Add<UICollisionBoxOverlayOperation>(new UICollisionBoxOverlayOperationHandler(uiHandler));
-			typeMapper.Add<UIWindowOperation>(new UIWindowOperationHandler(overlay));
-			typeMapper.Add<SelectKeyshapeUIOperation>(new SelectKeyshapeUIOperationHandler(slideInterfaceControl));
-			typeMapper.Add<PositionObjectUiOperation>(new PositionObjectUiOperationHandler(slideInterfaceControl));
-			typeMapper.Add<PickInsertionPositionUIOperation>(new PickInsertionPositionUIOperationHandler(slideInterfaceControl));
+			typeMapper.Add<UINotificationOperation>(new UINotificationOperationHandler(userInterface));
+			// The native paste handler takes the interface handler itself, and the others the
+			// window's overlay, so they act on the same window this table belongs to.
+			typeMapper.Add<UICollisionBoxOverlayOperation>(new UICollisionBoxOverlayOperationHandler(userInterface));
+			typeMapper.Add<UIWindowOperation>(new UIWindowOperationHandler(userInterface));
+			typeMapper.Add<SelectKeyshapeUIOperation>(new SelectKeyshapeUIOperationHandler(userInterface));
+			typeMapper.Add<PositionObjectUiOperation>(new PositionObjectUiOperationHandler(userInterface));
+			typeMapper.Add<PickInsertionPositionUIOperation>(new PickInsertionPositionUIOperationHandler(userInterface));
 			typeMapper.Add<PasteNativeUIOperation>(new PasteNativeUIOperationHandler(uiHandler));
-			typeMapper.Add<PopupWindowUiOperation>(new PopupWindowUiOperationHandler(overlay));
-			typeMapper.Add<ApplicationStateUiOperation>(new ApplicationStateUiOperationHandler(overlay, this._environment, this._stateManager, commands));
+			typeMapper.Add<PopupWindowUiOperation>(new PopupWindowUiOperationHandler(userInterface));
+			typeMapper.Add<ApplicationStateUiOperation>(new ApplicationStateUiOperationHandler(userInterface.Overlay, this._environment, this._stateManager, commands));
 			// The toolbox handler is shared in the same way, so opening toolboxes and closing
 			// unpinned toolboxes see the same instance.
 			UIFloatingToolboxOperationHandler uIFloatingToolboxOperationHandler = new UIFloatingToolboxOperationHandler(this._windowsNativeService, this._idTransformer, this._hotkeyListener);

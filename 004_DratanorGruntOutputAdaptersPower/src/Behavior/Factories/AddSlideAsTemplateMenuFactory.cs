@@ -37,7 +37,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Factories
     /// The three menu factories differ only in the ID made from their own type, so each context
     /// menu gets its own button ID for the same action.
     /// </summary>
-    public abstract class AddSlideAsTemplateFactoryBase : IRibbonButtonFactory
+    public abstract class AddSlideAsTemplateFactoryBase : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly string s_name = "Save as Grunt template";
 

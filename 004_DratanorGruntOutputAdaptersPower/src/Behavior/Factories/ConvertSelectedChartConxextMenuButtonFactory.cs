@@ -10,7 +10,7 @@ using JetBrains.Annotations;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Factories
 {
     [UsedImplicitly]
-    public sealed class ConvertSelectedChartConxextMenuButtonFactory : IRibbonButtonFactory
+    public sealed class ConvertSelectedChartConxextMenuButtonFactory : IRibbonButtonFactory, IIdentifiableElementFactory, IElementFactory<UnsizedButtonElement>
     {
         private static readonly string s_name = "Convert to Grunt chart";
 

@@ -5,7 +5,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.V2.Theming
 
     using Color = global::Grunt.Chromatics.Color;
 
-    public sealed class PowerPointRecentColorCollection : IPowerPointRecentColorCollection
+    public sealed class PowerPointRecentColorCollection : IPowerPointRecentColorCollection, IRecentColorCollection
     {
         private readonly IExtraColors _extraColors;
 

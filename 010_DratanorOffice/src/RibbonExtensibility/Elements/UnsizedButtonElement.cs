@@ -7,7 +7,7 @@ namespace Dratanor.Office.Extensibility.Elements
     /// A button without a size attribute, used inside menus, drop-downs and button groups.
     /// </summary>
     public class UnsizedButtonElement
-        : ElementBase, IDropDownChild, IButtonGroupChild, IMenuChild
+        : ElementBase, IDropDownChild, IButtonGroupChild, IMenuChild, IContextMenuChild
     {
         public static UnsizedButtonElement CreateAction(
             string id,
