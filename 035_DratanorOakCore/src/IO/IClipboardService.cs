@@ -1,3 +1,4 @@
+using Dratanor.Data.Primitives.Excel;
 using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.IO;
@@ -29,15 +30,15 @@ public interface IClipboardService : IDisposable
 
     bool HasExcelData();
 
+    /// <summary>
+    /// The workbook and range of the Excel cells on the clipboard, read now; false when the
+    /// clipboard holds none or they come from a workbook not saved yet.
+    /// </summary>
+    bool TryGetExcelAddress(out ExcelAddress excelAddress);
+
     bool HasGruntData();
 
-    Task<ClipboardContent> GetContentTypeAsync();
-
-    Task<IResourceData?> GetResourceDataAsync();
-
     Task<T?> GetResourceDataAsync<T>() where T : class, IResourceData;
-
-    Task<bool> HasExcelDataAsync();
 
     Task<bool> HasGruntDataAsync();
 }
