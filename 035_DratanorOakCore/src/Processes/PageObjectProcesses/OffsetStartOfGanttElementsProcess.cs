@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using Dratanor.Foundation;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
 
@@ -23,7 +24,7 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
         {
             return activity with
             {
-                Processes = activity.Processes.Select(MapProcess).ToImmutableList()
+                Processes = activity.Processes.Select(MapProcess).ToFunctionalList()
             };
         }
 
@@ -55,7 +56,7 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
         {
             return structure with
             {
-                Activities = structure.Activities.Select(MapActivities).ToImmutableList(),
+                Swimlanes = structure.Swimlanes.Select(swimlane => swimlane with { Activities = swimlane.Activities.Select(MapActivities).ToImmutableList() }).ToImmutableList(),
             };
         }
 

@@ -125,6 +125,7 @@ public sealed class ResultCommandHistoryTests
             _container.Register<ICommandHandler<InsertDimensionsCommand, ICommandContext>, InsertDimensionsCommandHandler>(Lifestyle.Scoped);
             _container.Register<ICommandHandler<InsertChartSeriesCommand, ICommandContext>, InsertChartSeriesCommandHandler>(Lifestyle.Scoped);
             _container.Register<ICommandHandler<ToggleBoldCommand, ICommandContext>, ToggleStaticBoldCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<ClearTableObjectCellsCommand, ICommandContext>, ClearTableObjectCellsCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<ISelectionPipeline>(Selection);
             _container.RegisterInstance<IUniqueKeyGenerator<SeriesKey>>(UniqueKeyGenerator.Create(() => SeriesKey.CreateUnique()));
             _container.RegisterInstance<IUniqueKeyGenerator<DataDimensionKey>>(UniqueKeyGenerator.Create(() => DataDimensionKey.CreateUnique()));
@@ -163,6 +164,16 @@ public sealed class ResultCommandHistoryTests
                 .Select(path => package.ResolveValue<FontWeight, FontWeightProperty>(path)).ToArray();
         }
 
+        // The text of each cell, row by row, as the table's result shows it.
+        public string[][] Texts(PageObjectKey key)
+        {
+            var result = Inspector.FindPageObjectResult<TableObjectResult>(key)!;
+            var table = new TableObjectTabular(result);
+            return Enumerable.Range(0, result.Structure.Rows.Length)
+                .Select(row => Enumerable.Range(0, result.Structure.Columns.Length).Select(column => table.GetCell(row, column).Content.ToPlainText()).ToArray())
+                .ToArray();
+        }
+
         public StructureDimensionKey[] SelectedRows(PageObjectKey key) =>
             Selection.LastResult.PageObjectSelections.OfType<TableObjectSelectionResult>().Single(x => x.PageObjectKey == key)
                 .TableObjectSelection.RowSelections.Select(x => x.StructureDimensionKey).ToArray();
@@ -180,6 +191,20 @@ public sealed class ResultCommandHistoryTests
         var table = TableObject.Create(key, LocalizationInfo.Invariant)
             .WithPosition(CustomPositionDefinition.Create(100, 80, 400, 300))
             .WithData(new EmbeddedOverridableData(EmbeddedData.CreateEmpty(2, 3)));
+        var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+        return project.WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, table)]));
+    };
+
+    // A page with a table of two columns and three rows whose cells read "r0c0" ... "r2c1".
+    private static Func<Project, Project> WithFilledTable(PageObjectKey key) => project =>
+    {
+        var data = EmbeddedData.CreateEmpty(2, 3);
+        foreach (var (row, r) in data.Rows.Select((x, i) => (x, i)))
+            foreach (var (column, c) in data.Columns.Select((x, i) => (x, i)))
+                data = data.SetCell(new CellDataKey(column.Key, row.Key), new ContentCell(Text.FromString($"r{r}c{c}")));
+        var table = TableObject.Create(key, LocalizationInfo.Invariant)
+            .WithPosition(CustomPositionDefinition.Create(100, 80, 400, 300))
+            .WithData(new EmbeddedOverridableData(data));
         var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
         return project.WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, table)]));
     };
@@ -278,5 +303,30 @@ public sealed class ResultCommandHistoryTests
         Assert.All(session.SelectedWeights(key), weight => Assert.Equal(FontWeights.Bold, weight));
         session.History.Undo();
         Assert.Equal(before, session.SelectedWeights(key));
+    }
+
+    [Fact]
+    public void Clearing_the_selected_cell_of_a_table_empties_that_cell_only_and_undo_brings_its_text_back()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(WithFilledTable(key));
+        var before = session.Texts(key);
+        Assert.Equal(["r0c0", "r0c1"], before[0]);
+
+        // The cell of the first row and second column selected: the table has more rows than
+        // columns, so reading its index pair column first would empty another cell.
+        var result = session.Inspector.FindPageObjectResult<TableObjectResult>(key)!;
+        var cell = new CellStructureKey(result.Structure.Columns[1].StructureKey, result.Structure.Rows[0].StructureKey);
+        session.Selection.Push(new SelectPageObjectsProcess([TableObjectSelection.Create(key).SelectCells([new CellSelection(cell)])]));
+
+        session.Commands.Bake(new ClearTableObjectCellsCommand(key)).Execute();
+
+        var cleared = session.Texts(key);
+        Assert.Equal("", cleared[0][1]);
+        Assert.Equal(before.SelectMany(x => x).Where(x => x != "r0c1"), cleared.SelectMany(x => x).Where(x => x != ""));
+        Assert.Equal(1, session.History.CurrentCount);
+
+        session.History.Undo();
+        Assert.Equal(before, session.Texts(key));
     }
 }
