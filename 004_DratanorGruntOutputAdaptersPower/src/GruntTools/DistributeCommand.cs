@@ -93,7 +93,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			}
 
 			var input = slideObjects.ToBoundsRepresentation(_configuration);
-			var mode = considerConstraints ? DistributeMode.RespectConstraints : DistributeMode.Normal;
+			var mode = considerConstraints ? DistributeMode.RespectConstraints : DistributeMode.ByTargets;
 			var constraints = CalculateConstraints(pageSetup, orientation, mode, input);
 
 			// Positions are computed first and applied afterwards through one SetBoundsCommand run

@@ -28,7 +28,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             {
                 // Edges within 0.1 units of the current minimum count as equal, so items that are
                 // almost aligned share the leftmost set instead of replacing it.
-                if (input[i].Bounds.Left.IsWithinUnitsFrom(minLeft, threshold: 0.1))
+                if (input[i].Bounds.Left.IsWithinUnitsFrom(minLeft, 0.1))
                 {
                     left = left.Add(i);
                 }
@@ -40,7 +40,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
                     left = ImmutableHashSet.Create(i);
                 }
 
-                if (input[i].Bounds.Right.IsWithinUnitsFrom(maxRight, threshold: 0.1))
+                if (input[i].Bounds.Right.IsWithinUnitsFrom(maxRight, 0.1))
                 {
                     right = right.Add(i);
                 }
@@ -74,7 +74,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             for (var i = 1; i < input.Length; i++)
             {
                 // Edges within 0.1 units of the current top count as ties and join the set.
-                if (input[i].Bounds.Top.IsWithinUnitsFrom(minTop, threshold: 0.1))
+                if (input[i].Bounds.Top.IsWithinUnitsFrom(minTop, 0.1))
                 {
                     top = top.Add(i);
                 }
@@ -84,7 +84,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
                     top = ImmutableHashSet.Create(i);
                 }
 
-                if (input[i].Bounds.Bottom.IsWithinUnitsFrom(maxBottom, threshold: 0.1))
+                if (input[i].Bounds.Bottom.IsWithinUnitsFrom(maxBottom, 0.1))
                 {
                     bottom = bottom.Add(i);
                 }
@@ -195,7 +195,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
         }
 
         /// <summary>
-        /// In Snap mode the range becomes the outermost top and bottom of the selection, so the
+        /// By targets (the snapping mode) the range becomes the outermost top and bottom of the selection, so the
         /// outer items stay where they are and only the inner ones move.
         /// </summary>
         private static ImmutableArray<IBoundsRepresentation> DistributeVertical(ImmutableArray<IBoundsRepresentation> input, DistributeConstraints constraints, DistributeMode mode)
@@ -209,7 +209,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var (start, end, spanningItems) = CalculatBoundsVertical(input);
 
             // Adjust constraints to snap instead of calculating margin.
-            constraints = new DistributeConstraints(start, end);
+            constraints = new DistributeConstraints(start, end, 0);
 
             // Spanning items are left out of the spacing and added back unchanged at the end, so
             // the output order differs from the input order.
@@ -233,7 +233,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             var (start, end, spanningItems) = CalculatBoundsHorizontal(input);
 
             // Adjust constraints to snap instead of calculating margin.
-            constraints = new DistributeConstraints(start, end);
+            constraints = new DistributeConstraints(start, end, 0);
 
             // Full-width items would take up the whole range, so they are left out and appended
             // unmoved.
@@ -244,10 +244,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 
         public ImmutableArray<IBoundsRepresentation> Distribute(ImmutableArray<IBoundsRepresentation> input, Orientation orientation, DistributeConstraints constraints, DistributeMode mode)
         {
-            // Snap needs at least three items, because with two the outer items are all there is
+            // Distributing by targets needs at least three items, because with two the outer items are all there is
             // and nothing is left to move. An empty selection is returned as it is.
             if (input.Length == 0 ||
-                (mode == DistributeMode.Snap && input.Length < 3))
+                (mode == DistributeMode.ByTargets && input.Length < 3))
             {
                 return input;
             }

@@ -2,6 +2,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Office.Augmentation;
 using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
