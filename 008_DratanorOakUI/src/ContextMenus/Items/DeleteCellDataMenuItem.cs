@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Dratanor.Library;
 using Dratanor.Input;
 using Dratanor.Oak.Core;
-using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.UI.Adapters;
 using Dratanor.UI.WpfControls;
@@ -28,7 +28,7 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
             // A fresh command is built on each call, so every opened menu clears the page object
             // the item was created for.
             var command = new ClearTableObjectCellsCommand(_pageObjectKey);
-            return new ExtendedContextMenuItem(new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(command)), "Clear cells", Meta.AbstractIcons.GarbageCan, ModifierKey.None + Key.Delete);
+            return new ExtendedContextMenuItem(new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(command)), "Clear cells", Library.Meta.AbstractIcons.GarbageCan, ModifierKey.None + Key.Delete);
         }
     }
 }

@@ -109,7 +109,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
             var options = new List<OptionVM<LegendSortingMode>>
                 {
                     OptionVM.Create(LegendSortingMode.Visual, "Visual"),
-                    OptionVM.Create(LegendSortingMode.Reversed, "Reversed visual")
+                    OptionVM.Create(LegendSortingMode.ReversedVisual, "Reversed visual")
                 };
 
             const AbstractIcons sortingIcon = AbstractIcons.List;
