@@ -4,6 +4,7 @@ using System.Windows.Input;
 using Dratanor.Foundation;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;
+using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Tracking;
 

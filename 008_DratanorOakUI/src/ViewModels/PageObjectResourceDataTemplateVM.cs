@@ -46,6 +46,6 @@ namespace Dratanor.Oak.UI.ViewModels
 
         private NotifyTask<BitmapSource> CreateThumbnailPreview() =>
             NotifyTask.Create(
-                Task.Run(() => _previewGenerator.CreatePreview(_template, width: 600)));
+                Task.Run(() => _previewGenerator.CreatePreview(_template, decodePixelWidth: 600)));
     }
 }
