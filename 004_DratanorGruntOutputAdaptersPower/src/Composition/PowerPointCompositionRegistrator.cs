@@ -188,14 +188,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IWindow, Window>(Lifestyle.Scoped);
             container.Register<Oak.Core.Resources.IScopedDependencyFactory, ScopedDependencyFactory>(Lifestyle.Scoped);
 
-            // The window's slide interface (the grunt tools need their licence capability), its
+            // The window's slide interface (the grunt tools need their licence capability, PowerTools,
+            // as LicenseCapabilityEvaluatorFactory's grunt tools evaluator reads it), its
             // command container (each command passed through the dispatcher) and the ribbon buttons
             // bound to that container.
             container.Register<ISlideInterfaceModel>(() => new SlideInterfaceModel(
                 container.GetInstance<IDocumentWindow>(),
                 container.GetInstance<Oak.Core.Processes.Selection.ISelectionPipeline>(),
                 container.GetInstance<Oak.Core.Configuration.IConfiguration>(),
-                new Oak.Core.Behavior.Evaluators.LicenseCapabilityEvaluator(container.GetInstance<IApplicationStateManager>(), Dratanor.WebApi.Models.LicenseCapability.GruntTool)), Lifestyle.Scoped);
+                new Oak.Core.Behavior.Evaluators.LicenseCapabilityEvaluator(container.GetInstance<IApplicationStateManager>(), Dratanor.WebApi.Models.LicenseCapability.PowerTools)), Lifestyle.Scoped);
             container.Register<IStatefulCommandHandlerContainerFactory, StatefulCommandHandlerContainerFactory>(Lifestyle.Scoped);
             container.RegisterDecorator<IStatefulCommandHandlerContainerFactory, DispatcherStatefulCommandHandlerContainerFactory>(Lifestyle.Scoped);
             container.Register<Oak.Core.Behavior.IStatefulCommandHandlerContainer>(() => container.GetInstance<IStatefulCommandHandlerContainerFactory>().Create(), Lifestyle.Scoped);

@@ -54,10 +54,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
             
             // SubTree capture keeps mouse input on this control and its children while the user
             // picks a drop point, so clicks on the drop points still reach them.
-            _mouseService = new MouseCaptureService<PageObjectPositionControl>(
-                    instance     : this,
-                    captureDepth : CaptureMode.SubTree,
-                    trackDrag    : true);
+            _mouseService = new MouseCaptureService<PageObjectPositionControl>(this, CaptureMode.SubTree, true);
             // Capture release is the single path that ends a move, whether it comes from a
             // command, a click or a cancel, so the layer is hidden and the drop points are cleared
             // here.

@@ -23,7 +23,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
 
         public override Geometry MakeGeometry(GeometryPackage geometryPackage)
         {
-            Geometry geometry = new RectangleGeometry(geometryPackage.BoundingBox);
+            Geometry geometry = new System.Windows.Media.RectangleGeometry(geometryPackage.BoundingBox);
             // The transform is set after adding handles so the flip mirrors outline and handles
             // together.
             geometry = AddSelectionPoints(geometry, geometryPackage);

@@ -162,7 +162,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
       var widenedGeometry = geometry.GetWidenedPathGeometry(new Pen(Brushes.White, thickness + 12));
 
       // Endpoint handles are added only when the shape is selected in some way.
-      if (geometryPackage.SelectionState != SelectionState.Unselected)
+      if (geometryPackage.SelectionState != ObjectSelectionState.NotSelected)
       {
         var size = geometryPackage.ResizeGizmoSize;
         var endPoint = new EllipseGeometry(points.End, size, size);

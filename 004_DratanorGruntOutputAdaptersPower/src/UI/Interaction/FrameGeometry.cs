@@ -45,10 +45,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
     public override Geometry MakeGeometry(GeometryPackage geometryPackage)
     {
       var boundingBox = geometryPackage.BoundingBox;
-      Geometry geometry = new RectangleGeometry(boundingBox);
+      Geometry geometry = new System.Windows.Media.RectangleGeometry(boundingBox);
       var smallerDimension = boundingBox.Height > boundingBox.Width ? boundingBox.Width : boundingBox.Height;
       var thickness = _frame.FrameThickness * smallerDimension;
-      Geometry innerRectangle = new RectangleGeometry(
+      Geometry innerRectangle = new System.Windows.Media.RectangleGeometry(
         new Rect(boundingBox.Left + thickness,
                  boundingBox.Top + thickness,
                  boundingBox.Width - thickness * 2,

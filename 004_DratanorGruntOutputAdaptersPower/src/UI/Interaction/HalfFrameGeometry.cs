@@ -74,7 +74,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
       Geometry geometry = new PathGeometry(new[] { pathFigure });
       // The inner rectangle keeps the full width and height. Only its offset matters, because
       // anything past the box falls outside the triangle.
-      Geometry innerRectangle = new RectangleGeometry(
+      Geometry innerRectangle = new System.Windows.Media.RectangleGeometry(
         new Rect(boundingBox.Left + yAdjustment,
                  boundingBox.Top + xAdjustment,
                  boundingBox.Width,

@@ -31,8 +31,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
             var x = boundingBox.Left + (isLeft ? 0 : halfWidth);
             var y = boundingBox.Top + (isTop ? 0 : halfHeight);
 
-            var mask = new RectangleGeometry(boundingBox, radius, radius);
-            var subMask = new RectangleGeometry(new Rect(x, y, halfWidth, halfHeight));
+            var mask = new System.Windows.Media.RectangleGeometry(boundingBox, radius, radius);
+            var subMask = new System.Windows.Media.RectangleGeometry(new Rect(x, y, halfWidth, halfHeight));
 
             Geometry.Combine(mask, subMask, GeometryCombineMode.Intersect, Transform.Identity);
             // The quarter minus the rounded rectangle leaves only the thin sliver outside the arc,

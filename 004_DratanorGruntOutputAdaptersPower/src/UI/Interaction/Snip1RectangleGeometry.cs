@@ -44,7 +44,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
          Rect boundingBox = geometryPackage.BoundingBox;
          double cornerSize = GetAdjustment(boundingBox);
 
-         Geometry geometry = new RectangleGeometry(boundingBox);
+         Geometry geometry = new System.Windows.Media.RectangleGeometry(boundingBox);
          geometry = SnipCorner(geometry, boundingBox, cornerSize, Corner.TopRight);
 
          geometry = AddOutline(geometry);

@@ -52,7 +52,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
          double cornerSize1 = rawCornerSize1;
          double cornerSize2 = rawCornerSize2;
 
-         Geometry geometry = new RectangleGeometry(boundingBox);
+         Geometry geometry = new System.Windows.Media.RectangleGeometry(boundingBox);
          // Top-left pairs with bottom-right and top-right with bottom-left, so opposite corners
          // share a size. Changing one pair leaves the other pair's diagonal as it is.
          geometry = SnipCorner(geometry, boundingBox, cornerSize1, Corner.TopLeft);

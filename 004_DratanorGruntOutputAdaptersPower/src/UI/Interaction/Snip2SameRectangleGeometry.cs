@@ -53,7 +53,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
          double cornerSize1 = rawCornerSize1;
          double cornerSize2 = rawCornerSize2;
 
-         Geometry geometry = new RectangleGeometry(boundingBox);
+         Geometry geometry = new System.Windows.Media.RectangleGeometry(boundingBox);
          // Both top corners use cornerSize1 and both bottom corners use cornerSize2, matching the
          // handles.
          geometry = SnipCorner(geometry, boundingBox, cornerSize1, Corner.TopLeft);

@@ -53,7 +53,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
          double cornerSize1 = rawCornerSize1;
          double cornerSize2 = rawCornerSize2;
 
-         Geometry geometry = new RectangleGeometry(boundingBox);
+         Geometry geometry = new System.Windows.Media.RectangleGeometry(boundingBox);
          // The round is applied before the snip. Each call works on a different corner, so they
          // only interfere if the two sizes together exceed the width.
          geometry = RoundCorner(geometry, boundingBox, cornerSize1, Corner.TopLeft);

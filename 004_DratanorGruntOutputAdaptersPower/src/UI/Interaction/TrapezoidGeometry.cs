@@ -54,7 +54,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
          Rect boundingBox = geometryPackage.BoundingBox;
          double cornerSize = GetAdjustment(boundingBox);
 
-         Geometry geometry = new RectangleGeometry(boundingBox);
+         Geometry geometry = new System.Windows.Media.RectangleGeometry(boundingBox);
          // Each triangle spans the full height from a bottom corner up to a top corner and then
          // inset along the top. Removing both tapers the top edge symmetrically.
          Geometry leftGeometry = CreateTrianglePath(boundingBox.BottomLeft,
