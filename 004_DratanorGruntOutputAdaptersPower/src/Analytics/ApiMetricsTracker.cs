@@ -44,7 +44,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics
             var version = _environment.GetCurrentVersion();
             string reporterId = "YOUR_REPORTER_ID";
 
-            return SoftwareMetric.Create( sessionId, reporterId, version, deviceId, license.GetValueOrDefault() );
+            return SoftwareMetric.Create( sessionId, reporterId, version.ToVersion(), deviceId, license );
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics
 
         private async Task SendCommandMetricData( [NotNull] CommandMetricData commandMetricData )
         {
-            var metricEvent = SoftwareMetricEvent.Create( commandMetricData.EventTypeId, commandMetricData.Values );
+            var metricEvent = SoftwareMetricEvent.Create( commandMetricData.EventTypeId, commandMetricData.Observations, commandMetricData.Measurements );
             var softwareMetric = CreateSoftwareMetric().WithEvent( metricEvent );
             await _webApiClient.TrackSoftwareMetric( softwareMetric ).ConfigureAwait( false );
         }
@@ -140,7 +140,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics
                                                                  .WithObservation( "GroupSeparator", CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator )
                                                                  .WithObservation( "FingerPrint", Version2.Fingerprint )
                                                                  .WithObservation( "Architecture", _applicationStateManager.State.Version.Architecture.ToString() )
-                                                                 .WithObservation( "AllowUpdates", _applicationStateManager.State.Version.AllowUpdates.ToString() )
+                                                                 .WithObservation( "AllowUpdates", _applicationStateManager.State.Version.UpdateStrategy.ToString() )
                                                                  .WithObservation( "InstalledLocation", _environment.InstalledPerMachine ? "PerMachine" : "PerUser" );
 
             if( powerPointStartupMetricData.StartupLoadTime != null )

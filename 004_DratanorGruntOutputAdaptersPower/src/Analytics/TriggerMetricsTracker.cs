@@ -47,7 +47,7 @@ public sealed class TriggerMetricsTracker : IMetricsTracker
         }
         else if (metricsData is CommandMetricData commandMetricData)
         {
-            yield return DispatchTrigger(commandMetricData.EventTypeId, commandMetricData.Values);
+            yield return DispatchTrigger(commandMetricData.EventTypeId, commandMetricData.Observations);
         }
         // Yielded for every event type, so the inner tracker always receives the event, even when
         // no trigger is raised.
