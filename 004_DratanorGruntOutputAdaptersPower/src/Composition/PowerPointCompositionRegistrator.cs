@@ -159,6 +159,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
 
             container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
             container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);
+            // The clipboard service (the session manager hands it to each session's paste) over the clipboard hook,
+            // which its preload connects.
+            container.Register<IClipboardHookObservable, ClipboardHookObservable>(Lifestyle.Singleton);
+            container.Register<IClipboardHook, ClipboardHook>(Lifestyle.Singleton);
+            container.Collection.Append<Dratanor.Library.IPreloadable, ClipboardHook>(Lifestyle.Singleton);
+            container.Register<IClipboardService, ClipboardService>(Lifestyle.Singleton);
             container.Register<PowerPointRibbonConfiguration>(Lifestyle.Singleton);
         }
 
