@@ -25,6 +25,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Testing
 
 		private readonly List<ISerializer> _trackers;
 
+		private readonly ISerializerRegistration _registration;
+
 #pragma warning restore CC0031
 
 #pragma warning disable CC0051
