@@ -90,7 +90,7 @@ namespace Dratanor.Oak.UI.ViewModels
 			// Assumes a template is selected; with none selected this dereference throws.
 			var data = this._selectedTemplate.GetData();
 
-			var command = new Dratanor.Oak.Core.Behavior.Commands.InsertPageObjectFromResourceDataCommand(data, Dratanor.Oak.Core.DataConnections.DataServiceEmbedState.Inherit, Dratanor.Oak.Core.DataConnections.DataServiceLinkOptions.Substitution);
+			var command = new Dratanor.Oak.Core.Commands.InsertPageObjectFromResourceDataCommand(data, Dratanor.Oak.Core.DataConnections.DataServiceEmbedState.Keep, Dratanor.Oak.Core.DataConnections.DataServiceLinkOptions.BreakLink);
 			// The command is baked against the container and run at once, then the dialog asks to
 			// close.
 			this._commands.Bake(command).Execute();
