@@ -75,7 +75,7 @@ public sealed class SetColumnTypeCommandHandler : ICommandHandler<SetColumnTypeC
         // The structure is replaced for every table kind. Only default tables continue to the
         // modifier step below.
         ctx.Run(new SetTableStructureProcess(pageObjectKey, structure));
-        if (selectionResult.TableObjectResult.TableObject.Kind != TableKind.Default)
+        if (selectionResult.TableObjectResult.TableObject.Kind != TableObjectKind.Normal)
         {
             return;
         }

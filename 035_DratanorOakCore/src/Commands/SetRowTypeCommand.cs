@@ -6,6 +6,7 @@ using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.Behavior.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 namespace Dratanor.Oak.Core.Commands;
 
 public record SetRowTypeCommand(PageObjectKey PageObjectKey, DimensionType DimensionType);

@@ -1,5 +1,6 @@
 namespace Dratanor.Oak.Core.Modification;
 
+using Dratanor.Dynamic.Settings;
 using Dratanor.Oak.Core.Filtering;
 
 public static class ModifierExtensions
@@ -24,6 +25,15 @@ public static class ModifierExtensions
     }
 
     public static ModifierKey GetKey(this IModifier modifier) => modifier.ModifierCore.Key;
+
+    /// <summary>
+    /// Returns the modifier with its core carrying the given name; the modifier itself is left as it is.
+    /// </summary>
+    public static TModifier WithName<TModifier>(this TModifier modifier, ModableValue<string, NameSettingMode> name)
+        where TModifier : IModifier
+    {
+        return (TModifier)modifier.WithModifierCore(modifier.ModifierCore.WithName(name));
+    }
 
     /// <summary>
     /// Returns the modifier with the given core (its key, filters and domains).

@@ -192,7 +192,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 					RowTypeFilter.Create(DimensionType.Footer))
 				.WithLayoutPlacementSettings(LayoutPlacementSettings.MiddleLeft)
 				.WithCalculatedValue(
-					CalculatedValue.Create(conditions.MoveToImmutable()));
+					new CalculatedValue<CalculatedValueIconContainer>(conditions.MoveToImmutable()));
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 		{
 			// These kinds leave the project unchanged, so CreateModifier is never reached for
 			// them.
-			if (this._dimensionType is DimensionType.Header or DimensionType.Subheader or DimensionType.Footer or DimensionType.None)
+			if (this._dimensionType is DimensionType.Header or DimensionType.Subheader or DimensionType.Footer)
 			{
 				return input;
 			}
