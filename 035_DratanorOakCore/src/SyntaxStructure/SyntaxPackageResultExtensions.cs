@@ -30,6 +30,14 @@ public static class SyntaxPackageResultExtensions
     }
 
     /// <summary>
+    /// The first node the selector finds, in FindBySelector order; null when it finds none.
+    /// </summary>
+    public static ISyntaxNodePath? ResolveChild(this ISyntaxPackageResult result, ISyntaxNodeSelector selector)
+    {
+        return result.FindBySelector(selector).FirstOrDefault();
+    }
+
+    /// <summary>
     /// Null when there is no data or the data is not exactly one DateTimeRun. A date mixed with
     /// other runs also gives null.
     /// </summary>

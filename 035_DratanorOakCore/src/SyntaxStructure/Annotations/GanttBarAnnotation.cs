@@ -8,7 +8,7 @@ using Dratanor.Oak.Core.Filtering;
 
 namespace Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
-public sealed class GanttBarAnnotation : ISyntaxNodeAnnotation, IDataContainer
+public sealed class GanttBarAnnotation : ISyntaxNodeAnnotation, IDataContainer, ForwardFigureAnnotation
 {
   /// <summary>
   /// No argument is checked, so null producer or label data is stored as given; start and end are
