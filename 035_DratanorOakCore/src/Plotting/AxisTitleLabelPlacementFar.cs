@@ -21,6 +21,12 @@ public sealed record AxisTitleLabelPlacementFar(TitleFarLabelAlignment Alignment
 
     public bool IsDataEqual(ILabelPlacement other) => Equals(other as AxisTitleLabelPlacementFar);
 
+    /// <summary>
+    /// The title at the near end of its axis, with the same alignment.
+    /// </summary>
+    public AxisTitleLabelPlacementNear OppositePlacement() =>
+        Alignment == TitleFarLabelAlignment.Inner ? AxisTitleLabelPlacementNear.Inner : AxisTitleLabelPlacementNear.Outer;
+
     public SpacingData MeasureTitleSpacing(Position axisPosition, ChartLabel axisTitle, double margin) =>
         axisPosition == Position.Bottom || axisPosition == Position.Top
             ? new SpacingData(0, axisTitle.Size.Height + margin, 0, 0)

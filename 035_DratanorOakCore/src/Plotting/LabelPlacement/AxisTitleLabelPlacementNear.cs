@@ -31,6 +31,12 @@ namespace Dratanor.Oak.Core.Plotting.LabelPlacement
 		}
 
 		/// <summary>
+		/// The title at the far end of its axis, with the same alignment.
+		/// </summary>
+		public AxisTitleLabelPlacementFar OppositePlacement() =>
+			Alignment == TitleNearLabelAlignment.Inner ? AxisTitleLabelPlacementFar.Inner : AxisTitleLabelPlacementFar.Outer;
+
+		/// <summary>
 		/// A horizontal axis at Top or Bottom reserves the title height plus the margin in the
 		/// fourth slot. Any other position reserves the title width plus the margin in the first
 		/// slot.
