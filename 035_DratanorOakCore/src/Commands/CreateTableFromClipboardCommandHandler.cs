@@ -22,6 +22,8 @@ using Dratanor.WebApi.Models;
 namespace Dratanor.Oak.Core.Commands;
 
 using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+using UnsavedFileException = Dratanor.Oak.Core.Exceptions.UnsavedFileException;
+using WorkbookNotOpenException = Dratanor.Excel.WorkbookNotOpenException;
 
 [VisualizeProgress]
 [RequiredLicenseCapability(LicenseCapability.EditData)]
@@ -56,12 +58,12 @@ public sealed class CreateTableFromClipboardCommandHandler : IAsyncCommandHandle
     {
         if (estimateDimensionSize)
         {
-            var result = await _dataServiceFactory.CreateWithStructureAsync(dataServiceEmbedState, NumberFormatReading.Typed, readingInstruction);
+            var result = await _dataServiceFactory.CreateWithStructureAsync(dataServiceEmbedState, NumberFormatReading.Complete, readingInstruction);
 
             return (result.DataService, result.StructureProperties);
         }
 
-        var service = await _dataServiceFactory.CreateAsync(dataServiceEmbedState, NumberFormatReading.Typed, readingInstruction);
+        var service = await _dataServiceFactory.CreateAsync(dataServiceEmbedState, NumberFormatReading.Complete, readingInstruction);
 
         return (service, StructureProperties.Empty);
     }
@@ -79,14 +81,15 @@ public sealed class CreateTableFromClipboardCommandHandler : IAsyncCommandHandle
             return readingInstruction;
         }
 
+        // Alignment is read with the text flags (All holds it).
         var flag = TextStyleReadFlag.All;
-        var interiorStyleReadFlag = InteriorStyleReadFlag.BackgroundColor | InteriorStyleReadFlag.Border | InteriorStyleReadFlag.Alignment;
+        var interiorStyleReadFlag = InteriorStyleReadFlag.Background | InteriorStyleReadFlag.Borders;
 
         if (advancedImports)
         {
-            // TextAlignment is added only with advanced imports, on top of background, border and
-            // alignment.
-            interiorStyleReadFlag |= InteriorStyleReadFlag.TextAlignment;
+            // Advanced imports read the whole interior (patterns and their colours too), on top of
+            // background and borders.
+            interiorStyleReadFlag |= InteriorStyleReadFlag.All;
         }
 
         return readingInstruction.WithTextStyleReadFlag(flag).WithInteriorStyleReadFlag(interiorStyleReadFlag);

@@ -96,6 +96,18 @@ public sealed record GanttStructure(
         return null;
     }
 
+    /// <summary>
+    /// Puts the named columns, in their present order, in front of the column keyed beforeKey; with
+    /// no such column (or none named) they go to the end.
+    /// </summary>
+    public GanttStructure MoveColumns(ImmutableArray<StructureDimensionKey> columnKeys, StructureDimensionKey? beforeKey)
+    {
+        var moved = Columns.Where(x => columnKeys.Contains(x.StructureKey)).ToList();
+        var rest = Columns.RemoveAll(x => columnKeys.Contains(x.StructureKey));
+        var insertAt = beforeKey.HasValue ? rest.FindIndex(x => x.StructureKey == beforeKey.Value) : -1;
+        return this with { Columns = rest.InsertRange(insertAt < 0 ? rest.Count : insertAt, moved) };
+    }
+
     public GanttStructure HideColumn(StructureDimensionKey columnKey) =>
         this with { Columns = Columns.RemoveAll(x => x.StructureKey == columnKey) };
 

@@ -27,6 +27,11 @@ public static class ModifierExtensions
     public static ModifierKey GetKey(this IModifier modifier) => modifier.ModifierCore.Key;
 
     /// <summary>
+    /// The name of the modifier's type (e.g. "IconModifier"), as the metrics record it.
+    /// </summary>
+    public static string TypeName(this IModifier modifier) => modifier.GetType().Name;
+
+    /// <summary>
     /// Returns the modifier with its core carrying the given name; the modifier itself is left as it is.
     /// </summary>
     public static TModifier WithName<TModifier>(this TModifier modifier, ModableValue<string, NameSettingMode> name)

@@ -582,7 +582,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
 
             return new GanttMilestonePreviewStyle(
                 style.FillColor,
-                activityKey);
+                activityKey) { Style = style };
         }
     }
 
@@ -638,7 +638,7 @@ public sealed class GanttStyleInspector : IGanttStyleInspector
                 style.FillColor,
                 style.BorderColor,
                 style.Line,
-                activity.StructureKey);
+                activity.StructureKey) { Style = style };
         }
     }
 
