@@ -35,7 +35,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
 
         public void Execute(GenerateLegendCommand command)
         {
-            Page page = command.UiManager.Window.ActivePage;
+            PageKey pageKey = command.UiManager.Window.ActivePageKey!.Value;
 
             Rectangle bounds = GenerateBounds(command);
 
@@ -46,11 +46,12 @@ namespace Dratanor.Oak.Core.Behavior.Commands
                 command.ModifierKey,
                 newDefinition,
                 ModifierCollection.Empty,
-                TagCollection.Create());
+                TagCollection.Create(),
+                command.PageObject.LocalizationInfo);
 
             // No data service and no custom colour schemes go with the legend.
             var command2 = new InsertPageObjectHistoryCommand(
-              page.Key,
+              pageKey,
               newLegend,
               Maybe<IDataService>.Empty,
               default(ImmutableArray<CustomColorScheme>));

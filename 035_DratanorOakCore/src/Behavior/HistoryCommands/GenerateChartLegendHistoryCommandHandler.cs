@@ -1,13 +1,24 @@
+using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
+using Dratanor.Oak.Core.Upgrades;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
 	public sealed class GenerateChartLegendHistoryCommandHandler : IHistoryCommandHandler<GenerateChartLegendHistoryCommand>
 	{
+		private readonly IConfiguration _configuration;
+		private readonly IPageObjectUpgrader _pageObjectUpgrader;
+
+		public GenerateChartLegendHistoryCommandHandler(IPageObjectUpgrader pageObjectUpgrader, IConfiguration configuration)
+		{
+			_pageObjectUpgrader = pageObjectUpgrader;
+			_configuration = configuration;
+		}
+
 		public void Execute(GenerateChartLegendHistoryCommand command, IHistoryCommandContext ctx)
 		{
 			// GenerateChartLegendProcess runs as one step in the history context.
-			ctx.Run(new GenerateChartLegendProcess(command.PlotDefinitionKey));
+			ctx.Run(new GenerateChartLegendProcess(command.PlotDefinitionKey, _pageObjectUpgrader, _configuration));
 		}
 	}
 }

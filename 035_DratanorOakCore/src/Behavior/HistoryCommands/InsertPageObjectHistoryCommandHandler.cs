@@ -49,7 +49,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
             // The rebound instance is selected rather than the original command object.
             if (command.SelectPageObject)
             {
-                ctx.Run(new SelectOnlyPageObjectProcess(pageObject));
+                ctx.Run(new SelectOnlyPageObjectProcess(SelectionSystem.PageObjectSelectionFactory.Create(pageObject)));
             }
 
         }

@@ -45,6 +45,15 @@ namespace Dratanor.Oak.Core.Behavior.Processes
 			this._pageObjectPositioning = pageObjectPositioning;
 		}
 
+		/// <summary>
+		/// Places the object at the next legal spot from its own position, as the program's
+		/// positioning does.
+		/// </summary>
+		public InsertPageObjectProcess(PageKey pageKey, IPageObject pageObject, Maybe<IDataService> dataService)
+			: this(pageKey, pageObject, dataService, new PageObjectPositioning())
+		{
+		}
+
 		private static Project EnsureDataService(Project project, IDataService dataService)
 		{
 			// Presence is decided by key alone. A service whose key already exists is not added
