@@ -12,6 +12,8 @@ using Dratanor.WebApi.Models;
 
 namespace Dratanor.Oak.Core.Commands;
 
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+
 /// <summary>
 /// Needs only a valid license rather than a specific capability.
 /// </summary>

@@ -1,4 +1,3 @@
-using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Upgrades;
 
@@ -6,10 +5,10 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
 	public sealed class GenerateChartLegendHistoryCommandHandler : IHistoryCommandHandler<GenerateChartLegendHistoryCommand>
 	{
-		private readonly IConfiguration _configuration;
+		private readonly Configuration.IConfiguration _configuration;
 		private readonly IPageObjectUpgrader _pageObjectUpgrader;
 
-		public GenerateChartLegendHistoryCommandHandler(IPageObjectUpgrader pageObjectUpgrader, IConfiguration configuration)
+		public GenerateChartLegendHistoryCommandHandler(IPageObjectUpgrader pageObjectUpgrader, Configuration.IConfiguration configuration)
 		{
 			_pageObjectUpgrader = pageObjectUpgrader;
 			_configuration = configuration;

@@ -1,7 +1,6 @@
 using Dratanor.Foundation;
 using Dratanor.Library.Geometry;
 using Dratanor.Oak.Core.Chart;
-using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Modification.Modifiers;
@@ -9,6 +8,8 @@ using Dratanor.Oak.Core.Modules;
 using Dratanor.Oak.Core.Upgrades;
 
 namespace Dratanor.Oak.Core.Processes.ProjectProcesses;
+
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 
 /// <summary>
 /// Adds a legend for the plot definition beside the page object holding it, on its page, upgraded

@@ -44,6 +44,7 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.Core.Upgrades;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Tests.PowerPoint;
 using Dratanor.WebApi.Models;
@@ -131,6 +132,14 @@ public sealed class ResultCommandHistoryTests
             _container.RegisterInstance<IUniqueKeyGenerator<DataDimensionKey>>(UniqueKeyGenerator.Create(() => DataDimensionKey.CreateUnique()));
             _container.RegisterInstance<IDataBroker>(new DummyDataBroker());
             _container.RegisterInstance<IResultInspector>(Inspector);
+            _container.Register<ICommandHandler<ChangeChartLegendsCommand, ICommandContext>, ChangeChartLegendsCommandHandler>(Lifestyle.Scoped);
+            _container.RegisterInstance<IPageObjectUpgrader>(new PageObjectUpgrader(new TableObjectUpgrading(), new ChartObjectUpgrading(), new GanttObjectUpgrading(),
+                new ChartLegendObjectUpgrading(), new AgendaChapterObjectUpgrading(), new AgendaTableOfContentObjectUpgrading()));
+            _container.RegisterInstance<IUniqueCloner<IPlotDefinition>>(new PlotDefinitionUniqueCloner(UniqueKeyGenerator.Create(PlotDefinitionKey.CreateUnique),
+                new AuxiliaryUniqueCloner(UniqueKeyGenerator.Create(ModifierAuxiliaryKey.CreateUnique)),
+                new AuxiliaryShapeUniqueCloner(UniqueKeyGenerator.Create(AuxiliaryShapeKey.CreateUnique)),
+                new ValueAxisUniqueCloner(UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)), new PlotSeriesCloner(), new StaticCustomizationTargetUniqueCloner()));
+            _container.RegisterInstance(FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>());
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 
             Commands = new StatefulCommandHandlerContainer<ICommandContext>(
@@ -152,6 +161,11 @@ public sealed class ResultCommandHistoryTests
 
         public SeriesKey[] Series(PageObjectKey key) =>
             Inspector.FindPageObjectResult<ChartObjectResult>(key)!.PlotDefinitions.Single().Series.Cast<SeriesResult>().Select(x => x.Key).ToArray();
+
+        public PlotDefinitionKey PlotKey(PageObjectKey key) =>
+            ((ChartObject)Objects().Single(x => x.Key == key)).Structure.PlotDefinition.Key;
+
+        public ImmutableArray<IPageObject> Objects() => ProjectPipeline.LastResult.Project.Document.Pages.Single().Objects;
 
         public int DataRows(PageObjectKey key) => Inspector.FindPageObjectResult<ChartObjectResult>(key)!.Data.Rows.Length;
 
@@ -221,6 +235,47 @@ public sealed class ResultCommandHistoryTests
         var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
         return project.WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, chart)])).WithDataServices(service);
     };
+
+    // A page with the chart of WithChart and a copy of it beside it that still shares its plot definition (copied without new keys).
+    private static Func<Project, Project> WithChartAndCopy(PageObjectKey key, PageObjectKey copyKey) => project =>
+    {
+        project = WithChart(key)(project);
+        var page = project.Document.Pages.Single();
+        var chart = (ChartObject)page.Objects.Single();
+        var copy = ChartObject.Create(copyKey, chart.DataSourceKey, CustomPositionDefinition.Create(100, 400, 400, 100),
+            ModifierCollection.Empty, chart.Structure, TagCollection.Create(), LocalizationInfo.Invariant);
+        return project.WithDocument(Document.Create([page.WithObjects(page.Objects.Add(copy))]));
+    };
+
+    [Fact]
+    public void A_legend_generated_for_a_chart_refers_to_it_alone_and_undo_removes_it_and_delete_takes_it_away()
+    {
+        var (key, copyKey) = (PageObjectKey.CreateUnique(), PageObjectKey.CreateUnique());
+        using var session = new Session(WithChartAndCopy(key, copyKey));
+        var plotKey = session.PlotKey(key);
+        Assert.Equal(plotKey, session.PlotKey(copyKey));
+
+        session.Commands.Bake(new ChangeChartLegendsCommand(key, plotKey, false)).Execute();
+
+        // One legend of the chart's plot, beside the chart's right edge; the copy now has a plot of its own.
+        var legend = session.Objects().OfType<ChartLegendObject>().Single();
+        Assert.Equal(plotKey, legend.PlotKey);
+        Assert.Equal(500, ((IBoundsDefinition)legend.Position).Bounds.X);
+        Assert.Equal(plotKey, session.PlotKey(key));
+        Assert.NotEqual(plotKey, session.PlotKey(copyKey));
+        Assert.Equal(1, session.History.CurrentCount);
+
+        session.History.Undo();
+        Assert.Empty(session.Objects().OfType<ChartLegendObject>());
+        Assert.Equal(plotKey, session.PlotKey(copyKey));
+
+        session.History.Redo();
+        Assert.Single(session.Objects().OfType<ChartLegendObject>());
+
+        session.Commands.Bake(new ChangeChartLegendsCommand(key, plotKey, true)).Execute();
+        Assert.Empty(session.Objects().OfType<ChartLegendObject>());
+        Assert.Equal(2, session.Objects().Length);
+    }
 
     [Fact]
     public void A_series_added_to_a_chart_is_one_history_step_that_undo_and_redo_walk_back_and_forth()
