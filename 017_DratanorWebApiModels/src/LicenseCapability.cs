@@ -19,5 +19,13 @@ namespace Dratanor.WebApi.Models
         Create = 64,
         Restructure = 128,
         GruntAI = 256,
+        Agenda200 = 512,
+        Agenda500 = 1024,
+        Charts = 2048,
+        Gantt = 4096,
+        ModifyPageObjectSizePositions = 8192,
+        TranslationCounts = 16384,
+        ChartEditor = 32768,
+        Pro = 65536,
     }
 }

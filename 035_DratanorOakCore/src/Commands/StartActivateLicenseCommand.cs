@@ -1,0 +1,7 @@
+namespace Dratanor.Oak.Core.Commands;
+
+/// <summary>
+/// Starts activating a licence; tells whether the request came from the start screen (the
+/// ribbon's activate licence button sends false).
+/// </summary>
+public sealed record StartActivateLicenseCommand(bool IsInvokedFromStartScreen);
