@@ -6,6 +6,7 @@ using Dratanor.Office.Augmentation.Extensibility;
 using Dratanor.Office.Extensibility.Attributes;
 using Dratanor.Office.Extensibility.Elements;
 
+using Dratanor.Oak.Core.Behavior.Commands;
 using Dratanor.Oak.Core.Commands;
 
 

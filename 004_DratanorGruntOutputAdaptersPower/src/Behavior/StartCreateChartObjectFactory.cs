@@ -39,9 +39,9 @@ public sealed class StartCreateChartObjectFactory : IRibbonButtonFactory, IIdent
         var labelDisplay   = RibbonLabelDisplay.Text;
         var labelElement   = new LabelAttributeElement(s_name, labelDisplay);
 
-        // Normal size, text label, separator before it, not on the home tab. The key tip is not
-        // set here; it goes to the button in Create.
-        return ButtonElement.Create(_id, labelElement, size, addSeparatorBefore: true, isHome: false);
+        // Normal size, text label, with the ribbon's default tips; the key tip's text goes to the
+        // button in Create.
+        return ButtonElement.Create(_id, labelElement, size);
     }
 
     public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -38,9 +38,8 @@ public sealed class StartCreateGanttObjectFactory : IRibbonButtonFactory, IIdent
         var labelDisplay   = RibbonLabelDisplay.Text;
         var labelElement   = new LabelAttributeElement(s_name, labelDisplay);
 
-        // A separator is drawn before this button, so the group keeps its dividers only while this
-        // flag stays true.
-        return ButtonElement.Create(_id, labelElement, size, addSeparatorBefore: true, isHome: false);
+        // Normal size, text label, with the ribbon's default tips.
+        return ButtonElement.Create(_id, labelElement, size);
     }
 
     public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -38,8 +38,8 @@ public sealed class StartCreateVisualGridFactory : IRibbonButtonFactory, IIdenti
         var labelDisplay   = RibbonLabelDisplay.Text;
         var labelElement   = new LabelAttributeElement(s_name, labelDisplay);
 
-        // Normal size, text label, separator before it, not on the home tab.
-        return ButtonElement.Create(_id, labelElement, size, addSeparatorBefore: true, isHome: false);
+        // Normal size, text label, with the ribbon's default tips.
+        return ButtonElement.Create(_id, labelElement, size);
     }
 
     public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

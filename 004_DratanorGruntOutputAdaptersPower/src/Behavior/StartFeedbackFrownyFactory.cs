@@ -28,8 +28,7 @@ public class StartFeedbackFrownyFactory : IRibbonButtonFactory, IIdentifiableEle
         var labelDisplay = RibbonLabelDisplay.Text;
         var labelElement = new Office.Extensibility.Elements.LabelAttributeElement(s_name, labelDisplay);
 
-        // The default CreateAction overload is used here. The Smiley and Submit factories pass
-        // unsized: false instead.
+        // The default CreateAction overload, as the Smiley and Submit factories use.
         return UnsizedButtonElement.CreateAction(_id, labelElement);
     }
 

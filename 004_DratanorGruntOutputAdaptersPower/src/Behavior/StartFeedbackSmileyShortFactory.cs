@@ -27,8 +27,8 @@ public sealed class StartFeedbackSmileyShortFactory : IRibbonButtonFactory, IIde
         var labelDisplay = RibbonLabelDisplay.Text;
         var labelElement = new Office.Extensibility.Elements.LabelAttributeElement(s_name, labelDisplay);
 
-        // unsized: false is passed explicitly, unlike the Frown, Export and help buttons.
-        return UnsizedButtonElement.CreateAction(_id, labelElement, unsized: false);
+        // The default CreateAction overload, as the Frown button uses.
+        return UnsizedButtonElement.CreateAction(_id, labelElement);
     }
 
     public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

@@ -27,8 +27,8 @@ public sealed class StartSubmitFeedbackFactory : IRibbonButtonFactory, IIdentifi
         var labelDisplay = RibbonLabelDisplay.Text;
         var labelElement = new Office.Extensibility.Elements.LabelAttributeElement(s_name, labelDisplay);
 
-        // unsized: false matches the short Feedback button.
-        return UnsizedButtonElement.CreateAction(_id, labelElement, unsized: false);
+        // The default CreateAction overload, as the short Feedback button uses.
+        return UnsizedButtonElement.CreateAction(_id, labelElement);
     }
 
     public IRibbonButton Create(IOfficeActionFactory buttonActionFactory)

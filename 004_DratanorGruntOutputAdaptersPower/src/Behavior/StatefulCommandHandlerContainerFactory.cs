@@ -17,11 +17,25 @@ using Dratanor.Oak.Core.IO;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.UI.Behavior.Commands;
 using Dratanor.Oak.UI.Commands;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.WebApi.Models;
 using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 using ILicenseCapabilityEvaluatorFactory = Dratanor.Oak.Core.Behavior.ILicenseCapabilityEvaluatorFactory;
+using CanDeleteSelectedColumnsEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.CanDeleteSelectedColumnsEvaluator;
+using CanDeleteSelectedRowsEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.CanDeleteSelectedRowsEvaluator;
+using CanDeleteSelectedSeriesEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.CanDeleteSelectedSeriesEvaluator;
+using CanExecuteEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.CanExecuteEvaluator;
+using CanHideSelectedGanttColumnEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.CanHideSelectedGanttColumnEvaluator;
+using HasActivePageEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.HasActivePageEvaluator;
+using SelectedCategoryAxisCanResetEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.SelectedCategoryAxisCanResetEvaluator;
+using SelectedLabelCanPlaceEvaluator = Dratanor.Oak.Core.Behavior.Evaluators.SelectedLabelCanPlaceEvaluator;
+using DeleteDataColumnsCommand = Dratanor.Oak.Core.Commands.DeleteDataColumnsCommand;
+using DeleteDataRowsCommand = Dratanor.Oak.Core.Commands.DeleteDataRowsCommand;
+using DumpSystemInformationCommand = Dratanor.Oak.Core.Commands.DumpSystemInformationCommand;
+using HideDimensionsCommand = Dratanor.Oak.Core.Commands.HideDimensionsCommand;
+using InsertDimensionsCommand = Dratanor.Oak.Core.Commands.InsertDimensionsCommand;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {
@@ -134,11 +148,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             var oneOrMorePageFocus = new AnyTwoOrMoreShapesOrPageObjectsSelectedEvaluator(shapesQuantifier, objectsQuantifier);
 
             var canDeleteSelectedColumnsEvaluator = new CanDeleteSelectedColumnsEvaluator(_selectionPipeline);
-            var canUnhideSelectedColumnsEvaluator = new CanUnhideSelectedColumnsEvaluator(_selectionPipeline);
-            var canUnhideSelectedRowsEvaluator = new CanUnhideSelectedRowsEvaluator(_selectionPipeline);
+            var canUnhideSelectedColumnsEvaluator = new ObservableCommandEvaluator(new CanUnhideSelectedColumnsEvaluator(_selectionPipeline));
+            var canUnhideSelectedRowsEvaluator = new ObservableCommandEvaluator(new CanUnhideSelectedRowsEvaluator(_selectionPipeline));
             var canDeleteSelectedRowsEvaluator = new CanDeleteSelectedRowsEvaluator(_selectionPipeline);
-            var canSortSelectedColumnEvaluator = new CanSortSelectedColumnEvaluator(_selectionPipeline);
-            var canSortSelectedRowEvaluator = new CanSortSelectedRowEvaluator(_selectionPipeline);
+            var canSortSelectedColumnEvaluator = new ObservableCommandEvaluator(new CanSortSelectedColumnEvaluator(_selectionPipeline));
+            var canSortSelectedRowEvaluator = new ObservableCommandEvaluator(new CanSortSelectedRowEvaluator(_selectionPipeline));
 
             // Both quantity checks require a count strictly above zero. A presentation with no
             // slides disables the whole-presentation exports, and an empty slide selection
@@ -161,9 +175,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             var labelSelected = new SelectedLabelCanPlaceEvaluator(_selectionPipeline);
             var slideGotOpened = new GotoSlideEvaluator(_documentWindow);
             var convertibleResultResultsAvailableEvaluator = new SlotPositionsAvailableEvaluator(_slideInterfaceModel, _resultInspector, _documentWindow);
-            var selectedValueAxisCanReset = new SelectedValueAxisCanResetScaleEvaluator(_selectionPipeline, _resultInspector);
+            var selectedValueAxisCanReset = new ObservableCommandEvaluator(new SelectedValueAxisCanResetScaleEvaluator(_selectionPipeline, _resultInspector));
             var selectedCategoryAxisCanReset = new SelectedCategoryAxisCanResetEvaluator(_selectionPipeline, _resultInspector);
-            var chartObjectSelectionCanResetAllSeries = new ChartObjectSelectionCanResetAllSeriesEvaluator(_selectionPipeline);
+            var chartObjectSelectionCanResetAllSeries = new ObservableCommandEvaluator(new ChartObjectSelectionCanResetAllSeriesEvaluator(_selectionPipeline));
             var hasPlotDefinition = new CanDeleteSelectedSeriesEvaluator(_selectionPipeline);
             var ganttCanHideSelectedColumn = new CanHideSelectedGanttColumnEvaluator(_selectionPipeline);
             // The feature switches are read through configuration keys. A missing or false key
@@ -283,7 +297,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             containerFactory.AddRegistration<ToggleTextAlignmentRightCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, objectSelected));
             // Pasting into shapes requires at least two native shapes selected, not page objects.
             containerFactory.AddRegistration<PasteIntoShapesCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, multipleShapesSelectedEvaluator, presentationIsEditable));
-            containerFactory.AddRegistration<CopyDataToClipboardCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, objectSelected));
+            containerFactory.AddRegistration<CopyCellDataToClipboardCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, objectSelected));
             containerFactory.AddRegistration<DuplicateCellsCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, objectSelected));
             containerFactory.AddRegistration<ClearTableObjectCellsCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, objectSelected));
             containerFactory.AddRegistration<CutCellDataCommand>(new AllEvaluatorDecorator(activeLicenseEvaluator, objectSelected));
@@ -316,7 +330,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             containerFactory.AddRegistration<UnhideSelectedRowsCommand>(canUnhideSelectedRowsEvaluator);
             containerFactory.AddRegistration<SortBySelectedColumnCommand>(new AllEvaluatorDecorator(a500, canSortSelectedColumnEvaluator));
             containerFactory.AddRegistration<SortBySelectedRowCommand>(new AllEvaluatorDecorator(a500, canSortSelectedRowEvaluator));
-            containerFactory.AddRegistration<OpenTemplateGalleryCommand>(new AllEvaluatorDecorator(a200, activePageExists));
+            containerFactory.AddRegistration<StartInsertTemplateCommand>(new AllEvaluatorDecorator(a200, activePageExists));
             containerFactory.AddRegistration<ShowSavePageObjectToDiskCommand>(a200);
             containerFactory.AddRegistration<ShowSaveSlideAsTemplatesCommand>(a200);
             containerFactory.AddRegistration<SaveSelectedSlidesAsTemplatesCommand>(a200);

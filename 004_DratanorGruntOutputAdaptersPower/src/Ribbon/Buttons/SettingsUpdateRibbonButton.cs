@@ -4,6 +4,7 @@ using System.Reactive.Linq;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.StateMachine.Models;
+using Dratanor.Oak.Core.StateMachine.Models.VersionStates;
 using Dratanor.Office.Augmentation.Extensibility;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon.Buttons

@@ -13,9 +13,9 @@ namespace Dratanor.Office.Extensibility.Elements
             string id,
             LabelAttributeElement label,
             Size size,
-            bool showScreenTip,
-            bool showSuperTip,
-            bool showKeyTip)
+            bool showScreenTip = true,
+            bool showSuperTip = true,
+            bool showKeyTip = true)
         {
             // Optional attributes are passed as null when they are turned off; ElementBase must
             // tolerate null entries in the attribute list.

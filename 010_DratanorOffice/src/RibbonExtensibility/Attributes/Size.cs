@@ -10,6 +10,7 @@ namespace Dratanor.Office.Extensibility.Attributes
         /// Only Large changes SizeAttribute output; every other value is written as normal.
         /// </summary>
         Normal,
-        Large
+        Large,
+        Small
     }
 }

@@ -57,13 +57,12 @@ namespace Dratanor.Oak.Core.Behavior.Commands
 
 		public void Execute(GenerateChartLegendCommand command)
 		{
-			var page = command.UiManager.Window.ActivePage;
+			var pageKey = command.UiManager.Window.ActivePageKey.Value;
 			var bounds = GenerateBounds(command);
-			var legendDefinition = new ChartLegendObject(PageObjectKey.CreateUnique(), command.PlotKey,
-															 CustomPositionDefinition.Create(bounds), ModifierCollection.Empty,
-															 TagCollection.Create());
+			var legendDefinition = ChartLegendObject.Create(PageObjectKey.CreateUnique(), command.PlotKey,
+															 CustomPositionDefinition.Create(bounds), command.PageObject.LocalizationInfo);
 			// Inserted through a history command so the new legend can be undone like other edits.
-			var historyCommand = new InsertPageObjectHistoryCommand(page.Key, legendDefinition, Foundation.Maybe<Data.DataServices.IDataService>.Empty, false, default(ImmutableArray<CustomColorScheme>));
+			var historyCommand = new InsertPageObjectHistoryCommand(pageKey, legendDefinition, Foundation.Maybe<Dratanor.Data.DataServices.IDataService>.Empty, false, default(ImmutableArray<CustomColorScheme>));
 
 			command.UiManager.StatefulCommandHandlerContainer.Bake(historyCommand).Execute();
 		}
