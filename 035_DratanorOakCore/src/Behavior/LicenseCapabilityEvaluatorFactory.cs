@@ -50,6 +50,17 @@ namespace Dratanor.Oak.Core.Behavior
         private readonly LicenseCapabilityEvaluator _manipulationLicenseCapabilityEvaluator;
 
         /// <summary>
+        /// The evaluators of the capabilities the window's command container reads besides these (agendas, tables, charts,
+        /// Gantt charts, page object sizes and positions, exports).
+        /// </summary>
+        private readonly LicenseCapabilityEvaluator _agenda200CapabilityEvaluator;
+        private readonly LicenseCapabilityEvaluator _agenda500CapabilityEvaluator;
+        private readonly LicenseCapabilityEvaluator _chartsCapabilityEvaluator;
+        private readonly LicenseCapabilityEvaluator _ganttCapabilityEvaluator;
+        private readonly LicenseCapabilityEvaluator _modifyPageObjectSizePositionsCapabilityEvaluator;
+        private readonly LicenseCapabilityEvaluator _translationCountsCapabilityEvaluator;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="LicenseCapabilityEvaluatorFactory"/> class.
         /// </summary>
         /// <param name="applicationStateManager">The application state manager.</param>
@@ -66,12 +77,18 @@ namespace Dratanor.Oak.Core.Behavior
             _hasExportLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Export);
             _manipulationLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Manipulation);
             _duplicationLicenseCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Duplication);
+            _agenda200CapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Agenda200);
+            _agenda500CapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Agenda500);
+            _chartsCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Charts);
+            _ganttCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.Gantt);
+            _modifyPageObjectSizePositionsCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.ModifyPageObjectSizePositions);
+            _translationCountsCapabilityEvaluator = new LicenseCapabilityEvaluator(applicationStateManager, LicenseCapability.TranslationCounts);
         }
 
         /// <inheritdoc />
         public ILicenseCapabilityEvaluator Create(LicenseCapability capability)
         {
-            // Only these eight capabilities are mapped. Adding a capability means adding a field,
+            // Only these fourteen capabilities are mapped. Adding a capability means adding a field,
             // a constructor line, a case here and a Dispose call. Otherwise Create throws for it
             // and its evaluator is never disposed.
             switch (capability)
@@ -99,6 +116,24 @@ namespace Dratanor.Oak.Core.Behavior
 
                 case LicenseCapability.Duplication:
                     return _duplicationLicenseCapabilityEvaluator;
+
+                case LicenseCapability.Agenda200:
+                    return _agenda200CapabilityEvaluator;
+
+                case LicenseCapability.Agenda500:
+                    return _agenda500CapabilityEvaluator;
+
+                case LicenseCapability.Charts:
+                    return _chartsCapabilityEvaluator;
+
+                case LicenseCapability.Gantt:
+                    return _ganttCapabilityEvaluator;
+
+                case LicenseCapability.ModifyPageObjectSizePositions:
+                    return _modifyPageObjectSizePositionsCapabilityEvaluator;
+
+                case LicenseCapability.TranslationCounts:
+                    return _translationCountsCapabilityEvaluator;
             }
 
             // Any capability value without a case lands here, including values not defined in the
@@ -119,6 +154,12 @@ namespace Dratanor.Oak.Core.Behavior
             _hasExportLicenseCapabilityEvaluator.Dispose();
             _manipulationLicenseCapabilityEvaluator.Dispose();
             _duplicationLicenseCapabilityEvaluator.Dispose();
+            _agenda200CapabilityEvaluator.Dispose();
+            _agenda500CapabilityEvaluator.Dispose();
+            _chartsCapabilityEvaluator.Dispose();
+            _ganttCapabilityEvaluator.Dispose();
+            _modifyPageObjectSizePositionsCapabilityEvaluator.Dispose();
+            _translationCountsCapabilityEvaluator.Dispose();
         }
     }
 }

@@ -57,12 +57,13 @@ namespace Dratanor.Oak.Core.Behavior.Commands
 
 		public void Execute(GenerateChartLegendCommand command)
 		{
-			var pageKey = command.UiManager.Window.ActivePageKey.Value;
+			var page = command.UiManager.Window.ActivePage;
 			var bounds = GenerateBounds(command);
-			var legendDefinition = ChartLegendObject.Create(PageObjectKey.CreateUnique(), command.PlotKey,
-															 CustomPositionDefinition.Create(bounds), command.PageObject.LocalizationInfo);
+			var legendDefinition = new ChartLegendObject(PageObjectKey.CreateUnique(), command.PlotKey,
+															 CustomPositionDefinition.Create(bounds), ModifierCollection.Empty,
+															 TagCollection.Create());
 			// Inserted through a history command so the new legend can be undone like other edits.
-			var historyCommand = new InsertPageObjectHistoryCommand(pageKey, legendDefinition, Foundation.Maybe<Dratanor.Data.DataServices.IDataService>.Empty, false, default(ImmutableArray<CustomColorScheme>));
+			var historyCommand = new InsertPageObjectHistoryCommand(page.Key, legendDefinition, Foundation.Maybe<Data.DataServices.IDataService>.Empty, false, default(ImmutableArray<CustomColorScheme>));
 
 			command.UiManager.StatefulCommandHandlerContainer.Bake(historyCommand).Execute();
 		}
