@@ -2,6 +2,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Commands;
+using Dratanor.Oak.Core.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

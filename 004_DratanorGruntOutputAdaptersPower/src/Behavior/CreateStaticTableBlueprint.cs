@@ -4,6 +4,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     using Library.Meta;
     using Dratanor.Oak.Core.Behavior;
     using Dratanor.Oak.Core.Behavior.Commands;
+    using Dratanor.Oak.Core.Commands;
 
     /// <summary>
     /// Table button labelled "Static", shown next to the "Random" table button.

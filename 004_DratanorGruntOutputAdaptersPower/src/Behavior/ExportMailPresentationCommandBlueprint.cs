@@ -2,6 +2,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Library.Meta;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -1,6 +1,7 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.UI.Behavior.Commands;
+using Dratanor.Oak.UI.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -1,6 +1,8 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Exporting;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -1,5 +1,6 @@
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Oak.Core.Behavior;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

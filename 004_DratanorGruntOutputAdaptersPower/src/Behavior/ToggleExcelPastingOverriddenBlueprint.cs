@@ -4,6 +4,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {

@@ -11,7 +11,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
    /// points, read again on each selection change and written to every selected frame when set.
    /// With no text frame selected, the sides read the defaults and HasTextFrames is false.
    /// </summary>
-   public sealed class MarginEditorVM : ViewModelBase, IDisposable
+   public sealed class MarginEditorVM : ViewModelBase, IViewable, IDisposable
    {
       private readonly IMarginEditService _marginEditService;
       private EventListener _listener;

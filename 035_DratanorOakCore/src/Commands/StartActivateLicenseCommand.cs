@@ -4,4 +4,12 @@ namespace Dratanor.Oak.Core.Commands;
 /// Starts activating a licence; tells whether the request came from the start screen (the
 /// ribbon's activate licence button sends false).
 /// </summary>
-public sealed record StartActivateLicenseCommand(bool IsInvokedFromStartScreen);
+public sealed class StartActivateLicenseCommand
+{
+    public StartActivateLicenseCommand(bool isInvokedFromStartScreen)
+    {
+        IsInvokedFromStartScreen = isInvokedFromStartScreen;
+    }
+
+    public bool IsInvokedFromStartScreen { get; }
+}
