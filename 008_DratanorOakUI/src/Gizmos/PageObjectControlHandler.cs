@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Dratanor.Elements.Results;
+using Dratanor.Input;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.Highlighting;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.UI.ContextMenus;
+using Dratanor.Oak.UI.Controls;
+using Dratanor.Oak.UI.Services;
+
+namespace Dratanor.Oak.UI.Gizmos
+{
+    /// <summary>
+    /// The handler of one page object control: its context menu and the selection handler of each press, each by the kind of page object the current
+    /// result holds under its key. Keys and text pass on to the host.
+    /// </summary>
+    internal sealed class PageObjectControlHandler : IPageObjectControlHandler
+    {
+        private readonly ICellToolboxProducer _cellToolboxProducer;
+        private readonly IChartObjectContextMenuItemsFactory _chartObjectContextMenuItemsFactory;
+        private readonly IColorSchemeResolverFactory _colorSchemeResolverFactory;
+        private readonly IColorSwatchSourceFactory _colorSwatchSourceFactory;
+        private readonly IStatefulCommandHandlerContainer _commands;
+        private readonly IGanttObjectContextMenuItemsFactory _ganttObjectContextMenuItemsFactory;
+        private readonly IHighlightPipeline _highlightPipeline;
+        private readonly PageObjectKey _pageObjectKey;
+        private readonly IProjectPipeline _projectPipeline;
+        private readonly IResultInspector _resultInspector;
+        private readonly ISelectionPipeline _selectionPipeline;
+        private readonly ITableObjectContextMenuItemsFactory _tableObjectContextMenuItemsFactory;
+        private readonly IUIHandler _uiHandler;
+        private readonly IViewModelFactory _viewModelFactory;
+        private readonly IWindow _window;
+
+        public PageObjectControlHandler(PageObjectKey pageObjectKey, IWindow window, IProjectPipeline projectPipeline, IResultInspector resultInspector,
+            ISelectionPipeline selectionPipeline, IHighlightPipeline highlightPipeline, IStatefulCommandHandlerContainer commands, IUIHandler uiHandler,
+            IChartObjectContextMenuItemsFactory chartObjectContextMenuItemsFactory, IGanttObjectContextMenuItemsFactory ganttObjectContextMenuItemsFactory,
+            ITableObjectContextMenuItemsFactory tableObjectContextMenuItemsFactory, IColorSwatchSourceFactory colorSwatchSourceFactory,
+            IColorSchemeResolverFactory colorSchemeResolverFactory, IViewModelFactory viewModelFactory,
+            ICellToolboxProducer cellToolboxProducer)
+        {
+            _pageObjectKey = pageObjectKey;
+            _window = window;
+            _projectPipeline = projectPipeline;
+            _resultInspector = resultInspector;
+            _selectionPipeline = selectionPipeline;
+            _highlightPipeline = highlightPipeline;
+            _commands = commands ?? throw new ArgumentNullException(nameof(commands));
+            _uiHandler = uiHandler ?? throw new ArgumentNullException(nameof(uiHandler));
+            _chartObjectContextMenuItemsFactory = chartObjectContextMenuItemsFactory;
+            _ganttObjectContextMenuItemsFactory = ganttObjectContextMenuItemsFactory;
+            _tableObjectContextMenuItemsFactory = tableObjectContextMenuItemsFactory;
+            _colorSwatchSourceFactory = colorSwatchSourceFactory;
+            _colorSchemeResolverFactory = colorSchemeResolverFactory;
+            _viewModelFactory = viewModelFactory;
+            _cellToolboxProducer = cellToolboxProducer ?? throw new ArgumentNullException(nameof(cellToolboxProducer));
+
+        }
+
+        /// <summary>
+        /// Presses select the page object directly where its kind has a selection handler.
+        /// </summary>
+        public bool SupportDirectSelection => IsGantt;
+
+        private bool IsGantt => _resultInspector.FindPageObjectResult<GanttObjectResult>(_pageObjectKey) != null;
+
+        public IEnumerable<IContextMenuItem> GetContextMenuItems()
+        {
+            if (_resultInspector.FindPageObjectResult<ChartObjectResult>(_pageObjectKey) != null)
+                return _chartObjectContextMenuItemsFactory.GetChartObjectContextMenuItems(_pageObjectKey, _commands);
+
+            if (IsGantt)
+                return _ganttObjectContextMenuItemsFactory.GetGanttObjectContextMenuItems(_pageObjectKey, _commands);
+
+            if (_resultInspector.FindPageObjectResult<TableObjectResult>(_pageObjectKey) != null)
+                return _tableObjectContextMenuItemsFactory.GetTableObjectMenuItems(_pageObjectKey, _commands, _resultInspector);
+
+            return Enumerable.Empty<IContextMenuItem>();
+        }
+
+        /// <summary>
+        /// An empty overlay: no gizmo builder of the present form builds yet (ShapeBuilder waits for its
+        /// ShapeGizmo, in no file; the gauge and bounded artifact builders are of an older form).
+        /// </summary>
+        public UIElement Build(RenderResult renderResult)
+        {
+            return new Canvas();
+        }
+
+        /// <summary>
+        /// Null where <see cref="SupportDirectSelection"/> is false. The colour resolver is made for
+        /// the page active at the press.
+        /// </summary>
+        public ISelectionHandler CreateSelectionHandler(PageObjectControl pageObjectControl, DependencyObject source, ModifierKey key)
+        {
+            if (!IsGantt)
+                return null;
+
+            return new GanttPageObjectSelectionHandler(_window, _uiHandler, pageObjectControl, _pageObjectKey, _projectPipeline, _selectionPipeline,
+                _highlightPipeline, _colorSwatchSourceFactory.Create(_pageObjectKey), _colorSchemeResolverFactory.Create(), _viewModelFactory);
+        }
+
+        public void HandleDeselection()
+        {
+            _highlightPipeline.Push(PageHighlight.Empty);
+        }
+
+        public bool HandleKeyDown(ModifierKey modifierKey, Key key, bool isRepeat) => false;
+
+        public bool HandleKeyUp(ModifierKey modifierKey, Key key) => false;
+
+        public bool HandleTextInput(object originalSource, ModifierKey modifierKey, string keyChar) => false;
+
+        /// <summary>
+        /// Over a selected page object the cell toolbox under the mouse, if any, is shown.
+        /// </summary>
+        public void OnMouseHover(PageObjectControl pageObjectControl, MouseEventArgs e, PageObjectControl.PageObjectSelectionState state)
+        {
+            if (state != PageObjectControl.PageObjectSelectionState.Selected)
+                return;
+
+            var toolbox = _cellToolboxProducer.CreateToolbox(pageObjectControl, e.GetPosition(pageObjectControl), _viewModelFactory);
+            if (toolbox.HasValue)
+                _uiHandler.Execute(toolbox.GetValueOrDefault());
+        }
+
+        /// <summary>
+        /// The handler holds no subscription of its own.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+    }
+}
