@@ -3,7 +3,9 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Dratanor.Events;
+using Dratanor.Data.Exceptions;
 using Dratanor.Foundation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
 using Dratanor.Library.Clipboard;
 using Dratanor.Library.Commands;
@@ -108,8 +110,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
         {
             var command = new InsertPageObjectFromResourceDataCommand(
                     pageObjectResourceData,
-                    DataServiceEmbedState.Embedded,
-                    DataServiceLinkOptions.Current);
+                    DataServiceEmbedState.Embed,
+                    DataServiceLinkOptions.KeepLink);
 
             return CreatePasteOption(
                     command,
@@ -149,7 +151,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
         
         private            PasteOptionVM    GetNewTableObjectWithEmbeddedDataPasteOption()
         {
-            var command = new CreateTableFromClipboardCommand(DataServiceEmbedState.Embedded);
+            var command = new CreateTableFromClipboardCommand(DataServiceEmbedState.Embed);
 
             return CreatePasteOption(
                     command,
@@ -171,7 +173,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
         
         private            PasteOptionVM    GetNormalExcelPasteOption()
         {
-            var command = new CreateTableFromClipboardCommand(DataServiceEmbedState.None);
+            var command = new CreateTableFromClipboardCommand(DataServiceEmbedState.Keep);
 
             return CreatePasteOption(
                     command,
@@ -184,8 +186,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
         {
             var command = new InsertPageObjectFromResourceDataCommand(
                     pageObjectResourceData,
-                    DataServiceEmbedState.None,
-                    DataServiceLinkOptions.Current);
+                    DataServiceEmbedState.Keep,
+                    DataServiceLinkOptions.KeepLink);
 
             // Same label as the Excel-source grid option. The tooltip is what tells the user that
             // the data source link is broken.
@@ -235,7 +237,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
             {
                 throw UserViewableException.CreateFromException(ex);
             }
-            catch (ObjectModelSuspendedException ex)
+            catch (ExcelSuspendedException ex)
             {
                 throw UserViewableException.CreateFromException(ex);
             }
