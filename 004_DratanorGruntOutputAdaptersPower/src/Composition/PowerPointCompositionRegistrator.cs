@@ -212,6 +212,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             // the operation table over both.
             container.Register<IUIHandler>(() => container.GetInstance<IUIHandlerFactory>().Create(container.GetInstance<IWindow>()), Lifestyle.Scoped);
             container.Register<IOverlayUserInterface, OverlayUserInterface>(Lifestyle.Scoped);
+            // The window's colour swatches and colour schemes (the view model factories and the page
+            // object control handlers take them), made as UIHandlerFactory makes them.
+            container.Register<Oak.Core.Theming.IColorSwatchSourceFactory>(() => new Oak.Core.Theming.ColorSwatchSourceFactory(
+                container.GetInstance<IWindow>(),
+                container.GetInstance<Oak.Core.Configuration.IConfiguration>(),
+                new V2.Theming.PowerPointRecentColorCollection(container.GetInstance<IDocumentWindow>()),
+                container.GetInstance<Oak.Core.Theming.IThemeColorVariationGenerator>()), Lifestyle.Scoped);
+            container.Register<Oak.Core.Theming.IColorSchemeResolverFactory, Oak.Core.Theming.ColorSchemeResolverFactory>(Lifestyle.Scoped);
             container.Register<Oak.UI.Behaviors.IVisualStateInfluencer, Oak.UI.Behaviors.VisualStateInfluencer>(Lifestyle.Scoped);
             container.Register<UI.IUIOperationHandlerConfigurationFactory, UI.UIOperationHandlerConfigurationFactory>(Lifestyle.Scoped);
             container.Register<Dratanor.UI.WindowOverlay.IOverlayWindowFactory, Dratanor.UI.WindowOverlay.OverlayWindowFactory>(Lifestyle.Singleton);
