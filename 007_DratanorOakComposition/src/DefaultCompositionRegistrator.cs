@@ -255,6 +255,11 @@ namespace Dratanor.Oak.Composition
       container.Register<IApplicationRoot, ApplicationRoot>(Lifestyle.Singleton);
       container.Register<IDateTimeProvider, DateTimeProvider>(Lifestyle.Singleton);
 
+      // The test host wraps the real ApplicationRoot in a decorator instead of replacing it, so
+      // the normal root still runs inside.
+      if (configuration.IsEnabled("IntegrationTestHost"))
+        container.RegisterDecorator<IApplicationRoot, IntegrationTestApplicationRoot>(Lifestyle.Singleton);
+
       container.Register<IKeyHandler, TemporaryKeyHandler>(Lifestyle.Scoped);
 
       // Only one ILog is ever registered. LogErrorsToWeb is checked first, so it wins even on the

@@ -1,4 +1,6 @@
 using System;
+using System.Threading.Tasks;
+using System.Windows.Threading;
 using Dratanor.Analytics;
 using Dratanor.Input;
 using Dratanor.Library;
@@ -6,14 +8,13 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.Testing;
-using Dratanor.Oak.Core.Versioning;
 using Dratanor.Serialization;
 using Dratanor.WebApi;
 
 namespace Dratanor.Oak.Composition
 {
 	/// <summary>
-	/// Decorator over another IApplicationRoot: every property and Initialize forward unchanged to
+	/// Decorator over another IApplicationRoot: every property and InitializeAsync forward unchanged to
 	/// the wrapped root, so tests see the same services as the application.
 	/// </summary>
 	public class IntegrationTestApplicationRoot : IApplicationRoot
@@ -25,7 +26,7 @@ namespace Dratanor.Oak.Composition
 		{
 			_applicationRoot = applicationRoot;
 			// The host receives this wrapper, not the inner root, so anything it calls goes
-			// through Stop here and its own shutdown runs first.
+			// through Dispose here and its own shutdown runs first.
 			_host = new IntegrationTestHost(this);
 		}
 
@@ -46,7 +47,7 @@ namespace Dratanor.Oak.Composition
 			get { return _applicationRoot.HotkeyListener; }
 		}
 
-		public ILicenseManager LicenseManager
+		public IApplicationStateManager LicenseManager
 		{
 			get { return _applicationRoot.LicenseManager; }
 		}
@@ -66,14 +67,9 @@ namespace Dratanor.Oak.Composition
 			get { return _applicationRoot.SerializationService; }
 		}
 
-		public SessionManager Sessions
+		public ISessionManager Sessions
 		{
 			get { return _applicationRoot.Sessions; }
-		}
-
-		public SoftwareManager SoftwareManager
-		{
-			get { return _applicationRoot.SoftwareManager; }
 		}
 
 		public ITopLevelExceptionHandler TopLevelExceptionHandler
@@ -81,17 +77,17 @@ namespace Dratanor.Oak.Composition
 			get { return _applicationRoot.TopLevelExceptionHandler; }
 		}
 
-		public void Initialize()
+		public Task InitializeAsync(Dispatcher dispatcher)
 		{
-			_applicationRoot.Initialize();
+			return _applicationRoot.InitializeAsync(dispatcher);
 		}
 		
-		public void Stop()
+		public void Dispose()
 		{
 			// The test host is disposed before the inner root stops, so it never outlives the
 			// services it drives.
 			_host.Dispose();
-			_applicationRoot.Stop();
+			_applicationRoot.Dispose();
 		}
 
 		#endregion

@@ -1,6 +1,9 @@
 using System.Windows.Threading;
+using Dratanor.Analytics;
+using Dratanor.Input;
 using Dratanor.Oak.Core.Adapters;
 using Dratanor.Oak.Core.Environment;
+using Dratanor.Serialization;
 
 namespace Dratanor.Oak.Core;
 
@@ -13,9 +16,19 @@ public interface IApplicationRoot : IDisposable
 
     IGlobalUIManager GlobalUIManager { get; }
 
+    IHotkeyListener HotkeyListener { get; }
+
     IApplicationStateManager LicenseManager { get; }
 
+    IMetricsTracker MetricsTracker { get; }
+
     IOutputAdapter OutputAdapter { get; }
+
+    ISerializationService SerializationService { get; }
+
+    ISessionManager Sessions { get; }
+
+    ITopLevelExceptionHandler TopLevelExceptionHandler { get; }
 
     /// <summary>
     /// Initializes the core, with the dispatcher to use for work on the UI thread.
