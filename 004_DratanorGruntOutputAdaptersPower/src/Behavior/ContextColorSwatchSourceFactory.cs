@@ -38,7 +38,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 			}
 			// The recent colours are wrapped again on every call, so each source reflects the
 			// presentation as it is at that moment.
-			PowerPointRecentColorCollection recentColors = new PowerPointRecentColorCollection(this._documentWindow.Presentation.ExtraColors);
+			PowerPointRecentColorCollection recentColors = new PowerPointRecentColorCollection(this._documentWindow);
 			return new ColorSwatchSourceFactory(window, this._configuration, recentColors, this._variationGenerator).Create();
 		}
 	}
