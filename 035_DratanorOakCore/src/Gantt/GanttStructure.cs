@@ -96,6 +96,18 @@ public sealed record GanttStructure(
         return null;
     }
 
+    /// <summary>
+    /// Puts the named columns, in their present order, in front of the column keyed beforeKey; with
+    /// no such column (or none named) they go to the end.
+    /// </summary>
+    public GanttStructure MoveColumns(ImmutableArray<StructureDimensionKey> columnKeys, StructureDimensionKey? beforeKey)
+    {
+        var moved = Columns.Where(x => columnKeys.Contains(x.StructureKey)).ToList();
+        var rest = Columns.RemoveAll(x => columnKeys.Contains(x.StructureKey));
+        var insertAt = beforeKey.HasValue ? rest.FindIndex(x => x.StructureKey == beforeKey.Value) : -1;
+        return this with { Columns = rest.InsertRange(insertAt < 0 ? rest.Count : insertAt, moved) };
+    }
+
     public GanttStructure HideColumn(StructureDimensionKey columnKey) =>
         this with { Columns = Columns.RemoveAll(x => x.StructureKey == columnKey) };
 
@@ -113,6 +125,19 @@ public sealed record GanttStructure(
         var before = s_standardColumns.Take(standardIndex).Select(x => x.Key).ToHashSet();
         var insertAt = Columns.FindLastIndex(x => before.Contains(x.StructureKey)) + 1;
         return this with { Columns = Columns.Insert(insertAt, s_standardColumns[standardIndex].Create()) };
+    }
+
+    /// <summary>
+    /// Moves the columns with the given keys, in their present order, in front of the column with
+    /// beforeKey, or to the end when beforeKey is null or one of the moved columns; keys of no
+    /// shown column are passed over.
+    /// </summary>
+    public GanttStructure MoveColumns(ImmutableArray<StructureDimensionKey> columnKeys, StructureDimensionKey? beforeKey)
+    {
+        var moved = Columns.Where(x => columnKeys.Contains(x.StructureKey)).ToImmutableList();
+        var rest = Columns.RemoveAll(moved.Contains);
+        var insertAt = rest.FindIndex(x => x.StructureKey == beforeKey);
+        return this with { Columns = rest.InsertRange(insertAt < 0 ? rest.Count : insertAt, moved) };
     }
 
     public ImmutableArray<StructureDimensionResult> GenerateColumns() =>
