@@ -2,6 +2,10 @@ namespace Dratanor.Oak.Core.Behavior.Commands
 {
     using Dratanor.Data.Infrastructure;
     using Dratanor.Data.DataServices;
+    using Dratanor.Data.Localization;
+    using Dratanor.Foundation;
+    using Dratanor.Oak.Core.Commands;
+    using Dratanor.Oak.Core.Configuration;
     using Dratanor.Library.Asynchronous;
     using Dratanor.Oak.Core.DocumentManagers;
     using Dratanor.Oak.Core.DocumentModel;
@@ -10,6 +14,13 @@ namespace Dratanor.Oak.Core.Behavior.Commands
 
     public sealed class CreateTableFromExcelAddressCommandHandler : ICommandHandler<CreateTableFromExcelAddressCommand>
     {
+        private readonly IRuntimeConfiguration _runtimeConfiguration;
+
+        public CreateTableFromExcelAddressCommandHandler(IRuntimeConfiguration runtimeConfiguration)
+        {
+            _runtimeConfiguration = runtimeConfiguration;
+        }
+
         /// <summary>
         /// Runs the asynchronous Excel fetch to completion on the calling thread, so Execute blocks
         /// until the initial data is available.
@@ -18,10 +29,10 @@ namespace Dratanor.Oak.Core.Behavior.Commands
             CreateTableFromExcelAddressCommand command,
             Dratanor.Data.Primitives.Excel.IExcelImportDefinition definition)
         {
-            ExcelDataImporter importer = command.UiManager.Session.ManagerHub.DataImporterManager.ExcelDataImporter;
+            IExcelDataImporter importer = command.UiManager.Session.ManagerHub.DataImporterManager.ExcelDataImporter;
 
-            ExternalData importTask = Async.RunSync<ExternalData>(
-                () => importer.Fetch(definition));
+            ExternalData importTask = Async.RunTaskInBackground(
+                () => importer.FetchAsync(definition));
 
             return importTask;
         }
@@ -31,9 +42,9 @@ namespace Dratanor.Oak.Core.Behavior.Commands
             var excelAddress = command.ExcelAddress;
 
             var tableObject = TableObject.Create(
-                PageObjectKey.CreateUnique());
+                PageObjectKey.CreateUnique(), LocalizationInfo.FromCulture(_runtimeConfiguration.DefaultCulture));
 
-            var importDefinition = Data.Primitives.Excel.ExcelImportDefinition.Create(excelAddress);
+            var importDefinition = Dratanor.Data.Primitives.Excel.ExcelImportDefinition.Create(excelAddress);
 
             // The data is fetched once up front in both branches, so the new table has content
             // before it is placed.
@@ -49,8 +60,8 @@ namespace Dratanor.Oak.Core.Behavior.Commands
             {
                 var embeddedData = initialData.ToEmbeddedData();
 
-                service = new EmbeddedDataService(DataServiceKey.CreateUnique(),
-                    embed: embeddedData);
+                service = EmbeddedDataService.Create(DataServiceKey.CreateUnique(),
+                    embeddedData);
             }
             else
             {
@@ -59,7 +70,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
                 var compositeData = new CompositeData(
                     new ExternalOverridableData(initialData));
 
-                service = new ExcelDataService(DataServiceKey.CreateUnique(),
+                service = ExcelDataService.Create(DataServiceKey.CreateUnique(),
                         definition: importDefinition, data: compositeData);
             }
 
@@ -68,15 +79,14 @@ namespace Dratanor.Oak.Core.Behavior.Commands
             tableObject = tableObject.WithDataSourceKey(service.Key);
 
             tableObject = command.TableObjectStyle.ApplyStyle(tableObject,
-                service.Data as Data.Infrastructure.IReadableData);
+                service.Data as IReadableData);
 
             // Run just before placing, so the placed object and its children carry fresh keys.
             tableObject = DeepUnique.PageObject(tableObject);
 
             var addCommand = new PlacePageObjectCommand(
-                uiManager: command.UiManager,
                 pageObject: tableObject,
-                dataService: service
+                dataService: new Maybe<IDataService>(service)
             );
 
             // Placement goes through the stateful container, so the table and its data service are

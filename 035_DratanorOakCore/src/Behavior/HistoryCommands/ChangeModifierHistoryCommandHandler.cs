@@ -1,4 +1,6 @@
+using Dratanor.Data.Localization;
 using Dratanor.Oak.Core.Behavior.Processes;
+using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.Processes;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
@@ -8,9 +10,17 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
     /// </summary>
     public sealed class ChangeModifierHistoryCommandHandler : IHistoryCommandHandler<ChangeModifierHistoryCommand>
     {
+        private readonly IRuntimeConfiguration _runtimeConfiguration;
+
+        public ChangeModifierHistoryCommandHandler(IRuntimeConfiguration runtimeConfiguration)
+        {
+            _runtimeConfiguration = runtimeConfiguration;
+        }
+
         public void Execute(ChangeModifierHistoryCommand command, IHistoryCommandContext ctx)
         {
-            ctx.Run(new ChangeModifierProcess(command.PageObjectKey, command.NewModifier));
+            // Localization from the runtime default culture, as ChangeModifierCommandHandler takes it.
+            ctx.Run(new ChangeModifierProcess(command.PageObjectKey, command.NewModifier, LocalizationInfo.FromCulture(_runtimeConfiguration.DefaultCulture)));
         }
     }
 }
