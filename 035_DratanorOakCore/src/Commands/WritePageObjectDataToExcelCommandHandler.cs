@@ -8,7 +8,9 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Library.Asynchronous;
 using System;
+using IExcelWorkbookConnector = Dratanor.Oak.Core.DataConnections.Establishment.IExcelWorkbookConnector;
 
 namespace Dratanor.Oak.Core.Commands
 {
@@ -43,13 +45,16 @@ namespace Dratanor.Oak.Core.Commands
             // Nothing happens unless the result exists and its data is still embedded, so running
             // the command again on an object that is already connected does nothing.
             if (_resultInspector.FindPageObjectResult<IDataDrivenPageObjectResult>(pageObjectKey) is IDataDrivenPageObjectResult result)
-                if (result.DataService is EmbeddedDataService embeddedDataService)
+                if (result.DataService is EmbeddedDataService)
                 {
-                    var excelConnectionResult = _excelWriter.Connect(result.PageObject, embeddedDataService, command.FullName);
+                    // The connector writes the page object's data into the workbook and reads it back as
+                    // an Excel data service; the synchronous handler waits for it.
+                    var excelConnectionResult = Async.RunTaskInBackground(() => _excelWriter.PushConnectAsync(pageObjectKey, command.FullName));
                     // The key map lets the process rewrite the object's structure dimension keys
                     // from the old embedded keys to the spreadsheet keys, keeping the original
                     // service for reference.
                     var setToExcelDataServiceProcess = new SetDataServiceToExcelDataServiceProcess(
+                        pageObjectKey,
                         _pageObjectUniqueCloner,
                         _structureDimensionKeyGenerator,
                         excelConnectionResult.ExcelDataService,
@@ -57,14 +62,9 @@ namespace Dratanor.Oak.Core.Commands
                         excelConnectionResult.DataKeyMap
                     );
 
-                    var visitProcess = new ChangePageObjectProcess<IDataDrivenPageObject>(command.PageObjectKey, setToExcelDataServiceProcess);
-
-                    // The decorator registers the new Excel data service with the project
-                    // alongside the page object change, so the object never refers to a service
-                    // the project lacks.
-                    var addNewDataServiceProcessDecorator = new AddNewDataServiceProjectProcessDecorator(excelConnectionResult.ExcelDataService, visitProcess);
-
-                    ctx.Run(addNewDataServiceProcessDecorator);
+                    // The new Excel data service is added to the project alongside the page object
+                    // change, so the object never refers to a service the project lacks.
+                    ctx.Run(CompositeProcess.Create([setToExcelDataServiceProcess, new AddNewDataServiceProjectProcess(excelConnectionResult.ExcelDataService)]));
                 }
         }
     }
