@@ -249,17 +249,18 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
         }
         var vectorSize = DateCategoryAxisDefinition.VectorSize(plotVector, info);
         var alignment = DateCategoryAxisModule.GetAlignment(CategoryValues.ExceptNulls(), Granularity, RequiresDiscretization);
-        if (alignment.Level.Equals(DateAxisLevel.Year)) {
+        // A continuous axis has no discretization level (null) and keeps the range as the dates give it.
+        if (alignment.Level == DateAxisLevel.Year) {
             start = start.StartOfYear();
             // End is pushed to one second before the next year so the last year gets its full
             // width on the axis.
             end = end.StartOfYear().AddYears(1).Subtract(TimeSpan.FromSeconds(1));
         }
-        else if (alignment.Level.Equals(DateAxisLevel.Month)) {
+        else if (alignment.Level == DateAxisLevel.Month) {
             start = start.StartOfMonth();
             end = end.StartOfMonth().AddMonths(1).Subtract(TimeSpan.FromSeconds(1));
         }
-        else if (alignment.Level.Equals(DateAxisLevel.Day)) {
+        else if (alignment.Level == DateAxisLevel.Day) {
             start = start.StartOfDay();
             end = end.StartOfDay().AddDays(1).Subtract(TimeSpan.FromSeconds(1));
         }

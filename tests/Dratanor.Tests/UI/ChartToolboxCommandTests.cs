@@ -34,7 +34,12 @@ using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.UI.Gizmos.Common;
 using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties;
+using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.PlotRendering;
+using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Dynamic.Settings;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Tests.PowerPoint;
 using Dratanor.WebApi.Models;
@@ -99,14 +104,14 @@ public sealed class ChartToolboxCommandTests
     }
 
     // A presentation the host has open with a page holding a stacked column chart over the static
-    // sample data, its project pipeline and a window's selection pipeline, and the command container
+    // sample data (or that data changed, or another chart), its project pipeline and a window's selection pipeline, and the command container
     // with the label visibility handler as the generated registrations name it.
     private sealed class Session : IDisposable
     {
         private readonly Container _container = new();
         private readonly Scope _scope;
 
-        public Session(PageObjectKey key)
+        public Session(PageObjectKey key, Func<DenseDataStorage, DenseDataStorage> data = null, IPlotDefinition lines = null)
         {
             IPresentation presentation = new HostDeck(HostDeck.Slide(256, 1)).Presentation;
             var project = new ProjectInitializer(FakeHost.Create<ILegacyMigration>(),
@@ -120,8 +125,8 @@ public sealed class ChartToolboxCommandTests
                 new ThemeColorVariationGenerator(), FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>(), new DesignFactory());
 
             var service = StaticDataService.Create(DataServiceKey.CreateUnique(),
-                new EmbeddedData(StaticChartDataReader.Instance.Read().ToDenseDataStorage(), 1, 1));
-            var plot = StackedBarWithLinePlotDefinition.CreateVertical(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+                new EmbeddedData((data ?? (x => x))(StaticChartDataReader.Instance.Read().ToDenseDataStorage()), 1, 1));
+            var plot = lines ?? StackedBarWithLinePlotDefinition.CreateVertical(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
                 UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)).WithKey(PlotDefinitionKey.CreateUnique());
             var chart = ChartObject.Create(key, service.Key, CustomPositionDefinition.Create(100, 80, 400, 300),
                 ModifierCollection.Empty, ChartStructure.Create(plot, DimensionDirection.Row), TagCollection.Create(), LocalizationInfo.Invariant);
@@ -134,6 +139,8 @@ public sealed class ChartToolboxCommandTests
 
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
             _container.Register<ICommandHandler<SetLabelVisibilityCommand, ICommandContext>, SetLabelVisibilityCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<SetDateAxisMinCommand, ICommandContext>, SetDateAxisMinCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<SetDateAxisMaxCommand, ICommandContext>, SetDateAxisMaxCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<IResultInspector>(Inspector);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 
@@ -187,5 +194,44 @@ public sealed class ChartToolboxCommandTests
         session.History.Undo();
         toggle.Update(session.ProjectPipeline.LastResult);
         Assert.True(toggle.State);
+    }
+
+    [Fact]
+    public void The_category_axis_toolbox_date_range_sets_the_range_picked_on_the_charts_date_axis()
+    {
+        // The sample's three categories (the first row's cells after its corner) become the first days of
+        // three months.
+        var first = new DateTime(2026, 1, 1);
+        DenseDataStorage Dated(DenseDataStorage storage)
+        {
+            for (var column = 1; column < storage.Columns.Length; column++)
+                storage = storage.SetCell(new CellDataKey(storage.Columns[column].Key, storage.Rows[0].Key), new ContentCell(
+                    Text.FromInline(new DateTimeRun(new DateTimeInvariant(first.AddMonths(column - 1), DateTimeInvariantFormat.ISO8601), TextStyle.Empty)), InteriorStyle.Empty, null));
+            return storage;
+        }
+
+        var key = PageObjectKey.CreateUnique();
+        // A line chart with an automatic category axis, as the plot definition factory makes charts: the
+        // axis turns to dates where the categories are dates.
+        var lines = LinePlotDefinition.CreateHorizontal(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+            UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)).WithCategoryAxis(AutomaticCategoryAxisSettings.Create());
+        using var session = new Session(key, Dated, lines.WithKey(PlotDefinitionKey.CreateUnique()));
+        var picker = new DateCategoryAxisRangePickerVM(new PlotInspector(session.ProjectPipeline, new PlotInspection(new ResultInspection())), session.Commands);
+        picker.Set(key, session.Plot(key));
+
+        Assert.NotNull(picker.Content);
+
+        // A range picked one end after the other, as the picker's two date fields send it.
+        picker.Content.Start = first.AddMonths(-1);
+        picker.Content.End = first.AddMonths(5);
+
+        // The chart's date axis now runs over the dates picked, both set as manual values, and the chart is laid
+        // out anew over that range (a line chart's date axis is continuous: no level to round its ends to).
+        var axis = (DateCategoryAxisSettings)((IPlotDefinitionWithCategoryAxis)session.Inspector.FindPageObjectResult<ChartObjectResult>(key)!.ChartObject.Structure.PlotDefinition).CategoryAxis;
+        Assert.Equal((first.AddMonths(-1), AxisValueMode.Manual), (axis.MinValue.Value, axis.MinValue.Mode));
+        Assert.Equal((first.AddMonths(5), AxisValueMode.Manual), (axis.MaxValue.Value, axis.MaxValue.Mode));
+        var arranged = new PlotInspection(new ResultInspection()).GetPlotInfo(session.ProjectPipeline.LastResult, key, session.Plot(key))
+            .PlotControlArrangeData.VectorPackages.Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis).OfType<DateCategoryAxis>().Single();
+        Assert.Equal((first.AddMonths(-1), first.AddMonths(5)), (arranged.MinValue, arranged.MaxValue));
     }
 }
