@@ -669,6 +669,7 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IProjectInspection, ProjectInspection>(Lifestyle.Singleton);
       container.Register<IPlotInspection, PlotInspection>(Lifestyle.Singleton);
+      container.Register<IRenderBoundsInspection, ArtifactRenderBoundsInspection>(Lifestyle.Singleton);
       container.Register<ILabelInspection, LabelInspection>(Lifestyle.Singleton);
 
       container.Register<IDataTransformationService, DataTransformationService>(Lifestyle.Scoped);
