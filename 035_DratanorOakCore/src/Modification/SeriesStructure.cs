@@ -144,13 +144,14 @@ namespace Dratanor.Oak.Core.Modification
 
         public DataPointerConstraint GetCategoryValueConstraint()
         {
-            // A column layout puts the category on the row side of the constraint and a row layout
-            // puts it on the column side. With no category dimension nothing is constrained.
+            // Series in columns keep their category names in a column, series in rows in a row: the
+            // category dimension is the constraint's column or row, and each category's own key the
+            // other side. With no category dimension nothing is constrained.
             return CategoryDimension is not { } categoryDimension
                 ? DataPointerConstraint.NoConstraint
                 : Direction == DimensionDirection.Column
-                    ? new(null, CategoryDimension)
-                    : new(CategoryDimension, null);
+                    ? new(CategoryDimension, null)
+                    : new(null, CategoryDimension);
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ public sealed class ChartToolboxCommandTests
     }
 
     [Fact]
-    public void The_category_axis_toolbox_date_range_sets_the_range_picked_on_the_charts_date_axis()
+    public void The_category_axis_toolbox_date_range_shows_the_charts_dates_and_sets_the_range_picked()
     {
         // The sample's three categories (the first row's cells after its corner) become the first days of
         // three months.
@@ -219,7 +219,8 @@ public sealed class ChartToolboxCommandTests
         var picker = new DateCategoryAxisRangePickerVM(new PlotInspector(session.ProjectPipeline, new PlotInspection(new ResultInspection())), session.Commands);
         picker.Set(key, session.Plot(key));
 
-        Assert.NotNull(picker.Content);
+        // The arranged date axis runs from the first category's date to the last one's.
+        Assert.Equal((first, first.AddMonths(2)), (picker.Content.Start, picker.Content.End));
 
         // A range picked one end after the other, as the picker's two date fields send it.
         picker.Content.Start = first.AddMonths(-1);
