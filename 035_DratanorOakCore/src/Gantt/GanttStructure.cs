@@ -127,19 +127,6 @@ public sealed record GanttStructure(
         return this with { Columns = Columns.Insert(insertAt, s_standardColumns[standardIndex].Create()) };
     }
 
-    /// <summary>
-    /// Moves the columns with the given keys, in their present order, in front of the column with
-    /// beforeKey, or to the end when beforeKey is null or one of the moved columns; keys of no
-    /// shown column are passed over.
-    /// </summary>
-    public GanttStructure MoveColumns(ImmutableArray<StructureDimensionKey> columnKeys, StructureDimensionKey? beforeKey)
-    {
-        var moved = Columns.Where(x => columnKeys.Contains(x.StructureKey)).ToImmutableList();
-        var rest = Columns.RemoveAll(moved.Contains);
-        var insertAt = rest.FindIndex(x => x.StructureKey == beforeKey);
-        return this with { Columns = rest.InsertRange(insertAt < 0 ? rest.Count : insertAt, moved) };
-    }
-
     public ImmutableArray<StructureDimensionResult> GenerateColumns() =>
         Columns
             .Select((column, index) => new StructureDimensionResult(
