@@ -59,7 +59,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.DataConnections
             
             // Starts with the current state so subscribers get a value at once.
             return activateChanged
-                .Select(x => x.Type != WindowActivateEvent.EventType.Inactivated)
+                .Select(x => x.Type != WindowActivateEventType.Inactivate)
                 .StartWith(IsAnyWindowActive())
                 .DelayWhen(TimeSpan.FromMilliseconds(1000), x => x == false, this._scheduler)
                 .DistinctUntilChanged();
