@@ -220,6 +220,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
                 new V2.Theming.PowerPointRecentColorCollection(container.GetInstance<IDocumentWindow>()),
                 container.GetInstance<Oak.Core.Theming.IThemeColorVariationGenerator>()), Lifestyle.Scoped);
             container.Register<Oak.Core.Theming.IColorSchemeResolverFactory, Oak.Core.Theming.ColorSchemeResolverFactory>(Lifestyle.Scoped);
+            // The cell toolbox and the mouse service the overlay and its slide interface take.
+            container.Register<Oak.UI.Gizmos.ICellToolboxProducer, Oak.UI.Gizmos.CellToolboxProducer>(Lifestyle.Scoped);
+            container.Register<UI.Interaction.IMouseService, UI.Interaction.MouseService>(Lifestyle.Scoped);
             container.Register<Oak.UI.Behaviors.IVisualStateInfluencer, Oak.UI.Behaviors.VisualStateInfluencer>(Lifestyle.Scoped);
             container.Register<UI.IUIOperationHandlerConfigurationFactory, UI.UIOperationHandlerConfigurationFactory>(Lifestyle.Scoped);
             container.Register<Dratanor.UI.WindowOverlay.IOverlayWindowFactory, Dratanor.UI.WindowOverlay.OverlayWindowFactory>(Lifestyle.Singleton);

@@ -23,7 +23,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
     /// A <see cref="ViewModelBase"/> for the toolbox UI that actively requests
     /// and affects the style of table cells.
     /// </summary>
-    public sealed class CellToolboxVM : ViewModelBase, IDisposable, IInjectableViewModel
+    public sealed class CellToolboxVM : ViewModelBase, IDisposable, IInjectableViewModel, IViewable
     {
         #region Fields
         /// <summary>
