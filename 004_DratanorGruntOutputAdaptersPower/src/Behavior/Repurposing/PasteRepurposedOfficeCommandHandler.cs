@@ -1,8 +1,11 @@
 using System;
 
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
+using Dratanor.Data.Exceptions;
+using Dratanor.Data.Primitives.Excel;
 using Dratanor.Library.Clipboard;
 using Dratanor.Office.Exceptions;
+using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Data.Exceptions;
@@ -23,11 +26,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing
         public PasteRepurposedOfficeCommandHandler(
 
             IClipboardService clipboardService,
-            IDocumentWindow documentWindow
+            IDocumentWindow documentWindow,
+            ISession session
             )
         {
             _clipboardService = clipboardService ?? throw new ArgumentNullException( nameof( clipboardService ) );
             _documentWindow = documentWindow ?? throw new ArgumentNullException( nameof( documentWindow ) );
+            _session = session ?? throw new ArgumentNullException( nameof( session ) );
         }
 
         private void PasteFromExcel( ICommandContext ctx )
@@ -37,9 +42,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing
             bool hasTwoOrMoreShapes = TwoOrMoreShapesSelected( _documentWindow );
 
             if( hasTwoOrMoreShapes )
-                ctx.Execute<PasteIntoShapesCommand>( new PasteIntoShapesCommand() );// execute distributed paste into shapes.
+            {
+                if( _clipboardService.TryGetExcelAddress( out ExcelAddress excelAddress ) )
+                    ctx.Execute<PasteIntoShapesCommand>( new PasteIntoShapesCommand( excelAddress, _documentWindow, _session.ManagerHub ) );// execute distributed paste into shapes.
+            }
             else
-                ctx.Execute<CreateTableFromClipboardCommand>( new CreateTableFromClipboardCommand( DataServiceEmbedState.Embedded ) );
+                ctx.Execute<CreateTableFromClipboardCommand>( new CreateTableFromClipboardCommand( DataServiceEmbedState.Embed ) );
         }
 
         private void PasteGruntData( ICommandContext ctx )
@@ -68,7 +76,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing
         private void PasteModifiers( ICommandContext ctx, ModifierResourceData modifierResourceData ) => ctx.Execute<AddModifiersToSelectedPageObjectCommand>( new AddModifiersToSelectedPageObjectCommand( modifierResourceData ) );
 
         private void PasteNormal( ICommandContext ctx, PageObjectResourceData pageObjectResourceData ) => ctx.Execute<InsertPageObjectFromResourceDataCommand>(
-            new InsertPageObjectFromResourceDataCommand( pageObjectResourceData, DataServiceEmbedState.Embedded, DataServiceLinkOptions.Default ) );
+            new InsertPageObjectFromResourceDataCommand( pageObjectResourceData, DataServiceEmbedState.Embed, DataServiceLinkOptions.KeepLink ) );
 
         private bool TwoOrMoreShapesSelected( [NotNull] IDocumentWindow documentWindow ) => documentWindow.Selection is IMultipleShapesSelection;
 
@@ -100,7 +108,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing
                 {
                     throw UserViewableException.CreateFromException( e );
                 }
-                catch( ObjectModelSuspendedException e )
+                catch( ExcelSuspendedException e )
                 {
                     throw UserViewableException.CreateFromException( e );
                 }
@@ -117,5 +125,6 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing
 
         readonly IClipboardService _clipboardService;
         readonly IDocumentWindow _documentWindow;
+        readonly ISession _session;
     }
 }
