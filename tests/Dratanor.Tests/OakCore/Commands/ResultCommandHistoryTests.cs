@@ -47,6 +47,16 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Upgrades;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Tests.PowerPoint;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Composition;
+using Dratanor.Library.Clipboard;
+using Dratanor.Oak.Core.DataConnections;
+using Dratanor.Oak.Core.IO;
+using Dratanor.Oak.Core.Positioning;
+using Dratanor.Oak.Core.Serialization;
+using Dratanor.Serialization;
+using Dratanor.Tests.Adapter;
+using Dratanor.Tests.OakCore.Templates;
 using Dratanor.WebApi.Models;
 using SimpleInjector;
 using SimpleInjector.Lifestyles;
@@ -99,6 +109,28 @@ public sealed class ResultCommandHistoryTests
         public Size MeasureText(string text, Size availableSize, ImmutableFont font, TextWrapping wrapping, TextTrimming textTrimming) => MeasureText(text, font);
     }
 
+    // The system clipboard as the host keeps it: the formats of the data object last set.
+    private sealed class MemoryClipboard : IClipboard
+    {
+        private readonly Dictionary<string, object?> _formats = new();
+
+        public Task<bool> ContainsDataAsync(string data) => Task.FromResult(_formats.ContainsKey(data));
+        public Task<object?> GetDataAsync(string format) => Task.FromResult(_formats.GetValueOrDefault(format));
+
+        public async Task SetDataObjectAsync(IClipboardDataObject data, bool copy)
+        {
+            _formats.Clear();
+            foreach (var format in await data.GetFormats())
+                _formats[format] = await data.GetData(format);
+        }
+
+        public Task SetDataObjectAsync(IClipboardDataObject data) => SetDataObjectAsync(data, false);
+        public void Flush() => throw new NotSupportedException();
+        public Task<IClipboardDataObject?> GetDataObjectAsync() => throw new NotSupportedException();
+        public Task<string?> GetTextAsync() => throw new NotSupportedException();
+        public Task SetTextAsync(string text) => throw new NotSupportedException();
+    }
+
     private sealed class Session : IDisposable
     {
         private readonly Container _container = new();
@@ -140,6 +172,33 @@ public sealed class ResultCommandHistoryTests
                 new AuxiliaryShapeUniqueCloner(UniqueKeyGenerator.Create(AuxiliaryShapeKey.CreateUnique)),
                 new ValueAxisUniqueCloner(UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)), new PlotSeriesCloner(), new StaticCustomizationTargetUniqueCloner()));
             _container.RegisterInstance(FakeHost.Create<Dratanor.Oak.Core.Configuration.IConfiguration>());
+
+            // Copy, cut and paste over the clipboard service as the output adapter registers it.
+            var clipboard = new MemoryClipboard();
+            var analyser = new GruntTypeAnalyser();
+            var serialization = new SerializationService(new DratanorTypeModelRegistrator(new RootTypeModelProvider(new TypeModel(analyser)), analyser, []));
+            var ioFactory = new DratanorIOFactorySelector().PageObjectDuplication;
+            ClipboardService = new ClipboardService(clipboard, FakeHost.Create<Dratanor.Data.Readers.Clipboard.IExcelClipboardReader>(), FakeHost.Create<IClipboardHook>(("ClipboardChanged", System.Reactive.Linq.Observable.Never<System.Reactive.Unit>())),
+                ioFactory, new ApplicationLogger(), System.Reactive.Concurrency.Scheduler.Immediate, new ClipboardConfiguration(true), serialization);
+            _container.RegisterInstance<IProjectPipeline>(ProjectPipeline);
+            _container.RegisterInstance<IPageObjectResourceDataFactory>(new PageObjectResourceDataFactory(new ProjectInspection()));
+            _container.RegisterInstance<IClipboard>(clipboard);
+            _container.RegisterInstance<ISerializationService>(serialization);
+            _container.RegisterInstance(ioFactory);
+            _container.RegisterInstance<IUniqueCloner<IPageObject>>(PageObjectTemplateTests.PageObjectCloner());
+            _container.RegisterInstance<IUniqueKeyGenerator<DataServiceKey>>(UniqueKeyGenerator.Create(DataServiceKey.CreateUnique));
+            _container.RegisterInstance(FakeHost.Create<IWindow>(("ActivePageKey", (Func<PageKey?>)(() => ProjectPipeline.LastInput.Document.Pages.Single().Key))));
+            _container.RegisterInstance(new HostWindow().Window);
+            _container.RegisterInstance<IPageObjectPositioning>(new PageObjectPositioning());
+            _container.Register<IPlotDefinitionInspector>(() => new PlotDefinitionInspector(Inspector), Lifestyle.Scoped);
+            _container.Register<ICommandHandler<CopyPageObjectCommand, ICommandContext>, CopyPageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<CutPageObjectCommand, ICommandContext>, CutPageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<DeletePageObjectCommand, ICommandContext>, DeletePageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<PastePageObjectCommand, ICommandContext>, PastePageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<PlacePageObjectCommand, ICommandContext>, PlacePageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<DirectPlacePageObjectCommand, ICommandContext>, DirectPlacePageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<InsertPageObjectCommand, ICommandContext>, InsertPageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandler<SelectPageObjectCommand, ICommandContext>, SelectPageObjectCommandHandler>(Lifestyle.Scoped);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 
             Commands = new StatefulCommandHandlerContainer<ICommandContext>(
@@ -155,6 +214,14 @@ public sealed class ResultCommandHistoryTests
         public SelectionPipeline Selection { get; }
         public HistoryStack History { get; } = new();
         public StatefulCommandHandlerContainer<ICommandContext> Commands { get; }
+        public ClipboardService ClipboardService { get; }
+
+        // Pastes what the clipboard holds, as the paste service sends it.
+        public void Paste()
+        {
+            var data = Assert.IsType<PageObjectResourceData>(ClipboardService.GetResourceData().Value);
+            Commands.Bake(new PastePageObjectCommand(data.PageObject, data.DataService, data.Resources, DataServiceEmbedState.Keep, DataServiceLinkOptions.KeepLink)).Execute();
+        }
 
         public StructureDimensionKey[] Rows(PageObjectKey key) =>
             Inspector.FindPageObjectResult<TableObjectResult>(key)!.Structure.Rows.Select(x => x.StructureKey).ToArray();
@@ -246,6 +313,32 @@ public sealed class ResultCommandHistoryTests
             ModifierCollection.Empty, chart.Structure, TagCollection.Create(), LocalizationInfo.Invariant);
         return project.WithDocument(Document.Create([page.WithObjects(page.Objects.Add(copy))]));
     };
+
+    [Fact]
+    public void A_copied_chart_pastes_as_a_second_chart_of_its_content_and_a_cut_one_leaves_the_page_until_pasted()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(WithChart(key));
+        var series = session.Series(key).Length;
+
+        session.Commands.Bake(new CopyPageObjectCommand(key)).Execute();
+        session.Paste();
+
+        // A chart of its own keys over the same data and series.
+        var copy = session.Objects().Single(x => x.Key != key);
+        Assert.Equal(2, session.Objects().Length);
+        Assert.NotEqual(session.PlotKey(key), session.PlotKey(copy.Key));
+        Assert.Equal(((ChartObject)session.Objects().Single(x => x.Key == key)).DataSourceKey, ((ChartObject)copy).DataSourceKey);
+        Assert.Equal(series, session.Series(copy.Key).Length);
+        Assert.Equal(session.DataRows(key), session.DataRows(copy.Key));
+
+        session.Commands.Bake(new CutPageObjectCommand(key)).Execute();
+        Assert.Equal([copy.Key], session.Objects().Select(x => x.Key));
+
+        session.Paste();
+        Assert.Equal(2, session.Objects().Length);
+        Assert.Equal(series, session.Series(session.Objects().Single(x => x.Key != copy.Key).Key).Length);
+    }
 
     [Fact]
     public void A_legend_generated_for_a_chart_refers_to_it_alone_and_undo_removes_it_and_delete_takes_it_away()

@@ -162,7 +162,7 @@ public sealed class PageObjectTemplateTests : IDisposable
         new ChartLegendObjectUpgrading(), new AgendaChapterObjectUpgrading(), new AgendaTableOfContentObjectUpgrading());
 
     // The page object cloner over the cloners it takes (007 registers them, but for the chart series and auxiliary shape ones).
-    private static PageObjectUniqueCloner PageObjectCloner()
+    internal static PageObjectUniqueCloner PageObjectCloner()
     {
         var structureKeys = UniqueKeyGenerator.Create(StructureDimensionKey.CreateUnique);
         var targets = new StaticCustomizationTargetUniqueCloner();
