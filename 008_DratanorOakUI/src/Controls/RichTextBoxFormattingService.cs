@@ -13,6 +13,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using FontFamilyConverter = Dratanor.Oak.UI.Converters.FontFamilyConverter;
+using FontStyles = System.Windows.FontStyles;
+using FontWeights = System.Windows.FontWeights;
 using TextBaselineAlignment = Dratanor.Elements.Text.BaselineAlignment;
 using WpfBaselineAlignment = System.Windows.BaselineAlignment;
 
@@ -429,6 +431,18 @@ namespace Dratanor.Oak.UI.Controls
 
 			return null;
 		}
+		/// <summary>
+		/// True where the whole selection carries the true value, false where it carries one other
+		/// value, null where it mixes values (or the editor is read-only).
+		/// </summary>
+		private Nullable<bool> GetToggleState<T>(DependencyProperty dependencyProperty, T trueValue) where T : struct
+		{
+			if (_editor.IsReadOnly) return null;
+
+			if (!(_editor.Selection.GetPropertyValue(dependencyProperty) is T value)) return null;
+
+			return value.Equals(trueValue);
+		}
 		private Nullable<bool> GetUnderline()
 		{
 			if (_editor.IsReadOnly) return null;
@@ -448,7 +462,7 @@ namespace Dratanor.Oak.UI.Controls
 		}
 		private bool IsSubSuperscripted(TextBaselineAlignment? baselineAlignment)
 		{
-			return (baselineAlignment == TextBaselineAlignment.Top || baselineAlignment == TextBaselineAlignment.Bottom);
+			return (baselineAlignment == TextBaselineAlignment.Superscript || baselineAlignment == TextBaselineAlignment.Subscript);
 		}
 		private double ReduceFontSize(double value)
 		{
@@ -534,7 +548,7 @@ namespace Dratanor.Oak.UI.Controls
 
 			// The comment below explains both branches: returning to baseline restores full size,
 			// and a first sub/superscript on mixed sizes is resized part by part.
-			if ((incomingAlignment != null && incomingAlignment.Value == TextBaselineAlignment.Baseline)
+			if ((incomingAlignment != null && incomingAlignment.Value == TextBaselineAlignment.Default)
 				||
 				(fontSize == null && isSubSuperscripted)
 				)
@@ -560,7 +574,7 @@ namespace Dratanor.Oak.UI.Controls
 					// the setter assigns it before calling SetBaselineAlignment.
 					value = BaselineAmplification(value, BaselineAlignment);
 				}
-				else if (!isCurrentSubSuperscripted && (currentAlignment != null && currentAlignment.Value == TextBaselineAlignment.Baseline))
+				else if (!isCurrentSubSuperscripted && (currentAlignment != null && currentAlignment.Value == TextBaselineAlignment.Default))
 				{
 					value = BaselineReduction(value, incomingAlignment);
 				}
@@ -590,10 +604,10 @@ namespace Dratanor.Oak.UI.Controls
 				TextBaselineAlignment? alignment = incomingAlignment ?? currentAlignment;
 				if (!alignment.HasValue) return;
 
-				bool currentIsBase = _baselineAlignment != null && _baselineAlignment.Value == TextBaselineAlignment.Baseline;
+				bool currentIsBase = _baselineAlignment != null && _baselineAlignment.Value == TextBaselineAlignment.Default;
 				bool isSubSuper = IsSubSuperscripted(alignment.Value);
 				bool isInitBaseline = baselineAlignment != null && IsSubSuperscripted(baselineAlignment.Value);
-				bool isIncomingBase = incomingAlignment != null && incomingAlignment.Value == TextBaselineAlignment.Baseline;
+				bool isIncomingBase = incomingAlignment != null && incomingAlignment.Value == TextBaselineAlignment.Default;
 
 				if ((currentIsBase && isSubSuper) || isInitBaseline && isIncomingBase)
 				{
@@ -739,10 +753,10 @@ namespace Dratanor.Oak.UI.Controls
 				// treated as plain text in these conversions.
 				return baselineAlignment switch
 				{
-					null => TextBaselineAlignment.Baseline,
-					WpfBaselineAlignment.Top => TextBaselineAlignment.Top,
-					WpfBaselineAlignment.Bottom => TextBaselineAlignment.Bottom,
-					_ => TextBaselineAlignment.Baseline
+					null => TextBaselineAlignment.Default,
+					WpfBaselineAlignment.Top => TextBaselineAlignment.Superscript,
+					WpfBaselineAlignment.Bottom => TextBaselineAlignment.Subscript,
+					_ => TextBaselineAlignment.Default
 				};
 			}
 
@@ -750,8 +764,8 @@ namespace Dratanor.Oak.UI.Controls
 			{
 				return baselineAlignment switch
 				{
-					TextBaselineAlignment.Top => WpfBaselineAlignment.Top,
-					TextBaselineAlignment.Bottom => WpfBaselineAlignment.Bottom,
+					TextBaselineAlignment.Superscript => WpfBaselineAlignment.Top,
+					TextBaselineAlignment.Subscript => WpfBaselineAlignment.Bottom,
 					_ => WpfBaselineAlignment.Baseline
 				};
 			}

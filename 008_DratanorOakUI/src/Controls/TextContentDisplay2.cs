@@ -81,7 +81,7 @@ namespace Dratanor.Oak.UI.Controls
             }
         }
 
-        private TextBlock ConvertParagraph(IBlock paragraph)
+        private TextBlock ConvertParagraph(Dratanor.Data.Infrastructure.Paragraph paragraph)
         {
             var rv = new TextBlock
             {
@@ -99,9 +99,9 @@ namespace Dratanor.Oak.UI.Controls
             var rv = new Run(run.ToPlainText());
             // Only style values that are present are applied. Absent values are inherited from the
             // TextBlock.
-            if (run.TextStyle.FontFamily.HasValue)
+            if (run.TextStyle.FontFamily != null)
             {
-                rv.FontFamily = Converters.FontFamilyConverter.Convert(run.TextStyle.FontFamily.Value, _fallbackFontFamily);
+                rv.FontFamily = Converters.FontFamilyConverter.Convert(run.TextStyle.FontFamily, _fallbackFontFamily);
             }
 
             if (run.TextStyle.FontSize.HasValue)
@@ -143,7 +143,7 @@ namespace Dratanor.Oak.UI.Controls
             else
             {
                 // Each block becomes its own TextBlock, stacked from top to bottom.
-                foreach (var paragraph in text.Blocks.Select(ConvertParagraph))
+                foreach (var paragraph in text.Blocks.Cast<Dratanor.Data.Infrastructure.Paragraph>().Select(ConvertParagraph))
                 {
                     _stack.Children.Add(paragraph);
                 }

@@ -256,8 +256,8 @@ namespace Dratanor.Oak.UI.Controls
             Brush defaultForegroundBrush = style.BackgroundColor.HasValue ?
                 new SolidColorBrush(style.BackgroundColor.Value.GetHighContrastColor().ToWpf()) : Brushes.Black;
 
-            flowDocument.FontFamily = style.FontFamily.HasValue
-                ? Oak.UI.Converters.FontFamilyConverter.Convert(style.FontFamily.Value, new FontFamily("Calibri")) : new FontFamily("Calibri");
+            flowDocument.FontFamily = style.FontFamily != null
+                ? Oak.UI.Converters.FontFamilyConverter.Convert(style.FontFamily, new FontFamily("Calibri")) : new FontFamily("Calibri");
             flowDocument.FontSize = style.FontSize ?? 11;
             flowDocument.Foreground = style.ForegroundColor.HasValue && !style.ForegroundColor.Value.IsHighContrast
                 ? new SolidColorBrush(style.ForegroundColor.Value.Color.ToWpf()) : defaultForegroundBrush;
@@ -359,8 +359,7 @@ namespace Dratanor.Oak.UI.Controls
             {
                 return false;
             }
-            return _currentValue.IsDataEqual(value, ContentConfig.ContainerEditableAppearance | ContentConfig.ContentMainInfo
-                | ContentConfig.ContentEditingInfo | ContentConfig.ContentAltInfo);
+            return _currentValue.IsDataEqual(value, ContentConfig.Value | ContentConfig.TextStyle | ContentConfig.ValueFormat);
         }
 
         /// <summary>
@@ -664,7 +663,7 @@ namespace Dratanor.Oak.UI.Controls
             {
                 switch (AcceptsReturn)
                 {
-                    case AcceptsReturnBehaviour.None:
+                    case AcceptsReturnBehaviour.NoLineBreak:
                     case AcceptsReturnBehaviour.LineBreakOnShiftOrAltEnter:
                     case AcceptsReturnBehaviour.LineBreakOnEnter:
                         e.Handled = true;
@@ -723,7 +722,7 @@ namespace Dratanor.Oak.UI.Controls
         {
             switch (caretState)
             {
-                case TextCaretState.SelectContent:
+                case TextCaretState.SelectAll:
                     _editor.Focus();
                     _editor.SelectAll();
                     break;

@@ -29,7 +29,7 @@ namespace Dratanor.Oak.UI.Converters
         /// </summary>
         public static Text ConvertFromFlowDocument(System.Windows.Documents.FlowDocument flowDocument)
         {
-            var blockBuilder = ImmutableArray.CreateBuilder<IBlock>();
+            var blockBuilder = ImmutableArray.CreateBuilder<Paragraph>();
 
             foreach (var block in flowDocument.Blocks)
             {
@@ -133,9 +133,9 @@ namespace Dratanor.Oak.UI.Converters
                 }
             }
 
-            if (textStyle.FontFamily.HasValue)
+            if (textStyle.FontFamily != null)
             {
-                inline.FontFamily = FontFamilyConverter.Convert(textStyle.FontFamily.Value, s_fallbackFontFamily);
+                inline.FontFamily = FontFamilyConverter.Convert(textStyle.FontFamily, s_fallbackFontFamily);
             }
 
             if (fontSize.HasValue)
@@ -189,7 +189,7 @@ namespace Dratanor.Oak.UI.Converters
             // Underline is compared by decoration sequence against the document-level value; any
             // differing decoration other than exactly Underline yields false.
             bool? isUnderline = !inline.TextDecorations.SequenceEqual(parent.GetValue(System.Windows.Documents.Span.TextDecorationsProperty) as System.Windows.TextDecorationCollection) ? inline.TextDecorations == System.Windows.TextDecorations.Underline : (bool?)null;
-            System.Windows.TextAlignment? textAlignment = null;
+            TextAlignment? textAlignment = null;
             Dratanor.Elements.Text.BaselineAlignment? baselineAlignment = inline.BaselineAlignment switch
             {
                 System.Windows.BaselineAlignment.Top => Dratanor.Elements.Text.BaselineAlignment.Superscript,
@@ -225,7 +225,7 @@ namespace Dratanor.Oak.UI.Converters
                 fontColor = null;
             }
 
-            return new TextStyle(null, fontColor, fontFamily, fontSize, isBold, isItalic, isUnderline, textAlignment, baselineAlignment);
+            return new TextStyle(null, fontColor, fontFamily.GetValueOrDefault(), fontSize, isBold, isItalic, isUnderline, textAlignment, baselineAlignment);
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Dratanor.Oak.UI.Converters
                     case BooleanRun booleanRun:
                         return new System.Windows.Documents.Run(booleanRun.State.ToString());
                     case NumberRun numberRun:
-                        return new System.Windows.Documents.Run(new NumberTextRenderer().Render(numberRun.Number));
+                        return new System.Windows.Documents.Run(NumberTextRenderer.Render(numberRun.Number));
                     case DateTimeRun dateTimeRun:
                         // The date is shown in the current UI culture, so the displayed text
                         // varies by machine locale.
@@ -386,7 +386,7 @@ namespace Dratanor.Oak.UI.Converters
         /// Succeeds only when every inline is a TextRun. The run texts are joined before parsing,
         /// so "1" + "2" parses as 12.
         /// </summary>
-        private static bool TryConvertToNumber(IBlock paragraph, out Dratanor.Data.Infrastructure.Primitives.Number number)
+        private static bool TryConvertToNumber(Paragraph paragraph, out Dratanor.Data.Infrastructure.Primitives.Number number)
         {
             var str = new StringBuilder();
 
