@@ -139,7 +139,7 @@ namespace Dratanor.Oak.UI.Adapters
             }
 
             _lastMode = DimensionOrder.Auto;
-            OrderDimensions(structure.Columns, structure.Rows);
+            OrderDimensions(structure.Columns.ToImmutableList(), structure.Rows.ToImmutableList());
         }
 
         private void HandleBasedOnData(Core.Tables.Structure.Snapshot structure)
@@ -153,7 +153,7 @@ namespace Dratanor.Oak.UI.Adapters
             }
 
             _lastMode = DimensionOrder.BaseOnData;
-            UpdateVisibilityButKeepOrdering(structure.Columns, structure.Rows);
+            UpdateVisibilityButKeepOrdering(structure.Columns.ToImmutableList(), structure.Rows.ToImmutableList());
         }
 
         private void OnContentChanged(IDataGridDataSource sender, DataGridDataSourceContentEventArgs args)
