@@ -21,4 +21,8 @@ public enum DatePresetGranularityType
     /// </summary>
     Disabled = 1 << 7,
     All = Year | Quarter | Month | Week | Day | Date | Time,
+    /// <summary>
+    /// The source's own pattern, offered beside the presets; outside All, so no filter picks it.
+    /// </summary>
+    Custom = 1 << 8,
 }

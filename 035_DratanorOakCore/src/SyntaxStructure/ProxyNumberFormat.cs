@@ -9,6 +9,12 @@ namespace Dratanor.Oak.Core.SyntaxStructure {
     /// </summary>
     public sealed record ProxyNumberFormat(ICompositeNumberFormat NumberFormat) : INumberFormat
     {
-        
+        /// <summary>
+        /// The culture argument is ignored; rendering depends only on the wrapped format.
+        /// </summary>
+        public string ToString(double value, System.Globalization.CultureInfo culture)
+        {
+            return Dratanor.Data.TextRendering.NumberTextRenderer.Render(new Number(value, NumberFormat));
+        }
     }
 }

@@ -11,12 +11,12 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
         private double _value;
 
         /// <summary>
-        /// Starts in Mills until the owner calls UpdateSelectedMode.
+        /// Starts in Automatic until the owner calls UpdateSelectedMode.
         /// </summary>
         public CalculationValuePropertyEditVM(double value)
         {
             _value = value;
-            SelectedMode = CalculationValueMode.Mills;
+            SelectedMode = CalculationValueMode.Automatic;
         }
 
         public CalculationValueMode SelectedMode { get; private set; }

@@ -28,7 +28,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             // object's command.
             Content.SetValueCommand = new RelayCommand<ModableValue<double, CalculationValueMode>>(SetValue);
             // The inner editor must know the current mode before its first send, or it would pair
-            // the number with its default Mills.
+            // the number with its default Automatic.
             Content.UpdateSelectedMode(_value.Mode);
 
             _settingModeSelector = new SettingModeSelectorVM<CalculationValueMode>(_value.Mode, options)

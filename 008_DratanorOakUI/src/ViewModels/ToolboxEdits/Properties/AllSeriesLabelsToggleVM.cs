@@ -87,15 +87,15 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 				return null;
 			}
 
-			// True when at least one series label annotation whose type is not Segment exists.
-			// Segment-type labels alone give false.
+			// True when at least one series label of the Default type, the one the enable and
+			// disable commands switch, exists; external, full and scatter labels alone give false.
 			return pageObject.Value.Package
 				.FindBySelector(
 					new AnnotationTypeSelector<SeriesLabelAnnotation>()
 				)
 				.Select(path => path.Current.Annotation)
 				.OfType<SeriesLabelAnnotation>()
-				.Where(segmentLabel => segmentLabel.Type != SeriesLabelType.Segment)
+				.Where(segmentLabel => segmentLabel.Type == SeriesLabelType.Default)
 				.Any();
 		}
 	}

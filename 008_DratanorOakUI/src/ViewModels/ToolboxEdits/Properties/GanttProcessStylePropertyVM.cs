@@ -181,11 +181,13 @@ public sealed class GanttProcessStylePropertyVM : ViewModelBase, IInjectableView
         IColorSwatchSource colorSource)
     {
         var pageObjectKey = modifiablePageObjectResult.PageObject.Key;
-        var options = _ganttStyleInspector.GetAllStyles(pageObjectKey).Select(x => CreateOption(x, colorSource)).ToList();
+        var options = _ganttStyleInspector.GetAllProcessStyles(pageObjectKey).Select(x => CreateOption(x, colorSource)).ToList();
 
         Options = options;
 
-        var selectedStyle = _ganttStyleInspector.GetProcessStyleFromSelector(pageObjectKey, selector);
+        // A selection of processes with different styles shows none of them as selected.
+        var selectedStyles = _ganttStyleInspector.GetProcessStylesFromSelector(pageObjectKey, selector).Distinct().ToList();
+        var selectedStyle = selectedStyles.Count == 1 ? selectedStyles[0] : null;
 
         // Stays null when no option's style equals the current one.
         _selectedOption = options.Where(x => x.Style == selectedStyle).FirstOrDefault();
