@@ -5,11 +5,13 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Contexts;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 {
 	/// <summary>
-	/// Toggles Point-type series labels, either for one series or for every series.
+	/// Toggles the point labels of a line (the Default-type series labels), either for one series
+	/// or for every series.
 	/// </summary>
 	public sealed class AllLineSeriesLabelsToggleVM : AllLabelOfTypeToggleVM
 	{
@@ -38,14 +40,14 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 		}
 
 		/// <summary>
-		/// Fixes the label type to Point. Callers choose only the series scope.
+		/// Fixes the label type to Default. Callers choose only the series scope.
 		/// </summary>
 		public AllLineSeriesLabelsToggleVM(
 				SeriesKey? seriesKey,
 				PlotDefinitionKey plotDefinitionKey,
 				PageObjectKey pageObjectKey,
 				IStatefulCommandHandlerContainer commands)
-			: base(seriesKey, SeriesLabelType.Point, plotDefinitionKey, pageObjectKey, commands)
+			: base(seriesKey, SeriesLabelType.Default, plotDefinitionKey, pageObjectKey, commands)
 		{
 			TooltipDisabled = "Add point labels";
 			TooltipEnabled = "Remove point labels";
