@@ -23,8 +23,8 @@ namespace Dratanor.Oak.UI.ViewModels.Modifiers
     /// <summary>
     /// Editor for a logo modifier: its value source, size, margin and placement; each edit produces
     /// a new modifier through its With method. Which logo shows for which value is the modifier's
-    /// calculated value, edited through the logo suggestions, whose view model
-    /// (<c>LogoSuggestionVM</c>) stays out of the build with its image preview.
+    /// calculated value, edited through the logo suggestions (<c>LogoSuggestionVM</c>, with its
+    /// image preview).
     /// </summary>
     public sealed class LogoModifierVM : ModifierImmutableBaseVM<LogoModifier>, IDisposable
     {

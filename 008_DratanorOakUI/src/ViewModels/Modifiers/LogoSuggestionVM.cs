@@ -8,6 +8,7 @@ using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Resources;
 using Dratanor.Oak.Core.Resources.ResourceItems;
 using Dratanor.Oak.UI.Services;
+using IImageResource = Dratanor.Oak.Core.Resources.ResourceItems.IImageResource;
 
 namespace Dratanor.Oak.UI.ViewModels.Modifiers
 {
