@@ -9,6 +9,7 @@ using Dratanor.Data.Extensions;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Parsing;
 using Dratanor.Data.Primitives;
+using Dratanor.Data.Primitives.Excel;
 using Dratanor.Data.Readers.Excel;
 using Dratanor.Oak.Core.Services;
 using Dratanor.Office.Augmentation;
@@ -62,8 +63,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             public ChartType SeriesChartType { get; set; }
         }
 
+        static readonly ExcelDataParser Parser = new(new ExcelNumberFormatParser());
+
         public static Text CreateContent(object value, string? numberFormat = null) =>
-            ExcelInteropReaderModule.CreateContent(value, TextStyle.Empty, numberFormat);
+            Parser.ParseObject(value, numberFormat, TextStyle.Empty, null);
 
         public static RawData<ContentCell> GenerateRawDataScatter(ISeriesCollection seriesCollection,
             string? categoryNumberFormat = null)
@@ -130,7 +133,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
 
         public static IDataService GetDataService(RawData<ContentCell> rawData, DataServiceKey dataServiceKey)
         {
-            var embeddedData = new EmbeddedData(rawData.ToDenseDataStorage(), rawData.Columns.Count + 1, rawData.Rows.Count + 1);
+            var embeddedData = new EmbeddedData(rawData.ToDenseDataStorage(), rawData.Columns.Length + 1, rawData.Rows.Length + 1);
             return EmbeddedDataService.Create(dataServiceKey, embeddedData);
         }
 
@@ -169,15 +172,17 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
 
             var keyMappingStrategy = new RelativeDataKeyMappingStrategy();
             var columnDimensionDefinitions =
-                keyMappingStrategy.CreateColumnDefinitions(columnSpan, Excel.Augmentation.ReferenceStyle.Numerical);
+                keyMappingStrategy.CreateColumnDefinitions(columnSpan, AllVisible(categoryCount), XlReferenceStyle.R1C1);
             var rowDimensionDefinitions =
-                keyMappingStrategy.CreateRowDefinitions(rowSpan, Excel.Augmentation.ReferenceStyle.Numerical);
+                keyMappingStrategy.CreateRowDefinitions(rowSpan, AllVisible(seriesCount), XlReferenceStyle.R1C1);
 
             return new ExternalData(
                     builder.ToImmutable(columnDimensionDefinitions, rowDimensionDefinitions).ToDenseDataStorage(),
                     DateTime.UtcNow)
                 .ToEmbeddedData();
         }
+
+        private static ImmutableArray<bool> AllVisible(int count) => Enumerable.Repeat(true, count).ToImmutableArray();
 
         private static IEnumerable<bool> GetLabelVisibility(IDataLabelCollection dataLabelCollection)
         {
@@ -268,7 +273,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                     var seriesValues = values.Value.Select(x => CreateContent(x)).ToArray();
                     var newSeries = new Series(
                         seriesValues,
-                        ExcelDataParser.CreateTextContent(TextStyle.Empty, serie.Name),
+                        Parser.ParseString(serie.Name, null, TextStyle.Empty),
                         serie.AxisGroup,
                         GetLabelVisibility(seriesValues, serie.DataLabels).ToArray(),
                         serie.ChartType
