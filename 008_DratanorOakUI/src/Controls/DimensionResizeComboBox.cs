@@ -19,6 +19,12 @@ using Dratanor.UI.WpfControls;
 using Dratanor.UI.WpfControls.Controls;
 using GridLength = Dratanor.Elements.Primitives.GridLength;
 using GridUnitType = Dratanor.Elements.Primitives.GridUnitType;
+using Dratanor.Oak.UI.Gizmos;
+using HorizontalAlignment = System.Windows.HorizontalAlignment;
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
+using Thickness = System.Windows.Thickness;
+using VerticalAlignment = System.Windows.VerticalAlignment;
+using Visibility = System.Windows.Visibility;
 
 namespace Dratanor.Oak.UI.Controls
 {

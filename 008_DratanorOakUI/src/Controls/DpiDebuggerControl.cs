@@ -11,6 +11,7 @@ using Dratanor.Library.Extensions;
 using Dratanor.Library.Meta;
 using Dratanor.Library.MVVM;
 using Dratanor.ManagedWin32;
+using Dratanor.Oak.UI.Windows;
 
 namespace Dratanor.Oak.UI.Controls
 {
@@ -51,8 +52,8 @@ namespace Dratanor.Oak.UI.Controls
 
         private void OnRefreshCommand()
         {
-            var w = this.GetParentOfType<FloatingEditor>();
-            // Outside a FloatingEditor nothing updates and every value stays "NotFetched".
+            var w = this.GetParentOfType<ContainerWindow>();
+            // Outside a floating editor's window nothing updates and every value stays "NotFetched".
             if (w == null) return;
 
             var source = PresentationSource.FromVisual(w);              // detailed Dpi info per monitor 

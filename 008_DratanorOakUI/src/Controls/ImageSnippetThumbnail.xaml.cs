@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Dratanor.Oak.UI.DTO;
+using Dratanor.Oak.UI.Windows;
 
 namespace Dratanor.Oak.UI.Controls
 {

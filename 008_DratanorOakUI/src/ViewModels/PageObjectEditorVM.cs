@@ -12,6 +12,7 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Commands;
 using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Observers;
@@ -58,7 +59,7 @@ namespace Dratanor.Oak.UI.ViewModels
                 new PageObjectRemovedEnvironmentTrigger(_documentUtilityHub.Session.Pipeline,
                     pageObject.Key),
                 new PageObjectDeselectedEnvironmentTrigger(pageObject.Key,
-                    _uiManager.SharedSelectionState.Dynamic.PageObjects));
+                    _uiManager.SelectionPipeline));
 
             Editor = editor ?? throw new ArgumentNullException(nameof(editor));
 

@@ -31,5 +31,7 @@ namespace Dratanor.Oak.UI.ViewModels
         public Icon Icon { get; }
 
         public Name Name { get; }
+
+        public string Tooltip { get; set; }
     }
 }

@@ -184,7 +184,11 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 			else
 				newSds = newSds.Insert(insertIndex, sd);
 
-			ChartStructure newCs = cor.ChartObject.Structure.WithSeries(newSds);
+			// The chart structure's own series take the new order; any it holds that the plot does
+			// not show follow them.
+			ImmutableArray<ChartSeriesDefinition> chartSeries = cor.ChartObject.Structure.Series;
+			ChartStructure newCs = cor.ChartObject.Structure.WithSeries(newSds.SelectMany(s => chartSeries.Where(c => c.Key == s.Key))
+				.Concat(chartSeries.Where(c => newSds.All(s => s.Key != c.Key))).ToImmutableArray());
 
 			// The reorder is applied as a structure change command; the list itself is not touched
 			// here and reorders when the resulting chart result comes back through the
@@ -206,7 +210,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 			// Rows are keyed by series key, so an existing editor is updated in place rather than
 			// recreated, and the bound list is sorted by Index so reorders show up. DisposeMany
 			// disposes editors when they leave the set.
-			IDisposable subscription = cds.ToObservableChangeSet(x => x.Result.Key).TransformWithUpdate(x => new ChartDataSeryEditorVM(x, pageObjectKey, _commands), (vm, data) => vm.Update(data)).Sort(comparer).Bind(out _series).DisposeMany().Subscribe();
+			IDisposable subscription = cds.ToObservableChangeSet(x => x.Result.Key).TransformWithInlineUpdate(x => new ChartDataSeryEditorVM(x, pageObjectKey, _commands), (vm, data) => vm.Update(data)).Sort(comparer).Bind(out _series).DisposeMany().Subscribe();
 			// The panel's environment is tied to the chart being deselected or removed.
 			EnvironmentTrigger = new Dratanor.Oak.Core.Behavior.CompositeEnvironmentTrigger(new IEnvironmentTrigger[] { new PageObjectDeselectedEnvironmentTrigger(pageObjectKey, _selectionPipeline), PageObjectRemovedEnvironmentTrigger.Create(_resultInspector, pageObjectKey) });
 
