@@ -17,20 +17,22 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         private readonly IApplicationStateManager _applicationStateManager;
         private readonly IMetricsTracker _metricsTracker;
         private readonly IUrlNavigation _urlNavigation;
+        private readonly IUIHandler _uiHandler;
 
         public ShowDataConnectionsNeedProLicensCommandHandler(IApplicationStateManager applicationStateManager,
-            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation)
+            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation, IUIHandler uIHandler)
         {
             _applicationStateManager = applicationStateManager ?? throw new ArgumentNullException(nameof(applicationStateManager));
             _metricsTracker = metricsTracker ?? throw new ArgumentNullException(nameof(metricsTracker));
             _urlNavigation = urlNavigation ?? throw new ArgumentNullException(nameof(urlNavigation));
+            _uiHandler = uIHandler ?? throw new ArgumentNullException(nameof(uIHandler));
         }
 
         public void Execute(ShowDataConnectionsNeedProLicensCommand command, ICommandContext ctx)
         {
             // The dialog view model is built by the factory only when the popup runs, not when the
             // handler is created.
-            ctx.UIHandler.Execute(
+            _uiHandler.Execute(
                 new PopupWindowUiOperation(() => new TrialUpgradeLicenseDialogVM(_applicationStateManager, _metricsTracker,
                     _urlNavigation, TrialUpgradeLicenseDialogVM.LicenseFunctionality.DataConnections)));
         }

@@ -17,19 +17,21 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         private readonly IApplicationStateManager _applicationStateManager;
         private readonly IMetricsTracker _metricsTracker;
         private readonly IUrlNavigation _urlNavigation;
+        private readonly IUIHandler _uiHandler;
 
         public StartCreateEmptyTableNeedProLicenseCommandHandler(IApplicationStateManager applicationStateManager,
-            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation)
+            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation, IUIHandler uIHandler)
         {
             _applicationStateManager = applicationStateManager ?? throw new ArgumentNullException(nameof(applicationStateManager));
             _metricsTracker = metricsTracker ?? throw new ArgumentNullException(nameof(metricsTracker));
             // Unlike the other arguments, a null here is accepted and passed on to the dialog.
             _urlNavigation = urlNavigation;
+            _uiHandler = uIHandler ?? throw new ArgumentNullException(nameof(uIHandler));
         }
 
         public void Execute(StartCreateEmptyTableNeedProLicenseCommand command, ICommandContext ctx)
         {
-            ctx.UIHandler.Execute(
+            _uiHandler.Execute(
                 new PopupWindowUiOperation(() => new TrialUpgradeLicenseDialogVM(_applicationStateManager, _metricsTracker,
                     _urlNavigation, TrialUpgradeLicenseDialogVM.LicenseFunctionality.VisualGrid)));
         }

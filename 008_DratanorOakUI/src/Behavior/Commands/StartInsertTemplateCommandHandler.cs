@@ -15,10 +15,12 @@ namespace Dratanor.Oak.UI.Behavior.Commands
     public sealed class StartInsertTemplateCommandHandler : ICommandHandler<StartInsertTemplateCommand, ICommandContext>
     {
         private readonly IGlobalResources _globalResources;
+        private readonly IUIHandler _uiHandler;
 
-        public StartInsertTemplateCommandHandler(IGlobalResources globalResources)
+        public StartInsertTemplateCommandHandler(IGlobalResources globalResources, IUIHandler uIHandler)
         {
             _globalResources = globalResources;
+            _uiHandler = uIHandler ?? throw new System.ArgumentNullException(nameof(uIHandler));
         }
 
         public void Execute(StartInsertTemplateCommand command, ICommandContext ctx)
@@ -27,7 +29,7 @@ namespace Dratanor.Oak.UI.Behavior.Commands
             // repository at that moment.
             var op = new UIFloatingAutoCloseOperation(new UIOperationContentCreator(() => new InsertTemplateVM(ctx.Commands,
                 _globalResources.TemplateRepository), "InsertTemplate"));
-            ctx.UIHandler.Execute(op);
+            _uiHandler.Execute(op);
         }
     }
 }

@@ -17,19 +17,21 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         private readonly IApplicationStateManager _applicationStateManager;
         private readonly IMetricsTracker _metricsTracker;
         private readonly IUrlNavigation _urlNavigation;
+        private readonly IUIHandler _uiHandler;
 
         public StartInsertTemplateNeedProLicenseCommandHandler(IApplicationStateManager applicationStateManager,
-            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation)
+            IMetricsTracker metricsTracker, IUrlNavigation urlNavigation, IUIHandler uIHandler)
         {
             _applicationStateManager = applicationStateManager ?? throw new ArgumentNullException(nameof(applicationStateManager));
             _metricsTracker = metricsTracker ?? throw new ArgumentNullException(nameof(metricsTracker));
             _urlNavigation = urlNavigation ?? throw new ArgumentNullException(nameof(urlNavigation));
+            _uiHandler = uIHandler ?? throw new ArgumentNullException(nameof(uIHandler));
         }
 
         public void Execute(StartInsertTemplateNeedProLicenseCommand command, ICommandContext ctx)
         {
             // The view model is created lazily by the popup operation.
-            ctx.UIHandler.Execute(
+            _uiHandler.Execute(
                 new PopupWindowUiOperation(() => new TrialUpgradeLicenseDialogVM(_applicationStateManager, _metricsTracker,
                     _urlNavigation, TrialUpgradeLicenseDialogVM.LicenseFunctionality.Template)));
         }

@@ -201,7 +201,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataConnections {
                 case DataConnectionState.Cancelled:
                     OnCancelled();
                     break;
-                case DataConnectionState.Fetching:
+                case DataConnectionState.IsFetching:
                     OnFetching();
                     break;
                 case DataConnectionState.NewDataAvailable:
@@ -221,7 +221,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataConnections {
 
         private void OnFetching() {
             IsFetching = true;
-            UpdateIcon(DataConnectionState.Fetching);
+            UpdateIcon(DataConnectionState.IsFetching);
         }
 
         private void OnNewDataAvailable() {
@@ -247,7 +247,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataConnections {
 
         private void UpdateIcon(DataConnectionState state) {
             switch (state) {
-                case DataConnectionState.Fetching:
+                case DataConnectionState.IsFetching:
                     Icon = AbstractIcons.FR_IconFeatherRefreshCw;
                     // Fetching keeps the up-to-date colour, so only the icon tells it apart from
                     // the UpToDate state.
