@@ -86,9 +86,10 @@ namespace Dratanor.Oak.Core.Behavior
         /// <returns>A new command evaluator instance.</returns>
         private IStatefulCommandHandler BakeWithContextFactory<TCommand>(TCommand command, Func<ICommandContext> factory)
         {
-            // A fresh handler is taken from the scoped factory on every bake. The evaluator is
-            // resolved from this undecorated handler, before any metrics or progress wrapping.
-            var handler = _dependencyFactory.GetInstance<ICommandHandler<TCommand, ICommandContext>>();
+            // A fresh handler is taken from the scoped factory on every bake, under the service type
+            // the registrations use. The evaluator is resolved from this undecorated handler, before
+            // any metrics or progress wrapping.
+            var handler = (ICommandHandler<TCommand, ICommandContext>)_dependencyFactory.GetInstance<ICommandHandlerBase<TCommand, ICommandContext>>();
             var evaluator = ResolveEvaluator(handler);
 
             // Decoration order is fixed: metrics tracking wraps the raw handler, progress

@@ -78,7 +78,7 @@ public sealed class RepurposedPasteTests
 
     private sealed class Handlers(object paste, Received received) : IScopedDependencyFactory
     {
-        public object GetInstance(Type type) => type == typeof(ICommandHandler<PasteRepurposedOfficeCommand, ICommandContext>) ? paste : received;
+        public object GetInstance(Type type) => type == typeof(ICommandHandlerBase<PasteRepurposedOfficeCommand, ICommandContext>) ? paste : received;
         public T GetInstance<T>() => (T)GetInstance(typeof(T));
     }
 

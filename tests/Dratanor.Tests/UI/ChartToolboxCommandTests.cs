@@ -138,9 +138,9 @@ public sealed class ChartToolboxCommandTests
             var selection = new SelectionPipeline(ProjectPipeline, Inspector, new ApplicationLogger());
 
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
-            _container.Register<ICommandHandler<SetLabelVisibilityCommand, ICommandContext>, SetLabelVisibilityCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<SetDateAxisMinCommand, ICommandContext>, SetDateAxisMinCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<SetDateAxisMaxCommand, ICommandContext>, SetDateAxisMaxCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<SetLabelVisibilityCommand, ICommandContext>, SetLabelVisibilityCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<SetDateAxisMinCommand, ICommandContext>, SetDateAxisMinCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<SetDateAxisMaxCommand, ICommandContext>, SetDateAxisMaxCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<IResultInspector>(Inspector);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 

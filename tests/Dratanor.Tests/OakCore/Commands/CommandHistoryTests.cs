@@ -80,10 +80,10 @@ public sealed class CommandHistoryTests
         public Session(Project project)
         {
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
-            _container.Register<ICommandHandler<SetGanttColumnVisibilityCommand, ICommandContext>, SetGanttColumnVisibilityCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<DeleteGanttMilestoneCommand, ICommandContext>, DeleteGanttMilestoneCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<ResetRowStructureCommand, ICommandContext>, ResetRowStructureCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<ResizeRowsCommand, ICommandContext>, ResizeRowsCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<SetGanttColumnVisibilityCommand, ICommandContext>, SetGanttColumnVisibilityCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<DeleteGanttMilestoneCommand, ICommandContext>, DeleteGanttMilestoneCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<ResetRowStructureCommand, ICommandContext>, ResetRowStructureCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<ResizeRowsCommand, ICommandContext>, ResizeRowsCommandHandler>(Lifestyle.Scoped);
             _container.Register<IResultInspector>(() => new ResultInspector(ProjectPipeline!, new ResultInspection()), Lifestyle.Scoped);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 

@@ -93,7 +93,10 @@ public sealed class GanttColumnCommandTests
         var history = new HistoryStack();
         using var container = new Container();
         container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
-        container.Register<ICommandHandler<MoveGanttColumnsCommand, ICommandContext>, MoveGanttColumnsCommandHandler>(Lifestyle.Scoped);
+        // The handlers as the composition registers them: the core's generated registrations (the other handlers'
+        // services are not here, so the container is not verified as a whole).
+        container.Options.EnableAutoVerification = false;
+        container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
         using var scope = AsyncScopedLifestyle.BeginScope(container);
         var commands = new StatefulCommandHandlerContainer<ICommandContext>(
             inner => () => new PowerPointCommandContext(selectionPipeline, projectPipeline, history, inner),

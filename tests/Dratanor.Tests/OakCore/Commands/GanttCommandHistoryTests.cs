@@ -112,7 +112,7 @@ public sealed class GanttCommandHistoryTests
         using var container = new Container();
         container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
         container.RegisterInstance<ISelectionPipeline>(selectionPipeline);
-        container.Register<ICommandHandler<MoveGanttBarsCommand, ICommandContext>, MoveGanttBarsCommandHandler>(Lifestyle.Scoped);
+        container.Register<ICommandHandlerBase<MoveGanttBarsCommand, ICommandContext>, MoveGanttBarsCommandHandler>(Lifestyle.Scoped);
         using var scope = AsyncScopedLifestyle.BeginScope(container);
         var commands = new StatefulCommandHandlerContainer<ICommandContext>(
             inner => () => new PowerPointCommandContext(selectionPipeline, projectPipeline, history, inner),

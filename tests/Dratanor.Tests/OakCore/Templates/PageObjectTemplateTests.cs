@@ -204,10 +204,10 @@ public sealed class PageObjectTemplateTests : IDisposable
             _container.RegisterInstance(new HostWindow().Window);
             _container.RegisterInstance<IPageObjectPositioning>(new PageObjectPositioning());
             _container.Register<IPlotDefinitionInspector>(() => new PlotDefinitionInspector(new ResultInspector(Project, new ResultInspection())), Lifestyle.Scoped);
-            _container.Register<ICommandHandler<InsertPageObjectTemplateCommand, ICommandContext>, InsertPageObjectTemplateCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<DirectPlacePageObjectCommand, ICommandContext>, DirectPlacePageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<InsertPageObjectCommand, ICommandContext>, InsertPageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandler<SelectPageObjectCommand, ICommandContext>, SelectPageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<InsertPageObjectTemplateCommand, ICommandContext>, InsertPageObjectTemplateCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<DirectPlacePageObjectCommand, ICommandContext>, DirectPlacePageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<InsertPageObjectCommand, ICommandContext>, InsertPageObjectCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<SelectPageObjectCommand, ICommandContext>, SelectPageObjectCommandHandler>(Lifestyle.Scoped);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
             Commands = new StatefulCommandHandlerContainer<ICommandContext>(
                 commands => () => new PowerPointCommandContext(Selection, Project, History, commands),
