@@ -1,0 +1,78 @@
+using System.Collections;
+using Dratanor.Data.DataServices;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Foundation;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters;
+using Dratanor.PowerPoint.Augmentation;
+using Dratanor.Tests.PowerPoint;
+using Xunit;
+
+namespace Dratanor.Tests.Adapter;
+
+/// <summary>
+/// A PowerPoint chart converted into the add-in's own chart: its series become the cells of an
+/// embedded data service, as ChartConverter hands them to the chart template.
+/// </summary>
+public class ChartDataConverterTests
+{
+    private sealed class Series(IList<ISeries> items) : ISeriesCollection
+    {
+        public int Count => items.Count;
+        public ISeries this[int index] => items[index];
+        public IEnumerator<ISeries> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    private static ISeries Sery(string name, object?[] values, object?[] xValues) =>
+        FakeHost.Create<ISeries>(
+            ("Name", name),
+            ("Values", (Maybe<object[]>)values!),
+            ("XValues", (Maybe<object[]>)xValues!),
+            ("AxisGroup", global::Dratanor.PowerPoint.AxisGroup.Primary),
+            ("DataLabels", FakeHost.Create<IDataLabelCollection>(("Count", 0))));
+
+    private static string[][] Cells(IDataService service)
+    {
+        var data = (IReadableData)service.Data;
+        return data.Rows.Select(row => data.Columns
+                .Select(column => data.GetCell(new CellDataKey(column.Key, row.Key)).Content.ToPlainText()).ToArray())
+            .ToArray();
+    }
+
+    [Fact]
+    public void A_column_charts_series_become_rows_of_values_under_their_categories()
+    {
+        var chart = new Series([
+            Sery("Sales", [10.0, 20.0, 30.0], ["Q1", "Q2", "Q3"]),
+            Sery("Costs", [5.0, 15.0, 25.0], ["Q1", "Q2", "Q3"])]);
+
+        var service = ChartDataConverter.GetDataService(ChartDataConverter.GetChartDataPack(chart), DataServiceKey.CreateUnique());
+
+        Assert.Equal(
+            [
+                ["", "Q1", "Q2", "Q3"],
+                ["Sales", "10", "20", "30"],
+                ["Costs", "5", "15", "25"]
+            ],
+            Cells(service));
+    }
+
+    [Fact]
+    public void A_scatter_charts_points_become_rows_of_label_x_y_size_and_group_and_a_point_without_y_is_dropped()
+    {
+        var chart = new Series([
+            Sery("A", [1.0, 2.0], [10.0, 20.0]),
+            Sery("B", [3.0, null], [30.0, 40.0])]);
+
+        var service = ChartDataConverter.GetDataService(ChartDataConverter.GenerateRawDataScatter(chart), DataServiceKey.CreateUnique());
+
+        Assert.Equal(
+            [
+                ["Label", "X", "Y", "Size", "Group"],
+                ["A", "10", "1", "", "A"],
+                ["A", "20", "2", "", "A"],
+                ["B", "30", "3", "", "B"]
+            ],
+            Cells(service));
+    }
+}
