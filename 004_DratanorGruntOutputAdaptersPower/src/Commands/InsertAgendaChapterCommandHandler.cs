@@ -75,25 +75,25 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
         return masterResource;
     }
 
-    private AgendaChapterObject CreateAgendaChapterObject()
+    private AgendaChapterObject CreateAgendaChapterObject(ChapterLevel chapterLevel)
     {
-        AgendaChapterData chapterData = AgendaDataFactory.Create(AgendaDataFactory.Columns.ChapterOnly);
+        AgendaChapterData chapterData = AgendaDataFactory.Create(chapterLevel, AgendaDataFactory.Columns.Title);
 
         PageObjectKey key = _pageObjectKeyGenerator.GetNext();
         var defaultLocalization = LocalizationInfo.FromCulture(_runtimeConfiguration.DefaultCulture);
 
-        return AgendaChapterObject.Create(key, defaultLocalization)
+        return AgendaChapterObject.Create(key, chapterLevel, defaultLocalization)
             .WithData(chapterData);
     }
 
-    private IAgendaPageObject CreatePageObject(bool tableOfContent)
+    private IAgendaPageObject CreatePageObject(bool tableOfContent, ChapterLevel chapterLevel)
     {
         if (tableOfContent)
         {
             return CreateTOCObject();
         }
 
-        return CreateAgendaChapterObject();
+        return CreateAgendaChapterObject(chapterLevel);
     }
 
     private AgendaTableOfContentObject CreateTOCObject()
@@ -235,7 +235,7 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
             // + 1 in the refreshed pages is where the copy belongs; with no such chapter it falls
             // to pages.Length.
             return new SlideInfo(slideIndex, newSlideIndex, pgs => GetSlideIndex(command.ChapterIndex.Value + 1, pgs),
-                CreatePageObject(command.InsertTableOfContent));
+                CreatePageObject(command.InsertTableOfContent, command.ChapterLevel));
         }
         else
         {
@@ -248,7 +248,7 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
             // just after the active slide; with no chapter at all a fresh slide goes after the
             // active one.
             return new SlideInfo(slideIndex, newSlideIndex, _ => activeSlideIndex + 2,
-                CreatePageObject(command.InsertTableOfContent));
+                CreatePageObject(command.InsertTableOfContent, command.ChapterLevel));
         }
     }
 
@@ -274,10 +274,11 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
         var resources = ImmutableArray.Create<IResourceItem>(masterResource);
 
         ctx.Execute(new DirectPlacePageObjectCommand(
-            applicationPageObject: pageObject,
+            pageObject: pageObject,
             dataService: Maybe<IDataService>.Empty,
             resources: resources,
-            pageKey: pageKey));
+            pageKey: pageKey,
+            afterPlacement: Maybe<Action<IPageObject>>.Empty));
 
         if (command.IsSelected)
         {

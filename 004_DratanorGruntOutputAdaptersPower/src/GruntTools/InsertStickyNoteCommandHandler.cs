@@ -179,8 +179,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			var shape = _documentWindow.ActiveSlide.Shapes.AddShape(autoShape, left, top, c_width * scalingFactor, c_height * scalingFactor);
 			shape.LineFormat.SetNone();
 			var shadow = new Shadow(
-				ShadowType.MixedStyleOuter,
-				ShadowStyle.OuterRightBottom,
+				ShadowType.ShadowMixed,
+				ShadowStyle.ShadowStyleOuterShadow,
 				s_shadowFillBrush,
 				100f,
 				4f,
@@ -194,7 +194,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			var properties = shape.TextFrame2;
 			properties.AutoSize = c_autoSize;
 			properties.WordWrap = c_wordWrap;
-			properties.VerticalAnchor = Office.Augmentation.VerticalAnchor.Center;
+			properties.VerticalAnchor = Office.Augmentation.VerticalAnchor.AnchorMiddle;
 			// Top is set again after the auto-size and word-wrap changes, so the note stays in the
 			// slot picked above even if resizing moved it.
 			shape.Top = top;
@@ -208,14 +208,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			var textFontSize = CalculateFontSize(c_textFontSize, scalingFactor, c_textFontSize, c_height);
 			var complexText = new Office.Augmentation.ComplexText(
 				new Office.Augmentation.ComplexText.Paragraph(
-					Office.Augmentation.ParagraphAlignment.Left,
+					Office.Augmentation.ParagraphAlignment.AlignLeft,
 					Office.Augmentation.BulletStyle.None,
 					0,
 					true,
 					0f,
 					new Office.Augmentation.ComplexText.Line(
 						new Office.Augmentation.ComplexText.Segment(
-							userName.GetValueOrDefault("") + " " + postfix,
+							(userName ?? string.Empty) + " " + postfix,
 							false,
 							s_nameFontColorBrush,
 							false,
@@ -229,13 +229,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 			//text formatting
 			using (var wholeRange = properties.TextRange)
 			{
-				shape.FillFormat.FillBrush = SolidColorBrush.FromRGB(s_fillColor);
+				shape.FillFormat.FillBrush = SolidColorBrush.FromRGBT(s_fillColor, 0f);
 				// The inserted space carries the comment font size and colour, and selecting it
 				// puts the cursor where the user types.
 				using (var commentRange = wholeRange.InsertAfter(" "))
 				{
 					commentRange.Font.Size = textFontSize;
-					commentRange.Font.FillFormat.FillBrush = SolidColorBrush.FromRGB(s_textFontColor);
+					commentRange.Font.Fill.ForeColor.BGR = s_textFontColor.Bgr;
 					commentRange.Select();
 				}
 

@@ -8,9 +8,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon
     {
         public DefaultFontOptionsDropDown()
         {
-            // The ID is built from the command type's name, so renaming SetFontFamilyCommand
-            // changes every option ID derived from it.
-            DropDownID = "Dratanor.Grunt." + nameof(SetFontFamilyCommand);
+            // The ID carries the name of the font family command (Behavior's SetFontFamilyCommand,
+            // which stays out of the build); every option ID is derived from it.
+            DropDownID = "Dratanor.Grunt.SetFontFamilyCommand";
 
             var builder = ImmutableArray.CreateBuilder<FontOption>();
 

@@ -16,9 +16,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Ribbon
 
         public DefaultFontSizeOptionsDropDown()
         {
-            // Each option ID is this prefix plus the size, so renaming SetFontSizeCommand changes
-            // every option ID.
-            DropDownID = "Dratanor.Grunt." + nameof(SetFontSizeCommand);
+            // Each option ID is this prefix plus the size; the prefix carries the name of the font
+            // size command (Behavior's SetFontSizeCommand, which stays out of the build).
+            DropDownID = "Dratanor.Grunt.SetFontSizeCommand";
 
             // Capacity matches the fixed size list, so the builder never grows.
             var builder = ImmutableArray.CreateBuilder<FontSizeOption>(s_fontSizes.Length);
