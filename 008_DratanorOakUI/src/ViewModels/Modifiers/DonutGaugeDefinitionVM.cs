@@ -1,6 +1,10 @@
+using Dratanor.Dynamic.Settings;
 using Dratanor.Elements.Primitives;
 using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers.Settings;
+using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.ViewModels.PropertyEdits;
 
 namespace Dratanor.Oak.UI.ViewModels.Modifiers;
@@ -33,6 +37,76 @@ public class DonutGaugeDefinitionVM : GaugeDefinitionBaseVM<DonutGaugeDefinition
 
         [System.ComponentModel.Description("360° (bottom)")]
         A360BOT,
+    }
+
+    public DonutGaugeDefinitionVM(DonutGaugeDefinition definition, IColorSwatchSource colorSource, IFontRepository fontRepository,
+        IFontFamilySource fontFamilySource) : base(definition)
+    {
+        // The colours and the border thickness are edited as the pie gauge's are.
+        FillColorProperty = new PropertyModeEditVM<Core.Theming.IColorPointer>(definition.FillColor,
+            new ColorPointerPropertyEditVM(colorSource, definition.FillColor.Value),
+            new[] { SettingMode.Manual, SettingMode.Inherit })
+        {
+            SetValueCommand = ChangeCommand<ModableValue<Core.Theming.IColorPointer>>((m, v) => (DonutGaugeDefinition)m.WithFillColor(v)),
+        };
+
+        SecondaryFillColorProperty = new PropertyModeEditVM<Core.Theming.IColorPointer>(definition.SecondaryFillColor,
+            new ColorPointerPropertyEditVM(colorSource, definition.SecondaryFillColor.Value),
+            new[] { SettingMode.Manual, SettingMode.Inherit })
+        {
+            SetValueCommand = ChangeCommand<ModableValue<Core.Theming.IColorPointer>>((m, v) => (DonutGaugeDefinition)m.WithSecondaryFillColor(v)),
+        };
+
+        BorderColorProperty = new PropertyModeEditVM<Core.Theming.IColorPointer>(definition.BorderColor,
+            new ColorPointerPropertyEditVM(colorSource, definition.BorderColor.Value),
+            new[] { SettingMode.Manual, SettingMode.Inherit })
+        {
+            SetValueCommand = ChangeCommand<ModableValue<Core.Theming.IColorPointer>>((m, v) => (DonutGaugeDefinition)m.WithBorderColor(v)),
+        };
+
+        BorderThicknessProperty = new DefaultPropertyEditVM<double>(new NumberPropertyEditVM(definition.BorderThickness)
+        {
+            SmallChange = 0.1,
+            LargeChange = 1.0,
+            MinValue = 0.0,
+            MaxValue = 10.0,
+        })
+        {
+            SetValueCommand = ChangeCommand<double>((m, v) => (DonutGaugeDefinition)m.WithBorderThickness(v)),
+        };
+
+        CornerStyleProperty = new DefaultPropertyEditVM<DonutCornerStyle>(new EnumPropertyEditVM<DonutCornerStyle>(definition.CornerStyle))
+        {
+            SetValueCommand = ChangeCommand<DonutCornerStyle>((m, v) => m.WithCornerStyle(v)),
+        };
+
+        FillModeProperty = new DefaultPropertyEditVM<DonutFillMode>(new EnumPropertyEditVM<DonutFillMode>(definition.FillMode))
+        {
+            SetValueCommand = ChangeCommand<DonutFillMode>((m, v) => m.WithFillMode(v)),
+        };
+
+        // The sweep and the thickness are offered as their presets.
+        SweepAngleModeProperty = new DefaultPropertyEditVM<SweepAngleMode>(
+            new EnumPropertyEditVM<SweepAngleMode>(GetSweepAngleMode(definition.SweepAngle, definition.StartAngle)))
+        {
+            SetValueCommand = ChangeCommand<SweepAngleMode>(ApplySweepAngle),
+        };
+
+        ThicknessModeProperty = new DefaultPropertyEditVM<ThicknessMode>(new EnumPropertyEditVM<ThicknessMode>(GetThicknessMode(definition.Thickness)))
+        {
+            SetValueCommand = ChangeCommand<ThicknessMode>(ApplyThickness),
+        };
+
+        ShowFontSettingsProperty = definition.ShowLabel;
+        ShowLabelProperty = new DefaultPropertyEditVM<bool>(new BoolPropertyEditVM(definition.ShowLabel))
+        {
+            SetValueCommand = ChangeCommand<bool>(ApplyShowLabel),
+        };
+
+        FontSettingsProperty = new FontSettingsContainerPropertyEditVM(definition.FontSettingsContainer, colorSource, fontRepository, fontFamilySource)
+        {
+            SetValueCommand = ChangeCommand<FontSettingsContainer>((m, v) => m.WithFontSettingsContainer(v)),
+        };
     }
 
     public PropertyModeEditVM<Core.Theming.IColorPointer> BorderColorProperty { get; }
