@@ -16,7 +16,8 @@ namespace Dratanor.Oak.UI.ViewModels
 	/// </summary>
 	public sealed class InsertTemplateVM :
 		ViewModelBase,
-		ICloseRequester
+		ICloseRequester,
+		IViewable
 	{
 		private readonly IStatefulCommandHandlerContainer _commands;
 
