@@ -16,6 +16,8 @@ using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.ContextMenus;
 using Dratanor.Oak.UI.Controls;
 using Dratanor.Oak.UI.Services;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 
 namespace Dratanor.Oak.UI.Gizmos
 {
@@ -30,6 +32,8 @@ namespace Dratanor.Oak.UI.Gizmos
         private readonly IColorSchemeResolverFactory _colorSchemeResolverFactory;
         private readonly IColorSwatchSourceFactory _colorSwatchSourceFactory;
         private readonly IStatefulCommandHandlerContainer _commands;
+        private readonly IConfiguration _configuration;
+        private readonly IFontRepository _fontRepository;
         private readonly IGanttObjectContextMenuItemsFactory _ganttObjectContextMenuItemsFactory;
         private readonly IHighlightPipeline _highlightPipeline;
         private readonly PageObjectKey _pageObjectKey;
@@ -46,7 +50,7 @@ namespace Dratanor.Oak.UI.Gizmos
             IChartObjectContextMenuItemsFactory chartObjectContextMenuItemsFactory, IGanttObjectContextMenuItemsFactory ganttObjectContextMenuItemsFactory,
             ITableObjectContextMenuItemsFactory tableObjectContextMenuItemsFactory, IColorSwatchSourceFactory colorSwatchSourceFactory,
             IColorSchemeResolverFactory colorSchemeResolverFactory, IViewModelFactory viewModelFactory,
-            ICellToolboxProducer cellToolboxProducer)
+            ICellToolboxProducer cellToolboxProducer, IFontRepository fontRepository, IConfiguration configuration)
         {
             _pageObjectKey = pageObjectKey;
             _window = window;
@@ -63,19 +67,23 @@ namespace Dratanor.Oak.UI.Gizmos
             _colorSchemeResolverFactory = colorSchemeResolverFactory;
             _viewModelFactory = viewModelFactory;
             _cellToolboxProducer = cellToolboxProducer ?? throw new ArgumentNullException(nameof(cellToolboxProducer));
+            _fontRepository = fontRepository;
+            _configuration = configuration;
 
         }
 
         /// <summary>
         /// Presses select the page object directly where its kind has a selection handler.
         /// </summary>
-        public bool SupportDirectSelection => IsGantt;
+        public bool SupportDirectSelection => IsGantt || IsChart;
+
+        private bool IsChart => _resultInspector.FindPageObjectResult<ChartObjectResult>(_pageObjectKey) != null;
 
         private bool IsGantt => _resultInspector.FindPageObjectResult<GanttObjectResult>(_pageObjectKey) != null;
 
         public IEnumerable<IContextMenuItem> GetContextMenuItems()
         {
-            if (_resultInspector.FindPageObjectResult<ChartObjectResult>(_pageObjectKey) != null)
+            if (IsChart)
                 return _chartObjectContextMenuItemsFactory.GetChartObjectContextMenuItems(_pageObjectKey, _commands);
 
             if (IsGantt)
@@ -102,6 +110,10 @@ namespace Dratanor.Oak.UI.Gizmos
         /// </summary>
         public ISelectionHandler CreateSelectionHandler(PageObjectControl pageObjectControl, DependencyObject source, ModifierKey key)
         {
+            if (IsChart)
+                return new ChartObjectSelectionHandler(_window, _projectPipeline, _selectionPipeline, _highlightPipeline, _commands, _uiHandler, pageObjectControl,
+                    _fontRepository, _colorSwatchSourceFactory.Create(_pageObjectKey), _colorSchemeResolverFactory.Create(), _pageObjectKey, _configuration, _viewModelFactory);
+
             if (!IsGantt)
                 return null;
 

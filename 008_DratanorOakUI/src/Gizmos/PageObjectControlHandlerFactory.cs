@@ -11,6 +11,8 @@ using Dratanor.Oak.UI.Behaviors;
 using Dratanor.Oak.UI.ContextMenus;
 using Dratanor.Oak.UI.Scaling;
 using Dratanor.Oak.UI.Services;
+using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
+using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 
 namespace Dratanor.Oak.UI.Gizmos
 {
@@ -24,6 +26,8 @@ namespace Dratanor.Oak.UI.Gizmos
         private readonly IChartObjectContextMenuItemsFactory _chartObjectContextMenuItemsFactory;
         private readonly IColorSchemeResolverFactory _colorSchemeResolverFactory;
         private readonly IColorSwatchSourceFactory _colorSwatchSourceFactory;
+        private readonly IConfiguration _configuration;
+        private readonly IFontRepository _fontRepository;
         private readonly IGanttObjectContextMenuItemsFactory _ganttObjectContextMenuItemsFactory;
         private readonly IHighlightPipeline _highlightPipeline;
         private readonly IProjectPipeline _projectPipeline;
@@ -42,7 +46,7 @@ namespace Dratanor.Oak.UI.Gizmos
             IGanttObjectContextMenuItemsFactory ganttObjectContextMenuItemsFactory,
             ITableObjectContextMenuItemsFactory tableObjectContextMenuItemsFactory,
             IColorSwatchSourceFactory colorSwatchSourceFactory, IColorSchemeResolverFactory colorSchemeResolverFactory,
-            IViewModelFactory viewModelFactory, IScopedDependencyFactory scopedDependencyFactory)
+            IViewModelFactory viewModelFactory, IScopedDependencyFactory scopedDependencyFactory, IFontRepository fontRepository, IConfiguration configuration)
         {
             _window = window ?? throw new ArgumentNullException(nameof(window));
             _projectPipeline = projectPipeline ?? throw new ArgumentNullException(nameof(projectPipeline));
@@ -56,6 +60,8 @@ namespace Dratanor.Oak.UI.Gizmos
             _colorSchemeResolverFactory = colorSchemeResolverFactory ?? throw new ArgumentNullException(nameof(colorSchemeResolverFactory));
             _viewModelFactory = viewModelFactory ?? throw new ArgumentNullException(nameof(viewModelFactory));
             _scopedDependencyFactory = scopedDependencyFactory ?? throw new ArgumentNullException(nameof(scopedDependencyFactory));
+            _fontRepository = fontRepository ?? throw new ArgumentNullException(nameof(fontRepository));
+            _configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
         }
 
         public IPageObjectControlHandler Create(PageObjectKey pageObjectKey, IScaleService scaleService, LockableVisualStateService visualStateService,
@@ -64,7 +70,7 @@ namespace Dratanor.Oak.UI.Gizmos
             return new PageObjectControlHandler(pageObjectKey, _window, _projectPipeline, _resultInspector, _selectionPipeline, _highlightPipeline,
                 _scopedDependencyFactory.GetInstance<IStatefulCommandHandlerContainer>(), _scopedDependencyFactory.GetInstance<IUIHandler>(),
                 _chartObjectContextMenuItemsFactory, _ganttObjectContextMenuItemsFactory, _tableObjectContextMenuItemsFactory,
-                _colorSwatchSourceFactory, _colorSchemeResolverFactory, _viewModelFactory, cellToolboxProducer);
+                _colorSwatchSourceFactory, _colorSchemeResolverFactory, _viewModelFactory, cellToolboxProducer, _fontRepository, _configuration);
         }
 
         public void SetFocusDetectorService(IFocusDetectorService focusDetectorService)

@@ -67,7 +67,7 @@ public sealed class AddAuxiliaryMenuItem : IContextMenuItem
     /// <summary>
     /// Yields nothing for plot types outside the six listed, which leaves the submenu empty.
     /// </summary>
-    private IEnumerable<IModifierAuxiliary> GetAuxiliaries()
+    internal IEnumerable<IModifierAuxiliary> GetAuxiliaries()
     {
         StructureDimensionKey from;
         StructureDimensionKey to;
