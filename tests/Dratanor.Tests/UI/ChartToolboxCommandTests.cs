@@ -105,8 +105,8 @@ public sealed class ChartToolboxCommandTests
 
     // A presentation the host has open with a page holding a stacked column chart over the static
     // sample data (or that data changed, or another chart), its project pipeline and a window's selection pipeline, and the command container
-    // with the label visibility handler as the generated registrations name it.
-    private sealed class Session : IDisposable
+    // with the label visibility and label decimals handlers as the generated registrations name them.
+    internal sealed class Session : IDisposable
     {
         private readonly Container _container = new();
         private readonly Scope _scope;
@@ -141,7 +141,9 @@ public sealed class ChartToolboxCommandTests
             _container.Register<ICommandHandlerBase<SetLabelVisibilityCommand, ICommandContext>, SetLabelVisibilityCommandHandler>(Lifestyle.Scoped);
             _container.Register<ICommandHandlerBase<SetDateAxisMinCommand, ICommandContext>, SetDateAxisMinCommandHandler>(Lifestyle.Scoped);
             _container.Register<ICommandHandlerBase<SetDateAxisMaxCommand, ICommandContext>, SetDateAxisMaxCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<SetLabelDecimalsCommand, ICommandContext>, SetLabelDecimalsCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<IResultInspector>(Inspector);
+            _container.RegisterInstance<IResultInspection>(Inspector.Inspection);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 
             Commands = new StatefulCommandHandlerContainer<ICommandContext>(
