@@ -87,7 +87,7 @@ public sealed class RenderToSlideTests
     }
 
     /// <summary>The master's theme: Calibri for body text, and ten colours numbered by their scheme index.</summary>
-    private static void Theme(HostDeck deck)
+    internal static void Theme(HostDeck deck)
     {
         var calibri = FakeHost.Create<MSO.ThemeFont>(("Name", "Calibri"));
         var colors = FakeHost.Create<MSO.ThemeColorScheme>(("Count", 10),
@@ -98,7 +98,7 @@ public sealed class RenderToSlideTests
     }
 
     /// <summary>The adapter's binders for a presentation, composed as the add-in's registrator composes them.</summary>
-    private static IProjectBinder Bind(IProjectPipeline pipeline, Dratanor.PowerPoint.Augmentation.IPresentation presentation)
+    internal static IProjectBinder Bind(IProjectPipeline pipeline, Dratanor.PowerPoint.Augmentation.IPresentation presentation)
     {
         var analyser = new GruntTypeAnalyser();
         var serialization = new SerializationService(new DratanorTypeModelRegistrator(new RootTypeModelProvider(new TypeModel(analyser)), analyser, []));

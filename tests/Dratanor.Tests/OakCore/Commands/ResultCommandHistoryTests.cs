@@ -110,7 +110,7 @@ public sealed class ResultCommandHistoryTests
     }
 
     // The system clipboard as the host keeps it: the formats of the data object last set.
-    private sealed class MemoryClipboard : IClipboard
+    internal sealed class MemoryClipboard : IClipboard
     {
         private readonly Dictionary<string, object?> _formats = new();
 
