@@ -70,6 +70,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 			typeMapper.Add<PickInsertionPositionUIOperation>(new PickInsertionPositionUIOperationHandler(userInterface));
 			typeMapper.Add<PasteNativeUIOperation>(new PasteNativeUIOperationHandler(uiHandler));
 			typeMapper.Add<PopupWindowUiOperation>(new PopupWindowUiOperationHandler(userInterface));
+			typeMapper.Add<TrialPromptUIOperation>(new TrialPromptUIOperationHandler(userInterface));
 			typeMapper.Add<ApplicationStateUiOperation>(new ApplicationStateUiOperationHandler(userInterface.Overlay, this._environment, this._stateManager, commands));
 			// The toolbox handler is shared in the same way, so opening toolboxes and closing
 			// unpinned toolboxes see the same instance.

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Windows;
 using Dratanor.Library.MVVM;
 
@@ -12,10 +14,28 @@ namespace Dratanor.Oak.UI.Windows
         {
             Title = title;
             Content = viewable;
+            // A view model is shown through its view, named as the view model is with View for VM
+            // (FeedbackVM through FeedbackView), with the view model as the view's data context.
+            if (viewable is not UIElement && ViewOf(viewable.GetType()) is { } view)
+            {
+                ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(view) };
+            }
+
             SizeToContent = SizeToContent.WidthAndHeight;
             ResizeMode = ResizeMode.NoResize;
             ShowInTaskbar = false;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
+        }
+
+        private static Type ViewOf(Type viewModel)
+        {
+            if (!viewModel.Name.EndsWith("VM", StringComparison.Ordinal))
+            {
+                return null;
+            }
+
+            var name = viewModel.Name.Substring(0, viewModel.Name.Length - 2) + "View";
+            return viewModel.Assembly.GetTypes().FirstOrDefault(x => x.Name == name && typeof(FrameworkElement).IsAssignableFrom(x));
         }
     }
 }
