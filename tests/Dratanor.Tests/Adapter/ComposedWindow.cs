@@ -94,6 +94,7 @@ internal sealed partial class ComposedWindow : IDisposable
         Container.RegisterInstance(History);
         Container.RegisterInstance<ISelectionPipeline>(Selection);
         Container.RegisterInstance<IWindow>(Window = new Window(Session, Selection));
+        Container.Register<IUIHandler>(InterfaceHandler, Lifestyle.Scoped);
         // The settings as CompositionRoot and 007 register them, kept in memory as on the integration test host.
         Container.RegisterInstance<IFeatureFlagConfiguration>(CompositeFeatureFlagConfiguration.Create(new DefaultFeatureFlagConfiguration()));
         Container.RegisterInstance<ICloudConfiguration>(CloudConfiguration.Load());

@@ -31,6 +31,9 @@ public sealed class LocalApiServer : IDisposable
 
     public string Body { get; set; } = "";
 
+    /// <summary>The body answered to a request for one of these paths, in place of <see cref="Body"/>.</summary>
+    public Dictionary<string, string> Bodies { get; } = new();
+
     public List<(string Method, string PathAndQuery, string Body, System.Collections.Specialized.NameValueCollection Headers)> Requests { get; } = new();
 
     private async Task Serve()
@@ -50,7 +53,7 @@ public sealed class LocalApiServer : IDisposable
             using var reader = new StreamReader(context.Request.InputStream);
             Requests.Add((context.Request.HttpMethod, context.Request.Url!.PathAndQuery, await reader.ReadToEndAsync(), context.Request.Headers));
 
-            var bytes = Encoding.UTF8.GetBytes(Body);
+            var bytes = Encoding.UTF8.GetBytes(Bodies.GetValueOrDefault(context.Request.Url!.AbsolutePath, Body));
             context.Response.StatusCode = (int)Status;
             context.Response.ContentType = "application/json";
             await context.Response.OutputStream.WriteAsync(bytes);

@@ -1,0 +1,79 @@
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
+using Dratanor.Oak.Core;
+using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.Positioning;
+using Dratanor.Oak.UI.ViewModels;
+using Dratanor.Tests.WebApi;
+using Dratanor.WebApi.Models;
+using Xunit;
+
+namespace Dratanor.Tests.Adapter;
+
+/// <summary>
+/// The ribbon's About group through the window's command container: the feedback form and the settings screen's
+/// licence page, over a web API server on this machine.
+/// </summary>
+public sealed class AboutTests
+{
+    private static void WaitUntil(Func<bool> done)
+    {
+        var until = DateTime.UtcNow.AddSeconds(10);
+        while (!done() && DateTime.UtcNow < until)
+            Thread.Sleep(20);
+    }
+
+    private static T Shown<T>(ComposedWindow window) =>
+        Assert.IsType<T>(Assert.IsType<PopupWindowUiOperation>(Assert.Single(window.Interface)).CreateViewable());
+
+    [Fact]
+    public void TheReportBugButtonsFormSendsTheFeedbackAsABug()
+    {
+        using var server = new LocalApiServer();
+        using var window = new ComposedWindow(LicenseCapability.None);
+        window.OverWebApi(server.BaseUrl);
+
+        window.Commands.Bake(new StartReportBugCommand()).Execute();
+        var form = Shown<FeedbackVM>(window);
+        form.Comment = "The legend is gone";
+        form.SendFeedbackCommand.Execute(null);
+        WaitUntil(() => form.IsDone || form.HasFailed);
+
+        Assert.True(form.IsDone);
+        var request = Assert.Single(server.Requests);
+        Assert.Equal(("POST", "/api/v2/feedback/add"), (request.Method, request.PathAndQuery));
+        Assert.Matches("name=type\r\n(.+\r\n)*\r\nBug\r\n", request.Body);
+        Assert.Matches("name=comment\r\n(.+\r\n)*\r\nThe legend is gone\r\n", request.Body);
+        Assert.Matches("name=email\r\n(.+\r\n)*\r\nuser@example.test\r\n", request.Body);
+    }
+
+    [Fact]
+    public void TheLicencePagesEmailLoginChecksTheLicenceAndActivatesTheOneTheServerHolds()
+    {
+        using var server = new LocalApiServer();
+        server.Bodies["/api/v2/account/request-email-login"] = "{\"token\":\"p1\"}";
+        server.Bodies["/api/v2/account/check-auto-login"] = "{\"status\":\"validated\",\"token\":\"t1\"}";
+        server.Bodies["/api/token"] = "{\"access_token\":\"a1\"}";
+        server.Bodies["/api/v2/license/persistent-grant"] = "{\"email\":\"ann@example.test\",\"name\":\"Ann\",\"key\":\"K42/machine\"}";
+        server.Bodies["/api/v2/license"] = "{\"type\":\"license\",\"capabilities\":36,\"renewBefore\":" + DateTime.UtcNow.AddDays(30).Ticks +
+            ",\"signature\":\"c2ln\",\"unit\":{\"type\":\"personal-tools\",\"canUserStartTrial\":false}}";
+        using var window = new ComposedWindow(LicenseCapability.None);
+        window.OverWebApi(server.BaseUrl);
+        var licenseManager = window.UseLicenceManager();
+
+        window.Commands.Bake(new StartActivateLicenseCommand(isInvokedFromStartScreen: false)).Execute();
+        var settings = Shown<GruntSettingsVM>(window);
+        var page = settings.License;
+        var states = new List<LicenseViewState>();
+        page.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(page.State)) lock (states) states.Add(page.State); };
+        page.EmailAddress = "ann@example.test";
+        page.Login.Execute(null);
+        WaitUntil(() => page.State == LicenseViewState.ValidLicense);
+
+        Assert.Equal(GruntSettingsMode.License, settings.Mode);
+        lock (states)
+            Assert.Equal([LicenseViewState.RequestingEmailLogin, LicenseViewState.WaitingForEmailConfirmation, LicenseViewState.CheckingForLicense,
+                LicenseViewState.ValidLicense], states.Distinct());
+        Assert.True(licenseManager.HasLicenseCapability(LicenseCapability.Edit | LicenseCapability.Export));
+        Assert.Contains(server.Requests, r => r.PathAndQuery.StartsWith("/api/v2/license?") && r.PathAndQuery.Contains("email=ann%40example.test"));
+    }
+}
