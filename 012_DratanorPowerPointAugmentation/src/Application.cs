@@ -395,6 +395,8 @@ namespace Dratanor.PowerPoint.Augmentation
             _started.Raise(this, EventArgs.Empty);
         }
 
+        public void Quit() => _coreApplication.Quit();
+
         public void Stop()
         {
             _syncerController.Stop();

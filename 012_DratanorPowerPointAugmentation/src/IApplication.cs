@@ -35,6 +35,10 @@ namespace Dratanor.PowerPoint.Augmentation
 
         IEvent<IApplication, EventArgs> Started { get; }
         void Dispose();
+        /// <summary>
+        /// Closes the host as its Exit command does.
+        /// </summary>
+        void Quit();
         void Start(Microsoft.Office.Interop.PowerPoint.Application com_application, IWin32Api win32Api);
         void Stop();
     }

@@ -380,6 +380,20 @@ namespace Dratanor.PowerPoint
 			_comRelease.IfComObjectThenRelease(_com_application);
 		}
 
+		public void Quit()
+		{
+			_dispatcherGuard.CheckDispatcher();
+
+			try
+			{
+				_com_application.Quit();
+			}
+			catch (Exception ex)
+			{
+				throw ExceptionWrapper.WrapException(ex);
+			}
+		}
+
 		public void StartNewUndoEntry()
 		{
 			_dispatcherGuard.CheckDispatcher();

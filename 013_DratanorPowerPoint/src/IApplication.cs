@@ -42,6 +42,10 @@ namespace Dratanor.PowerPoint {
         IEvent<IApplication, WindowSelectionChangeEventArgs> WindowSelectionChanged { get; }
 
 		/// <summary>
+		/// Closes the host as its Exit command does, asking to save what is unsaved.
+		/// </summary>
+		void Quit();
+		/// <summary>
 		/// Starts a new step in the host's undo list.
 		/// </summary>
 		void StartNewUndoEntry();

@@ -11,6 +11,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         string Build { get; }
         CommandBars CommandBars { get; }
         Presentations Presentations { get; }
+        void Quit();
         void StartNewUndoEntry();
         string Version { get; }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Threading.Tasks;
 using Dratanor.Library.Asynchronous;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Commands;
@@ -10,8 +11,9 @@ using Dratanor.PowerPoint.Augmentation;
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 {
     /// <summary>
-    /// "Restart now" on the notice of an installed update: the installer service restarts
-    /// PowerPoint through the restarter program, handed the presentations that are open.
+    /// "Restart now" on the notice of an installed update: the installer service starts the
+    /// restarter program, handed the presentations that are open, and PowerPoint is closed (asking
+    /// to save what is unsaved), so that the restarter starts it again.
     /// </summary>
     public sealed class RestartCommandHandler : ICommandHandler<RestartCommand, ICommandContext>
     {
@@ -26,7 +28,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 
         public void Execute(RestartCommand command, ICommandContext ctx)
         {
-            _installerService.Restart(_application.Presentations.Select(x => x.FullName).ToImmutableArray()).Forget();
+            RestartAsync(_application.Presentations.Select(x => x.FullName).ToImmutableArray()).Forget();
+        }
+
+        private async Task RestartAsync(ImmutableArray<string> presentations)
+        {
+            await _installerService.Restart(presentations);
+            _application.Quit();
         }
     }
 }
