@@ -5,18 +5,20 @@ namespace Dratanor.Oak.UI.ViewModels
     using Dratanor.Oak.Core.Commands;
 
     /// <summary>
-    /// The settings screen, opened at the section asked for. Its one page is the licence page: no
-    /// file describes the other sections' pages (support, download center, preferences,
-    /// localization, diagnostics, connections), so a request for one of them opens the screen on
-    /// the licence page too.
+    /// The settings screen, opened at the section asked for: the download center shows its page,
+    /// every other section the licence page. No file describes the pages of the support,
+    /// preferences, localization, diagnostics and connections sections, so they are not written.
     /// </summary>
     public sealed class GruntSettingsVM : ViewModelBase, IViewable, IDisposable
     {
-        public GruntSettingsVM(GruntSettingsMode mode, LicenseVM license)
+        public GruntSettingsVM(GruntSettingsMode mode, LicenseVM license, DownloadCenterVM downloadCenter)
         {
             Mode = mode;
             License = license ?? throw new ArgumentNullException(nameof(license));
+            DownloadCenter = downloadCenter ?? throw new ArgumentNullException(nameof(downloadCenter));
         }
+
+        public DownloadCenterVM DownloadCenter { get; }
 
         public LicenseVM License { get; }
 
@@ -25,6 +27,10 @@ namespace Dratanor.Oak.UI.ViewModels
         /// </summary>
         public GruntSettingsMode Mode { get; }
 
-        public void Dispose() => License.Dispose();
+        public void Dispose()
+        {
+            License.Dispose();
+            DownloadCenter.Dispose();
+        }
     }
 }

@@ -1,8 +1,11 @@
+using System.Collections.Immutable;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Positioning;
+using Dratanor.Oak.Core.StateMachine.Models.VersionStates;
 using Dratanor.Oak.UI.ViewModels;
+using Dratanor.Tests.PowerPoint;
 using Dratanor.Tests.WebApi;
 using Dratanor.WebApi.Models;
 using Xunit;
@@ -75,5 +78,28 @@ public sealed class AboutTests
                 LicenseViewState.ValidLicense], states.Distinct());
         Assert.True(licenseManager.HasLicenseCapability(LicenseCapability.Edit | LicenseCapability.Export));
         Assert.Contains(server.Requests, r => r.PathAndQuery.StartsWith("/api/v2/license?") && r.PathAndQuery.Contains("email=ann%40example.test"));
+    }
+
+    [Fact]
+    public void TheUpdateNoticeOpensTheDownloadCenterWhichUpdatesToTheVersionAvailableAndOffersTheRestartOnceInstalled()
+    {
+        using var window = new ComposedWindow(LicenseCapability.None);
+        var updates = 0;
+        FakeHost.Of(window.Get<IApplicationStateManager>()).Members["UpdateVersion"] = (Action)(() => updates++);
+        var current = window.State.Value.Version;
+        var available = new UpdateVersionInformation(ReleaseVersion.Parse("2025.4-r0-4100"), "https://example.test/setup.msi",
+            ImmutableArray<VersionReleaseNote>.Empty, "c1", "https://example.test/updater.exe", "c2", "updater.exe");
+        window.State.OnNext(window.State.Value.WithVersion(current.WithUpdate(new UpdateAvailableVersionState(current.Current, available))));
+
+        window.Commands.Bake(new ShowSettingsCommand(GruntSettingsMode.DownloadCenter)).Execute();
+        var page = Shown<GruntSettingsVM>(window).DownloadCenter;
+        Assert.Equal((UpdateVersionViewState.Default, true, "2025.4-r0-4100"), (page.State, page.NewVersionAvailable, page.NewVersion));
+        Assert.False(page.Restart.CanExecute(null));
+        page.Update.Execute(null);
+        window.State.OnNext(window.State.Value.WithVersion(current.WithUpdate(new UpdatedVersionState(current.Current, available))));
+
+        Assert.Equal(1, updates);
+        Assert.Equal((UpdateVersionViewState.Updated, false), (page.State, page.NewVersionAvailable));
+        Assert.True(page.Restart.CanExecute(null));
     }
 }

@@ -9,7 +9,7 @@ namespace Dratanor.Oak.UI.Behavior.Commands
 {
     /// <summary>
     /// Opens the settings screen in a popup window at the section asked for (the licence section
-    /// when none is), over the licence manager.
+    /// when none is), over the application's state: its licence and its version.
     /// </summary>
     public sealed class ShowSettingsCommandHandler : ICommandHandler<ShowSettingsCommand, ICommandContext>
     {
@@ -25,7 +25,8 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         public void Execute(ShowSettingsCommand command, ICommandContext ctx)
         {
             _uiHandler.Execute(new PopupWindowUiOperation(
-                () => new GruntSettingsVM(command.Mode ?? GruntSettingsMode.License, new LicenseVM(_applicationStateManager))));
+                () => new GruntSettingsVM(command.Mode ?? GruntSettingsMode.License, new LicenseVM(_applicationStateManager),
+                    new DownloadCenterVM(_applicationStateManager, ctx.Commands))));
         }
     }
 }
