@@ -51,8 +51,6 @@ namespace Dratanor.Oak.UI.ViewModels
         /// </summary>
         public bool IsAnswered => _answered;
 
-        public int Length => _operation.Length;
-
         public TrialPromptViewState State
         {
             get => _state;

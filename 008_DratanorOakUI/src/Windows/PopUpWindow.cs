@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows;
 using Dratanor.Library.MVVM;
 
@@ -14,8 +13,9 @@ namespace Dratanor.Oak.UI.Windows
         {
             Title = title;
             Content = viewable;
-            // A view model is shown through its view, named as the view model is with View for VM
-            // (FeedbackVM through FeedbackView), with the view model as the view's data context.
+            // A view model is shown through its view, named as the project names its views: the
+            // Views namespace beside the ViewModels one, View for VM (ViewModels.FeedbackVM through
+            // Views.FeedbackView), with the view model as the view's data context.
             if (viewable is not UIElement && ViewOf(viewable.GetType()) is { } view)
             {
                 ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(view) };
@@ -29,13 +29,14 @@ namespace Dratanor.Oak.UI.Windows
 
         private static Type ViewOf(Type viewModel)
         {
-            if (!viewModel.Name.EndsWith("VM", StringComparison.Ordinal))
+            if (viewModel.Namespace == null || !viewModel.Name.EndsWith("VM", StringComparison.Ordinal))
             {
                 return null;
             }
 
-            var name = viewModel.Name.Substring(0, viewModel.Name.Length - 2) + "View";
-            return viewModel.Assembly.GetTypes().FirstOrDefault(x => x.Name == name && typeof(FrameworkElement).IsAssignableFrom(x));
+            var name = viewModel.Namespace.Replace(".ViewModels", ".Views") + "." + viewModel.Name.Substring(0, viewModel.Name.Length - 2) + "View";
+            var view = viewModel.Assembly.GetType(name);
+            return view != null && typeof(FrameworkElement).IsAssignableFrom(view) && view.GetConstructor(Type.EmptyTypes) != null ? view : null;
         }
     }
 }
