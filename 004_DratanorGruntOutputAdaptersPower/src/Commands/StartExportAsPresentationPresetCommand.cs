@@ -1,7 +1,8 @@
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 {
     /// <summary>
-    /// Starts mailing the whole presentation as it is; the window's command container enables it as it enables SendAsPresentationPresetCommand.
+    /// Saves a copy of the whole presentation to a file (the export menu's "Presentation"); the
+    /// window's command container enables it as it enables SendAsPresentationPresetCommand.
     /// </summary>
     public sealed class StartExportAsPresentationPresetCommand
     {

@@ -1,7 +1,8 @@
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 {
     /// <summary>
-    /// Starts mailing the presentation as a PDF; enabled as SendPresentationAsPdfPresetCommand.
+    /// Saves the presentation as a PDF file (the export menu's "Presentation as PDF"); enabled as
+    /// SendPresentationAsPdfPresetCommand.
     /// </summary>
     public sealed class StartExportPresentationAsPdfPresetCommand
     {

@@ -1,7 +1,8 @@
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 {
     /// <summary>
-    /// Starts mailing the selected slides; enabled as SendSelectedSlidesPresetCommand.
+    /// Saves the selected slides to a file (the export menu's "Selected slides"); enabled as
+    /// SendSelectedSlidesPresetCommand.
     /// </summary>
     public sealed class StartExportSelectedSlidesPresetCommand
     {

@@ -45,7 +45,7 @@ public sealed class DumpProjectCommandHandler(
             : Path.Combine(directory.FullName, "TestFiles", "Projects");
     }
 
-    private static string CreateFilePath(string filetag)
+    internal static string CreateFilePath(string filetag)
     {
         // Uses a backslash separator, unlike the Path.Combine call above, so the path is shaped
         // for Windows.
