@@ -13,9 +13,10 @@ namespace Dratanor.Oak.UI.ViewModels;
 
 /// <summary>
 /// The save-as-template dialog (SaveAsTemplateView): a template name and one of the template
-/// repository's collections that can be written to; saving hands both to the template saving it
-/// was opened with (the slides' or a page object's) and closes the dialog. Written after the older
-/// SavePageObjectToFileVM, over ITemplateSaving.
+/// repository's local folder collections that can be written to (the only ones the slides' and
+/// the page objects' template saving write to); saving hands both to the template saving it was
+/// opened with and closes the dialog. Written after the older SavePageObjectToFileVM, over
+/// ITemplateSaving.
 /// </summary>
 public sealed class SaveAsTemplateVM : ViewModelBase, IViewableWithMetaData, ICloseRequester
 {
@@ -30,7 +31,7 @@ public sealed class SaveAsTemplateVM : ViewModelBase, IViewableWithMetaData, ICl
         _templateSaving = templateSaving ?? throw new ArgumentNullException(nameof(templateSaving));
         Options = repository.CurrentOwners
             .SelectMany(x => x.Crates)
-            .Where(x => x.Permission.HasFlag(TemplateSourcePermission.Write))
+            .Where(x => x.Source is LocalFolderTemplateSource && x.Permission.HasFlag(TemplateSourcePermission.Write))
             .Select(x => new ItemOption(x))
             .ToImmutableArray();
         _selectedOption = Options.FirstOrDefault();

@@ -54,6 +54,7 @@ internal sealed class HostDeck : IWin32Api, IMachineIdentification
             ("ActiveWindow", (Func<PPT.DocumentWindow>)(() => throw new System.Runtime.InteropServices.COMException("No window."))),
             ("Presentations", FakeHost.Create<PPT.Presentations>(("Item", new List<PPT.Presentation> { Host }), ("Count", 1))),
             ("StartNewUndoEntry", (Action)(() => UndoEntries++)));
+        HostApplication = application;
         var core = new ApplicationServices(Services, Services, Services, Services).Start(application);
         // The collection's constructor is internal: the application that calls it needs a WPF dispatcher.
         Presentations = (PresentationCollection)Activator.CreateInstance(typeof(PresentationCollection), BindingFlags.Instance | BindingFlags.NonPublic, null,
@@ -62,6 +63,9 @@ internal sealed class HostDeck : IWin32Api, IMachineIdentification
     }
 
     public PresentationCollection Presentations { get; }
+
+    /// <summary>The host application, whose presentations a test can open more of.</summary>
+    public PPT.Application HostApplication { get; }
 
     public Presentation Presentation { get; }
 
