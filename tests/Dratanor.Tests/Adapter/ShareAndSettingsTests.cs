@@ -37,7 +37,7 @@ public sealed class ShareAndSettingsTests : IDisposable
 {
     private readonly string _folder = Path.Combine(Path.GetTempPath(), "h32-" + Guid.NewGuid());
     private readonly List<string> _opened = new();
-    private readonly List<IUIOperation> _operations = new();
+    private List<IUIOperation> _operations;
 
     public ShareAndSettingsTests() => Directory.CreateDirectory(_folder);
 
@@ -165,7 +165,7 @@ public sealed class ShareAndSettingsTests : IDisposable
         window.Host.Window.Unselect();
 
         var container = window.Container;
-        container.RegisterInstance(FakeHost.Create<IUIHandler>(("Execute", (Action<IUIOperation>)_operations.Add)));
+        _operations = window.Interface;
         container.RegisterInstance(FakeHost.Create<IOsProcessManager>(("Start", (Func<string, IOsProcess>)(path => { _opened.Add(path); return null; }))));
         container.RegisterInstance(FakeHost.Create<Dratanor.PowerPoint.Augmentation.IApplication>(("Presentations", deck.Presentations)));
         container.Register<IFileSystem, FileSystem>(Lifestyle.Singleton);
