@@ -204,6 +204,9 @@ namespace Dratanor.Oak.Composition
     public void Register(Container container, IStartupConfiguration configuration)
     {
       container.Register<Core.Configuration.IConfiguration, MainConfiguration>(Lifestyle.Singleton);
+      // The composition's switch set (the paste service's and the ribbon's configurations read it), each switch
+      // read by its name from the startup configuration.
+      container.RegisterInstance<Composition.IConfiguration>(new StartupSwitchConfiguration(configuration));
 
       // Register both the consumer and provider interfaces here so that the singleton instance
       // is always the same.
@@ -331,6 +334,13 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IHotkeyListener, HotkeyListener>(Lifestyle.Singleton);
       container.Register<Dratanor.Office.Augmentation.HotkeyCommandListener>(Lifestyle.Singleton);
+      // The hotkeys that stand for the host's Undo and Redo (012's Application watches both through the office
+      // command hub, which hears them from the hotkey command listener).
+      container.Collection.Register<Dratanor.Office.Augmentation.IHotkeyCommand>(new Dratanor.Office.Augmentation.IHotkeyCommand[]
+      {
+        new Dratanor.Office.Augmentation.HotkeyRepurposedCommand(Dratanor.Office.Primitives.RepurposedCommandID.Undo, Dratanor.Input.ModifierKey.Ctrl + System.Windows.Input.Key.Z),
+        new Dratanor.Office.Augmentation.HotkeyRepurposedCommand(Dratanor.Office.Primitives.RepurposedCommandID.Redo, Dratanor.Input.ModifierKey.Ctrl + System.Windows.Input.Key.Y)
+      });
 
       container.Register<IExcelRangeResolver, ExcelRangeResolver>(Lifestyle.Singleton);
       container.Register<Dratanor.Excel.Augmentation.Services.IExcelRangeService, ExcelRangeService>(Lifestyle.Singleton);
@@ -351,6 +361,7 @@ namespace Dratanor.Oak.Composition
 
       container.Register<IExcelImporter, ExcelImporter>(Lifestyle.Singleton);
       container.Register<IExcelDataFetcher, ExcelDataFetcher>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.IExcelScheduler, Core.DataImport.PassThroughExcelScheduler>(Lifestyle.Singleton);
       container.Register<IExcelImportSessionFactory, ExcelImportSessionFactory>(Lifestyle.Singleton);
 
       container.Register<IFileSystemWatcherFactory, FileSystemWatcherFactory>(Lifestyle.Singleton);
@@ -359,6 +370,8 @@ namespace Dratanor.Oak.Composition
       container.Register<IExcelReader, ExcelReader>(Lifestyle.Singleton);
 
       container.Register<IExcelDataReader, DefaultExcelDataReader>(Lifestyle.Singleton);
+      // The reader of whole requests (one workbook, several ranges) that the Excel data importer takes.
+      container.Register<global::Dratanor.Data.Readers.Excel.IExcelDataReader, Core.DataImport.ExcelImportSessionDataReader>(Lifestyle.Singleton);
       container.Register<IExcelDataReaderResolver, StrategicExcelDataReaderResolver>(Lifestyle.Singleton);
       container.Register<Core.DataConnections.Establishment.IExcelWorkbookConnector, Core.DataConnections.Establishment.ExcelWorkbookConnector>(Lifestyle.Scoped);
       container.Register<IExcelPropertyReader, ExcelPropertyReader>(Lifestyle.Singleton);
@@ -408,6 +421,8 @@ namespace Dratanor.Oak.Composition
       container.Register<ISerializationService, SerializationService>(Lifestyle.Singleton);
 
       container.Register<IComRelease, ComReleaseShim>(Lifestyle.Singleton);
+      // The guard of the Excel wrappers, bound to the dispatcher of the thread that composes the add-in (its UI thread).
+      container.Register<Dratanor.Office.IDispatcherGuard>(() => Dratanor.Office.DispatcherGuard.FromCurrentDispatcher(), Lifestyle.Singleton);
 
       // Serialization system: OneDrive.
       container.Register<IFileServiceCloudDirectoryFinder, FileServiceCloudDirectoryFinder>(Lifestyle.Singleton);
@@ -523,7 +538,7 @@ namespace Dratanor.Oak.Composition
       container.Register<IThemeColorVariationGenerator, ThemeColorVariationGenerator>(Lifestyle.Singleton);
 
       container.Register<IColorSchemeLoader, LimitedColorSchemeLoader>(Lifestyle.Singleton);
-      container.Register<IDefaultColorSchemeResolver, DefaultColorSchemeResolver>(Lifestyle.Singleton);
+      container.Register<DefaultColorSchemeResolver>(Lifestyle.Singleton);
 
       // Customer decorators are applied before the custom ones. So CustomColorSchemeLoader and
       // CustomDefaultColorSchemeResolver always end up outermost, over the Limited loader, over
@@ -532,17 +547,32 @@ namespace Dratanor.Oak.Composition
       if (configuration.IsEnabled("Customer_Zalvaro"))
       {
         container.RegisterDecorator<IColorSchemeLoader, ZalvaroColorSchemeLoader>(Lifestyle.Singleton);
-        container.RegisterDecorator<IDefaultColorSchemeResolver, ZalvaroDefaultColorSchemeResolver>(Lifestyle.Singleton);
       }
 
       if (configuration.IsEnabled("Customer_DorbeNor_Norway"))
       {
         container.RegisterDecorator<IColorSchemeLoader, DorbeNorNorwayColorSchemeLoader>(Lifestyle.Singleton);
-        container.RegisterDecorator<IDefaultColorSchemeResolver, DorbeNorNorwayDefaultColorSchemeResolver>(Lifestyle.Singleton);
       }
 
       container.RegisterDecorator<IColorSchemeLoader, CustomColorSchemeLoader>(Lifestyle.Singleton);
-      container.RegisterDecorator<IDefaultColorSchemeResolver, CustomDefaultColorSchemeResolver>(Lifestyle.Singleton);
+      // The resolvers are layered by hand in the same order, as the custom one takes the key of the scheme a customer
+      // layer forces (Zalvaro's first when both flags are set), which no decorator registration can fill.
+      container.Register<IDefaultColorSchemeResolver>(() =>
+      {
+        IDefaultColorSchemeResolver resolver = container.GetInstance<DefaultColorSchemeResolver>();
+        ResourceItemKey? forcedSchemeId = null;
+        if (configuration.IsEnabled("Customer_Zalvaro"))
+        {
+          resolver = new ZalvaroDefaultColorSchemeResolver(resolver);
+          forcedSchemeId = ResourceItemKey.Create(ZalvaroColorSchemeLoader.DefaultSchemeId);
+        }
+        if (configuration.IsEnabled("Customer_DorbeNor_Norway"))
+        {
+          resolver = new DorbeNorNorwayDefaultColorSchemeResolver(resolver);
+          forcedSchemeId ??= ResourceItemKey.Create(DorbeNorNorwayColorSchemeLoader.DefaultSchemeId);
+        }
+        return new CustomDefaultColorSchemeResolver(container.GetInstance<Core.Configuration.IConfiguration>(), resolver, forcedSchemeId);
+      }, Lifestyle.Singleton);
 
       container.Register<IContextColorSchemeFactory, ContextColorSchemeFactory>(Lifestyle.Scoped);
 
@@ -614,6 +644,9 @@ namespace Dratanor.Oak.Composition
       container.Register<Dratanor.Licensing.ILicenseVerification, LicenseVerification>(Lifestyle.Singleton);
 
       container.Register<IContextTemplatePreviewGeneratorFactory, ContextTemplatePreviewGeneratorFactory>(Lifestyle.Scoped);
+      container.Collection.Append<ITemplatePreviewGenerator, PageObjectResourceDataTemplatePreviewGenerator>(Lifestyle.Scoped);
+      container.Register<IProjectQueryService, ProjectQueryService>(Lifestyle.Scoped);
+      container.Register<ITemplateSyncronizer, TemplateSyncronizer>(Lifestyle.Scoped);
 
       container.Register<ITemplateFilterService, FilteredTemplateLoader>(Lifestyle.Singleton);
 
@@ -658,6 +691,7 @@ namespace Dratanor.Oak.Composition
       // share an object.
       container.Register<IChartObjectConverterFactory, ChartObjectTemplateFactory>(Lifestyle.Scoped);
 
+      container.Register<IChartExampleDataFactory, ChartExampleDataFactory>(Lifestyle.Singleton);
       container.Register<ICombinedPlotSeriesConfigurationService, CombinedPlotSeriesConfigurationService>(Lifestyle.Singleton);
 
       container.Register<ITimerFactory, TimerFactory>(Lifestyle.Singleton);
@@ -724,18 +758,34 @@ namespace Dratanor.Oak.Composition
       container.Register<IPageObjectUpgrading<ChartObject>, ChartObjectUpgrading>(Lifestyle.Singleton);
       container.Register<IPageObjectUpgrading<ChartLegendObject>, ChartLegendObjectUpgrading>(Lifestyle.Singleton);
       container.Register<IPageObjectUpgrading<GanttObject>, GanttObjectUpgrading>(Lifestyle.Singleton);
+      container.Register<IPageObjectUpgrading<AgendaChapterObject>, AgendaChapterObjectUpgrading>(Lifestyle.Singleton);
+      container.Register<IPageObjectUpgrading<AgendaTableOfContentObject>, AgendaTableOfContentObjectUpgrading>(Lifestyle.Singleton);
 
       container.Register<ILicenseCapabilityEvaluatorFactory, LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
+      // The evaluators that the generated evaluator resolvers take (the window's own ones are registered with its scope).
+      container.Register<Core.Evaluators.ILicenseCapabilityEvaluatorFactory, Core.Evaluators.LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.IHasValidLicenseEvaluator, Core.Evaluators.HasValidLicenseEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanPasteCellDataEvaluator, Core.Evaluators.CanPasteCellDataEvaluator>(Lifestyle.Scoped);
+      container.Register<Core.Evaluators.ICanPasteModifiersEvaluator, Core.Evaluators.CanPasteModifiersEvaluator>(Lifestyle.Scoped);
 
       // The data importers, readers, inspectors and evaluators that the core's classes take, as the
       // core's own registrator lists them.
       container.Register<global::Dratanor.Oak.Core.Services.ICloudClient, global::Dratanor.Oak.Core.Services.CloudClient>(Lifestyle.Singleton);
       container.Register<Core.DataImport.IJsonImporter, Core.DataImport.JsonImporter>(Lifestyle.Singleton);
+      container.Register<Core.DataImport.Api.V1.IDataFactory, Core.DataImport.Api.V1.DataFactory>(Lifestyle.Singleton);
+      // The HttpClient is made once, when the reader is first resolved, and serves every URL read after that.
+      container.Register<global::Dratanor.Data.Readers.Json.IJsonUrlReader>(() => new global::Dratanor.Data.Readers.Json.JsonUrlReader(
+        container.GetInstance<Core.Decorators.IHttpClientFactory>().Create()), Lifestyle.Singleton);
+      container.Register<Core.Threading.IBackgroundScheduler, Core.Threading.BackgroundScheduler>(Lifestyle.Singleton);
       container.Register<Core.DataImport.SqlDatabase.ISqlImporter, Core.DataImport.SqlDatabase.SqlImporter>(Lifestyle.Singleton);
       container.Register<Core.DataImport.Api.V1.IPageObjectFactory, Core.DataImport.Api.V1.PageObjectFactory>(Lifestyle.Singleton);
       container.Register<Core.DataImport.Api.V1.IModifierFactory, Core.DataImport.Api.V1.ModifierFactory>(Lifestyle.Singleton);
       container.Register<Core.DataImport.ISqlDataFetcher, Core.DataImport.SqlDatabase.SqlDataFetcher>(Lifestyle.Singleton);
       container.Register<Core.DataImport.SqlDatabase.ISqlDataReader, Core.DataImport.SqlDatabase.SqlReader>(Lifestyle.Singleton);
+      // The updates of the add-in and what the installer recorded of the last one (the licence load reads it).
+      container.Register<Core.Services.IInstallerService, Core.Services.InstallerService>(Lifestyle.Singleton);
+      container.Register<IDownloadFileClient, DownloadFileClient>(Lifestyle.Singleton);
+      container.Register<IWebClient>(() => new WebClientWrapper(container.GetInstance<Core.Decorators.IHttpClientFactory>().Create()), Lifestyle.Singleton);
       container.Register<Core.Processes.Selection.ISelectionResultInspector, Core.Processes.Selection.SelectionResultInspector>(Lifestyle.Scoped);
       container.Register<Core.NotificationSystem.IAppNotificationSource, Core.NotificationSystem.AppNotificationSource>(Lifestyle.Singleton);
       container.Register<Core.Processes.IAuxiliaryShapeStyleInspector, Core.Processes.AuxiliaryShapeStyleInspector>(Lifestyle.Scoped);

@@ -144,6 +144,8 @@ namespace Dratanor.PowerPoint.Augmentation
 			throw GetException();
 		}
 
+		public Dratanor.Office.LanguageID DefaultLanguageID => throw GetException();
+
 		/// <summary>
 		/// This throws before any undo entry exists, so callers never get an entry id.
 		/// </summary>

@@ -15,6 +15,10 @@ namespace Dratanor.PowerPoint.Augmentation
         IEvent<IPresentation, EventArgs> ColorSchemeChanged { get; }
         ICustomerData CustomerData { get; }
         ICustomXml CustomXml { get; }
+        /// <summary>
+        /// The language new text of the presentation is marked with (the host's language id).
+        /// </summary>
+        Dratanor.Office.LanguageID DefaultLanguageID { get; }
         IExtraColors ExtraColors { get; }
         IFontCollection Fonts { get; }
         string FullName { get; }

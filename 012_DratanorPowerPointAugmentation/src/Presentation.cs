@@ -217,6 +217,8 @@ namespace Dratanor.PowerPoint.Augmentation
 
         public void SetLanguage(Language language) => _corePresentation.SetLanguage((LanguageID)(int)language);
 
+        public LanguageID DefaultLanguageID => _corePresentation.DefaultLanguageID;
+
         /// <summary>
         /// Opens a host undo entry and writes a new history point into it, so undoing the entry
         /// brings the previous point back. Points only grow, also after an undo, so a larger point

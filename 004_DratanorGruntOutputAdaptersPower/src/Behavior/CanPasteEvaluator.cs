@@ -17,9 +17,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Enables paste only for clipboard content it recognises, gated by the Create licence
     /// capability and the "PasteFromExcel" switch.
     /// </summary>
-    public class CanPasteEvaluator : ICommandEvaluator, IDisposable
+    public class CanPasteEvaluator : ICommandEvaluator, ICanPasteEvaluator, IDisposable
     {
         private readonly IDisposable _subscription;
+        private readonly IObservable<bool> _canPaste;
 
         public CanPasteEvaluator(
             IClipboardService clipboardService,
@@ -28,9 +29,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         {
             // CombineLatest emits only after clipboard, switch and licence state have each
             // produced a value, so CanExecute stays false until then.
-            _subscription = ObserveParameters(clipboardService, configuration, applicationStateManager)
-                .Select(CanPaste).Subscribe(OnCanExecuteChanged);
+            _canPaste = ObserveParameters(clipboardService, configuration, applicationStateManager).Select(CanPaste);
+            _subscription = _canPaste.Subscribe(OnCanExecuteChanged);
         }
+
+        /// <summary>
+        /// The same answer as a stream, for the evaluator resolvers of the core's commands.
+        /// </summary>
+        IObservable<bool> Oak.Core.Evaluators.ICommandEvaluator.CanExecute => _canPaste.DistinctUntilChanged();
 
         public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
 

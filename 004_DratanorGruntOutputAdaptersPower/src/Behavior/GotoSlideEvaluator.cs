@@ -10,7 +10,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// <summary>
     /// Enabled while the window's current view supports going to a slide.
     /// </summary>
-    public sealed class GotoSlideEvaluator : ICommandEvaluator, IDisposable
+    public sealed class GotoSlideEvaluator : ICommandEvaluator, Oak.Core.Evaluators.ICanGotoPageEvaluator, IDisposable
     {
         private readonly IDisposable _subscription;
 
@@ -24,6 +24,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         }
 
         public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
+
+        /// <summary>
+        /// The same answer as a stream, for the evaluator resolvers of the core's commands.
+        /// </summary>
+        IObservable<bool> Oak.Core.Evaluators.ICommandEvaluator.CanExecute =>
+            EventObservable.From(_documentWindow.ViewChanged)
+                .Select(_ => _documentWindow.View is IFeatureGotoSlide)
+                .StartWith(_documentWindow.View is IFeatureGotoSlide)
+                .DistinctUntilChanged();
 
         /// <summary>
         /// Repeated values are dropped so listeners hear only real changes.

@@ -9,17 +9,26 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
     /// Enabled while the presentation's edit state lets the add-in write to it (editable, or read
     /// only as the presentation write buffer counts it); disabled until the first state arrives.
     /// </summary>
-    public sealed class PresentationIsEditableEvaluator : ICommandEvaluator, IDisposable
+    public sealed class PresentationIsEditableEvaluator : ICommandEvaluator, Oak.Core.Evaluators.IDocumentIsEditableEvaluator, IDisposable
     {
         private readonly IDisposable _subscription;
+        private readonly IPresentation _presentation;
 
         public PresentationIsEditableEvaluator(IPresentation presentation)
         {
             if (presentation == null)
                 throw new ArgumentNullException(nameof(presentation));
 
+            _presentation = presentation;
             _subscription = presentation.PresentationEditStateChanged.Subscribe(OnPresentationEditStateChanged);
         }
+
+        /// <summary>
+        /// The same answer as a stream, for the evaluator resolvers of the core's commands.
+        /// </summary>
+        IObservable<bool> Oak.Core.Evaluators.ICommandEvaluator.CanExecute =>
+            System.Reactive.Linq.Observable.DistinctUntilChanged(
+                System.Reactive.Linq.Observable.Select(_presentation.PresentationEditStateChanged, x => x.IsActuallyEditable()));
 
         public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
 

@@ -10,7 +10,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Positioning;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {
-    public sealed class SlotPositionsAvailableEvaluator : ICommandEvaluator
+    public sealed class SlotPositionsAvailableEvaluator : ICommandEvaluator, ISlotPositionsAvailableEvaluator
     {
         public SlotPositionsAvailableEvaluator(ISlideInterfaceModel slideInterfaceModel, IResultInspector resultInspector, IDocumentWindow documentWindow)
         {
@@ -24,6 +24,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
         /// Raised through the lazily fetched event source; nothing in this class fires it itself.
         /// </summary>
         public IEvent<ICommandEvaluator, EventArgs> CanExecuteChanged => _canExecuteChanged.Get();
+
+        /// <summary>
+        /// As a stream: the answer at the time of subscribing (nothing here tells of a change).
+        /// </summary>
+        IObservable<bool> Oak.Core.Evaluators.ICommandEvaluator.CanExecute => System.Reactive.Linq.Observable.Defer(() => System.Reactive.Linq.Observable.Return(CanExecute()));
 
         /// <summary>
         /// Disabled whenever no slide is active, for example when a slide-sorter view or an empty

@@ -91,6 +91,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Collection.Register<IRibbonCommandlessButtonFactory>(adapterAssembly);
             container.Collection.Register<Behavior.Repurposing.IPowerPointRepurposedCommandHandlerFactory>(adapterAssembly);
             container.Register<Extensibility.IExtensibilityElementFactory, Extensibility.ExtensibilityElementFactory>(Lifestyle.Singleton);
+            // The ids of the ribbon's elements and buttons, made from their factories' type names.
+            container.Register<Extensibility.IElementIdProvider<Extensibility.IIdentifiableElementFactory>, Extensibility.ElementIdProvider>(Lifestyle.Singleton);
+            container.Register<IRibbonButtonIdProvider<IRibbonButtonId>, RibbonButtonIdProvider>(Lifestyle.Singleton);
             container.Register<Dratanor.Office.Extensibility.IContextMenusExtension, Extensibility.ContextMenus.PowerPointContextMenuExtension>(Lifestyle.Singleton);
             container.Register<IRepurposedCommandCancellation, RepurposedCommandCancellation>(Lifestyle.Singleton);
 
@@ -114,6 +117,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
 
             container.Register<ISessionBinderFactory, SessionBinderFactory>(Lifestyle.Singleton);
             container.Register<IProjectInitializer, ProjectInitializer>(Lifestyle.Singleton);
+            container.Register<ILegacyMigration, LegacyMigration>(Lifestyle.Singleton);
             container.Register<ISessionFontRepositoryFactory, PresentationSessionFontRepositoryFactory>(Lifestyle.Singleton);
             container.Register<IBinderSuspensionService, BinderSuspensionService>(Lifestyle.Singleton);
             container.Register<IPresentationWriteBufferFactory, PresentationWriteBufferFactory>(Lifestyle.Singleton);
@@ -192,6 +196,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<Oak.Core.Processes.Selection.ISelectionPipeline>(() => container.GetInstance<IUIManager>().SelectionPipeline, Lifestyle.Scoped);
             container.Register<Oak.Core.Processes.Highlighting.IHighlightPipeline>(() => container.GetInstance<IUIManager>().HighlightPipeline, Lifestyle.Scoped);
             container.Register<IWindow, Window>(Lifestyle.Scoped);
+            // The session's data services, their requests and its fonts.
+            container.Register<Oak.Core.DataServiceManagement.IDataServiceRepository>(() => container.GetInstance<ISession>().DataServiceRepository, Lifestyle.Scoped);
+            container.Register<Oak.Core.DataServiceManagement.IDataRequestService>(() => container.GetInstance<ISession>().DataRequestService, Lifestyle.Scoped);
+            container.Register<Oak.Core.Resources.ISessionFontRepository>(() => container.GetInstance<ISession>().Fonts, Lifestyle.Scoped);
+            // The language of the window's presentation, which new charts, tables and Gantt charts take.
+            container.Register<Oak.Core.Services.ILanguageProvider, PresentationLanguageProvider>(Lifestyle.Scoped);
             container.Register<Oak.Core.Resources.IScopedDependencyFactory, ScopedDependencyFactory>(Lifestyle.Scoped);
 
             // The window's slide interface (the grunt tools need their licence capability, PowerTools,
@@ -204,6 +214,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
                 container.GetInstance<Oak.Core.Configuration.IConfiguration>(),
                 new Oak.Core.Behavior.Evaluators.LicenseCapabilityEvaluator(container.GetInstance<IApplicationStateManager>(), Dratanor.WebApi.Models.LicenseCapability.PowerTools)), Lifestyle.Scoped);
             container.Register<IStatefulCommandHandlerContainerFactory, StatefulCommandHandlerContainerFactory>(Lifestyle.Scoped);
+            // The window's evaluators that the generated evaluator resolvers take.
+            container.Register<Oak.Core.Behavior.ICanPasteEvaluator, CanPasteEvaluator>(Lifestyle.Scoped);
+            container.Register<Oak.Core.Behavior.ISlotPositionsAvailableEvaluator, SlotPositionsAvailableEvaluator>(Lifestyle.Scoped);
+            container.Register<Oak.Core.Evaluators.ICanGotoPageEvaluator, GotoSlideEvaluator>(Lifestyle.Scoped);
+            container.Register<Oak.Core.Evaluators.IDocumentIsEditableEvaluator>(() => new PresentationIsEditableEvaluator(container.GetInstance<IDocumentWindow>().Presentation), Lifestyle.Scoped);
             container.RegisterDecorator<IStatefulCommandHandlerContainerFactory, DispatcherStatefulCommandHandlerContainerFactory>(Lifestyle.Scoped);
             container.Register<Oak.Core.Behavior.IStatefulCommandHandlerContainer>(() => container.GetInstance<IStatefulCommandHandlerContainerFactory>().Create(), Lifestyle.Scoped);
             container.Register<IRibbonButtonManager>(() => container.GetInstance<IRibbonButtonManagerFactory>().Create(container.GetInstance<Oak.Core.Behavior.IStatefulCommandHandlerContainer>()), Lifestyle.Scoped);

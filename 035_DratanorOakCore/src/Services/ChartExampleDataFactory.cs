@@ -4,10 +4,17 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Content;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.NumberFormatting;
+using Dratanor.Data.DataServices;
+using Dratanor.Data.Extensions;
+using Dratanor.Oak.Core.Chart;
 
 namespace Dratanor.Oak.Core.Services;
 
-public sealed class ChartExampleDataFactory
+/// <summary>
+/// The example data a new chart starts with: for scatter and bubble charts, points with their X, Y, size and group; for
+/// pie and donut charts, one series over four categories; for every other plot type, three series over four categories.
+/// </summary>
+public sealed class ChartExampleDataFactory : IChartExampleDataFactory
 {
     /// <summary>
     /// Column 0 holds each row's series name and row 0 the column headers; the values of a series
@@ -86,5 +93,49 @@ public sealed class ChartExampleDataFactory
     public static void BuildScatterDefinitionHeader(ChartDataBuilder builder)
     {
         builder.SetHeaders("Label", "X", "Y", "Size", "Group");
+    }
+
+    private static RawData<ContentCell> CreateRawData(PlotType plotType)
+    {
+        switch (plotType)
+        {
+            case PlotType.Scatter:
+            case PlotType.Bubble:
+                var points = new ChartDataBuilder(4, 4);
+                BuildScatterDefinitionHeader(points);
+                points.AddSeries("Point 1", new object?[] { 1.0, 2.0, 3.0, "Group 1" });
+                points.AddSeries("Point 2", new object?[] { 2.0, 4.0, 1.0, "Group 1" });
+                points.AddSeries("Point 3", new object?[] { 3.0, 1.0, 2.0, "Group 2" });
+                points.AddSeries("Point 4", new object?[] { 4.0, 3.0, 4.0, "Group 2" });
+                return points.ToRawData();
+            case PlotType.Pie:
+            case PlotType.Donut:
+                var slices = new ChartDataBuilder(4, 1);
+                slices.SetHeaders(null, "Category 1", "Category 2", "Category 3", "Category 4");
+                slices.AddSeries("Series 1", new object?[] { 40.0, 30.0, 20.0, 10.0 });
+                return slices.ToRawData();
+            default:
+                var series = new ChartDataBuilder(4, 3);
+                series.SetHeaders(null, "Category 1", "Category 2", "Category 3", "Category 4");
+                series.AddSeries("Series 1", new object?[] { 10.0, 12.0, 14.0, 16.0 });
+                series.AddSeries("Series 2", new object?[] { 8.0, 9.0, 11.0, 10.0 });
+                series.AddSeries("Series 3", new object?[] { 5.0, 7.0, 6.0, 8.0 });
+                return series.ToRawData();
+        }
+    }
+
+    public EmbeddedOverridableData CreateData(PlotType plotType)
+    {
+        var data = CreateRawData(plotType);
+        return new EmbeddedOverridableData(new EmbeddedData(data.ToDenseDataStorage()));
+    }
+
+    /// <summary>
+    /// Each call builds new data under a new unique service key.
+    /// </summary>
+    public IDataService CreateDataService(PlotType plotType)
+    {
+        var data = CreateRawData(plotType);
+        return EmbeddedDataService.Create(DataServiceKey.CreateUnique(), new EmbeddedData(data.ToDenseDataStorage()));
     }
 }
