@@ -3,13 +3,18 @@ using Dratanor.Data.Api;
 using Dratanor.Data.Api.V1;
 using Dratanor.Data.Primitives.Json;
 using Dratanor.Data.Readers.Json;
+using Dratanor.Data.Infrastructure;
 using Dratanor.Library.Serializable.Storage;
+using Dratanor.Oak.Core.DataImport;
+using Dratanor.Oak.Core.DataImport.Api.V1;
+using Dratanor.Tests.PowerPoint;
 using Xunit;
 
 namespace Dratanor.Tests.Data;
 
 /// <summary>
-/// A JSON data file read through the JSON reader and turned into the data of a table.
+/// A JSON data file read through the JSON importer (its file reader and data factory, as the add-in composes them)
+/// and turned into the data of a table.
 /// </summary>
 public sealed class JsonDataFileTests : IDisposable
 {
@@ -40,13 +45,17 @@ public sealed class JsonDataFileTests : IDisposable
             }
             """);
 
-        var apiData = await _reader.ReadDataFromFile(new JsonFileImportDefinition(new AbsoluteFilePath(_path)), CancellationToken.None);
-        var data = new DataConverter(new IndexBasedKeyMappingStrategy()).ConvertToRawData(apiData);
+        var importer = new JsonImporter(FakeHost.Create<IPageObjectFactory>(), new DataFactory(new DataConverter(new IndexBasedKeyMappingStrategy())),
+            _reader, FakeHost.Create<IJsonUrlReader>());
+        var before = DateTime.UtcNow;
 
-        Assert.Equal("Sales", apiData.Name);
+        var data = await importer.ImportData(new JsonFileImportDefinition(new AbsoluteFilePath(_path)), CancellationToken.None);
+
         Assert.Equal(["A", "B"], data.Columns.Select(c => c.Name));
-        Assert.Equal("Region", data[0, 0].Content.ToPlainText());
-        Assert.Equal("25.6%", data[1, 1].Content.ToPlainText());
+        string Cell(int column, int row) => data.GetCell(new CellDataKey(data.Columns[column].Key, data.Rows[row].Key)).Content.ToPlainText();
+        Assert.Equal("Region", Cell(0, 0));
+        Assert.Equal("25.6%", Cell(1, 1));
+        Assert.True(data.Timestamp >= before);
     }
 
     [Fact]

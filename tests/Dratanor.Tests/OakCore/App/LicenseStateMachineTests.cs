@@ -35,7 +35,7 @@ public class LicenseStateMachineTests
             new PersonalToolsLicenseUnitInformation(false));
         var recorder = new EffectRecorder
         {
-            LoadLicense = new LoadLicenseEffectHandler(new Environment(stored), new Installer(), new LicenseVerification())
+            LoadLicense = new LoadLicenseEffectHandler(new Environment(stored), Installer(new Settings()), new LicenseVerification())
         };
         var machine = CreateMachine(recorder);
 
@@ -47,6 +47,35 @@ public class LicenseStateMachineTests
         Assert.False(machine.State.HasLicenseCapability(LicenseCapability.Edit));
         var fetch = Assert.IsType<FetchLicenseUnitEffect>(Assert.Single(recorder.Handled));
         Assert.Equal(Machine, fetch.Fingerprint);
+    }
+
+    [Fact]
+    public async Task AnUpdateRecordedBeforeItsInstallationIsReadWithTheLicenceAtTheNextStart()
+    {
+        var settings = new Settings();
+        var notes = ImmutableArray.Create(new VersionReleaseNote("2025.3", new DateTime(2025, 3, 1), "Faster charts"));
+        var updater = Path.Combine(Path.GetTempPath(), "dratanor-updater-" + Guid.NewGuid().ToString("N"));
+        var started = new List<System.Diagnostics.ProcessStartInfo>();
+        var installer = Installer(settings, started);
+        installer.SetRunnerPath(updater);
+        var install = new InstallUpdateEffectHandler(installer);
+        var update = new UpdateVersionInformation(new ReleaseVersion(new VersionNumber(2025, 3, "r", 0), new BuildIdentifier(4000)),
+            "https://example.test/setup.msi", notes, "sum", "https://example.test/updater.exe", "usum", "runner");
+        var older = new AppVersion(2025, 2, "r", 0, 3000);
+
+        await install.Handle(new InstallUpdateEffect("setup.msi", older, update), _ => { });
+
+        Assert.Equal(updater, Assert.Single(started).FileName);
+        Assert.Equal(["setup.msi", s_version.ToString()], started[0].ArgumentList);
+        var recorder = new EffectRecorder
+        {
+            LoadLicense = new LoadLicenseEffectHandler(new Environment(StoredLicenseData.Empty), Installer(settings), new LicenseVerification())
+        };
+        var machine = CreateMachine(recorder);
+        machine.Update(new LoadLicenseMessage());
+        var view = Assert.IsType<Dratanor.Oak.Core.StateMachine.Views.AfterUpdateInformationView>(machine.State.Ui.View.Value);
+        Assert.Equal(older, view.Meta.From);
+        Assert.Equal("Faster charts", Assert.Single(view.Meta.ReleaseNotes).Notes);
     }
 
     [Fact]
@@ -162,15 +191,17 @@ public class LicenseStateMachineTests
         public void StoreLicense(StoredLicenseData licenseData) { }
     }
 
-    private sealed class Installer : IInstallerService
+    /// <summary>The settings kept between runs, in memory.</summary>
+    private sealed class Settings : IKeyValueStore
     {
-        public Task<string> DownloadUpdate(AppVersion version, WebFile installer, WebFile updater, IProgress<int> progress) =>
-            throw new NotSupportedException();
-        public Task EnqueueUpdate(AppVersion version, string filePath) => throw new NotSupportedException();
-        public Task<Maybe<VersionUpdateMeta>> LoadMetaData(AppVersion currentVersion) => Task.FromResult(Maybe<VersionUpdateMeta>.Empty);
-        public Task<Maybe<UpdateFailureDetails>> LoadUpdateFailure() => Task.FromResult(Maybe<UpdateFailureDetails>.Empty);
-        public Task Restart(ImmutableArray<string> presentations) => throw new NotSupportedException();
-        public Task SaveMetaData(VersionUpdateMeta versionUpdateMeta) => throw new NotSupportedException();
-        public void SetRunnerPath(string runnerPath) { }
+        private readonly Dictionary<string, string> _values = new();
+        public string Get(string key) => _values.TryGetValue(key, out var value) ? value : null;
+        public void Set(string key, string value) => _values[key] = value;
     }
+
+    /// <summary>The installer service as the add-in registers it; the processes it would start are noted.</summary>
+    private static InstallerService Installer(Settings settings, List<System.Diagnostics.ProcessStartInfo> started = null) =>
+        new(Dratanor.Tests.PowerPoint.FakeHost.Create<IDownloadFileClient>(), settings,
+            Dratanor.Tests.PowerPoint.FakeHost.Create<Dratanor.Library.Diagnostics.IOsProcessManager>(
+                ("Execute", (Action<System.Diagnostics.ProcessStartInfo>)(info => started?.Add(info)))));
 }
