@@ -158,8 +158,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBakingOven, BakingOven>(Lifestyle.Singleton);
             container.Register<IEmailGenerator, OutlookEmailGenerator>(Lifestyle.Singleton);
 
-            // The add-in's own serializers join the core's type model.
-            container.RegisterDecorator<Dratanor.Serialization.ITypeModelProvider, PowerPointTypeModelProvider>(Lifestyle.Singleton);
+            // The adapter's own serializers (PowerPointTypeModelProvider's SerializationPackage) are in the core's type
+            // model already: DratanorTypeModelRegistrator registers every serializer of the one assembly, and a second
+            // registration of the same serializer throws, so the decorator is not registered.
 
             container.RegisterInstance<IClipboardConfiguration>(new ClipboardConfiguration(configuration.IsEnabled("Charts")));
             container.Register<IPasteServiceConfiguration, PasteServiceConfiguration>(Lifestyle.Singleton);
