@@ -19,6 +19,8 @@ namespace Dratanor.Input {
 
         public ModifierKey Modifiers { get; }
 
+        public Key Key => (Key)_key;
+
         public bool Equals(Hotkey other) => _key == other._key && Modifiers == other.Modifiers;
         public override bool Equals(object obj) => obj is Hotkey other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(_key, Modifiers);

@@ -13,8 +13,11 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Highlighting;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Theming;
+using Dratanor.Oak.UI.Behaviors;
 using Dratanor.Oak.UI.ContextMenus;
 using Dratanor.Oak.UI.Controls;
+using Dratanor.Oak.UI.Gizmos.Builders;
+using Dratanor.Oak.UI.Scaling;
 using Dratanor.Oak.UI.Services;
 using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
 using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
@@ -22,8 +25,8 @@ using IFontRepository = Dratanor.Oak.Core.Resources.IFontRepository;
 namespace Dratanor.Oak.UI.Gizmos
 {
     /// <summary>
-    /// The handler of one page object control: its context menu and the selection handler of each press, each by the kind of page object the current
-    /// result holds under its key. Keys and text pass on to the host.
+    /// The handler of one page object control: its gizmos, its context menu and the selection handler of each press, each by the kind of page
+    /// object the current result holds under its key. Keys and text pass on to the host.
     /// </summary>
     internal sealed class PageObjectControlHandler : IPageObjectControlHandler
     {
@@ -35,10 +38,12 @@ namespace Dratanor.Oak.UI.Gizmos
         private readonly IConfiguration _configuration;
         private readonly IFontRepository _fontRepository;
         private readonly IGanttObjectContextMenuItemsFactory _ganttObjectContextMenuItemsFactory;
+        private readonly BrushSelector _highlightBrushSelector;
         private readonly IHighlightPipeline _highlightPipeline;
         private readonly PageObjectKey _pageObjectKey;
         private readonly IProjectPipeline _projectPipeline;
         private readonly IResultInspector _resultInspector;
+        private readonly IScaleService _scaleService;
         private readonly ISelectionPipeline _selectionPipeline;
         private readonly ITableObjectContextMenuItemsFactory _tableObjectContextMenuItemsFactory;
         private readonly IUIHandler _uiHandler;
@@ -50,7 +55,8 @@ namespace Dratanor.Oak.UI.Gizmos
             IChartObjectContextMenuItemsFactory chartObjectContextMenuItemsFactory, IGanttObjectContextMenuItemsFactory ganttObjectContextMenuItemsFactory,
             ITableObjectContextMenuItemsFactory tableObjectContextMenuItemsFactory, IColorSwatchSourceFactory colorSwatchSourceFactory,
             IColorSchemeResolverFactory colorSchemeResolverFactory, IViewModelFactory viewModelFactory,
-            ICellToolboxProducer cellToolboxProducer, IFontRepository fontRepository, IConfiguration configuration)
+            ICellToolboxProducer cellToolboxProducer, IFontRepository fontRepository, IConfiguration configuration,
+            IScaleService scaleService, BrushSelector highlightBrushSelector)
         {
             _pageObjectKey = pageObjectKey;
             _window = window;
@@ -69,7 +75,8 @@ namespace Dratanor.Oak.UI.Gizmos
             _cellToolboxProducer = cellToolboxProducer ?? throw new ArgumentNullException(nameof(cellToolboxProducer));
             _fontRepository = fontRepository;
             _configuration = configuration;
-
+            _scaleService = scaleService;
+            _highlightBrushSelector = highlightBrushSelector;
         }
 
         /// <summary>
@@ -96,12 +103,26 @@ namespace Dratanor.Oak.UI.Gizmos
         }
 
         /// <summary>
-        /// An empty overlay: no gizmo builder of the present form builds yet (ShapeBuilder waits for its
-        /// ShapeGizmo, in no file; the gauge and bounded artifact builders are of an older form).
+        /// The page object's gizmos over the whole of it, on a ground that takes the presses; the
+        /// render result's bounds are the page object's on the page.
         /// </summary>
         public UIElement Build(RenderResult renderResult)
         {
-            return new Canvas();
+            var overlay = new Canvas
+            {
+                Width = renderResult.RenderBounds.Width,
+                Height = renderResult.RenderBounds.Height,
+                Background = GizmoBrushes.AlmostTransparentBrush
+            };
+            var gizmos = new GizmoRootBuilder(new IGizmoBuilder[]
+            {
+                new ChartBuilder(_pageObjectKey, _scaleService, _highlightPipeline),
+                new LegendBuilder(_pageObjectKey, _scaleService, _highlightPipeline),
+                new ShapeBuilder(_pageObjectKey, _scaleService, _selectionPipeline, _highlightPipeline, _highlightBrushSelector),
+            }).Build(renderResult);
+            if (gizmos.HasValue)
+                overlay.Children.Add(gizmos.Value);
+            return overlay;
         }
 
         /// <summary>

@@ -70,7 +70,8 @@ namespace Dratanor.Oak.UI.Gizmos
             return new PageObjectControlHandler(pageObjectKey, _window, _projectPipeline, _resultInspector, _selectionPipeline, _highlightPipeline,
                 _scopedDependencyFactory.GetInstance<IStatefulCommandHandlerContainer>(), _scopedDependencyFactory.GetInstance<IUIHandler>(),
                 _chartObjectContextMenuItemsFactory, _ganttObjectContextMenuItemsFactory, _tableObjectContextMenuItemsFactory,
-                _colorSwatchSourceFactory, _colorSchemeResolverFactory, _viewModelFactory, cellToolboxProducer, _fontRepository, _configuration);
+                _colorSwatchSourceFactory, _colorSchemeResolverFactory, _viewModelFactory, cellToolboxProducer, _fontRepository, _configuration,
+                scaleService, highlightBrushSelector);
         }
 
         public void SetFocusDetectorService(IFocusDetectorService focusDetectorService)
