@@ -8,14 +8,16 @@ using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.UI.Behavior.Operations;
 using Dratanor.Oak.UI.Services;
+using Dratanor.Oak.UI.Views.ToolboxEdits;
 using Dratanor.UI.WpfControls;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
 {
     /// <summary>
-    /// Opens floating toolboxes as popups placed by their placement; a toolbox replaces the open
-    /// one of the same (transformed) identity. Toolboxes cannot be pinned: a click outside one
-    /// closes it, Escape and the close request close them all.
+    /// Opens floating toolboxes as popups placed by their placement, each view model shown in its
+    /// view (<see cref="ToolboxEditorViews"/>); a toolbox replaces the open one of the same
+    /// (transformed) identity. Toolboxes cannot be pinned: a click outside one closes it, Escape and
+    /// the close request close them all.
     /// </summary>
     public sealed class UIFloatingToolboxOperationHandler : IUIOperationHandler<UIFloatingToolboxOperation>, IUIOperationHandler<CloseUnpinnedFloatingToolboxUiOperation>
     {
@@ -40,7 +42,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
             var id = _idTransformer.Transform(identity);
             Close(id);
 
-            var popup = new AutoClosePopup { Child = new ContentControl { Content = viewable } };
+            var popup = new AutoClosePopup { Child = new ContentControl { Content = viewable, Resources = new ToolboxEditorViews() } };
             operation.Placement.SetPlacement(popup);
             popup.Closed += (sender, e) =>
             {
