@@ -30,14 +30,21 @@ public sealed class DeletePageObjectMenuItem : IContextMenuItem
         _pageObjectKey = pageObjectKey;
     }
 
+    /// <summary>
+    /// What pressing the entry runs: the deletion, baked in the command container.
+    /// </summary>
+    public StatefulCommandAdapter CreateCommand()
+    {
+        DeletePageObjectCommand command = new(_pageObjectKey);
+        return new StatefulCommandAdapter(_commands.Bake(command));
+    }
+
     public object CreateMenuItem()
     {
         // A new command is baked each time the menu is built, so it reflects the state at that
         // point.
-        DeletePageObjectCommand command = new(_pageObjectKey);
-
         return new ExtendedContextMenuItem(
-            new StatefulCommandAdapter(_commands.Bake(command)),
+            CreateCommand(),
             "Delete",
             Library.Meta.AbstractIcons.Close,
             ModifierKey.None + Key.Delete
