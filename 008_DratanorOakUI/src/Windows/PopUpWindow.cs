@@ -27,7 +27,7 @@ namespace Dratanor.Oak.UI.Windows
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
         }
 
-        private static Type ViewOf(Type viewModel)
+        internal static Type ViewOf(Type viewModel)
         {
             if (viewModel.Namespace == null || !viewModel.Name.EndsWith("VM", StringComparison.Ordinal))
             {

@@ -54,11 +54,10 @@ public sealed class SlideOverlayTests
 
     // A window whose slide holds a column chart (at 100, 80, 400 by 300) and a Gantt chart, drawn
     // into shapes by the adapter's binders; the slide interface model holds them as the window
-    // binder loads it. The window's interface handler is WPF's, so it is a stand-in here.
+    // binder loads it.
     private static (ComposedWindow Window, PageObjectKey Chart, PageObjectKey Gantt, ISlideInterfaceModel Model) Slide()
     {
         var window = new ComposedWindow(LicenseCapability.Edit | LicenseCapability.Create | LicenseCapability.Restructure | LicenseCapability.Charts | LicenseCapability.Gantt);
-        window.Container.RegisterInstance(FakeHost.Create<IUIHandler>());
         var (withChart, chartKey) = SessionPipelineTests.WithColumnChart(window.Pipeline.LastResult.Project);
         var chart = withChart.Document.Pages.Single().Objects.Single();
         var gantt = Gantt();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Dratanor.Input;
@@ -8,14 +9,15 @@ using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.UI.Behavior.Operations;
 using Dratanor.Oak.UI.Services;
-using Dratanor.Oak.UI.Views.ToolboxEdits;
+using Dratanor.Oak.UI.Windows;
 using Dratanor.UI.WpfControls;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
 {
     /// <summary>
     /// Opens floating toolboxes as popups placed by their placement, each view model shown in its
-    /// view (<see cref="ToolboxEditorViews"/>); a toolbox replaces the open one of the same
+    /// view as a popup window finds it (<see cref="PopUpWindow"/>: ViewModels.ToolboxEdits.ChartObjectToolboxEditorVM
+    /// through Views.ToolboxEdits.ChartObjectToolboxEditorView); a toolbox replaces the open one of the same
     /// (transformed) identity. Toolboxes cannot be pinned: a click outside one closes it, Escape and
     /// the close request close them all.
     /// </summary>
@@ -42,7 +44,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
             var id = _idTransformer.Transform(identity);
             Close(id);
 
-            var popup = new AutoClosePopup { Child = new ContentControl { Content = viewable, Resources = new ToolboxEditorViews() } };
+            var content = new ContentControl { Content = viewable };
+            if (!(viewable is UIElement) && PopUpWindow.ViewOf(viewable.GetType()) is { } view)
+                content.ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(view) };
+            var popup = new AutoClosePopup { Child = content };
             operation.Placement.SetPlacement(popup);
             popup.Closed += (sender, e) =>
             {
