@@ -93,10 +93,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
             return _uiManager.StatefulCommandHandlerContainer.Bake(normalCommand);
         }
 
+        /// <summary>
+        /// The table is made from the clipboard's range, whose address the caller has read.
+        /// </summary>
         private ICommandHandler GetPasteNormalExcelCommand(ExcelAddress excelAddress)
         {
-            CreateTableFromExcelAddressCommand normalCommand
-                = new CreateTableFromExcelAddressCommand(_uiManager, excelAddress, DataServiceEmbedState.Keep);
+            Oak.Core.Commands.CreateTableFromClipboardCommand normalCommand
+                = new Oak.Core.Commands.CreateTableFromClipboardCommand(Oak.Core.DataConnections.DataServiceEmbedState.Keep);
 
             return _uiManager.StatefulCommandHandlerContainer.Bake(normalCommand);
         }

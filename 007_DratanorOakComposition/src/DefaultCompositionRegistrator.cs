@@ -633,6 +633,9 @@ namespace Dratanor.Oak.Composition
         Lifestyle.Singleton);
 
       container.Register<ITemplateSaver, TemplateSaver>(Lifestyle.Scoped);
+      // The template insertion panel (StartInsertTemplateCommandHandler) lists the templates of the global resources.
+      container.Register<Core.Content.IGlobalResources, Core.Content.GlobalResources>(Lifestyle.Singleton);
+      container.Register<Core.Content.ITemplateLoader, Oak.UI.Services.TemplateLoader>(Lifestyle.Singleton);
 
       // Icons
       container.Register<IIconLibrary, GruntIconLibrary>(Lifestyle.Singleton);

@@ -15,7 +15,7 @@ using Dratanor.PowerPoint.Augmentation;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 {
-    public sealed class PasteIntoShapesHistoryCommandHandler : IHistoryCommandHandler<PasteIntoShapesCommand>
+    public sealed class PasteIntoShapesHistoryCommandHandler : IHistoryCommandHandler<PasteIntoShapesCommand>, ICommandHandler<PasteIntoShapesCommand, ICommandContext>
     {
         /// <summary>
         /// One renderer instance is shared by all handlers.
@@ -103,7 +103,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
             return sortedShapes;
         }
 
-        public void Execute(PasteIntoShapesCommand command, IHistoryCommandContext ctx)
+        public void Execute(PasteIntoShapesCommand command, IHistoryCommandContext ctx) => Paste(command, ctx.EnsureHistoryStep);
+
+        public void Execute(PasteIntoShapesCommand command, ICommandContext ctx) => Paste(command, ctx.EnsureHistoryStep);
+
+        private void Paste(PasteIntoShapesCommand command, System.Action ensureHistoryStep)
         {
             var headerDefinition = ExcelImportDefinition.Create(command.ExcelAddress);
             var initialExternalData = FetchInitialData(command.DocumentUtilities, headerDefinition);
@@ -113,7 +117,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 
             // The data is fetched and bound before the history step opens, so a failed fetch
             // leaves no empty step.
-            ctx.EnsureHistoryStep();
+            ensureHistoryStep();
 
             foreach (var shapeResult in shapeResults)
             {

@@ -201,7 +201,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
                 _dependencyFactory,
                 _progressRecorder,
                 _metricsTracker,
-                new CommandEvaluatorResolver(_licenseCapabilityEvaluatorFactory));
+                new CommandEvaluatorResolver(_licenseCapabilityEvaluatorFactory),
+                new AsyncCommandHandlerAdapterProvider(_topLevelExceptionHandler));
 
             // Every export command needs all three checks at once: the TranslationCounts
             // capability, at least one slide, and an editable presentation. The selected-slides

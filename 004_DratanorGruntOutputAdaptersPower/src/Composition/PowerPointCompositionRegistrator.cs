@@ -154,6 +154,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
             container.Register<IBakingOven, BakingOven>(Lifestyle.Singleton);
             container.Register<IEmailGenerator, OutlookEmailGenerator>(Lifestyle.Singleton);
 
+            // What the adapter's own command handlers take: a host chart's conversion, the agenda slide's layout.
+            container.Register<ChartConverters.IChartConverter, ChartConverters.ChartConverter>(Lifestyle.Scoped);
+            container.Register<Utilities.ICustomLayoutFinder, Utilities.CustomLayoutFinder>(Lifestyle.Singleton);
+
             // The add-in's own serializers join the core's type model.
             container.RegisterDecorator<Dratanor.Serialization.ITypeModelProvider, PowerPointTypeModelProvider>(Lifestyle.Singleton);
 

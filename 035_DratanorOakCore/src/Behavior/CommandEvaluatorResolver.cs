@@ -15,7 +15,7 @@ namespace Dratanor.Oak.Core.Behavior
             _licenseCapabilityEvaluatorFactory = licenseCapabilityEvaluatorFactory ?? throw new ArgumentNullException(nameof(licenseCapabilityEvaluatorFactory));
         }
 
-        public ICommandEvaluator Resolve<TCommand>(ICommandHandler<TCommand, ICommandContext> handler)
+        public ICommandEvaluator Resolve<TCommand>(ICommandHandlerBase<TCommand, ICommandContext> handler)
         {
             // The attribute is read from the handler's runtime class, as the container reads the
             // metric and progress attributes.

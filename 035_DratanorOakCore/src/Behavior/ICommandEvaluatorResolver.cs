@@ -8,6 +8,6 @@ namespace Dratanor.Oak.Core.Behavior
         /// <summary>
         /// Returns null when the handler asks for no evaluator.
         /// </summary>
-        ICommandEvaluator Resolve<TCommand>(ICommandHandler<TCommand, ICommandContext> handler);
+        ICommandEvaluator Resolve<TCommand>(ICommandHandlerBase<TCommand, ICommandContext> handler);
     }
 }

@@ -19,6 +19,11 @@ namespace Dratanor.Oak.Core.Behavior
         where TCommandContext : ICommandContext
     {
         /// <summary>
+        /// Turns an asynchronous handler into a synchronous one, as the handlers baked here run synchronously.
+        /// </summary>
+        private readonly IAsyncCommandHandlerAdapterProvider _asyncAdapterProvider;
+
+        /// <summary>
         /// A factory for creating instance of <see cref="ICommandContext"/>.
         /// </summary>
         private readonly Func<ICommandContext> _commandContextFactory;
@@ -61,11 +66,13 @@ namespace Dratanor.Oak.Core.Behavior
         /// <param name="progressRecorder">The progress recorder to update based on queried commands.</param>
         /// <param name="metricsTracker">The metrics tracker to update based on queried commands.</param>
         /// <param name="commandEvaluatorResolver">A resolving instance for constructing command evaluator instances.</param>
+        /// <param name="asyncAdapterProvider">Adapts the asynchronous handlers to the synchronous form.</param>
         public StatefulCommandHandlerContainer(Func<IInnerCommandContainer, Func<ICommandContext>> commandContextFactory,
                                                IScopedDependencyFactory dependencyFactory,
                                                IProgressRecorder progressRecorder,
                                                IMetricsTracker metricsTracker,
-                                               ICommandEvaluatorResolver commandEvaluatorResolver)
+                                               ICommandEvaluatorResolver commandEvaluatorResolver,
+                                               IAsyncCommandHandlerAdapterProvider asyncAdapterProvider)
         {
             // The outer function runs during construction, before the remaining fields are
             // assigned. It should only capture the container and not call into it yet. The
@@ -75,6 +82,7 @@ namespace Dratanor.Oak.Core.Behavior
             _progressRecorder = progressRecorder;
             _metricsTracker = metricsTracker;
             _commandEvaluatorResolver = commandEvaluatorResolver;
+            _asyncAdapterProvider = asyncAdapterProvider;
         }
 
         /// <summary>
@@ -89,14 +97,23 @@ namespace Dratanor.Oak.Core.Behavior
             // A fresh handler is taken from the scoped factory on every bake, under the service type
             // the registrations use. The evaluator is resolved from this undecorated handler, before
             // any metrics or progress wrapping.
-            var handler = (ICommandHandler<TCommand, ICommandContext>)_dependencyFactory.GetInstance<ICommandHandlerBase<TCommand, ICommandContext>>();
-            var evaluator = ResolveEvaluator(handler);
+            var registered = _dependencyFactory.GetInstance<ICommandHandlerBase<TCommand, ICommandContext>>();
+            var evaluator = ResolveEvaluator(registered);
+
+            // An asynchronous handler is turned into a synchronous one first, so the decorators only
+            // see the synchronous form; its attributes are still read from the handler as registered.
+            var handler = registered switch
+            {
+                ICommandHandler<TCommand, ICommandContext> syncHandler => syncHandler,
+                IAsyncCommandHandler<TCommand, ICommandContext> asyncHandler => _asyncAdapterProvider.Create(asyncHandler),
+                _ => throw new NotSupportedException()
+            };
 
             // Decoration order is fixed: metrics tracking wraps the raw handler, progress
             // visualization wraps that, and only then are the command and context factory bound
             // and the evaluator attached.
-            return handler.Pipe(ResolveMetricsTracking)
-                          .Pipe(ResolveVisualizeProgress)
+            return handler.Pipe(h => ResolveMetricsTracking(h, registered))
+                          .Pipe(h => ResolveVisualizeProgress(h, registered))
                           .Pipe(h => new BakedCommandHandler<TCommand>(h, command, factory))
                           .Pipe(h => new StatefulCommandHandler(h, evaluator));
         }
@@ -107,7 +124,7 @@ namespace Dratanor.Oak.Core.Behavior
         /// <typeparam name="TCommand">The type of command being handled.</typeparam>
         /// <param name="handler">The handler whose evaluator is computed.</param>
         /// <returns>The most fitting command evaluator in this container for the given handler.</returns>
-        private ICommandEvaluator ResolveEvaluator<TCommand>(ICommandHandler<TCommand, ICommandContext> handler)
+        private ICommandEvaluator ResolveEvaluator<TCommand>(ICommandHandlerBase<TCommand, ICommandContext> handler)
         {
             // There are two possible sources: the resolver's evaluator for this handler, and one
             // registered through AddRegistration for exactly TCommand. The lookup uses
@@ -135,12 +152,13 @@ namespace Dratanor.Oak.Core.Behavior
         /// </summary>
         /// <typeparam name="TCommand">The type of command being handled.</typeparam>
         /// <param name="handler">The handler for the command.</param>
+        /// <param name="registered">The handler as registered, whose class carries the attribute.</param>
         /// <returns>The handler, decorated with capabilities for tracking metrics upon execution if needed.</returns>
-        private ICommandHandler<TCommand, ICommandContext> ResolveMetricsTracking<TCommand>(ICommandHandler<TCommand, ICommandContext> handler)
+        private ICommandHandler<TCommand, ICommandContext> ResolveMetricsTracking<TCommand>(ICommandHandler<TCommand, ICommandContext> handler, ICommandHandlerBase<TCommand, ICommandContext> registered)
         {
             // The attribute is read from the handler's runtime class, so it has to be placed on
             // the handler type, not on the command type.
-            var metricAttribute = handler.GetType().GetCustomAttribute<TrackMetricAttribute>();
+            var metricAttribute = registered.GetType().GetCustomAttribute<TrackMetricAttribute>();
             if (metricAttribute != null)
             {
                 handler = handler.Decorate(_metricsTracker, metricAttribute.ActionId);
@@ -154,10 +172,11 @@ namespace Dratanor.Oak.Core.Behavior
         /// </summary>
         /// <typeparam name="TCommand">The type of command being handled.</typeparam>
         /// <param name="handler">The handler for the command.</param>
+        /// <param name="registered">The handler as registered, whose class carries the attribute.</param>
         /// <returns>The handler, decorated with capabilities for visualizing progress when executed if needed.</returns>
-        private ICommandHandler<TCommand, ICommandContext> ResolveVisualizeProgress<TCommand>(ICommandHandler<TCommand, ICommandContext> handler)
+        private ICommandHandler<TCommand, ICommandContext> ResolveVisualizeProgress<TCommand>(ICommandHandler<TCommand, ICommandContext> handler, ICommandHandlerBase<TCommand, ICommandContext> registered)
         {
-            var progressAttribute = handler.GetType().GetCustomAttribute<VisualizeProgressAttribute>();
+            var progressAttribute = registered.GetType().GetCustomAttribute<VisualizeProgressAttribute>();
             if (progressAttribute != null)
             {
                 handler = handler.Decorate(_progressRecorder);

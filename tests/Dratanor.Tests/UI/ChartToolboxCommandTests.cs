@@ -138,10 +138,10 @@ public sealed class ChartToolboxCommandTests
             var selection = new SelectionPipeline(ProjectPipeline, Inspector, new ApplicationLogger());
 
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
-            _container.Register<ICommandHandlerBase<SetLabelVisibilityCommand, ICommandContext>, SetLabelVisibilityCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<SetDateAxisMinCommand, ICommandContext>, SetDateAxisMinCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<SetDateAxisMaxCommand, ICommandContext>, SetDateAxisMaxCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<SetLabelDecimalsCommand, ICommandContext>, SetLabelDecimalsCommandHandler>(Lifestyle.Scoped);
+            // The handlers as the composition registers them (the others' services are not here, so the container is
+            // not verified as a whole).
+            _container.Options.EnableAutoVerification = false;
+            _container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
             _container.RegisterInstance<IResultInspector>(Inspector);
             _container.RegisterInstance<IResultInspection>(Inspector.Inspection);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
@@ -151,7 +151,8 @@ public sealed class ChartToolboxCommandTests
                 new ScopedDependencyFactory(_scope),
                 new NoProgressDisplay(),
                 new EmptyMetricsTracker(),
-                new CommandEvaluatorResolver(new NoLicenceYet()));
+                new CommandEvaluatorResolver(new NoLicenceYet()),
+                new AsyncCommandHandlerAdapterProvider(new DefaultTopLevelExceptionHandler()));
         }
 
         public ProjectPipeline ProjectPipeline { get; }

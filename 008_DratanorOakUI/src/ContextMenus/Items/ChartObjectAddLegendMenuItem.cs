@@ -2,8 +2,7 @@ using System;
 using System.Linq;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core;
-using Dratanor.Oak.Core.Behavior.Commands;
-using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.UI.Adapters;
@@ -24,18 +23,26 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
 
     public object CreateMenuItem()
     {
+      return new CheckableExtendedContextMenuItem(CreateViewModel())
+      {
+        Header = "Legend"
+      };
+    }
+
+    /// <summary>
+    /// The entry's check state with the commands that add and remove the legend.
+    /// </summary>
+    public CheckableItemVM CreateViewModel()
+    {
       // Both the add and remove commands target the chart's current plot definition key.
-      var commandRaw = new GenerateChartLegendCommand(_uiManager, _chartObject, _chartObject.Structure.PlotDefinition.Key);
+      var commandRaw = new ChangeChartLegendsCommand(_chartObject.Key, _chartObject.Structure.PlotDefinition.Key, false);
       var command = _uiManager.StatefulCommandHandlerContainer.Bake(commandRaw);
-      var deleteCommandRaw = new DeleteChartLegendsHistoryCommand(_chartObject.Structure.PlotDefinition.Key);
+      var deleteCommandRaw = new DeleteChartLegendsCommand(_chartObject.Structure.PlotDefinition.Key);
       var deleteCommand = _uiManager.StatefulCommandHandlerContainer.Bake(deleteCommandRaw);
       // The check state is re-evaluated on every pipeline result, starting with the last one, so
       // the menu opens with the right state; the item is checked when any reference to the plot
       // definition exists.
-      return new CheckableExtendedContextMenuItem(new CheckableItemVM(new StatefulCommandAdapter(command), new StatefulCommandAdapter(deleteCommand), x => _uiManager.Session.Pipeline.StartWith(_uiManager.Session.Pipeline.LastResult).Select(_ => _.Project.FindPlotDefinitionReferences(_chartObject.Structure.PlotDefinition.Key).Any()).Subscribe(x)))
-      {
-        Header = "Legend"
-      };
+      return new CheckableItemVM(new StatefulCommandAdapter(command), new StatefulCommandAdapter(deleteCommand), x => _uiManager.Session.Pipeline.StartWith(_uiManager.Session.Pipeline.LastResult).Select(_ => _.Project.FindPlotDefinitionReferences(_chartObject.Structure.PlotDefinition.Key).Any()).Subscribe(x));
     }
   }
 }

@@ -17,6 +17,7 @@ using System;
 using System.Linq;
 using System.Reactive.Linq;
 using Dratanor.Oak.Core.SyntaxStructure;
+using SetLabelPlacementCommand = Dratanor.Oak.Core.Commands.SetLabelPlacementCommand;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {
@@ -46,11 +47,11 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
             // sides and unchecking sets placement to none through undoable commands.
             CheckableItemVM checkableItemVM = new CheckableItemVM(
                 checkCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(AxisLabelPlacementOutside.All,
+                    new SetLabelPlacementCommand(AxisLabelPlacementOutside.All,
                         new AllCategoryLabelCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 uncheckCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(LabelPlacementNone.Instance,
+                    new SetLabelPlacementCommand(LabelPlacementNone.Instance,
                         new AllCategoryLabelCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 selectionChanged: callback =>
@@ -83,11 +84,11 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
 
             CheckableItemVM checkableItemVM = new CheckableItemVM(
                 checkCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(LabelPlacementInside.Center,
+                    new SetLabelPlacementCommand(LabelPlacementInside.Center,
                         new AllSeriesCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 uncheckCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(LabelPlacementNone.Instance,
+                    new SetLabelPlacementCommand(LabelPlacementNone.Instance,
                         new AllSeriesCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 selectionChanged: callback =>
@@ -123,11 +124,11 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
 
             CheckableItemVM checkableItemVM = new CheckableItemVM(
                 checkCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(LabelPlacementOutside.Instance,
+                    new SetLabelPlacementCommand(LabelPlacementOutside.Instance,
                         new AllTotalLabelsCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 uncheckCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(LabelPlacementNone.Instance,
+                    new SetLabelPlacementCommand(LabelPlacementNone.Instance,
                         new AllTotalLabelsCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 selectionChanged: callback =>
@@ -161,11 +162,11 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
 
             CheckableItemVM checkableItemVM = new CheckableItemVM(
                 checkCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(AxisLabelPlacementOutside.All,
+                    new SetLabelPlacementCommand(AxisLabelPlacementOutside.All,
                         new AllValueAxisLabelCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 uncheckCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                    new SetLabelPlacementHistoryCommand(LabelPlacementNone.Instance,
+                    new SetLabelPlacementCommand(LabelPlacementNone.Instance,
                         new AllValueAxisLabelCustomizationTarget(),
                         _chartObject.Structure.PlotDefinition.Key))),
                 selectionChanged: callback =>

@@ -15,6 +15,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using SetLabelPlacementCommand = Dratanor.Oak.Core.Commands.SetLabelPlacementCommand;
 
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {
@@ -58,12 +59,12 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
             // none, each as an undoable command on the given plot definition.
             return new CheckableExtendedContextMenuItem(new CheckableItemVM(
                     checkCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                        new SetLabelPlacementHistoryCommand(
+                        new SetLabelPlacementCommand(
                             AxisLabelPlacementOutside.All,
                             new ValueAxisLabelCustomizationTarget(_valueAxisKey),
                             _plotDefinitionKey))),
                     uncheckCommand: new StatefulCommandAdapter(_uiManager.StatefulCommandHandlerContainer.Bake(
-                        new SetLabelPlacementHistoryCommand(
+                        new SetLabelPlacementCommand(
                             LabelPlacementNone.Instance,
                             new ValueAxisLabelCustomizationTarget(_valueAxisKey),
                             _plotDefinitionKey))),

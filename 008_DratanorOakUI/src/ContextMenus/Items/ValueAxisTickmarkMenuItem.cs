@@ -54,7 +54,7 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
                                                                     .StatefulCommandHandlerContainer
                                                                     .Bake(
                                                                         new
-                                                                            SetValueAxisTickmarkPositionHistoryCommand(
+                                                                            Dratanor.Oak.Core.Commands.SetValueAxisTickmarkPositionCommand(
                                                                                 TickmarkPosition.Outside,
                                                                                 _valueAxisKey))),
                                                             new StatefulCommandAdapter(
@@ -62,7 +62,7 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
                                                                     .StatefulCommandHandlerContainer
                                                                     .Bake(
                                                                         new
-                                                                            SetValueAxisTickmarkPositionHistoryCommand(
+                                                                            Dratanor.Oak.Core.Commands.SetValueAxisTickmarkPositionCommand(
                                                                                 TickmarkPosition.None,
                                                                                 _valueAxisKey))),
                                                             callback =>

@@ -61,8 +61,8 @@ namespace Dratanor.Oak.Core.Behavior.Commands
 			var bounds = GenerateBounds(command);
 			var legendDefinition = ChartLegendObject.Create(PageObjectKey.CreateUnique(), command.PlotKey,
 															 CustomPositionDefinition.Create(bounds), command.PageObject.LocalizationInfo);
-			// Inserted through a history command so the new legend can be undone like other edits.
-			var historyCommand = new InsertPageObjectHistoryCommand(pageKey, legendDefinition, Foundation.Maybe<Dratanor.Data.DataServices.IDataService>.Empty, false, default(ImmutableArray<CustomColorScheme>));
+			// Inserted through the insert command, which records it as a history step, so the new legend can be undone like other edits.
+			var historyCommand = new Dratanor.Oak.Core.Commands.InsertPageObjectCommand(pageKey, legendDefinition, Foundation.Maybe<Dratanor.Data.DataServices.IDataService>.Empty, false, ImmutableArray<Dratanor.Oak.Core.Resources.IResourceItem>.Empty);
 
 			command.UiManager.StatefulCommandHandlerContainer.Bake(historyCommand).Execute();
 		}

@@ -11,7 +11,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
     using Dratanor.Oak.Core.Theming;
 
 
-    public sealed class GenerateLegendCommandHandler : ICommandHandler<GenerateLegendCommand>
+    public sealed class GenerateLegendCommandHandler : ICommandHandler<GenerateLegendCommand, ICommandContext>
     {
         /// <summary>
         /// Places a 100 by 200 legend just right of the source object, vertically centred on it.
@@ -33,7 +33,7 @@ namespace Dratanor.Oak.Core.Behavior.Commands
             return new Rectangle(0, 0, width, height);
         }
 
-        public void Execute(GenerateLegendCommand command)
+        public void Execute(GenerateLegendCommand command, ICommandContext ctx)
         {
             PageKey pageKey = command.UiManager.Window.ActivePageKey!.Value;
 
@@ -49,17 +49,14 @@ namespace Dratanor.Oak.Core.Behavior.Commands
                 TagCollection.Create(),
                 command.PageObject.LocalizationInfo);
 
-            // No data service and no custom colour schemes go with the legend.
-            var command2 = new InsertPageObjectHistoryCommand(
+            // No data service and no resources go with the legend.
+            var command2 = new Dratanor.Oak.Core.Commands.InsertPageObjectCommand(
               pageKey,
               newLegend,
-              Maybe<IDataService>.Empty,
-              default(ImmutableArray<CustomColorScheme>));
+              Maybe<IDataService>.Empty);
 
-            // Inserted on the window's active page, through history so it can be undone.
-            command.UiManager.StatefulCommandHandlerContainer
-                .Bake(command2)
-                .Execute();
+            // Inserted on the window's active page, in this command's history step so it can be undone.
+            ctx.Execute(command2);
         }
     }
 }

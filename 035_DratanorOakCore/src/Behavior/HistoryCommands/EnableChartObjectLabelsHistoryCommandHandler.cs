@@ -2,7 +2,7 @@ using Dratanor.Oak.Core.Behavior.Processes;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
-	public sealed class EnableChartObjectLabelsHistoryCommandHandler : IHistoryCommandHandler<EnableChartObjectLabelsHistoryCommand>
+	public sealed class EnableChartObjectLabelsHistoryCommandHandler : IHistoryCommandHandler<EnableChartObjectLabelsHistoryCommand>, ICommandHandler<EnableChartObjectLabelsHistoryCommand, ICommandContext>
 	{
 		/// <summary>
 		/// Forwards the key to EnableChartObjectLabelsProcess and runs it through the history
@@ -10,7 +10,10 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 		/// </summary>
 		public void Execute(EnableChartObjectLabelsHistoryCommand command, IHistoryCommandContext ctx)
 		{
-			ctx.Run(new EnableChartObjectLabelsProcess(command.PageObjectKey));
+			ctx.Run((IProjectProcess)new EnableChartObjectLabelsProcess(command.PageObjectKey));
 		}
+
+		public void Execute(EnableChartObjectLabelsHistoryCommand command, ICommandContext ctx) =>
+			ctx.Run(new EnableChartObjectLabelsProcess(command.PageObjectKey));
 	}
 }

@@ -3,7 +3,7 @@ using Dratanor.Oak.Core.Upgrades;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
-	public sealed class GenerateChartLegendHistoryCommandHandler : IHistoryCommandHandler<GenerateChartLegendHistoryCommand>
+	public sealed class GenerateChartLegendHistoryCommandHandler : IHistoryCommandHandler<GenerateChartLegendHistoryCommand>, ICommandHandler<GenerateChartLegendHistoryCommand, ICommandContext>
 	{
 		private readonly Configuration.IConfiguration _configuration;
 		private readonly IPageObjectUpgrader _pageObjectUpgrader;
@@ -19,5 +19,8 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 			// GenerateChartLegendProcess runs as one step in the history context.
 			ctx.Run(new GenerateChartLegendProcess(command.PlotDefinitionKey, _pageObjectUpgrader, _configuration));
 		}
+
+		public void Execute(GenerateChartLegendHistoryCommand command, ICommandContext ctx) =>
+			ctx.Run(new GenerateChartLegendProcess(command.PlotDefinitionKey, _pageObjectUpgrader, _configuration));
 	}
 }

@@ -3,7 +3,7 @@ using Dratanor.Oak.Core.Processes.ValueAxisSettingsProcesses;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
-    public sealed class SetValueAxisLineThicknessHistoryCommandHandler : IHistoryCommandHandler<SetValueAxisLineThicknessHistoryCommand>
+    public sealed class SetValueAxisLineThicknessHistoryCommandHandler : IHistoryCommandHandler<SetValueAxisLineThicknessHistoryCommand>, ICommandHandler<SetValueAxisLineThicknessHistoryCommand, ICommandContext>
     {
         public void Execute(SetValueAxisLineThicknessHistoryCommand command, IHistoryCommandContext ctx)
         {
@@ -13,5 +13,8 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 
             ctx.Run(process);
         }
+
+        public void Execute(SetValueAxisLineThicknessHistoryCommand command, ICommandContext ctx) =>
+            ctx.Run(new ChangeValueAxisSettingsProcess(command.ValueAxisKey, new SetValueAxisLineThicknessProcess(command.Thickness)));
     }
 }

@@ -5,12 +5,15 @@ using JetBrains.Annotations;
 
 namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 {
-    public sealed class SwapDataServiceHistoryCommandHandler : IHistoryCommandHandler<SwapDataServiceCommand>
+    public sealed class SwapDataServiceHistoryCommandHandler : IHistoryCommandHandler<SwapDataServiceCommand>, ICommandHandler<SwapDataServiceCommand, ICommandContext>
     {
         public void Execute(SwapDataServiceCommand command, IHistoryCommandContext ctx)
         {
             ctx.Run(new Process(command.PageObjectKey, command.NewKey));
         }
+
+        public void Execute(SwapDataServiceCommand command, ICommandContext ctx) =>
+            ctx.Run(new Process(command.PageObjectKey, command.NewKey));
 
         private class Process : ProjectVisitorProcess
         {

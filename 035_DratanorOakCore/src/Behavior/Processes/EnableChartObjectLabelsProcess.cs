@@ -12,13 +12,18 @@ namespace Dratanor.Oak.Core.Behavior.Processes
     /// object.
     /// </summary>
     public sealed class EnableChartObjectLabelsProcess
-      : IProjectProcess
+      : IProjectProcess, IProcess<Project, Project>
     {
         private readonly PageObjectKey _pageObjectKey;
         public EnableChartObjectLabelsProcess(PageObjectKey pageObjectKey)
         {
             _pageObjectKey = pageObjectKey;
         }
+
+        /// <summary>
+        /// The same change, run as the command context runs a project process.
+        /// </summary>
+        public Project Resolve(Project project) => ProcessProject(project);
 
         public Project ProcessProject(Project project)
         {

@@ -80,10 +80,10 @@ public sealed class CommandHistoryTests
         public Session(Project project)
         {
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
-            _container.Register<ICommandHandlerBase<SetGanttColumnVisibilityCommand, ICommandContext>, SetGanttColumnVisibilityCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<DeleteGanttMilestoneCommand, ICommandContext>, DeleteGanttMilestoneCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<ResetRowStructureCommand, ICommandContext>, ResetRowStructureCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<ResizeRowsCommand, ICommandContext>, ResizeRowsCommandHandler>(Lifestyle.Scoped);
+            // The handlers as the composition registers them (the others' services are not here, so the container is
+            // not verified as a whole).
+            _container.Options.EnableAutoVerification = false;
+            _container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
             _container.Register<IResultInspector>(() => new ResultInspector(ProjectPipeline!, new ResultInspection()), Lifestyle.Scoped);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 
@@ -93,7 +93,8 @@ public sealed class CommandHistoryTests
                 new ScopedDependencyFactory(_scope),
                 new NoProgressDisplay(),
                 new EmptyMetricsTracker(),
-                new CommandEvaluatorResolver(new NoLicenceYet()));
+                new CommandEvaluatorResolver(new NoLicenceYet()),
+                new AsyncCommandHandlerAdapterProvider(new Dratanor.Oak.Core.DefaultTopLevelExceptionHandler()));
         }
 
         public ProjectPipeline ProjectPipeline { get; }

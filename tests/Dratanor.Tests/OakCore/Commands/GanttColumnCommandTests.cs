@@ -103,7 +103,8 @@ public sealed class GanttColumnCommandTests
             new ScopedDependencyFactory(scope),
             new NoProgressDisplay(),
             new EmptyMetricsTracker(),
-            new CommandEvaluatorResolver(new NoLicenceYet()));
+            new CommandEvaluatorResolver(new NoLicenceYet()),
+            new AsyncCommandHandlerAdapterProvider(new Dratanor.Oak.Core.DefaultTopLevelExceptionHandler()));
 
         var (description, plot, responsible, comment) =
             (GanttColumn.DescriptionColumnKey, GanttColumn.PlotColumnKey, GanttColumn.ResponsibleColumnKey, GanttColumn.CommentColumnKey);

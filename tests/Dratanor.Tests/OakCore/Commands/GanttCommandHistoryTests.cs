@@ -112,14 +112,18 @@ public sealed class GanttCommandHistoryTests
         using var container = new Container();
         container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
         container.RegisterInstance<ISelectionPipeline>(selectionPipeline);
-        container.Register<ICommandHandlerBase<MoveGanttBarsCommand, ICommandContext>, MoveGanttBarsCommandHandler>(Lifestyle.Scoped);
+        // The handlers as the composition registers them (the others' services are not here, so the container is not
+        // verified as a whole).
+        container.Options.EnableAutoVerification = false;
+        container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
         using var scope = AsyncScopedLifestyle.BeginScope(container);
         var commands = new StatefulCommandHandlerContainer<ICommandContext>(
             inner => () => new PowerPointCommandContext(selectionPipeline, projectPipeline, history, inner),
             new ScopedDependencyFactory(scope),
             new NoProgressDisplay(),
             new EmptyMetricsTracker(),
-            new CommandEvaluatorResolver(new NoLicenceYet()));
+            new CommandEvaluatorResolver(new NoLicenceYet()),
+            new AsyncCommandHandlerAdapterProvider(new Dratanor.Oak.Core.DefaultTopLevelExceptionHandler()));
 
         // One day later and one activity down.
         commands.Bake(new MoveGanttBarsCommand(key, [(bar.Key, start.AddDays(1), start.AddDays(6))], 1)).Execute();

@@ -155,16 +155,17 @@ public sealed class ResultCommandHistoryTests
             Selection = new SelectionPipeline(ProjectPipeline, Inspector, new ApplicationLogger());
 
             _container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
-            _container.Register<ICommandHandlerBase<InsertDimensionsCommand, ICommandContext>, InsertDimensionsCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<InsertChartSeriesCommand, ICommandContext>, InsertChartSeriesCommandHandler>(Lifestyle.Scoped);
+            // The handlers as the composition registers them: the core's generated registrations, and the static bold
+            // toggle as 007 registers it under its visual grid flag (the others' services are not here, so the
+            // container is not verified as a whole).
+            _container.Options.EnableAutoVerification = false;
+            _container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
             _container.Register<ICommandHandlerBase<ToggleBoldCommand, ICommandContext>, ToggleStaticBoldCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<ClearTableObjectCellsCommand, ICommandContext>, ClearTableObjectCellsCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<ISelectionPipeline>(Selection);
             _container.RegisterInstance<IUniqueKeyGenerator<SeriesKey>>(UniqueKeyGenerator.Create(() => SeriesKey.CreateUnique()));
             _container.RegisterInstance<IUniqueKeyGenerator<DataDimensionKey>>(UniqueKeyGenerator.Create(() => DataDimensionKey.CreateUnique()));
             _container.RegisterInstance<IDataBroker>(new DummyDataBroker());
             _container.RegisterInstance<IResultInspector>(Inspector);
-            _container.Register<ICommandHandlerBase<ChangeChartLegendsCommand, ICommandContext>, ChangeChartLegendsCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<IPageObjectUpgrader>(new PageObjectUpgrader(new TableObjectUpgrading(), new ChartObjectUpgrading(), new GanttObjectUpgrading(),
                 new ChartLegendObjectUpgrading(), new AgendaChapterObjectUpgrading(), new AgendaTableOfContentObjectUpgrading()));
             _container.RegisterInstance<IUniqueCloner<IPlotDefinition>>(new PlotDefinitionUniqueCloner(UniqueKeyGenerator.Create(PlotDefinitionKey.CreateUnique),
@@ -191,14 +192,6 @@ public sealed class ResultCommandHistoryTests
             _container.RegisterInstance(new HostWindow().Window);
             _container.RegisterInstance<IPageObjectPositioning>(new PageObjectPositioning());
             _container.Register<IPlotDefinitionInspector>(() => new PlotDefinitionInspector(Inspector), Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<CopyPageObjectCommand, ICommandContext>, CopyPageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<CutPageObjectCommand, ICommandContext>, CutPageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<DeletePageObjectCommand, ICommandContext>, DeletePageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<PastePageObjectCommand, ICommandContext>, PastePageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<PlacePageObjectCommand, ICommandContext>, PlacePageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<DirectPlacePageObjectCommand, ICommandContext>, DirectPlacePageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<InsertPageObjectCommand, ICommandContext>, InsertPageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<SelectPageObjectCommand, ICommandContext>, SelectPageObjectCommandHandler>(Lifestyle.Scoped);
             _scope = AsyncScopedLifestyle.BeginScope(_container);
 
             Commands = new StatefulCommandHandlerContainer<ICommandContext>(
@@ -206,7 +199,8 @@ public sealed class ResultCommandHistoryTests
                 new ScopedDependencyFactory(_scope),
                 new NoProgressDisplay(),
                 new EmptyMetricsTracker(),
-                new CommandEvaluatorResolver(new NoLicenceYet()));
+                new CommandEvaluatorResolver(new NoLicenceYet()),
+                new AsyncCommandHandlerAdapterProvider(new DefaultTopLevelExceptionHandler()));
         }
 
         public ProjectPipeline ProjectPipeline { get; }

@@ -204,14 +204,15 @@ public sealed class PageObjectTemplateTests : IDisposable
             _container.RegisterInstance(new HostWindow().Window);
             _container.RegisterInstance<IPageObjectPositioning>(new PageObjectPositioning());
             _container.Register<IPlotDefinitionInspector>(() => new PlotDefinitionInspector(new ResultInspector(Project, new ResultInspection())), Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<InsertPageObjectTemplateCommand, ICommandContext>, InsertPageObjectTemplateCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<DirectPlacePageObjectCommand, ICommandContext>, DirectPlacePageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<InsertPageObjectCommand, ICommandContext>, InsertPageObjectCommandHandler>(Lifestyle.Scoped);
-            _container.Register<ICommandHandlerBase<SelectPageObjectCommand, ICommandContext>, SelectPageObjectCommandHandler>(Lifestyle.Scoped);
+            // The handlers as the composition registers them (the others' services are not here, so the container is
+            // not verified as a whole).
+            _container.Options.EnableAutoVerification = false;
+            _container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
             _scope = AsyncScopedLifestyle.BeginScope(_container);
             Commands = new StatefulCommandHandlerContainer<ICommandContext>(
                 commands => () => new PowerPointCommandContext(Selection, Project, History, commands),
-                new ScopedDependencyFactory(_scope), new NoProgressDisplay(), new EmptyMetricsTracker(), new CommandEvaluatorResolver(new NoLicenceYet()));
+                new ScopedDependencyFactory(_scope), new NoProgressDisplay(), new EmptyMetricsTracker(), new CommandEvaluatorResolver(new NoLicenceYet()),
+                new AsyncCommandHandlerAdapterProvider(new DefaultTopLevelExceptionHandler()));
         }
 
         public PageKey ActivePage { get; } = PageKey.CreateUnique();

@@ -10,7 +10,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure.Selectors;
 using Dratanor.Oak.UI.Services;
 using Dratanor.Oak.Core.SyntaxStructure;
-using SetLabelPlacementHistoryCommand = Dratanor.Oak.Core.Behavior.HistoryCommands.SetLabelPlacementHistoryCommand;
+using SetLabelPlacementCommand = Dratanor.Oak.Core.Commands.SetLabelPlacementCommand;
 
 namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 {
@@ -57,7 +57,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
                 return;
             }
 
-            _commands.Bake(new SetLabelPlacementHistoryCommand(placement, new AllCategoryLabelCustomizationTarget(), _plotDefinitionKey.Value)).Execute();
+            _commands.Bake(new SetLabelPlacementCommand(placement, new AllCategoryLabelCustomizationTarget(), _plotDefinitionKey.Value)).Execute();
         }
     }
 }
