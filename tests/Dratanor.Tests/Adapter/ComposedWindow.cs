@@ -56,6 +56,9 @@ internal sealed partial class ComposedWindow : IDisposable
 
     public ComposedWindow(LicenseCapability capabilities, params PPT.Shape[] shapes)
     {
+        // Each host shape carries tags, as PowerPoint's do (the binder reads them for page objects).
+        foreach (var shape in shapes)
+            FakeHost.Of(shape).Members.TryAdd("Tags", HostDeck.HostTags(new Dictionary<string, string>()));
         Host = new HostWindow(shapes);
         var slide = Host.Deck.Slides.Single();
         var hostShapes = HostDeck.ShapesOf(slide);
