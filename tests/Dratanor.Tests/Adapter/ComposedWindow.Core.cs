@@ -198,5 +198,16 @@ internal sealed partial class ComposedWindow
         Container.Register<IPageObjectUpgrading<AgendaTableOfContentObject>, AgendaTableOfContentObjectUpgrading>(Lifestyle.Singleton);
         Container.Register<IVisualGridPreferencesApplicator, VisualGridPreferencesApplicator>(Lifestyle.Singleton);
         Container.Register<IVisualGridPreferenceContainer, VisualGridPreferenceContainer>(Lifestyle.Singleton);
+        Container.Register<IAgendaPreferenceConfiguration, AgendaPreferenceContainer>(Lifestyle.Singleton);
+        Container.Register<IPlotPreferenceConfiguration, PlotPreferenceContainer>(Lifestyle.Singleton);
+        Container.Register<IGanttPreferenceConfiguration, GanttPreferenceContainer>(Lifestyle.Singleton);
+        Container.Register<IDateTimeProvider, DateTimeProvider>(Lifestyle.Singleton);
+        Container.Register<DefaultColorSchemeResolver>(Lifestyle.Singleton);
+        Container.Register<IDefaultColorSchemeResolver>(() => new CustomDefaultColorSchemeResolver(Container.GetInstance<Dratanor.Oak.Core.Configuration.IConfiguration>(),
+            Container.GetInstance<DefaultColorSchemeResolver>(), null), Lifestyle.Singleton); // no customer's scheme forced
+        Container.Register<IChartExampleDataFactory, ChartExampleDataFactory>(Lifestyle.Singleton);
+        Container.Register<ILanguageProvider, Dratanor.Grunt.OutputAdapters.PowerPoint.Services.PresentationLanguageProvider>(Lifestyle.Scoped);
+        Container.Register<Dratanor.Grunt.OutputAdapters.PowerPoint.Utilities.ICustomLayoutFinder, Dratanor.Grunt.OutputAdapters.PowerPoint.Utilities.CustomLayoutFinder>(Lifestyle.Singleton);
+        Container.Register<Dratanor.Library.Net.IUrlNavigation, Dratanor.Library.Net.UrlNavigation>(Lifestyle.Singleton);
     }
 }

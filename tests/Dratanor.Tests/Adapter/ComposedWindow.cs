@@ -73,7 +73,11 @@ internal sealed partial class ComposedWindow : IDisposable
             return shape;
         });
         RenderToSlideTests.Theme(Host.Deck);
-        (Pipeline, Inspector) = SessionPipelineTests.Open(Host.Deck.Presentation);
+        // The layout has the slide's size, as the host's layouts have.
+        FakeHost.Of(Host.Deck.Layout).Members["Width"] = 960f;
+        FakeHost.Of(Host.Deck.Layout).Members["Height"] = 540f;
+        // The session's pipeline lays tables out in the designs the composition registers (DesignFactory).
+        (Pipeline, Inspector) = SessionPipelineTests.Open(Host.Deck.Presentation, new Dratanor.Oak.Core.Designs.DesignFactory());
         Binder = RenderToSlideTests.Bind(Pipeline, Host.Deck.Presentation);
         Selection = new SelectionPipeline(Pipeline, Inspector, new ApplicationLogger());
         State = new BehaviorSubject<ApplicationState>(Licensed(capabilities));
@@ -95,7 +99,7 @@ internal sealed partial class ComposedWindow : IDisposable
         Container.RegisterInstance<ISelectionPipeline>(Selection);
         Container.RegisterInstance<IWindow>(Window = new Window(Session, Selection));
         // The settings as CompositionRoot and 007 register them, kept in memory as on the integration test host.
-        Container.RegisterInstance<IFeatureFlagConfiguration>(CompositeFeatureFlagConfiguration.Create(new DefaultFeatureFlagConfiguration()));
+        Container.RegisterInstance<IFeatureFlagConfiguration>(CompositeFeatureFlagConfiguration.Create(InstalledFlags, new DefaultFeatureFlagConfiguration()));
         Container.RegisterInstance<ICloudConfiguration>(CloudConfiguration.Load());
         Container.Register<IConfiguration, MainConfiguration>(Lifestyle.Singleton);
         Container.Register<IRuntimeConfiguration, RuntimeConfiguration>(Lifestyle.Singleton);
@@ -149,6 +153,21 @@ internal sealed partial class ComposedWindow : IDisposable
     public IConfiguration Configuration => Get<IConfiguration>();
 
     public ResultCommandHistoryTests.MemoryClipboard Clipboard { get; } = new();
+
+    /// <summary>
+    /// The flags of the installation's configuration file, the first layer of the feature flags as
+    /// the bootstrap composes them; a test sets them before the first command.
+    /// </summary>
+    public InstallationFlags InstalledFlags { get; } = new();
+
+    internal sealed class InstallationFlags : Dictionary<string, bool>, IFeatureFlagConfiguration
+    {
+        public bool? IsEnabled(string key) => TryGetValue(key, out var value) ? value : null;
+
+        public string GetString(string key) => null;
+
+        public IEnumerable<FeatureFlagSource> GetSources() => this.Select(x => new FeatureFlagSource(x.Key, x.Value, "Configuration.xml"));
+    }
 
     /// <summary>The application's state; a test pushes another licence through it.</summary>
     public BehaviorSubject<ApplicationState> State { get; }
