@@ -7,7 +7,6 @@ using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.Positioning;
-using Dratanor.Oak.UI.Commands;
 using Dratanor.Oak.UI.ViewModels;
 using Dratanor.Office.Augmentation.Extensibility;
 using Dratanor.Tests.PowerPoint;
