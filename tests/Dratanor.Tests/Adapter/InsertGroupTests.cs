@@ -35,13 +35,12 @@ public sealed class InsertGroupTests
             Composed = new ComposedWindow(capabilities);
             foreach (var flag in installedFlags)
                 Composed.InstalledFlags[flag] = true;
-            // The window's interface handler, registered as the window scope registers it.
-            Composed.Container.Register<IUIHandler>(() => FakeHost.Create<IUIHandler>(("Execute", (Action<IUIOperation>)Operations.Add)), SimpleInjector.Lifestyle.Scoped);
         }
 
         public ComposedWindow Composed { get; }
 
-        public List<IUIOperation> Operations { get; } = new();
+        // The operations sent to the window's interface handler.
+        public List<IUIOperation> Operations => Composed.Interface;
 
         public void Press<TFactory>() where TFactory : IRibbonButtonFactory
         {
