@@ -220,6 +220,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Composition
                 new V2.Theming.PowerPointRecentColorCollection(container.GetInstance<IDocumentWindow>()),
                 container.GetInstance<Oak.Core.Theming.IThemeColorVariationGenerator>()), Lifestyle.Scoped);
             container.Register<Oak.Core.Theming.IColorSchemeResolverFactory, Oak.Core.Theming.ColorSchemeResolverFactory>(Lifestyle.Scoped);
+            // The colour swatches the data sheet editor's handlers make for the window (over the document window's recent colours).
+            container.Register<Oak.Core.Theming.IContextColorSwatchSourceFactory, Behavior.ContextColorSwatchSourceFactory>(Lifestyle.Scoped);
             // The cell toolbox and the mouse service the overlay and its slide interface take.
             container.Register<Oak.UI.Gizmos.ICellToolboxProducer, Oak.UI.Gizmos.CellToolboxProducer>(Lifestyle.Scoped);
             container.Register<UI.Interaction.IMouseService, UI.Interaction.MouseService>(Lifestyle.Scoped);

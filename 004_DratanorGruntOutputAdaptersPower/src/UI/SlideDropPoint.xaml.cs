@@ -18,6 +18,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
     using Dratanor.Library.Commands;
     using Dratanor.Library.Geometry;
     using Dratanor.Oak.Core.Behavior;
+    using Dratanor.Oak.Core.Commands;
     using Dratanor.Oak.Core.DocumentModel;
     using Dratanor.Oak.Core.DocumentModel.Templating;
     using Dratanor.Oak.UI.Interfaces;
@@ -151,9 +152,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
                 );
             }
 
-            var command = new SetPageObjectPositionsCommand(
-                    this._slide,
-                    pageObjectPositions);
+            // The core's command sets several page objects' positions in one step; a page
+            // object's position holds no placeholder, so the spot's placeholder is not passed on.
+            // The object's own spot names it as the claimant too: the later entry then wins.
+            var command = new SetMultiplePositionCommand(pageObjectPositions.Aggregate(
+                    ImmutableDictionary<PageObjectKey, IPositionDefinition>.Empty,
+                    (positions, x) => positions.SetItem(x.PageObjectKey, x.Bounds)));
 
             // The command is baked and run through the container rather than executed directly.
             // The host is only notified after it has run.

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using Dratanor.Events;
 using Dratanor.Input;
 using Dratanor.Library.Commands;
+using Dratanor.UI.WpfControls.Shared;
 
 namespace Dratanor.Oak.UI.Controls
 {
@@ -32,7 +33,7 @@ namespace Dratanor.Oak.UI.Controls
             nameof(IsEditing),
             typeof(bool),
             typeof(DataGridExternalCellEditor),
-            new FrameworkPropertyMetadata(Boxed.False));
+            new FrameworkPropertyMetadata(BooleanBoxes.FalseBox));
 
         private EventListener _listener;
 

@@ -4,6 +4,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.UI.Controls.DataGridEditor;
 namespace Dratanor.Oak.UI.Controls
 {
 	/// <summary>
@@ -88,7 +89,8 @@ namespace Dratanor.Oak.UI.Controls
 
 		private static bool PlaceCaretOnTextBox(TextContentEditor textBox, Point position)
 		{
-			return textBox.PlaceCaretOnPosition(position);
+			textBox.PlaceCaretOnPosition(position);
+			return true;
 		}
 
 		private void SyncProperties(FrameworkElement e)
@@ -142,13 +144,13 @@ namespace Dratanor.Oak.UI.Controls
 				if ((textCompositionEventArgs = (editingEventArgs as TextCompositionEventArgs)) != null)
 				{
 					string s = ConvertTextForEdit(textCompositionEventArgs.Text);
-					textContentEditor.Value = Text.CreateSimple(s);
-					textContentEditor.SelectEnd();
+					textContentEditor.Value = Text.FromString(s);
+					textContentEditor.SetCaretState(TextCaretState.AtEnd);
 					return;
 				}
 				if (!(editingEventArgs is MouseButtonEventArgs) || !PlaceCaretOnTextBox(textContentEditor, Mouse.GetPosition(textContentEditor)))
 				{
-					textContentEditor.SelectAll();
+					textContentEditor.SetCaretState(TextCaretState.SelectAll);
 				}
 			}
 		}

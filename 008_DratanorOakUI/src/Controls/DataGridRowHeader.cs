@@ -36,7 +36,7 @@ namespace Dratanor.Oak.UI.Controls {
         {
             // This default is the same value OnCoerceDimensionType returns when no row is
             // attached, so a detached header always reads as Embedded.
-            DimensionTypePropertyKey = DependencyProperty.RegisterReadOnly("DimensionType", typeof(Dratanor.Oak.UI.Controls.DataGridDimensionType), typeof(DataGridRowHeader), new FrameworkPropertyMetadata(Dratanor.Oak.UI.Controls.DataGridDimensionType.Embedded, null, new CoerceValueCallback(DataGridRowHeader.OnCoerceDimensionType)));
+            DimensionTypePropertyKey = DependencyProperty.RegisterReadOnly("DimensionType", typeof(DataGridDimensionType), typeof(DataGridRowHeader), new FrameworkPropertyMetadata(DataGridDimensionType.Embedded, null, new CoerceValueCallback(DataGridRowHeader.OnCoerceDimensionType)));
             DimensionVisibilityPropertyKey = DependencyProperty.RegisterReadOnly("DimensionVisibility", typeof(Dratanor.Oak.UI.Controls.DataDimensionStructureVisibility), typeof(DataGridRowHeader), new FrameworkPropertyMetadata(Dratanor.Oak.UI.Controls.DataDimensionStructureVisibility.Visible, null, new CoerceValueCallback(DataGridRowHeader.OnCoerceDimensionVisibility)));
             // -1 stands for "no row attached" and is also what OnCoerceDisplayIndex returns when
             // Row is null.
@@ -154,7 +154,7 @@ namespace Dratanor.Oak.UI.Controls {
             DataGridRow row = ((DataGridRowHeader) d).Row;
             if (row == null)
             {
-                return Dratanor.Oak.UI.Controls.DataGridDimensionType.Embedded;
+                return DataGridDimensionType.Embedded;
             }
             return row.DimensionType;
         }
@@ -304,6 +304,21 @@ namespace Dratanor.Oak.UI.Controls {
                 RecomputeRowWidthsOnRowResize(header, e.HorizontalChange);
                 e.Handled = true;
             }
+        }
+
+        /// <summary>
+        /// The header whose row a dragged gripper resizes: this one for its far gripper, the header
+        /// before it in the panel for its near one (none before the first).
+        /// </summary>
+        private DataGridRowHeader HeaderToResize(object gripper)
+        {
+            if (gripper == this._rightGripper)
+            {
+                return this;
+            }
+            UIElementCollection headers = (System.Windows.Media.VisualTreeHelper.GetParent(this) as Panel)?.Children;
+            int index = headers?.IndexOf(this) ?? -1;
+            return index > 0 ? headers[index - 1] as DataGridRowHeader : null;
         }
 
         private void OnRowVisibilityChanged(DependencyPropertyChangedEventArgs e)

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Dratanor.Library;
 using Dratanor.Library.Extensions;
+using Dratanor.Oak.UI.Controls.DataGridEditor;
 
 namespace Dratanor.Oak.UI.Controls
 {

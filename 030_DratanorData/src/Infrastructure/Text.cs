@@ -7,7 +7,7 @@ namespace Dratanor.Data.Infrastructure;
 /// Immutable document body: an ordered list of blocks. An empty Text has no blocks at all, not one
 /// empty paragraph.
 /// </summary>
-public sealed class Text : IDataEquatable<Text, ContentConfig>, Dratanor.Data.MigrationTypes.ITextContentV1
+public sealed class Text : IDataEquatable<Text, ContentConfig>, Dratanor.Data.MigrationTypes.ITextContentV1, ITextContent
 {
     public static readonly Text Empty;
 
@@ -110,6 +110,11 @@ public sealed class Text : IDataEquatable<Text, ContentConfig>, Dratanor.Data.Mi
         .Select(
             x => x.TransformStyle(transformation))
         .Pipe(x => FromBlocks(x.ToImmutableArray()));
+
+    /// <summary>
+    /// A cell's content is Text, so the data grid's sources hand it on as their text content.
+    /// </summary>
+    ITextContent ITextContent.TransformStyle(Func<TextStyle, TextStyle> transformation) => TransformStyle(transformation);
 
     /// <summary>
     /// Every block is asked to localise, and each type decides what that means.

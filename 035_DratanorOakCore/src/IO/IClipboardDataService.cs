@@ -1,4 +1,6 @@
 using System.Globalization;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Foundation;
 
 namespace Dratanor.Oak.Core.IO;
 
@@ -16,4 +18,9 @@ public interface IClipboardDataService
     bool CanParseClipboardDataToTextContent();
 
     Task<bool> CanParseClipboardDataToTextContentAsync(CultureInfo culture);
+
+    /// <summary>
+    /// The clipboard's cells as text content, [row, column]; nothing when it holds no text.
+    /// </summary>
+    Task<Maybe<Text[,]>> ParseClipboardDataToTextContentAsync(CultureInfo culture);
 }

@@ -10,6 +10,7 @@ namespace Dratanor.Oak.Core.Positioning;
 public sealed class UIOperationContentCreator
 {
     private readonly Func<IViewable> _contentCreator;
+    private readonly Action<IViewable>? _initializer;
 
     public UIOperationContentCreator(Func<IViewable> contentCreator, string identity)
     {
@@ -17,10 +18,24 @@ public sealed class UIOperationContentCreator
         Identity = identity;
     }
 
+    /// <summary>
+    /// The initializer is handed each content as it is created.
+    /// </summary>
+    public UIOperationContentCreator(Func<IViewable> contentCreator, Action<IViewable> initializer, string identity)
+        : this(contentCreator, identity)
+    {
+        _initializer = initializer ?? throw new ArgumentNullException(nameof(initializer));
+    }
+
     public string Identity { get; }
 
     /// <summary>
     /// Creates fresh content on every call.
     /// </summary>
-    public (IViewable Viewable, string Identity) CreateViewable() => (_contentCreator(), Identity);
+    public (IViewable Viewable, string Identity) CreateViewable()
+    {
+        var viewable = _contentCreator();
+        _initializer?.Invoke(viewable);
+        return (viewable, Identity);
+    }
 }

@@ -1,4 +1,5 @@
 using Dratanor.Input;
+using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.IO;
@@ -21,6 +22,8 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         private readonly IHotkeyListener _hotkeyListener;
         private readonly IProjectPipeline _projectPipeline;
         private readonly ISelectionPipeline _selectionPipeline;
+        private readonly IUIHandler _uiHandler;
+        private readonly IWindow _window;
 
         public ShowDataTableEditorCommandHandler2(
             IClipboardDataService clipboardDataService,
@@ -28,7 +31,9 @@ namespace Dratanor.Oak.UI.Behavior.Commands
             IHotkeyListener hotkeyListener,
             IContextColorSwatchSourceFactory colorFactory,
             IProjectPipeline projectPipeline,
-            ISelectionPipeline selectionPipeline
+            ISelectionPipeline selectionPipeline,
+            IUIHandler uiHandler,
+            IWindow window
         )
         {
             _clipboardDataService = clipboardDataService ?? throw new ArgumentNullException(nameof(clipboardDataService));
@@ -38,6 +43,8 @@ namespace Dratanor.Oak.UI.Behavior.Commands
             _colorFactory = colorFactory ?? throw new ArgumentNullException(nameof(colorFactory));
             _projectPipeline = projectPipeline ?? throw new ArgumentNullException(nameof(projectPipeline));
             _selectionPipeline = selectionPipeline ?? throw new ArgumentNullException(nameof(selectionPipeline));
+            _uiHandler = uiHandler ?? throw new ArgumentNullException(nameof(uiHandler));
+            _window = window ?? throw new ArgumentNullException(nameof(window));
         }
 
         public void Execute(ShowDataTableEditorCommand command, ICommandContext ctx)
@@ -47,7 +54,7 @@ namespace Dratanor.Oak.UI.Behavior.Commands
             var floatingEditorPositionContext = command.FloatingEditorPositionContext;
             var useOrderDecorator = command.UseOrderDecorator;
 
-            var colors = _colorFactory.Create(ctx);
+            var colors = _colorFactory.Create(_window);
             // One editor identity per page object, so the UI layer can tell which floating editor
             // this is.
             var localId = $"DataEditor-{pageObjectKey}";
@@ -89,7 +96,7 @@ namespace Dratanor.Oak.UI.Behavior.Commands
                 content
             );
 
-            ctx.UIHandler.Execute(operation);
+            _uiHandler.Execute(operation);
         }
     }
 

@@ -41,9 +41,11 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         private readonly IContextColorSwatchSourceFactory _colorFactory;
         private readonly IFontRepository _fontRepository;
         private readonly IHotkeyListener _hotkeyListener;
+        private readonly IUIManager _uiManager;
 
-        public ShowTableEditorCommandHandler(IClipboardDataService clipboardDataService, IFontRepository fontRepository, IHotkeyListener hotkeyListener, IContextColorSwatchSourceFactory colorFactory)
+        public ShowTableEditorCommandHandler(IClipboardDataService clipboardDataService, IFontRepository fontRepository, IHotkeyListener hotkeyListener, IContextColorSwatchSourceFactory colorFactory, IUIManager uiManager)
         {
+            _uiManager = uiManager ?? throw new ArgumentNullException(nameof(uiManager));
             _clipboardDataService = clipboardDataService ?? throw new ArgumentNullException(nameof(clipboardDataService));
             _fontRepository = fontRepository ?? throw new ArgumentNullException(nameof(fontRepository));
             _hotkeyListener = hotkeyListener ?? throw new ArgumentNullException(nameof(hotkeyListener));
@@ -56,12 +58,12 @@ namespace Dratanor.Oak.UI.Behavior.Commands
         /// </summary>
         public void Execute(ShowTableEditorCommand command, ICommandContext ctx)
         {
-            var colorSource = _colorFactory.Create(ctx);
+            var colorSource = _colorFactory.Create(_uiManager.Window);
             // The editor floats at the mouse position and starts unpinned. Its identifier is built
             // from the page object key, so each page object has its own editor key.
-            ctx.Window.UIManager.Execute(new UIFloatingOperation(FloatingContextKind.DataEditor, FloatingEditorPositionContext.MousePositionInstance, PinnableState.Unpinned, () =>
+            _uiManager.Execute(new UIFloatingOperation(FloatingContextKind.DataEditor, FloatingEditorPositionContext.MousePositionInstance, PinnableState.Unpinned, () =>
                                                                                                                                                                     new DataTableEditorVM(
-                                                                                                                                                                        ctx.Window.UIManager,
+                                                                                                                                                                        _uiManager,
                                                                                                                                                                         _clipboardDataService,
                                                                                                                                                                         _fontRepository,
                                                                                                                                                                         _hotkeyListener,

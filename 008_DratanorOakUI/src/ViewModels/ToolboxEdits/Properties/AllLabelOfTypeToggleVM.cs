@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;

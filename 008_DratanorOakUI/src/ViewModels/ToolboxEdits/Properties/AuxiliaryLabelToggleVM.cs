@@ -1,6 +1,6 @@
 using System.Linq;
 using Dratanor.Oak.Core.Behavior;
-using Dratanor.Oak.Core.Behavior.HistoryCommands;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Modification.Styling;
