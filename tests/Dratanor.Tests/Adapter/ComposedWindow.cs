@@ -73,7 +73,7 @@ internal sealed partial class ComposedWindow : IDisposable
             return shape;
         });
         RenderToSlideTests.Theme(Host.Deck);
-        (Pipeline, Inspector) = SessionPipelineTests.Open(Host.Deck.Presentation);
+        (Pipeline, Inspector) = SessionPipelineTests.Open(Host.Deck.Presentation, new Dratanor.Oak.Core.Designs.DesignFactory());
         Binder = RenderToSlideTests.Bind(Pipeline, Host.Deck.Presentation);
         Selection = new SelectionPipeline(Pipeline, Inspector, new ApplicationLogger());
         State = new BehaviorSubject<ApplicationState>(Licensed(capabilities));

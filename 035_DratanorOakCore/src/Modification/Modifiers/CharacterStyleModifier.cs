@@ -17,7 +17,7 @@ using global::Grunt.Chromatics;
 using System;
 using Dratanor.Dynamic.Settings;
 
-public sealed class CharacterStyleModifier : IModifier
+public sealed class CharacterStyleModifier : IModifier, ISyntaxModifier
 {
     public sealed class Serializer : CompositeSerializer<CharacterStyleModifier>
     {

@@ -127,8 +127,14 @@ public sealed class ResultCommandHistoryTests
         public Task SetDataObjectAsync(IClipboardDataObject data) => SetDataObjectAsync(data, false);
         public void Flush() => throw new NotSupportedException();
         public Task<IClipboardDataObject?> GetDataObjectAsync() => throw new NotSupportedException();
-        public Task<string?> GetTextAsync() => throw new NotSupportedException();
-        public Task SetTextAsync(string text) => throw new NotSupportedException();
+        public Task<string?> GetTextAsync() => Task.FromResult(_formats.GetValueOrDefault(WindowsClipboardDataFormats.UnicodeText) as string);
+
+        public Task SetTextAsync(string text)
+        {
+            _formats.Clear();
+            _formats[WindowsClipboardDataFormats.UnicodeText] = text;
+            return Task.CompletedTask;
+        }
     }
 
     private sealed class Session : IDisposable
