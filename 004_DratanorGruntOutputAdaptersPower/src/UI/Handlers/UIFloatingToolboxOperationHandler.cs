@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Dratanor.Input;
@@ -8,14 +9,17 @@ using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.UI.Behavior.Operations;
 using Dratanor.Oak.UI.Services;
+using Dratanor.Oak.UI.Windows;
 using Dratanor.UI.WpfControls;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
 {
     /// <summary>
-    /// Opens floating toolboxes as popups placed by their placement; a toolbox replaces the open
-    /// one of the same (transformed) identity. Toolboxes cannot be pinned: a click outside one
-    /// closes it, Escape and the close request close them all.
+    /// Opens floating toolboxes as popups placed by their placement, each view model shown in its
+    /// view as a popup window finds it (<see cref="PopUpWindow"/>: ViewModels.ToolboxEdits.ChartObjectToolboxEditorVM
+    /// through Views.ToolboxEdits.ChartObjectToolboxEditorView); a toolbox replaces the open one of the same
+    /// (transformed) identity. Toolboxes cannot be pinned: a click outside one closes it, Escape and
+    /// the close request close them all.
     /// </summary>
     public sealed class UIFloatingToolboxOperationHandler : IUIOperationHandler<UIFloatingToolboxOperation>, IUIOperationHandler<CloseUnpinnedFloatingToolboxUiOperation>
     {
@@ -40,7 +44,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
             var id = _idTransformer.Transform(identity);
             Close(id);
 
-            var popup = new AutoClosePopup { Child = new ContentControl { Content = viewable } };
+            var content = new ContentControl { Content = viewable };
+            if (!(viewable is UIElement) && PopUpWindow.ViewOf(viewable.GetType()) is { } view)
+                content.ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(view) };
+            var popup = new AutoClosePopup { Child = content };
             operation.Placement.SetPlacement(popup);
             popup.Closed += (sender, e) =>
             {
