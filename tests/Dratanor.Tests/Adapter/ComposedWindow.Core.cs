@@ -209,5 +209,38 @@ internal sealed partial class ComposedWindow
         Container.Register<ILanguageProvider, Dratanor.Grunt.OutputAdapters.PowerPoint.Services.PresentationLanguageProvider>(Lifestyle.Scoped);
         Container.Register<Dratanor.Grunt.OutputAdapters.PowerPoint.Utilities.ICustomLayoutFinder, Dratanor.Grunt.OutputAdapters.PowerPoint.Utilities.CustomLayoutFinder>(Lifestyle.Singleton);
         Container.Register<Dratanor.Library.Net.IUrlNavigation, Dratanor.Library.Net.UrlNavigation>(Lifestyle.Singleton);
+        // The Excel side of the clipboard.
+        Container.Register<IExcelDataServiceFactory, ExcelDataServiceFactory>(Lifestyle.Singleton);
+        Container.Register<IExcelClipboardReader, ExcelClipboardReader>(Lifestyle.Singleton);
+        Container.Register<IExcelFileTypeValidator, ExcelFileTypeValidator>(Lifestyle.Singleton);
+        Container.Register<IExcelAddressResolver, ExcelAddressResolver>(Lifestyle.Singleton);
+        Container.Register<IRangeValidator, DefaultRangeValidator>(Lifestyle.Singleton);
+        Container.Register<IExcelNumberFormatParser, ExcelNumberFormatParser>(Lifestyle.Singleton);
+        Container.Register<ISpreadsheetMLTableReader, SpreadsheetMLTableReader>(Lifestyle.Singleton);
+        Container.Register<ISpreadsheetMLReader, SpreadsheetMLReader>(Lifestyle.Singleton);
+        Container.Register<IExcelDataParser, ExcelDataParser>(Lifestyle.Singleton);
+        Container.Register<IExcelDataFetcher, ExcelDataFetcher>(Lifestyle.Singleton);
+        Container.Register<IFileService, FileService>(Lifestyle.Singleton);
+        Container.Register<IFileSystem, FileSystem>(Lifestyle.Singleton);
+        Container.Register<IOneDriveSystemExplorer, OneDriveSystemExplorer>(Lifestyle.Singleton);
+        Container.Register<IFileServiceCloudDirectoryFinder, FileServiceCloudDirectoryFinder>(Lifestyle.Singleton);
+        Container.Register<Dratanor.Oak.Core.DataImport.IExcelScheduler, Dratanor.Oak.Core.DataImport.PassThroughExcelScheduler>(Lifestyle.Singleton);
+        Container.Register<IServerBusyHandler, NaiveServerBusyRetryHandler>(Lifestyle.Singleton);
+        Container.Register<IOleMessageFilterFactory, OleMessageFilterFactory>(Lifestyle.Singleton);
+        Container.Register<IOleMessageFilterRegistrator, OleMessageFilterRegistrator>(Lifestyle.Singleton);
+        Container.Register<INewProcessExcelSessionResolver, NewProcessSessionResolver>(Lifestyle.Singleton);
+        Container.Register<IComRelease, ComReleaseShim>(Lifestyle.Singleton);
+        Container.Register<IExistingExcelSessionResolver, ExcelProcessSessionResolver>(Lifestyle.Singleton);
+        Container.Register<IExcelImportSessionWorkbookResolverFactory, ExcelImportSessionWorkbookResolverFactory>(Lifestyle.Singleton);
+        Container.Register<IExcelRangeResolver, ExcelRangeResolver>(Lifestyle.Singleton);
+        Container.Register<Dratanor.Data.Excel.Reading.IExcelRangeStyleReader, Dratanor.Data.Excel.Reading.ExcelRangeStyleReader>(Lifestyle.Singleton);
+        Container.Register<IExcelPropertyReader, ExcelPropertyReader>(Lifestyle.Singleton);
+        Container.Register<IExcelReader, ExcelReader>(Lifestyle.Singleton);
+        Container.Register<IExcelDataReaderResolver, StrategicExcelDataReaderResolver>(Lifestyle.Singleton);
+        Container.Register<IExcelImporter, ExcelImporter>(Lifestyle.Singleton);
+        Container.Register<IExcelImportSessionFactory, ExcelImportSessionFactory>(Lifestyle.Singleton);
+        Container.Register<ISystemEnvironment, EnvironmentShim>(Lifestyle.Singleton);
+        Container.Register<IRegistry, SystemRegistry>(Lifestyle.Singleton);
+        Container.Register<IOneDriveRegistryInfoFinder, OneDriveRegistryInfoFinder>(Lifestyle.Singleton);
     }
 }

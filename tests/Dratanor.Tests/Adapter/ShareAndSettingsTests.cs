@@ -168,14 +168,11 @@ public sealed class ShareAndSettingsTests : IDisposable
         _operations = window.Interface;
         container.RegisterInstance(FakeHost.Create<IOsProcessManager>(("Start", (Func<string, IOsProcess>)(path => { _opened.Add(path); return null; }))));
         container.RegisterInstance(FakeHost.Create<Dratanor.PowerPoint.Augmentation.IApplication>(("Presentations", deck.Presentations)));
-        container.Register<IFileSystem, FileSystem>(Lifestyle.Singleton);
         container.Register<IPresentationExport, PresentationExport>(Lifestyle.Singleton);
         container.Register<IExportFileFactory, ExportFileFactory>(Lifestyle.Singleton);
         container.Register<IExportErrorHandler, ExportErrorHandler>(Lifestyle.Singleton);
         container.Register<IBakingOven, BakingOven>(Lifestyle.Singleton);
         container.Register<IEmailGenerator, OutlookEmailGenerator>(Lifestyle.Singleton);
-        if (!container.GetCurrentRegistrations().Any(x => x.ServiceType == typeof(ICommandHandlerBase<ExportCommand, ICommandContext>)))
-            container.Register<ICommandHandlerBase<ExportCommand, ICommandContext>, ExportCommandHandler>(Lifestyle.Scoped);
         return window;
     }
 

@@ -20,6 +20,15 @@ using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.UI.ContextMenus.Items;
 using Dratanor.Tests.OakCore.Session;
 using Dratanor.WebApi.Models;
+using Dratanor.Data.Parsing;
+using Dratanor.Data.Readers.Clipboard;
+using Dratanor.Data.Readers.Excel;
+using Dratanor.Data.Readers.SpreadsheetML;
+using Dratanor.Library.Serializable.Storage;
+using Dratanor.Oak.Core.DataConnections;
+using Dratanor.Oak.Core.DataImport;
+using Dratanor.Library.Serializable.Storage.OneDrive;
+using SimpleInjector;
 using Xunit;
 
 namespace Dratanor.Tests.Adapter;
@@ -117,5 +126,29 @@ public sealed class WindowCommandTests
         Assert.Equal(1, window.History.CurrentCount);
         window.History.Undo();
         Assert.Equal("10", NorthSales());
+    }
+
+    [Fact]
+    public async Task A_range_copied_in_Excel_becomes_a_table_linked_to_its_workbook_through_the_asynchronous_handler()
+    {
+        using var window = new ComposedWindow(LicenseCapability.EditData | LicenseCapability.Agenda200);
+        // What Excel puts on the clipboard when two columns and two rows of a saved workbook are copied: the link to
+        // the range (the ANSI code page's bytes, parts apart by NULs) and the cells as an XML spreadsheet.
+        window.Clipboard.Formats["Link"] = System.Text.Encoding.Latin1.GetBytes("Excel\0C:\\Reports\\[Sales.xlsx]Sales\0R1C1:R2C2\0\0");
+        window.Clipboard.Formats["XML Spreadsheet"] = System.Text.Encoding.UTF8.GetBytes(OakCore.Data.ExcelDataConnectionTests.CopiedCells);
+
+        window.Commands.Bake(new CreateTableFromClipboardCommand(DataServiceEmbedState.Keep)).Execute();
+        // The handler returns to the window at its first wait and places the table when the reading ends.
+        for (var i = 0; i < 100 && !window.Page.Objects.OfType<TableObject>().Any(); i++)
+            await Task.Delay(50);
+
+        var table = Assert.Single(window.Page.Objects.OfType<TableObject>());
+        var service = Assert.Single(window.Pipeline.LastResult.Project.DataServices, x => x.Key == table.DataSourceKey);
+        var linked = Assert.IsType<ExcelDataService>(service);
+        Assert.Equal(@"C:\Reports\Sales.xlsx", linked.Definition.Address.Workbook.FilePath.ToString());
+        Assert.Equal("North", window.Inspector.FindPageObjectResult<TableObjectResult>(table.Key)!.Data.GetCell(
+            new CellDataKey(linked.GetExternalData().Columns[0].Key, linked.GetExternalData().Rows[1].Key)).Content.ToPlainText());
+        Assert.Single(window.ShapeTags);
+        Assert.Equal(1, window.History.CurrentCount);
     }
 }

@@ -136,8 +136,9 @@ namespace Dratanor.Data.Readers.Clipboard
                 return null;
 
             // The clipboard bytes are decoded as code page 1252, a single-byte encoding, so every
-            // byte maps to one character and the NUL separators survive.
-            var encoding = Encoding.GetEncoding(1252);
+            // byte maps to one character and the NUL separators survive. .NET has the code page only
+            // through its code pages provider.
+            var encoding = CodePagesEncodingProvider.Instance.GetEncoding(1252);
             return encoding.GetString(array);
         }
 

@@ -114,6 +114,9 @@ public sealed class ResultCommandHistoryTests
     {
         private readonly Dictionary<string, object?> _formats = new();
 
+        // The formats the host holds, as an application that copies puts them there.
+        public Dictionary<string, object?> Formats => _formats;
+
         public Task<bool> ContainsDataAsync(string data) => Task.FromResult(_formats.ContainsKey(data));
         public Task<object?> GetDataAsync(string format) => Task.FromResult(_formats.GetValueOrDefault(format));
 

@@ -26,7 +26,7 @@ namespace Dratanor.Tests.OakCore.Data;
 /// </summary>
 public sealed class ExcelDataConnectionTests
 {
-    private const string c_copiedCells = """
+    internal const string CopiedCells = """
         <?xml version="1.0"?>
         <?mso-application progid="Excel.Sheet"?>
         <Workbook xmlns="urn:schemas-microsoft-com:office:spreadsheet"
@@ -69,7 +69,7 @@ public sealed class ExcelDataConnectionTests
     private static SpecificExcelRange Cells(int columns, int rows)
         => new("Sales", new Range(new ConstrainedColumnSpan(1, columns), new ConstrainedRowSpan(1, rows)));
 
-    private static ExcelDataServiceFactory Factory(Workbook workbook, SpecificExcelRange range, string? cells = c_copiedCells)
+    private static ExcelDataServiceFactory Factory(Workbook workbook, SpecificExcelRange range, string? cells = CopiedCells)
         => new(new CopiedInExcel(workbook, range, cells is null ? null : XDocument.Parse(cells)),
             new ExcelAddressResolver(),
             new SpreadsheetMLReader(new SpreadsheetMLTableReader(new ExcelDataParser(new ExcelNumberFormatParser()))),
