@@ -121,10 +121,11 @@ internal sealed partial class ComposedWindow : IDisposable
         Container.Register<Dratanor.Data.IO.Clipboard.PowerPoint.IPpTableClipboardDataParser, Dratanor.Data.IO.Clipboard.PowerPoint.PpTableClipboardDataParser>(Lifestyle.Singleton);
         var analyser = new GruntTypeAnalyser();
         var serialization = new SerializationService(new DratanorTypeModelRegistrator(new RootTypeModelProvider(new TypeModel(analyser)), analyser, []));
-        Container.RegisterInstance<IClipboardService>(new ClipboardService(Clipboard, FakeHost.Create<IExcelClipboardReader>(),
+        // The clipboard service 004 registers, over the Excel clipboard reader 007 registers.
+        Container.Register<IClipboardService>(() => new ClipboardService(Clipboard, Container.GetInstance<IExcelClipboardReader>(),
             FakeHost.Create<IClipboardHook>(("ClipboardChanged", Observable.Never<System.Reactive.Unit>())),
             new DratanorIOFactorySelector().PageObjectDuplication, new ApplicationLogger(), System.Reactive.Concurrency.Scheduler.Immediate,
-            new ClipboardConfiguration(true), serialization));
+            new ClipboardConfiguration(true), serialization), Lifestyle.Singleton);
         Container.Register<ISlideInterfaceModel>(() => new SlideInterfaceModel(Host.Window, Selection, Container.GetInstance<IConfiguration>(),
             new Dratanor.Oak.Core.Behavior.Evaluators.LicenseCapabilityEvaluator(Container.GetInstance<IApplicationStateManager>(), LicenseCapability.PowerTools)), Lifestyle.Scoped);
         Container.Register<IScopedDependencyFactory, ScopedDependencyFactory>(Lifestyle.Scoped);

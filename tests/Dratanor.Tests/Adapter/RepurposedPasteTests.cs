@@ -1,133 +1,99 @@
 using System.Collections.Immutable;
-using System.Reactive.Linq;
-using System.Reactive.Subjects;
-using Dratanor.Analytics;
-using Dratanor.Data.Primitives;
 using Dratanor.Data.DataServices;
-using Dratanor.Data.Primitives.Excel;
-using Dratanor.Data.Readers.Excel;
-using Dratanor.Library.Serializable.Storage;
-using Dratanor.Dynamic.Settings;
-using Dratanor.Events;
-using Dratanor.Foundation;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Analytics;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior;
+using Dratanor.Data.Infrastructure;
+using Dratanor.Data.NumberFormatting;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing;
-using Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction;
-using Dratanor.History;
-using Dratanor.Library.Events.EventArguments;
 using Dratanor.Oak.Core;
-using Dratanor.Oak.Core.Behavior;
+using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.IO;
 using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.Core.Resources;
-using Dratanor.Oak.Core.DataConnections;
+using Dratanor.Oak.Core.Processes.Selection;
+using Dratanor.Oak.Core.SelectionSystem;
 using Dratanor.Oak.Core.Tables;
-using Dratanor.Tests.PowerPoint;
+using Dratanor.Serialization;
+using Dratanor.WebApi.Models;
 using Xunit;
-using IConfiguration = Dratanor.Oak.Core.Configuration.IConfiguration;
-using Range = Dratanor.Data.Primitives.Excel.Range;
-using Workbook = Dratanor.Data.Primitives.Workbook;
 
 namespace Dratanor.Tests.Adapter;
 
 /// <summary>
-/// PowerPoint's Paste, repurposed, as the window's command container runs it: a spreadsheet range
-/// goes into two or more selected shapes or else into a new table; the add-in's own page object or
-/// modifiers are pasted as what they are.
+/// PowerPoint's Paste, repurposed, as the composed window's command container runs it with the handlers the
+/// composition registers: a spreadsheet range becomes a new table, and the add-in's own page object or modifiers
+/// are pasted as what they are.
 /// </summary>
 public sealed class RepurposedPasteTests
 {
-    // Each page gets a result without rendering.
-    private sealed class Unrendered : IProcess<Project, ProjectResult>
+    private const LicenseCapability Licence = LicenseCapability.Create | LicenseCapability.Edit | LicenseCapability.EditData | LicenseCapability.Agenda200;
+
+    // Ctrl+V in the window, as the repurposed Paste's handler factory bakes it.
+    private static void Paste(ComposedWindow window) => window.Commands.Bake(new PasteRepurposedOfficeCommand()).Execute();
+
+    [Fact]
+    public async Task A_range_copied_in_Excel_and_pasted_with_one_shape_selected_becomes_a_table_over_its_own_copy_of_the_cells()
     {
-        public ProjectResult Resolve(Project project) => new(project,
-            new DataServiceCollectionResult(ImmutableDictionary<Dratanor.Data.DataServices.DataServiceKey, DataServiceResult>.Empty),
-            new DocumentResult(project.Document, project.Document.Pages.Select(page => new PageResult(page, FunctionalList<IPageObjectResult>.Empty, null)).ToFunctionalList()));
-    }
+        using var window = new ComposedWindow(Licence, HostWindow.Box(1, 10, 10, 50, 20), HostWindow.Box(2, 100, 40, 30, 30));
+        window.Clipboard.Formats["Link"] = System.Text.Encoding.Latin1.GetBytes("Excel\0C:\\Reports\\[Sales.xlsx]Sales\0R1C1:R2C2\0\0");
+        window.Clipboard.Formats["XML Spreadsheet"] = System.Text.Encoding.UTF8.GetBytes(OakCore.Data.ExcelDataConnectionTests.CopiedCells);
+        window.Host.Window.Select(window.Host.Shapes(1));
 
-    // The clipboard holding either a spreadsheet range or the add-in's own data.
-    private sealed class Clipboard(ExcelAddress? address, IResourceData? data) : IClipboardService
-    {
-        public IObservable<ClipboardContent> ClipboardChanged => Observable.Never<ClipboardContent>();
-        public IClipboardConfiguration Configuration => null!;
-        public ClipboardContent Content => address != null ? ClipboardContent.Excel : data != null ? ClipboardContent.Grunt : ClipboardContent.Other;
-        public Maybe<IResourceData> GetResourceData() => data != null ? new Maybe<IResourceData>(data) : Maybe<IResourceData>.Empty;
-        public Maybe<T> GetResourceData<T>() where T : class, IResourceData => data is T t ? new Maybe<T>(t) : Maybe<T>.Empty;
-        public bool HasExcelData() => address != null;
-        public bool TryGetExcelAddress(out ExcelAddress excelAddress) { excelAddress = address!; return address != null; }
-        public bool HasGruntData() => data != null;
-        public Task<T?> GetResourceDataAsync<T>() where T : class, IResourceData => Task.FromResult(data as T);
-        public Task<bool> HasGruntDataAsync() => Task.FromResult(data != null);
-        public void Dispose() { }
-    }
+        // (With two or more shapes selected the paste fills them with the range's cells: PasteIntoShapes reads the
+        // range again from the workbook, through the session's data importer (ISession.ManagerHub) in a running Excel.
+        // The harness's session has no manager hub and no Excel runs here, so that branch is not run.)
+        Paste(window);
+        // The table handler returns to the window at its first wait and places the table when the reading ends.
+        for (var i = 0; i < 100 && !window.Page.Objects.OfType<TableObject>().Any(); i++)
+            await Task.Delay(50);
 
-    // The handlers the paste hands on to, each keeping the command it was given.
-    private sealed class Received : ICommandHandler<PasteIntoShapesCommand, ICommandContext>, ICommandHandler<CreateTableFromClipboardCommand, ICommandContext>,
-        ICommandHandler<InsertPageObjectFromResourceDataCommand, ICommandContext>, ICommandHandler<AddModifiersToSelectedPageObjectCommand, ICommandContext>
-    {
-        public List<object> Commands { get; } = new();
-        public void Execute(PasteIntoShapesCommand command, ICommandContext commandContext) => Commands.Add(command);
-        public void Execute(CreateTableFromClipboardCommand command, ICommandContext commandContext) => Commands.Add(command);
-        public void Execute(InsertPageObjectFromResourceDataCommand command, ICommandContext commandContext) => Commands.Add(command);
-        public void Execute(AddModifiersToSelectedPageObjectCommand command, ICommandContext commandContext) => Commands.Add(command);
-    }
-
-    private sealed class Handlers(object paste, Received received) : IScopedDependencyFactory
-    {
-        public object GetInstance(Type type) => type == typeof(ICommandHandlerBase<PasteRepurposedOfficeCommand, ICommandContext>) ? paste : received;
-        public T GetInstance<T>() => (T)GetInstance(typeof(T));
-    }
-
-    private static readonly ExcelAddress s_address =
-        new(new Workbook(new AbsoluteFilePath(@"C:\Data\Budget.xlsx"), true), new SpecificExcelRange("Budget", new Range(new ConstrainedColumnSpan(1, 2), new ConstrainedRowSpan(1, 3))));
-
-    // The window's container over two host shapes, as its factory builds it, with the repurposed paste baked.
-    private static (HostWindow Host, Received Received, IStatefulCommandHandler Paste) Window(IClipboardService clipboard)
-    {
-        var host = new HostWindow(HostWindow.Box(1, 10, 10, 50, 20), HostWindow.Box(2, 100, 40, 30, 30));
-        var projectPipeline = new ProjectPipeline(Project.Create(ProjectKey.CreateUnique(), Page.Create(PageKey.CreateUnique())), new Unrendered());
-        var inspector = new ResultInspector(projectPipeline, new ResultInspection());
-        var received = new Received();
-        var paste = new PasteRepurposedOfficeCommandHandler(clipboard, host.Window, FakeHost.Create<ISession>());
-        var state = new BehaviorSubject<Dratanor.Oak.Core.StateMachine.Models.ApplicationState>(null!);
-        var applicationStateManager = FakeHost.Create<IApplicationStateManager>(("StateChanged", state.AsObservable()));
-        var configuration = FakeHost.Create<IConfiguration>(("IsEnabledObservable", (Func<string, IObservable<bool>>)(_ => Observable.Return(true))));
-        var window = FakeHost.Create<IWindow>(("ActivePageChanged", new EventSource<IWindow, DataEventArgs<PageKey?>>().Get()));
-
-        var factory = new StatefulCommandHandlerContainerFactory(window, new Handlers(paste, received), projectPipeline, inspector, new HistoryStack(),
-            FakeHost.Create<IProgressRecorder>(), new EmptyMetricsTracker(), clipboard, FakeHost.Create<IClipboardDataService>(),
-            applicationStateManager, FakeHost.Create<ITopLevelExceptionHandler>(), configuration, new Oak.Core.Pipelines.SelectionPipeline(projectPipeline, inspector, null!),
-            host.Window, FakeHost.Create<ISlideInterfaceModel>(), new LicenseCapabilityEvaluatorFactory(applicationStateManager));
-        return (host, received, factory.Create().Bake(new PasteRepurposedOfficeCommand()));
+        var table = Assert.Single(window.Page.Objects.OfType<TableObject>());
+        Assert.IsType<EmbeddedDataService>(Assert.Single(window.Pipeline.LastResult.Project.DataServices, x => x.Key == table.DataSourceKey));
+        var cells = new TableObjectTabular(window.Inspector.FindPageObjectResult<TableObjectResult>(table.Key)!);
+        Assert.Equal(["North", "42"], [cells.GetCell(1, 0).Content.ToPlainText(), cells.GetCell(1, 1).Content.ToPlainText()]);
+        Assert.Equal(1, window.History.CurrentCount);
     }
 
     [Fact]
-    public void A_range_fills_two_selected_shapes_or_makes_a_table_and_the_add_ins_data_is_pasted_as_what_it_is()
+    public void The_add_ins_copied_chart_is_pasted_as_a_second_chart_over_its_own_embedded_copy_of_the_data()
     {
-        var (host, received, paste) = Window(new Clipboard(s_address, null));
-        host.Window.Select(host.Shapes(1, 2));
-        paste.Execute();
-        var intoShapes = Assert.IsType<PasteIntoShapesCommand>(Assert.Single(received.Commands));
-        Assert.Same(s_address, intoShapes.ExcelAddress);
-        Assert.Same(host.Window, intoShapes.DocumentWindow);
+        using var window = new ComposedWindow(Licence);
+        var (chart, service) = WindowCommandTests.AddChart(window);
+        window.Commands.Bake(new CopyPageObjectCommand(chart.Key)).Execute();
 
-        host.Window.Select(host.Shapes(1));
-        paste.Execute();
-        Assert.Equal(DataServiceEmbedState.Embed, Assert.IsType<CreateTableFromClipboardCommand>(received.Commands[1]).DataServiceEmbedState);
+        Paste(window);
 
-        var chapter = new PageObjectResourceData(FakeHost.Create<IPageObject>(), Maybe<IDataService>.Empty, []);
-        (_, received, paste) = Window(new Clipboard(null, chapter));
-        paste.Execute();
-        Assert.Same(chapter, Assert.IsType<InsertPageObjectFromResourceDataCommand>(Assert.Single(received.Commands)).PageObjectResourceData);
+        var copy = Assert.IsType<ChartObject>(Assert.Single(window.Page.Objects, x => x.Key != chart.Key));
+        Assert.NotEqual(service.Key, copy.DataSourceKey);
+        Assert.IsType<EmbeddedDataService>(Assert.Single(window.Pipeline.LastResult.Project.DataServices, x => x.Key == copy.DataSourceKey));
+        var data = window.Inspector.FindPageObjectResult<ChartObjectResult>(copy.Key)!.Data;
+        Assert.Equal("10", data.GetCell(new CellDataKey(data.Columns[1].Key, data.Rows[1].Key)).Content.ToPlainText());
+        Assert.Equal(2, window.ShapeTags.Count);
+    }
 
-        var modifiers = new ModifierResourceData(ImmutableArray<IModifier>.Empty, TagCollection.Create(), ImmutableDictionary<int, StructureDimensionKey>.Empty,
+    [Fact]
+    public void Modifiers_on_the_clipboard_are_pasted_onto_the_selected_page_object_under_keys_of_their_own()
+    {
+        using var window = new ComposedWindow(Licence);
+        var (chart, _) = WindowCommandTests.AddChart(window);
+        window.Selection.Push(new SelectPageObjectsProcess([ChartObjectSelection.Create(chart.Key)]));
+        // A percent format copied from another chart, put on the clipboard in the container the copy command writes.
+        var percent = ExcelNumberFormatModifier.Create(ModifierKey.CreateUnique()).WithNumberFormat(CompositeNumberFormat.Percent);
+        var modifiers = new ModifierResourceData([percent], TagCollection.Create(), ImmutableDictionary<int, StructureDimensionKey>.Empty,
             ImmutableDictionary<int, StructureDimensionKey>.Empty, ImmutableDictionary<int, DimensionType>.Empty, ImmutableDictionary<int, DimensionType>.Empty);
-        (_, received, paste) = Window(new Clipboard(null, modifiers));
-        paste.Execute();
-        Assert.Same(modifiers, Assert.IsType<AddModifiersToSelectedPageObjectCommand>(Assert.Single(received.Commands)).ModifierResourceData);
+        using (var stream = new MemoryStream())
+        {
+            window.Get<ISerializationService>().Serialize(window.Get<IIOFactory>(), stream, new GruntClipboardDataContainer(modifiers));
+            window.Clipboard.Formats[GruntClipboardDataContainer.GruntDataFormat] = stream.ToArray();
+        }
+
+        Paste(window);
+
+        var pasted = window.Inspector.FindPageObjectResult<ChartObjectResult>(chart.Key)!.ChartObject.Modifiers.GetFirstLevel();
+        var format = Assert.IsType<ExcelNumberFormatModifier>(Assert.Single(pasted));
+        Assert.Equal(CompositeNumberFormat.Percent, format.NumberFormat);
+        Assert.NotEqual(percent.GetKey(), format.GetKey());
+        Assert.Equal(1, window.History.CurrentCount);
     }
 }

@@ -44,7 +44,7 @@ public sealed class WindowCommandTests
         new RibbonButtonManagerFactory(buttons, [], [], Array.Empty<IPowerPointRepurposedCommandHandlerFactory>()).Create(window.Commands);
 
     // A column chart of three regions' sales on the window's page, over the data service it reads.
-    private static (ChartObject Chart, IDataService Service) AddChart(ComposedWindow window)
+    internal static (ChartObject Chart, IDataService Service) AddChart(ComposedWindow window)
     {
         var (project, key) = SessionPipelineTests.WithColumnChart(window.Pipeline.LastResult.Project);
         var chart = (ChartObject)project.Document.Pages.Single().Objects.Single(x => x.Key == key);
