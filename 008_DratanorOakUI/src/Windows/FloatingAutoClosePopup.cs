@@ -11,7 +11,7 @@ namespace Dratanor.Oak.UI.Windows
     {
         public FloatingAutoClosePopup(IViewable viewable)
         {
-            Child = new ContentControl { Content = viewable };
+            Child = new ContentControl { Content = viewable, ContentTemplateSelector = ViewTemplateSelector.Instance };
         }
     }
 }

@@ -13,13 +13,8 @@ namespace Dratanor.Oak.UI.Windows
         {
             Title = title;
             Content = viewable;
-            // A view model is shown through its view, named as the project names its views: the
-            // Views namespace beside the ViewModels one, View for VM (ViewModels.FeedbackVM through
-            // Views.FeedbackView), with the view model as the view's data context.
-            if (viewable is not UIElement && ViewOf(viewable.GetType()) is { } view)
-            {
-                ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(view) };
-            }
+            // A view model is shown through its view, named as the project names its views.
+            ContentTemplateSelector = ViewTemplateSelector.Instance;
 
             SizeToContent = SizeToContent.WidthAndHeight;
             ResizeMode = ResizeMode.NoResize;
@@ -27,14 +22,20 @@ namespace Dratanor.Oak.UI.Windows
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
         }
 
+        /// <summary>
+        /// The view of a view model, named as the project names its views: the Views namespace beside
+        /// the ViewModels one (or the view model's own namespace), View for VM (ViewModels.FeedbackVM
+        /// through Views.FeedbackView; a generic FloaterToggleVM`1 through FloaterToggleView).
+        /// </summary>
         internal static Type ViewOf(Type viewModel)
         {
-            if (viewModel.Namespace == null || !viewModel.Name.EndsWith("VM", StringComparison.Ordinal))
+            var vmName = viewModel.Name.Split('`')[0];
+            if (viewModel.Namespace == null || !vmName.EndsWith("VM", StringComparison.Ordinal))
             {
                 return null;
             }
 
-            var name = viewModel.Namespace.Replace(".ViewModels", ".Views") + "." + viewModel.Name.Substring(0, viewModel.Name.Length - 2) + "View";
+            var name = viewModel.Namespace.Replace(".ViewModels", ".Views") + "." + vmName.Substring(0, vmName.Length - 2) + "View";
             var view = viewModel.Assembly.GetType(name);
             return view != null && typeof(FrameworkElement).IsAssignableFrom(view) && view.GetConstructor(Type.EmptyTypes) != null ? view : null;
         }

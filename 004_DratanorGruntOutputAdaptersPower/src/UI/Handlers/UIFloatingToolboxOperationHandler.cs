@@ -44,9 +44,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
             var id = _idTransformer.Transform(identity);
             Close(id);
 
-            var content = new ContentControl { Content = viewable };
-            if (!(viewable is UIElement) && PopUpWindow.ViewOf(viewable.GetType()) is { } view)
-                content.ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(view) };
+            var content = new ContentControl { Content = viewable, ContentTemplateSelector = ViewTemplateSelector.Instance };
             var popup = new AutoClosePopup { Child = content };
             operation.Placement.SetPlacement(popup);
             popup.Closed += (sender, e) =>
