@@ -1,11 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
 using Dratanor.Oak.UI.ViewModels;
+using Dratanor.Oak.UI.Windows;
 
 namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
 {
     /// <summary>
-    /// The task pane at the right edge of the overlay.
+    /// The task pane at the right edge of the overlay; its view model is shown through its view.
     /// </summary>
     public sealed class TaskPaneHost : ContentControl
     {
@@ -13,6 +14,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
         {
             HorizontalAlignment = HorizontalAlignment.Right;
             VerticalAlignment = VerticalAlignment.Stretch;
+            ContentTemplateSelector = ViewTemplateSelector.Instance;
         }
 
         public BasicTaskpaneVM BasicTaskpane
