@@ -1,20 +1,27 @@
 using System;
 using System.Windows;
+using Dratanor.Events;
 using Dratanor.Library.MVVM;
+using Dratanor.Oak.UI.Interfaces;
 
 namespace Dratanor.Oak.UI.Windows
 {
     /// <summary>
-    /// A dialog window that shows one piece of content, sized to it and centred over its owner.
+    /// A dialog window that shows one piece of content, sized to it and centred over its owner; it
+    /// closes when the content asks to (<see cref="ICloseRequester"/>).
     /// </summary>
     public class PopUpWindow : Window
     {
+        private EventListener _listener;
+
         public PopUpWindow(IViewable viewable, string title)
         {
             Title = title;
             Content = viewable;
             // A view model is shown through its view, named as the project names its views.
             ContentTemplateSelector = ViewTemplateSelector.Instance;
+            if (viewable is ICloseRequester closeRequester)
+                _listener.SubscribeWeak(closeRequester.RequestClose, (sender, e) => Close());
 
             SizeToContent = SizeToContent.WidthAndHeight;
             ResizeMode = ResizeMode.NoResize;

@@ -79,16 +79,21 @@ public sealed class InsertGroupTests
     }
 
     [Fact]
-    public void Without_the_chart_editor_the_chart_button_opens_the_licence_prompt_and_places_nothing()
+    public void Without_the_chart_editor_the_chart_button_opens_the_licence_prompt_which_starts_a_trial_and_closes()
     {
         using var window = new Window(Licensed & ~LicenseCapability.ChartEditor);
+        var trials = 0;
+        FakeHost.Of(window.Composed.Get<IApplicationStateManager>()).Members["StartTrial"] = (Action)(() => trials++);
 
         window.Press<StartCreateChartObjectFactory>();
 
-        var prompt = Assert.IsType<PopupWindowUiOperation>(Assert.Single(window.Operations));
-        Assert.IsType<TrialUpgradeLicenseDialogVM>(prompt.CreateViewable());
+        var prompt = Assert.IsType<TrialUpgradeLicenseDialogVM>(Assert.IsType<PopupWindowUiOperation>(Assert.Single(window.Operations)).CreateViewable());
         Assert.Empty(window.Composed.Page.Objects);
         Assert.Empty(window.SlideShapes);
+        var closed = false;
+        prompt.RequestClose.Add((_, _) => closed = true, false);
+        prompt.StartTrial.Execute(null);
+        Assert.Equal((TrialUpgradeLicenseDialogVM.LicenseFunctionality.Chart, 1, true), (prompt.Functionality, trials, closed));
     }
 
     [Fact]

@@ -15,10 +15,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
     /// Shows the view of the application's state (welcome, trial, update, wizard) in a window owned
     /// by the overlay: a pop-up view in a fixed-size window, a container view in a resizable one.
     /// A new view replaces the shown one, a state without a view closes it, and the user closing the
-    /// window tells the state machine (<see cref="CloseViewMessage"/>).
+    /// window tells the state machine (<see cref="CloseViewMessage"/>). The window's resources hold the views
+    /// (<see cref="ApplicationStateViews"/>), whose choices go through the operation's message pipe.
     /// </summary>
     public sealed class ApplicationStateUiOperationHandler : IUIOperationHandler<ApplicationStateUiOperation>
     {
+        private readonly IStatefulCommandHandlerContainer _commands;
         private readonly IOverlay _overlay;
         private Window _shownWindow;
 
@@ -27,7 +29,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
             _overlay = overlay ?? throw new ArgumentNullException(nameof(overlay));
             if (environment == null) throw new ArgumentNullException(nameof(environment));
             if (stateManager == null) throw new ArgumentNullException(nameof(stateManager));
-            if (commands == null) throw new ArgumentNullException(nameof(commands));
+            _commands = commands ?? throw new ArgumentNullException(nameof(commands));
         }
 
         public void Handle(ApplicationStateUiOperation operation)
@@ -44,6 +46,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Handlers
             {
                 Title = view.Title,
                 Content = view,
+                Resources = new ApplicationStateViews(operation.MessagePipe, _commands),
                 SizeToContent = SizeToContent.WidthAndHeight,
                 ResizeMode = view.ViewType == ApplicationViewType.PopUp ? ResizeMode.NoResize : ResizeMode.CanResize,
                 ShowInTaskbar = false,
