@@ -12,7 +12,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 {
     /// <summary>
     /// Binds one session to its presentation: it owns the project binder and keeps one window
-    /// binder for each document window of the presentation, as windows open and close.
+    /// binder for each document window of the presentation, as windows open and close. Its history
+    /// link joins the presentation's undo and redo to the session's history for as long as it lives.
     /// </summary>
     public sealed class SessionBinder : ISessionBinder
     {
@@ -20,6 +21,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
         private readonly Oak.Core.Storage.IProjectLocationResolver _projectLocationResolver;
         private readonly INativeFinder _nativeFinder;
         private readonly Oak.Core.DocumentModel.IPageNameService _pageNameService;
+        private readonly ProjectHistoryLink _historyLink;
         private ImmutableList<IWindowBinder> _windowBinders = ImmutableList<IWindowBinder>.Empty;
         private EventSource<ISessionBinder, DataEventArgs<IWindowBinder>> _windowBinderAdded;
         private EventSource<ISessionBinder, DataEventArgs<IWindowBinder>> _windowBinderRemoved;
@@ -34,6 +36,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             _projectLocationResolver = projectLocationResolverFactory.Create(projectBinder.Presentation);
             _nativeFinder = new ProjectBinderNativeFinder(projectBinder);
             _pageNameService = new SlideNameService(_nativeFinder);
+            _historyLink = new ProjectHistoryLink(session.History, projectBinder.Presentation);
 
             var windows = projectBinder.Presentation.Windows;
             foreach (var documentWindow in windows)
