@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Reactive.Disposables;
 using Dratanor.Data;
 using Dratanor.Events;
 using Dratanor.Foundation;
@@ -11,6 +12,7 @@ using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.Selection;
@@ -40,18 +42,26 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
         public PowerPointGlobalUIManager(
             IApplicationStateManager applicationStateManager,
             IApplication application,
-            ISessionBinderManager sessionBinderManager)
+            ISessionBinderManager sessionBinderManager,
+            IAppNotificationSource notificationSource)
         {
             _applicationStateManager = applicationStateManager;
             _application             = application;
             _sessionBinderManager    = sessionBinderManager;
-            // UI state changes are routed through ExecuteOnFirstActiveWindow, so they are queued
-            // when no window is active. Nulls are dropped first.
-            _subscription =
+            // UI state changes and the application's notifications are routed through
+            // ExecuteOnFirstActiveWindow, so they are queued when no window is active. Nulls are
+            // dropped first; each signal pulls every notification waiting in the source.
+            _subscription = StableCompositeDisposable.Create(
                 _applicationStateManager.UiStateChanged
                                         .ExceptNulls()
                                         .Subscribe(
-                                            operation => ExecuteOnFirstActiveWindow((uiHandler, _) => uiHandler.Execute(operation)));
+                                            operation => ExecuteOnFirstActiveWindow((uiHandler, _) => uiHandler.Execute(operation))),
+                notificationSource.Signal.Subscribe(_ =>
+                {
+                    foreach (var notification in notificationSource.Pull())
+                        ExecuteOnFirstActiveWindow((uiHandler, _) => uiHandler.Execute(
+                            new UINotificationOperation(notification.Text, notification.Type, notification.Commands, notification.OnClose)));
+                }));
         }
 
         public IWindow ActiveWindow => _activeWindow;

@@ -60,7 +60,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 			UIFloatingOperationHandler uIFloatingOperationHandler = new UIFloatingOperationHandler(userInterface.Overlay, this._documentWindow, this._keyHandler, userInterface.VisualStateInfluencer, this._idTransformer);
 			typeMapper.Add<UIFloatingOperation>(uIFloatingOperationHandler);
 			typeMapper.Add<CloseUnpinnedFloatingWindowsUiOperation>(uIFloatingOperationHandler);
-			typeMapper.Add<UINotificationOperation>(new UINotificationOperationHandler(userInterface));
+			typeMapper.Add<UINotificationOperation>(new UINotificationOperationHandler(userInterface, commands));
 			// The native paste handler takes the interface handler itself, and the others the
 			// window's overlay, so they act on the same window this table belongs to.
 			typeMapper.Add<UICollisionBoxOverlayOperation>(new UICollisionBoxOverlayOperationHandler(userInterface));
