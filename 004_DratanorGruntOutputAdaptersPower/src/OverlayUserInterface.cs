@@ -258,7 +258,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 
                 // The styles are loaded by pack URI from this assembly, so the path must match the
                 // assembly name and the location of the XAML file.
-                const string StylesResourcePath = "pack://application:,,,/Dratanor.Grunt.OutputAdapters.PowerPoint.V2;component/UI/BusyIndicatorResources.xaml";
+                const string StylesResourcePath = "pack://application:,,,/Dratanor;component/004_DratanorGruntOutputAdaptersPower/src/UI/BusyIndicatorResources.xaml";
                 ResourceDictionary resources = new ResourceDictionary { Source = new Uri(StylesResourcePath, UriKind.Absolute) };
                 BusyIndicator indicator = new BusyIndicator { Resources = resources };
 

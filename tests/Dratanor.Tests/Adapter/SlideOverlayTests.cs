@@ -55,7 +55,7 @@ public sealed class SlideOverlayTests
     // A window whose slide holds a column chart (at 100, 80, 400 by 300) and a Gantt chart, drawn
     // into shapes by the adapter's binders; the slide interface model holds them as the window
     // binder loads it.
-    private static (ComposedWindow Window, PageObjectKey Chart, PageObjectKey Gantt, ISlideInterfaceModel Model) Slide()
+    internal static (ComposedWindow Window, PageObjectKey Chart, PageObjectKey Gantt, ISlideInterfaceModel Model) Slide()
     {
         var window = new ComposedWindow(LicenseCapability.Edit | LicenseCapability.Create | LicenseCapability.Restructure | LicenseCapability.Charts | LicenseCapability.Gantt);
         var (withChart, chartKey) = SessionPipelineTests.WithColumnChart(window.Pipeline.LastResult.Project);

@@ -22,6 +22,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
     /// The objects of the active slide, native shapes and page objects, and which of them are
     /// selected: in the host's window, in the add-in's selection, or both. The window binder loads
     /// it with the slide's shapes and page object binders; the slide tools act on its selection.
+    /// An object moved, resized or restacked in the host changes it, so the overlay follows.
     /// </summary>
     public sealed class SlideInterfaceModel : ISlideInterfaceModel, ISlideInterfaceSource
     {
@@ -62,7 +63,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
             if (_objects.Any(x => x.Shape.Id == nativeShape.Id))
                 return;
 
-            _objects.Add(new NativeShapeSlideObject(nativeShape));
+            var slideObject = new NativeShapeSlideObject(nativeShape);
+            _objects.Add(slideObject);
+            Follow(slideObject);
             UpdateSelections();
         }
 
@@ -77,9 +80,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
 
             var pageObject = new PageObjectSlideObject(pageObjectBinder, shape);
             if (index >= 0)
+            {
+                Unfollow(_objects[index]);
                 _objects[index] = pageObject;
+            }
             else
                 _objects.Add(pageObject);
+            Follow(pageObject);
             UpdateSelections();
         }
 
@@ -139,6 +146,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
             foreach (var slideObject in removed)
             {
                 slideObject.MarkAsDeleted();
+                Unfollow(slideObject);
                 _objects.Remove(slideObject);
             }
             if (removed.Count > 0)
@@ -147,12 +155,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
 
         public void RemovePageObject(IPageObjectBinder pageObjectBinder)
         {
-            if (_objects.RemoveAll(x => x is PageObjectSlideObject p && p.PageObjectBinder == pageObjectBinder) > 0)
+            var removed = _objects.Where(x => x is PageObjectSlideObject p && p.PageObjectBinder == pageObjectBinder).ToList();
+            removed.ForEach(Unfollow);
+            if (_objects.RemoveAll(removed.Contains) > 0)
                 UpdateSelections();
         }
 
         public void Reset()
         {
+            _objects.ForEach(Unfollow);
             _objects.Clear();
             _selections = SlideSelectionModel.Empty;
             _resetted.OnNext(true);
@@ -175,6 +186,20 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
             _selections = _selections.WithReferenceObject(source);
             _changed.OnNext(true);
         }
+
+        private void Follow(ISlideObject slideObject)
+        {
+            _listener.SubscribeWeak<ISlideObject, EventArgs>(slideObject.BoundsChanged, OnSlideObjectChanged);
+            _listener.SubscribeWeak<ISlideObject, EventArgs>(slideObject.ZOrderChanged, OnSlideObjectChanged);
+        }
+
+        private void Unfollow(ISlideObject slideObject)
+        {
+            _listener.Unsubscribe<ISlideObject, EventArgs>(slideObject.BoundsChanged, OnSlideObjectChanged);
+            _listener.Unsubscribe<ISlideObject, EventArgs>(slideObject.ZOrderChanged, OnSlideObjectChanged);
+        }
+
+        private void OnSlideObjectChanged(ISlideObject sender, EventArgs args) => _changed.OnNext(true);
 
         private void MoveReferenceObject(int step)
         {
