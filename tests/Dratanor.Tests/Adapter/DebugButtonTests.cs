@@ -5,6 +5,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.Testing;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.DocumentModel.Templating;
 using Dratanor.Oak.Core.NotificationSystem;
+using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.UI.Commands;
@@ -54,10 +55,11 @@ public sealed class DebugButtonTests
     public void Show_notifications_pushes_one_notification_of_each_kind()
     {
         using var window = new ComposedWindow(LicenseCapability.Edit);
-        var notifications = window.UseNotifications();
+        window.UseNotifications();
+        window.Activate();
 
         window.Commands.Bake(new ShowNotificationDebugCommand()).Execute();
 
-        Assert.Equal(Enum.GetValues<AppNotificationType>(), notifications.Pull().Select(x => x.Type));
+        Assert.Equal(Enum.GetValues<AppNotificationType>(), window.Interface.OfType<UINotificationOperation>().Select(x => x.Type));
     }
 }
