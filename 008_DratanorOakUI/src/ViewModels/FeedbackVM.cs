@@ -3,12 +3,14 @@ namespace Dratanor.Oak.UI.ViewModels
     using System;
     using System.Threading.Tasks;
     using System.Windows.Input;
+    using Dratanor.Events;
     using Dratanor.Library.Asynchronous;
     using Dratanor.Library.Commands;
     using Dratanor.Library.MVVM;
     using Dratanor.Oak.Core;
     using Dratanor.Oak.Core.Enums;
     using Dratanor.Oak.Core.Environment;
+    using Dratanor.Oak.UI.Interfaces;
     using Dratanor.WebApi;
     using Dratanor.WebApi.Exceptions;
     using Dratanor.WebApi.Models;
@@ -17,9 +19,9 @@ namespace Dratanor.Oak.UI.ViewModels
     /// The feedback form (FeedbackDVM shows it at design time): a smile, a frown or a bug, chosen
     /// from the button that opened the form and changeable there, with a comment, sent through the
     /// web API's feedback call with the user's e-mail address and the running version. While it is
-    /// sent the form is busy; once sent it is done; a send that fails can be tried again.
+    /// sent the form is busy; once sent it is done and asks to close; a send that fails can be tried again.
     /// </summary>
-    public sealed class FeedbackVM : ViewModelBase, IViewable
+    public sealed class FeedbackVM : ViewModelBase, IViewable, ICloseRequester
     {
         private readonly IApplicationStateManager _applicationStateManager;
         private readonly IEnvironment _environment;
@@ -31,6 +33,7 @@ namespace Dratanor.Oak.UI.ViewModels
         private bool _isFrowneySelected;
         private bool _isSending;
         private bool _isSmileySelected;
+        private EventSource<ICloseRequester, EventArgs> _requestClose;
 
         public FeedbackVM(FeedbackType feedbackType, IWebApiClient webApiClient, IApplicationStateManager applicationStateManager,
             IEnvironment environment)
@@ -100,6 +103,8 @@ namespace Dratanor.Oak.UI.ViewModels
             set => Select(ref _isSmileySelected, value);
         }
 
+        public IEvent<ICloseRequester, EventArgs> RequestClose => _requestClose.Get();
+
         public ICommand SendFeedbackCommand { get; }
 
         /// <summary>
@@ -125,6 +130,7 @@ namespace Dratanor.Oak.UI.ViewModels
                 await _webApiClient.SendFeedback(new Feedback(FeedbackTypeName, Comment), _applicationStateManager.GetEmailAddress(),
                     _environment.GetCurrentVersion().ToReleaseVersion());
                 IsDone = true;
+                _requestClose.Raise(this, EventArgs.Empty);
             }
             catch (Exception e) when (e is ServerConnectionException or ResponseErrorException)
             {

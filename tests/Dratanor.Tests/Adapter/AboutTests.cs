@@ -38,10 +38,12 @@ public sealed class AboutTests
         window.Commands.Bake(new StartReportBugCommand()).Execute();
         var form = Shown<FeedbackVM>(window);
         form.Comment = "The legend is gone";
+        var closed = false;
+        form.RequestClose.Add((_, _) => closed = true, false);
         form.SendFeedbackCommand.Execute(null);
         WaitUntil(() => form.IsDone || form.HasFailed);
 
-        Assert.True(form.IsDone);
+        Assert.True(form.IsDone && closed);
         var request = Assert.Single(server.Requests);
         Assert.Equal(("POST", "/api/v2/feedback/add"), (request.Method, request.PathAndQuery));
         Assert.Matches("name=type\r\n(.+\r\n)*\r\nBug\r\n", request.Body);
