@@ -18,7 +18,7 @@ namespace Dratanor.Oak.UI.Controls
     /// <summary>
     /// Interaction logic for DpiDebuggerControl.xaml
     /// </summary>
-    public partial class DpiDebuggerControl : UserControl, IViewableWithMetaData
+    public partial class DpiDebuggerControl : UserControl, IViewableWithMetaData, INotifyPropertyChanged
     {
         private readonly IManagedWin32 _managedWin32;
         private EventSource<IViewableWithMetaData, EventArgs> _metaDataChanged;
