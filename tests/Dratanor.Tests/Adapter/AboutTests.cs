@@ -41,7 +41,7 @@ public sealed class AboutTests
         var closed = false;
         form.RequestClose.Add((_, _) => closed = true, false);
         form.SendFeedbackCommand.Execute(null);
-        WaitUntil(() => form.IsDone || form.HasFailed);
+        WaitUntil(() => closed || form.HasFailed);
 
         Assert.True(form.IsDone && closed);
         var request = Assert.Single(server.Requests);
@@ -72,7 +72,7 @@ public sealed class AboutTests
         page.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(page.State)) lock (states) states.Add(page.State); };
         page.EmailAddress = "ann@example.test";
         page.Login.Execute(null);
-        WaitUntil(() => page.State == LicenseViewState.ValidLicense);
+        WaitUntil(() => { lock (states) return states.Contains(LicenseViewState.ValidLicense); });
 
         Assert.Equal(GruntSettingsMode.License, settings.Mode);
         lock (states)

@@ -138,8 +138,8 @@ public sealed class WindowCommandTests
         window.Clipboard.Formats["XML Spreadsheet"] = System.Text.Encoding.UTF8.GetBytes(OakCore.Data.ExcelDataConnectionTests.CopiedCells);
 
         window.Commands.Bake(new CreateTableFromClipboardCommand(DataServiceEmbedState.Keep)).Execute();
-        // The handler returns to the window at its first wait and places the table when the reading ends.
-        for (var i = 0; i < 100 && !window.Page.Objects.OfType<TableObject>().Any(); i++)
+        // The handler returns to the window at its first wait and draws the table into a shape when the reading ends.
+        for (var i = 0; i < 100 && window.ShapeTags.Count == 0; i++)
             await Task.Delay(50);
 
         var table = Assert.Single(window.Page.Objects.OfType<TableObject>());
