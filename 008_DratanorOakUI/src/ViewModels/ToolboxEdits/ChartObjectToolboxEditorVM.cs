@@ -107,7 +107,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
             HasLineSeries = ShowLineProperties || plotType is PlotType.StackedColumnWithLine or PlotType.ClusteredColumnWithLine
                 or PlotType.StackedBarWithLine or PlotType.ClusteredBarWithLine;
 
-            PlotTypeProperty = new PlotDefinitonPropertyEditVM();
+            PlotTypeProperty = new PlotDefinitonPropertyEditVM(pageObjectKey, plotType, _commands);
             ColorProperty = new ColorSchemeSelectorVM(
                 plotDefinition.ColorKey,
                 _projectPipeline,
