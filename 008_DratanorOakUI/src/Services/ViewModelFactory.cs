@@ -4,21 +4,21 @@ using SimpleInjector;
 namespace Dratanor.Oak.UI.Services
 {
     /// <summary>
-    /// Creates injectable view models through the container that registered them, so each one gets
+    /// Creates injectable view models through the scope the factory was made in, so each one gets
     /// its dependencies from the current scope.
     /// </summary>
     public sealed class ViewModelFactory : IViewModelFactory
     {
-        private readonly Container _container;
+        private readonly Scope _scope;
 
-        public ViewModelFactory(Container container)
+        public ViewModelFactory(Scope scope)
         {
-            _container = container ?? throw new ArgumentNullException(nameof(container));
+            _scope = scope ?? throw new ArgumentNullException(nameof(scope));
         }
 
         public T Create<T>() where T : IInjectableViewModel
         {
-            return (T)_container.GetInstance(typeof(T));
+            return (T)_scope.GetInstance(typeof(T));
         }
 
         public T Create<T>(Action<T> initializer) where T : IInjectableViewModel
