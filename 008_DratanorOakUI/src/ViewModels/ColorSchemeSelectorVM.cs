@@ -2,18 +2,18 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Windows.Input;
-using System.Windows.Media;
 using Dratanor.Library.Commands;
 using Dratanor.Library.MVVM;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.UI.Controls;
+using Grunt.Chromatics;
 
 namespace Dratanor.Oak.UI.ViewModels
 {
     /// <summary>
-    /// Shows the colour scheme a setting uses as a row of swatches and applies the scheme the user
-    /// picks. The swatches are the scheme's colours for a series of PreviewCount.
+    /// Offers the project's colour schemes, each as its swatches, marks the one a setting uses and applies
+    /// the scheme the user picks. The swatches are a scheme's colours for a series of PreviewCount.
     /// </summary>
     public sealed class ColorSchemeSelectorVM : ViewModelBase
     {
@@ -33,6 +33,8 @@ namespace Dratanor.Oak.UI.ViewModels
             _applyColorScheme = applyColorScheme ?? throw new ArgumentNullException(nameof(applyColorScheme));
             RowPreference = rowPreference;
             SelectSchemeCommand = new RelayCommand<IColorSchemePointer>(SelectScheme);
+            Schemes = projectPipeline.LastResult.GetAvailableColorSchemes().Where(_resolver.Validate)
+                .Select(x => new SchemeSwatches(x, CreateSwatches(_resolver.Resolve(x)))).ToImmutableArray();
             UpdateFromSource(pointer);
         }
 
@@ -47,7 +49,10 @@ namespace Dratanor.Oak.UI.ViewModels
 
         public IColorSchemePointer SelectedScheme => _selectedScheme;
 
-        public ImmutableArray<Brush> SelectedSchemeBrushes { get; private set; } = ImmutableArray<Brush>.Empty;
+        /// <summary>
+        /// The schemes of the project's last result (the page's first), read when the selector is made.
+        /// </summary>
+        public ImmutableArray<SchemeSwatches> Schemes { get; }
 
         private void SelectScheme(IColorSchemePointer pointer)
         {
@@ -62,19 +67,19 @@ namespace Dratanor.Oak.UI.ViewModels
         public void UpdateFromSource(IColorSchemePointer pointer)
         {
             _selectedScheme = pointer ?? throw new ArgumentNullException(nameof(pointer));
-            SelectedSchemeBrushes = _resolver.Validate(pointer)
-                ? CreateBrushes(_resolver.Resolve(pointer))
-                : ImmutableArray<Brush>.Empty;
             OnPropertyChanged(nameof(SelectedScheme));
-            OnPropertyChanged(nameof(SelectedSchemeBrushes));
         }
 
-        private ImmutableArray<Brush> CreateBrushes(IColorScheme scheme)
+        private ImmutableArray<Color> CreateSwatches(IColorScheme scheme)
         {
             return Enumerable.Range(0, PreviewCount)
                 .Select(i => _converter.Convert(scheme.GetColor(i, PreviewCount)))
-                .Select(c => (Brush)new SolidColorBrush(Color.FromArgb(c.A, c.R, c.G, c.B)))
                 .ToImmutableArray();
         }
+
+        /// <summary>
+        /// A scheme on offer: the pointer a pick applies and the colours of its swatches.
+        /// </summary>
+        public sealed record SchemeSwatches(IColorSchemePointer Pointer, ImmutableArray<Color> Colors);
     }
 }

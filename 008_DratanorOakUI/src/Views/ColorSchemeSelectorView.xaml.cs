@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Dratanor.Oak.UI.Views
 {
     /// <summary>
-    /// The colour scheme a chart or Gantt chart uses, as a row of its swatches (<see cref="ViewModels.ColorSchemeSelectorVM"/>).
+    /// The colour schemes a chart or Gantt chart can take, each as its swatches, the one in use selected (<see cref="ViewModels.ColorSchemeSelectorVM"/>).
     /// </summary>
     public partial class ColorSchemeSelectorView : UserControl
     {
