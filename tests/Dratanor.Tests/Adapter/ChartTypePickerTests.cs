@@ -4,16 +4,14 @@ using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Positioning;
 using Dratanor.Oak.Core.Processes;
-using Dratanor.Oak.UI.ViewModels.PropertyEdits;
 using Dratanor.WebApi.Models;
 using Xunit;
 
 namespace Dratanor.Tests.Adapter;
 
 /// <summary>
-/// The chart toolbox's plot type picker changes the chart through the window's command container. The picker is
-/// made as ChartObjectToolboxEditorVM.Set makes it (the toolbox itself cannot be made here: its colour scheme
-/// editor loads WPF).
+/// The chart toolbox's plot type picker, in the toolbox its selection handler makes, changes the chart through the
+/// window's command container.
 /// </summary>
 public sealed class ChartTypePickerTests
 {
@@ -23,7 +21,8 @@ public sealed class ChartTypePickerTests
     // A plot type picked in the picker the chart's toolbox opens with; the picked type closes its popup.
     private static void Pick(ComposedWindow window, PageObjectKey chart, PlotType plotType)
     {
-        var picker = new PlotDefinitonPropertyEditVM(chart, PlotTypeOf(window), window.Commands);
+        var picker = window.ChartToolbox(chart).PlotTypeProperty;
+        Assert.Equal(PlotTypeOf(window), picker.SelectedPlotType);
         var closed = false;
         picker.ClosePopupCommand = new RelayCommand(() => closed = true);
         Assert.Contains(plotType, picker.PlotTypes);
@@ -35,9 +34,10 @@ public sealed class ChartTypePickerTests
     public void A_column_chart_picked_as_a_line_plot_becomes_one_in_one_step_that_undo_takes_back()
     {
         using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
         window.UseNotifications();
         var (chart, _) = WindowCommandTests.AddChart(window);
-        Assert.Equal(PlotType.ClusteredColumn, new PlotDefinitonPropertyEditVM(chart.Key, PlotTypeOf(window), window.Commands).SelectedPlotType);
+        Assert.Equal(PlotType.ClusteredColumn, PlotTypeOf(window));
 
         Pick(window, chart.Key, PlotType.LinePlot);
 
@@ -50,6 +50,7 @@ public sealed class ChartTypePickerTests
     public void A_radar_chart_of_several_categories_picked_as_a_pie_warns_in_the_active_window()
     {
         using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
         window.UseNotifications();
         window.Activate();
         var (chart, _) = WindowCommandTests.AddChart(window);

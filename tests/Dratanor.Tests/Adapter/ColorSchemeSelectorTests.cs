@@ -17,6 +17,7 @@ public sealed class ColorSchemeSelectorTests
     public void A_charts_toolbox_offers_the_projects_schemes_and_a_pick_sets_the_charts_in_one_step_undo_takes_back()
     {
         using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
         var (chart, _) = WindowCommandTests.AddChart(window);
         var sea = new CustomColorScheme(ResourceItemKey.CreateUnique(), "Sea", [Color.FromRgb(0, 60, 120), Color.FromRgb(0, 160, 200)]);
         window.Pipeline.Push(new AddColorSchemesProcess([sea]).Resolve(window.Pipeline.LastResult.Project));

@@ -17,12 +17,11 @@ namespace Dratanor.Tests.Adapter;
 internal sealed partial class ComposedWindow
 {
     /// <summary>
-    /// A chart's toolbox as its selection handler (008 <c>ChartObjectSelectionHandler</c>) makes it through the window's
-    /// view model factory, over the colour swatches and schemes of the active page. The view models are registered as
-    /// 007's scan registers them (under "IX" and X; the types WPF's assemblies hold back from the plain runtime stay out),
-    /// the factory, the session's fonts (none here) and the colour factories as 007 and 004 register them.
+    /// The toolboxes' view models as the composition registers them, before the window's first service: the view models
+    /// as 007's scan registers them (under "IX" and X; the types WPF's assemblies hold back from the plain runtime stay
+    /// out), the factory, the session's fonts (none here) and the colour factories as 007 and 004 register them.
     /// </summary>
-    public IChartObjectToolboxEditorVM ChartToolbox(PageObjectKey key)
+    public void UseToolboxes()
     {
         Type[] types;
         try { types = typeof(UiDependencyPreloader).Assembly.GetTypes(); }
@@ -39,6 +38,14 @@ internal sealed partial class ComposedWindow
         Container.Register<IColorSwatchSourceFactory>(() => new ColorSwatchSourceFactory(Window, Configuration,
             new PowerPointRecentColorCollection(Host.Window), Get<IThemeColorVariationGenerator>()), Lifestyle.Scoped);
         Container.Register<IColorSchemeResolverFactory, ColorSchemeResolverFactory>(Lifestyle.Scoped);
+    }
+
+    /// <summary>
+    /// A chart's toolbox as its selection handler (008 <c>ChartObjectSelectionHandler</c>) makes it through the window's
+    /// view model factory, over the colour swatches and schemes of the active page.
+    /// </summary>
+    public IChartObjectToolboxEditorVM ChartToolbox(PageObjectKey key)
+    {
         return Get<IViewModelFactory>().Create<IChartObjectToolboxEditorVM>(vm => vm.Set(key, Get<IColorSchemeResolverFactory>().Create(),
             Get<IColorSwatchSourceFactory>().Create(key), Page.Settings.GetFontFamilySource()));
     }
