@@ -27,7 +27,6 @@ namespace Dratanor.Oak.UI.ViewModels
         public ColorSchemeSelectorVM(IColorSchemePointer pointer, IProjectPipeline projectPipeline, IColorSchemeResolver resolver,
             IColorPointerConverter converter, DiscreteBrushRowPreference rowPreference, Action<IColorSchemePointer> applyColorScheme)
         {
-            ProjectPipeline = projectPipeline ?? throw new ArgumentNullException(nameof(projectPipeline));
             _resolver = resolver ?? throw new ArgumentNullException(nameof(resolver));
             _converter = converter ?? throw new ArgumentNullException(nameof(converter));
             _applyColorScheme = applyColorScheme ?? throw new ArgumentNullException(nameof(applyColorScheme));
@@ -37,8 +36,6 @@ namespace Dratanor.Oak.UI.ViewModels
                 .Select(x => new SchemeSwatches(x, CreateSwatches(_resolver.Resolve(x)))).ToImmutableArray();
             UpdateFromSource(pointer);
         }
-
-        public IProjectPipeline ProjectPipeline { get; }
 
         /// <summary>
         /// Whether the swatches are laid out in one row or wrap into several.
