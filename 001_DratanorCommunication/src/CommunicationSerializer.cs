@@ -56,30 +56,31 @@ namespace Dratanor.Communication
         {
             if (stream == null) { throw new ArgumentNullException(nameof(stream)); }
 
-            var linkedCancelSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, GetTimeoutToken());
-
-            int datalength = BitConverter.ToInt32(await stream.ReadBytesAsync(4, linkedCancelSource.Token).ConfigureAwait(false), 0);
-
-            if (datalength < 0) { throw new InvalidDataException("Invalid message length"); }
-
-            var buffer_stream = new MemoryStream();
-            int remaining = datalength;
-            while (remaining > 0)
+            using (var linkedCancelSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, GetTimeoutToken()))
             {
-                int chunk = Math.Min(remaining, c_readChunkSize);
-                byte[] data = await stream.ReadBytesAsync(chunk, linkedCancelSource.Token).ConfigureAwait(false);
-                buffer_stream.Write(data, 0, data.Length);
-                remaining -= chunk;
+                int datalength = BitConverter.ToInt32(await stream.ReadBytesAsync(4, linkedCancelSource.Token).ConfigureAwait(false), 0);
+
+                if (datalength < 0) { throw new InvalidDataException("Invalid message length"); }
+
+                var buffer_stream = new MemoryStream();
+                int remaining = datalength;
+                while (remaining > 0)
+                {
+                    int chunk = Math.Min(remaining, c_readChunkSize);
+                    byte[] data = await stream.ReadBytesAsync(chunk, linkedCancelSource.Token).ConfigureAwait(false);
+                    buffer_stream.Write(data, 0, data.Length);
+                    remaining -= chunk;
+                }
+                buffer_stream.Position = 0;
+                return _serializationService.Deserialize<TInstance>(_ioFactory, buffer_stream);
             }
-            buffer_stream.Position = 0;
-            return _serializationService.Deserialize<TInstance>(_ioFactory, buffer_stream);
         }
 
         internal async Task Serialize<TInstance>(PipeStream stream, TInstance instance, CancellationToken cancellationToken)
         {
             if (stream == null) { throw new ArgumentNullException(nameof(stream)); }
 
-            var linkedCancelSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, GetTimeoutToken());
+            using var linkedCancelSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, GetTimeoutToken());
 
             var buffer_stream = new MemoryStream();
             _serializationService.Serialize(_ioFactory, buffer_stream, instance);
