@@ -99,6 +99,10 @@ namespace Dratanor.Communication
 
                     await _serializer.Serialize(pipeServer, response, cancellationToken).ConfigureAwait(false);
                 }
+                catch (Exception ex) when (!(ex is OperationCanceledException && cancellationToken.IsCancellationRequested))
+                {
+                    Trace.WriteLine($"CommunicationServer [{_address}] client error: {ex.Message}");
+                }
                 finally
                 {
                     pipeServer?.Dispose();
