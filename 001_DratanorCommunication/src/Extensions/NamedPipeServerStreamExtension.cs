@@ -36,10 +36,11 @@ namespace Dratanor.Communication.Extensions
             tcs.TrySetResult(true);
          }, null);
 
-         cancellationToken.Register(() =>
+         var registration = cancellationToken.Register(() =>
          {
             tcs.TrySetCanceled();
          });
+         tcs.Task.ContinueWith(_ => registration.Dispose(), CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Default);
 
          return tcs.Task;
       }
