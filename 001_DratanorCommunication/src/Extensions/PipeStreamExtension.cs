@@ -11,23 +11,32 @@ namespace Dratanor.Communication.Extensions
       #region Static methods
 
       /// <summary>
-      /// Expects all length bytes from a single read. A shorter read, such as from a pipe closed
-      /// early, faults the task instead of returning a partial buffer.
+      /// Reads until all length bytes arrive. A pipe closed early faults the task instead of
+      /// returning a partial buffer.
       /// </summary>
       public static Task<byte[]> ReadBytesAsync(this PipeStream stream, int length, CancellationToken cancellationToken)
       {
          var tcs = new TaskCompletionSource<byte[]>();
 
          var data = new byte[length];
+         var offset = 0;
+         AsyncCallback callback = null;
 
-         stream.BeginRead(data, 0, length, s =>
+         callback = s =>
          {
             try
             {
                var bytesRead = stream.EndRead(s);
-               if (bytesRead != length)
+               offset += bytesRead;
+               if (offset < length)
                {
-                  throw new InvalidOperationException("bytesRead != length");
+                  if (bytesRead == 0)
+                  {
+                     throw new InvalidOperationException("bytesRead != length");
+                  }
+
+                  stream.BeginRead(data, offset, length - offset, callback, null);
+                  return;
                }
             }
             catch (Exception ex)
@@ -41,15 +50,19 @@ namespace Dratanor.Communication.Extensions
             }
 
             tcs.TrySetResult(data);
-         }, null);
+         };
+
+         stream.BeginRead(data, 0, length, callback, null);
 
          // Closing the stream aborts the pending read. Its callback then fails, but the task is
          // already cancelled, so TrySetException returns false and nothing is traced.
-         cancellationToken.Register(() =>
+         var registration = cancellationToken.Register(() =>
          {
             tcs.TrySetCanceled();
             stream.Close();
          });
+
+         tcs.Task.ContinueWith(_ => registration.Dispose(), TaskContinuationOptions.ExecuteSynchronously);
 
          return tcs.Task;
       }
@@ -80,11 +93,13 @@ namespace Dratanor.Communication.Extensions
             tcs.TrySetResult(true);
          }, null);
 
-         cancellationToken.Register(() =>
+         var registration = cancellationToken.Register(() =>
          {
             tcs.TrySetCanceled();
             stream.Close();
          });
+
+         tcs.Task.ContinueWith(_ => registration.Dispose(), TaskContinuationOptions.ExecuteSynchronously);
 
          return tcs.Task;
       }
