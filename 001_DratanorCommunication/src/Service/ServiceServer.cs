@@ -21,7 +21,7 @@ namespace Dratanor.Communication.Service
         private readonly IIOFactory _ioFactory;
         private readonly ISerializationService _serializationService;
 
-        private readonly CancellationTokenSource _cancelSource = new CancellationTokenSource();
+        private CancellationTokenSource _cancelSource = new CancellationTokenSource();
         private readonly InterlockedBoolean _open = new InterlockedBoolean(false);
 
         private ImmutableDictionary<string, CommunicationClient> _clients = ImmutableDictionary<string, CommunicationClient>.Empty;
@@ -92,7 +92,7 @@ namespace Dratanor.Communication.Service
             }
 
             Trace.WriteLine($"Client connected: {request.ReturnAddress}");
-            _clients = _clients.Add(address, client);
+            _clients = _clients.SetItem(address, client);
             return new DefaultResponse();
         }
 
@@ -140,6 +140,7 @@ namespace Dratanor.Communication.Service
         public void Start()
         {
             if (_open.CompareExchangeTo(true)) { throw new InvalidOperationException("Cannot start an allready started ServiceServer"); }
+            if (_cancelSource.IsCancellationRequested) { _cancelSource = new CancellationTokenSource(); }
 
             Async.Forget(Run());
         }
