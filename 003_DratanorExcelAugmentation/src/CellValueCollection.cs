@@ -21,9 +21,9 @@ namespace Dratanor.Excel.Augmentation
             if (cellValue == null)
                 return true;
 
-            // Only int, double and bool are treated as non-empty values here; other non-string
-            // types fall through and count as empty.
-            if (cellValue is int || cellValue is double || cellValue is bool)
+            // Int, double, bool, DateTime and decimal are treated as non-empty values here; other
+            // non-string types fall through and count as empty.
+            if (cellValue is int || cellValue is double || cellValue is bool || cellValue is DateTime || cellValue is decimal)
                 return false;
 
             var text = cellValue as string;
