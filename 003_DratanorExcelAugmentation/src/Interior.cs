@@ -28,9 +28,13 @@ namespace Dratanor.Excel.Augmentation
 
         private OfficeRGB? GetColorCore()
         {
-            // The colour is read before the state check, so a non-integer Color fails here,
-            // outside the catch below.
-            int colorValue = (int)_coreInterior.Color;
+            // The colour is read before the state check; DBNull means the cells differ in fill.
+            var colorObject = _coreInterior.Color;
+            if (Convert.IsDBNull(colorObject))
+            {
+                return null;
+            }
+            int colorValue = (int)colorObject;
             var c = OfficeRGB.FromBGR(colorValue);
             switch (GetInteriorColorState(colorValue, _coreInterior))
             {
