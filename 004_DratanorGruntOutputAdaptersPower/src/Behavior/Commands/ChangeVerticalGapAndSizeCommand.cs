@@ -86,7 +86,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands
             var action = new Action<IPositionShape>(keyShape => Execute(selectedShapes, selectedPageObjects, keyShape, command.UiManager.Session.HistoryCommandProcessor));
             // Slide shapes tagged as page objects are left out, so each page object is offered
             // once, as a GruntShape and not again as a PPShape.
-            var distributableObjects = System.Linq.Enumerable.Union(
+            var distributableObjects = System.Linq.Enumerable.Union<IPositionShape>(
                 allObjects.Select(x => new GruntShape(x, selectedPageObjectKeys.Contains(x.Key))),
                 doc.ActiveSlide.Shapes
                     .Where(x => string.IsNullOrEmpty(x.Tags.GetValueByName("GRUNT-PAGEOBJECT")))
