@@ -85,7 +85,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands
             var action = new Action<IPositionShape>(keyShape => Execute(selectedShapes, selectedPageObjects, keyShape, size, command.UiManager.Session.HistoryCommandProcessor));
             // Tagged slide shapes are left out, so each page object shows up only once among the
             // candidates.
-            var distributableObjects = System.Linq.Enumerable.Union(
+            var distributableObjects = System.Linq.Enumerable.Union<IPositionShape>(
                 allObjects.Select(x => new GruntShape(x, selectedPageObjectKeys.Contains(x.Key))),
                 doc.ActiveSlide.Shapes
                     .Where(x => string.IsNullOrEmpty(x.Tags.GetValueByName("GRUNT-PAGEOBJECT")))
