@@ -82,9 +82,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Commands
                 }
             }
             copy.Save();
+            var remainingSlides = copy.Slides.Count;
             copy.Close();
             // No email is composed when the copy has no slides left.
-            if (copy.Slides.Count > 0)
+            if (remainingSlides > 0)
             {
                 Dratanor.Outlook.Application.ComposeAndPreview("Grunt presentation", string.Empty, tempFileName);
             }
