@@ -103,6 +103,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
                     }
 
                     seenPageObjects.Add(pageObject.PageObject);
+                    unresolvedPageObjects = unresolvedPageObjects.Remove(key);
                 }
 
                 if (!pageKey.HasValue)
