@@ -13,6 +13,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
         private readonly IProjectPipeline _projectPipeline;
 
         private ImmutableList<IGatedSubscriptionHandler> _gatedHandlers = ImmutableList<IGatedSubscriptionHandler>.Empty;
+        private ImmutableList<Action> _gatedUnsubscribers = ImmutableList<Action>.Empty;
         private Project _pushedProject;
         private GatedProjectPipelineSource _source;
 
@@ -28,6 +29,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
         public void Dispose()
         {
+            foreach (var unsubscribe in _gatedUnsubscribers)
+            {
+                unsubscribe();
+            }
+
+            _gatedUnsubscribers = ImmutableList<Action>.Empty;
             _projectPipeline.Unsubscribe(this);
         }
 
@@ -74,6 +81,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             var gatedHandler = new GatedSubscriptionHandler<TData>(handler, () => _source);
             _projectPipeline.Subscribe(gatedHandler);
             _gatedHandlers = _gatedHandlers.Add(gatedHandler);
+            _gatedUnsubscribers = _gatedUnsubscribers.Add(() =>
+            {
+                if (_gatedHandlers.Contains(gatedHandler))
+                {
+                    _projectPipeline.Unsubscribe(gatedHandler);
+                    _gatedHandlers = _gatedHandlers.Remove(gatedHandler);
+                }
+            });
         }
 
         public void Subscribe<TData>(IResultBackgroundHandler<ProjectResult, TData> handler)
