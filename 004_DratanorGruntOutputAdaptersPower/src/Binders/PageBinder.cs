@@ -178,7 +178,7 @@ public sealed class PageBinder : IPageBinder
         var renderTasks = matches
             .Select(x => HandlePageObjectResult(x.PageObject, x.Result, x.Binder))
             .ExceptNulls()
-            .Select(x => x.ContinueWith(a => (a.Result.PageObject.Key, a.Result), TaskContinuationOptions.OnlyOnRanToCompletion))
+            .Select(x => x.ContinueWith(a => (a.Result.PageObject.Key, a.Result)))
             .ToImmutableArray();
         // Task.WhenAll's own outcome is ignored. The final result is built from whichever tasks
         // completed.
