@@ -40,8 +40,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 			// and later handlers look placeholders up by index in it.
 			this.Initialize();
 
-			// These subscriptions are bound to the layout captured here; after a layout change
-			// they still point at the first layout's shape collection.
+			// These subscriptions are bound to the layout captured here; a layout change
+			// subscribes them again for the new layout.
 			this._eventSubscriptionTokens = new CompositeEventSubscriptionToken
 			{
 				this._listener.SubscribeWeak<IObjectCollection, Dratanor.PowerPoint.Augmentation.EventArguments.ShapeEventArgs>(this._customLayout.Shapes.Inserted, this.CustomLayoutOnShapeInserted),
@@ -292,6 +292,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
 			this._customLayout = customLayout;
 			this.Initialize();
+			this._eventSubscriptionTokens = new CompositeEventSubscriptionToken
+			{
+				this._listener.SubscribeWeak<IObjectCollection, Dratanor.PowerPoint.Augmentation.EventArguments.ShapeEventArgs>(this._customLayout.Shapes.Inserted, this.CustomLayoutOnShapeInserted),
+				this._listener.SubscribeWeak<IObjectCollection, Dratanor.PowerPoint.Augmentation.EventArguments.ShapeEventArgs>(this._customLayout.Shapes.Removed, this.CustomLayoutOnShapeRemoved),
+				this._listener.SubscribeWeak<PageLayoutHandler, Dratanor.Library.Events.EventArguments.DataEventArgs<PageSlot>>(this._pageLayoutObserver.SlotClaimed, this.LayoutHandlerOnSlotClaimed),
+				this._listener.SubscribeWeak<ISlide, EventArgs>(this._slide.CustomLayoutChanged, this.SlideOnCustomLayoutChanged)
+			};
 			this.OnCustomLayoutChanged();
 		}
 
