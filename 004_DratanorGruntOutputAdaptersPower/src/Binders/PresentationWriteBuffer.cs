@@ -44,11 +44,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
         private void OnPresentationEditStateChanged(PresentationEditState presentationEditState)
         {
-            // Captures whether writes were being queued before this state change; only then is a
-            // flush needed.
+            // Captures whether writes were being queued before this state change; only then, and
+            // only when the new state is editable, is a flush needed.
             bool prev = !_writeImmediately.Value;
             _writeImmediately.CompareExchangeTo(presentationEditState.IsActuallyEditable());
-            if (prev)
+            if (prev && presentationEditState.IsActuallyEditable())
             {
                 // Flush failures are logged so a single failing write does not break the
                 // edit-state subscription.
