@@ -71,13 +71,13 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         public static RawData<ContentCell> GenerateRawDataScatter(ISeriesCollection seriesCollection,
             string? categoryNumberFormat = null)
         {
-            // Each value is paired with the X value at the same index, so XValues must be at least
-            // as long as Values. Points missing either X or Y are dropped.
+            // Each value is paired with the X value at the same index, if there is one. Points
+            // missing either X or Y are dropped.
             var seriesInfo = seriesCollection
                     .SelectMany(
                         serie =>
                             serie.Values.Value.Select(
-                                (v, i) => (serie.Name, v, serie.XValues.Value[i])
+                                (v, i) => (serie.Name, v, serie.XValues.HasValue ? serie.XValues.Value.ElementAtOrDefault(i) : default)
                             )
                     )
                     .Where(s => s.Item3 != null && s.Item2 != null)
@@ -102,8 +102,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         {
             var seriesCount = seriesCollection.Count;
             var series = ReadSeriesData(seriesCollection, seriesCount);
-            // The longest series sets the category count. PopulateSeries reads every series up to
-            // this count, so each series is expected to be at least this long.
+            // The longest series sets the category count. PopulateSeries fills the cells past the
+            // end of a shorter series with empty text.
             var categoryCount = series.Count > 0 ? series.Max(x => x.Data.Length) : 0;
             // Category names come from a single series and may not match categoryCount in length.
             var categoryNames = ReadCategoryValues(seriesCollection, seriesCount, categoryCount, categoryNumberFormat);
@@ -124,7 +124,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             // Series names fill row 0 and values fill the body. Category names then fill column 0
             // below the corner.
             PopulateSeries(rawDataBuilder, chartData.Series, categoryCount);
-            PopulateCategoryNames(rawDataBuilder, chartData.CategoryNames);
+            PopulateCategoryNames(rawDataBuilder, chartData.CategoryNames.Take(categoryCount).ToArray());
             // The sizes passed include the header row and column.
             var embeddedData = CreateEmbeddedData(rawDataBuilder, categoryCount + 1, seriesCount + 1);
 
@@ -144,18 +144,18 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
         public static ChartDataPack InvertDataPack(ChartDataPack dataPack)
         {
             var categoryCount = dataPack.CategoryCount;
-            var seriesCount = dataPack.SeriesCount;
+            var seriesCount = dataPack.Series.Count;
             // Each name is taken from the original series list in order.
             var invertedCategoryNames = dataPack.Series.Select(x => x.Name).ToArray();
             var invertedSeries = ImmutableList.CreateBuilder<Series>();
             
-            for (var s = 0; s < seriesCount; s++)
+            if (seriesCount > 0)
             {
                 for (var i = 0; i < categoryCount; i++)
                 {
-                    var serie = dataPack.Series[s];
-                    var dataValue = dataPack.Series.Select(x => x.Data[i]).ToArray();
-                    invertedSeries.Add(new Series(dataValue, dataPack.CategoryNames[i], serie.AxisAffinity, serie.LabelVisible, serie.SeriesChartType));
+                    var serie = dataPack.Series[0];
+                    var dataValue = dataPack.Series.Select(x => i < x.Data.Length ? x.Data[i] : Text.Empty).ToArray();
+                    invertedSeries.Add(new Series(dataValue, i < dataPack.CategoryNames.Length ? dataPack.CategoryNames[i] : Text.Empty, serie.AxisAffinity, serie.LabelVisible, serie.SeriesChartType));
                 }
             }
             
@@ -219,7 +219,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                 builder[0, s + 1] = new(sery.Name, InteriorStyle.Empty);
                 for (var c = 0; c < categoryCount; c++)
                 {
-                    builder[c + 1, s + 1] = new(sery.Data[c], InteriorStyle.Empty);
+                    builder[c + 1, s + 1] = new(c < sery.Data.Length ? sery.Data[c] : Text.Empty, InteriorStyle.Empty);
                 }
             }
         }
