@@ -231,6 +231,14 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
             // after the preceding chapter slide.
             int newSlideIndex = command.ChapterIndex == 0 ? slideIndex.Value : slideIndex.Value + 1;
 
+            // Without a matching chapter slide there is nothing to copy, so a new slide is built
+            // at the end.
+            if (slideIndex == pages.Length)
+            {
+                slideIndex = null;
+                newSlideIndex = pages.Length;
+            }
+
             // The move target is computed after duplication, so the slide of chapter ChapterIndex
             // + 1 in the refreshed pages is where the copy belongs; with no such chapter it falls
             // to pages.Length.
