@@ -537,13 +537,16 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 					gp.AddLine(innerPoints[forLoop], outerPoints[next]);
 				}
 
-				// The star points lie on a unit circle centred on the origin. Translating to the
-				// centre of the bounds and scaling by half the shorter side places the star, and
-				// Save/Restore undoes both afterwards. The pen width is scaled by the same
-				// transform.
+				// The star points lie on a unit circle centred on the origin. Translating the path
+				// to the centre of the bounds and scaling it by half the shorter side places the
+				// star. The pen width is not scaled, because only the path is transformed.
 				GraphicsState gs = graphics.Save();
-				graphics.TranslateTransform(convertedBounds.X + convertedBounds.Width / 2, convertedBounds.Y + convertedBounds.Height / 2);
-				graphics.ScaleTransform(innerRadius, innerRadius);
+				using (Matrix matrix = new Matrix())
+				{
+					matrix.Translate(convertedBounds.X + convertedBounds.Width / 2, convertedBounds.Y + convertedBounds.Height / 2);
+					matrix.Scale(innerRadius, innerRadius);
+					gp.Transform(matrix);
+				}
 				DrawPolygon(graphics, gp, starArtifact);
 				graphics.Restore(gs);
 			}
