@@ -76,7 +76,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint {
                 }
 
                 messagePipe(new UpdateDownloadedMessage(tempfile));
-            } catch {
+            } catch (Exception ex) {
+                Logger.Log(ex);
+                messagePipe(new UpdateDownloadErrorMessage());
             }
         }
 
