@@ -58,10 +58,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 					// leaves all rows in place.
 					allKeys.Remove(chartStructure.CategoryDimension.Value);
 				}
-				else
+				else if (allKeys.Count > 0)
 				{
 					// In automatic mode the first row is taken as the category row, so it never
-					// yields a series; with no rows this call throws.
+					// yields a series; with no rows there is nothing to remove.
 					allKeys.RemoveAt(0);
 				}
 
