@@ -91,9 +91,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 
         public void SetValue(string key, string value)
         {
-            // Short values are stored without a header, so a short value that starts with '-'
-            // followed by digits and '-' will be read back as chunked.
-            if (value.Length <= _maxSize)
+            // Short values are stored without a header, unless they could be read back as
+            // chunked because they start with '-'.
+            if (value.Length <= _maxSize && !HasChunkedHeader(value))
             {
                 _inner.SetValue(key, value);
                 return;
