@@ -126,8 +126,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
                 var olderPackage = mergeStack.Pop();
 
                 // If the merge throws, the result is the top package unchanged plus an error, so
-                // the other package's data is dropped even though its node is deleted below.
+                // the other package's data is dropped from the result and its node is kept on disk.
                 var result = this.Merge(serverPackage.Package, olderPackage.Package);
+                var merged = !ReferenceEquals(result.Package, serverPackage.Package);
                 //Push the server package back onto the stack (as a merged package)
                 //Set the metadonde to null as we will be deleting that metadata to sync the state.
                 mergeStack.Push((Maybe<PowerPointMetaDataNode>.Empty, result.Package));
@@ -137,7 +138,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
                 // Source nodes are deleted only after their merged content is back on the stack.
                 if (serverPackage.MetaNode.HasValue)
                     _fileHandler.DeleteNode(serverPackage.MetaNode.Value);
-                if (olderPackage.MetaNode.HasValue)
+                if (merged && olderPackage.MetaNode.HasValue)
                     _fileHandler.DeleteNode(olderPackage.MetaNode.Value);
             }
 
