@@ -19,7 +19,14 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Serialization
 		private ChartObject ResolvePageObject(ChartObject chartObject)
 		{
 			var chartStructure = chartObject.Structure;
-			// Every series on the chart gets the same key, so all series share one axis.
+			// Only a plot definition with exactly one value axis and no key yet is migrated; then
+			// every series on the chart gets the same key, so all series share that one axis.
+			var valueAxisSettings = chartStructure.PlotDefinition.ValueAxisSettings;
+			if (valueAxisSettings.Length != 1 || valueAxisSettings[0].Key != ValueAxisKey.Empty)
+			{
+				return chartObject;
+			}
+
 			var key = new ValueAxisKey(chartStructure.PlotDefinition.Key.Id);
 
 			var series = ImmutableArray.CreateBuilder<SeriesDefinition>();
