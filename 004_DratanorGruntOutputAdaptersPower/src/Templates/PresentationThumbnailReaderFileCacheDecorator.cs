@@ -78,7 +78,16 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Templates
                 // Path.ChangeExtension replaces only the last extension, so "Deck.pptx" becomes
                 // "Deck.pptx.thumbnails" beside the deck.
                 string cacheFilePath = Path.ChangeExtension(localFilePath, ".pptx.thumbnails");
-                PresentationThumbnailData cached = Get(cacheFilePath);
+                PresentationThumbnailData cached;
+                try
+                {
+                    cached = Get(cacheFilePath);
+                }
+                catch (Exception)
+                {
+                    // An unreadable cache file is treated like a missing one and gets rewritten.
+                    cached = null;
+                }
                 PresentationThumbnailData result;
                 // A missing cache file gives null here and falls through to a fresh read, which
                 // rewrites the cache file.
