@@ -89,9 +89,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Templates
         {
             try
             {
-                // The package is opened read-only; the stream passed in is handed over to the
+                // The package is opened read-only; the stream is disposed together with the
                 // document.
-                using (PresentationDocument document = PresentationDocument.Open(_fileSystem.OpenRead(filePath), false))
+                using (var stream = _fileSystem.OpenRead(filePath))
+                using (PresentationDocument document = PresentationDocument.Open(stream, false))
                     return GetSlideTitles(document);
             }
             catch (Exception ex)
