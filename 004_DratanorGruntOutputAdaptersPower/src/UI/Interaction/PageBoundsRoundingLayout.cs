@@ -18,8 +18,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
             var by = (float)Math.Round(bounds.Bottom * scale - 1) / scale;
 
             // For bounds x 0.3, width 10, scale 1: tx 0, bx 9, so sx is (9 + 1 - 0) / 10 = 1.
-            var sx = (bx + 1.0d - tx) / bounds.Width;
-            var sy = (by + 1.0d - ty) / bounds.Height;
+            var sx = (bx + 1.0d / scale - tx) / bounds.Width;
+            var sy = (by + 1.0d / scale - ty) / bounds.Height;
             
             var outputMatrix = X.Matrix.Identity;
             // Prepends compose in reverse, so a point is first moved by -bounds origin, then
