@@ -292,6 +292,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 			{
 				IsSelectionInProgress = false;
 				_callback = null;
+				Dragger = new DragInfo();
 				e.Handled = true;
 			}
 		}
