@@ -35,6 +35,11 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 
         private void OnCloseRequesterChanged(ICloseRequester value)
         {
+            if (value == null)
+            {
+                return;
+            }
+
             // A weak subscription keeps the view model from holding the view alive.
             _listener.SubscribeWeak(
                 eventSource: value.RequestClose,
