@@ -44,9 +44,10 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 		{
 			var bounds = renderBounds;
 			var transform = Transform;
-			// The new render bounds are expressed as a scale and offset of the old ones, and that
-			// change is then mapped back through the rotation onto the unrotated Bounds. The
-			// result is stored with an identity transform.
+			// The new render bounds are expressed as a scale about the old ones' corner and an
+			// offset, and that change is applied to the unrotated Bounds (the transform and its
+			// inverse cancel), so both keep one centre. The result is stored with an identity
+			// transform.
 			if (transform != Matrix.Identity)
 			{
 				var offsetX = renderBounds.Left - RenderBounds.Left;
@@ -57,7 +58,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 				var scaleY = RenderBounds.Height.IsCloseTo(0) ? 1 : renderBounds.Height / RenderBounds.Height;
 
 				var joinMatrix = new Matrix();
-				joinMatrix.Scale(scaleX, scaleY);
+				joinMatrix.ScaleAt(scaleX, scaleY, RenderBounds.Left, RenderBounds.Top);
 				joinMatrix.Translate(offsetX, offsetY);
 
 				var inverted = Transform;
