@@ -544,12 +544,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
 					gp.AddLine( innerPoints[i], outerPoints[j] );
 				}
 
-				// The transform is saved and restored so the star's scaling does not leak into
-				// later artifacts. The stroke thickness is also scaled by the diameter, being in
-				// unit-star coordinates.
+				// The graphics state is saved and restored around drawing. The path itself is
+				// moved and scaled into place, so the stroke thickness is not scaled.
 				var state = graphics.Save();
-				graphics.TranslateTransform( rect.X + rect.Width / 2, rect.Y + rect.Height / 2 );
-				graphics.ScaleTransform( diameter, diameter );
+				using ( var matrix = new Matrix() )
+				{
+					matrix.Translate( rect.X + rect.Width / 2, rect.Y + rect.Height / 2 );
+					matrix.Scale( diameter, diameter );
+					gp.Transform( matrix );
+				}
 
 				DrawPolygon( graphics, gp, starArtifact );
 
