@@ -1,6 +1,7 @@
 namespace Dratanor.Oak.UI.ContextMenus.Items
 {
     using System;
+    using System.Linq;
     using System.Reactive.Linq;
     using Dratanor.Foundation;
     using Dratanor.Oak.Core;
@@ -39,14 +40,14 @@ namespace Dratanor.Oak.UI.ContextMenus.Items
         /// </summary>
         private bool LineIsVisible(IModifiablePageObjectResult result, ValueAxisKey valueAxisKey)
         {
-            // Single() throws when the lines resolve to two different thicknesses or when no line
-            // matches the selector, so mixed or absent axis lines end the subscription with an
-            // error.
+            // Mixed thicknesses count as visible only when all are above zero, and when no line
+            // matches the selector the axis line counts as hidden.
             return result.Package
                          .FindBySelector(new ValueAxisSelector(_valueAxisKey))
                          .Select(x => result.Package.ResolveValue<double, LineThicknessProperty>(x))
                          .Distinct()
-                         .Single() > 0;
+                         .DefaultIfEmpty(0)
+                         .All(t => t > 0);
         }
 
         public object CreateMenuItem()
