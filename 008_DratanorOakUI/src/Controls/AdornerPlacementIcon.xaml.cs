@@ -278,7 +278,7 @@ namespace Dratanor.Oak.UI.Controls
         /// </summary>
         private static void OnContainerChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is AdornerPlacementIcon adornerPlacementIcon)
+            if (d is AdornerPlacementIcon adornerPlacementIcon && e.NewValue != null)
             {
                 adornerPlacementIcon.UpdatePaths();
             }
