@@ -158,7 +158,10 @@ namespace Dratanor.Oak.UI.Controls
                     // Only cells that have a child element are arranged; the other slots stay
                     // null.
                     cell?.Arrange(rect);
-                    cellBoundsBuilder[(columnIndex, rowIndex)] = rect;
+                    if (cell != null)
+                    {
+                        cellBoundsBuilder[(columnIndex, rowIndex)] = rect;
+                    }
                 }
 
                 rowDisplayOffset += height;
@@ -215,8 +218,7 @@ namespace Dratanor.Oak.UI.Controls
                 }
             }
 
-            // Null when the closest cell has no realised element or when no bounds have been
-            // recorded.
+            // Null when no bounds have been recorded.
             return InternalChildren.OfType<DataGridCell>().FirstOrDefault(x => x.Info.GetColumnIndex() == closestCell.ColumnIndex && x.Info.GetRowIndex() == closestCell.RowIndex);
         }
 
