@@ -195,6 +195,8 @@ namespace Dratanor.Oak.UI.Controls
                     newValue.ContentChanged,
                     editor.DataSourceOnContentChanged);
             }
+
+            editor.UpdateFromSource(editor.CellInfo);
         }
 
         /// <summary>
