@@ -155,10 +155,9 @@ namespace Dratanor.Oak.UI.Controls
 		/// <param name="count">The amount of messages in the queue.</param>
 		public void Update(NotificationSeverity severity, int count)
 		{
-			// The counter border is collapsed on every update and nothing shown makes it visible
-			// again, so the count text is set but not displayed.
+			// The counter border is shown only while there are messages to count.
 			_counterTextBlock.Text = count.ToString();
-			_counterBorder.Visibility = Visibility.Collapsed;
+			_counterBorder.Visibility = count > 0 ? Visibility.Visible : Visibility.Collapsed;
 
 			// Any severity without a case leaves the icon, colours and margin as the previous
 			// update set them.
