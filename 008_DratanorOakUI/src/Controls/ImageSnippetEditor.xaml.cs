@@ -335,7 +335,7 @@ namespace Dratanor.Oak.UI.Controls {
             var hittedOperations = GetOperationsWhereMouseIsOverRemoveButton(mousePosition);
 
             // Where buttons overlap, only the last matching operation is removed.
-            if (hittedOperations.Count() > 0)
+            if (!_createEditStarted && hittedOperations.Count() > 0)
                 ImageSnippet = ImageSnippet.RemoveOperation(hittedOperations.Last());
 
             HandleMouseInteraction(mousePosition, false);
