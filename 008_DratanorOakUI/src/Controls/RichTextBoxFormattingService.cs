@@ -336,9 +336,6 @@ namespace Dratanor.Oak.UI.Controls
 				if (AmpFontSizeOnTextRange(_editor.Selection))
 				{
 					value = AmplifyFontSize(value);
-					// This getter writes to the document: it sets the paragraph font size as a
-					// side effect of reading state.
-					_editor.Selection.Start.Paragraph.FontSize = value;
 				}
 				else
 				{
