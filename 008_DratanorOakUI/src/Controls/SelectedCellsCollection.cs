@@ -416,6 +416,7 @@ namespace Dratanor.Oak.UI.Controls
 
             var intersectingRegions = _regions.Where(x => x.Intersects(region));
             var remainingParts = intersectingRegions.SelectMany(x => x.Subtract(region)).ToImmutableList();
+            var previousCurrentRegion = CurrentRegion;
             _regions = _regions.Except(intersectingRegions).Concat(remainingParts).ToImmutableList();
 
             if (HasSelectionAnchor && !Contains(SelectionAnchor))
@@ -428,6 +429,11 @@ namespace Dratanor.Oak.UI.Controls
                 {
                     ClearSelectionAnchor(true);
                 }
+            }
+            else if (HasSelectionAnchor)
+            {
+                var index = _regions.IndexOf(previousCurrentRegion);
+                _currentRegionIndex = index >= 0 ? index : _regions.FindIndex(r => r.Contains(_selectionAnchor));
             }
 
             // The query is lazy and re-evaluated here against the updated list, so it reports the
