@@ -437,13 +437,13 @@ namespace Dratanor.Oak.UI.Controls
         }
 
         /// <summary>
-        /// The caret uses the high-contrast colour of the background, or white when no background
+        /// The caret uses the high-contrast colour of the background, or black when no background
         /// is set.
         /// </summary>
         private void OnNewTextStyle(LabelEditTextStyle value)
         {
             _editor.CaretBrush = value != null && value.BackgroundColor.HasValue
-                ? new SolidColorBrush(value.BackgroundColor.Value.GetHighContrastColor().ToWpf()) : Brushes.White;
+                ? new SolidColorBrush(value.BackgroundColor.Value.GetHighContrastColor().ToWpf()) : Brushes.Black;
             // for applying to Document
             ApplyTextStyleToDocument(value, _editor.Document);
         }
@@ -465,8 +465,8 @@ namespace Dratanor.Oak.UI.Controls
 
             if (value == null)
             {
-                document.Blocks.Clear();
                 _editor.IsReadOnly = true;
+                document.Blocks.Clear();
             }
             else
             {
