@@ -34,5 +34,15 @@ namespace Dratanor.Oak.UI.DTO
 
             return Key.Equals(other.Key) && Name.Equals(other.Name);
         }
+
+        public override bool Equals(object? obj)
+        {
+            return Equals(obj as DataDimensionObject);
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(Key, Name);
+        }
     }
 }
