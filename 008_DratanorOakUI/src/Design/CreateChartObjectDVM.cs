@@ -17,12 +17,11 @@ namespace Dratanor.Oak.UI.Design
         static ImmutableArray<global::Grunt.Chromatics.Color> s_colors;
         static CreateChartObjectDVM()
         {
-            // ConvertFromString returns a WPF colour as an object, and the cast needs a conversion
-            // to the aliased colour type.
+            // The sample colours are read from hex strings as the aliased colour type.
             s_colors = ImmutableArray.Create<global::Grunt.Chromatics.Color>(
-                (Color)ColorConverter.ConvertFromString("#65BBD4"),
-                (Color)ColorConverter.ConvertFromString("#3385B1"),
-                (Color)ColorConverter.ConvertFromString("#172073")
+                Color.FromString("#65BBD4"),
+                Color.FromString("#3385B1"),
+                Color.FromString("#172073")
                 );
         }
         public bool IsAreaEnabled { get; }
