@@ -437,6 +437,11 @@ namespace Dratanor.Oak.UI.Gizmos
 
             Maybe<GanttPreviewContext> context = _alternateBoundsFinder.GetContext();
 
+            if (!context.HasValue)
+            {
+                return ImmutableArray<ILabelDropTarget>.Empty;
+            }
+
             // Each placement is previewed in parallel. A placement whose preview yields no bounds
             // for this node is dropped, so the result may be empty or shorter than the placement
             // list, and its order need not follow the provider's.
