@@ -65,7 +65,8 @@ namespace Dratanor.Oak.UI.Icons
             {
                 encoder.Save(stream);
 
-                return (Bitmap)Image.FromStream(stream);
+                using (var image = Image.FromStream(stream))
+                    return new Bitmap(image);
             }
         }
     }
