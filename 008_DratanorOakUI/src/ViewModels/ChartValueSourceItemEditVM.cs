@@ -151,6 +151,10 @@ namespace Dratanor.Oak.UI.ViewModels
             {
                 ValueSourceItem[] source = (from x in chartObjectResult.Series
                     select x.ValueSourceItem).ToArray();
+                if (!source.Contains(_item))
+                {
+                    return;
+                }
                 // Replace finds the old item by equality with _item, so _item must be the current
                 // value from the last observer result. Otherwise the replace step has nothing to
                 // match.
