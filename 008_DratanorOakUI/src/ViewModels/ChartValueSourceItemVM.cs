@@ -179,6 +179,7 @@ namespace Dratanor.Oak.UI.ViewModels
             Options = dataDimensions;
             OnPropertyChanged("HasData");
             OnPropertyChanged("PreviewDataDimension");
+            OnPropertyChanged("Options");
         }
 
         public void UpdateName(string name)
