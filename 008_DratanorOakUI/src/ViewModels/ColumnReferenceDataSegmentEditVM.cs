@@ -37,7 +37,7 @@ namespace Dratanor.Oak.UI.ViewModels
             _subscription = resultInspector.ObservePageObjectResult<IDataPageObjectResult>(pageObjectKey)
                 .ExceptNulls()
                 .Select(x => x.Data.Columns.Select((column, i) => (data: x.Data, column, i)))
-                .ToObservableChangeSet(x => x.column.Key)
+                .EditDiff(x => x.column.Key)
                 .Transform(x => ToMetaData(x.data, x.column, x.i))
                 .Sort(comparer)
                 .Bind(out _optionColumns)
