@@ -86,7 +86,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataConnections {
 
         public ICommand ClickCommand { get; }
 
-        public Data.DataServices.DataServiceKey? DataServiceKey => _currentResult?.DataServiceResult.DataService.Key;
+        public Data.DataServices.DataServiceKey? DataServiceKey => _currentResult?.DataServiceResult?.DataService.Key;
 
         public string Description {
             get => _description;
@@ -115,7 +115,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataConnections {
 
         public DateTime? GetCurrentDataTimeStamp() {
             if (_currentResult == null) return null;
-            var data = _currentResult.DataServiceResult.DataService.Data;
+            var data = _currentResult.DataServiceResult?.DataService.Data;
             // Returns null when the data does not carry a timestamp, as well as before the first
             // result.
             if (data is not Data.Infrastructure.ITimestampData provider) return null;
