@@ -305,13 +305,16 @@ namespace Dratanor.Oak.UI.ViewModels
             IsFilterActive = !string.IsNullOrEmpty(filter);
 
             // An empty or null filter restores the full default list, clears no message, and
-            // selects the first item. Flags.First() throws if the default list is empty, that is,
-            // with no none entry and no repository flags.
+            // selects the first item. If the default list is empty, that is, with no none entry
+            // and no repository flags, nothing is selected.
             if (!IsFilterActive)
             {
                 _sourceCollection.UpdateItems(_defaultFlagList);
 
-                SelectFlag(Flags.First().Key);
+                if (_defaultFlagList.Count > 0)
+                {
+                    SelectFlag(Flags.First().Key);
+                }
 
                 return;
             }
