@@ -8,9 +8,9 @@ public sealed class MetaDataTemplateComparer : IComparer<TemplateVM>
     public int Compare(TemplateVM x, TemplateVM y)
     {
         // Templates without BasicTemplateMetaData sort after those that have it. When both lack
-        // it, x is still placed after y.
+        // it, they compare as equal.
         if (x.MetaData is not BasicTemplateMetaData xMetaData)
-            return 1;
+            return y.MetaData is BasicTemplateMetaData ? 1 : 0;
 
         if (y.MetaData is not BasicTemplateMetaData yMetaData)
             return -1;
