@@ -175,7 +175,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             {
                 _selectedOption = null;
             }
-            else if (pattern[0] is '[' && TryGetPrefix(pattern, out var prefix))
+            else if (pattern.Length > 0 && pattern[0] is '[' && TryGetPrefix(pattern, out var prefix))
             {
                 _selectedOption = _options.FirstOrDefault(x => x.Format?.Pattern.StartsWith(prefix) ?? false);
             }
