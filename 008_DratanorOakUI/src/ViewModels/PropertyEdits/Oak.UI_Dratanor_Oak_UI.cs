@@ -515,6 +515,8 @@ namespace Dratanor.Oak.UI.Gizmos
         {
             // Detach listener from mouse capture service before disposing it.
             this._listener.Unsubscribe(this._mouseService.CaptureReleased, this.OnMouseCaptureReleased);
+
+            this._observer?.Dispose();
         }
 
         protected override void OnIsSelectedChanged()
