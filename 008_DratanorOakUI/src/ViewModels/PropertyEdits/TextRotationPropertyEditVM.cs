@@ -36,9 +36,9 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             set
             {
                 SetAndNotifyPropertyChanged(ref _is0, value);
-                // The command fires for any assignment, including false, so clearing this option
-                // also sends 0.
-                _rotationValue = 0.0; SetValueCommand?.Execute(_rotationValue);
+                // The command fires only when this option is selected, so clearing it sends
+                // nothing.
+                if (value) { _rotationValue = 0.0; SetValueCommand?.Execute(_rotationValue); }
             }
         }
 
@@ -48,7 +48,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             set
             {
                 SetAndNotifyPropertyChanged(ref _is180, value);
-                _rotationValue = 180.0; SetValueCommand?.Execute(_rotationValue);
+                if (value) { _rotationValue = 180.0; SetValueCommand?.Execute(_rotationValue); }
             }
         }
 
@@ -58,7 +58,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             set
             {
                 SetAndNotifyPropertyChanged(ref _is90Minus, value);
-                _rotationValue = -90.0; SetValueCommand?.Execute(_rotationValue);
+                if (value) { _rotationValue = -90.0; SetValueCommand?.Execute(_rotationValue); }
             }
         }
 
@@ -68,7 +68,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
             set
             {
                 SetAndNotifyPropertyChanged(ref _is90, value);
-                _rotationValue = 90.0; SetValueCommand?.Execute(_rotationValue);
+                if (value) { _rotationValue = 90.0; SetValueCommand?.Execute(_rotationValue); }
             }
         }
 
