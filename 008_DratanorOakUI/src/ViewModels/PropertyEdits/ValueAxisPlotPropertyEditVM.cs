@@ -411,9 +411,9 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
         {
             // Axis visibility is derived from the resolved line thickness: a thickness close to
             // 0.0 means hidden, and a missing node also counts as hidden. The lookup uses the
-            // previous settings' key, because _valueAxisSettings is replaced only at the end of
+            // incoming settings' key, because _valueAxisSettings is replaced only at the end of
             // this method.
-            var showValueAxis = package.FindBySelector(new ValueAxisSelector(_valueAxisSettings.Key))
+            var showValueAxis = package.FindBySelector(new ValueAxisSelector(value.Key))
                 .Select(x => package.ResolveValue<double, LineThicknessProperty>(x))
                 .DefaultIfEmpty(0.0)
                 .First().Pipe(x => x.IsCloseTo(0.0) == false);
@@ -425,7 +425,7 @@ namespace Dratanor.Oak.UI.ViewModels.PropertyEdits
 
             // Label placement comes from the first ValueAxisLabelAnnotation found, and defaults to
             // none when there is none.
-            var labelPlacementOutside = package.FindBySelector(new ValueAxisLabelSelector(_valueAxisSettings.Key))
+            var labelPlacementOutside = package.FindBySelector(new ValueAxisLabelSelector(value.Key))
                 .Select(x => x.Current.Annotation)
                 .OfType<ValueAxisLabelAnnotation>()
                 .Select(x => x.LabelPlacement)
