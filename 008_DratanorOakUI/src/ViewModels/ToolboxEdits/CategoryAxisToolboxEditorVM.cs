@@ -166,6 +166,14 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         public void Dispose()
         {
             _subscription.Dispose();
+            AxisTitleProperty.Dispose();
+            CategoryLabelsProperty.Dispose();
+            TickmarksProperty.Dispose();
+            GridlinesProperty.Dispose();
+            DatePickerPopUp.Dispose();
+            DaysToggleProperty.Dispose();
+            MonthsToggleProperty.Dispose();
+            YearsToggleProperty.Dispose();
         }
 
         /// <summary>
@@ -196,19 +204,11 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
             // assigned before subscribing.
             var token = _resultInspector.ObservePackage(pageObjectKey).Subscribe(HandleChange);
 
-            // The constructor-created children are handed to this composite, so a second Set
-            // disposes them while the properties still refer to them.
+            // The constructor-created children are kept out of this composite and are disposed
+            // with the editor, so a second Set leaves them in use.
             _subscription.Disposable = StableCompositeDisposable.Create(
                 token,
-                AxisTitleProperty,
-                CategoryLabelsProperty,
-                TickmarksProperty,
-                GridlinesProperty,
-                LineColorProperty,
-                DatePickerPopUp,
-                DaysToggleProperty,
-                MonthsToggleProperty,
-                YearsToggleProperty);
+                LineColorProperty);
         }
     }
 }
