@@ -47,8 +47,8 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
             _viewModelFactory = viewModelFactory;
             _configuration = configuration;
 
-            // The child view models are created once and then rebound on each Set call. Their
-            // disposal is tied to the subscription that Set assigns.
+            // The child view models are created once and then rebound on each Set call. They are
+            // disposed together with this view model.
             IndentationLevelVM = _viewModelFactory.Create<IGanttActivityIndentationLevelPropertyVM>();
             SeparatorProperty = _viewModelFactory.Create<IGanttActivitySeparatorToggleVM>();
             FontSizeProperty = _viewModelFactory.Create<IToolboxFontSizePropertyVM>();
@@ -90,6 +90,9 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
         public void Dispose()
         {
             _subscription.Dispose();
+            IndentationLevelVM.Dispose();
+            SeparatorProperty.Dispose();
+            FontSizeProperty.Dispose();
         }
 
         public void Set(
@@ -131,7 +134,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits
 
             // Assigning to the SerialDisposable disposes the previous Set's subscription, trigger
             // and property bindings, so calling Set again never leaves stale handlers behind.
-            _subscription.Disposable = StableCompositeDisposable.Create(EnvironmentTrigger, disposable, ColorProperty, IndentationLevelVM, SeparatorProperty, FontSizeProperty);
+            _subscription.Disposable = StableCompositeDisposable.Create(EnvironmentTrigger, disposable, ColorProperty);
         }
     }
 }
