@@ -66,9 +66,9 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 			set
 			{
 				if (_source is null) return;
-				// Setting the check does nothing until Set has run and the context holds a value,
+				// Setting the check does nothing until Set has run,
 				// and a value of false still applies this format.
-				if (Context?.Value is null) return;
+				if (Context is null) return;
 				if (NumberFormatValue is null) return;
 
 				Context.Value = NumberFormatValue;
