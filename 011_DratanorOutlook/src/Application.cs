@@ -38,7 +38,7 @@ namespace Dratanor.Outlook
             try
             {
                 outlookMailItem = _comApp.CreateItem(OlItemType.olMailItem);
-                message = (MailItem) _comApp.CreateItem(OlItemType.olMailItem);
+                message = (MailItem) outlookMailItem;
                 message.Subject = subject;
                 message.Body = body;
                 // A null or empty attachment list leaves the message without attachments.
@@ -76,6 +76,8 @@ namespace Dratanor.Outlook
             }
             finally
             {
+                // The message is the created item itself; the item is released on its own only
+                // when it could not be taken as a message.
                 if (message.IfComObjectThenRelease() == -2)
                 {
                     outlookMailItem.IfComObjectThenRelease();
