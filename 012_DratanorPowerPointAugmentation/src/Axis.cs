@@ -61,10 +61,15 @@ namespace Dratanor.PowerPoint.Augmentation
 		{
 			get
 			{
-				// Unlike Border, Format and TickLabels, this does not catch
-				// MemberNotAvailableException, so that exception reaches the caller.
-				var gridline = new Gridlines(_coreAxis.MajorGridlines);
-				return gridline;
+				try
+				{
+					var gridline = new Gridlines(_coreAxis.MajorGridlines);
+					return gridline;
+				}
+				catch (MemberNotAvailableException)
+				{
+					return null;
+				}
 			}
 		}
 
