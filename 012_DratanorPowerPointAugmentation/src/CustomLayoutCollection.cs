@@ -80,11 +80,11 @@ namespace Dratanor.PowerPoint.Augmentation {
         }
 
         /// <summary>
-        /// Removed events are raised before Inserted events, so handlers see deletions first; the
-        /// order result from the sync is discarded.
+        /// Removed events are raised before Inserted events, so handlers see deletions first;
+        /// OrderChanged is raised last when the sync reports a change in order.
         /// </summary>
         public void Synchronize() {
-            var (added, removed, _) = _collection.SyncWithCore();
+            var (added, removed, orderChanged) = _collection.SyncWithCore();
 
             foreach (var customLayout in removed) {
                 _removed.Raise(this, new CustomLayoutEventArgs(customLayout));
@@ -92,6 +92,10 @@ namespace Dratanor.PowerPoint.Augmentation {
 
             foreach (var customLayout in added) {
                 _inserted.Raise(this, new CustomLayoutEventArgs(customLayout));
+            }
+
+            if (orderChanged) {
+                _orderChanged.Raise(this, EventArgs.Empty);
             }
         }
     }
