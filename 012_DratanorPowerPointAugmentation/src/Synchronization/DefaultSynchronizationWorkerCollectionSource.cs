@@ -36,7 +36,7 @@ namespace Dratanor.PowerPoint.Augmentation.Synchronization
                 .Select(ResolveWorkers);
 
         /// <summary>
-        /// ReadOnlyRecommended and Final get the reduced set; ReadOnly and every other state get
+        /// ReadOnlyRecommended, Final and ReadOnly get the reduced set; every other state gets
         /// the full one.
         /// </summary>
         private ICompositionItemCollection ResolveWorkers(PresentationEditState editState)
@@ -45,7 +45,7 @@ namespace Dratanor.PowerPoint.Augmentation.Synchronization
             {
                 PresentationEditState.ReadOnlyRecommended => new ReadOnlyCompositionItemCollection(),
                 PresentationEditState.Final => new ReadOnlyCompositionItemCollection(),
-                PresentationEditState.ReadOnly => new DefaultCompositionItemCollection(),
+                PresentationEditState.ReadOnly => new ReadOnlyCompositionItemCollection(),
                 _ => new DefaultCompositionItemCollection()
             };
         }
