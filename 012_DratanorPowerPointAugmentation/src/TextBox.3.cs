@@ -79,7 +79,7 @@ namespace Dratanor.PowerPoint.Augmentation
 		{
 			var fill = CoreShape.Fill;
 			fill.Visible = true;
-			fill.Transparancy = 0;
+			fill.Transparency = 0;
 			fill.UserPicture( imagePath );
 		}
 
