@@ -23,7 +23,7 @@ namespace Dratanor.PowerPoint
             _dispatcherGuard = dispatcherGuard;
             // The fore color wrapper is created on first access and shares this object's release
             // helper and dispatcher guard, so it is freed by this Dispose as well.
-            _foreColor     = new LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ColorFormat, ColorFormat>(() => _com_line.ForeColor, n => new ColorFormat(n, comRelease, dispatcherGuard), dispatcherGuard);
+            _foreColor     = new Dratanor.Office.LazyDisposableComObject<Microsoft.Office.Interop.PowerPoint.ColorFormat, ColorFormat>(() => _com_line.ForeColor, n => new ColorFormat(n, comRelease, dispatcherGuard), dispatcherGuard);
         }
 
         public DashStyle DashStyle
