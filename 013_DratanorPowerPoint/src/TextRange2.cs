@@ -155,7 +155,7 @@ namespace Dratanor.PowerPoint
                     Microsoft.Office.Core.TextRange2 com_textRange2 = null;
                     try
                     {
-                        com_textRange2 = _com_textRange.Characters[from, to];
+                        com_textRange2 = _com_textRange.Characters[from, to - from + 1];
                         // The decorator is given this range as its owner, so disposing the
                         // returned range takes it out of _detachedCharacterRanges.
                         var disposableDecorator = new TextRangeDisposableDecorator(new TextRange2( com_textRange2, _services),this);
