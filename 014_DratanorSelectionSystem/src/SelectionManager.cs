@@ -97,15 +97,19 @@ namespace Dratanor.SelectionSystem
         {
             // Changed is raised only if Changing was, which keeps the two events paired; a no-op
             // operation raises neither.
-            if (_isEventsRaisedDuringOperation)
+            try
             {
-                _selectionChanged.Raise(this, EventArgs.Empty);
+                if (_isEventsRaisedDuringOperation)
+                {
+                    _selectionChanged.Raise(this, EventArgs.Empty);
+                }
             }
-
-            // Reset only on normal completion. If the work throws, the flag stays set and every
-            // later operation fails the reentrancy check.
-            _isOperationActive = false;
-            _isEventsRaisedDuringOperation = false;
+            finally
+            {
+                // Reset even if the work or a handler throws, so later operations can run.
+                _isOperationActive = false;
+                _isEventsRaisedDuringOperation = false;
+            }
         }
 
         private ISelectionContainer MakeTree(IEnumerable<ISelectionNode> selections)
@@ -175,8 +179,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                CapAtUnsynced<T>();
-                EndOperation();
+                try
+                {
+                    CapAtUnsynced<T>();
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -190,8 +200,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                DeselectUnsynced();
-                EndOperation();
+                try
+                {
+                    DeselectUnsynced();
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -200,8 +216,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                DeselectUnsynced(selections);
-                EndOperation();
+                try
+                {
+                    DeselectUnsynced(selections);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -210,8 +232,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                DeselectUnsynced(selection);
-                EndOperation();
+                try
+                {
+                    DeselectUnsynced(selection);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -276,8 +304,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                SelectOnlyUnsynced(selections);
-                EndOperation();
+                try
+                {
+                    SelectOnlyUnsynced(selections);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -286,8 +320,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                SelectOnlyUnsynced(selection);
-                EndOperation();
+                try
+                {
+                    SelectOnlyUnsynced(selection);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -312,8 +352,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                SelectUnsynced(selections);
-                EndOperation();
+                try
+                {
+                    SelectUnsynced(selections);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -322,8 +368,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                SelectUnsynced(selection);
-                EndOperation();
+                try
+                {
+                    SelectUnsynced(selection);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -332,8 +384,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                SelectToggleUnsynced(selections);
-                EndOperation();
+                try
+                {
+                    SelectToggleUnsynced(selections);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
@@ -342,8 +400,14 @@ namespace Dratanor.SelectionSystem
             lock (Locker)
             {
                 BeginOperation();
-                SelectToggleUnsynced(selection);
-                EndOperation();
+                try
+                {
+                    SelectToggleUnsynced(selection);
+                }
+                finally
+                {
+                    EndOperation();
+                }
             }
         }
 
