@@ -120,9 +120,9 @@ namespace Dratanor.SelectionSystem
         public IEnumerable<TSelection> Get<TSelection>()
             where TSelection : class, ISelection
         {
-            // Unlike the other members, this query is not narrowed to TMonitoredSelection; any
-            // selected node castable to TSelection is returned.
-            return _selectionManager.Get<ISelectionNode>().OfType<TSelection>();
+            // Like the other members, this query is narrowed to TMonitoredSelection; monitored
+            // selections castable to TSelection are returned.
+            return _selectionManager.Get<TMonitoredSelection>().OfType<TSelection>();
         }
 
         public bool IsSelected(ISelection selection)
