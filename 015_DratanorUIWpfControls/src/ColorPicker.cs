@@ -404,7 +404,7 @@ namespace Dratanor.UI.WpfControls
       /// </summary>
       protected override void OnSelectedColorChanged(Color oldValue, Color newValue)
       {
-         if (Command.CanExecute(newValue))
+         if (Command != null && Command.CanExecute(newValue))
          {
             Command.Execute(newValue);
          }
@@ -445,7 +445,7 @@ namespace Dratanor.UI.WpfControls
 
       protected override void OnSelectedColorChanged (Color oldValue, Color newValue)
       {
-         if (Command.CanExecute(newValue))
+         if (Command != null && Command.CanExecute(newValue))
          {
             Command.Execute(newValue);
          }
