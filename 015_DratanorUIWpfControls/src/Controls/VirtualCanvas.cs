@@ -17,9 +17,9 @@ namespace Dratanor.UI.WpfControls.Controls {
 
     //Расположение и размер элемента в виртуальной системе координат.
     public static readonly DependencyProperty VirtualXProperty =
-        DependencyProperty.RegisterAttached("VirtualX", typeof(double), typeof(VirtualCanvas), new PropertyMetadata(double.NaN));
+        DependencyProperty.RegisterAttached("VirtualX", typeof(double), typeof(VirtualCanvas), new FrameworkPropertyMetadata(double.NaN, FrameworkPropertyMetadataOptions.AffectsParentArrange));
     public static readonly DependencyProperty VirtualYProperty =
-        DependencyProperty.RegisterAttached("VirtualY", typeof(double), typeof(VirtualCanvas), new PropertyMetadata(double.NaN));
+        DependencyProperty.RegisterAttached("VirtualY", typeof(double), typeof(VirtualCanvas), new FrameworkPropertyMetadata(double.NaN, FrameworkPropertyMetadataOptions.AffectsParentArrange));
 
     /// <summary>
     /// Свойство настройки отображения происходящего.
