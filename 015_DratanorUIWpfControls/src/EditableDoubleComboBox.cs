@@ -99,7 +99,7 @@ namespace Dratanor.UI.WpfControls
                 case Key.Escape:
                     // Escape discards the typed text by reshowing the committed Value; Value
                     // itself is never touched.
-                    _textBox.Text = Value.ToString(CultureInfo.InvariantCulture);
+                    _textBox.Text = Value.ToString(CultureInfo.CurrentCulture);
                     this.Focus();
                     e.Handled = true;
                     break;
@@ -136,8 +136,8 @@ namespace Dratanor.UI.WpfControls
         {
             if (_textBox == null)
                 return;
-            // Parsing uses the current culture, while the text is always rewritten with the
-            // invariant culture. Both bounds are exclusive, so 1 and 4000 themselves are rejected:
+            // Parsing and the rewritten text both use the current culture.
+            // Both bounds are exclusive, so 1 and 4000 themselves are rejected:
             // "1" and "4000" restore the old text, while "1.5" and "3999.9" are accepted.
             if (double.TryParse(_textBox.Text, out double newValue) && newValue > 1 && newValue < 4000)
             {
@@ -150,7 +150,7 @@ namespace Dratanor.UI.WpfControls
 
             // Anything unparsable or out of range puts the current Value back into the textbox
             // rather than leaving the rejected text.
-            _textBox.Text = Value.ToString(CultureInfo.InvariantCulture);
+            _textBox.Text = Value.ToString(CultureInfo.CurrentCulture);
         }
 
         /// <summary>
