@@ -137,16 +137,18 @@ namespace Dratanor.UI.WpfControls
                 // null.
                 if (string.IsNullOrWhiteSpace(value))
                 {
-                    // The setter writes _textBox directly, so it needs the template applied first;
-                    // set before then, _textBox is null.
-                    _textBox.Text = DefaultText;
+                    // The setter writes _textBox directly once the template has been applied;
+                    // before then, _textBox is null and only the property is set.
+                    if (_textBox != null)
+                        _textBox.Text = DefaultText;
                     SetValue(TextProperty, DefaultText);
                     return;
                 }
                 // Only space characters are trimmed; tabs and newlines at either end stay, e.g. "
                 // a b " becomes "a b".
                 var trimmedValue = value.TrimStart(' ').TrimEnd(' ');
-                _textBox.Text = trimmedValue;
+                if (_textBox != null)
+                    _textBox.Text = trimmedValue;
                 SetValue(TextProperty, trimmedValue);
             }
         }
