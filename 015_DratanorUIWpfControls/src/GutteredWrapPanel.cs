@@ -151,17 +151,17 @@ namespace Dratanor.UI.WpfControls
                         ArrangeLine(v, lineSize.V, start, i, arrangeSize.U);
                         v += lineSize.V + VerticalGutter;
                         lineSize = childSize;
+                        start = i;
 
                         // A child wider than the panel on its own gets a line to itself, and the
                         // next line starts empty after it.
                         if (arrangeSize.U < childSize.U)
                         {
-                            ArrangeLine(v, childSize.V, i, ++i, arrangeSize.U);
+                            ArrangeLine(v, childSize.V, i, i + 1, arrangeSize.U);
                             v += childSize.V + VerticalGutter;
                             lineSize = new UVSize(Orientation);
+                            start = i + 1;
                         }
-
-                        start = i;
                     }
                     else
                     {
