@@ -86,8 +86,8 @@ namespace Dratanor.UI.WpfControls
         public bool IsSame(SelectionSystem.ISelection selection)
         {
             var itemSelection = selection as ManagedListBoxItemSelection;
-            // Compares by reference, so two equal value-type items boxed separately never match.
-            return itemSelection != null && itemSelection._value == _value;
+            // Compares by value equality, so two equal value-type items boxed separately match.
+            return itemSelection != null && Equals(itemSelection._value, _value);
         }
 
         #endregion
@@ -268,7 +268,7 @@ namespace Dratanor.UI.WpfControls
             if (!ManagedSimpleListBox.UiGetIsSelectable(this))
                 return;
 
-            GrabFocus(ParentListBox.IsKeyboardFocusable);
+            GrabFocus(ParentListBox?.IsKeyboardFocusable ?? false);
 
             // Reports after focus is recorded, so the owner sees this item as focused when it
             // handles the click.
