@@ -107,9 +107,14 @@ namespace Dratanor.UI.WpfControls
         private void Initialize()
         {
             int index = 0;
+            foreach (IToggleGroupItem item in _originalItems)
+                _listener.Unsubscribe<IToggleGroupItem, EventArgs>(item.LayerChanged, OnControlLayerChanged);
+            _originalItems.Clear();
+            _controls.Clear();
+            _islands.Clear();
             // Items that are not IToggleGroupItem are dropped, so column indices count only toggle
             // items and _controls[i] matches _originalItems[i].
-            foreach (IToggleGroupItem item in Items.OfType<IToggleGroupItem>())
+            foreach (IToggleGroupItem item in (Items ?? Enumerable.Empty<object>()).OfType<IToggleGroupItem>())
             {
                 _originalItems.Add(item);
                 ContentControl control = new ContentControl {Content = item};
@@ -129,18 +134,22 @@ namespace Dratanor.UI.WpfControls
                 _islands.Add(island);
 
             }
-            UpdateIslands();
-            UpdateZIndices();
+            UpdateStates();
             // Controls and islands go out as one flat list; OutputItems is only set once both
             // lists are filled and positioned.
             List<object> output = new List<object>(_controls);
             output.AddRange(_islands);
             OutputItems = output;
+            if (_grid != null)
+            {
+                ItemsControlOnLoaded(this, null);
+            }
         }
 
         private void ItemsControlOnLoaded(object sender, RoutedEventArgs args)
         {
             _grid = _itemsControl.GetChildOfType<Grid>();
+            _grid.ColumnDefinitions.Clear();
             // Adds one Auto column per item so Grid.SetColumn indices from Initialize have columns
             // to land in.
             for (int i = 0; i < _originalItems.Count; i++)
