@@ -60,6 +60,20 @@ namespace Dratanor.WebApi
                 @"([0-9]+)\.([0-9]+)\.([0-9]+)\.([0-9]+)", "$1.$2.$3");
         }
 
+        private static dynamic TryParseJson(string content)
+        {
+            if (string.IsNullOrEmpty(content))
+                return null;
+            try
+            {
+                return JsonConvert.DeserializeObject(content);
+            }
+            catch (JsonReaderException)
+            {
+                return null;
+            }
+        }
+
         /// <summary>
         /// Exchanges a token for a bearer access token through the form-encoded "token" grant.
         /// </summary>
@@ -85,13 +99,9 @@ namespace Dratanor.WebApi
             }
 
             // The body is read and parsed before the status check, so error responses carry the
-            // parsed JSON into the exception. A non-JSON body makes DeserializeObject throw a
-            // JsonReaderException instead of the service exception.
+            // parsed JSON into the exception. A non-JSON body parses to null.
             string responseContent = await response.Content.ReadAsStringAsync();
-            if (!string.IsNullOrEmpty(responseContent))
-            {
-                o = JsonConvert.DeserializeObject(responseContent);
-            }
+            o = TryParseJson(responseContent);
 
             if (!response.IsSuccessStatusCode)
                 throw new ResponseErrorException("Authenticate", response, o, responseContent);
@@ -131,10 +141,7 @@ namespace Dratanor.WebApi
             }
 
             string responseContent = await response.Content.ReadAsStringAsync();
-            if (!string.IsNullOrEmpty(responseContent))
-            {
-                o = JsonConvert.DeserializeObject(responseContent);
-            }
+            o = TryParseJson(responseContent);
 
             if (!response.IsSuccessStatusCode)
                 throw new ResponseErrorException("CheckAutoLogin", response, o, responseContent);
@@ -175,10 +182,7 @@ namespace Dratanor.WebApi
             // mapped straight onto CheckVersionResult by property name.
             if (!response.IsSuccessStatusCode)
             {
-                if (!string.IsNullOrEmpty(responseContent))
-                {
-                    o = JsonConvert.DeserializeObject(responseContent);
-                }
+                o = TryParseJson(responseContent);
                 throw new ResponseErrorException("CheckVersion", response, o, responseContent);
             }
 
@@ -209,7 +213,7 @@ namespace Dratanor.WebApi
                 if (!response.IsSuccessStatusCode)
                 {
                     // An empty error body gives a null o, which the exception must tolerate.
-                    dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                    dynamic o = TryParseJson(responseContent);
 
                     throw new ResponseErrorException("CreateTrialLicense", response, o, responseContent);
                 }
@@ -257,10 +261,7 @@ namespace Dratanor.WebApi
             }
 
             string responseContent = await response.Content.ReadAsStringAsync();
-            if (!string.IsNullOrEmpty(responseContent))
-            {
-                o = JsonConvert.DeserializeObject(responseContent);
-            }
+            o = TryParseJson(responseContent);
 
             if (!response.IsSuccessStatusCode)
                 throw new ResponseErrorException("PersistentGrant", response, o, responseContent);
@@ -295,7 +296,7 @@ namespace Dratanor.WebApi
             string responseContent = await response.Content.ReadAsStringAsync();
             if (!response.IsSuccessStatusCode)
             {
-                dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                dynamic o = TryParseJson(responseContent);
 
                 // Only the server's Message field is kept. The status and raw body are dropped,
                 // and a null o yields a null message.
@@ -327,8 +328,8 @@ namespace Dratanor.WebApi
                 HttpResponseMessage response = await s_client.PostAsync("v2/grunt-metric/actionmetric", content);
                 string responseContent = await response.Content.ReadAsStringAsync();
                 // Parsed before the status check even though it is only used on failure; a
-                // non-JSON body throws here.
-                dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                // non-JSON body yields null here.
+                dynamic o = TryParseJson(responseContent);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -389,7 +390,7 @@ namespace Dratanor.WebApi
             {
                 // The body is read only on failure; success responses are ignored.
                 string responseContent = await response.Content.ReadAsStringAsync();
-                dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                dynamic o = TryParseJson(responseContent);
 
                 throw new ResponseErrorException("SendFeedback", response, o, responseContent);
             }
@@ -409,7 +410,7 @@ namespace Dratanor.WebApi
                 if (!response.IsSuccessStatusCode)
                 {
                     string responseContent = await response.Content.ReadAsStringAsync();
-                    dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                    dynamic o = TryParseJson(responseContent);
 
                     throw new ResponseErrorException("SendGruntMetric", response, o, responseContent);
                 }
@@ -454,7 +455,7 @@ namespace Dratanor.WebApi
             }
 
             string responseContent = await response.Content.ReadAsStringAsync();
-            dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+            dynamic o = TryParseJson(responseContent);
 
             if (!response.IsSuccessStatusCode)
             {
@@ -499,7 +500,7 @@ namespace Dratanor.WebApi
                 if (!response.IsSuccessStatusCode)
                 {
                     string responseContent = await response.Content.ReadAsStringAsync();
-                    dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                    dynamic o = TryParseJson(responseContent);
 
                     throw new ResponseErrorException("SendPowerPointMetric", response, o, responseContent);
                 }
@@ -532,7 +533,7 @@ namespace Dratanor.WebApi
                 string responseContent = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
                 {
-                    dynamic o = !string.IsNullOrEmpty(responseContent) ? JsonConvert.DeserializeObject(responseContent) : null;
+                    dynamic o = TryParseJson(responseContent);
 
                     throw new ResponseErrorException("SetReleaseTrack", response, o, responseContent);
                 }
