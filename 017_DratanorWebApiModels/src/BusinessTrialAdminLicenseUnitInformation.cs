@@ -46,7 +46,7 @@ namespace Dratanor.WebApi.Models
       var hashCode = 776187293;
       hashCode = hashCode * -1521134295 + this.Expires.GetHashCode();
       hashCode = hashCode * -1521134295 + this.MemberOverflow.GetHashCode();
-      hashCode = hashCode * -1521134295 + EqualityComparer<ImmutableArray<string>>.Default.GetHashCode(this.Members);
+      hashCode = hashCode * -1521134295 + (this.Members.IsDefault ? 0 : this.Members.Aggregate(17, (h, m) => h * 31 + EqualityComparer<string>.Default.GetHashCode(m)));
       hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.OrganizationName);
       return hashCode;
     }
