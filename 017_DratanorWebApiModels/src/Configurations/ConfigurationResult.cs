@@ -37,16 +37,16 @@ namespace Dratanor.WebApi.Models.Configurations
         }
 
         /// <summary>
-        /// The hash goes through the default comparer of ImmutableArray, which hashes the wrapped
-        /// array reference. Two results that Equals treats as equal can therefore hash differently.
+        /// The hash combines the hashes of the array elements, so two results that Equals treats
+        /// as equal hash the same.
         /// </summary>
         public override int GetHashCode()
         {
             unchecked
             {
                 int hashCode = 123789634;
-                hashCode = (hashCode * -1521134295) + EqualityComparer<ImmutableArray<FeatureFlagState>>.Default.GetHashCode(FeatureFlagStates);
-                hashCode = (hashCode * -1521134295) + EqualityComparer<ImmutableArray<IStylePreference>>.Default.GetHashCode(StylePreferences);
+                hashCode = (hashCode * -1521134295) + (FeatureFlagStates.IsDefault ? 0 : FeatureFlagStates.Aggregate(17, (h, s) => h * 31 + EqualityComparer<FeatureFlagState>.Default.GetHashCode(s)));
+                hashCode = (hashCode * -1521134295) + (StylePreferences.IsDefault ? 0 : StylePreferences.Aggregate(17, (h, p) => h * 31 + EqualityComparer<IStylePreference>.Default.GetHashCode(p)));
                 return hashCode;
             }
         }
