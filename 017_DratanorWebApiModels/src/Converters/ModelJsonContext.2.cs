@@ -89,6 +89,10 @@ namespace Dratanor.WebApi.Models.Converters
         private void ValueTupleByteByteByteByteSerializeHandler(global::System.Text.Json.Utf8JsonWriter writer, global::System.ValueTuple<byte, byte, byte, byte> value)
         {
             writer.WriteStartObject();
+            writer.WriteNumber("item1", value.Item1);
+            writer.WriteNumber("item2", value.Item2);
+            writer.WriteNumber("item3", value.Item3);
+            writer.WriteNumber("item4", value.Item4);
             writer.WriteEndObject();
         }
 
