@@ -77,7 +77,7 @@ namespace Dratanor.WebApi.Models.Converters;
 [JsonSerializable(typeof(SlideGenerationResponse))]
 [JsonSerializable(typeof(ISoftwareMetric))]
 [JsonSerializable(typeof(SoftwareMetric))]
-[JsonSerializable(typeof(Metrics.v2.SoftwareMetric))]
+[JsonSerializable(typeof(Metrics.v2.SoftwareMetric), TypeInfoPropertyName = "SoftwareMetricV2")]
 [JsonSerializable(typeof(ISoftwareMetricEvent))]
 [JsonSerializable(typeof(SoftwareMetricEvent))]
 [JsonSerializable(typeof(ICondition))]
