@@ -92,7 +92,7 @@ public class SoftwareMetricConverterNS : JsonConverter<ISoftwareMetric>
 				jsonObject.Add( "schema", SoftwareMetric.c_schema );
 				jsonObject.Add( "sessionId", JToken.FromObject( metric.SessionId ) );
 				jsonObject.Add( "softwareId", JToken.FromObject( metric.SoftwareId ) );
-				jsonObject.Add( "version", $"{metric.Version.Major}.{metric.Version.Minor}.{metric.Version.Build}" );
+				jsonObject.Add( "version", metric.Version.ToString( metric.Version.Build < 0 ? 2 : 3 ) );
 				WriteOptionalField( jsonObject, "clientId", metric.ClientId );
 				WriteOptionalField( jsonObject, "userId", metric.UserId );
 				jsonObject.Add( "events", JToken.FromObject( metric.Events ) );
