@@ -106,7 +106,7 @@ public sealed class SoftwareMetricConverter: JsonConverter<ISoftwareMetric>
             writer.WriteString("softwareId", v1SoftwareMetric.SoftwareId);
             // Only major, minor and build are written, so a revision component is lost on a round
             // trip.
-            writer.WriteString("version", $"{v1SoftwareMetric.Version.Major}.{v1SoftwareMetric.Version.Minor}.{v1SoftwareMetric.Version.Build}");
+            writer.WriteString("version", v1SoftwareMetric.Version.ToString(v1SoftwareMetric.Version.Build < 0 ? 2 : 3));
             writer.WriteOptionalString("clientId", v1SoftwareMetric.ClientId);
             writer.WriteOptionalString("userId", v1SoftwareMetric.UserId);
             writer.WriteCollection("events", v1SoftwareMetric.Events, options);
