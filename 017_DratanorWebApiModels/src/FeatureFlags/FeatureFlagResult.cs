@@ -34,9 +34,7 @@ namespace Dratanor.WebApi.Models.FeatureFlags
         public override int GetHashCode()
         {
             var hashCode = 250318305;
-            // ImmutableArray's default hash follows the underlying array reference, so arrays with
-            // equal contents may hash differently despite comparing equal.
-            hashCode = hashCode + EqualityComparer<ImmutableArray<FeatureFlagState>>.Default.GetHashCode(FeatureFlagStates);
+            hashCode = hashCode + (FeatureFlagStates.IsDefault ? 0 : FeatureFlagStates.Aggregate(17, (h, s) => h * 31 + EqualityComparer<FeatureFlagState>.Default.GetHashCode(s)));
             return hashCode;
         }
 
