@@ -69,12 +69,13 @@ namespace Dratanor.WebApi.Models.Metrics.v1
         public override bool Equals(object? obj)
         {
             var metric = obj as SoftwareMetric;
-            // ClientId is left out of equality but included in the hash, so metrics differing only
-            // in client id compare equal yet may hash differently.
+            // ClientId is part of both equality and the hash, so metrics differing only in client
+            // id compare unequal.
             return metric != null
                    && SessionId == metric.SessionId
                    && SoftwareId == metric.SoftwareId
                    && Version.Equals(metric.Version)
+                   && ClientId == metric.ClientId
                    && UserId == metric.UserId
                    && Events.SequenceEqual(metric.Events);
         }
