@@ -96,6 +96,9 @@ public sealed class RemoteResourceConverter : JsonConverter<IRemoteResource>
                     }
 
                     break;
+                default:
+                    reader.Skip();
+                    break;
             }
         }
 
