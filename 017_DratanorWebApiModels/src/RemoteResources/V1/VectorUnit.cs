@@ -22,8 +22,7 @@ namespace Dratanor.WebApi.Models.RemoteResources.V1
     public class VectorUnit
     {
         /// <summary>
-        /// Only the path is checked; brush and pen may be null here, though Equals later calls
-        /// Equals on both.
+        /// Only the path is checked; brush and pen may be null.
         /// </summary>
         public VectorUnit(string path, FillRule fillRule, IBrush brush, Pen pen)
         {
@@ -57,12 +56,12 @@ namespace Dratanor.WebApi.Models.RemoteResources.V1
         /// <exclude />
         public override bool Equals(object? obj)
         {
-            // Pen and brush equality rely on their own Equals, so a unit with a null pen or brush
-            // throws here instead of returning false.
+            // Pen and brush equality rely on their own Equals, with a null pen or brush only
+            // equal to another null.
             var vUnit = obj as VectorUnit;
             return vUnit != null
-                   && Pen.Equals(vUnit.Pen)
-                   && Brush.Equals(vUnit.Brush)
+                   && object.Equals(Pen, vUnit.Pen)
+                   && object.Equals(Brush, vUnit.Brush)
                    && FillRule == vUnit.FillRule
                    && Path == vUnit.Path;
         }
