@@ -58,6 +58,9 @@ namespace Dratanor.WebApi.Models.StylePreferences
                         // members fill the tuple in that order.
                         colors = reader.ReadImmutableArray((ref Utf8JsonReader itemReader, JsonSerializerOptions itemOptions) => itemReader.ReadTuple<byte, byte, byte, byte>(("red", "green", "blue", "alpha"), null), options);
                         break;
+                    default:
+                        reader.Skip();
+                        break;
                 }
             }
             // Reached only when input ends before the object closes.
