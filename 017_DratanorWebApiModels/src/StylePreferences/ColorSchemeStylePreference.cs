@@ -51,7 +51,7 @@ namespace Dratanor.WebApi.Models.StylePreferences
             int hashCode = 545442494;
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Type);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Name);
-            hashCode = hashCode * -1521134295 + EqualityComparer<ImmutableArray<IColorScheme>>.Default.GetHashCode(Schemes);
+            hashCode = hashCode * -1521134295 + (Schemes.IsDefault ? 0 : Schemes.Aggregate(17, (h, s) => h * 31 + EqualityComparer<IColorScheme>.Default.GetHashCode(s)));
             return hashCode;
         }
     }
