@@ -40,7 +40,7 @@ namespace Dratanor.WebApi.Models.StylePreferences
             int hashCode = 8686768;
             hashCode = hashCode * -1521134295 + EqualityComparer<Guid>.Default.GetHashCode(Key);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Name);
-            hashCode = hashCode * -1521134295 + EqualityComparer<ImmutableArray<(byte Red, byte Green, byte Blue, byte Alpha)>>.Default.GetHashCode(Colors);
+            hashCode = hashCode * -1521134295 + (Colors.IsDefault ? 0 : Colors.Aggregate(17, (h, c) => h * 31 + c.GetHashCode()));
             return hashCode;
         }
     }
