@@ -27,7 +27,7 @@ namespace Dratanor.WebApi.Models.UserGuide
 
     public override int GetHashCode()
     {
-      return -871708428 + EqualityComparer<ImmutableArray<IWizardStep>>.Default.GetHashCode(Steps);
+      return -871708428 + (Steps.IsDefault ? 0 : Steps.Aggregate(17, (h, s) => h * 31 + EqualityComparer<IWizardStep>.Default.GetHashCode(s)));
     }
   }
 }
