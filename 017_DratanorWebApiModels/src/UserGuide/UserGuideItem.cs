@@ -55,7 +55,7 @@ namespace Dratanor.WebApi.Models.UserGuide
             int hashCode = 1251481322;
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Id);
             hashCode = hashCode * -1521134295 + EqualityComparer<ITrigger>.Default.GetHashCode(Trigger);
-            hashCode = hashCode * -1521134295 + EqualityComparer<ImmutableArray<ICondition>>.Default.GetHashCode(Conditions);
+            hashCode = hashCode * -1521134295 + (Conditions.IsDefault ? 0 : Conditions.Aggregate(17, (h, c) => h * 31 + EqualityComparer<ICondition>.Default.GetHashCode(c)));
             hashCode = hashCode * -1521134295 + EqualityComparer<IContent>.Default.GetHashCode(Content);
             return hashCode;
         }
