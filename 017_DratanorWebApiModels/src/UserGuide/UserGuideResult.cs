@@ -28,6 +28,6 @@ namespace Dratanor.WebApi.Models.UserGuide
         /// Items must match in count, order and per-item equality.
         /// </summary>
         public override bool Equals(object? obj) => obj is UserGuideResult other && Items.SequenceEqual(other.Items);
-        public override int GetHashCode() => -604923257 + EqualityComparer<ImmutableArray<UserGuideItem>>.Default.GetHashCode(Items);
+        public override int GetHashCode() => -604923257 + (Items.IsDefault ? 0 : Items.Aggregate(17, (h, i) => h * 31 + EqualityComparer<UserGuideItem>.Default.GetHashCode(i)));
     }
 }
