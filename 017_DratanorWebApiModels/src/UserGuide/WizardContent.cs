@@ -27,6 +27,6 @@ namespace Dratanor.WebApi.Models.UserGuide
         /// The step order matters, so reordered wizards compare unequal.
         /// </summary>
         public override bool Equals(object? obj) => obj is WizardContent other && Steps.SequenceEqual(other.Steps);
-        public override int GetHashCode() => -871708428 + EqualityComparer<ImmutableArray<IWizardStep>>.Default.GetHashCode(Steps);
+        public override int GetHashCode() => -871708428 + (Steps.IsDefault ? 0 : Steps.Aggregate(17, (h, s) => h * 31 + EqualityComparer<IWizardStep>.Default.GetHashCode(s)));
     }
 }
