@@ -52,8 +52,11 @@ namespace Dratanor.Elements.Artifacts
             builder.Write(c_typeIdentifier);
             builder.Write(Bounds);
             builder.Write(Fill);
-            builder.Write(Stroke.Thickness);
-            builder.Write(Stroke.Color);
+            if (Stroke != null)
+            {
+                builder.Write(Stroke.Thickness);
+                builder.Write(Stroke.Color);
+            }
             builder.Write(StartAngle);
             builder.Write(EndAngle);
 
@@ -67,6 +70,9 @@ namespace Dratanor.Elements.Artifacts
         /// </summary>
         public Rectangle GetDrawBounds()
         {
+            if (Stroke == null)
+                return Bounds;
+
             return Bounds.Inflate(Stroke.Thickness / 2);
         }
     }
