@@ -94,9 +94,9 @@ namespace Dratanor.Elements.Artifacts
 
             for (int tooth = 0; tooth < teeth; tooth++)
             {
-                // Each tooth advances by twice 72 degrees: 0, 144, 288, 72, 216. After the
-                // reordering the span holds 0, 288, 216, 144, 72, which traces the star.
-                var (x, y) = Math.SinCos(tooth * 2 * step);
+                // Each tooth advances by 72 degrees: 0, 72, 144, 216, 288. After the
+                // reordering the span holds 0, 144, 288, 72, 216, which traces the star.
+                var (x, y) = Math.SinCos(tooth * step);
                 x *= radius;
                 // Sine gives x and negated cosine gives y, so tooth 0 points straight up in screen
                 // coordinates, where y grows downward.
@@ -113,12 +113,11 @@ namespace Dratanor.Elements.Artifacts
             }
 
             var bounds = Rectangle.From(points);
-            // Every point is shifted by half the difference between the bounds size and the size
-            // of the points' own box.
-            var offset = Bounds.Size - bounds.Size;
+            // Every point is shifted so that the points' own box is centred on the origin; the
+            // renderer moves them to the centre of the bounds.
             for (var index = 0; index < points.Length; index++)
             {
-                points[index] = new Point(points[index].X + offset.Width / 2f, points[index].Y + offset.Height / 2f);
+                points[index] = new Point(points[index].X - bounds.CenterX, points[index].Y - bounds.CenterY);
             }
 
             return true;
