@@ -80,7 +80,7 @@ namespace Dratanor.Elements.Controls.Shapes
 			// text overflows above and below equally.
 			var yOffset = (bounds.Height - textHeight) / 2d;
 			bounds = new Rectangle( bounds.X, bounds.Y + yOffset, bounds.Width, textHeight );
-			yield return new TextArtifact( bounds, 0, Text, Foreground, TextAlignment, Font, TextTrimming, TextWrapping );
+			yield return new TextArtifact( bounds, ZOrder, Text, Foreground, TextAlignment, Font, TextTrimming, TextWrapping );
 		}
 
 		internal sealed class Node : IElementNode
