@@ -576,7 +576,7 @@ public class GridPanel : Panel
         do
         {
             var measureResult = MeasureCell(data, definitionsU, definitionsV, cell, forceInfinityV);
-            hasDesiredSizeUChanged = IsMeasureResultDifferent(results[cell], measureResult);
+            hasDesiredSizeUChanged |= IsMeasureResultDifferent(results[cell], measureResult);
             results[cell] = measureResult;
 
             // spanning cells are registered in the span store and their desired size is
