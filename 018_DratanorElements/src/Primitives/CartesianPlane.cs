@@ -26,7 +26,7 @@ public class CartesianPlane
         double xMax,
         double yMin,
         double yMax)
-        : this(xMin, xMax, yMin, yMax, AxisDirection.MinToMax, AxisDirection.MaxToMin)
+        : this(xMin, xMax, yMin, yMax, AxisDirection.MinToMax, AxisDirection.MinToMax)
     {
     }
 
@@ -55,7 +55,7 @@ public class CartesianPlane
         YMin = yMin;
         YMax = yMax;
         // Zero comes from the four-argument constructor, so its bounds are all 0, both distances
-        // are 0, X is MinToMax and Y is MaxToMin.
+        // are 0, and X and Y are both MinToMax.
         XAxisDirection = xAxisDirection;
         YAxisDirection = yAxisDirection;
     }
