@@ -18,14 +18,13 @@ public sealed class ParagraphContentIterator(ParagraphContent source) : IDocumen
     private ContentChunk CreateChunk(int start, int length) => new(Source, start, length);
 
     /// <summary>
-    /// Same ordering rule as ParagraphContent.GetRenderingHint: hints are expected sorted by Index.
+    /// Hints may be stored in any order of Index, so every hint is checked.
     /// </summary>
     private RenderingHint? GetRenderingHint()
     {
         foreach (var hint in Source.Hints)
         {
             if (hint.Index == Index) return hint;
-            if (hint.Index > Index) break;
         }
 
         return null;
