@@ -124,7 +124,7 @@ public sealed class SegmentAccumulator
 			stringBuilder.Append(contentChunk.Chunk.GetText().ToString());
 			num += contentChunk.Style.TextWidth;
 			num2 = Math.Max(num2, contentChunk.Style.Ascent);
-			val = Math.Min(num2, contentChunk.Style.Descent);
+			val = Math.Max(val, contentChunk.Style.Descent);
 		}
 		// A merged segment takes its baseline offset, font and color from its first chunk.
 		IContentChunk contentChunk2 = (IContentChunk)queue[start];
