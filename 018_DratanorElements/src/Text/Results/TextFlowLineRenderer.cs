@@ -102,7 +102,9 @@ public sealed class TextFlowLineRenderer
     }
 
     ContentChunk c1 = input.Chunk.Take(length);
-    ChunkStyle s1 = TextFlowLineRenderer.Measure(textMeasurer, c1.GetText(), input.Style.CharacterStyle);
+    CharacterStyle style = input.Style.CharacterStyle;
+    TextMeasureResult measure = textMeasurer.Measure(c1.GetText(), style.Font);
+    ChunkStyle s1 = new(measure, style, BaselineOffset(measure, style.BaselineAlignment));
     return new BoxChunk(c1, s1);
   }
 
