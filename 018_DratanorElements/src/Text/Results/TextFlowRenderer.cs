@@ -151,6 +151,7 @@ public static class TextFlowRenderer
         var renderedHeight = 0.0;
         var isInClippedMode = false;
         var previousIterPos = iterator.Index;
+        var previousIterator = iterator;
 
         while (true)
         {
@@ -174,7 +175,9 @@ public static class TextFlowRenderer
             // Start of the previous line, used to re-render it clipped. previousIterPos becomes
             // the start of this line.
             var eIterPos = previousIterPos;
+            var eIterator = previousIterator;
             previousIterPos = iterator.Index;
+            previousIterator = iterator;
 
             var isFirstLine = builder.Count == 0;
             var flowLine = TextFlowLineRenderer.RenderLine(
@@ -205,6 +208,7 @@ public static class TextFlowRenderer
                     }
 
                     builder.RemoveAt(builder.Count - 1);
+                    iterator = eIterator;
                     iterator.SeekTo(eIterPos);
                     isInClippedMode = true;
                     continue;
