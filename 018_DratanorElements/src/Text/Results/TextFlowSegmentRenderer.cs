@@ -18,7 +18,7 @@ public sealed class TextFlowSegmentRenderer
         var cutIndex = FindCutIndex(text, font, availableWidth, textMeasurer);
 
         // trim back the string so that the ellipsis ends up after any whitespace
-        while (cutIndex > 0 && char.IsWhiteSpace(text[cutIndex]))
+        while (cutIndex > 0 && char.IsWhiteSpace(text[cutIndex - 1]))
         {
             cutIndex--;
         }
@@ -36,6 +36,7 @@ public sealed class TextFlowSegmentRenderer
         // - We want at least two characters justifying the initial split.
         var splitAfter = Math.Min(FindCutIndex(text, font, availableWidth, textMeasurer), text.Length < 2 ? 0 : text.Length - 2);
         var resumeAt = splitAfter;
+        var breakFound = false;
 
         // Search for a better split position. Search backwards to avoid counting from the beginning. Make the search
         // range bounded by the fit length in case the font behaves non-linear (should be rare for non-ligature fonts -
@@ -46,6 +47,7 @@ public sealed class TextFlowSegmentRenderer
             if (char.IsWhiteSpace(text[i]))
             {
                 // Splitting at whitespace drops that whitespace from both parts.
+                breakFound = true;
                 splitAfter = i;
                 resumeAt = i + 1;
                 break;
@@ -53,6 +55,7 @@ public sealed class TextFlowSegmentRenderer
             else if (!whitespaceOnly && s_preferedBreakAfter.Contains(text[i]))
             {
                 // Closing brackets and dashes stay on the first line.
+                breakFound = true;
                 splitAfter = i + 1;
                 resumeAt = i + 1;
                 break;
@@ -60,6 +63,7 @@ public sealed class TextFlowSegmentRenderer
             else if (!whitespaceOnly && s_preferedBreakBefore.Contains(text[i]))
             {
                 // Opening brackets move to the next line.
+                breakFound = true;
                 splitAfter = i;
                 resumeAt = i;
                 break;
@@ -68,7 +72,7 @@ public sealed class TextFlowSegmentRenderer
 
         // No break was found within the fit. Overflow past the width to the next whitespace, so
         // the first part ends in a whole word.
-        if (splitAfter == resumeAt && allowOverflow)
+        if (!breakFound && allowOverflow)
         {
             for (var i = splitAfter; i < text.Length - 2; ++i)
             {
