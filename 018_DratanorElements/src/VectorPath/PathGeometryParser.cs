@@ -295,13 +295,13 @@ public static class PathGeometryParser
 						// Each flag is a single character, so "11" yields two flags with no
 						// separator between them.
 						bool isLargeArc = ReadBool(pathString, ref curIndex);
-						bool isSweepDirectionCounterclockwise = ReadBool(pathString, ref curIndex);
+						bool isSweepDirectionClockwise = ReadBool(pathString, ref curIndex);
 
 						Point LastLocation = lastPoint;
 						lastPoint = ReadPoint(cmd, true, pathString, ref curIndex, formatProvider, lastPoint);
 
-						// A set sweep flag maps to Counterclockwise.
-						var sweepDirection = isSweepDirectionCounterclockwise ? SweepDirection.Counterclockwise : SweepDirection.Clockwise;
+						// A set sweep flag maps to Clockwise.
+						var sweepDirection = isSweepDirectionClockwise ? SweepDirection.Clockwise : SweepDirection.Counterclockwise;
 
 						var newArcSegment = new ArcSegment(LastLocation, lastPoint, sizeOfEllipse, rotation, sweepDirection, isLargeArc);
 						Builder_Segments.Add(newArcSegment);
@@ -314,8 +314,8 @@ public static class PathGeometryParser
 
 				case 'Z':
 				case 'z':
-					// No closing segment is added. Z only ends the figure and moves the current
-					// point back to the figure's first point.
+					// No closing segment is added. Z marks the figure closed, ends it and moves the
+					// current point back to the figure's first point.
 					EnsureFigure(figureStarted);
 					figureStarted = false;
 
@@ -336,7 +336,7 @@ public static class PathGeometryParser
 			{
 				if (figureStarted == false)
 				{
-					Builder_Figures.Add(new Figure(figureIsClosed, figureIsFilled, Builder_Segments.ToImmutable()));
+					Builder_Figures.Add(new Figure(true, figureIsFilled, Builder_Segments.ToImmutable()));
 					Builder_Segments.Clear();
 				}
 			}
