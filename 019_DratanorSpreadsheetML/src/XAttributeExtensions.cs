@@ -39,10 +39,10 @@ public static class XAttributeExtensions
 
     /// <summary>
     /// bool.Parse takes only "True" or "False", in any case, so the "0" and "1" used by Boolean
-    /// data throw.
+    /// data are mapped before it is called.
     /// </summary>
     public static bool? ValueAsBool(this XAttribute attribute) =>
-        attribute.Value == null ? null : bool.Parse(attribute.Value);
+        attribute.Value == null ? null : attribute.Value == "1" || (attribute.Value != "0" && bool.Parse(attribute.Value));
 
     /// <summary>
     /// Enum.Parse is case-sensitive and also takes numeric text, so "2" maps to the third member
