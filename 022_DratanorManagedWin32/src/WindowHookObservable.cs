@@ -15,6 +15,8 @@ public class WindowHookObservable : IObservable<IWindowEvent>
     public WindowHookObservable(HookOptions options)
     {
         var hookType = (Win32.HookType)(options.HookType.HasValue ? (int)options.HookType.Value : (int)Win32.HookType.WH_CALLWNDPROC);
+        if (hookType != Win32.HookType.WH_CALLWNDPROC)
+            throw new ArgumentException("Only WH_CALLWNDPROC is supported.", nameof(options));
         // RefCount installs the hook on the first subscription and removes it when the last one is
         // disposed.
         _observable = Win32HookObservable.Create(hookType, options.HMod, options.ThreadId)
