@@ -13,7 +13,7 @@ public static class WindowObservableExtensions
     public static IObservable<WindowActivateEvent> Activate(this IObservable<IWindowEvent> observable)
     {
         return observable.Where(x => x.Message == Win32.WM.ACTIVATE)
-            .Select(x => new WindowActivateEvent(x.Hwnd, (WindowActivateEventType)x.WParam));
+            .Select(x => new WindowActivateEvent(x.Hwnd, (WindowActivateEventType)((int)x.WParam & 65535)));
     }
 
     public static IObservable<DpiChangedEvent> DpiChanged(this IObservable<IWindowEvent> observable)
