@@ -43,10 +43,10 @@ namespace Dratanor.Library.Serializable.Collections.Ordering
             if (index < 0)
                 index = 0;
 
-            // Clamped to Count + 1 because callers pass one past the item's slot, e.g.
-            // BringForward on index 4 passes 6.
-            if (index > this.CollectionUnderManagement.Count + 1)
-                index = this.CollectionUnderManagement.Count + 1;
+            // Clamped to Count because callers may pass one past the end, e.g.
+            // BringForward on the last index passes Count + 1.
+            if (index > this.CollectionUnderManagement.Count)
+                index = this.CollectionUnderManagement.Count;
 
             
             foreach (var i in list)
