@@ -133,10 +133,12 @@ public class RichCollection<TItem> : IRichCollection<TItem>
 
         var eventArgs = NotifyCollectionChangedEventArgs<TItem>.Reset(oldItems);
         OnCollectionChanged(eventArgs);
+
+        FlushInsertQueue();
     }
 
     /// <summary>
-    /// Queued adds are drained only here, after an insert has been reported.
+    /// Queued adds are drained after any change has been reported, including an insert.
     /// </summary>
     private void OnInserted(int index, TItem item)
     {
@@ -154,6 +156,8 @@ public class RichCollection<TItem> : IRichCollection<TItem>
 
         var eventArgs = NotifyCollectionChangedEventArgs<TItem>.Moved(movedItem, oldIndex, newIndex);
         OnCollectionChanged(eventArgs);
+
+        FlushInsertQueue();
     }
 
     private void OnRemoved(TItem item, int index)
@@ -162,6 +166,8 @@ public class RichCollection<TItem> : IRichCollection<TItem>
 
         var eventArgs = NotifyCollectionChangedEventArgs<TItem>.Removed(item, index);
         OnCollectionChanged(eventArgs);
+
+        FlushInsertQueue();
     }
 
     private void OnReplaced(TItem oldItem, TItem newItem, int index)
@@ -170,6 +176,8 @@ public class RichCollection<TItem> : IRichCollection<TItem>
 
         var eventArgs = NotifyCollectionChangedEventArgs<TItem>.Replaced(oldItem, newItem, index);
         OnCollectionChanged(eventArgs);
+
+        FlushInsertQueue();
     }
 
     /// <summary>
