@@ -165,9 +165,11 @@ public sealed class SimpleProxyCollection<TSource, TProxy> : IEnumerable<TProxy>
     {
         _itemCache.Clear();
 
-        // All proxies are dropped and a single Reset is raised.
+        // All proxies are dropped, a Reset is raised, and the cache is then refilled from the source.
         CollectionChanged?.Invoke(this,
             new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+
+        CopyAllElementsFromSource();
     }
 
     private void SourceOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
