@@ -24,7 +24,8 @@ namespace Dratanor.Library.Serializable.Collections
 
             if (task.IsCompleted)
             {
-                PopulateFromTask(task);
+                if (task.Status == TaskStatus.RanToCompletion)
+                    PopulateFromTask(task);
                 return;
             }
 
@@ -69,7 +70,8 @@ namespace Dratanor.Library.Serializable.Collections
 
         private void Insert(int index, TItem item)
         {
-            _items.Insert(index, item);
+            lock (_locker)
+                _items.Insert(index, item);
             this.OnCollectionChanged(NotifyCollectionChangedEventArgs<TItem>.Inserted(item, index));
         }
 
