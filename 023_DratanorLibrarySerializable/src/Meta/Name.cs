@@ -177,9 +177,9 @@ namespace Dratanor.Library.Serializable.Meta {
         ///     Resets the postfix.
         /// </summary>
         public void ClearPostfix() {
-            // Writes the field directly, bypassing SetBackingField, so no change is reported for
-            // Postfix or Value.
-            _postfix = -1;
+            // Goes through SetBackingField, so a change is reported for Postfix and, through the
+            // binding, for Value.
+            _pos.SetBackingField(ref _postfix, -1, nameof(Postfix));
         }
     }
 }
