@@ -41,9 +41,9 @@ namespace Dratanor.Excel.Services
 			try
 			{
 				excelApp = com_workbook.Application;
-				names = excelApp.Names;
-				// Looked up on the application's Names, so names from other open workbooks can
-				// also match FullName.
+				names = com_workbook.Names;
+				// Looked up on the rented workbook's Names, so only names from that workbook can
+				// match FullName.
 				name = names.Item(rangeHint.FullName);
 
 				// Names.Item can return a sheet-scoped name that has the same text. A

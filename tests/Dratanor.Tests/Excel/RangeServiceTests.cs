@@ -32,7 +32,11 @@ public class RangeServiceTests
             ("Item", (Func<object, object, object, XL.Name>)((index, _, __) =>
                 all.FirstOrDefault(n => n.Name.EndsWith((string)index)) ?? throw new System.Runtime.InteropServices.COMException())),
             ("GetEnumerator", (Func<System.Collections.IEnumerator>)(() => all.GetEnumerator())));
-        FakeHost.Of(book).Members["Application"] = FakeHost.Create<XL.Application>(("Names", names));
+        FakeHost.Of(book).Members["Names"] = names;
+        // Another workbook is active: the application's names are that workbook's.
+        var otherName = FakeHost.Create<XL.Name>(("Name", "Sales"), ("RefersToRange", HostRange(sheet, 7, 7, 1, 1)));
+        FakeHost.Of(book).Members["Application"] = FakeHost.Create<XL.Application>(("Names", FakeHost.Create<XL.Names>(
+            ("Item", (Func<object, object, object, XL.Name>)((_, _, _) => otherName)))));
         var service = new ExcelInteropRangeService();
         var workbook = new Rented(book);
 
