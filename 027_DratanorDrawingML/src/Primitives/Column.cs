@@ -27,8 +27,8 @@ namespace Dratanor.DrawingML.Primitives
 			}
 
 			// Each span and merge attribute is optional and stays null when absent, so null means
-			// unset, not zero. A present attribute must parse as an int or int.Parse throws
-			// FormatException or OverflowException.
+			// unset, not zero. A present attribute must parse as an int (merge attributes may also be
+			// "true" or "false") or int.Parse throws FormatException or OverflowException.
 			int? rowSpan = ReadRowSpan(column);
 			int? gridSpan = ReadGridSpan(column);
 			int? hMerge = ReadHMerge(column);
@@ -74,7 +74,20 @@ namespace Dratanor.DrawingML.Primitives
 			{
 				return null;
 			}
-			return int.Parse(hMerge.Value);
+			return ParseMerge(hMerge.Value);
+		}
+
+		private static int ParseMerge(string value)
+		{
+			if (value == "true")
+			{
+				return 1;
+			}
+			if (value == "false")
+			{
+				return 0;
+			}
+			return int.Parse(value);
 		}
 
 		private static int? ReadRowSpan(XElement column)
@@ -106,7 +119,7 @@ namespace Dratanor.DrawingML.Primitives
 			{
 				return null;
 			}
-			return int.Parse(vMerge.Value);
+			return ParseMerge(vMerge.Value);
 		}
 	}
 }
