@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -75,8 +76,19 @@ public sealed class ApiDataSeriesConverter : JsonConverter<ApiDataSeries>
     }
 
     /// <summary>
-    /// Delegates to the default serializer; this relies on the converter not being registered for
-    /// ApiDataSeries in these options, otherwise it would call itself.
+    /// Writes each public instance property as an object member, serializing the property values
+    /// with these options, so this converter is never asked to write ApiDataSeries again.
     /// </summary>
-    public override void Write(Utf8JsonWriter writer, ApiDataSeries value, JsonSerializerOptions options) => JsonSerializer.Serialize(writer, value, options);
+    public override void Write(Utf8JsonWriter writer, ApiDataSeries value, JsonSerializerOptions options)
+    {
+        writer.WriteStartObject();
+        foreach (var p in typeof(ApiDataSeries).GetProperties(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (p.GetIndexParameters().Length != 0)
+                continue;
+            writer.WritePropertyName(options.PropertyNamingPolicy?.ConvertName(p.Name) ?? p.Name);
+            JsonSerializer.Serialize(writer, p.GetValue(value), options);
+        }
+        writer.WriteEndObject();
+    }
 }
