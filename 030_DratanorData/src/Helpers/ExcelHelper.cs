@@ -366,9 +366,9 @@ public static class ExcelHelper
                 new ConstrainedRowSpan(sr, er));
         }
 
-        // With one letter-number pair this form matches before the row form below, so "R5" gives
-        // column 5 across all rows.
-        match = Regex.Match(rng, @"^[A-Z](?<sc>[0-9]+)(?<endCell>:[A-Z](?<ec>[0-9]+))?$");
+        // With one letter-number pair any letter but the row letter R takes this form, so "C5"
+        // gives column 5 across all rows.
+        match = Regex.Match(rng, @"^(?!R)[A-Z](?<sc>[0-9]+)(?<endCell>:[A-Z](?<ec>[0-9]+))?$");
         if (match.Success)
         {
             int sc = int.Parse(match.Groups["sc"].Value, CultureInfo.InvariantCulture);
@@ -384,9 +384,8 @@ public static class ExcelHelper
                 new FullRowSpan());
         }
 
-        // This form only runs if the column form above failed. Because that form matches the same
-        // text, this branch never returns a result.
-        match = Regex.Match(rng, @"^[A-Z](?<sr>[0-9]+)(?<endCell>:[A-Z](?<er>[0-9]+))?$");
+        // This form takes the row letter R, so "R5" gives row 5 across all columns.
+        match = Regex.Match(rng, @"^R(?<sr>[0-9]+)(?<endCell>:R(?<er>[0-9]+))?$");
         if (match.Success)
         {
             int sr = int.Parse(match.Groups["sr"].Value, CultureInfo.InvariantCulture);
