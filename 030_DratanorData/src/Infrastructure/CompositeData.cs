@@ -260,7 +260,7 @@ public sealed class CompositeData :
         {
             DataOrigin.External => _externalData.GetCell(key),
             DataOrigin.Embedded => _embeddedData.GetCell(key),
-            _ => ContentCell.Empty
+            _ => _crossCuttingData.GetCell(key) ?? ContentCell.Empty
         };
     }
 
