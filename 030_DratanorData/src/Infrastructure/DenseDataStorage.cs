@@ -127,7 +127,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             {
                 var dimension = dimensions[i];
                 var point = insertionPoints[i];
-                var index = IndexOf(current, point, insertAfter);
+                var index = IndexOf(builder.ToImmutable(), point, insertAfter);
 
                 builder.Insert(index, dimension);
             }
