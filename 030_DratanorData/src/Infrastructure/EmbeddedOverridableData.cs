@@ -113,7 +113,7 @@ public sealed class EmbeddedOverridableData : IReadWritableData, IEditableData, 
         if (HasEmbeddedCell(key))
         {
             var newEmbeddedData = _embeddedData.SetCell(key, cell);
-            return new EmbeddedOverridableData(newEmbeddedData, _overlayData);
+            return new EmbeddedOverridableData(newEmbeddedData, _overlayData.ClearCell(key));
         }
 
         // Otherwise, set it in the overlay
