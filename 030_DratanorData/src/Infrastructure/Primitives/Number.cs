@@ -37,14 +37,14 @@ public struct Number
     public double Value => _value;
 
     /// <summary>
-    /// Values are compared approximately, so the hash on the exact double can differ between Number
-    /// values that are equal.
+    /// Values are compared approximately, so the hash is taken from the format alone and equal Number
+    /// values always hash alike.
     /// </summary>
     public bool Equals(Number other)
     {
         return
             Value.IsCloseTo(other.Value)
-            && CompositeFormat.Equals(other.CompositeFormat);
+            && object.Equals(CompositeFormat, other.CompositeFormat);
     }
 
     public override bool Equals(object? obj)
@@ -54,7 +54,7 @@ public struct Number
 
     public override int GetHashCode()
     {
-        return Value.GetHashCode();
+        return _compositeFormat?.GetHashCode() ?? 0;
     }
 
     public bool IsDataEqual(Number other, ContentConfig config)
