@@ -84,6 +84,7 @@ namespace Dratanor.Data.Infrastructure
             // Empty styles are ignored, so one styled run plus plain runs still yields that run's
             // style. Two different non-empty styles give null.
             var uniqueStyles = paragraphs.SelectMany(p => p.Runs.Select(r => r.TextStyle).Where(ts => !ts.Equals(TextStyle.Empty))).Distinct();
+            if (!uniqueStyles.Any() && paragraphs.Any(p => p.Runs.Any())) return TextStyle.Empty;
             return uniqueStyles.Count() == 1 ? uniqueStyles.Single() : null;
         }
 
