@@ -68,6 +68,10 @@ namespace Dratanor.Data
 
 		private void LibraryOnLibraryActivated(IDataLibrary sender, EventArgs args)
 		{
+			if (!_libraries.Contains(sender)) {
+				return;
+			}
+
 			SetActiveLibrary(sender);
 		}
 
