@@ -221,7 +221,7 @@ public sealed class DateTimeParser
 
         private static int GetNumericValue(char digit)
         {
-            // Only '0' to '9' map here. Callers check char.IsDigit first, and any other character
+            // Only '0' to '9' map here. Callers check IsDigit first, and any other character
             // throws rather than returning a value.
             var numericValue = digit - '0'; // Simple conversion from char to int
 
@@ -653,10 +653,10 @@ public sealed class DateTimeParser
             // All four characters must be digits before anything is consumed, so a shorter run
             // such as "202-" is not partly read as a year.
             if (globalIndex + 3 >= pattern.Length ||
-                !char.IsDigit(pattern[globalIndex])
-                || !char.IsDigit(pattern[globalIndex + 1])
-                || !char.IsDigit(pattern[globalIndex + 2])
-                || !char.IsDigit(pattern[globalIndex + 3])
+                !IsDigit(pattern, globalIndex)
+                || !IsDigit(pattern, globalIndex + 1)
+                || !IsDigit(pattern, globalIndex + 2)
+                || !IsDigit(pattern, globalIndex + 3)
             )
             {
                 return false;
@@ -713,7 +713,7 @@ public sealed class DateTimeParser
             year = 0;
             // At least two digits are required. Two more digits are read only when both are
             // present, so "24" and "2024" are accepted.
-            if (globalIndex + 1 >= pattern.Length || !char.IsDigit(pattern[globalIndex]) || !char.IsDigit(pattern[globalIndex + 1]))
+            if (globalIndex + 1 >= pattern.Length || !IsDigit(pattern, globalIndex) || !IsDigit(pattern, globalIndex + 1))
             {
                 return false;
             }
@@ -722,7 +722,7 @@ public sealed class DateTimeParser
                 year = year * 10 + GetNumericValue(pattern[globalIndex++]);
             }
 
-            if (globalIndex + 1 < pattern.Length && char.IsDigit(pattern[globalIndex]) && char.IsDigit(pattern[globalIndex + 1]))
+            if (globalIndex + 1 < pattern.Length && IsDigit(pattern, globalIndex) && IsDigit(pattern, globalIndex + 1))
             {
                 for (var index = 0; index < 2; index++)
                 {
@@ -758,7 +758,7 @@ public sealed class DateTimeParser
                 return false;
             }
 
-            return Char.IsDigit(pattern[index]);
+            return pattern[index] >= '0' && pattern[index] <= '9';
         }
 
         public Boolean IsValidPartSeparator(ReadOnlySpan<Char> pattern, Int32 index)
