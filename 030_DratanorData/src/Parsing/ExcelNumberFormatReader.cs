@@ -174,10 +174,13 @@ namespace Dratanor.Data.Parsing {
 						_reader.Skip(1);
 						i++;
 					} else if (peekValue == c_xlEscape) {
-						// After an escape, any later digit placeholder in the rest of the string
+						// After an escape, any later digit placeholder in the rest of the section
 						// means the comma was a separator, not a scale.
 						for (int j = 0; _reader.CanPeek(j); j++) {
 							char remainingValue = _reader.Peek(j);
+							if (remainingValue == c_xlSectionDivider) {
+								break;
+							}
 							if (remainingValue == c_xlZeroPlaceholder || remainingValue == c_xlHashPlaceholder || remainingValue == c_xlQuestionMarkPlaceholder) {
 								nextScale = 0;
 								break;
