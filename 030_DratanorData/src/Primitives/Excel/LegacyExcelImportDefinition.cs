@@ -89,7 +89,7 @@ public sealed class LegacyExcelImportDefinition : IExcelImportDefinition, IDataE
             return this;
         }
 
-        return Create(address);
+        return new LegacyExcelImportDefinition(address, ReadingInstruction, ReadingStrategy);
     }
 
     /// <inheritdoc />
