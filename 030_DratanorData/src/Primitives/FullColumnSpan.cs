@@ -5,9 +5,9 @@ namespace Dratanor.Data.Primitives;
 public sealed class FullColumnSpan : FullSpan, IColumnDimensionSpan
 {
 	/// <summary>
-	/// The number of worksheet columns, so column indices run 1..17,576.
+	/// The number of worksheet columns, so column indices run 1..16,384.
 	/// </summary>
-	protected override int MaxSpan => 17_576;
+	protected override int MaxSpan => 16_384;
 
 	public FullColumnSpan() { }
 
