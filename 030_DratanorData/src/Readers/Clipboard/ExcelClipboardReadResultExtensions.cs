@@ -30,9 +30,8 @@ namespace Dratanor.Data.Readers.Clipboard
                 var nrValue = nr.Value;
                 var name = nrValue.Name;
                 var hasWorkbookName = workbook.Names.Any(x => x.Name == name);
-                // Only the first worksheet's local names are checked. This throws if the workbook
-                // has no worksheets.
-                var hasLocalName = workbook.Worksheets.First().Names.Any(x => x.Name == name);
+                // The local names of the worksheet the range was pasted from are checked.
+                var hasLocalName = workbook.Worksheets.Any(ws => ws.Name == result.ExcelRange.Worksheet && ws.Names.Any(x => x.Name == name));
 
                 // A name defined at both scopes is resolved by comparing each definition with what
                 // was pasted.
@@ -98,7 +97,7 @@ namespace Dratanor.Data.Readers.Clipboard
         {
             // Only called when both scopes define the name, so First cannot throw here.
             var namedRangeValue = workbook.Names.First(x => x.Name == namedRange.Name).RefersTo;
-            var namedRangeLocal = workbook.Worksheets.First().Names.First(x => x.Name == namedRange.Name).RefersTo;
+            var namedRangeLocal = workbook.Worksheets.First(ws => ws.Name == result.ExcelRange.Worksheet).Names.First(x => x.Name == namedRange.Name).RefersTo;
 
             var (sheetNameWorkbook, rangeStringWorkbook) = ExcelHelper.GetSheetNameAndRange(namedRangeValue);
             var (sheetNameLocal, rangeStringLocal) = ExcelHelper.GetSheetNameAndRange(namedRangeLocal);
