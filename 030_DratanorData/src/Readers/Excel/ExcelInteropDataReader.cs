@@ -268,9 +268,9 @@ namespace Dratanor.Data.Readers.Excel
                         return content;
                     }
 
-                    // When formats are not read, the style is dropped as well and TextStyle.Empty
-                    // is used in place of the supplied textStyle.
-                    return new NumberRun(new Number(d, CompositeNumberFormat.Default), TextStyle.Empty);
+                    // When formats are not read, the number uses the default format and keeps the
+                    // supplied textStyle.
+                    return new NumberRun(new Number(d, CompositeNumberFormat.Default), textStyle);
                 }
                 case bool _ when value is bool:
                     var flag = (bool) value;
