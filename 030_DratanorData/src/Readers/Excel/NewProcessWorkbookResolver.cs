@@ -51,6 +51,7 @@ namespace Dratanor.Data.Readers.Excel
             // it on release.
             ExcelApplication excelApplication = pooledApplication.UnwrapUnsafe();
             Microsoft.Office.Interop.Excel.Workbooks excelWorkbooks = null;
+            bool handedOver = false;
 
             try
             {
@@ -75,7 +76,9 @@ namespace Dratanor.Data.Readers.Excel
               Local: Type.Missing,
               CorruptLoad: Type.Missing);
 
-                return new RentedWorkbook(com_workbook, pooledApplication);
+                RentedWorkbook rentedWorkbook = new RentedWorkbook(com_workbook, pooledApplication);
+                handedOver = true;
+                return rentedWorkbook;
             }
             catch (COMException communicationError) when (communicationError.ErrorCode == RequestedWorkbookWasNotFoundHRESULT)
             {
@@ -86,6 +89,11 @@ namespace Dratanor.Data.Readers.Excel
                 // Only the Workbooks collection is released here; the opened workbook stays
                 // referenced by the RentedWorkbook.
                 Marshal.IfComObjectThenRelease(excelWorkbooks);
+
+                if (!handedOver)
+                {
+                    pooledApplication.Dispose();
+                }
             }
         }
 
