@@ -61,7 +61,7 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             var spanStr = column.Attribute(s_span)?.Value;
 
             double? w = null;
-            if (widthStr != null) { w = double.Parse(widthStr); }
+            if (widthStr != null) { w = double.Parse(widthStr, System.Globalization.CultureInfo.InvariantCulture); }
             // AutoFitWidth defaults to true when absent, unlike Hidden which defaults to false;
             // only the integer 1 enables either flag.
             bool autoFit = true;
