@@ -77,9 +77,9 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             var verticalAlign = font.Attribute(s_verticalAlign)?.Value;
 
             double? s = null;
-            // Size is parsed with the current culture; an absent Size stays null rather than
+            // Size is parsed with the invariant culture; an absent Size stays null rather than
             // taking a point size.
-            if(size != null) { s = double.Parse(size); }
+            if(size != null) { s = double.Parse(size, System.Globalization.CultureInfo.InvariantCulture); }
             // Absent Color means black, matching the "Automatic" handling in ColorConverter.
             Color c = Color.Black;
             if(color != null) { c = ColorConverter.Parse(color); }
