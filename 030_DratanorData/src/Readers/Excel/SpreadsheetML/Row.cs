@@ -97,9 +97,9 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             var isHidden = false;
             if (hidden != null)
             {
-                // Boolean.Parse accepts only "True" or "False" in any letter case, so a value like
-                // "1" throws FormatException.
-                isHidden = Boolean.Parse(hidden);
+                // Hidden is normally the integer 1 or 0; a value like "True" or "False" is still
+                // read by Boolean.Parse.
+                isHidden = Int32.TryParse(hidden, out var hiddenValue) ? hiddenValue == 1 : Boolean.Parse(hidden);
             }
 
             var trueIndex = expectedIndex;
