@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -96,8 +97,8 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             var realExpandedColumnCount = default(Int32?);
             if (expandedColumnCount != null)
             {
-                // Int32.Parse and Double.Parse use the current culture, so a decimal separator in
-                // the file can be read differently on different machines.
+                // Int32.Parse uses the current culture; Double.Parse uses the invariant culture, so a
+                // decimal separator in the file is read the same way on every machine.
                 realExpandedColumnCount = Int32.Parse(expandedColumnCount);
             }
 
@@ -110,13 +111,13 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             var realDefaultColumnWidth = default(Double?);
             if (defaultColumnWidth != null)
             {
-                realDefaultColumnWidth = Double.Parse(defaultColumnWidth);
+                realDefaultColumnWidth = Double.Parse(defaultColumnWidth, CultureInfo.InvariantCulture);
             }
 
             var realDefaultRowHeight = default(Double?);
             if (defaultRowHeight != null)
             {
-                realDefaultRowHeight = Double.Parse(defaultRowHeight);
+                realDefaultRowHeight = Double.Parse(defaultRowHeight, CultureInfo.InvariantCulture);
             }
 
             // Columns and rows are numbered independently, each with its own counter starting at
