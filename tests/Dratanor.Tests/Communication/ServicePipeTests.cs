@@ -85,6 +85,40 @@ public sealed class ServicePipeTests
         }
     }
 
+    [Theory]
+    [InlineData(0, 200_000)] // a message longer than one read of the pipe
+    [InlineData(1700, 10)] // an answer that comes after the server's read timeout
+    public async Task A_long_or_late_answer_reaches_the_client_whole(int delay, int length)
+    {
+        var service = CreateService();
+        var factory = new BinarySerializationIOFactory();
+        string address = NewAddress();
+        var server = new ServiceServer(service, factory, address);
+        var client = new ServiceClient(service, factory, address);
+        string path = new('x', length);
+        client.RequestReceived.Add((_, args) =>
+        {
+            Thread.Sleep(delay);
+            args.AddResponse(new GetClipboardDataResponse(new ExcelClipboardData { Path = path }));
+        }, weak: false);
+
+        server.Start();
+        try
+        {
+            await client.StartAsync();
+            await CountReaches(server, 1);
+
+            ServiceRequestResponse response = await client.SendAsync(new GetClipboardDataRequest());
+
+            Assert.Equal(path, Assert.IsType<ExcelClipboardData>(response.Expect<GetClipboardDataResponse>().ClipboardData).Path);
+            await client.StopAsync();
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     [Fact]
     public async Task A_client_that_cannot_be_called_back_is_refused_with_an_error_response()
     {
