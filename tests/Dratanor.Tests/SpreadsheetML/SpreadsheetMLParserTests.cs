@@ -71,6 +71,18 @@ public sealed class SpreadsheetMLParserTests
     }
 
     [Fact]
+    public void A_hidden_row_and_column_written_as_one_are_read_as_hidden()
+    {
+        var xml = c_workbook.Replace("<Table>", "<Table><Column ss:Hidden=\"1\"/><Column ss:Hidden=\"0\"/>")
+            .Replace("<Row>", "<Row ss:Hidden=\"1\">");
+
+        var table = SpreadsheetMLParser.ReadSpreadSheetML(XDocument.Parse(xml)).Worksheets[0].Table;
+
+        Assert.Equal([true, false], table.Columns.Select(c => c.Hidden));
+        Assert.All(table.Rows, r => Assert.True(r.Hidden));
+    }
+
+    [Fact]
     public void A_cell_with_data_of_no_type_is_refused()
     {
         var xml = c_workbook.Replace("<Data ss:Type=\"Boolean\">1</Data>", "<Data>1</Data>");
