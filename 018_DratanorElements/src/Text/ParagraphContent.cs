@@ -11,15 +11,13 @@ public sealed record ParagraphContent(string Text, CharacterStyle Style, Immutab
     }
 
     /// <summary>
-    /// Relies on Hints being in ascending Index order: the loop stops at the first hint that starts
-    /// past index.
+    /// Hints may be stored in any order of Index, so every hint is checked.
     /// </summary>
     public RenderingHint? GetRenderingHint(int index)
     {
         foreach (var hint in Hints)
         {
             if (hint.Index == index) return hint;
-            if (hint.Index > index) break;
         }
 
         return null;
