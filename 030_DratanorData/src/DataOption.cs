@@ -4,7 +4,7 @@ namespace Dratanor.Data;
 
 /// <summary>
 /// Equality depends only on Key, so two options with the same key but different names compare
-/// equal. GetHashCode is not overridden here, so hashed collections still use reference identity.
+/// equal.
 /// </summary>
 public sealed class DataOption : IEquatable<DataOption>
 {
@@ -32,4 +32,8 @@ public sealed class DataOption : IEquatable<DataOption>
 
         return Key.Equals(other.Key);
     }
+
+    public override bool Equals(object? obj) => Equals(obj as DataOption);
+
+    public override int GetHashCode() => Key.GetHashCode();
 }
