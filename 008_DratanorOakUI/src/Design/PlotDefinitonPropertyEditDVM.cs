@@ -19,9 +19,9 @@ namespace Dratanor.Oak.UI.Design
         {
             // Same three colours as the chart creation sample, built in a separate static array.
             s_colors = ImmutableArray.Create<global::Grunt.Chromatics.Color>(
-                (Color)ColorConverter.ConvertFromString("#65BBD4"),
-                (Color)ColorConverter.ConvertFromString("#3385B1"),
-                (Color)ColorConverter.ConvertFromString("#172073")
+                Color.FromString("#65BBD4"),
+                Color.FromString("#3385B1"),
+                Color.FromString("#172073")
                 );
         }
         public PlotDefinitionButtonPosition ButtonPosition { get; set; }
