@@ -77,7 +77,16 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Templates
                 // whole file even on a cache hit.
                 var checksum = _fileSystem.GenerateChecksum(localFilePath);
                 var cachedFilePath = System.IO.Path.ChangeExtension(localFilePath, c_extension);
-                var metadata = Get(cachedFilePath);
+                PresentationMetaData metadata;
+                try
+                {
+                    metadata = Get(cachedFilePath);
+                }
+                catch (Exception)
+                {
+                    // An unreadable cache file is treated like a missing one and gets rewritten.
+                    metadata = null;
+                }
                 
                 // A missing cache file or one from a different version of the presentation falls
                 // through to a fresh read.
