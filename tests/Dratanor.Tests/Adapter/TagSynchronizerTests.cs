@@ -131,4 +131,15 @@ public sealed class TagSynchronizerTests
         synchronizer.Stamp(new System.Version(20, 19, 35, 0));
         Assert.Equal(new System.Version(20, 19, 35, 0), Create(tags).GetSavedVersion());
     }
+
+    [Fact]
+    public void A_short_value_that_starts_like_a_chunk_header_is_read_back_as_written()
+    {
+        var tags = new Tags();
+        var adapter = new ChunkedTagAdapter(new SimpleTagAdapter(tags), short.MaxValue);
+
+        adapter.SetValue("GRUNT-X-RANGE", "-1-2");
+
+        Assert.Equal("-1-2", adapter.GetValue("GRUNT-X-RANGE"));
+    }
 }
