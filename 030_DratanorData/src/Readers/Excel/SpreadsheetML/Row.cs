@@ -83,7 +83,7 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             var width = default(Double?);
             if (height != null)
             {
-                width = Double.Parse(height);
+                width = Double.Parse(height, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             // AutoFitHeight defaults to true and becomes true only when the attribute parses to
