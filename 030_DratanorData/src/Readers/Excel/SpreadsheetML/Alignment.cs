@@ -90,9 +90,7 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
             // ulong.Parse rejects negative indents and values above ulong.MaxValue.
             if (indentValue != null) { indent = ulong.Parse(indentValue); }
             double? rotate = null;
-            // double.Parse uses the current culture, so a "," decimal separator culture reads
-            // "1.5" differently than the file intends.
-            if (rotateValue != null) { rotate = double.Parse(rotateValue); }
+            if (rotateValue != null) { rotate = double.Parse(rotateValue, System.Globalization.CultureInfo.InvariantCulture); }
 
             return new Alignment(horizontal, vertical, indent, rotate, wrapText, verticalText);
         }
