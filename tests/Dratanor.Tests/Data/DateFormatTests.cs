@@ -1,5 +1,6 @@
 using System.Globalization;
 using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.Parsing;
 using Dratanor.Data.TextRendering;
 using Xunit;
 
@@ -52,5 +53,13 @@ public sealed class DateFormatTests
     public void A_digit_placeholder_is_refused()
     {
         Assert.Throws<ArgumentException>(() => Render("yyyy 0"));
+    }
+
+    [Fact]
+    public void A_date_written_in_other_digits_than_0_to_9_is_not_parsed_and_throws_nothing()
+    {
+        var parser = new DateTimeParser(new CultureBasedDateOrderInference());
+
+        Assert.False(parser.TryParse("٢٠٢٤-٠٣-٠٥", CultureInfo.GetCultureInfo("en-US"), out _));
     }
 }

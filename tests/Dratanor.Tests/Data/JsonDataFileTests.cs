@@ -66,4 +66,16 @@ public sealed class JsonDataFileTests : IDisposable
 
         Assert.Contains(_path, error.Message);
     }
+
+    [Fact]
+    public void A_data_series_is_written_as_json_and_read_back()
+    {
+        var options = ApiDataV1JsonContext.Default.Options;
+
+        var json = System.Text.Json.JsonSerializer.Serialize(new ApiDataSeries("north", ["North", 0.5]), options);
+        var read = System.Text.Json.JsonSerializer.Deserialize<ApiDataSeries>(json, options)!;
+
+        Assert.Equal("north", read.Name);
+        Assert.Equal(new object[] { "North", 0.5 }, read.Values);
+    }
 }

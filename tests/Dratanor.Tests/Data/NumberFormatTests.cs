@@ -62,4 +62,21 @@ public sealed class NumberFormatTests
             CultureInfo.CurrentCulture = previous;
         }
     }
+
+    [Fact]
+    public void A_thousands_scaled_section_with_an_escaped_suffix_stays_scaled_before_another_section()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            var parser = new ExcelDataParser(new ExcelNumberFormatParser());
+
+            Assert.Equal("1500K", parser.ParseDouble(1500000, TextStyle.Empty, "0,\\K;-0,\\K").ToPlainText());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
+    }
 }
