@@ -23,9 +23,9 @@ public sealed class ExcelAddressResolver : IExcelAddressResolver
         {
             var name = namedRange.Name;
             var workbookScoped = xmlSpreadsheetWorkbook.Names.Any(x => x.Name == name);
-            // Only the first worksheet's names count as worksheet scope.
+            // The names of the worksheet the range was taken from count as worksheet scope.
             var worksheetScoped =
-                xmlSpreadsheetWorkbook.Worksheets.First().Names.Any(x => x.Name == name);
+                xmlSpreadsheetWorkbook.Worksheets.Any(ws => ws.Name == specificExcelRange.Worksheet && ws.Names.Any(x => x.Name == name));
             if (workbookScoped && worksheetScoped)
             {
                 result = Tiebreak(specificExcelRange, namedRange, xmlSpreadsheetWorkbook);
@@ -54,7 +54,7 @@ public sealed class ExcelAddressResolver : IExcelAddressResolver
     private Dratanor.Data.Readers.Excel.NamedRange Tiebreak(SpecificExcelRange excelRange, Dratanor.Data.Readers.Excel.NamedRange namedRange, Workbook workbook)
     {
         var workbookRefersTo = workbook.Names.First(x => x.Name == namedRange.Name).RefersTo;
-        var worksheetRefersTo = workbook.Worksheets.First().Names.First(x => x.Name == namedRange.Name).RefersTo;
+        var worksheetRefersTo = workbook.Worksheets.First(ws => ws.Name == excelRange.Worksheet).Names.First(x => x.Name == namedRange.Name).RefersTo;
 
         var (sheetname1, reference1) = ExcelHelper.GetSheetNameAndRange(workbookRefersTo);
         var (sheetname2, reference2) = ExcelHelper.GetSheetNameAndRange(worksheetRefersTo);
