@@ -210,7 +210,7 @@ namespace Dratanor.Oak.UI.ViewModels.PageObjects
 			// Rows are keyed by series key, so an existing editor is updated in place rather than
 			// recreated, and the bound list is sorted by Index so reorders show up. DisposeMany
 			// disposes editors when they leave the set.
-			IDisposable subscription = cds.ToObservableChangeSet(x => x.Result.Key).TransformWithInlineUpdate(x => new ChartDataSeryEditorVM(x, pageObjectKey, _commands), (vm, data) => vm.Update(data)).Sort(comparer).Bind(out _series).DisposeMany().Subscribe();
+			IDisposable subscription = cds.EditDiff(x => x.Result.Key).TransformWithInlineUpdate(x => new ChartDataSeryEditorVM(x, pageObjectKey, _commands), (vm, data) => vm.Update(data)).Sort(comparer).Bind(out _series).DisposeMany().Subscribe();
 			// The panel's environment is tied to the chart being deselected or removed.
 			EnvironmentTrigger = new Dratanor.Oak.Core.Behavior.CompositeEnvironmentTrigger(new IEnvironmentTrigger[] { new PageObjectDeselectedEnvironmentTrigger(pageObjectKey, _selectionPipeline), PageObjectRemovedEnvironmentTrigger.Create(_resultInspector, pageObjectKey) });
 
