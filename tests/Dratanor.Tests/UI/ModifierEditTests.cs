@@ -1,9 +1,14 @@
+using Dratanor.Data.Localization;
 using Dratanor.Data.NumberFormatting;
 using Dratanor.Data.Parsing;
+using Dratanor.Data.TextRendering;
+using Dratanor.Dynamic.Settings;
 using Dratanor.Library.Commands;
+using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.Modification;
 using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.UI.ViewModels.Modifiers;
+using Dratanor.Oak.UI.ViewModels.PropertyEdits;
 using Xunit;
 
 namespace Dratanor.Tests.UI;
@@ -39,5 +44,33 @@ public class ModifierEditTests
 
         Assert.Empty(sent);
         Assert.Same(modifier, editor.Modifier);
+    }
+
+    [Fact]
+    public void ARotationPickedInTheGroupStaysTheModifiersRotationWhenTheGroupClearsThePreviousOne()
+    {
+        var modifier = new TextRotationModifier(ModifierCore.Create(), ModableValue<double>.Manual(0.0));
+        var editor = new TextRotationModifierVM(modifier);
+        var sent = new List<IModifier>();
+        editor.SetValueCommand = new RelayCommand<IModifier>(sent.Add);
+        var rotation = (TextRotationPropertyEditVM)editor.RotationProperty.Content;
+
+        // The view's option group checks the picked option, then clears the one checked before.
+        rotation.Is90 = true;
+        rotation.Is0 = false;
+
+        Assert.Equal(90.0, Assert.IsType<TextRotationModifier>(sent.Last()).TextRotation.Value);
+    }
+
+    [Fact]
+    public void ADateFormatWithAnEmptyManualPatternOpensWithNoPresetSelected()
+    {
+        var modifier = DateTimeFormatModifier.Default.WithPattern(ModableValue<string>.Manual(""))
+            .WithLocalization(ModableValue<LocalizationInfo>.Manual(LocalizationInfo.Invariant));
+
+        var editor = new DateTimePatternPropertyEditVM(modifier, null!, new DateTimePresetContainer(), new DateTimeInvariantTextRenderer(),
+            SettingMode.Automatic, SettingMode.Manual);
+
+        Assert.Null(editor.SelectedOption);
     }
 }
