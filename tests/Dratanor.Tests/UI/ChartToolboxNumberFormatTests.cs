@@ -7,6 +7,7 @@ using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.SyntaxStructure;
 using Dratanor.Oak.Core.SyntaxStructure.Properties;
 using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties;
+using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Sources;
 using Xunit;
 
 namespace Dratanor.Tests.UI;
@@ -46,5 +47,25 @@ public sealed class ChartToolboxNumberFormatTests
 
         decimals.DecreaseDecimalsCommand.Execute(null);
         Assert.Equal(before + 1, TotalLabelDecimals(session, key));
+    }
+
+    [Fact]
+    public void The_percent_button_clicked_while_the_chart_shows_no_labels_formats_the_labels_it_shows_next()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new ChartToolboxCommandTests.Session(key);
+        // The button over the source and a context of its own, as the chart toolbox's number format controls set it.
+        var percent = new PercentNumberFormatToggleButtonVM();
+        percent.Set(new ChartToolboxNumberFormatValueSource(key, session.Plot(key), session.Commands, session.Inspector,
+            ImmutableArray.Create<IStaticCustomizationTarget>(new AllSeriesLabelCustomizationTarget(), new AllTotalLabelsCustomizationTarget())),
+            new ToolboxNumberFormatContext());
+        Assert.False(percent.IsChecked);
+
+        percent.IsChecked = true;
+        new BarTotalLabelsToggleVM(session.Plot(key), key, session.Commands).State = true;
+
+        // One history step for the format, one for the totals, which show in percent.
+        Assert.Equal(2, session.History.CurrentCount);
+        Assert.True(percent.IsChecked);
     }
 }
