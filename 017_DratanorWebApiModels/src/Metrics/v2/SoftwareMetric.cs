@@ -68,12 +68,11 @@ namespace Dratanor.WebApi.Models.Metrics.v2
         public override bool Equals(object? obj)
         {
             var metric = obj as SoftwareMetric;
-            // ClientId is left out of equality but included in the hash, so two metrics differing
-            // only in client id compare equal yet may hash differently.
             return metric != null
                    && SessionId == metric.SessionId
                    && SoftwareId == metric.SoftwareId
                    && Version.Equals(metric.Version)
+                   && ClientId == metric.ClientId
                    && UserId == metric.UserId
                    && Events.SequenceEqual(metric.Events);
         }
