@@ -88,6 +88,9 @@ namespace Dratanor.WebApi.Models.Converters
                     case "youtubeId":
                         youtubeId = reader.GetString();
                         break;
+                    default:
+                        reader.Skip();
+                        break;
                 }
             }
 
