@@ -94,6 +94,9 @@ public sealed class RemoteResourceQueryResultConverter : JsonConverter<RemoteRes
                     case "resourceType":
                         resourceType = (RemoteResourceType)reader.GetInt32();
                         break;
+                    default:
+                        reader.Skip();
+                        break;
                 }
             }
         }
