@@ -4,6 +4,7 @@ using Dratanor.WebApi.Models;
 using Dratanor.WebApi.Models.Configurations;
 using Dratanor.WebApi.Models.Converters;
 using Dratanor.WebApi.Models.FeatureFlags;
+using Dratanor.WebApi.Models.Metrics;
 using Dratanor.WebApi.Models.RemoteResources;
 using Dratanor.WebApi.Models.RemoteResources.Primitives;
 using Dratanor.WebApi.Models.RemoteResources.V1;
@@ -93,6 +94,44 @@ public class ModelJsonTests
 
         Assert.Equal(result, read);
         Assert.Equal(RemoteResourceType.Icon, read.RemoteResource.ResourceType);
+    }
+
+    [Fact]
+    public void AUnitWithoutAPenStillCompares()
+    {
+        var image = new VectorImage(RemoteResourceType.Icon, 20, 30, ImmutableArray.Create(
+            new VectorUnit("M0 0L1 1Z", FillRule.Nonzero, new SolidColorBrush(new Color(1, 2, 3, 4)), null)));
+        var result = new RemoteResourceResult("id-1", "Square", image);
+
+        Assert.Equal(result, RoundTrip(result, ModelJsonContext.Default.RemoteResourceResult));
+    }
+
+    [Fact]
+    public void UnknownPropertiesWithNestedValuesAreSkipped()
+    {
+        const string extra = "\"extra\":{\"name\":\"x\",\"list\":[1,{\"a\":2}]}";
+        var key = Guid.NewGuid();
+
+        Assert.Equal(new DiscreteColorScheme(key, "Brand", ImmutableArray.Create(((byte)1, (byte)2, (byte)3, (byte)4))),
+            JsonSerializer.Deserialize("{\"type\":\"discrete-colorscheme\"," + extra + ",\"key\":\"" + key + "\",\"name\":\"Brand\",\"colors\":[{\"red\":1,\"green\":2,\"blue\":3,\"alpha\":4}]}",
+                ModelJsonContext.Default.IColorScheme));
+        Assert.Equal(new MediaContent(RemoteResourceType.Logo, MediaType.Png, new byte[] { 1, 2 }),
+            JsonSerializer.Deserialize("{\"schema\":\"urn:schemas-grunt:remoteresources.mediacontent.v1\"," + extra + ",\"resourceType\":0,\"mediaType\":" + (int)MediaType.Png + ",\"mediaBytes\":\"AQI=\"}",
+                ModelJsonContext.Default.IRemoteResource));
+        Assert.Equal(new ImageWizardStep("text", "img", "next"),
+            JsonSerializer.Deserialize("{\"type\":\"image\"," + extra + ",\"text\":\"text\",\"imageId\":\"img\",\"nextText\":\"next\"}", ModelJsonContext.Default.IWizardStep));
+        Assert.Equal(new RemoteResourceQueryResult(ImmutableArray.Create(("id", "Name", RemoteResourceType.Icon))),
+            JsonSerializer.Deserialize("{\"resources\":[{\"identifier\":\"id\"," + extra + ",\"friendlyName\":\"Name\",\"resourceType\":1}]}",
+                ModelJsonContext.Default.RemoteResourceQueryResult));
+    }
+
+    [Fact]
+    public void AMetricWithATwoPartVersionReadsBack()
+    {
+        ISoftwareMetric metric = Dratanor.WebApi.Models.Metrics.v1.SoftwareMetric.Create("session", "software", new Version(2024, 3), "client", "user");
+
+        Assert.Equal(metric, RoundTrip(metric, ModelJsonContext.Default.ISoftwareMetric));
+        Assert.Equal(metric, Newtonsoft.Json.JsonConvert.DeserializeObject<ISoftwareMetric>(Newtonsoft.Json.JsonConvert.SerializeObject(metric)));
     }
 
     [Fact]
