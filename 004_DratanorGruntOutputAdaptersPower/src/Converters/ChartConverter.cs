@@ -227,7 +227,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Converters
             // Series are written first. The category column is filled afterwards and leaves the
             // corner cell untouched.
             PopulateSeries(builder, chartData.Series, categoryCount);
-            PopulateCategoryNames(builder, chartData.CategoryNames);
+            PopulateCategoryNames(builder, chartData.CategoryNames.Take(categoryCount).ToArray());
 
             var key = _dataServiceKeyGenerator.GetNext();
             // These counts add one for the header row and column, matching the size of the builder
@@ -308,9 +308,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Converters
 
                 for (int j = 0; j < categoryCount; j++)
                 {
-                    // Reads exactly categoryCount values from each series and writes them below
-                    // that series' name.
-                    builder[j + 1, i + 1] = new ContentCell(s.Data[j], InteriorStyle.Empty);
+                    // Writes categoryCount cells below that series' name, empty past the end of a
+                    // shorter series.
+                    builder[j + 1, i + 1] = new ContentCell(j < s.Data.Length ? s.Data[j] : EmptyRun.Default, InteriorStyle.Empty);
                 }
             }
         }
