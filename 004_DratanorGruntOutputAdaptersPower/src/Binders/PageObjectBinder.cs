@@ -231,7 +231,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders {
             }
 
             // Return a merged task
-            return isleRenderingTask.ContinueWith(x => new PageObjectBinderHandleResult(pageObject, renderResult, x.Result), TaskContinuationOptions.OnlyOnRanToCompletion);
+            return isleRenderingTask.ContinueWith(x => new PageObjectBinderHandleResult(pageObject, renderResult, x.Result));
         }
 
         public void HandleEnd(PageObjectBinderHandleResult taskResult, GatedProjectPipelineSource source)
