@@ -75,4 +75,57 @@ public class ChartDataConverterTests
             ],
             Cells(service));
     }
+
+    [Fact]
+    public void A_series_shorter_than_the_others_leaves_its_missing_cells_empty()
+    {
+        var chart = new Series([
+            Sery("Sales", [10.0, 20.0, 30.0], ["Q1", "Q2", "Q3"]),
+            Sery("Costs", [5.0, 15.0], ["Q1", "Q2"])]);
+
+        var service = ChartDataConverter.GetDataService(ChartDataConverter.GetChartDataPack(chart), DataServiceKey.CreateUnique());
+
+        Assert.Equal(
+            [
+                ["", "Q1", "Q2", "Q3"],
+                ["Sales", "10", "20", "30"],
+                ["Costs", "5", "15", ""]
+            ],
+            Cells(service));
+    }
+
+    [Fact]
+    public void A_doughnut_charts_two_series_are_inverted_into_one_series_a_point()
+    {
+        var chart = new Series([
+            Sery("Sales", [10.0, 20.0, 30.0], ["Q1", "Q2", "Q3"]),
+            Sery("Costs", [5.0, 15.0, 25.0], ["Q1", "Q2", "Q3"])]);
+
+        var pack = ChartDataConverter.InvertDataPack(ChartDataConverter.GetChartDataPack(chart));
+        var service = ChartDataConverter.GetDataService(pack, DataServiceKey.CreateUnique());
+
+        Assert.Equal(
+            [
+                ["", "Sales", "Costs"],
+                ["Q1", "10", "5"],
+                ["Q2", "20", "15"],
+                ["Q3", "30", "25"]
+            ],
+            Cells(service));
+    }
+
+    [Fact]
+    public void A_scatter_point_without_an_x_value_is_dropped()
+    {
+        var chart = new Series([Sery("A", [1.0, 2.0], [10.0])]);
+
+        var service = ChartDataConverter.GetDataService(ChartDataConverter.GenerateRawDataScatter(chart), DataServiceKey.CreateUnique());
+
+        Assert.Equal(
+            [
+                ["Label", "X", "Y", "Size", "Group"],
+                ["A", "10", "1", "", "A"]
+            ],
+            Cells(service));
+    }
 }
