@@ -156,7 +156,7 @@ namespace Dratanor.Office
                     {
                         // If anything fails after the native range is obtained, the finally block
                         // releases it. Once the wrapper is tracked, it owns the release.
-                        com_inner = _com_textRange.get_Characters(from, to);
+                        com_inner = _com_textRange.get_Characters(from, to - from + 1);
                         var t = new TextRange2(com_inner, _comRelease, _dispatcherGuard);
                         w = new TextRangeDisposableDecorator(t, this);
                         _detachedCharacterRanges.Add(w);
