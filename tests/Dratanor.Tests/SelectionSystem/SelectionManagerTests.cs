@@ -132,6 +132,21 @@ public class SelectionManagerTests
     }
 
     [Fact]
+    public void AHandlerThatThrowsDoesNotBlockLaterChanges()
+    {
+        bool fail = true;
+        _listener.SubscribeStrong<ISelectionEventProvider, SelectionAddedEventArgs>(_manager.SelectionAdded,
+            (_, _) => { if (fail) throw new NotSupportedException(); });
+
+        Assert.Throws<NotSupportedException>(() => _manager.Select(new TestSelection("a")));
+        fail = false;
+        _manager.Select(new TestSelection("b"));
+
+        Assert.False(_manager.IsChanging);
+        Assert.True(_manager.IsSelected(new TestSelection("b")));
+    }
+
+    [Fact]
     public void ATypeMonitorSeesAndSelectsOnlyItsType()
     {
         var monitor = new SelectionTypeMonitorSelectionService<OtherSelection>(_manager);
