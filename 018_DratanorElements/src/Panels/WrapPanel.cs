@@ -162,19 +162,18 @@ public class WrapPanel : Panel
 
                 v += curLineSize.V;
                 curLineSize = sz;
+                firstInLine = i;
 
-                // An oversize child gets its own line. ++i moves past it, so the loop's own ++i
-                // then goes on to the child after it.
+                // An oversize child gets its own line, and the next line starts after it.
                 if (sz.U.GreaterThan(panelSize.U)) //The element is wider then the constraint - give it a separate line                    
                 {
                     startU = ComputeStartU(LineAlignment, panelSize.U, sz.U);
-                    singleLine = ArrangeLine(orientation, measureResult, v, sz.V, i, ++i, useItemU, itemU, startU);
+                    singleLine = ArrangeLine(orientation, measureResult, v, sz.V, i, i + 1, useItemU, itemU, startU);
                     arrangedChildren.AddRange(singleLine);
                     v += sz.V;
                     curLineSize = new UVSize(orientation);
+                    firstInLine = i + 1;
                 }
-                // The next line starts at i; after an oversize child that is the child after it.
-                firstInLine = i;
             }
             else //Continue to accumulate a line
             {
