@@ -2,6 +2,7 @@ using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.DrawingML.Primitives;
 using System.Collections.Immutable;
+using System.Globalization;
 using System.Linq;
 using Paragraph = Dratanor.Data.Infrastructure.Paragraph;
 using Text = Dratanor.Data.Infrastructure.Text;
@@ -17,18 +18,18 @@ public sealed class DrawingMLTableReader : IDrawingMLTableReader
         string text = run.Text.Value;
         // Every integer string also parses as a double, so this branch catches integers too and
         // the integer branch below is reached only when double parsing fails.
-        if (double.TryParse(text, out double d)) // Number.
+        if (double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double d)) // Number.
         {
             return new NumberRun(new Number(d, Data.NumberFormatting.CompositeNumberFormat.Default),
                 TextStyle.Empty);
         }
-        if (int.TryParse(text, out int i)) // Integer.
+        if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) // Integer.
         {
             return new NumberRun(new Number(i, Data.NumberFormatting.CompositeNumberFormat.Default),
                 TextStyle.Empty);
         }
-        // Parsing uses the current culture, so whether a string such as "1,5" becomes a number
-        // depends on the machine's culture settings.
+        // Parsing uses the invariant culture, so whether a string such as "1,5" becomes a number
+        // does not depend on the machine's culture settings.
         return new TextRun(text, TextStyle.Empty); // Else text.
     }
     private Text ReadCell(TextBody textBody)
