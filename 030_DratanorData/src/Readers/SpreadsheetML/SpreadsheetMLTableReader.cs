@@ -94,7 +94,7 @@ namespace Dratanor.Data.Readers.SpreadsheetML {
 			// If number formats are not to be read, then return the number as it is
 			if (numberFormatReading == NumberFormatReading.None)
 				// Return the number using the default number format
-				return Infrastructure.Text.FromInline(new NumberRun(new Number(number, CompositeNumberFormat.Default), TextStyle.Empty));
+				return Infrastructure.Text.FromInline(new NumberRun(new Number(number, CompositeNumberFormat.Default), textStyle));
 			// Otherwise read it with the cell's number format:
 			string format = GetNumberFormat(style);
 			return _excelDataParser.ParseDouble(number, textStyle, format);
