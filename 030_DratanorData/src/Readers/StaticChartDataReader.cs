@@ -56,10 +56,9 @@ public sealed class StaticChartDataReader : IDataReader
     /// </summary>
     public StaticChartDataReader(int cols, int rows)
     {
-        // Zero or negative sizes are rejected here; sizes other than four are not checked against
-        // the fixed layout.
-        if (cols <= 0) { throw new ArgumentOutOfRangeException(nameof(cols)); }
-        if (rows <= 0) { throw new ArgumentOutOfRangeException(nameof(rows)); }
+        // Sizes other than four are rejected here, since they cannot match the fixed layout.
+        if (cols != s_columnKeys.Length) { throw new ArgumentOutOfRangeException(nameof(cols)); }
+        if (rows != s_rowKeys.Length) { throw new ArgumentOutOfRangeException(nameof(rows)); }
         _cols = cols;
         _rows = rows;
     }
