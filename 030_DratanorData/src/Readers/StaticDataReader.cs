@@ -34,8 +34,8 @@ public sealed class StaticDataReader : IDataReader
     public static readonly StaticDataReader Instance = new();
 
     /// <summary>
-    /// The column and row key lists hold four entries each, so only four of each gets definitions
-    /// below.
+    /// The column and row key lists hold four entries each; definitions beyond four get generated
+    /// keys below.
     /// </summary>
     private readonly int _cols;
     private readonly int _rows;
@@ -59,7 +59,7 @@ public sealed class StaticDataReader : IDataReader
     {
         // Sizes must be positive; with fewer than two columns the text and list columns computed
         // as _cols - 2 and _cols - 1 would fall on a negative index.
-        ArgumentOutOfRangeException.ThrowIfNegativeOrZero(cols);
+        ArgumentOutOfRangeException.ThrowIfLessThan(cols, 2);
         ArgumentOutOfRangeException.ThrowIfNegativeOrZero(rows);
         _cols = cols;
         _rows = rows;
@@ -110,17 +110,19 @@ public sealed class StaticDataReader : IDataReader
             builder[_cols - 1, row] = new ContentCell(text01, InteriorStyle.Empty);
         }
 
-        // MoveToImmutable throws unless exactly _cols definitions are added, and the loop always
-        // adds four from the key array.
+        // MoveToImmutable throws unless exactly _cols definitions are added, so the loop adds one
+        // per column, using the fixed keys first.
         var columnsBuilder = ImmutableArray.CreateBuilder<DataDimensionDefinition>(_cols);
-        for (int col = 0; col < s_columnKeys.Length; col++)
+        for (int col = 0; col < _cols; col++)
         {
-            columnsBuilder.Add(new DataDimensionDefinition(s_columnKeys[col], $"Static column {col + 1}", true));
+            var columnKey = col < s_columnKeys.Length ? s_columnKeys[col] : new DataDimensionKey(Guid.NewGuid());
+            columnsBuilder.Add(new DataDimensionDefinition(columnKey, $"Static column {col + 1}", true));
         }
         var rowsBuilder = ImmutableArray.CreateBuilder<DataDimensionDefinition>(_rows);
-        for (int row = 0; row < s_rowKeys.Length; row++)
+        for (int row = 0; row < _rows; row++)
         {
-            rowsBuilder.Add(new DataDimensionDefinition(s_rowKeys[row], $"Static row {row + 1}", true));
+            var rowKey = row < s_rowKeys.Length ? s_rowKeys[row] : new DataDimensionKey(Guid.NewGuid());
+            rowsBuilder.Add(new DataDimensionDefinition(rowKey, $"Static row {row + 1}", true));
         }
         return builder.ToImmutable(columnsBuilder.MoveToImmutable(), rowsBuilder.MoveToImmutable());
     }
