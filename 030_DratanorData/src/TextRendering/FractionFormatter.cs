@@ -198,7 +198,7 @@ internal static class FractionFormatter
         StringBuilder builder = new();
         // forceZero makes a near-zero value show its "0" digit. Any other zero integer part shows
         // fallbacks only, so 0.5 renders as " 1/2" rather than "0 1/2".
-        AppendIntegerRegion(builder, tokens, 0, integerStart, integerValue, absoluteValue.IsCloseTo(0d), groupSeparator);
+        AppendIntegerRegion(builder, tokens, 0, integerStart, integerValue, absoluteValue.IsCloseTo(0d) || numerator == 0, groupSeparator);
 
         // A zero numerator blanks the whole numerator/slash/denominator area with padding so
         // columns stay aligned.
