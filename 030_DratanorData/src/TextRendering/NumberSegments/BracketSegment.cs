@@ -54,9 +54,11 @@ public sealed class BracketSegment
                     throw new InvalidFormatException(@"An invalid section divider character was found inside a group.", pattern.ToString());
 
                 case ']':
-                    // A ']' reached here means no '-' came first, so "[$USD]" is ignored rather
-                    // than emitted as text.
-                    return IgnoreSegment.Instance;
+                    // A ']' reached here means no '-' came first, so "[$USD]" is emitted as text;
+                    // index steps back onto the ']' so the caller's own increment moves past it.
+                    index--;
+                    loop = false;
+                    break;
 
                 default:
                     count += 1;
