@@ -151,6 +151,8 @@ namespace Dratanor.Data.TextRendering.NumberSegments
                                     // skips the character after it, so an escaped "\0" does not
                                     // count.
                                     var escaped = Peek (pattern, index, j);
+                                    if (escaped == ';')
+                                        break;
                                     if (escaped is '0' or '#' or '?')
                                         return IgnoreSegment.Instance;
 
