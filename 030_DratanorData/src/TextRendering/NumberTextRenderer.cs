@@ -347,6 +347,6 @@ public static class NumberTextRenderer
 
         TruncateBuffer(ref buffer, ref length, ref point);
 
-        return length - point;
+        return Math.Max(0, length - point);
     }
 }
