@@ -36,6 +36,7 @@ namespace Dratanor.Library.Collections.Immutable
 			public void Add(TKey key, TValue value)
 			{
 				_builder.Add(key, value);
+				_immutable = null;
 			}
 
 			public Boolean ContainsKey(TKey key)
@@ -45,27 +46,39 @@ namespace Dratanor.Library.Collections.Immutable
 
 			public Boolean RemoveByKey(TKey key)
 			{
+				_immutable = null;
 				return _builder.RemoveByKey(key);
 			}
 
 			public Boolean RemoveByValue(TValue value)
 			{
+				_immutable = null;
 				return _builder.RemoveByValue(value);
 			}
 
 
 
 			/// <summary>
-			/// The first call wraps the builder's dictionary and caches the result, so later calls
-			/// return that same instance.
+			/// The first call wraps a copy of the builder's dictionary and caches the result, so later calls
+			/// return that same instance until the builder changes.
 			/// </summary>
 			public ImmutableTwoWayDictionary<TKey, TValue> ToImmutable()
 			{
 				if (_immutable == null)
 				{
-					_immutable = Wrap(_builder);
+					_immutable = Wrap(Copy(_builder));
 				}
 				return _immutable;
+			}
+
+			private static TwoWayDictionary<TKey, TValue> Copy(TwoWayDictionary<TKey, TValue> source)
+			{
+				var copy = new TwoWayDictionary<TKey, TValue>();
+				foreach (TKey key in source.Keys)
+				{
+					copy.Add(key, source[key]);
+				}
+				return copy;
 			}
 
 		}
