@@ -84,7 +84,7 @@ namespace Dratanor.Library.Collections
             int result = 17;
 
             // Sorting first keeps the hash independent of the input order.
-            IEnumerable<T> ordered = enumerable.OrderBy(x => x);
+            IEnumerable<T> ordered = enumerable.OrderBy(x => x == null ? 0 : x.GetHashCode());
 
             foreach (T element in ordered)
                 result = result * 23 + (element == null ? 0 : element.GetHashCode());
