@@ -25,7 +25,15 @@ namespace Dratanor.Library.Collections
         {
             // A duplicate key makes this Add throw before the reverse map is touched.
             _dictionary.Add(key, value);
-            _reverseDictionary.Add(value, key);
+            try
+            {
+                _reverseDictionary.Add(value, key);
+            }
+            catch
+            {
+                _dictionary.Remove(key);
+                throw;
+            }
         }
 
         public bool ContainsKey(TKey key)
