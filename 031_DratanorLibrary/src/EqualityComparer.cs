@@ -18,9 +18,11 @@ namespace Dratanor.Library
 
             public int GetHashCode(IEnumerable<T> obj)
             {
-                // Arrays and other IStructuralEquatable sequences hash by content. Any other
-                // sequence uses its own GetHashCode.
-                return obj is IStructuralEquatable se ? se.GetHashCode(StructuralComparisons.StructuralEqualityComparer) : obj.GetHashCode();
+                // Every sequence hashes by content, matching the element comparison in Equals.
+                var comparer = System.Collections.Generic.EqualityComparer<T>.Default;
+                int hash = 17;
+                unchecked { foreach (var item in obj) hash = hash * 31 + comparer.GetHashCode(item); }
+                return hash;
             }
         }
     }
