@@ -49,9 +49,14 @@ public static class EnumExtensions
     {
         // Converting to ulong makes the mask test work for any underlying type; negative signed
         // values sign-extend, so both sides stay consistent.
-        ulong numValue = Convert.ToUInt64(value);
-        ulong numFlags = Convert.ToUInt64(flags);
+        ulong numValue = ToUInt64Bits(value);
+        ulong numFlags = ToUInt64Bits(flags);
 
         return (numValue & numFlags) == numFlags;
     }
+
+    private static ulong ToUInt64Bits(Enum value) =>
+        Type.GetTypeCode(Enum.GetUnderlyingType(value.GetType())) == TypeCode.UInt64
+            ? Convert.ToUInt64(value)
+            : unchecked((ulong)Convert.ToInt64(value));
 }
