@@ -58,7 +58,7 @@ public static class IEnumerableExtensions
             // Drains the rest of this chunk into its buffer, so the shared enumerator has moved
             // past this key's items before the next chunk is built, even when the caller never
             // enumerated the chunk.
-            if (!chunk.CopyAllChunkElements())
+            if (chunk.CopyAllChunkElements())
             {
                 break;
             }
