@@ -275,7 +275,7 @@ public static class RectangleExtensions
         if (points.Length < 4)
             throw new ArgumentOutOfRangeException(nameof(points), "The span must have at least 4 elements.");
 
-        points[0] = self.Point;
+        points[0] = new Point(self.Left, self.Bottom);
         points[1] = new Point(self.Left, self.Top);
         points[2] = new Point(self.Right, self.Top);
         points[3] = new Point(self.Right, self.Bottom);
