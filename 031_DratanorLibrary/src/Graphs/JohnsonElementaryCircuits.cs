@@ -179,6 +179,12 @@ namespace Dratanor.Library.Graphs
             for (var i = 0; i < notProcessableVertex; i++)
             {
                 var initial = vertices[i];
+                for (var j = i; j < vertices.Length; j++)
+                {
+                    vertices[j].IsBlocked = false;
+                    vertices[j].BlockList.Clear();
+                }
+
                 // Trimming only removes entries and the start index only increases, so earlier
                 // trims stay valid. Vertices below the start are not trimmed because they are no
                 // longer reachable.
