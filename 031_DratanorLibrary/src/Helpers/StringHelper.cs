@@ -67,6 +67,10 @@ namespace Dratanor.Library.Helpers
                     // Empty pieces are dropped, and only the first two pieces are used as the
                     // bounds.
                     var rangeSplits = split.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (split.StartsWith("-", StringComparison.Ordinal) && rangeSplits.Length > 0)
+                    {
+                        rangeSplits[0] = "-" + rangeSplits[0];
+                    }
                     if (rangeSplits.Length > 1 && int.TryParse(rangeSplits[0], out var minInRange) && int.TryParse(rangeSplits[1], out var maxInRange))
                     {
                         // A reversed range such as "5-2" is read as "2-5".
@@ -186,7 +190,7 @@ namespace Dratanor.Library.Helpers
         {
             // The search starts at index 1, so a leading space does not end the first word. With
             // no space there is no first word, so "" is returned.
-            var firstSpace = value.IndexOf(" ", 1);
+            var firstSpace = value.Length == 0 ? -1 : value.IndexOf(" ", 1);
             if (firstSpace == -1)
             {
                 return "";
