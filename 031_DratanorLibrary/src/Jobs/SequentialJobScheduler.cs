@@ -135,7 +135,7 @@ public sealed class SequentialJobScheduler<TModel> : IJobScheduler<TModel>, IAsy
             // cancelled.
             while (await reader.WaitToReadAsync(ct).ConfigureAwait(false))
             {
-                while (reader.TryRead(out JobWorkItem item))
+                while (!ct.IsCancellationRequested && reader.TryRead(out JobWorkItem item))
                 {
                     await ExecuteOneAsync(item, ct).ConfigureAwait(false);
                 }
