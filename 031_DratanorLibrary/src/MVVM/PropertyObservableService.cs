@@ -88,6 +88,8 @@ namespace Dratanor.Library.MVVM
             // change starts, and AfterPropertiesChanged only when that change finishes. Changes
             // raised by bindings or from inside handlers therefore fall within a single
             // Before/After pair.
+            try
+            {
             if (Interlocked.Increment(ref this._eventsInAction) == 1)
             {
                 this._beforePropertiesChanged.Raise(this._source, EventArgs.Empty);
@@ -100,10 +102,14 @@ namespace Dratanor.Library.MVVM
             var e = new PropertyObservableEventArgs(this._source, propertyName);
             this._propertyChanged.Raise(this._source, e);
             this.DequeueBindings();
-
+            }
+            finally
+            {
             if (Interlocked.Decrement(ref this._eventsInAction) == 0)
             {
+                this._bindingQueue.Clear();
                 this._afterPropertiesChanged.Raise(this._source, EventArgs.Empty);
+            }
             }
         }
         [Conditional("DEBUG")]
