@@ -42,8 +42,8 @@ namespace Dratanor.Library.Threading
         private void ThreadStartRoutine()
         {
             CoInitializeEx(IntPtr.Zero, 0);
-            // Any exception, including one from the queue being disposed during enumeration, ends
-            // the worker silently.
+            // Any exception ends the worker silently. The worker disposes the queue once it is done
+            // with it.
             try
             {
                 // Blocks until a task arrives. The loop ends once adding is completed and the
@@ -55,6 +55,10 @@ namespace Dratanor.Library.Threading
             }
             catch
             {
+            }
+            finally
+            {
+                _tasks.Dispose();
             }
         }
         private delegate void ThreadStartRoutineDelegate();
@@ -72,7 +76,6 @@ namespace Dratanor.Library.Threading
                 return;
             // Completing lets the worker's loop finish. Tasks queued after Dispose throw.
             _tasks.CompleteAdding();
-            _tasks.Dispose();
         }
 
         protected override IEnumerable<Task> GetScheduledTasks()
