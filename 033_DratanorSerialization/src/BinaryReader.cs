@@ -345,7 +345,21 @@ namespace Dratanor.Serialization
             ArgumentOutOfRangeException.ThrowIfLessThan(minimumBytesPerItem, 1);
             ArgumentOutOfRangeException.ThrowIfNegative(allocationBytesPerItem);
 
-            return ReadLength();
+            var count = ReadLength();
+            var requiredBytes = (long)count * minimumBytesPerItem;
+            var remaining = RemainingBytes;
+
+            if (remaining.HasValue ? remaining.Value < requiredBytes : requiredBytes > int.MaxValue)
+            {
+                throw EndOfStreamException(this);
+            }
+
+            if (!remaining.HasValue && requiredBytes > 0)
+            {
+                EnsureAvailable((int)requiredBytes);
+            }
+
+            return count;
         }
 
         internal int ReadLength()
