@@ -11,10 +11,10 @@ public sealed class DeserializationBudget
     /// Gets a budget that enforces no limits. Use only when every payload is
     /// trusted.
     /// </summary>
-    public static DeserializationBudget Unbounded { get; } = new(DeserializationLimits.Unbounded);
+    public static DeserializationBudget Unbounded => new(DeserializationLimits.Unbounded);
 
     /// <summary>Gets a preset budget for untrusted input.</summary>
-    public static DeserializationBudget Untrusted { get; } = new(DeserializationLimits.Untrusted);
+    public static DeserializationBudget Untrusted => new(DeserializationLimits.Untrusted);
 
     /// <summary>Gets the limits this budget enforces.</summary>
     public DeserializationLimits Limits { get; }
