@@ -28,7 +28,7 @@ public sealed class DynamicResolver
     {
         ArgumentNullException.ThrowIfNull(type);
 
-        IResolver resolver = _resolverContainer.GetResolver(type);
+        IResolver resolver = _resolverContainer.GetResolver(type, false);
         ISerializer serializer = resolver.Resolve(type, false);
 
         return serializer;
