@@ -30,7 +30,10 @@ internal sealed class SpecificResolver : Resolver
         try
         {
             ISerializer serializer = _serializerContainer.ResolveSpecific(_serializerType);
-            serializer = WrapInReferenceSerializer(type, serializer);
+            if (wrapReferences)
+            {
+                serializer = WrapInReferenceSerializer(type, serializer);
+            }
             return serializer;
         }
         catch (SpesificSerializerNotFoundException exception)
