@@ -562,6 +562,13 @@ public sealed class XmlWriter : IWriter, IDisposable
 
             for (int i = 0; i < charArray.Length; i++)
             {
+                // A valid surrogate pair is kept whole, since each half alone is not an XML char.
+                if (i + 1 < charArray.Length && char.IsSurrogatePair(charArray[i], charArray[i + 1]))
+                {
+                    i++;
+                    continue;
+                }
+
                 // Characters XML cannot hold are dropped by writing the valid runs around them,
                 // since CheckCharacters would otherwise throw.
                 if (!System.Xml.XmlConvert.IsXmlChar(charArray[i]))
