@@ -144,8 +144,8 @@ public sealed class VerticalListAgendaDesign : IAgendaDesign, IEquatable<Vertica
 
         var childMeasureResult = desiredChildResult;
         // The result is never smaller than the available size, so a short row still fills the
-        // width it was given.
-        return (Size.Max(childMeasureResult.DesiredSize, availableSize), [childMeasureResult], null);
+        // share of the stack it was given; an infinite available height gives the content height.
+        return (Size.Max(childMeasureResult.DesiredSize, double.IsPositiveInfinity(availableSize.Height) ? availableSize.WithHeight(0) : availableSize), [childMeasureResult], null);
     }
 
     public Element RenderChapter(ISyntaxNodePath path, AgendaChapterAnnotation annotation, IModifierSyntaxNodeChildRenderer childRenderer, ISyntaxPropertyResolver properties)
