@@ -91,7 +91,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 
                 if (firstGroupIndex != -1)
                 {
-                    var newGroup = ModifierGroup.Default.WithModifiers(modifiersCopied.ToImmutableArray());
+                    var newGroup = ModifierGroup.Default.WithModifiers(modifiersCopied.Take(index).ToImmutableArray());
                     // The new group gets a fresh unique key so it cannot collide with existing
                     // modifiers.
                     newGroup = newGroup.WithCore(newGroup.ModifierCore.WithKey(ModifierKey.CreateUnique()));
