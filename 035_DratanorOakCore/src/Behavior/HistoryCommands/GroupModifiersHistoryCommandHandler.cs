@@ -41,8 +41,8 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 			private ImmutableArray<IModifier> GroupModfiers(ImmutableArray<IModifier> oldModifiers, ImmutableHashSet<ModifierKey> modifierKeys)
 			{
 				var newModifiers = new IModifier[oldModifiers.Length];
-				// Sized by the key count, so if keys are absent, unused slots stay null inside the
-				// group.
+				// Sized by the key count, so if keys are absent, unused slots stay null and are left
+				// out of the group.
 				var modifierGroup = new IModifier[modifierKeys.Count];
 				int subModifierIndex = 0;
 				int newModifiersIndex = 0;
@@ -75,7 +75,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 
 				if (groupIndex != -1)
 				{
-					IModifier group = ModifierGroup.Default.WithModifiers(modifierGroup.ToImmutableArray());
+					IModifier group = ModifierGroup.Default.WithModifiers(modifierGroup.Take(subModifierIndex).ToImmutableArray());
 					group = group.WithCore(group.ModifierCore.WithKey(ModifierKey.CreateUnique()));
 
 					newModifiers[groupIndex] = group;
