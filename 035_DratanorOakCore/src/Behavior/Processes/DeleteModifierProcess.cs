@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.Immutable;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Modification;
@@ -73,6 +74,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
             // definition is deleted along with it.
             if (modifier is IPlotDefinitionProvider provider)
             {
+                var pendingPages = new Dictionary<Page, Page>();
                 foreach (FindResult<IPlotDefinitionReference> findResult in project.FindPlotDefinitionReferences(provider.PlotDefinition.Key))
                 {
                     var parent = findResult.FindParent<IPageObject>();
@@ -93,8 +95,10 @@ namespace Dratanor.Oak.Core.Behavior.Processes
                                 // A reference on another page is removed and written into the
                                 // project straight away. Same-page removals are accumulated in
                                 // newPage instead.
-                                var updatedPage = parentPage.Value.WithObjects(parentPage.Value.Objects.Remove(parent.Value));
-                                var updatedDocument = project.Document.WithPages(project.Document.Pages.Replace(parentPage.Value, updatedPage));
+                                var currentPage = pendingPages.TryGetValue(parentPage.Value, out var pending) ? pending : parentPage.Value;
+                                var updatedPage = currentPage.WithObjects(currentPage.Objects.Remove(parent.Value));
+                                pendingPages[parentPage.Value] = updatedPage;
+                                var updatedDocument = project.Document.WithPages(project.Document.Pages.Replace(currentPage, updatedPage));
                                 project = project.WithDocument(updatedDocument);
                             }
                         }
