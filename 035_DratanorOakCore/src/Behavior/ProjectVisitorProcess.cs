@@ -183,18 +183,19 @@ namespace Dratanor.Oak.Core.Behavior
         /// <remarks>Use this method to transform e.g. <see cref="Filter"/>s to resolved filters</remarks>
         protected virtual ModifierCore VisitModifierCore(ModifierCore modifierCore)
         {
-            // The include and exclude arrays are converted to lists before and after the visit.
+            // The include and exclude arrays are converted to lists once before the visit.
             // Comparing by reference here relies on VisitFilterCollection returning the very list
-            // it got; if ToFunctionalList gives a new instance on each call, this test is always
-            // true and a new core is always built.
-            var newIncludeFilters = VisitFilterCollection(modifierCore.Include.ToFunctionalList());
-            if (!ReferenceEquals(newIncludeFilters, modifierCore.Include.ToFunctionalList()))
+            // it got, so the result is compared with that same converted list.
+            var includeFilters = modifierCore.Include.ToFunctionalList();
+            var newIncludeFilters = VisitFilterCollection(includeFilters);
+            if (!ReferenceEquals(newIncludeFilters, includeFilters))
             {
                 modifierCore = modifierCore.WithInclude(newIncludeFilters.ToEnumerable().ToImmutableArray());
             }
 
-            var newExcludeFilters = VisitFilterCollection(modifierCore.Exclude.ToFunctionalList());
-            if (!ReferenceEquals(newExcludeFilters, modifierCore.Exclude.ToFunctionalList()))
+            var excludeFilters = modifierCore.Exclude.ToFunctionalList();
+            var newExcludeFilters = VisitFilterCollection(excludeFilters);
+            if (!ReferenceEquals(newExcludeFilters, excludeFilters))
             {
                 modifierCore = modifierCore.WithExclude(newExcludeFilters.ToEnumerable().ToImmutableArray());
             }
