@@ -93,9 +93,9 @@ namespace Dratanor.Oak.Core.Chart
 
                 index -= 1;
 
-                if (_plotDefinition is IMekkoPlotDefinition mekkoDef)
+                if (_plotDefinition is IMekkoPlotDefinition mekkoDef && mekkoDef.CategorySizeDimension != null)
                 {
-                    if (index == 0 && mekkoDef.CategorySizeDimension != null) 
+                    if (index == 0)
                         return mekkoDef.CategorySizeDimension.Value;
 
                     index -= 1;
@@ -117,9 +117,9 @@ namespace Dratanor.Oak.Core.Chart
 
                 index -= 1;
 
-                if (_plotDefinition is IMekkoPlotDefinition mekkoDef)
+                if (_plotDefinition is IMekkoPlotDefinition mekkoDef && mekkoDef.CategorySizeDimension != null)
                 {
-                    if (index == 0 && mekkoDef.CategorySizeDimension != null)
+                    if (index == 0)
                         return new TabularDataDimension(mekkoDef.CategorySizeDimension.Value);
 
                     index -= 1;
@@ -146,9 +146,9 @@ namespace Dratanor.Oak.Core.Chart
 
         /// <summary>
         /// The leading positions of the series direction that hold no series: the category dimension, when there is
-        /// one, and after it a Mekko plot's category size slot. Keeps the index shifting of GetSeriesDirectionKey.
+        /// one, and after it a Mekko plot's category size slot, when it has one. Keeps the index shifting of GetSeriesDirectionKey.
         /// </summary>
-        internal int GetSeriesCountOffset() => _categoryDimension == null ? 0 : _plotDefinition is IMekkoPlotDefinition ? 2 : 1;
+        internal int GetSeriesCountOffset() => _categoryDimension == null ? 0 : _plotDefinition is IMekkoPlotDefinition { CategorySizeDimension: not null } ? 2 : 1;
 
         public int GetCategoryDirectionCount()
         {
