@@ -156,13 +156,13 @@ namespace Dratanor.Oak.Core.Chart
                 return false;
             }
 
-            // Members are compared by reference only, so two containers whose members are separate
-            // but equal instances are reported as unequal.
+            // Members are compared by value equality, so two containers whose members are separate
+            // but equal instances are reported as equal.
             return
-                ReferenceEquals(this.FontColor, other.FontColor) &&
-                ReferenceEquals(this.FontKey, other.FontKey) &&
-                ReferenceEquals(this.FontSize, other.FontSize) &&
-                ReferenceEquals(this.FontStyle, other.FontStyle);
+                Equals(this.FontColor, other.FontColor) &&
+                Equals(this.FontKey, other.FontKey) &&
+                Equals(this.FontSize, other.FontSize) &&
+                Equals(this.FontStyle, other.FontStyle);
         }
 
         /// <summary>
