@@ -266,7 +266,7 @@ public sealed partial class PlotDefinitionFactory
                                 .Push(
                                     new StaticCustomization<ILabelPlacement>(
                                         new SeriesLabelOfTypeCustomizationTarget(SeriesLabelType.Default),
-                                        LabelPlacementOutside.Instance
+                                        LabelPlacementInside.Center
                                     )
                                 )
                                 .Push(
