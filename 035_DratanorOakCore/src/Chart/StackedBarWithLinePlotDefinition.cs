@@ -514,6 +514,7 @@ public sealed class StackedBarWithLinePlotDefinition : IStandardPlotDefinition, 
       protected override void Migrate(IMigrationMessage message)
       {
          message.SetMigrationDefaultValue(18, StaticPlotStyle.Empty);
+         message.SetMigrationDefaultValue(7, ImmutableArray<IModifierAuxiliary>.Empty);
          message.SetMigrationDefaultValue(20,
             CategoryAxisSettings.Create(PointDistribution.Center, PointDistribution.Center, AxisPlacement.Origo, false));
          message.SetMigrationDefaultValue(21, false);
