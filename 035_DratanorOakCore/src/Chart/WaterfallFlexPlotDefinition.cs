@@ -455,9 +455,9 @@ public sealed partial class WaterfallFlexPlotDefinition :
             }
         }
 
-        // When no earlier category has values the search falls back to index 0, even for
-        // right-to-left flow where index 0 is the far end.
-        return 0;
+        // When no earlier category has values the search falls back to the first category in
+        // flow order: index 0 for left-to-right, the last index for right-to-left.
+        return isLeftToRight ? 0 : visibleCategories.Length - 1;
     }
 
     private static bool CellHasValue(Snapshot snapshot, DataDimensionKey categoryDataKey, GeneratedSeries series)
