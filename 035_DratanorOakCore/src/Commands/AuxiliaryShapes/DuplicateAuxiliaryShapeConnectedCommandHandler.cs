@@ -109,8 +109,9 @@ internal class DuplicateAuxiliaryShapeConnectedCommandHandler(
 
                 default:
                     {
-                    // Every non-arrow shape is cloned under newRecKey.
-                    var cloner = GetCloner(shape.Key, newRecKey);
+                    // The rectangle is cloned under newRecKey, any other non-arrow shape under a key of its own.
+                    newShapeKey = shape.Key == rectKey ? newRecKey : AuxiliaryShapeKey.CreateUnique();
+                    var cloner = GetCloner(shape.Key, newShapeKey);
                     
                     yield return new DuplicateAuxiliaryShapeProcess(cloner);
                     break;
