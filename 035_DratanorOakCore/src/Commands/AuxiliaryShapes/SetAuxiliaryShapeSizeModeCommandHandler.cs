@@ -29,6 +29,8 @@ public sealed class SetAuxiliaryShapeSizeModeCommandHandler(
         {
             if (auxiliaryShape is not RectangleAuxiliaryShape rectangleAuxiliaryShape) continue;
 
+            var shapeSizeMode = sizeMode;
+
             if (sizeMode is AutoHeightSizeMode autoHeightSizeMode)
             {
                 // Auto height needs a fixed width, which is taken from the shape's bounds in the
@@ -44,7 +46,7 @@ public sealed class SetAuxiliaryShapeSizeModeCommandHandler(
                 // is kept as given.
                 if (rectangleAuxiliaryShapeMapElement is not null)
                 {
-                    sizeMode = autoHeightSizeMode with { Width = rectangleAuxiliaryShapeMapElement.Bounds.Width };
+                    shapeSizeMode = autoHeightSizeMode with { Width = rectangleAuxiliaryShapeMapElement.Bounds.Width };
                 }
             }
 
@@ -52,7 +54,7 @@ public sealed class SetAuxiliaryShapeSizeModeCommandHandler(
             // definition is left as it is.
             yield return new ChangeAuxiliaryShapeProcess(rectangleAuxiliaryShape with
             {
-                SizeMode = sizeMode
+                SizeMode = shapeSizeMode
             });
         }
     }
