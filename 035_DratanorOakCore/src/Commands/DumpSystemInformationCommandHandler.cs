@@ -143,7 +143,7 @@ namespace Dratanor.Oak.Core.Commands
             File.WriteAllText(tempFilePath, data);
 
             // Opens the file with whatever program the shell associates with .txt.
-            System.Diagnostics.Process.Start(tempFilePath);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(tempFilePath) { UseShellExecute = true });
         }
     }
 }
