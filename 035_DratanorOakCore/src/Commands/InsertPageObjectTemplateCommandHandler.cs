@@ -29,7 +29,7 @@ public sealed class InsertPageObjectTemplateCommandHandler :
     _dataServiceKeyGenerator = DataServiceKeyGenerator;
   }
 
-  public async void Execute(InsertPageObjectTemplateCommand command, ICommandContext ctx)
+  public void Execute(InsertPageObjectTemplateCommand command, ICommandContext ctx)
   {
     var maybeDataService = command.PageObjectResourceData.DataService;
     var pageObject = command.PageObjectResourceData.PageObject;
