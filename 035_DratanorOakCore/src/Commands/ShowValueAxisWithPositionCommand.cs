@@ -56,9 +56,12 @@ public sealed class ShowValueAxisWithPositionCommandHandler : ICommandHandler<Sh
 			return;
 		}
 
-		// Only the first plot definition of the result is inspected, while the processes target
-		// command.PlotDefinitionKey.
-		var plotDefinitionResult = plotPageObjectResult.PlotDefinitions[0];
+		// The plot definition inspected is the one the processes target, command.PlotDefinitionKey.
+		var plotDefinitionResult = plotPageObjectResult.PlotDefinitions.FirstOrDefault(x => x.PlotDefinition.Key == command.PlotDefinitionKey);
+		if (plotDefinitionResult == null)
+		{
+			return;
+		}
 
 		if (command.ValueAxisKey == null)
 		{
