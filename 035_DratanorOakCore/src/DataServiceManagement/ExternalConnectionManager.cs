@@ -58,8 +58,9 @@ public class ExternalConnectionManager : IExternalConnectionManager, IDisposable
 	/// </summary>
 	public IObservable<FunctionalList<DataConnectionState>> States =>
 		_observableItems
-			.Select(x =>
-				x.Select(a => a.State).CombineLatest())
+			.Select(x => x.Any()
+				? x.Select(a => a.State).CombineLatest()
+				: Return<IList<DataConnectionState>>(Array.Empty<DataConnectionState>()))
 			.Switch()
 			.Select(x => x.ToFunctionalList());
 
