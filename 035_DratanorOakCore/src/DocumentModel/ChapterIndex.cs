@@ -207,8 +207,8 @@ public sealed class ChapterIndex : IEquatable<ChapterIndex>
      */
    public static bool operator ==(ChapterIndex left, ChapterIndex right)
    {
-      // A null left operand throws here; a null right operand compares as not equal.
-      return left.Equals(right);
+      // Two null operands compare as equal; a single null operand compares as not equal.
+      return left is null ? right is null : left.Equals(right);
    }
 
    public static bool operator !=(ChapterIndex left, ChapterIndex right)
