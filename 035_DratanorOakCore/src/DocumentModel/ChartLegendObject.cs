@@ -123,9 +123,8 @@ public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePag
 
       if (other is not null)
       {
-         // DeletedSeries is compared element by element, but GetHashCode adds the array itself. An
-         // ImmutableArray hashes by its underlying array, so equal legends holding different
-         // arrays can hash differently.
+         // DeletedSeries is compared element by element, and GetHashCode adds its elements one by
+         // one, so equal legends holding different arrays hash the same.
          return other.Key.Equals(Key) &&
                 other.Position.Equals(Position) &&
                 other.Modifiers.Equals(Modifiers) &&
@@ -155,7 +154,8 @@ public sealed class ChartLegendObject : IModifiablePageObject, IPlotReferencePag
    public override int GetHashCode()
    {
       var hashCode = new HashCode();
-      hashCode.Add(DeletedSeries);
+      if (!DeletedSeries.IsDefault)
+         foreach (var series in DeletedSeries) hashCode.Add(series);
       hashCode.Add(Key);
       hashCode.Add(Modifiers);
       hashCode.Add(PlotKey);
