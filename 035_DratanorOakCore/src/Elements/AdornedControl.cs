@@ -278,11 +278,13 @@ public class AdornedControl : Control {
             if (PushHorizontal) {
                 // Only half of an edge adorner lies inside the bounds, so only half is reserved.
                 // This reservation does not subtract the margin gap that arranging does.
-                addedWidth = OnEdge(horizontalPosition) ? adornerWidth / 2 : adornerWidth;
+                addedWidth = horizontalPosition == AdornerHorizontalPosition.Center ? 0
+                    : OnEdge(horizontalPosition) ? adornerWidth / 2 : adornerWidth;
             }
             var adornerHeight = _adornerMeasureResult.DesiredSize.Height;
             if (PushVertical) {
-                addedHeight = OnEdge(verticalPosition) ? adornerHeight / 2 : adornerHeight;
+                addedHeight = verticalPosition == AdornerVerticalPosition.Middle ? 0
+                    : OnEdge(verticalPosition) ? adornerHeight / 2 : adornerHeight;
             }
         }
         var add = new Size(addedWidth, addedHeight);
