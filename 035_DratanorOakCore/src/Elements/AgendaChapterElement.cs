@@ -74,8 +74,11 @@ public sealed class AgendaChapterElement : Panel {
         Size availableSize) {
         var deflatedSize = HelperDeflateSize(availableSize, Padding);
         var measureResult = Structure.Master.Design.MeasureChapter(deflatedSize, Children, Structure);
-        // The reported size comes from the design alone, so padding is not added back here.
-        return (measureResult.Size, measureResult.Children, measureResult.Context);
+        // The reported size is the design's size with the padding added back.
+        var paddedSize = new Size(
+            measureResult.Size.Width + Padding.Left + Padding.Right,
+            measureResult.Size.Height + Padding.Top + Padding.Bottom);
+        return (paddedSize, measureResult.Children, measureResult.Context);
     }
 
     protected override (Rectangle effectiveBounds, IEnumerable<IRenderArtifact> data) RenderOverride(Rectangle bounds, object? data) {
