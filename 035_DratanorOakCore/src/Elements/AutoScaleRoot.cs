@@ -219,7 +219,7 @@ public class AutoScaleRoot : Control
     if (Child != null)
     {
       var childMeasureResult = measureResult.Children[0];
-      var childResult = Child.Arrange(childMeasureResult, new Rectangle(arrangeSize));
+      var childResult = childMeasureResult.Element.Arrange(childMeasureResult, new Rectangle(arrangeSize));
       // The final size is never smaller than the child's arranged bounds.
       arrangeSize = Size.Max(arrangeSize, childResult.ActualBounds.Size);
       childrenArrangeResults = ImmutableArray.Create(childResult);
