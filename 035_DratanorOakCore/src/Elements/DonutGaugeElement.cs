@@ -30,8 +30,8 @@ public class DonutGaugeElement : DonutShape,
     private static ElementNodeArgument CreateNode(ISyntaxNodePath nodePath) => DefaultStack.Add(Node.Create(nodePath));
 
     /// <summary>
-    /// Only the start, end and middle points and two clamped points 90 away from the middle are
-    /// taken, so the arc is assumed to lie within 180 of its middle. The circle sits at the
+    /// The start, end and middle points, two clamped points 90 away from the middle and every
+    /// axis angle (a multiple of 90) inside the arc are taken. The circle sits at the
     /// top-left of the bounds with radius half the shorter side. Example: for 100x60 bounds the
     /// radius is 30 and the center is (Left+30, Top+30).
     /// </summary>
@@ -49,7 +49,11 @@ public class DonutGaugeElement : DonutShape,
         var pc = CreatePoint(center, Math.Max(startAngle, middle - 90), radius);
         var pd = CreatePoint(center, Math.Min(endAngle, middle + 90), radius);
         var pe = CreatePoint(center, middle, radius);
-        return Rectangle.From([pa, pb, pc, pd, pe]);
+        var axisPoints = new List<Point>();
+        for (var a = startAngle - startAngle % 90; a <= endAngle; a += 90)
+            if (a >= startAngle)
+                axisPoints.Add(CreatePoint(center, a, radius));
+        return Rectangle.From([pa, pb, pc, pd, pe, .. axisPoints]);
     }
 
     protected internal override T CreateInstance<T>(
