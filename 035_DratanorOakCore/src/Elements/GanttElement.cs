@@ -152,7 +152,7 @@ public class GanttElement : Panel, IPlotContainingElement
             }
         }
 
-        for (int columnGap = 0; columnGap < RowDimensions.Length + 1; columnGap++)
+        for (int columnGap = 0; columnGap < row.RowCount + 1; columnGap++)
         {
             var lines = borders.GetHorizontalLines(columnGap);
             var gapOffset = rowGaps[columnGap];
@@ -397,12 +397,17 @@ public class GanttElement : Panel, IPlotContainingElement
         
         /// <summary>
         /// Walks the cells along one gap and merges runs of neighbouring cells whose styles match
-        /// by IsCloseTo into one line. From and To are inclusive cell indices. It always yields at
-        /// least one line, starting at cell 0, and cells with no border yield an Empty-styled run
-        /// like any other.
+        /// by IsCloseTo into one line. From and To are inclusive cell indices. With at least one
+        /// cell it yields at least one line, starting at cell 0, and with no cells it yields none.
+        /// Cells with no border yield an Empty-styled run like any other.
         /// </summary>
         private static IEnumerable<BorderLineDefinition> GetLines(Func<int, int, BorderStyle> getDef, int gap, int count)
         {
+            if (count <= 0)
+            {
+                yield break;
+            }
+
             var previousStyle = getDef(gap, 0);
             var lineDefinition = new BorderLineDefinition(0, 0, previousStyle);
             
