@@ -30,14 +30,16 @@ public sealed class DataConnectionErrorHandler : IDisposable
     private void Handle(Exception ex)
     {
         // Each inner exception is reported on its own, so a filtered type inside an aggregate
-        // stays filtered while the others still reach the handler; the aggregate itself is then
-        // checked as well.
+        // stays filtered while the others still reach the handler; the aggregate itself is not
+        // reported.
         if (ex is AggregateException exception)
         {
             foreach (var inner in exception.InnerExceptions)
             {
                 Handle(inner);
             }
+
+            return;
         }
 
         if (ShouldHandle(ex))
