@@ -21,6 +21,7 @@ public sealed class CanPasteModifiersEvaluator : ICanPasteModifiersEvaluator, ID
         // nothing until then.
         _canExecute = _clipboardService.ClipboardChanged
             .Select(_ => Unit.Default)
+            .StartWith(Unit.Default)
             .Select(_ => Observable.FromAsync(GetResourceDataAsync, _scheduler))
             .Switch()
             .Select(x => x is not null)
