@@ -66,7 +66,9 @@ public class CategoryFilter : IFilter
     public bool IsDataEqual(IFilter? other)
         => ReferenceEquals(this, other) 
         || other is CategoryFilter td 
-        && FilterCore.IsDataEqual(td.FilterCore);
+        && FilterCore.IsDataEqual(td.FilterCore)
+        && Name == td.Name
+        && Categories.SequenceEqual(td.Categories);
 
     /// <summary>
     /// Keeps the name and categories and replaces only the core.
