@@ -85,10 +85,10 @@ public sealed class ListItemFilter : IFilter, IDataEquatable<IFilter>, ISyntaxFi
             return false;
         }
 
-        // Only Level and Operation are compared, and FilterCore is ignored. This matches
-        // GetHashCode, but it differs from the other filters, which also compare FilterCore.
+        // Level, Operation and FilterCore are compared, as in the other filters.
         return Level == filter.Level
-               && Operation == filter.Operation;
+               && Operation == filter.Operation
+               && FilterCore.IsDataEqual(filter.FilterCore);
     }
 
     public override int GetHashCode()
