@@ -78,11 +78,11 @@ public sealed record GanttActivity(
     }
 
     /// <summary>
-    /// Bars are left out of the hash. Equal activities still hash the same, but activities that
-    /// differ only in bars will collide.
+    /// Bars and text fields are left out of the hash. Equal activities still hash the same, but activities that
+    /// differ only in bars or text will collide.
     /// </summary>
     public override int GetHashCode()
     {
-        return HashCode.Combine(StructureKey, Description, Comment, Responsible, Processes, IndentationLevel);
+        return HashCode.Combine(StructureKey, Processes, IndentationLevel);
     }
 }
