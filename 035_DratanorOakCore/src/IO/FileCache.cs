@@ -244,12 +244,13 @@ public sealed class FileCache : IFileCache, IDisposable
 					// Exclude those still leased - temp files track the final path they serve.
 					if (!_fileStates.TryGetValue(path, out var state) || !state.IsSuspended)
 					{
+						var length = file.Length;
 						file.Delete();
 
 						if (_fileStates.Remove(file.Name, out var removedState))
 							removedState.ResumedSubscription?.Dispose();
 
-						totalSize -= file.Length;
+						totalSize -= length;
 
 						// Leased files are skipped, so the folder can stay above the limit.
 						if (totalSize <= _maxSize)
