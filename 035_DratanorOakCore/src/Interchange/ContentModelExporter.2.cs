@@ -77,6 +77,7 @@ public sealed partial class ContentModelExporter
         }
 
         var annotations = new List<ChartAnnotation>();
+        if (!plotDef.Auxiliaries.IsDefault)
         foreach (var aux in plotDef.Auxiliaries)
         {
             // Growth-rate and value-jump markers are exported only when both category keys
