@@ -240,15 +240,16 @@ public sealed partial class ContentModelExporter
 		{
 			var cb = chartBounds.Value;
 			var lb = legendBounds.Value;
-			// Checks run in order Bottom, Top, Left, so a legend both below and left of the chart
-			// counts as Bottom. There is no Right branch, so a legend to the right, or overlapping
-			// the chart, stays Custom.
+			// Checks run in order Bottom, Top, Left, Right, so a legend both below and left of the
+			// chart counts as Bottom. A legend overlapping the chart stays Custom.
 			if (lb.Top >= cb.Bottom)
 				position = LegendPosition.Bottom;
 			else if (lb.Bottom <= cb.Top)
 				position = LegendPosition.Top;
 			else if (lb.Right <= cb.Left)
 				position = LegendPosition.Left;
+			else if (lb.Left >= cb.Right)
+				position = LegendPosition.Right;
 		}
 
 		return new ChartLegendInline
