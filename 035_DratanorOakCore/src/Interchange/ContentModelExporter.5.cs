@@ -350,7 +350,7 @@ public sealed partial class ContentModelExporter
                 MajorTick = tickMajor,
                 Breaks = exportedBreaks.Count > 0 ? exportedBreaks : Array.Empty<AxisBreak>(),
             },
-            Gridlines = styleGridlines ?? new AxisGridlines { Visible = va.ShowGridlines },
+            Gridlines = styleGridlines is { Visible: true } ? styleGridlines : new AxisGridlines { Visible = va.ShowGridlines },
             NumberFormat = exportedNf,
             Title = titleDef,
         };
