@@ -53,7 +53,7 @@ public sealed partial class ContentModelImporter
         var showGridlines = plot switch
         {
             PlotStandard { Axes: { } a }  => a.Value is LinearAxis { Gridlines.Visible: true },
-            PlotNumeric { Axes: { } a }   => a.X is LinearAxis { Gridlines.Visible: true },
+            PlotNumeric { Axes: { } a }   => a.Y is LinearAxis { Gridlines.Visible: true },
             PlotWaterfall { Axes: { } a } => a.Value is LinearAxis { Gridlines.Visible: true },
             _                            => false,
         };
@@ -111,12 +111,12 @@ public sealed partial class ContentModelImporter
         if (showGridlines)
         {
             // Thickness comes from the same linear-axis gridline style that the visibility check
-            // matched. The 0.75 arm covers plots that none of the patterns match.
+            // matched. 0.75 covers gridlines without a style and plots that none of the patterns match.
             var gridlineStyleThickness = plot switch
             {
-                PlotStandard { Axes.Value: LinearAxis linear }  => linear.Gridlines.Style.Thickness,
-                PlotNumeric { Axes.Y: LinearAxis linear }       => linear.Gridlines.Style.Thickness,
-                PlotWaterfall { Axes.Value: LinearAxis linear } => linear.Gridlines.Style.Thickness,
+                PlotStandard { Axes.Value: LinearAxis linear }  => linear.Gridlines.Style?.Thickness ?? 0.75,
+                PlotNumeric { Axes.Y: LinearAxis linear }       => linear.Gridlines.Style?.Thickness ?? 0.75,
+                PlotWaterfall { Axes.Value: LinearAxis linear } => linear.Gridlines.Style?.Thickness ?? 0.75,
                 _ => 0.75,
             };
             // This targets only the value-axis gridlines. The general value-axis line thickness is
