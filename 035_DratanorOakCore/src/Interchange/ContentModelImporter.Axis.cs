@@ -75,7 +75,7 @@ public sealed partial class ContentModelImporter
                 // A missing or unparsed colour leaves the existing line colour untouched.
                 if (catLineColor is not null)
                 {
-                    categoryAxisSettings = typedSettings.WithLineColor(
+                    categoryAxisSettings = ((CategoryAxisSettings)categoryAxisSettings).WithLineColor(
                         ModableValue<IColorPointer, LinkedColorMode>.Create(catLineColor, LinkedColorMode.Manual));
                 }
             }
