@@ -51,11 +51,11 @@ public sealed class LegacyDimensionStructure :
         if (other is not null)
         {
             // Dimensions are compared by data, excluded keys in enumeration order, and sorting and
-            // filter by reference only.
+            // filter by data.
             return other.Dimensions.IsSequenceDataEqual(Dimensions)
                 && other.Excluded.SequenceEqual(Excluded)
-                && ReferenceEquals(other.SortingDefinition, SortingDefinition)
-                && ReferenceEquals(other.FilterDefinition, FilterDefinition);
+                && other.SortingDefinition.IsNullableDataEqual(SortingDefinition)
+                && other.FilterDefinition.IsNullableDataEqual(FilterDefinition);
         }
         // Null is never equal.
         return false;
