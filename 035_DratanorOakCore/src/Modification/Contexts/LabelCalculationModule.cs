@@ -215,10 +215,10 @@ namespace Dratanor.Oak.Core.Modification.Contexts
 
                 case AtStackNet _:
                 {
-                    // This returns the absolute net sum, not a share, unlike the other cases in
-                    // this method.
+                    // The net is taken as a share of the same total that the segments use, so it
+                    // matches the other cases in this method.
                     var sumTotal = seriesItems.Select(x => ExtractValue(x.Content)).Sum();
-                    return sumTotal;
+                    return sumTotal / sumTotal;
                 }
 
                 default:
