@@ -38,6 +38,10 @@ namespace Dratanor.Oak.Core.Modification.Contexts
             if (nodePath.HasValue)
             {
                 var maybePath = nodePath.Value.GetData(ambientContext);
+                if (!maybePath.HasValue)
+                {
+                    return false;
+                }
 
                 // Comparison is ordinal, so case and culture differences make a mismatch.
                 return _operator.Matches(
