@@ -377,7 +377,7 @@ public sealed class ChevronModifier : IModifier, IDataEquatable<IModifier>, IMod
                 ModableValue<Color> migratedBorderColor = ModableValue<Color>.Manual(Colors.Black);
 
                 // An old fill mode is checked before the old thickness mode. When both are stored,
-                // the fill mode wins and slot 7 is never read.
+                // an outline fill mode wins and slot 7 is read only for a solid rule.
                 if (message.IsExplicitlySet(3))
                 {
                     ModableValue<FillMode> fillMode = message.GetMemberValue<ModableValue<FillMode>>(3);
@@ -393,9 +393,9 @@ public sealed class ChevronModifier : IModifier, IDataEquatable<IModifier>, IMod
                         message.OverwriteValue(1, ModableValue<Color>.Manual(Colors.Transparent));
                     }
                 }
-                else if (message.IsExplicitlySet(7))
+                if (migratedBorderThickness == c_defaultBorderThickness && message.IsExplicitlySet(7))
                 {
-                    // For an old solid rule that had a thickness mode but no fill mode, the mode
+                    // For an old solid rule that had a thickness mode, the mode
                     // is turned into a number. The border color stays on the black fallback unless
                     // slot 6 was stored.
                     migratedBorderThickness = message.GetMemberValue<ModableValue<BorderThicknessMode>>(7).Value.GetMigratedNumeric();
