@@ -186,7 +186,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
     public TickmarkPosition TickPosition { get; }
 
     /// <summary>
-    /// Key and AllowOverflow are not compared, so two settings that differ only in key or overflow
+    /// Key is not compared, so two settings that differ only in key
     /// count as data-equal.
     /// </summary>
     public bool IsDataEqual(ValueAxisSettings? other)
@@ -209,7 +209,7 @@ public sealed class ValueAxisSettings : IDataEquatable<ValueAxisSettings>
             LineThickness.IsDataEqual(o.LineThickness) &&
             NumberFormatSettings.IsDataEqual(o.NumberFormatSettings) &&
             ClippingSettings.IsDataEqual(o.ClippingSettings) &&
-            LineThickness.IsDataEqual(o.LineThickness) &&
+            AllowOverflow == o.AllowOverflow &&
             AxisBreakSetting.IsDataEqual(o.AxisBreakSetting) &&
             AxisSynchronization == o.AxisSynchronization);
     }
