@@ -44,7 +44,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Primitives
 			}
 			else if (magnitude % 3 == 0)
 			{
-				sb.Append(new string(',', magnitude / -3));
+				sb.Append(new string(',', Math.Max(0, magnitude / -3)));
 			}
 
 			if (!postfix.Equals(string.Empty))
