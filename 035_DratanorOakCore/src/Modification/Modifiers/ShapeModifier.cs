@@ -322,9 +322,13 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                     {
                         border = BorderThicknessMode.Normal.GetMigratedNumeric();
                         backgroundColor = this.Convert(message.GetMemberValue<ILegacyChartColorKey>(5), ModableValue<Color>.Inherit(s_defaultBorderColor));
-                        // Only the outline branch writes slot 8. A non-outline record needs slot 8
-                        // set explicitly, or the fill-pointer step below throws.
+                        // The outline branch writes a transparent fill to slot 8. Other fill modes
+                        // take the fill colour from slot 5 unless slot 8 is already set.
                         message.OverwriteValue(8, ModableValue<Color>.Manual(Colors.Transparent));
+                    }
+                    else if (!message.IsExplicitlySet(8))
+                    {
+                        message.OverwriteValue(8, this.Convert(message.GetMemberValue<ILegacyChartColorKey>(5), ModableValue<Color>.Inherit(s_defaultFillColor)));
                     }
 
                     message.OverwriteValue(9, backgroundColor);
