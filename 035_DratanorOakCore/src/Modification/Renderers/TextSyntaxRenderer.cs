@@ -162,7 +162,7 @@ public static class TextSyntaxRenderer
     /// </summary>
     private static Text FilterExcelErrors(Text text)
     {
-        if (!text.IsSingleInline<TextRun>(out var textRun))
+        if (text is null || !text.IsSingleInline<TextRun>(out var textRun))
             return text;
 
         return textRun.Text switch
