@@ -192,7 +192,7 @@ namespace Dratanor.Oak.Core.Modification
                 {
                     var data = categories
                         .Select(c => getCellData(c.Key, x.SortingValue))
-                        .Select(a => a.Content.AsSingleInline<NumberRun>())
+                        .Select(a => a?.Content.AsSingleInline<NumberRun>())
                         .ExceptNulls()
                         .Sum(b => b.Number!.Value);
 
