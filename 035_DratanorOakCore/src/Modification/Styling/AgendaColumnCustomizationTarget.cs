@@ -79,8 +79,12 @@ public sealed class AgendaColumnCustomizationTarget : IStaticCustomizationTarget
             return true;
         }
 
-        // An empty TargetedKeys here passes trivially, so the all-columns target counts as a
-        // subset of any column target.
+        // The all-columns target is not a subset of a target that lists specific columns.
+        if (TargetedKeys.IsEmpty)
+        {
+            return false;
+        }
+
         return TargetedKeys.All(x => t.TargetedKeys.Contains(x));
     }
 }
