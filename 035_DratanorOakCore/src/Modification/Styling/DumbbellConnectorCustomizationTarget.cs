@@ -51,7 +51,7 @@ public sealed record DumbbellConnectorCustomizationTarget(
             AllDumbbellConnectorCustomizationTarget => true,
             CompositeCustomizationTarget t
                => t.Targets.All(x => IsSubsetOf(x)),
-            _ => false,
+            _ => Equals(target),
         };
 
     #endregion
