@@ -149,6 +149,7 @@ namespace Dratanor.Oak.Core.NotificationSystem
 			public void Dispose()
 			{
 				_susbscription.Dispose();
+				_notifications.OnCompleted();
 			}
 
 			public IObservable<ImmutableList<IPageObjectNotification>?> OnPageObjectNotification() => _notifications;
