@@ -32,6 +32,18 @@ public sealed class ThemeFontNotAvailableNotification : IPageObjectNotification,
     }
 
     /// <inheritdoc />
+    public override bool Equals(object? obj)
+    {
+        return obj is ThemeFontNotAvailableNotification notification && Equals(notification);
+    }
+
+    /// <inheritdoc />
+    public override int GetHashCode()
+    {
+        return typeof(ThemeFontNotAvailableNotification).GetHashCode();
+    }
+
+    /// <inheritdoc />
     public override string ToString()
     {
         // The text is fixed and, unlike the other notifications, carries no severity prefix.
