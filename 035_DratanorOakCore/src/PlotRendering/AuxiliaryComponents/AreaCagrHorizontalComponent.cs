@@ -132,8 +132,8 @@ public sealed class AreaCagrHorizontalComponent : IAuxiliaryComponentHorizontal<
         var toRootPoint = new Point(toValuePoint.X, toValuePoint.Y + pushupPoint);
 
         // Calculate the CAGR line points from the root point to the y axis starting point
-        var fromPoint = new Point(fromRootPoint.X, leftPoint.Y);
-        var toPoint = new Point(toRootPoint.X, rightPoint.Y);
+        var fromPoint = new Point(fromRootPoint.X, fromValuePoint.Y);
+        var toPoint = new Point(toRootPoint.X, toValuePoint.Y);
 
         (fromRootPoint, toRootPoint, arrangeMap) = CagrArrangeModule.ArrangeRoots(auxiliary, arrangeMap, fromRootPoint, toRootPoint, fromPoint, toPoint, vector.ChartDirection);
 
