@@ -132,10 +132,10 @@ public sealed class AreaCagrVerticalComponent : IAuxiliaryComponentVertical<Stac
 		}
 
 
-		// Only points whose X lies between the top and bottom ends are passed on, so the offset is
+		// Only points whose Y lies between the top and bottom ends are passed on, so the offset is
 		// computed from the area edges inside that range.
 		var xOffset = CagrArrangeModule.VerticalCalculatePushupPoint(
-			rightmostx.Values.Where(x => x.X >= topPoint.X && x.X <= bottomPoint.X), topPoint, bottomPoint);
+			rightmostx.Values.Where(x => x.Y >= topPoint.Y && x.Y <= bottomPoint.Y), topPoint, bottomPoint);
 		var updatedFromPoint = new Point(fromPoint.X + xOffset, fromPoint.Y);
 		var updatedToPoint = new Point(toPoint.X + xOffset, toPoint.Y);
 
