@@ -176,8 +176,8 @@ public sealed class ConnectorHorizontalComponent
 				return arrangeMap;
 			}
 
-			// Takes only the first ToSeriesIndex values here, one fewer than on the start side.
-			var seriesValues = toCategory.Values.Take(auxiliary.ToSeriesIndex.Value);
+			// Takes the first index+1 values here, as on the start side.
+			var seriesValues = toCategory.Values.Take(auxiliary.ToSeriesIndex.Value + 1);
 			endPosition = toCategory.Offset + seriesValues.Sum(x => x.Value.GetValueOrDefault());
 		}
 
