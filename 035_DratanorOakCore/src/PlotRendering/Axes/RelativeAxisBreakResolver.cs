@@ -153,6 +153,11 @@ public static class RelativeAxisBreakResolver
                     .DefaultIfEmpty(0d)));
 
         // Compute alignment range from waterfall stacking
+        if (categories.IsEmpty)
+        {
+            return null;
+        }
+
         var maxStack = categories[0].CalculateMaximumValue();
         var minStack = categories[0].CalculateMinimumValue();
 
@@ -187,7 +192,7 @@ public static class RelativeAxisBreakResolver
         var minStack = 0d;
         var maxStack = 0d;
 
-        for (var i = 1; i < categories.Length; i++)
+        for (var i = 0; i < categories.Length; i++)
         {
             var catMin = categories[i].CalculateMinimumValue();
             if (catMin < minStack) minStack = catMin;
@@ -369,7 +374,12 @@ public static class RelativeAxisBreakResolver
 
         // DefaultIfEmpty(0) keeps a category with no positive (or negative) values as a
         // zero-height stack, so Max and Min never see an empty sequence; an empty outer array
-        // still throws there.
+        // returns null before that.
+        if (values.IsEmpty)
+        {
+            return null;
+        }
+
         var positiveValues =
             values.Select(x => x.Where(d => d > 0).DefaultIfEmpty(0d));
         var negativeValues =
