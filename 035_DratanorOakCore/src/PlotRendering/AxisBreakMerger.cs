@@ -22,6 +22,17 @@ public static class AxisBreakMerger
         {
             AxisBreak axisBreak = stack.Peek();
             AxisBreak axisBreak2 = array[i];
+            // The part of the break below the last segment is already covered by earlier segments.
+            if (axisBreak2.MinValue < axisBreak.MinValue)
+            {
+                if (axisBreak2.MaxValue <= axisBreak.MinValue)
+                {
+                    continue;
+                }
+
+                axisBreak2 = new AxisBreak(axisBreak2.Key, axisBreak.MinValue, axisBreak2.MaxValue, axisBreak2.Size);
+            }
+
             // No overlap. Touching breaks stay separate.
             if (axisBreak2.MinValue >= axisBreak.MaxValue)
             {
