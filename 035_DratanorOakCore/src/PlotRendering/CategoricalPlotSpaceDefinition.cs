@@ -110,7 +110,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 			{
 				case PlotVectorHorizontal horizontalPlotVector:
 					return (
-						info.GetRowBottom(horizontalPlotVector.PrimaryIndex) - guides.Origin - horizontalPlotVector.CellMargin.Top,
+						info.GetRowBottom(horizontalPlotVector.PrimaryIndex) - guides.Origin - horizontalPlotVector.CellMargin.Bottom,
 						info.GetColumnRight(info.ColumnCount - 1)
 					);
 				case PlotVectorVertical verticalPlotVector:
@@ -260,7 +260,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 			if (axisBreaks.Count() == 1)
 			{
 				// no point trying to select among one axis break, return it directly
-				return axisBreakOptions.First();
+				return axisBreaks.First();
 			}
 
 			// if we have more than one axis break for a given range, we will try to pick one using the configured AxisRatio
@@ -414,7 +414,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 				MaxValue = maxValue.ValidateArgument(nameof(maxValue), Validation.DoubleValidation.Finite);
 				Resolution = resolution.ValidateArgument(nameof(resolution),
 					Validation.DoubleValidation.GreaterThanOrEqualsZero | Validation.DoubleValidation.PositiveInfinity);
-				AvailableSpace = availableSpace.ValidateArgument(nameof(availableSpace), Validation.DoubleValidation.Infinite);
+				AvailableSpace = availableSpace.ValidateArgument(nameof(availableSpace), Validation.DoubleValidation.Finite | Validation.DoubleValidation.PositiveInfinity);
 				AuxiliarySpacing = auxiliarySpacing;
 			}
 
