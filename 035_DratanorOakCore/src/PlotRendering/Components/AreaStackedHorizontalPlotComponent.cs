@@ -97,11 +97,11 @@ public sealed class AreaStackedHorizontalPlotComponent : IPlotVectorComponent, I
             // The first category anchors its total label to the left and the last to the right, so
             // the label is not cut off at the plot edges; all others are centred on the category.
             HorizontalAnchorPoint totalLabelAnchor = HorizontalAnchorPoint.Center;
-            if (categoryIndex == 0)
+            if (categoryIndex == categoriesToplot[0].Index)
             {
                 totalLabelAnchor = HorizontalAnchorPoint.Left;
             }
-            else if (categoryIndex + 1 == categoriesToplot.Length)
+            else if (categoryIndex == categoriesToplot[^1].Index)
             {
                 totalLabelAnchor = HorizontalAnchorPoint.Right;
             }
