@@ -164,7 +164,9 @@ namespace Dratanor.Oak.Core.PlotRendering.Components
         )
         {
             // getting other information regarding the cell
-            var userSize   = ((BarPlotElementStyle)category.DataPoints.First().Style).Size;
+            var userStyle  = category.DataPoints.Select(x => x.Style).OfType<BarPlotElementStyle>().FirstOrDefault();
+            if (userStyle is null) return (container, clippingTracker);
+            var userSize   = userStyle.Size;
             var pointCount = category.DataPoints.Length;
 
             // calculating dimensions of every bar
