@@ -60,7 +60,7 @@ public static class CategoryAxisHorizontalComponent
 
         if (!categoryStreaks.Any())
         {
-            return PlotArrangeMap.Empty;
+            return arrangeMap;
         }
 
         // Checks only the outer bounds of the first and last streaks. If either is missing,
@@ -70,7 +70,7 @@ public static class CategoryAxisHorizontalComponent
 
         if (!streakStart1.HasValue || !streakEnd1.HasValue)
         {
-            return PlotArrangeMap.Empty;
+            return arrangeMap;
         }
 
         var gizmoData =
