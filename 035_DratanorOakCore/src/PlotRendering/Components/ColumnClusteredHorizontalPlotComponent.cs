@@ -177,9 +177,14 @@ public sealed class ColumnClusteredHorizontalPlotComponent : IPlotVectorComponen
     {
         var firstDataPoint = category.DataPoints.FirstOrDefault();
         var tablePosition = firstDataPoint?.SeriesSyntaxNodePath.GetPlotCategoryKey() ?? StructureDimensionKey.Empty;
-        // This reads the first data point's style directly, so it throws on a category with no
-        // data points. Shared bar size comes from the first series only.
-        var style = (BarPlotElementStyle)category.DataPoints.First().Style;
+        // Shared bar size comes from the first data point with a bar style. A category without
+        // such a point has no bars to lay out.
+        var style = category.DataPoints.Select(dp => dp.Style).OfType<BarPlotElementStyle>().FirstOrDefault();
+        if (style is null)
+        {
+            return (container, clippingTracker);
+        }
+
         var barSize = style.Size;
         var count = category.DataPoints.Length;
         var barWidth = GetBarWidth(barSize, guides.WidthSafe, count, gapPercentage);
