@@ -58,7 +58,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Components
                     max = maxValue
                         .StartOfWeek(firstDayOfWeek)
                         .Pipe(IncrementWeek);
-                else if (min.Day > 1)
+                else if (max.Day > 1)
                     max = IncrementDay(max);
             }
 
