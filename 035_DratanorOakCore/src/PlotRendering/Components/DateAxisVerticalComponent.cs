@@ -140,7 +140,7 @@ public static class DateAxisVerticalComponent
         var labels = ModuloLabels(labeledIntervals, space, alreadyMadeLabels, level, ticks, intervalHeight);
         // The next level starts at the leftmost edge of this level's labels. If no label survives,
         // the offset is unchanged.
-        var maxLabelOffset = labels.Select(x => x.Bounds.Left).DefaultIfEmpty(offset).Max();
+        var maxLabelOffset = labels.Select(x => x.Bounds.Left).DefaultIfEmpty(offset).Min();
         if (space.IsLegacyTickMarks()) maxLabelOffset += 2;
         return (alreadyMadeLabels.Concat(labels), maxLabelOffset);
     }
@@ -151,7 +151,7 @@ public static class DateAxisVerticalComponent
 
         // Levels are stacked leftward starting 2.5 left of the plot bounds, shifted by the
         // auxiliary spacing.
-        var initialOffset = (space.Bounds.Left - 2.5) + space.AuxiliarySpacing.Minimum;
+        var initialOffset = (space.Bounds.Left - 2.5) - space.AuxiliarySpacing.Minimum;
         // Each level's offset depends on the labels placed before it, so the order matters: the
         // biggest level sits nearest the axis.
         return DateAxisLevel.All().Where(labelVisibility.Has).Reverse() // Reversed order so that the levels are drawn start from biggest
