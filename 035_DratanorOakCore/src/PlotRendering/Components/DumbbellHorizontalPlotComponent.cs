@@ -62,11 +62,11 @@ public sealed class DumbbellHorizontalPlotComponent : IPlotVectorComponent, IAux
 		if (!borderPoints.All(x => x.DataPoint!.Value > 0))
 			return null;
 
-		// Takes the first valued point of each category, not its smallest, then the minimum of
+		// Takes the smallest valued point of each category, then the minimum of
 		// those across categories.
 		var borderValue = vector.Categories
 			.Where(c => c.DataPoints.Any(p => p.DataPoint.HasValue))
-			.Select(c => c.DataPoints.Where(x => x.DataPoint.HasValue).Select(x => x.DataPoint!.Value).FirstOrDefault())
+			.Select(c => c.DataPoints.Where(x => x.DataPoint.HasValue).Select(x => x.DataPoint!.Value).Min())
 			.DefaultIfEmpty(0)
 			.Min();
 
