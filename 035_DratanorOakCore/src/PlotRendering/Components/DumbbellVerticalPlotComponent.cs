@@ -76,9 +76,9 @@ public sealed class DumbbellVerticalPlotComponent : IPlotVectorComponent, IAuxil
             return null;
         }
 
-        // Takes only the first non-null value of each category, not every point, and then the
+        // Takes the smallest non-null value of each category, and then the
         // smallest of those. When no category has a value, the result is 0, so no break is made.
-        var smallestPointValue = vector.Categories.Where(c => c.DataPoints.Any(p => p.DataPoint is not null)).Select(c => c.DataPoints.Where(x => x.DataPoint is not null).Select(x => x.DataPoint!.Value).FirstOrDefault()).DefaultIfEmpty().Min();
+        var smallestPointValue = vector.Categories.Where(c => c.DataPoints.Any(p => p.DataPoint is not null)).Select(c => c.DataPoints.Where(x => x.DataPoint is not null).Select(x => x.DataPoint!.Value).Min()).DefaultIfEmpty().Min();
         if (smallestPointValue * resolution > minimumSize)
         {
             return new AxisBreak(key, 0d, smallestPointValue, minimumSize);
