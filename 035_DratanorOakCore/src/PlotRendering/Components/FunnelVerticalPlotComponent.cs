@@ -117,9 +117,8 @@ public sealed class FunnelVerticalPlotComponent : IPlotVectorComponent, IPlotVal
             }
         }
 
-        // Labels are merged first into an empty map and the existing shapes are merged into it, so
-        // labels end up above the bars.
-        arrangeMap = labelMapElement.Merge(arrangeMap);
+        // Labels are merged after the existing shapes, so labels end up above the bars.
+        arrangeMap = arrangeMap.Merge(labelMapElement);
 
         return vectorPackage with { ArrangeMap = arrangeMap };
     }
