@@ -105,8 +105,8 @@ public static class GanttDateAxisComponent
 				var chartLabel = level.CreateLabel(interval.Center);
 
 				// Only month labels are measured against their interval's size, so they can pick a
-				// form that fits. Other levels measure unconstrained and rely on CreateAxisLabel
-				// to drop labels that are too wide.
+				// form that fits. Other levels measure unconstrained, and labels wider than their
+				// interval are dropped below.
 				Size available = level is GranularityLevelMonth ? rect.Size : Size.Infinite;
 				var size = chartLabel?.Element.Measure(available).DesiredSize ?? Size.Empty;
 
@@ -116,7 +116,8 @@ public static class GanttDateAxisComponent
 					size.Width,
 					size.Height);
 
-				return CreateAxisLabel(chartLabel, labelBounds);
+				var axisLabel = CreateAxisLabel(chartLabel, labelBounds);
+				return axisLabel != null && axisLabel.BoundingBox.Width > rect.Width + 1 ? null : axisLabel;
 			});
 		}
 
