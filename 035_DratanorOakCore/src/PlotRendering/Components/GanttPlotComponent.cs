@@ -84,14 +84,14 @@ public class GanttPlotComponent : IPlotVectorComponent<GanttPlotRenderingPackage
 
         // Per-line milestone dashed lines span the whole content height, not just their own row.
         arrangeMap = ArrangeMilestoneLines(dateAxis,
-            primaryColumnLeft,
+            contentBounds.Left,
             contentBounds.Top,
             _ => contentBounds.Bottom,
             arrangeMap,
             vector.Lines.SelectMany(static x => x.Milestones));
 
         arrangeMap = ArrangeBracketShades(dateAxis,
-            primaryColumnLeft,
+            contentBounds.Left,
             contentBounds.Top,
             contentBounds.Bottom,
             ganttPlot.GlobalBrackets,
