@@ -211,8 +211,8 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
                     // values sitting on a limit still count.
                     if (!(value < (double)axis.MinValue - 1E-06) && !(value > (double)axis.MaxValue + 1E-06))
                     {
-                        num = Math.Max(num3, value * (double)axis.Resolution + size.Width);
-                        num3 = Math.Min(num, value * (double)axis.Resolution - size.Width);
+                        num = Math.Min(num, value * (double)axis.Resolution - size.Width);
+                        num3 = Math.Max(num3, value * (double)axis.Resolution + size.Width);
                     }
                 }
             }
