@@ -237,14 +237,14 @@ public sealed class ScatterPlotComponent: IPlotVectorComponent
         }
         var size = vectorSpaceBounds.Width * vectorSpaceBounds.Height;
         var vals = vector.Series.SelectMany(x => x.Points)
-                         .Select(x => x.Value ?? 1.0)
+                         .Select(x => Math.Abs(x.Value ?? 1.0))
                          .DefaultIfEmpty(1.0)
                          .Sum();
         // Chooses a factor so the circles together cover about a tenth of the plot area. With
-        // radius sqrt(v/π)*f each circle has area v*f², so the sum over all values is f² * vals; f
+        // radius sqrt(|v|/π)*f each circle has area |v|*f², so the sum over all values is f² * vals; f
         // = sqrt(0.1 * size / vals). Example: a 200x100 area with values summing to 20 gives
-        // sqrt(0.1 * 20000 / 20) = 10. Abs keeps negative sums from producing NaN, but a sum of
-        // exactly zero gives infinity.
+        // sqrt(0.1 * 20000 / 20) = 10. Values are summed as magnitudes to match the radii, but a
+        // sum of exactly zero gives infinity.
         return Math.Sqrt(Math.Abs(0.1 * size / vals));
     }
 
