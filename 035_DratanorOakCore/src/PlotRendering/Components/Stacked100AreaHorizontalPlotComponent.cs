@@ -141,15 +141,15 @@ public sealed class Stacked100AreaHorizontalPlotComponent : IPlotVectorComponent
         double yPosition = space.Origo.Y - stack.Mark * totalHeight - unclippedOffset;
         var clipping = CalculateClipping(yPosition: yPosition, min: space.Bounds.Bottom, max: space.Bounds.Top);
 
-        // The sign of the raw value picks the push direction, so negative values lower the mark
-        // instead of raising it.
+        // The proportion already carries the sign of the raw value, so negative values lower the
+        // mark instead of raising it.
         if (value >= 0)
         {
             stack.Push(proportion);
         }
         else
         {
-            stack.Push(-proportion);
+            stack.Push(proportion);
         }
 
         return (yPosition, clipping);
