@@ -145,7 +145,7 @@ public sealed class Stacked100AreaVerticalPlotComponent : IPlotVectorComponent, 
 		}
 		else
 		{
-			stack.Push(-proportion);
+			stack.Push(proportion);
 		}
 
 		ClippingLocation clipping = CalculateClipping(unrenderedX, space.Bounds.Left, space.Bounds.Right);
