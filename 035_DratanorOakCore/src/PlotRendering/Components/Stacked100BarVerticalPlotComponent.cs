@@ -254,7 +254,9 @@ public sealed class Stacked100BarVerticalPlotComponent : IPlotVectorComponent, I
 
         foreach (CategoryStacked100 category in vector.Categories.Cast<CategoryStacked100>())
         {
-            (double min, double max) = PlotComponentResources.CalculateStackedMinMax(category);
+            (double rawMin, double rawMax) = PlotComponentResources.CalculateStackedMinMax(category);
+            double span = rawMax - rawMin;
+            (double min, double max) = span.IsCloseTo(0) ? (0d, 1d) : (rawMin / span, rawMax / span);
 
             // The negated comparison includes the category unless its minimum lies clearly below
             // the axis minimum. Clipped stacks reserve no label space.
