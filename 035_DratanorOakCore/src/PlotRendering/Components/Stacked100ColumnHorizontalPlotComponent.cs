@@ -152,6 +152,7 @@ public sealed class Stacked100ColumnHorizontalPlotComponent
 
 			if (!isVisible)
 			{
+				valueStack.Push(dataPoint.DataPoint.Value);
 				continue;
 			}
 
@@ -175,8 +176,8 @@ public sealed class Stacked100ColumnHorizontalPlotComponent
 			);
 
 			container.Add(barPoint);
-			// A point is pushed only after its bar is made, so the next point stacks on it. Hidden
-			// points are skipped before this line and do not move later bars.
+			// A visible point is pushed after its bar is made, so the next point stacks on it. Hidden
+			// points are pushed before they are skipped, so they still move later bars.
 			valueStack.Push(dataPoint.DataPoint.Value);
 		}
 
