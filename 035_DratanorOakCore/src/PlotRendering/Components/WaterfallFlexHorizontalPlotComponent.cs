@@ -247,7 +247,7 @@ public sealed class WaterfallFlexHorizontalPlotComponent : IPlotVectorComponent,
 
         // A legacy break needs every category to dip above zero; a single category with a dip of
         // zero or less means no break.
-        if (deviations.All(x => x.GreaterThan(0)))
+        if (deviations.Any() && deviations.All(x => x.GreaterThan(0)))
         {
             double minimumDeviation = deviations.Min();
 
