@@ -171,7 +171,7 @@ public sealed class ConnectorVerticalComponent
 				return arrangeMap;
 			}
 
-			to = toCat.Offset + toCat.Values.Take((int)auxiliary.ToSeriesIndex).Sum(x => x.Value ?? 0);
+			to = toCat.Offset + toCat.Values.Take((int)(auxiliary.ToSeriesIndex + 1)).Sum(x => x.Value ?? 0);
 		}
 
 		var (fromValue, fromClippedLocation) = space.ValueClippedPosition(from);
