@@ -113,9 +113,9 @@ public static class GridlineComponent
       // shortened.
       var mapElements = ticks.Select(y => CreateHorizontalGridlineMapElement(x1, x2, y, visual)).Where(gridlineElement =>
         !collidingElements.Any(axisElement => axisElement.BoundingBox.IntersectsWith(gridlineElement.BoundingBox)));
-      // The full tick set is added once for every enabled streak, so several enabled streaks add
-      // duplicate gridlines.
+      // The full tick set is added once, at the first enabled streak.
       arrangeMap = arrangeMap.AddRange(mapElements);
+      break;
     }
 
     return arrangeMap;
@@ -146,6 +146,7 @@ public static class GridlineComponent
       var mapElements = ticks.Select(x => CreateVerticalGridlineMapElement(x, y1, y2, visual)).Where(gridlineElement =>
         !collidingElement.Any(axisElement => axisElement.BoundingBox.IntersectsWith(gridlineElement.BoundingBox)));
       arrangeMap = arrangeMap.AddRange(mapElements);
+      break;
     }
 
     return arrangeMap;
