@@ -66,7 +66,7 @@ namespace Dratanor.Oak.Core.PlotRendering
             // Only value category axes are offset by Origo.X; other category axes keep positions
             // relative to the axis.
             if (CategoryAxis is ValueCategoryAxis)
-                ticks = ticks.Select(x => new Tick(x.Value, Origo.X + x.Position * GrowthDirection.X));
+                ticks = ticks.Select(x => new Tick(x.Value, Origo.X + x.Position));
 
             return ticks;
         }
