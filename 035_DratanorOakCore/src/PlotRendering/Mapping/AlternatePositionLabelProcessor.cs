@@ -16,12 +16,14 @@ public class AlternatePositionLabelProcessor : IArrangeMapProcessor
       // tried in order, and the one with the least overlap so far wins.
       if (label.Options.Length > 0 && currentOverlaps > 0)
       {
+         var originalLabel = label;
          foreach (var option in label.Options)
          {
             var promotedLabel = label.PromoteOption(option);
            
             var overlaps = arrangeMap
                .OfType<LabelMapElement>()
+               .Where(x => x.Equals(originalLabel) is false)
                .Select(x => x.Bounds.Overlap(promotedLabel.Bounds))
                .DefaultIfEmpty(0)
                .Sum();
