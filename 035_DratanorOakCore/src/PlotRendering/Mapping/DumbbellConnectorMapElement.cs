@@ -70,10 +70,10 @@ public sealed class DumbbellConnectorMapElement : IConnectorMapElement
    public bool IsSame(ICollidablePlotElement other) => ReferenceEquals(other, this);
    public IEnumerable<IRenderArtifact> Render(Vector offset, Rectangle clipBounds)
    {
-      // The z-order is fixed at -3 rather than taken from ZOrder, and both ends use the same cap.
+      // The z-order is taken from ZOrder, and both ends use the same cap.
       yield return new LineArtifact(Start + offset,
                                     End + offset,
-                                    -3,
+                                    ZOrder,
                                     Line,
                                     Pen,
                                     LineCap,
