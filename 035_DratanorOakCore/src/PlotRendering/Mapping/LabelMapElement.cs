@@ -47,6 +47,7 @@ public sealed class LabelMapElement : IRenderableMapElement, ICollidablePlotElem
     /// Gets the bounding box that encloses all rendered primitives plus padding.
     /// </summary>
     public Rectangle BoundingBox => Primitives
+        .DefaultIfEmpty(Bounds)
         .Aggregate((a, x) => a.SurroundingRectangle(x))
         .Inflate(new Size(Padding, 0));
 
