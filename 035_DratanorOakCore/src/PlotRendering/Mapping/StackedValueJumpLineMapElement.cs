@@ -122,9 +122,9 @@ public sealed class StackedValueJumpLineMapElement : IBreakableLineMapElement, I
     public IBreakableLineMapElement WithSegments(FunctionalList<LineSegment> segments)
     {
         // An empty list would leave nothing to draw, so the two default legs are recreated. This
-        // passes the leg orientation where Create passes the auxiliary one.
+        // passes the auxiliary orientation, as Create does.
         if (segments.Length == 0)
-            segments = CreateSegments(Orientation, Start, End, Plateau);
+            segments = CreateSegments(AuxiliaryOrientation, Start, End, Plateau);
 
         return new StackedValueJumpLineMapElement(Auxiliary,
                                                   Bounds,
