@@ -53,7 +53,7 @@ public sealed class MekkoCategoryAxisDefinition(ImmutableArray<double> categoryV
         // Running sums of absolute widths seeded with 0, so the first entry is 0 and negatives
         // still take up space. For widths 2, 3 and 5 this gives 0, 2, 5, 10.
         var cumulatives = CalculateCategoryWidths(plotVector).Scan(0.0, (a, x) => a + Math.Abs(x));
-        var leftEdge = info.GetColumnLeft(0);
+        var leftEdge = plotVector is PlotVectorVertical ? info.GetRowTop(0) : info.GetColumnLeft(0);
         // An empty width list still leaves the seed 0, so total can be 0 and resolution can become
         // infinite or NaN.
         var total = cumulatives.Last();
