@@ -229,7 +229,7 @@ public static class AxisBreakModule {
         }
 
         if (valueAxisVisual.Style.Position == Position.Right) {
-            return (spaceBounds.Left, spaceBounds.Bottom);
+            return (spaceBounds.Right, spaceBounds.Bottom);
         }
 
         if (valueAxisVisual.Style.Position == Position.Top) {
