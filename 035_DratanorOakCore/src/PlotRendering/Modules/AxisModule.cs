@@ -142,7 +142,7 @@ public static class AxisModule
 
             // The categories are spread evenly from left to right, with both ends included. For
             // example, left 0, right 90 and 4 categories give 0, 30, 60 and 90.
-            var step = (right - left) / (categoryCount - 1);
+            var step = categoryCount > 1 ? (right - left) / (categoryCount - 1) : 0;
             for (var i = 0; i < categoryCount; i++)
             {
                 var currentIndex = index + i;
@@ -442,7 +442,7 @@ public static class AxisModule
             label.BoundingBox.Inflate(new Size(2, 0)));
 
         label = label.Offset(offset);
-        if (offset.X > maxOffset)
+        if (-offset.X > maxOffset)
         {
             return map;
         }
