@@ -242,10 +242,10 @@ public static class CagrArrangeModule
     {
         var relativeYPos = MathUtility.Clamp((point.Y - topPoint.Y) / height, 0, 1);
         var cagrXPos = MathUtility.Lerp(topPoint.X, bottomPoint.X, relativeYPos);
-        // Mirrors the horizontal point case with X in place of Y, but the margin is subtracted
-        // here, while the segment and flat-line cases add it. The result is still the smallest
+        // Mirrors the horizontal point case with X in place of Y, and the margin is added
+        // here, as in the segment and flat-line cases. The result is still the smallest
         // clearance over the points, returned through Max.
-        return point.X + -c_cagrMargin - cagrXPos;
+        return point.X + c_cagrMargin - cagrXPos;
     }
 
     private static double VerticalCalculateClosestApproach(ISeriesMapElement element, Point topPoint, Point bottomPoint, double cagrHeight, int slopeSign)
