@@ -89,9 +89,8 @@ public static class DateAxisModule
                 }
                 else
                 {
-                    // This tests the rounded minimum, not the maximum, so whether the maximum gets
-                    // its extra day depends on the minimum's day of month.
-                    if (newMinValue.Day > 1)
+                    // A maximum past the first of the month gets one day of padding after it.
+                    if (newMaxValue.Day > 1)
                     {
                         newMaxValue = IncrementDay(newMaxValue);
                     }
@@ -385,10 +384,20 @@ public static class DateAxisModule
     /// incremented by one date axis level.</returns>
     public static Func<DateTime, DateTime> Increment(DateAxisLevel level)
     {
-        // Any level other than year or month steps by one day, quarter and week included.
+        // Any level other than year, quarter, month or week steps by one day.
         if (level == DateAxisLevel.Year)
         {
             return IncrementYear;
+        }
+
+        if (level == DateAxisLevel.Quarters)
+        {
+            return IncrementQuarter;
+        }
+
+        if (level == DateAxisLevel.Weeks)
+        {
+            return IncrementWeek;
         }
 
         if (level == DateAxisLevel.Month)
