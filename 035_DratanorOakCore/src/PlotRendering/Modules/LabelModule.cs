@@ -57,7 +57,7 @@ public static class LabelModule
 
       var fromPlotCenterToGlobalAnchor = element.LabelAnchoring.GlobalAnchorPoint - element.Bounds.Center;
       var toElementBounds = (element.Bounds.Point + element.LabelAnchoring.NudgeAnchorVector - element.Bounds.Center).Normalized();
-      return CalculateLocalAnchor(element.LabelAnchoring.GlobalAnchorPoint + toElementBounds * fromPlotCenterToGlobalAnchor.Length(), element.Bounds);
+      return CalculateLocalAnchor(element.Bounds.Center + toElementBounds * fromPlotCenterToGlobalAnchor.Length(), element.Bounds);
    }
 
    /// <summary>
