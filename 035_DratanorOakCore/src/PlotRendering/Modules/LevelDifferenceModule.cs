@@ -54,7 +54,7 @@ public static class LevelDifferenceModule
             case AtStackTopUI:
                 return Math.Abs(maximumValue) / sum;
             case AtStackBottomUI:
-                return Math.Abs(minimumValue) / sum;
+                return minimumValue / sum;
             case AtStackNetUI:
                 return category.CalculateNetValue() / sum;
             // Unknown targets give 0, which is also the case in the non-100 path.
