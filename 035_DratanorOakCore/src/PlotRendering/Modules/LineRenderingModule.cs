@@ -295,6 +295,17 @@ public static class LineRenderingModule
          // Coincident points give no direction and would produce a zero-length curve.
          if (point0.IsCloseTo(point1))
          {
+            // On the final pass the figure accumulated so far must still be emitted.
+            if (hasMore == false && builder.Count > 0)
+            {
+               nodeKeys.Add(current.NodeKey);
+               nodeKeys.Add(next.NodeKey);
+               var lastFigure = new Figure(false, false, builder.ToImmutable());
+               var lastGeometry = new PathGeometry(FillRule.EvenOdd, [lastFigure], vectorSpace.Width, vectorSpace.Height);
+               yield return new LineSeriesSegmentData(lastGeometry, current.Style, nodeKeys.ToImmutable(), false, false);
+               builder.Clear();
+               nodeKeys.Clear();
+            }
             continue;
          }
 
