@@ -46,8 +46,8 @@ public static class LineSegmentModule
                     yield return new LineSegment(left, right);
                 }
 
-                // The cursor always moves to the far edge of the obstacle just passed.
-                canvasStartX = hit.Right;
+                // The cursor moves to the far edge of the obstacle just passed, but never moves back.
+                canvasStartX = Math.Max(canvasStartX, hit.Right);
             }
 
             // The tolerant comparison keeps a final piece whose start lies within rounding of the
@@ -78,7 +78,7 @@ public static class LineSegmentModule
                     yield return new LineSegment(left, right);
                 }
 
-                canvasStartX = hit.Left;
+                canvasStartX = Math.Min(canvasStartX, hit.Left);
             }
 
             if (canvasStartX.IsGreaterThanOrCloseTo(endPoint.X))
@@ -116,7 +116,7 @@ public static class LineSegmentModule
                     yield return new LineSegment(top, bottom);
                 }
 
-                canvasStartY = hit.Bottom;
+                canvasStartY = Math.Max(canvasStartY, hit.Bottom);
             }
 
             if (canvasStartY.IsLessThanOrCloseTo(endPoint.Y))
@@ -142,7 +142,7 @@ public static class LineSegmentModule
                     yield return new LineSegment(top, bottom);
                 }
 
-                canvasStartY = hit.Top;
+                canvasStartY = Math.Min(canvasStartY, hit.Top);
             }
 
             if (canvasStartY.IsGreaterThanOrCloseTo(endPoint.Y))
