@@ -162,18 +162,18 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules
         }
 
         /// <summary>
-        /// Inverse of GetBoundsLabelPlacementManual: an axis whose center is strictly inside the
-        /// parent is stored as a fraction, otherwise as pixels from the nearer edge.
+        /// Inverse of GetBoundsLabelPlacementManual: an axis whose center is inside the parent or
+        /// on its right or bottom edge is stored as a fraction, otherwise as pixels from the nearer edge.
         /// </summary>
         public static LabelPlacementManual GetPlacement(Rectangle parentBounds, Rectangle labelBounds)
         {
             Point labelCenter = labelBounds.Center;
-            // Strict comparisons mean a center exactly on an edge is stored in pixel mode with
-            // value 0.
+            // A center exactly on the left or top edge is stored in pixel mode with value 0; one
+            // on the right or bottom edge is stored as a fraction.
             bool isWithinX = labelCenter.X.GreaterThan(parentBounds.Left)
-                && labelCenter.X.LessThan(parentBounds.Right);
+                && !labelCenter.X.GreaterThan(parentBounds.Right);
             bool isWithinY = labelCenter.Y.GreaterThan(parentBounds.Top)
-                && labelCenter.Y.LessThan(parentBounds.Bottom);
+                && !labelCenter.Y.GreaterThan(parentBounds.Bottom);
             double percentageAcrossX = (labelCenter.X - parentBounds.Left) / parentBounds.Width;
             double percentageAcrossY = (labelCenter.Y - parentBounds.Top) / parentBounds.Height;
             double placementValueX;
