@@ -128,7 +128,7 @@ public static class RadarGeometryModule
             // the minimum is filtered out, so ToImmutable is used rather than MoveToImmutable.
             var descending = ImmutableArray.CreateBuilder<double>(count + 1);
 
-            for (var index = count; index >= 0; index--)
+            for (var index = 0; index <= count; index++)
             {
                 var value = maximum - (index * step);
 
