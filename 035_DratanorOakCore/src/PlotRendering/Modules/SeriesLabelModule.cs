@@ -55,7 +55,7 @@ public static class SeriesLabelModule
     {
         return valuePoints.Categories
             .Select(x => x.Values.Select(v => MapPointVertical(v, origoX)))
-            .Select(x => ArrangeLabelsInStack(x, r => new Vector(r.Height / 4, 0), axisBreak))
+            .Select(x => ArrangeLabelsInStack(x, r => new Vector(0, r.Height / 4), axisBreak))
             .Aggregate(PlotArrangeMap.Empty, (a, b) => a.Merge(b));
     }
 
