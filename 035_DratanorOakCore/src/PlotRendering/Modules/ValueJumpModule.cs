@@ -184,7 +184,7 @@ public static class ValueJumpModule
         var auxiliaryRoots = legPoints.Select(x =>
             {
                 var region = Rectangle.From([
-                    x + Vector.Up * rootThickness,
+                    x + Vector.Down * rootThickness,
                     new Point(plateau, x.Y - rootThickness)
                 ]);
                 return new AuxiliaryRootMapElement(region, originalData.Auxiliary);
