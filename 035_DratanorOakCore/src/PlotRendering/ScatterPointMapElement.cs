@@ -131,7 +131,7 @@ public sealed class ScatterPointMapElement : IRenderableMapElement, ICollidableP
             
             // Once the running angle has already passed this side's arc, only a chord is drawn and
             // the arc is skipped.
-            if (thisEnd - bottomAngle < startAngle)
+            if (center - bottomAngle < startAngle)
             {
                 builder.Add(new LineSegment(new Point(thisStart.X, arcEnd.Y), arcStart));
             }
@@ -160,7 +160,7 @@ public sealed class ScatterPointMapElement : IRenderableMapElement, ICollidableP
 
             arcMid = new Point(arcMid.X, Math.Max(arcMid.Y, 0));
             
-            if (thisEnd - leftAngle < startAngle)
+            if (center - leftAngle < startAngle)
             {
                 builder.Add(new LineSegment(new Point(arcStart.X, thisStart.Y), arcMid));
             }
@@ -187,7 +187,7 @@ public sealed class ScatterPointMapElement : IRenderableMapElement, ICollidableP
 
             arcMid = new Point(Math.Min(arcMid.X, intersection.Width), arcMid.Y);
 
-            if (thisEnd - topAngle < startAngle)
+            if (center - topAngle < startAngle)
             {
                 builder.Add(new LineSegment(new Point(thisStart.X, arcStart.Y), arcMid));
             }
@@ -213,7 +213,7 @@ public sealed class ScatterPointMapElement : IRenderableMapElement, ICollidableP
             
             arcStart = new Point(arcStart.X, Math.Min(arcStart.Y, intersection.Height));
                 
-            if (thisEnd - rightAngle < startAngle)
+            if (center - rightAngle < startAngle)
             {
                 builder.Add(new LineSegment(new Point(arcEnd.X, thisStart.Y), arcStart));
             }
