@@ -57,7 +57,7 @@ public class LegacyDateAxisPlotSpace : IDateAxisPlotSpace
     public DateTime GetValueFromPosition(double position)
     {
         // The given position does not consider the origo, i.e. the DateAxis treats the axis as one-dimensional
-        var value = Vector.Dot(new Vector(position, position) * ChartDirection - (Vector)Origo, ChartDirection);
+        var value = Vector.Dot(new Vector(position, position) * ChartDirection + (Vector)Origo, ChartDirection);
         return DateAxis.GetValueFromPosition(value);
     }
 
@@ -88,7 +88,7 @@ public class LegacyDateAxisPlotSpace : IDateAxisPlotSpace
     public ClippedPosition ValueClippedPosition(DateTime value)
     {
         (double position, ClippingLocation clippingLocation) = DateAxis.GetClippedPosition(value);
-        // Same projection as GetValueFromPosition: the one-dimensional axis position is placed
+        // Inverse of GetValueFromPosition: the one-dimensional axis position is placed
         // along the chart direction, and the origin is subtracted before projecting. Example: with
         // direction (0, 1), origin (10, 40) and position 100, the result is 60.
         var axisValue = Vector.Dot(ChartDirection * new Vector(position, position) - (Vector)Origo, ChartDirection);
