@@ -171,7 +171,7 @@ public sealed class Stacked100AreaVerticalPlotComponent : IPlotVectorComponent, 
         }
         else
         {
-            stack.Push( -proportion );
+            stack.Push( proportion );
         }
         ClippingLocation clipping = CalculateClipping( xPosition, space.Bounds.Left, space.Bounds.Right );
         return (xPosition, clipping);
