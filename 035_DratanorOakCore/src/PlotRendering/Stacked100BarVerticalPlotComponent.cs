@@ -278,6 +278,14 @@ public sealed class Stacked100BarVerticalPlotComponent : IPlotVectorComponent, I
         {
             (double min, double max) = category.CalculateStackedMinMax();
 
+            double difference = max - min;
+
+            if (!difference.IsCloseTo(0))
+            {
+                min /= difference;
+                max /= difference;
+            }
+
             // Written as a negated comparison so a NaN minimum still enters this branch.
             // Categories clipped below the axis add no left label space, because their label is
             // never drawn.
