@@ -264,6 +264,10 @@ public sealed class Stacked100ColumnHorizontalPlotComponent : IPlotVectorCompone
         {
             (double min, double max) = category.CalculateStackedMinMax();
 
+            // Express the stacked range as fractions of the category spread, matching the axis.
+            double difference = max - min;
+            (min, max) = difference.IsCloseTo(0) ? (0d, 1d) : (min / difference, max / difference);
+
             // negative values
             if (!(min < axis.MinValue - c_clippingThreshold))
             {
