@@ -135,7 +135,9 @@ namespace Dratanor.Oak.Core.PlotRendering
             }
             // The offset is measured from the origin with Y growing downward, so it is subtracted
             // to move up past the bars.
-            double offset = space.Origo.Y - CalculateOffset(vector, space.ValueAxis, fromCategory.Index, toCategory.Index);
+            double offset = space.Origo.Y - (vector is PlotVectorHorizontal horizontalVector
+                ? CalculateOffset(horizontalVector, space.ValueAxis, fromCategory.Index, toCategory.Index)
+                : CalculateOffset(vector, space.ValueAxis, fromCategory.Index, toCategory.Index));
             double position1 = CalculatePositionY(fromCategory, space);
             double position2 = CalculatePositionY(toCategory, space);
             var location1 = new Point(axisPosition.X1.Value, position1);
@@ -175,8 +177,8 @@ namespace Dratanor.Oak.Core.PlotRendering
             {
                 return arrangeMap;
             }
-            // Unlike ArrangeCluster, any categorical vector is accepted here, and the offset then
-            // uses the overload without the total label.
+            // Unlike ArrangeCluster, any categorical vector is accepted here, and for vectors other
+            // than PlotVectorHorizontal the offset uses the overload without the total label.
             var vector = vectorPackage.PlotVector as ICategoricalPlotVector;
             if (vector is null)
             {
