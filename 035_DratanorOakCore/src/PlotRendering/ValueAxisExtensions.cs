@@ -174,12 +174,36 @@ public static class ValueAxisExtensions
     }
 
     /// <summary>
-    /// This inversion assumes the position lies above a positive break. It does not handle
-    /// positions below or inside the break.
+    /// Inverts GetPositionWithAxisBreak. Positions inside the break are spread linearly over the
+    /// hidden value range.
     /// </summary>
     private static double GetValueFromPositionWithAxisBreak(AxisBreak axisBreak, double position, double resolution)
     {
-        position -= axisBreak.Size;
-        return axisBreak.MaxValue + position / resolution;
+        double hidden = axisBreak.MaxValue - axisBreak.MinValue;
+        if (position.GreaterThan(0.0) && axisBreak.MaxValue.GreaterThan(0.0))
+        {
+            double start = resolution * axisBreak.MinValue;
+            if (position.GreaterThan(start))
+            {
+                if (position.LessThan(start + axisBreak.Size))
+                {
+                    return axisBreak.MinValue + (position - start) / axisBreak.Size * hidden;
+                }
+
+                return (position - axisBreak.Size) / resolution + hidden;
+            }
+        }
+        else if (position.LessThan(0.0) && axisBreak.MinValue.LessThan(0.0) && position.LessThan(resolution * axisBreak.MaxValue))
+        {
+            double end = resolution * axisBreak.MaxValue;
+            if (position.GreaterThan(end - axisBreak.Size))
+            {
+                return axisBreak.MaxValue - (end - position) / axisBreak.Size * hidden;
+            }
+
+            return (position + axisBreak.Size) / resolution - hidden;
+        }
+
+        return position / resolution;
     }
 }
