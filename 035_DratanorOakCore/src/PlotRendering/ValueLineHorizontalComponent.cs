@@ -119,10 +119,10 @@ namespace Dratanor.Oak.Core.PlotRendering
             var end = new Point(right, unclippedPosition);
 
             // Each end is shifted toward the centre only as far as needed to clear axis lines.
-            var leftRect = Rectangle.From([start, space.Bounds.Center]).Pipe(x => new RectangleMapElement(x));
+            var leftRect = Rectangle.From([start, new Point(space.Bounds.Center.X, unclippedPosition)]).Pipe(x => new RectangleMapElement(x));
             var leftVector = CollisionModule.OffsetToAvoidCollisions(arrangeMap, Vector.Right, LineFilter, new[] { leftRect });
 
-            var rightRect = Rectangle.From([end, space.Bounds.Center]).Pipe(x => new RectangleMapElement(x));
+            var rightRect = Rectangle.From([end, new Point(space.Bounds.Center.X, unclippedPosition)]).Pipe(x => new RectangleMapElement(x));
             var rightVector = CollisionModule.OffsetToAvoidCollisions(arrangeMap, Vector.Left, LineFilter, new[] { rightRect });
             start = start + leftVector;
             end = end + rightVector;
