@@ -86,7 +86,9 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
 
     private void AddForceToBaseActionsToBuilder(WaterfallSegmentKey segmentKey, ImmutableArray<IStackletInteraction>.Builder builder)
     {
-        var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey).ToImmutableArray();
+        var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey)
+            .Where(s => s.GetBottomMostStacklet()?.Stacklet.StackletData.SeriesKey == segmentKey.SeriesKey)
+            .ToImmutableArray();
         var force = CalculateForceToBaseInteraction(categoryStacks);
         if (force is null)
         {
@@ -468,9 +470,8 @@ public sealed class WaterfallHorizontalConnectorInteractionPointCalculator : IWa
     {
         var builder = ImmutableArray.CreateBuilder<IStackletInteraction>();
 
-        // This adds one action per stack that has a bottom stacklet. Several stacks sharing a
-        // category each look up that category's first stack, so the same action can be added more
-        // than once.
+        // This adds one action per stack that has a bottom stacklet. Each stack is looked up by
+        // the segment of its own bottom stacklet.
         foreach (var stack in _valueStacks.Stacks)
         {
             var bottomStacklet = stack.GetBottomMostStacklet();
