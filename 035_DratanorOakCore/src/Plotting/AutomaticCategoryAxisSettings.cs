@@ -170,6 +170,7 @@ public sealed class AutomaticCategoryAxisSettings : ICategoryAxisSettings, IData
             ShowLabels == settings2.ShowLabels &&
             LabelColor.IsDataEqual( settings2.LabelColor ) &&
             LineColor.IsDataEqual( settings2.LineColor ) &&
+            Placement == settings2.Placement &&
             PreferredMode == settings2.PreferredMode
             && (Variant is null
                 ? settings2.Variant is null
