@@ -20,12 +20,12 @@ namespace Dratanor.Oak.Core.Plotting.LabelPlacement
 		}
 
 		/// <summary>
-		/// A single shared default instance whose X and Y can be set, so a change made through
-		/// Instance is seen by every other user of it.
+		/// A single default template; Instance returns a fresh copy of it, so a change made through
+		/// one copy is not seen by any other user.
 		/// </summary>
 		private static readonly LabelPlacementManual s_instance = new(Coordinate.Zero, Coordinate.Zero);
 
-		public static LabelPlacementManual Instance => s_instance;
+		public static LabelPlacementManual Instance => new(s_instance.X, s_instance.Y);
 
 		public LabelPlacementManual(Coordinate x, Coordinate y)
 		{
