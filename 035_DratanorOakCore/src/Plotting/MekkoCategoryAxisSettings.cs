@@ -111,15 +111,16 @@ namespace Dratanor.Oak.Core.Plotting
             if (other is not MekkoCategoryAxisSettings settings)
                 return false;
 
-            // Grid lines and both colors compare by data equality, and the flags and tickmark
-            // position compare by value.
+            // Grid lines and both colors compare by data equality, and the flags, tickmark
+            // position and placement compare by value.
             return
                 ShowAxis == settings.ShowAxis &&
                 GridLines.IsDataEqual(settings.GridLines) &&
                 TickmarkPosition == settings.TickmarkPosition &&
                 ShowLabels == settings.ShowLabels &&
                 LabelColor.IsDataEqual(settings.LabelColor) &&
-                LineColor.IsDataEqual(settings.LineColor);
+                LineColor.IsDataEqual(settings.LineColor) &&
+                Placement == settings.Placement;
         }
 
         /// <summary>
