@@ -122,7 +122,7 @@ public sealed class CachingResultInspectorDecorator : IResultInspector {
 	/// yields null if it is not a T.
 	/// </summary>
 	public T? FindPageObjectResult<T>(PageObjectKey pageObjectKey) where T : class, IPageObjectResult {
-		var (cache, result) = GetFromCache(_pageObjectResultCache, pageObjectKey, _resultInspector.FindPageObjectResult<T>);
+		var (cache, result) = GetFromCache(_pageObjectResultCache, pageObjectKey, _resultInspector.FindPageObjectResult);
 		_pageObjectResultCache = cache;
 		return result as T;
 	}
