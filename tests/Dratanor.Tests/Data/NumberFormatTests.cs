@@ -22,6 +22,8 @@ public sealed class NumberFormatTests
     [InlineData(12, "0 \"kg\"", "12 kg")]
     [InlineData(7, "000", "007")]
     [InlineData(0, "0.0;(0.0);\"zero\"", "zero")]
+    [InlineData(1.5, "[$USD] 0.00", "USD 1.50")]
+    [InlineData(2000, "0,\\k;-0", "2k")]
     public void An_invariant_number_pattern_is_applied_to_a_value(double value, string pattern, string expected)
     {
         Assert.Equal(expected, RenderInvariant(value, pattern));
@@ -37,6 +39,12 @@ public sealed class NumberFormatTests
     public void A_fraction_pattern_writes_the_remainder_as_a_fraction()
     {
         Assert.Equal("1 1/2", RenderInvariant(1.5, "# ?/?"));
+    }
+
+    [Fact]
+    public void A_fraction_pattern_shows_zero_for_a_value_whose_fraction_rounds_away()
+    {
+        Assert.Equal("0    ", RenderInvariant(0.01, "# ?/?"));
     }
 
     [Fact]
