@@ -79,6 +79,18 @@ public sealed class SpreadsheetMLReaderTests
     }
 
     [Fact]
+    public void A_cell_with_a_subscript_keeps_the_text_after_it()
+    {
+        var workbook = c_workbook.Replace("<Data ss:Type=\"String\">North</Data>",
+            "<ss:Data ss:Type=\"String\" xmlns=\"http://www.w3.org/TR/REC-html40\"><Font>H</Font><Sub><Font>2</Font></Sub><Font>O</Font></ss:Data>");
+        var instruction = ReadingInstruction.Default with { TextStyleReadFlag = TextStyleReadFlag.SuperSub };
+
+        var data = s_reader.Read(XDocument.Parse(workbook), Range(3, 2), instruction, false).DataImportResult.Data;
+
+        Assert.Equal("H2O", data[0, 1].Content.ToPlainText());
+    }
+
+    [Fact]
     public void The_keys_of_the_data_count_from_the_range_so_a_range_read_again_keeps_them()
     {
         var first = s_reader.Read(XDocument.Parse(c_workbook), Range(3, 2), ReadingInstruction.Default, false).DataImportResult.Data;
