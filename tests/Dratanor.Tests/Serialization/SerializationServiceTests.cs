@@ -151,6 +151,17 @@ public sealed class SerializationServiceTests
     }
 
     [Fact]
+    public void Text_with_an_emoji_is_kept_whole_in_the_xml_form()
+    {
+        var sheet = CreateSheet();
+        sheet.Name = "Sales \U0001F4C8 up";
+
+        var read = RoundTrip(CreateService(), new XmlSerializationIOFactory(), sheet);
+
+        Assert.Equal("Sales \U0001F4C8 up", read.Name);
+    }
+
+    [Fact]
     public void An_object_referenced_twice_or_by_itself_reads_back_as_one_instance()
     {
         var sheet = CreateSheet();
