@@ -744,6 +744,7 @@ public sealed class Stacked100BarPlotDefinition
                 PointDistribution.Center,
                 AxisPlacement.Origo,
                 false));
+            message.SetMigrationDefaultValue(4, ImmutableArray<IModifierAuxiliary>.Empty);
 
             // Margin precedence is: slot 10 if stored, otherwise the plain thickness in slot 6
             // wrapped as Manual, otherwise the default of 4 in Inherit mode.
