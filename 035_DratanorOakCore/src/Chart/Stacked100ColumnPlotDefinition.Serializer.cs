@@ -181,6 +181,7 @@ public sealed partial class Stacked100ColumnPlotDefinition
 			message.SetMigrationDefaultValue(14,
 				CategoryAxisSettings.Create(PointDistribution.Center, PointDistribution.Center, AxisPlacement.Origo,
 					false));
+			message.SetMigrationDefaultValue(4, ImmutableArray<IModifierAuxiliary>.Empty);
 			// Margin priority: an explicit new margin, then an old plain thickness made manual,
 			// then the default inherited margin.
 			if (!message.IsExplicitlySet(10))
