@@ -9,7 +9,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 		public void Execute(OpenGruntAcademyCommand command, ICommandContext ctx)
 		{
 			// Opens the academy page in the user's default browser through the shell.
-			Process.Start("https://app.vendor.example/academy");
+			Process.Start(new ProcessStartInfo("https://app.vendor.example/academy") { UseShellExecute = true });
 		}
 	}
 }
