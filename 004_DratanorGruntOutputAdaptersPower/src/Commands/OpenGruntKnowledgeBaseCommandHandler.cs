@@ -9,7 +9,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 		public void Execute(OpenGruntKnowledgeBaseCommand command, ICommandContext ctx)
 		{
 			// Opens the support knowledge base in the default browser through the shell.
-			Process.Start("https://support.vendor.example");
+			Process.Start(new ProcessStartInfo("https://support.vendor.example") { UseShellExecute = true });
 		}
 	}
 }
