@@ -9,7 +9,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Commands
 		public void Execute(OpenGruntReleaseNotesCommand command, ICommandContext ctx)
 		{
 			// Opens the release notes page in the default browser through the shell.
-			Process.Start("https://app.vendor.example/release-notes/");
+			Process.Start(new ProcessStartInfo("https://app.vendor.example/release-notes/") { UseShellExecute = true });
 		}
 	}
 }
