@@ -66,7 +66,8 @@ public sealed class PageObjectNotificationProvider : IPageObjectNotificationProv
                 .Select(result => result.Pipe(ModifierKeysForLogoModifiers))
                 .Select(modifierKeys =>
                     modifierKeys.Select(SuggestionsForModifier)
-                        .CombineLatest())
+                        .CombineLatest()
+                        .DefaultIfEmpty(new List<(ModifierKey modifierKey, ImmutableArray<ModifierLogoEntry> suggestions)>()))
                 .Switch()
                 .StartWith(new List<(ModifierKey modifierKey, ImmutableArray<ModifierLogoEntry> suggestions)>())
                 .Select(x => x
