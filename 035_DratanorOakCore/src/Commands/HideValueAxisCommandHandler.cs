@@ -24,16 +24,16 @@ public sealed class HideValueAxisCommandHandler : ICommandHandler<HideValueAxisC
     }
 
     /// <summary>
-    /// True only when the first plot definition has at least two value axes, the target is the
+    /// True only when the targeted plot definition has at least two value axes, the target is the
     /// first of them, and the second is not logical. In every other case the axis is only hidden.
     /// </summary>
     private bool ShouldAxisBeRemoved(IPlotPageObjectResult pageObjectResult,
-        Modification.Modifiers.ValueAxisKey valueAxisKey)
+        Modification.Modifiers.ValueAxisKey valueAxisKey, Modification.Modifiers.PlotDefinitionKey plotDefinitionKey)
     {
-        // Only the first plot definition is checked. At least one must exist.
-        var plotDefResult = pageObjectResult.PlotDefinitions[0];
+        // The plot definition checked is the one the processes target.
+        var plotDefResult = pageObjectResult.PlotDefinitions.FirstOrDefault(x => x.PlotDefinition.Key == plotDefinitionKey);
 
-        if (plotDefResult.PlotDefinition.ValueAxisSettings.Length <= 1)
+        if (plotDefResult == null || plotDefResult.PlotDefinition.ValueAxisSettings.Length <= 1)
         {
             return false;
         }
@@ -63,7 +63,7 @@ public sealed class HideValueAxisCommandHandler : ICommandHandler<HideValueAxisC
 
         // Removing and hiding are alternatives. The return after removal keeps the axis from being
         // hidden as well.
-        if (ShouldAxisBeRemoved(pageObjectResult, command.ValueAxisKey))
+        if (ShouldAxisBeRemoved(pageObjectResult, command.ValueAxisKey, command.PlotDefinitionKey))
         {
             commandContext.Run(
                 new ChangePlotDefinitionProcess(
