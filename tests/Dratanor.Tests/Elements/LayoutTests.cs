@@ -5,6 +5,7 @@ using Dratanor.Elements.Panels;
 using Dratanor.Elements.Primitives;
 using Dratanor.Elements.Results;
 using Dratanor.Library.Geometry;
+using Dratanor.Oak.Core.Elements;
 using Xunit;
 
 namespace Dratanor.Tests.Elements;
@@ -49,6 +50,15 @@ public sealed class LayoutTests
 
         Assert.Equal(new Rectangle(0, 0, 300, 10), Assert.Single(RenderedRectangles(box)));
         Assert.Equal(-100, Assert.Single(RenderedRectangles(box.WithHorizontalAlignment(HorizontalAlignment.Center))).X);
+    }
+
+    [Fact]
+    public void An_auto_scale_root_draws_a_clipped_decorator_at_its_shrunk_size()
+    {
+        // A 200x40 decorator on a 100x40 page shrinks to half its size, 100x20, centred in the page height.
+        var decorator = AutoScaleDecorator.Create().WithAutoScaleMode(true).WithSize(200, 40).WithChild(RectangleShape.Create());
+
+        Assert.Equal(new Rectangle(0, 10, 100, 20), Assert.Single(RenderedRectangles(AutoScaleRoot.Create().WithChild(decorator))));
     }
 
     [Fact]
