@@ -62,6 +62,15 @@ public sealed class LayoutTests
     }
 
     [Fact]
+    public void A_centred_adorner_overlaps_its_child_and_takes_no_room_beside_it()
+    {
+        var adorned = AdornedControl.Create().WithChild(Box(30, 20)).WithAdorner(Box(10, 10)).WithHorizontalPosition(AdornerHorizontalPosition.Center);
+        var panel = StackPanel.Create().WithChildren(adorned, Box(50, 20)).WithAlignment(HorizontalAlignment.Left, VerticalAlignment.Top);
+
+        Assert.Equal(30d, RenderedRectangles(panel).Last().X);
+    }
+
+    [Fact]
     public void A_collapsed_or_hidden_element_draws_nothing()
     {
         var panel = StackPanel.Create().WithChildren(Box(30, 20).WithVisibility(Visibility.Collapsed), Box(50, 20));
