@@ -604,9 +604,9 @@ namespace Dratanor.Oak.Core.SyntaxStructure.Modules
                             return null;
                         }
 
-                        // Stack net returns the raw category sum and not a share, so it is on a
-                        // different scale from the other 100% targets.
-                        return sumOfCategory.Value;
+                        // The net is taken as a share of the same total that the segments use, so it
+                        // matches the other 100% targets.
+                        return sumOfCategory.Value / sumOfCategory.Value;
                     }
                 default:
                     return null;
