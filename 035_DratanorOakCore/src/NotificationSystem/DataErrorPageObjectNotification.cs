@@ -19,4 +19,8 @@ public sealed class DataErrorPageObjectNotification : IPageObjectNotification
   {
     return other is DataErrorPageObjectNotification dataErrorPageObjectNotification && Equals(dataErrorPageObjectNotification);
   }
+
+  public override bool Equals(object? obj) => obj is DataErrorPageObjectNotification dataErrorPageObjectNotification && Equals(dataErrorPageObjectNotification);
+
+  public override int GetHashCode() => typeof(DataErrorPageObjectNotification).GetHashCode();
 }
