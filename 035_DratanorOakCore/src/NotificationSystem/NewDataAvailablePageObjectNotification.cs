@@ -9,10 +9,6 @@ namespace Dratanor.Oak.Core.NotificationSystem
 	{
 		public NotificationSeverity Severity => NotificationSeverity.Warning;
 
-		/// <summary>
-		/// Object.Equals and GetHashCode are not overridden, so hash-based collections still
-		/// compare by reference.
-		/// </summary>
 		public bool Equals(NewDataAvailablePageObjectNotification? other)
 		{
 			if (ReferenceEquals(this, other))
@@ -31,5 +27,9 @@ namespace Dratanor.Oak.Core.NotificationSystem
 
 			return Equals(castedOther);
 		}
+
+		public override bool Equals(object? obj) => obj is NewDataAvailablePageObjectNotification castedOther && Equals(castedOther);
+
+		public override int GetHashCode() => typeof(NewDataAvailablePageObjectNotification).GetHashCode();
 	}
 }
