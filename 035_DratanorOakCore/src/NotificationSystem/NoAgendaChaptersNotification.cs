@@ -3,8 +3,7 @@ using System;
 namespace Dratanor.Oak.Core.NotificationSystem
 {
 	/// <summary>
-	/// Has no fields, so any two non-null instances compare equal through IEquatable; Object.Equals
-	/// still compares by reference.
+	/// Has no fields, so any two non-null instances compare equal.
 	/// </summary>
 	public sealed class NoAgendaChaptersNotification : IPageObjectNotification, IEquatable<NoAgendaChaptersNotification>
 	{
@@ -28,5 +27,9 @@ namespace Dratanor.Oak.Core.NotificationSystem
 
 			return Equals(castedOther);
 		}
+
+		public override bool Equals(object? obj) => obj is NoAgendaChaptersNotification castedOther && Equals(castedOther);
+
+		public override int GetHashCode() => typeof(NoAgendaChaptersNotification).GetHashCode();
 	}
 }
