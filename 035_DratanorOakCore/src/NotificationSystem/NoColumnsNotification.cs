@@ -3,8 +3,7 @@ using System;
 namespace Dratanor.Oak.Core.NotificationSystem
 {
 	/// <summary>
-	/// Has no fields, so any two non-null instances are equal through IEquatable; object equality
-	/// stays by reference.
+	/// Has no fields, so any two non-null instances are equal.
 	/// </summary>
 	public sealed class NoColumnsNotification : IPageObjectNotification, IEquatable<NoColumnsNotification>
 	{
@@ -28,5 +27,9 @@ namespace Dratanor.Oak.Core.NotificationSystem
 
 			return Equals(castedOther);
 		}
+
+		public override bool Equals(object? obj) => obj is NoColumnsNotification castedOther && Equals(castedOther);
+
+		public override int GetHashCode() => typeof(NoColumnsNotification).GetHashCode();
 	}
 }
