@@ -3,8 +3,7 @@ using System;
 namespace Dratanor.Oak.Core.NotificationSystem
 {
 	/// <summary>
-	/// Has no fields, so IEquatable treats all non-null instances as equal; Object.Equals is not
-	/// overridden.
+	/// Has no fields, so all non-null instances are equal.
 	/// </summary>
 	public sealed class NoRowsNotification : IPageObjectNotification, IEquatable<NoRowsNotification>
 	{
@@ -28,5 +27,9 @@ namespace Dratanor.Oak.Core.NotificationSystem
 
 			return Equals(castedOther);
 		}
+
+		public override bool Equals(object? obj) => obj is NoRowsNotification castedOther && Equals(castedOther);
+
+		public override int GetHashCode() => typeof(NoRowsNotification).GetHashCode();
 	}
 }
