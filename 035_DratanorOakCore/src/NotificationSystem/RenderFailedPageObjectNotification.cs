@@ -3,8 +3,7 @@ using System;
 namespace Dratanor.Oak.Core.NotificationSystem
 {
 	/// <summary>
-	/// Has no state, so any two non-null instances are equal through IEquatable; GetHashCode is not
-	/// overridden.
+	/// Has no state, so any two non-null instances are equal.
 	/// </summary>
 	public sealed class RenderFailedPageObjectNotification : IPageObjectNotification, IEquatable<RenderFailedPageObjectNotification>
 	{
@@ -28,5 +27,9 @@ namespace Dratanor.Oak.Core.NotificationSystem
 
 			return true;
 		}
+
+		public override bool Equals(object? obj) => obj is RenderFailedPageObjectNotification castedOther && Equals(castedOther);
+
+		public override int GetHashCode() => typeof(RenderFailedPageObjectNotification).GetHashCode();
 	}
 }
