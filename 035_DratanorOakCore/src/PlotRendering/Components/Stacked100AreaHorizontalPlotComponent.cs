@@ -98,14 +98,14 @@ public sealed class Stacked100AreaHorizontalPlotComponent : IPlotVectorComponent
                 continue;
             }
 
-            // Compares the category index with the number of categories in this streak, so the
-            // right-hand anchor fires only when the streak's indices line up with its length.
+            // The first category of the streak anchors its total label to the left and the last to
+            // the right.
             HorizontalAnchorPoint anchor = HorizontalAnchorPoint.Center;
-            if (columnIndex == 0)
+            if (columnIndex == dataPointsPerCategory[0].Index)
             {
                 anchor = HorizontalAnchorPoint.Left;
             }
-            else if (columnIndex + 1 == dataPointsPerCategory.Length)
+            else if (columnIndex == dataPointsPerCategory[^1].Index)
             {
                 anchor = HorizontalAnchorPoint.Right;
             }
