@@ -139,9 +139,13 @@ public sealed class Stacked100BarVerticalPlotComponent : IPlotVectorComponent, I
                     {
                         // Each placed value is pushed after its rectangle is built, so the next
                         // segment starts where this one ended. A segment that fails placement is
-                        // never pushed and does not move the stack.
+                        // pushed below, so it still moves the stack.
                         valueStack.Push(chartDataPoint.DataPoint.Value);
                     }
+                }
+                else
+                {
+                    valueStack.Push(chartDataPoint.DataPoint.Value);
                 }
             }
         }
