@@ -337,7 +337,9 @@ public sealed class Stacked100ColumnHorizontalPlotComponent
 
 		foreach (CategoryStacked100 category in vector.Categories.Cast<CategoryStacked100>())
 		{
-			var (catMin, catMax) = category.CalculateStackedMinMax();
+			var (rawMin, rawMax) = category.CalculateStackedMinMax();
+			double span = rawMax - rawMin;
+			var (catMin, catMax) = span.IsCloseTo(0) ? (0d, 1d) : (rawMin / span, rawMax / span);
 
 			// Categories whose stack ends below the axis minimum are clipped, so their negative
 			// total label needs no room below.
