@@ -180,7 +180,7 @@ public sealed class WaterfallFlexVerticalPlotComponent : IPlotVectorComponent,
         // never reach down to zero.
         var values = vector.Categories.OfType<WaterfallFlexCategory>().Select((c) => c.CalculateDipValue());
 
-        if (values.All((x) => x.GreaterThan(0))) {
+        if (values.Any() && values.All((x) => x.GreaterThan(0))) {
 
             double min = values.Min();
 
