@@ -144,7 +144,7 @@ public sealed class WaterfallVerticalPlotComponent : IPlotVectorComponent, IAuxi
 		const int minimumMaxConstant = 25;
 		var categoryDips = vector.Categories.Cast<WaterfallCategory>().Select(c => c.CalculateDipValue());
 		// If any dip is zero or negative, there is no legacy break.
-		if (!categoryDips.All(x => x.GreaterThan(0))) {
+		if (!categoryDips.Any() || !categoryDips.All(x => x.GreaterThan(0))) {
 			return null;
 		}
 
