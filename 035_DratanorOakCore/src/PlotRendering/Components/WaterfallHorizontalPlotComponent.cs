@@ -187,7 +187,7 @@ public sealed class WaterfallHorizontalPlotComponent
         // then fixed at 25, and it is used only when the smallest dip would take up more than 25
         // units at the given resolution. For example, a dip of 10 at resolution 3 gives 30, so the
         // break applies.
-        if (dipValues.All(x => x.GreaterThan(0)))
+        if (dipValues.Any() && dipValues.All(x => x.GreaterThan(0)))
         {
             var dipMin = dipValues.Min();
             if (dipMin * resolution > legacyFixedSize)
