@@ -1,3 +1,6 @@
+using Dratanor.Dynamic.Settings;
+using Dratanor.Oak.Core.PlotRendering.Components;
+using Dratanor.Oak.Core.PlotRendering.Modules;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Xunit;
@@ -52,5 +55,19 @@ public sealed class GanttDateAxisGranularityTests
     {
         Assert.Equal([GranularityLevel.Days, GranularityLevel.Quarters, GranularityLevel.Years],
             Levels(days: true, weeks: false, months: false, quarters: true, years: true).GetActiveLevels());
+    }
+
+    [Fact]
+    public void An_automatic_axis_end_gets_its_extra_day_from_the_last_date()
+    {
+        var levels = Levels(days: true, weeks: false, months: true, quarters: false, years: false);
+        var range = DateAxisResources.CalculateMinMaxDatesByGranularity(levels,
+            new DateTime(2024, 3, 1), new DateTime(2024, 3, 20), AxisValueMode.Automatic, AxisValueMode.Automatic, DayOfWeek.Monday);
+        // The axis a Gantt chart draws (DateAxisDefinition) rounds through DateAxisModule.
+        var drawn = DateAxisModule.CalculateMinMaxDatesByGranularity(levels,
+            new DateTime(2024, 3, 1), new DateTime(2024, 3, 20), AxisValueMode.Automatic, AxisValueMode.Automatic, DayOfWeek.Monday);
+
+        Assert.Equal((new DateTime(2024, 3, 1), new DateTime(2024, 3, 21)), range);
+        Assert.Equal(range, drawn);
     }
 }
