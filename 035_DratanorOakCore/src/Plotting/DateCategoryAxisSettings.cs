@@ -147,8 +147,6 @@ public sealed record DateCategoryAxisSettings
     /// <inheritdoc />
     public bool IsDataEqual(ICategoryAxisSettings other)
     {
-        // Placement is not part of this comparison; two settings that differ only in placement
-        // compare equal here.
         if (ReferenceEquals(this, other))
         {
             return true;
@@ -169,7 +167,8 @@ public sealed record DateCategoryAxisSettings
             && MaxValue.IsDataEqual(dateCategoryAxisSettings.MaxValue)
             && LabelColor.IsDataEqual(dateCategoryAxisSettings.LabelColor)
             && LineColor.IsDataEqual(dateCategoryAxisSettings.LineColor)
-            && Granularity.Equals(dateCategoryAxisSettings.Granularity);
+            && Granularity.Equals(dateCategoryAxisSettings.Granularity)
+            && Placement == dateCategoryAxisSettings.Placement;
     }
 
     /// <summary>
