@@ -134,10 +134,6 @@ namespace Dratanor.Oak.Core.Plotting
 			return WithTickmarkPosition(tickmarkPosition);
 		}
 
-		/// <summary>
-		/// Placement is not compared, so two settings that differ only in placement count as
-		/// data-equal.
-		/// </summary>
 		public bool IsDataEqual(ICategoryAxisSettings other)
 		{
 			if (ReferenceEquals(this, other))
@@ -153,7 +149,8 @@ namespace Dratanor.Oak.Core.Plotting
 				   MaxValue.IsDataEqual(otherT.MaxValue) &&
 				   MajorValue.IsDataEqual(otherT.MajorValue) &&
 				   LabelColor.IsDataEqual(otherT.LabelColor) &&
-				   LineColor.IsDataEqual(otherT.LineColor);
+				   LineColor.IsDataEqual(otherT.LineColor) &&
+				   Placement == otherT.Placement;
 		}
 
 		public ValueCategoryAxisSettings WithLabelColor(ModableValue<IColorPointer> labelColor)
