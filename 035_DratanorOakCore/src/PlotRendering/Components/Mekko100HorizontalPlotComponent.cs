@@ -96,6 +96,13 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 		foreach (CategoryStacked100 item in vector.Categories.Cast<CategoryStacked100>())
 		{
 			var (num5, num6) = PlotComponentResources.CalculateStackedMinMax(item);
+			// The axis holds shares, so the stack ends are taken as shares of the category's span.
+			double span = num6 - num5;
+			if (!span.IsCloseTo(0.0))
+			{
+				num5 /= span;
+				num6 /= span;
+			}
 			// Categories whose stack end lies outside the axis beyond the tolerance add no label
 			// room on that side, because their total label is not created.
 			if (!(num5 < axis.MinValue - 1e-06))
