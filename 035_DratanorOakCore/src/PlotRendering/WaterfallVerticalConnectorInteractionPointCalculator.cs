@@ -102,13 +102,14 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
         WaterfallSegmentKey segmentKey,
         ImmutableArray<IStackletInteraction>.Builder builder)
     {
-        var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey).ToImmutableArray();
+        var categoryStacks = GetStacksForCategory(segmentKey.CategoryKey)
+            .Where(s => s.GetBottomMostStacklet()?.Stacklet.StackletData.SeriesKey == segmentKey.SeriesKey)
+            .ToImmutableArray();
         AddForceToBaseInteractionToBuilder(categoryStacks, builder);
     }
 
     /// <summary>
-    /// Only the first stack of the category is used, so a split category still offers a single
-    /// force-to-base target. First throws if the category has no stacks.
+    /// Only the first of the given stacks is used. First throws if no stack is given.
     /// </summary>
     private void AddForceToBaseInteractionToBuilder(
             ImmutableArray<WaterfallValueStack<ValueXCoordinate>> categoryStacks,
@@ -470,8 +471,8 @@ public sealed class WaterfallVerticalConnectorInteractionPointCalculator : IWate
     {
         var builder = ImmutableArray.CreateBuilder<IStackletInteraction>();
 
-        // Each stack with a bottom stacklet asks for its category's first stack. When a category
-        // has several stacks, that category's action is therefore added once per such stack.
+        // Each stack with a bottom stacklet adds one action, looked up by the segment of its own
+        // bottom stacklet.
         foreach (var categoryStacks in _valueStacks.Stacks)
         {
             var bottomStack = categoryStacks.GetBottomMostStacklet();
