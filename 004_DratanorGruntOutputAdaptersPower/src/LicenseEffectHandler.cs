@@ -120,7 +120,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint {
         }
 
         private async Task<IApplicationMessage> HandleOpenWebPage(OpenWebPageEffect effect) {
-            Process.Start(effect.Url);
+            Process.Start(new ProcessStartInfo(effect.Url) { UseShellExecute = true });
             return new EmptyApplicationMessage();
         }
 
