@@ -48,9 +48,12 @@ public sealed class DataServiceCollectionResult(
 
 	public override int GetHashCode()
 	{
-		// Hash comes from the dictionary instance itself, so two collections that are Equals may
-		// still hash differently.
-		return _data.GetHashCode();
+		// Hash is combined from the entries independently of their order, so two collections that
+		// are Equals hash alike.
+		int hash = 0;
+		foreach (KeyValuePair<DataServiceKey, DataServiceResult> entry in _data)
+			hash = unchecked(hash + HashCode.Combine(entry.Key, entry.Value));
+		return hash;
 	}
 	
 	public bool IsDataEqual(DataServiceCollectionResult? other)
