@@ -19,12 +19,13 @@ public class HighlightingProcess : IProcess<HighlightProjectComposite, PageHighl
 
     public PageHighlightResult Resolve(HighlightProjectComposite input)
     {
-        // ToImmutableDictionary throws on duplicate keys, so two highlights on the same page item
-        // with a package would fail here.
+        // ToImmutableDictionary throws on duplicate keys, so highlights on the same page item
+        // are grouped first and the first package found is kept.
         var result = input.Highlight.Highlights
             .Select(x => (x.PageObjectKey, _resultInspector.FindPackage(x.PageObjectKey)))
             .Where(x => x.Item2 != null)
-            .ToImmutableDictionary(x => x.PageObjectKey, x => x.Item2!);
+            .GroupBy(x => x.PageObjectKey)
+            .ToImmutableDictionary(g => g.Key, g => g.First().Item2!);
 
         return new PageHighlightResult(input.Highlight, result);
     }
