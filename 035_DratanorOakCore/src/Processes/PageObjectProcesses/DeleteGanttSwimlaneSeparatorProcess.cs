@@ -22,7 +22,7 @@ public sealed class DeleteGanttSwimlaneSeparatorProcess : IProcess<GanttObject, 
 		// The first swimlane is skipped: with nothing above it, its separator cannot be merged
 		// away.
 		var keepMap = map.Skip(1).Where(o => o.Item3).ToDictionary(i => i.i, o => o.o);
-		var removeMap = map.Where(o => o.Item3 == false).ToDictionary(i => i.i, o => o.o);
+		var removeMap = map.Where(o => o.i == 0 || o.Item3 == false).ToDictionary(i => i.i, o => o.o);
 
 		foreach (var swimlaneSet in keepMap)
 		{
