@@ -79,9 +79,9 @@ public sealed class DuplicatePageObjectsProcess : IProcess<Project, Project>
 
 	public Project Resolve(Project project)
 	{
-		// Maps each original data service key to the key of its copy. It is filled while visiting
+		// Maps each original data service key to the keys of its copies. It is filled while visiting
 		// pages and used afterwards to clone the data services themselves.
-		var dataServiceDuplicationKeyMap = new Dictionary<DataServiceKey, DataServiceKey>();
+		var dataServiceDuplicationKeyMap = new Dictionary<DataServiceKey, List<DataServiceKey>>();
 		var duplicatedPageObjectKeys = new HashSet<PageObjectKey>();
 
 		project = ProjectVisitorModule.VisitPage(project, page =>
@@ -110,10 +110,16 @@ public sealed class DuplicatePageObjectsProcess : IProcess<Project, Project>
 
 			// Pairs the original key with the regenerated one. Because the key is only regenerated
 			// when set, no pair is made for an unset one. A second object using the same source
-			// overwrites the earlier entry.
+			// adds its own key to the same entry.
 			foreach (var mapping in duplications.Where(x => x.OriginalDataServiceKey is not null && x.Cloned is IDataDrivenPageObject).Select(x => new KeyValuePair<DataServiceKey, DataServiceKey>(x.OriginalDataServiceKey.Value, ((IDataDrivenPageObject)x.Cloned).DataSourceKey)))
 			{
-				dataServiceDuplicationKeyMap[mapping.Key] = mapping.Value;
+				if (!dataServiceDuplicationKeyMap.TryGetValue(mapping.Key, out var newKeys))
+				{
+					newKeys = new List<DataServiceKey>();
+					dataServiceDuplicationKeyMap[mapping.Key] = newKeys;
+				}
+
+				newKeys.Add(mapping.Value);
 			}
 
 			return page;
@@ -136,11 +142,11 @@ public sealed class DuplicatePageObjectsProcess : IProcess<Project, Project>
 			return project;
 		}
 
-		// Each data service whose key was mapped is copied under the new key. The original stays
-		// in place, so both objects keep a data source.
-		var dataServices = project.DataServices.Select(x => (dataService: x, key: dataServiceDuplicationKeyMap.GetValueOrDefault(x.Key, DataServiceKey.Empty)))
-			.Where(x => !x.key.IsEmpty)
-			.Select(x => x.dataService.WithKey(x.key));
+		// Each data service whose key was mapped is copied under each new key. The original stays
+		// in place, so all objects keep a data source.
+		var dataServices = project.DataServices.SelectMany(x => dataServiceDuplicationKeyMap.GetValueOrDefault(x.Key, new List<DataServiceKey>())
+			.Where(key => !key.IsEmpty)
+			.Select(key => x.WithKey(key)));
 
 		project = project.DataServices.AddRange(dataServices).Pipe(project.WithDataServices);
 		return project;
