@@ -58,8 +58,8 @@ public sealed class InsertGanttActivityProcess(StructureDimensionKey key,
     }
 
     /// <summary>
-    /// With InsertAfterIndex 0, or when no activity is found, the new activity goes at the start of
-    /// the first swimlane with indentation 0.
+    /// With InsertAfterIndex 0, the new activity goes at the start of the first swimlane with
+    /// indentation 0. When no activity is found, it goes at the end of the last swimlane.
     /// </summary>
     private GanttStructure ResolveStructure(GanttStructure structure)
     {
@@ -89,6 +89,11 @@ public sealed class InsertGanttActivityProcess(StructureDimensionKey key,
                                                     .Activities.TakeWhile(o => o.StructureKey != current.Value.Activity.StructureKey)
                                                     .Count();
                 }
+            }
+            else if (structure.Swimlanes.Count > 0)
+            {
+                swimlaneIndex = structure.Swimlanes.Count - 1;
+                localActivityIndex = structure.Swimlanes[swimlaneIndex].Activities.Count;
             }
             // The indentation is copied from the activity at InsertAfterIndex - 1, if there is
             // one.
