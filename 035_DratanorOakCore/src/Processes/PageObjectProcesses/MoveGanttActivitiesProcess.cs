@@ -71,16 +71,17 @@ public sealed class MoveGanttActivitiesProcess(ImmutableArray<StructureDimension
             .MaxByFast(x => x.Item2)
             .Select(x => x.Item1).FirstOrDefault();
         var toInsertStart = MoveToIndex;
-        // Slots stay null for keys that no longer resolve, and InsertRange then inserts those
-        // nulls.
+        // Resolved activities fill the slots in order; any slot left unfilled stays null, and
+        // InsertRange then inserts those nulls.
         var activities = new GanttActivity[activitiesInfo.Length];
+        var filled = 0;
         for (var i = 0; i < ActivityKeys.Length; ++i)
         {
             var info = structure.GetActivityInfo(ActivityKeys[i]);
             if (info is not null)
             {
                 var oldActivities = structure.Swimlanes[info.SwimlaneIndex].Activities;
-                activities[i] = oldActivities[info.LocalActivityIndex];
+                activities[filled++] = oldActivities[info.LocalActivityIndex];
                 var newActivities = oldActivities.RemoveAt(info.LocalActivityIndex);
                 structure = structure with { Swimlanes = structure.Swimlanes.Replace(structure.Swimlanes[info.SwimlaneIndex], structure.Swimlanes[info.SwimlaneIndex] with { Activities = newActivities }) };
                 // Each activity removed before the drop point shifts the target one place up. The
