@@ -165,9 +165,9 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
             var fromCategoryValue = GetCategoryValue(categoryAxisDefinition, fromIndex);
             var toCategoryValue = GetCategoryValue(categoryAxisDefinition, toIndex);
 
-            // A missing start sum still yields a result, a NoValues error, so a label can show the
-            // error. A missing end sum is not an error: it is treated as 0.
-            if (fromSum == null)
+            // A missing start or end sum still yields a result, a NoValues error, so a label can
+            // show the error.
+            if (fromSum == null || toSum == null)
             {
                 return new CagrErrorCalculationResult(CagrCalculationError.NoValues, fromIndex, toIndex);
             }
@@ -669,9 +669,8 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest.Modules
             // Only content that is exactly one number run counts. Text, mixed runs or an empty
             // value drop the line.
             var value = GetNumberRun(content)?.Pipe(x => x.Number.Value);
-            // NaN is filtered here. Infinite values pass this test and are rejected by the Finite
-            // validation below, which throws.
-            if (value == null || value.Value.IsNaN()) { return null; }
+            // NaN and infinite values are filtered here, so the Finite validation below holds.
+            if (value == null || value.Value.IsNaN() || double.IsInfinity(value.Value)) { return null; }
 
             var auxiliaryLabelNode = syntaxNodePath.GetDirectDescendents<AuxiliaryLabelAnnotation>().FirstOrDefault();
             var auxiliaryLabel = auxiliaryLabelNode?.Pipe(x => ChartLabelModule.CreateValueLineLabel(x, content, syntaxTreeRenderer, properties));
