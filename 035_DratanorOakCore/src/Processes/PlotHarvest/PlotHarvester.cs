@@ -72,7 +72,7 @@ namespace Dratanor.Oak.Core.Processes.PlotHarvest
         private static Func<SyntaxNodePath<PlotCategoryAnnotation>, int, StructureDimensionKey, StructuralCrossSection> GetChartCrossSectionFactory(ChartDirection chartDirection)
         {
             // Charts have a single row or column of categories: vertical charts place category i
-            // in column i of row 0, horizontal charts in row i of column 0, each spanning one
+            // in row i of column 0, horizontal charts in column i of row 0, each spanning one
             // cell. The dimension key argument is not used.
             return chartDirection == ChartDirection.Vertical
                 ? (p, i, s) => new StructuralCrossSection(p, 0, i, 1, 1)
