@@ -131,7 +131,9 @@ public sealed class ResultProvider<TResult> : IResultBroadcaster<TResult>
             // fails the type test.
             var dataState = state is TData typed
                 ? typed
-                : throw new InvalidOperationException($"Ecpected data of type {typeof(TData)}, but got {state?.GetType()}");
+                : state is null && default(TData) is null
+                    ? default(TData)!
+                    : throw new InvalidOperationException($"Ecpected data of type {typeof(TData)}, but got {state?.GetType()}");
 
             _handler.HandleEnd(result, dataState);
         }
