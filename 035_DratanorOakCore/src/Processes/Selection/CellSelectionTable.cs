@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 
 namespace Dratanor.Oak.Core.Processes.Selection;
 
@@ -367,19 +368,19 @@ public class CellSelectionTable
     }
 
     /// <summary>
-    /// SelectedCellCount counts distinct cell keys. The result is true only when that number equals
-    /// ColumnCount times RowCount.
+    /// Counts selected positions in the matrix, so merged cells count once per covered position.
+    /// The result is true only when that number equals ColumnCount times RowCount.
     /// </summary>
     public bool IsEveryCellSelected()
     {
         var possibleCellSelectionCount = CellTableResult.ColumnCount * CellTableResult.RowCount;
-        var selectedCellCount = SelectedCellCount;
+        var selectedCellCount = SelectedCellsIndexes.Count();
 
         return possibleCellSelectionCount == selectedCellCount;
     }
 
     /// <summary>
-    /// With 2 selected columns and 4 rows, this is true only when exactly 8 cells are selected. An
+    /// With 2 selected columns and 4 rows, this is true only when exactly 8 positions are selected. An
     /// empty selection returns false, because otherwise 0 × rows = 0 would report true.
     /// </summary>
     public bool IsOnlyColumnsSelected()
@@ -391,12 +392,12 @@ public class CellSelectionTable
 
         var rowCount = CellTableResult.RowCount;
 
-        return SelectedColumnKeys.Length * rowCount == SelectedCellCount;
+        return SelectedColumnKeys.Length * rowCount == SelectedCellsIndexes.Count();
     }
 
     /// <summary>
     /// This is the row form of IsOnlyColumnsSelected: the number of selected rows times the column
-    /// count must equal the selected cell count. An empty selection returns false.
+    /// count must equal the selected position count. An empty selection returns false.
     /// </summary>
     public bool IsOnlyRowsSelected()
     {
@@ -407,7 +408,7 @@ public class CellSelectionTable
 
         var columnCount = CellTableResult.ColumnCount;
 
-        return SelectedRowKeys.Length * columnCount == SelectedCellCount;
+        return SelectedRowKeys.Length * columnCount == SelectedCellsIndexes.Count();
     }
 
     /// <summary>
