@@ -70,8 +70,8 @@ public sealed class GanttBarSelectionProcess(PageObjectKey PageObjectKey, Struct
         Int32 end = data.Length - 1;
 
         // Scanning down only to start keeps end from crossing it. end is raised by one so it
-        // becomes an exclusive bound; if no row matches, end stays start - 1 and the slice length
-        // is -1.
+        // becomes an exclusive bound; if no row matches, end stays start - 1 and the slice is
+        // empty.
         for (; end >= start; end--)
         {
             GanttActivity activity = data[end];
@@ -87,7 +87,7 @@ public sealed class GanttBarSelectionProcess(PageObjectKey PageObjectKey, Struct
 
         // Example: rows 2 to 5 match, so start 2, end 6, and the bars of rows 2..5 are returned in
         // reverse row order.
-        return [.. data.Slice(resultStart, end - resultStart).Reverse().SelectMany(x => x.Bars).Select(x => new GanttBarSelection(x.Key))];
+        return [.. data.Slice(resultStart, Math.Max(0, end - resultStart)).Reverse().SelectMany(x => x.Bars).Select(x => new GanttBarSelection(x.Key))];
     }
 
     static GanttObjectSelection ResolveUnion(GanttObjectSelection selection, GanttBarKey key)
