@@ -82,13 +82,15 @@ public sealed class GanttColumnSelectionProcess(PageObjectKey PageObjectKey, Str
     }
 
     /// <summary>
-    /// Always adds, never toggles, so a column clicked twice appears twice.
+    /// Toggles the column: removes it if already selected, otherwise adds it.
     /// </summary>
     static GanttObjectSelection ResolveUnion(GanttObjectSelection selection, StructureDimensionKey key)
     {
+        Int32 index = selection.Columns.IndexOf(new GanttColumnSelection(key));
+
         return GanttObjectSelection.Create(selection.PageObjectKey) with
         {
-            Columns = selection.Columns.Add(new GanttColumnSelection(key))
+            Columns = index >= 0 ? selection.Columns.RemoveAt(index) : selection.Columns.Add(new GanttColumnSelection(key))
         };
     }
 
