@@ -50,7 +50,11 @@ namespace Dratanor.Oak.Core.Processes.Selection
 
         private IAuxiliarySelection? ResolveDirect(IAuxiliarySelection selection)
         {
-            return selection;
+            // A selected segment moves to the clicked one; a selection holding the whole
+            // connector, or any other shape, is kept.
+            return selection is ConnectorAuxiliarySelection
+                ? new ConnectorAuxiliarySelection(ModifierAuxiliaryKey, FromKey, ToKey)
+                : selection;
         }
 
         private IAuxiliarySelection? ResolveRange(IAuxiliarySelection selection, ImmutableArray<ChartCategoryDefinitionResult> categories)
