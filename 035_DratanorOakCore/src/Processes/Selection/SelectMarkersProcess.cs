@@ -293,6 +293,7 @@ namespace Dratanor.Oak.Core.Processes.Selection
             return input.Categories.Select(x => x.StructureKey)
                 .SkipWhile(x => !x.Equals(categoryKey))
                 .Skip(1)
+                .Select(x => (StructureDimensionKey?)x)
                 .FirstOrDefault();
         }
 
