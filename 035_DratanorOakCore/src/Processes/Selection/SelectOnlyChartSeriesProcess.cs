@@ -90,8 +90,9 @@ namespace Dratanor.Oak.Core.Processes.Selection
 		private ISeriesSelection GenerateFromPlotKindSeriesSelection(PlotKindSeriesSelection plotKindSelection)
 		{
 			// When cycling, a click on a chart whose whole plot kind is selected narrows the
-			// selection back to the single clicked series.
-			if (_cycle)
+			// selection back to the single clicked series. A click on a series of another plot
+			// kind also selects that single series.
+			if (_cycle || plotKindSelection.PlotKind != _plotKind)
 			{
 				return new SingleSeriesSelection(_seriesKey, _plotDefinitionKey);
 			}
