@@ -22,7 +22,7 @@ public abstract class SelectionVisitorProcess : ISelectionProcess
 
             // Reference comparison is deliberate, so overriders must return the same instance to
             // mean "unchanged".
-            if (!ReferenceEquals(po, newPo))
+            if (!ReferenceEquals(po.PageObjectSelection, newPo))
             {
                 // Replace looks up the original selection, so each replacement works on the list
                 // produced by the previous one.
