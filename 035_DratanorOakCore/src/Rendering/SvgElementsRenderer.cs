@@ -1150,6 +1150,7 @@ public sealed class SvgElementsRenderer : ISvgElementsRenderer
 
 		// Created once per thread with an initial capacity of 512 and reused across calls.
 		ts_stringBuilder ??= new StringBuilder(512);
+		ts_stringBuilder.Clear();
 		ts_stringBuilder.Append("<svg xmlns=\"http://www.w3.org/2000/svg\" viewBox=\"");
 		ts_stringBuilder.AppendGeometry(bounds.X, bounds.Y, bounds.Width, bounds.Height, ' ');
 		ts_stringBuilder.Append("\" width=\"");
