@@ -12,6 +12,8 @@ namespace Dratanor.Oak.Core.SelectionSystem
     public sealed class AllAuxiliaryLabelsSelection : IAuxiliaryLabelSelection, IEquatable<AllAuxiliaryLabelsSelection>
     {
         public bool Equals(AllAuxiliaryLabelsSelection? other) => other is not null;
+        public override bool Equals(object? obj) => obj is AllAuxiliaryLabelsSelection;
+        public override int GetHashCode() => typeof(AllAuxiliaryLabelsSelection).GetHashCode();
         /// <summary>
         /// Matches any auxiliary type.
         /// </summary>
