@@ -30,14 +30,14 @@ namespace Dratanor.Oak.Core.SelectionSystem
             if (other is not ScatterDataPointLabelSelection valueLabel)
                 return false;
 
-            // Matching uses the series key and the data point key.
-            return SeriesKey == valueLabel.SeriesKey && DataPointKey == valueLabel.DataPointKey;
+            // Matching uses the series key, the data point key and the label type.
+            return SeriesKey == valueLabel.SeriesKey && DataPointKey == valueLabel.DataPointKey && Type == valueLabel.Type;
         }
 
         public override bool Equals(object? obj) => obj is ScatterDataPointLabelSelection x && Equals(x);
         /// <summary>
-        /// The hash mixes the same two keys that Equals compares.
+        /// The hash mixes the same keys and label type that Equals compares.
         /// </summary>
-        public override int GetHashCode() => HashCode.Combine(DataPointKey, SeriesKey);
+        public override int GetHashCode() => HashCode.Combine(DataPointKey, SeriesKey, Type);
     }
 }
