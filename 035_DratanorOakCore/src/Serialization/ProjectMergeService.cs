@@ -99,12 +99,12 @@ public partial class ProjectMergeService: IProjectMergeService {
 	private static MergeResult<ImmutableArray<TValue>> MergeImmutableArrayThreeWay<TKey, TValue>(ThreeWayMergeNode<ImmutableArray<TValue>> parent, Func<TValue, TKey> resolveKey, Func<ThreeWayMergeNode<TValue>, MergeResult<TValue>> resolveConflict) {
 		var merge = new Dictionary<TKey, ThreeWayMergeNode<TValue>>();
 
-		foreach (var value in parent.Server) {
+		foreach (var value in parent.Server.IsDefault ? ImmutableArray<TValue>.Empty : parent.Server) {
 			var key = resolveKey(value);
 			merge.Add(key, new() { Server = value });
 		}
 
-		foreach (var value in parent.Current) {
+		foreach (var value in parent.Current.IsDefault ? ImmutableArray<TValue>.Empty : parent.Current) {
 			var key = resolveKey(value);
 			if (merge.TryGetValue(key, out var node) == true) {
 				node.Current = value;
@@ -113,7 +113,7 @@ public partial class ProjectMergeService: IProjectMergeService {
 			}
 		}
 
-		foreach (var value in parent.Working) {
+		foreach (var value in parent.Working.IsDefault ? ImmutableArray<TValue>.Empty : parent.Working) {
 			var key = resolveKey(value);
 			if (merge.TryGetValue(key, out var node) == true) {
 				node.Working = value;
@@ -165,9 +165,9 @@ public partial class ProjectMergeService: IProjectMergeService {
 			Logger.Log(exception);
 		}
 
-		// This is reached for non-table objects even when Server is null, and then node.Server.Key
-		// throws.
-		return MergeResult.Create(node.Server, [new PageObjectConflictProjectMergeNotification(node.Server.Key)]);
+		// This is reached for non-table objects even when Server is null, and then the key is
+		// taken from Current.
+		return MergeResult.Create(node.Server, [new PageObjectConflictProjectMergeNotification((node.Server ?? node.Current).Key)]);
 	}
 
 	private static MergeResult<Page> MergePageThreeWay(ThreeWayMergeNode<Page> pageNode){
