@@ -25,7 +25,7 @@ public sealed class NumberRunCache : INumberRunCache
         StructureDimensionKey CategoryKey);
 
     private readonly Dictionary<PageObjectKey, NumberRun> _grandTotalCache = new();
-    private readonly Dictionary<PageObjectAndCategoryKey, NumberRun> _grandTotalCategorySumCache = new();
+    private readonly Dictionary<(PageObjectAndCategoryKey, bool), NumberRun> _grandTotalCategorySumCache = new();
     private readonly Dictionary<PageObjectAndCategoryKey, Dictionary<SeriesKey, NumberRun>> _seriesNumberRunCache = new();
 
     public NumberRun GetGrandTotal(ISyntaxNodePath path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
@@ -85,9 +85,8 @@ public sealed class NumberRunCache : INumberRunCache
         {
             return null;
         }
-        var key = new PageObjectAndCategoryKey(pageObjectKey, categoryKey);
-        // The key leaves out skipLine, so a cached sum keeps whichever skipLine value computed it
-        // first.
+        var key = (new PageObjectAndCategoryKey(pageObjectKey, categoryKey), skipLine);
+        // The key includes skipLine, so sums with and without line plots are cached apart.
         if (_grandTotalCategorySumCache.TryGetValue(key, out var result))
         {
             return result;
