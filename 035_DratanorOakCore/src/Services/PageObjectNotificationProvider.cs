@@ -96,7 +96,8 @@ public sealed class PageObjectNotificationProvider : IPageObjectNotificationProv
         return _resultInspector
             .ObserveRenderResult(pageObjectKey)
             .ExceptNulls()
-            .Select(x => RenderNotifications(x));
+            .Select(x => RenderNotifications(x))
+            .StartWith(ImmutableList<IPageObjectNotification>.Empty);
     }
 
     /// <summary>
