@@ -132,31 +132,31 @@ public sealed class RemoteResourceLocator(
         }
     }
 
-    public Task Score(string dataPoint, RemoteResourceIdentifier identifier)
+    public async Task Score(string dataPoint, RemoteResourceIdentifier identifier)
     {
         // Only remote identifiers are scored. Local ones complete at once without a call.
         if (identifier.IsLocal)
         {
-            return Task.CompletedTask;
+            return;
         }
 
         try
         {
             var (emailAddress, fingerprint) = GetEmailAndFingerprint();
 
-            // The data point is sent under the fixed key "LogoDataPoint". The returned task is not
-            // awaited here, so the catch blocks only see failures raised before the call returns.
-            return _webApiClient.ScoreRemoteResource(
+            // The data point is sent under the fixed key "LogoDataPoint". The returned task is
+            // awaited here, so the catch blocks also see failures raised by the call itself.
+            await _webApiClient.ScoreRemoteResource(
                 emailAddress,
                 _applicationStateManager.GetVersion().ToReleaseVersion(),
                 fingerprint,
                 identifier.RawIdentifier,
-                new Dictionary<string, string> {{"LogoDataPoint", dataPoint}});
+                new Dictionary<string, string> {{"LogoDataPoint", dataPoint}}).ConfigureAwait(false);
         }
         catch (ResponseErrorException)
         {
             // Error responses on scoring are ignored rather than surfaced.
-            return Task.CompletedTask;
+            return;
         }
         catch (Exception ex)
         {
