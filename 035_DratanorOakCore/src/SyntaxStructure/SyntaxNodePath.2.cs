@@ -31,14 +31,13 @@ public class SyntaxNodePath<TAnnotation> : ISyntaxNodePath, IEquatable<ISyntaxNo
             return false;
         }
 
-        // Parents are compared only when both sides have one, so a root path can equal a deeper
-        // path whose current annotation matches.
+        // Parents are compared when both sides have one; otherwise both sides must be roots.
         if (Parent != null && other.Parent != null)
         {
             return Current.Annotation.Equals(other.Current.Annotation) && Parent.Equals(other.Parent);
         }
         
-        return Current.Annotation.Equals(other.Current.Annotation);
+        return Parent == null && other.Parent == null && Current.Annotation.Equals(other.Current.Annotation);
     }
 
     public override bool Equals(object obj) => Equals(obj as ISyntaxNodePath);
