@@ -267,8 +267,8 @@ public sealed class BlendedNumberFormatValue : ISyntaxPropertyValue<INumberForma
         var segments = section.Segments;
         if (postfix.HasValue)
         {
-            // Trailing text after the value is dropped, except text holding ")", so the suffix
-            // replaces the old suffix and a closing bracket is kept.
+            // Trailing text after the value is dropped, except the ")" of text holding one, so the
+            // suffix replaces the old suffix and a closing bracket is kept.
             while (segments.Length > 0)
             {
                 var segment = segments[segments.Length - 1];
@@ -279,6 +279,8 @@ public sealed class BlendedNumberFormatValue : ISyntaxPropertyValue<INumberForma
 
                 if (segment is NumberFormatTextSegment text && text.Text.Contains(")"))
                 {
+                    var kept = text.Text.Substring(0, text.Text.LastIndexOf(')') + 1);
+                    segments = segments.SetItem(segments.Length - 1, new NumberFormatTextSegment(kept, text.IsVisible));
                     break;
                 }
 
