@@ -77,11 +77,11 @@ public sealed record WaterfallStackletStructure(
             var connector = queue[0];
             queue = queue.RemoveAt(0);
 
-            // Reaching an already visited category ends the walk at once, returning what has been
-            // collected so far.
+            // A connector from an already visited category is skipped, and the walk goes on with
+            // the rest of the queue.
             if (stacklets.Contains(connector.Definition.GetFromTarget(result.FlowDirection).CategoryKey))
             {
-                return builder.ToImmutable();
+                continue;
             }
 
             var stack = result.FindStack(connector.Definition.GetFromTarget(result.FlowDirection));
