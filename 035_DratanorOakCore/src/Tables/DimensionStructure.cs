@@ -278,10 +278,12 @@ namespace Dratanor.Oak.Core.Tables
         }
 
         /// <summary>
-        /// Excludes is left out of the hash. This stays consistent with Equals, because equal
-        /// instances still hash the same; only collisions become more likely.
+        /// Excludes is left out of the hash, and the dimensions and the sorting and filter
+        /// definitions, which Equals compares by data, add only their length or presence. This
+        /// stays consistent with Equals, because equal instances still hash the same; only
+        /// collisions become more likely.
         /// </summary>
-        public override int GetHashCode() => HashCode.Combine(Dimensions, SortingDefinition, FilterDefinition);
+        public override int GetHashCode() => HashCode.Combine(Dimensions.IsDefault ? 0 : Dimensions.Length, SortingDefinition is null, FilterDefinition is null);
 
         public DimensionStructure HideDimensions(ImmutableHashSet<StructureDimensionKey> toHide, ImmutableDictionary<StructureDimensionKey, bool> dimensionsVisibility)
         {
@@ -338,18 +340,22 @@ namespace Dratanor.Oak.Core.Tables
                 throw new InvalidOperationException($"The length of {nameof(insertionPoints)} ({insertionPoints.Length}) must match the length of {nameof(dataKeys)} ({dataKeys.Length})");
 
             var updated = input;
-            // Walks the insertion points from last to first, and every index is looked up in the
-            // original input rather than in the growing result. Inserting at higher positions
+            // Every index is looked up in the original input rather than in the growing result,
+            // and the inserts are then applied from the highest index down. Inserting at higher positions
             // first keeps the lower indices valid, so all new dimensions land next to the
             // neighbours they were asked for.
+            var inserts = new List<(int Order, int Idx, StructureDimensionDefinition Dim)>();
             for (var i = insertionPoints.Length - 1; i >= 0; i--)
             {
                 // The new dimension is cloned from the insertion-point dimension, so it keeps that
                 // dimension's type and visibility. Only the key, the data key and the size (passed
                 // through sizeResolver) change.
                 var (idx, newDimension) = CreateNewDimensionFromInsertionPoint(insertionPoints[i], input, dataKeys[i], ordering, keyGenerator, sizeResolver);
-                updated = updated.Insert(idx, newDimension);
+                inserts.Add((i, idx, newDimension));
             }
+
+            foreach (var x in inserts.OrderByDescending(x => x.Idx).ThenByDescending(x => x.Order))
+                updated = updated.Insert(x.Idx, x.Dim);
             
             return updated;
         }
