@@ -9,9 +9,28 @@ public sealed class ValueComparer : IComparer<IComparable>
 			return x.CompareTo(y);
 		}
 
-		// Values of different types with the same weight count as equal, such as an int and a
-		// decimal, which both weigh 0.
-		return 0;
+		// Values of different types with the same weight, such as an int and a decimal, which
+		// both weigh 0, are ordered by value when both are whole or decimal numbers, otherwise
+		// such numbers come first and the rest are ordered by type name.
+		var numberx = IsDecimalNumber(x);
+		var numbery = IsDecimalNumber(y);
+
+		if (numberx && numbery)
+		{
+			return Convert.ToDecimal(x).CompareTo(Convert.ToDecimal(y));
+		}
+
+		if (numberx != numbery)
+		{
+			return numberx ? -1 : 1;
+		}
+
+		return string.CompareOrdinal(x.GetType().FullName, y.GetType().FullName);
+	}
+
+	static bool IsDecimalNumber(IComparable instance)
+	{
+		return instance is sbyte or byte or short or ushort or int or uint or long or ulong or decimal;
 	}
 
 	int GetTypeWeight(IComparable instance)
