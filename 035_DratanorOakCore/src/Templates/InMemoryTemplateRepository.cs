@@ -102,13 +102,18 @@ public sealed class InMemoryTemplateRepository : ITemplateRepository, IDisposabl
         _ownersSubject.Select(x => GetOwners(x));
 
     /// <summary>
-    /// Swaps the backing list and emits it, unless a batch update is active, in
-    /// which case the emission is deferred to the end of the batch.
+    /// Computes the new backing list from the current one and swaps it in under the lock, so no
+    /// concurrent change is lost, and emits it, unless a batch update is active, in
+    /// which case the emission is deferred to the end of the batch. A null result leaves the
+    /// list as it is and emits nothing.
     /// </summary>
-    private void SetOwners(FunctionalList<ITemplateOwner> owners)
+    private void SetOwners(Func<FunctionalList<ITemplateOwner>, FunctionalList<ITemplateOwner>?> update)
     {
+        FunctionalList<ITemplateOwner> owners;
         lock (_ownersSync)
         {
+            if (update(_owners) is not { } updated) return;
+            owners = updated;
             _owners = owners;
             if (_batchDepth > 0)
             {
@@ -153,55 +158,55 @@ public sealed class InMemoryTemplateRepository : ITemplateRepository, IDisposabl
 
     public void AddOrUpdate(ITemplateOwner templateOwner)
     {
-        var owners = GetAllOwners();
-        // Matches by Id. A match is replaced in place, and otherwise the owner is appended at the
-        // end.
-        var existing = owners.FirstOrDefault(x => x.Id == templateOwner.Id);
-        var updated = existing != null
-            ? owners.Replace(existing, templateOwner)
-            : owners.Add(templateOwner);
-        SetOwners(updated);
+        SetOwners(owners =>
+        {
+            // Matches by Id. A match is replaced in place, and otherwise the owner is appended at the
+            // end.
+            var existing = owners.FirstOrDefault(x => x.Id == templateOwner.Id);
+            return existing != null
+                ? owners.Replace(existing, templateOwner)
+                : owners.Add(templateOwner);
+        });
     }
 
     public void AddOrUpdate(ITemplateSourceCrate source)
     {
-        var owners = GetAllOwners();
-        var owner = owners.Where(x => x.Id.Equals(source.TemplateOwnerId)).FirstOrDefault();
-        // A local crate gets a LocalTemplateOwner that already holds it, so the key lookup below
-        // finds it and replaces it with itself. Any other crate gets an empty UnknownTemplateOwner
-        // and is added below.
-        if (owner == null)
+        SetOwners(owners =>
         {
-            owner = source is LocalTemplateSourceCrate
-                ? new LocalTemplateOwner(FunctionalList.Create<ITemplateSourceCrate>(ImmutableCollectionsMarshal.AsImmutableArray(new ITemplateSourceCrate[] { source })))
-                : new UnknownTemplateOwner(source.TemplateOwnerId, FunctionalList<ITemplateSourceCrate>.Empty);
-            owners = owners.Add(owner);
-        }
+            var owner = owners.Where(x => x.Id.Equals(source.TemplateOwnerId)).FirstOrDefault();
+            // A local crate gets a LocalTemplateOwner that already holds it, so the key lookup below
+            // finds it and replaces it with itself. Any other crate gets an empty UnknownTemplateOwner
+            // and is added below.
+            if (owner == null)
+            {
+                owner = source is LocalTemplateSourceCrate
+                    ? new LocalTemplateOwner(FunctionalList.Create<ITemplateSourceCrate>(ImmutableCollectionsMarshal.AsImmutableArray(new ITemplateSourceCrate[] { source })))
+                    : new UnknownTemplateOwner(source.TemplateOwnerId, FunctionalList<ITemplateSourceCrate>.Empty);
+                owners = owners.Add(owner);
+            }
 
-        var matching = owner.Crates.Where(x => x.Key.Equals(source.Key)).FirstOrDefault();
+            var matching = owner.Crates.Where(x => x.Key.Equals(source.Key)).FirstOrDefault();
 
-        var updatedOwner = matching != null
-            ? owner.WithCrates(owner.Crates.Replace(matching, source))
-            : owner.WithCrates(owner.Crates.Add(source));
+            var updatedOwner = matching != null
+                ? owner.WithCrates(owner.Crates.Replace(matching, source))
+                : owner.WithCrates(owner.Crates.Add(source));
 
-        // This also covers a newly created owner, because it was added to owners above.
-        var updated = owners.Replace(owner, updatedOwner);
-        SetOwners(updated);
+            // This also covers a newly created owner, because it was added to owners above.
+            return owners.Replace(owner, updatedOwner);
+        });
     }
 
     public void Remove(ICrateKey key)
     {
         // Owners left with no crates stay in the list. The swap and emission happen even when no
         // crate matched.
-        var owners = GetAllOwners()
-            .Map(owner => owner.WithCrates(owner.Crates.Filter(crate => !crate.Key.Equals(key))));
-        SetOwners(owners);
+        SetOwners(owners => owners
+            .Map(owner => owner.WithCrates(owner.Crates.Filter(crate => !crate.Key.Equals(key)))));
     }
 
     public void Remove(ITemplateOwner owner)
     {
-        var owners = GetAllOwners().Remove(owner);
-        SetOwners(owners);
+        SetOwners(owners => owners.Remove(owner));
     }
 
     void IBatchedTemplateRepository.BatchUpdate(Action<ITemplateRepository> update)
@@ -249,24 +254,26 @@ public sealed class InMemoryTemplateRepository : ITemplateRepository, IDisposabl
     /// </summary>
     public async Task Rename(ICrateKey key, string displayName)
     {
-        var owners = GetAllOwners();
-        FunctionalList<ITemplateOwner>? updated = null;
-        foreach (var owner in owners)
+        SetOwners(owners =>
         {
-            ITemplateOwner? newOwner = null;
-            foreach (var crate in owner.Crates)
+            FunctionalList<ITemplateOwner>? updated = null;
+            foreach (var owner in owners)
             {
-                if (!crate.Key.Equals(key)) continue;
-                var renamed = crate.WithDisplayName(displayName);
-                newOwner = owner.WithCrates(owner.Crates.Replace(crate, renamed));
+                ITemplateOwner? newOwner = null;
+                foreach (var crate in owner.Crates)
+                {
+                    if (!crate.Key.Equals(key)) continue;
+                    var renamed = crate.WithDisplayName(displayName);
+                    newOwner = owner.WithCrates(owner.Crates.Replace(crate, renamed));
+                }
+                
+                if (newOwner is null) continue;
+                updated = owners.Replace(owner, newOwner);
+                break;
             }
             
-            if (newOwner is null) continue;
-            updated = owners.Replace(owner, newOwner);
-            break;
-        }
-        
-        if (updated is not null) SetOwners(updated);
+            return updated;
+        });
     }
 
     public ITemplateSourceCrate? ResolveCrate(ICrateKey crateKey) =>
