@@ -81,8 +81,8 @@ public readonly struct LocalTemplateKey
 
     public bool Equals(LocalTemplateKey other)
     {
-        // On a default struct Filepath is null, so this call and GetHashCode throw.
-        return Filepath.Equals(other.Filepath);
+        // On a default struct Filepath is null, so the static comparison is used.
+        return string.Equals(Filepath, other.Filepath);
     }
 
     public override bool Equals(object? obj)
@@ -97,7 +97,7 @@ public readonly struct LocalTemplateKey
 
     public override int GetHashCode()
     {
-        return Filepath.GetHashCode();
+        return Filepath?.GetHashCode() ?? 0;
     }
 
     public static bool operator ==(LocalTemplateKey x, LocalTemplateKey y)
