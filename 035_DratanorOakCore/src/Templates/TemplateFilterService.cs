@@ -38,7 +38,7 @@ public sealed class TemplateFilterService : ITemplateSearchService, ITemplateNav
     public void Search(string searchTerm)
     {
         // Skipping identical terms avoids re-running the throttled search pipeline.
-        if (_searchTerm.Value.Equals(searchTerm))
+        if (string.Equals(_searchTerm.Value, searchTerm))
         {
             return;
         }
