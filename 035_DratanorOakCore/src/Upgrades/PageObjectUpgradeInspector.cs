@@ -23,15 +23,15 @@ namespace Dratanor.Oak.Core.Upgrades
 
         public IObservable<FunctionalList<IPageObjectUpgrade>> ObservePageObjectUpgrades(PageObjectKey pageObjectKey)
         {
-            // Null results are dropped rather than mapped to an empty list. Distinct compares
-            // every new list against all lists seen so far, so a list that recurs after a
-            // different one is not emitted again.
+            // Null results are dropped rather than mapped to an empty list. DistinctUntilChanged
+            // compares each new list only with the one before it, so only consecutive repeats
+            // are suppressed.
             return _resultInspector.ObservePageObjectResult(pageObjectKey)
                 .ExceptNulls()
                 .Select(x => x.PageObject)
                 .Select(_upgrader.GetAvailableUpgrades)
                 .Select(x => x.ToFunctionalList())
-                .Distinct();
+                .DistinctUntilChanged();
         }
     }
 }
