@@ -144,7 +144,7 @@ namespace Dratanor.Oak.Core.Versioning
                 {
                     // Unsubscribe so that we don't get exceptions if the user closes OAK before
                     // the installation has finished.
-                    _installToken.Dispose();
+                    _installToken?.Dispose();
                     _isUpdating.CompareExchangeTo(nonEqualTo: false);
                 }
             }
