@@ -12,6 +12,8 @@ using Dratanor.History;
 using Dratanor.Logging;
 using Dratanor.Oak.Core.Behavior;
 using Dratanor.Oak.Core.Behavior.Evaluators;
+using Dratanor.Oak.Core.Cloning;
+using Dratanor.Oak.Core.Commands;
 using Dratanor.Oak.Core.Commands.Gantt;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Gantt;
@@ -135,5 +137,99 @@ public sealed class GanttCommandHistoryTests
 
         history.Redo();
         Assert.Equal((test.StructureKey, start.AddDays(1), start.AddDays(6)), Bar(Gantt(projectPipeline, key), bar.Key));
+    }
+
+    private static GanttActivity Activity(string name) =>
+        new(StructureDimensionKey.CreateUnique(), Text.FromString(name), Text.Empty, Text.Empty,
+            FunctionalList<GanttProcess>.Empty, FunctionalList<GanttBar>.Empty, 0);
+
+    // A Gantt object of the given swimlanes on one page, and the window's command container over it as the
+    // composition joins it (its key generator and Gantt style inspector included).
+    private static (ProjectPipeline Pipeline, StatefulCommandHandlerContainer<ICommandContext> Commands, Container Container, Scope Scope) Compose(
+        PageObjectKey key, params GanttSwimlane[] swimlanes)
+    {
+        var start = new DateTime(2026, 3, 2);
+        var hidden = new DateAxisGranularityLevel(Show: false, Separator: false, Shade: false);
+        var structure = new GanttStructure(
+            ImmutableList.Create(GanttColumn.CreateActivityDescriptionColumn(), GanttColumn.CreatePlotColumn()),
+            swimlanes.ToImmutableList(),
+            ImmutableList<GanttMilestone>.Empty,
+            ImmutableList<GanttBracket>.Empty,
+            new DateAxisSettings(
+                ModableValue.Create(start, AxisValueMode.Automatic),
+                ModableValue.Create(start, AxisValueMode.Automatic),
+                new DateAxisGranularity(hidden, hidden, hidden, hidden, hidden, AutomaticSeparators: true, AutomaticShades: true),
+                ShadeWeekends: false, ShowWeekends: true));
+        var gantt = GanttObject.Create(key, structure, LocalizationInfo.Invariant, PageColorSchemePointer.Create(), StaticGanttObjectStyle.Empty);
+        var projectPipeline = new ProjectPipeline(Project.Create(ProjectKey.CreateUnique(), Page.Create(PageKey.CreateUnique(), gantt)), new PagesOnly());
+        var resultInspector = new ResultInspector(projectPipeline, new ResultInspection());
+        var selectionPipeline = new SelectionPipeline(projectPipeline, resultInspector, new ApplicationLogger());
+        var history = new HistoryStack();
+        var container = new Container();
+        container.Options.DefaultScopedLifestyle = new AsyncScopedLifestyle();
+        container.RegisterInstance<ISelectionPipeline>(selectionPipeline);
+        container.RegisterInstance<IGanttStyleInspector>(new GanttStyleInspector(resultInspector));
+        container.RegisterInstance<IUniqueKeyGenerator<StructureDimensionKey>>(UniqueKeyGenerator.Create(StructureDimensionKey.CreateUnique));
+        container.Options.EnableAutoVerification = false;
+        container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
+        var scope = AsyncScopedLifestyle.BeginScope(container);
+        var commands = new StatefulCommandHandlerContainer<ICommandContext>(
+            inner => () => new PowerPointCommandContext(selectionPipeline, projectPipeline, history, inner),
+            new ScopedDependencyFactory(scope),
+            new NoProgressDisplay(),
+            new EmptyMetricsTracker(),
+            new CommandEvaluatorResolver(new NoLicenceYet()),
+            new AsyncCommandHandlerAdapterProvider(new Dratanor.Oak.Core.DefaultTopLevelExceptionHandler()));
+        return (projectPipeline, commands, container, scope);
+    }
+
+    private static string[][] Lanes(ProjectPipeline pipeline, PageObjectKey key) =>
+        Gantt(pipeline, key).Swimlanes.Select(x => x.Activities.Select(a => a.Description.ToPlainText()).ToArray()).ToArray();
+
+    [Fact]
+    public void Deleting_the_separator_of_the_first_swimlane_keeps_it_with_its_activities()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var first = GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Design")));
+        var second = GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Build")));
+        var (pipeline, commands, container, scope) = Compose(key, first, second);
+        using (container)
+        using (scope)
+        {
+            // With nothing above it, the first swimlane has no separator to merge away.
+            commands.Bake(new DeleteSwimlaneSeparatorCommand(key, first.Key)).Execute();
+            Assert.Equal([["Design"], ["Build"]], Lanes(pipeline, key));
+        }
+    }
+
+    [Fact]
+    public void Activities_moved_with_a_key_that_names_no_activity_first_still_move()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var (design, build, test) = (Activity("Design"), Activity("Build"), Activity("Test"));
+        var (pipeline, commands, container, scope) = Compose(key,
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(design, build, test)));
+        using (container)
+        using (scope)
+        {
+            // The first key names an activity deleted meanwhile; Design goes behind Test.
+            commands.Bake(new MoveGanttActivitiesCommand(key, [StructureDimensionKey.CreateUnique(), design.StructureKey], 3)).Execute();
+            Assert.Equal([["Build", "Test", "Design"]], Lanes(pipeline, key));
+        }
+    }
+
+    [Fact]
+    public void An_activity_inserted_after_the_last_one_goes_to_the_end()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var (pipeline, commands, container, scope) = Compose(key,
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Design"))),
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Build"), Activity("Test"))));
+        using (container)
+        using (scope)
+        {
+            commands.Bake(new InsertGanttActivityCommand(key, 3)).Execute();
+            Assert.Equal([["Design"], ["Build", "Test", "Description"]], Lanes(pipeline, key));
+        }
     }
 }
