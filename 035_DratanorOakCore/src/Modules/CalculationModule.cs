@@ -111,12 +111,12 @@ public static class CalculationModule
     }
 
     /// <summary>
-    /// The growth rate between the values of two series in two categories. A missing start value gives a NoValues
-    /// error; a missing end value counts as zero. The categories' dates, when both have one, give the period.
+    /// The growth rate between the values of two series in two categories. A missing start or end value gives a
+    /// NoValues error. The categories' dates, when both have one, give the period.
     /// </summary>
     public static ICagrCalculationResult CalculateClusteredCagr(CategoryData fromCategory, SeriesData fromSeries, CategoryData toCategory, SeriesData toSeries, double? fromValue, double? toValue)
     {
-        if (fromValue is null)
+        if (fromValue is null || toValue is null)
             return new CagrErrorCalculationResult(CagrCalculationError.NoValues, fromCategory.Index, toCategory.Index);
 
         var fromDate = DateFromData(fromCategory.Value);
