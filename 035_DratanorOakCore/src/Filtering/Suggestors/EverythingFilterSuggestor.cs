@@ -30,7 +30,7 @@ public sealed class EverythingFilterSuggestor : ISyntaxFilterSuggestor
                 var selectedCellCount = selectionTable.SelectedCellCount;
 
                 // Only if nothing was selected, or everything was selected
-                if (selectedCellCount == 0 || selectedCellCount == selectionTable.CellTableResult.ColumnCount * selectionTable.CellTableResult.RowCount)
+                if (selectedCellCount == 0 || selectionTable.IsEveryCellSelected())
                 {
                     yield return FilterSuggestion.Everything;
                 }
