@@ -74,10 +74,12 @@ public sealed class ChartRenderingTests
 
     private static readonly Color s_blue = Color.FromRgb(0, 0, 200);
 
-    // One column of category names and one column a series; a row a category.
-    private sealed record Table(DataDimensionKey Names, ImmutableArray<DataDimensionKey> SeriesColumns, ImmutableArray<DataDimensionKey> Rows, PipelineData Data)
+    // One column of category names and one column a series; a row a category (its chart category key
+    // in Categories). A null value leaves its cell empty.
+    private sealed record Table(DataDimensionKey Names, ImmutableArray<DataDimensionKey> SeriesColumns, ImmutableArray<DataDimensionKey> Rows, PipelineData Data,
+        ImmutableArray<StructureDimensionKey> Categories)
     {
-        public static Table Of(string[] categories, params double[][] series)
+        public static Table Of(string[] categories, params double?[][] series)
         {
             var names = DataDimensionKey.CreateUnique();
             var columns = series.Select(_ => DataDimensionKey.CreateUnique()).ToImmutableArray();
@@ -91,11 +93,14 @@ public sealed class ChartRenderingTests
                 storage = storage.SetCell(new CellDataKey(names, rows[row]), new ContentCell(Text.FromString(categories[row]), InteriorStyle.Empty, null));
                 for (var column = 0; column < columns.Length; column++)
                 {
-                    var number = new NumberRun(new Number(series[column][row], CompositeNumberFormat.Default), TextStyle.Empty);
+                    if (series[column][row] is not double value)
+                        continue;
+                    var number = new NumberRun(new Number(value, CompositeNumberFormat.Default), TextStyle.Empty);
                     storage = storage.SetCell(new CellDataKey(columns[column], rows[row]), new ContentCell(Text.FromInline(number), InteriorStyle.Empty, null));
                 }
             }
-            return new Table(names, columns, rows, new PipelineData(new ExternalData(storage, DateTime.UtcNow)));
+            return new Table(names, columns, rows, new PipelineData(new ExternalData(storage, DateTime.UtcNow)),
+                [.. rows.Select(_ => StructureDimensionKey.CreateUnique())]);
         }
 
         public SeriesStructure Series(ValueAxisKey valueAxisKey) => SeriesStructure.Create(DimensionDirection.Column)
@@ -113,7 +118,7 @@ public sealed class ChartRenderingTests
         var builder = new SyntaxPackageBuilder();
         builder.PushRootNode(new SyntaxNode(
             new ChartAnnotation(chart, definition.ChartDirection, AllowOverflow: false),
-            [.. table.Rows.Select(row => new SyntaxNode(new PlotCategoryAnnotation(plotOwner, StructureDimensionKey.CreateUnique(), new PartialDataPointer(row, DimensionDirection.Row))))]));
+            [.. table.Rows.Select((row, i) => new SyntaxNode(new PlotCategoryAnnotation(plotOwner, table.Categories[i], new PartialDataPointer(row, DimensionDirection.Row))))]));
         builder.AddToAmbientContext(new SeriesDefinitionReferenceResolver(definition.Series));
         builder.AddToAmbientContext(new DataReferenceCollection(table.Data));
         builder.AddToAmbientContext<IColorSchemePointer, IColorScheme>(new ColorSchemeResolver(ResourceCollection.Empty, new GreyTheme()));
@@ -199,5 +204,37 @@ public sealed class ChartRenderingTests
         // The columns keep their places; only their width follows the share.
         Assert.Equal(full[1].Bounds.X + full[1].Bounds.Width / 2, half[1].Bounds.X + half[1].Bounds.Width / 2, 1);
         Assert.Equal(0.5, half[0].Bounds.Width / full[0].Bounds.Width, 0.02);
+    }
+
+    [Fact]
+    public void A_stacked_growth_rate_to_a_category_without_values_is_a_no_values_error_not_a_fall_to_zero()
+    {
+        // The last category's cells are empty: its stack has no total.
+        var table = Table.Of(["Start", "Middle", "End"], [10, 12, null], [5, 6, null]);
+        var axis = ValueAxisSettings.CreateDefault(Position.Left).WithKey(ValueAxisKey.CreateUnique());
+        var definition = StackedColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromColor(s_blue)), UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique))
+            .WithKey(PlotDefinitionKey.CreateUnique()).WithValueAxisSettings([axis]).WithSeries(table.Series(axis.Key))
+            .WithAuxiliaries([StackedCagrModifierAuxiliary.Create(ModifierAuxiliaryKey.CreateUnique(), table.Categories[0], table.Categories[2])]);
+
+        var plots = PlotHarvester.Harvest(Package(definition, table), new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), null!)).Plots;
+
+        var cagr = plots.SelectMany(x => x.PlotVectors).OfType<ICategoricalPlotVector>().SelectMany(x => x.Auxiliaries).OfType<StackedCagrAuxiliary>().First();
+        var error = Assert.IsType<CagrErrorCalculationResult>(cagr.Label.Element.Calculation);
+        Assert.Equal(CagrCalculationError.NoValues, error.Error);
+    }
+
+    [Fact]
+    public void A_clustered_growth_rate_to_a_bar_without_a_value_is_a_no_values_error_not_a_fall_to_zero()
+    {
+        var table = Table.Of(["Start", "Middle", "End"], [10, 12, null]);
+        var columns = Columns(table);
+        var series = columns.Series.Items[0].Key;
+        var definition = columns.WithAuxiliaries([ClusteredCagrModifierAuxiliary.Create(ModifierAuxiliaryKey.CreateUnique(), table.Categories[0], table.Categories[2], series, series)]);
+
+        var plots = PlotHarvester.Harvest(Package(definition, table), new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), null!)).Plots;
+
+        var cagr = plots.SelectMany(x => x.PlotVectors).OfType<ICategoricalPlotVector>().SelectMany(x => x.Auxiliaries).OfType<ClusteredCagrAuxiliary>().First();
+        var error = Assert.IsType<CagrErrorCalculationResult>(cagr.Label.Element.Calculation);
+        Assert.Equal(CagrCalculationError.NoValues, error.Error);
     }
 }
