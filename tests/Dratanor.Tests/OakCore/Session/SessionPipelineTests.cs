@@ -171,6 +171,26 @@ public sealed class SessionPipelineTests
     }
 
     [Fact]
+    public void Selecting_only_rows_of_a_table_leaves_a_selection_that_holds_no_table_as_it_is()
+    {
+        var (pipeline, inspector) = Open();
+        var (project, chart) = WithColumnChart(inspector.GetProject());
+        pipeline.Push(project);
+        var selection = new SelectionPipeline(pipeline, inspector, new ApplicationLogger());
+        selection.Push(new SelectPageObjectsProcess([ChartObjectSelection.Create(chart)]));
+        var before = selection.LastInput;
+        var results = new List<PageSelectionResult>();
+        using var subscription = selection.Subscribe(results.Add);
+        var seen = results.Count;
+
+        // A history step makes rows the only selection of a table; the selection holds just the chart.
+        selection.Push(new SelectOnlyRowsProcess(PageObjectKey.CreateUnique(), []));
+
+        Assert.Same(before, selection.LastInput);
+        Assert.Equal(seen, results.Count);
+    }
+
+    [Fact]
     public void A_union_click_on_a_selected_data_label_takes_it_out_of_the_selection_and_keeps_the_others()
     {
         var (pipeline, inspector) = Open();
