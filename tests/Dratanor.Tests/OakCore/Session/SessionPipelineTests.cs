@@ -220,4 +220,51 @@ public sealed class SessionPipelineTests
         var again = Assert.IsType<CompositeLabelSelection>(UnionClick(2));
         Assert.Equal<ILabelSelection>([new DataPointLabelSelection(series, categories[1]), new DataPointLabelSelection(series, categories[2])], again.Selections);
     }
+
+    [Fact]
+    public void A_category_sum_asked_after_the_grand_total_counts_the_line_series_of_a_bar_and_line_chart()
+    {
+        var (pipeline, inspector) = Open();
+        // A bar and line chart over two regions under a header row: bars 10 and 30, the line 5 and 7.
+        var names = DataDimensionKey.CreateUnique();
+        var bars = DataDimensionKey.CreateUnique();
+        var line = DataDimensionKey.CreateUnique();
+        string[] regions = ["Region", "North", "South"];
+        double[][] values = [[0, 10, 30], [0, 5, 7]];
+        var rows = regions.Select(_ => DataDimensionKey.CreateUnique()).ToImmutableArray();
+        var storage = new DenseDataStorage(
+            [new DataDimensionDefinition(names, "Region", true), new DataDimensionDefinition(bars, "Sales", true), new DataDimensionDefinition(line, "Costs", true)],
+            [.. rows.Select((r, i) => new DataDimensionDefinition(r, regions[i], true))],
+            ImmutableDictionary<CellDataKey, ContentCell>.Empty);
+        for (var row = 0; row < rows.Length; row++)
+        {
+            storage = storage.SetCell(new CellDataKey(names, rows[row]), new ContentCell(Text.FromString(regions[row]), InteriorStyle.Empty, null));
+            foreach (var (column, i) in new[] { (bars, 0), (line, 1) })
+                storage = storage.SetCell(new CellDataKey(column, rows[row]), new ContentCell(row == 0 ? Text.FromString(i == 0 ? "Sales" : "Costs")
+                    : Text.FromInline(new NumberRun(new Number(values[i][row], CompositeNumberFormat.Default), TextStyle.Empty)), InteriorStyle.Empty, null));
+        }
+        var service = PushDataService.Create(DataServiceKey.CreateUnique(), new ExternalData(storage, DateTime.UtcNow));
+        var definition = ClusteredBarWithLinePlotDefinition.CreateVertical(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+            UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)).WithKey(PlotDefinitionKey.CreateUnique());
+        var axis = definition.ValueAxisSettings[0].Key;
+        // The line series is the second, set to be drawn as a line.
+        var structure = ChartStructure.Create(definition, DimensionDirection.Column).WithSeries([
+            new ChartSeriesDefinition(SeriesKey.CreateUnique(), axis, ModableValue<Text>.Automatic(), bars, true, ModableValue<IColorPointer>.Automatic(), PlotSeriesSettings.Default),
+            new ChartSeriesDefinition(SeriesKey.CreateUnique(), axis, ModableValue<Text>.Automatic(), line, true, ModableValue<IColorPointer>.Automatic(), CombineAsLinePlotSeriesSettings.Create())]);
+        var chart = ChartObject.Create(PageObjectKey.CreateUnique(), service.Key, CustomPositionDefinition.Create(100, 80, 400, 300),
+            ModifierCollection.Empty, structure, TagCollection.Create(), LocalizationInfo.Invariant);
+        var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+        pipeline.Push(inspector.GetProject().WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, chart)])).WithDataServices(service));
+        var package = inspector.FindPageObjectResult<ChartObjectResult>(chart.Key)!.Package;
+        var north = new SyntaxNodePath(package.SyntaxTree.RootNode).GetDescendents<PlotCategoryAnnotation>().First();
+        var cache = package.AmbientContext.NumberRunCache;
+
+        // As a category's name-and-share-of-the-grand-total label asks them: the grand total (the bars
+        // only, as the chart is not all lines), then the category's sum, which counts the line too.
+        var grandTotal = cache.GetGrandTotal(north, package.AmbientContext, package.Properties, package.Calculations);
+        var categorySum = cache.GetCategorySum(north, package.AmbientContext, package.Properties, package.Calculations, skipLine: false);
+
+        Assert.Equal(40d, grandTotal.Number.Value);
+        Assert.Equal(15d, categorySum.Number.Value);
+    }
 }
