@@ -1,9 +1,12 @@
 using System.Globalization;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Infrastructure.Primitives;
+using Dratanor.Data.NumberFormatting;
 using Dratanor.Data.Parsing;
 using Dratanor.Data.TextRendering.NumberSegments;
 using Dratanor.Data.TextRendering;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Values;
 using Xunit;
 
 namespace Dratanor.Tests.Data;
@@ -86,5 +89,16 @@ public sealed class NumberFormatTests
         {
             CultureInfo.CurrentCulture = previous;
         }
+    }
+
+    [Fact]
+    public void A_new_suffix_with_negatives_in_parentheses_replaces_the_old_suffix_after_the_closing_bracket()
+    {
+        var source = new CompositeNumberFormatParser().Parse("0\"kg\"", NumberFormatLocalizationInfo.FromCulture(CultureInfo.InvariantCulture));
+        // The number format settings a user picks: negatives in parentheses and the suffix " t".
+        var blended = new BlendedNumberFormatValue(PropertyOrigin.Default, postfix: " t", negativeDisplay: NegativeDisplayMode.Parentheses)
+            .BlendFormat(source);
+
+        Assert.Equal("(5) t", NumberTextRenderer.Render(new Number(-5, blended)));
     }
 }
