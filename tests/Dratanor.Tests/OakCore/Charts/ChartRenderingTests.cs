@@ -237,4 +237,29 @@ public sealed class ChartRenderingTests
         var error = Assert.IsType<CagrErrorCalculationResult>(cagr.Label.Element.Calculation);
         Assert.Equal(CagrCalculationError.NoValues, error.Error);
     }
+
+    [Fact]
+    public void A_series_subtotal_adds_every_category_its_connectors_lead_back_to_even_when_two_connectors_share_a_start()
+    {
+        var series = SeriesKey.CreateUnique();
+        StructureDimensionKey[] categories = [.. Enumerable.Range(0, 4).Select(_ => StructureDimensionKey.CreateUnique())];
+        WaterfallConnectorStructure Connector(IWaterfallInteractionTarget from, int fromIndex, IWaterfallInteractionTarget to, int toIndex) =>
+            new(WaterfallConnectorDefinition.Create(from, fromIndex, to, toIndex), null!);
+        WaterfallStackStructure Stack(int index, SumStatus sumStatus, double? value) =>
+            new(categories[index], index, [new WaterfallStackletStructure(series, 0, false, false, sumStatus, value, null!)]);
+        // 10, +5, +3 and then the series subtotal; the third category is reached from the second by two connectors
+        // (its default one and a custom one).
+        var data = WaterfallData.Create(
+        [
+            Connector(new WaterfallAtStackTop(categories[0]), 0, new WaterfallAtStackBase(categories[1]), 1),
+            Connector(new WaterfallAtStackTop(categories[1]), 1, new WaterfallAtStackBase(categories[2]), 2),
+            Connector(new WaterfallAtStackNet(categories[1]), 1, new WaterfallAtStackNet(categories[2]), 2),
+            Connector(new WaterfallAtStackTop(categories[2]), 2, new WaterfallAtStackBase(categories[3]), 3),
+        ], ChartFlowDirection.LeftToRight);
+
+        data = new[] { Stack(0, SumStatus.None, 10), Stack(1, SumStatus.None, 5), Stack(2, SumStatus.None, 3), Stack(3, SumStatus.Series, null) }
+            .Aggregate(data, (result, stack) => result.Analyze(stack));
+
+        Assert.Equal(18, Assert.Single(data.Categories[3].Stacklets).Value);
+    }
 }
