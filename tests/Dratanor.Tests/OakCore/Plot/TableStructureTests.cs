@@ -71,4 +71,15 @@ public sealed class TableStructureTests
         Assert.Equal(DimensionType.Header, inserted.Dimensions[1].DimensionType);
         Assert.Throws<InvalidOperationException>(() => header.InsertDimensions([Key(added)], [added], Ordering.Before, Key, size => size));
     }
+
+    [Fact]
+    public void Rows_inserted_after_neighbours_named_out_of_order_each_land_beside_their_own_neighbour()
+    {
+        var (data, _, rows) = Numbers(1, 2, 3);
+        var (afterLast, afterFirst) = (DataDimensionKey.CreateUnique(), DataDimensionKey.CreateUnique());
+
+        var inserted = DerivedRows(data).InsertDimensions([Key(rows[2]), Key(rows[0])], [afterLast, afterFirst], Ordering.After, Key, size => size);
+
+        Assert.Equal([rows[0], afterFirst, rows[1], rows[2], afterLast], inserted.Dimensions.Select(x => x.DataKey));
+    }
 }
