@@ -134,8 +134,7 @@ public sealed class ShareAndSettingsTests : IDisposable
     // A window of the composed add-in over a presentation saved in the test's folder, with a second slide that is
     // selected; the host opens a copy of it (its slides returned) when asked, and the window's interface and the
     // system's shell are stand-ins that record what they are asked to show. The export services are registered
-    // as 004's and 007's registrators register them; ExportCommandHandler as the composition's generated list
-    // will (issue 30), where it does not yet.
+    // as 004's and 007's registrators register them; ExportCommandHandler comes from the composition's generated list.
     private ComposedWindow TwoSlideWindow(LicenseCapability capabilities, out List<PPT.Slide> copySlides)
     {
         var window = new ComposedWindow(capabilities);
