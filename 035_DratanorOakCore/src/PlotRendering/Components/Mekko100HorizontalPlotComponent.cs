@@ -34,8 +34,8 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 		Rectangle bounds = horizontalCategoricalPlotSpace.Bounds;
 		// The guides run from the bottom of the bounds, through the origin Y, to the top, and they
 		// carry the cut-away taken from the space.
-		PlotGuides arg = new PlotGuides(bounds.Bottom, horizontalCategoricalPlotSpace.Origo.Y, bounds.Top, PlotCutAway.FromSpace(horizontalCategoricalPlotSpace));
-		HorizontalOriginClipper originClipper = HorizontalOriginClipper.Create(arg, plotVectorHorizontal.CategoryAxis, plotVectorHorizontal.OrigoLine, plotVectorHorizontal.AxisBreakColor);
+		PlotGuides guides = new PlotGuides(bounds.Bottom, horizontalCategoricalPlotSpace.Origo.Y, bounds.Top, PlotCutAway.FromSpace(horizontalCategoricalPlotSpace));
+		HorizontalOriginClipper originClipper = HorizontalOriginClipper.Create(guides, plotVectorHorizontal.CategoryAxis, plotVectorHorizontal.OrigoLine, plotVectorHorizontal.AxisBreakColor);
 		IPlotArrangeMap plotArrangeMap = vectorPackage.ArrangeMap;
 		ValuePointContainerStacked<BarPoint> valuePointContainerStacked = CalculateAllDataPoints(plotVectorHorizontal, horizontalCategoricalPlotSpace);
 		// The stacked point map is merged first, so the axis breaks and labels that follow can see
@@ -43,10 +43,10 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 		plotArrangeMap = plotArrangeMap.Merge(valuePointContainerStacked.ArrangeMap);
 		System.Collections.Immutable.ImmutableArray<AxisBreakVisual> axisBreaks = plotVectorHorizontal.GetAxisBreakVisuals();
 		IEnumerable<StackedBarSeriesMapElement> barMapElements = valuePointContainerStacked.Series.SelectMany((SeriesData<BarPoint> s) => s.Values.Select((BarPoint bp) => new StackedBarSeriesMapElement(bp, axisBreaks, ChartDirection.Horizontal, originClipper)));
-		IPlotArrangeMap other = AxisBreakModule.ArrangeAxisBreaks(barMapElements, horizontalCategoricalPlotSpace, horizontalCategoricalPlotSpace.ValueAxis, ChartDirection.Horizontal, plotVectorHorizontal.GetVisuals());
-		plotArrangeMap = plotArrangeMap.Merge(other);
+		IPlotArrangeMap axisBreakMap = AxisBreakModule.ArrangeAxisBreaks(barMapElements, horizontalCategoricalPlotSpace, horizontalCategoricalPlotSpace.ValueAxis, ChartDirection.Horizontal, plotVectorHorizontal.GetVisuals());
+		plotArrangeMap = plotArrangeMap.Merge(axisBreakMap);
 		plotArrangeMap = plotArrangeMap.AddRange(barMapElements);
-		plotArrangeMap = plotArrangeMap.Merge(SeriesLabelModule.CreateHorizontalSeriesLabels(valuePointContainerStacked, arg.Origin, axisBreaks));
+		plotArrangeMap = plotArrangeMap.Merge(SeriesLabelModule.CreateHorizontalSeriesLabels(valuePointContainerStacked, guides.Origin, axisBreaks));
 		plotArrangeMap = FullSeriesLabelModule.CreateFullSeriesLabels(plotArrangeMap, valuePointContainerStacked, plotVectorHorizontal, horizontalCategoricalPlotSpace);
 		// Total labels are pushed up only after the series labels exist, so overlaps between them
 		// can be resolved.
@@ -70,11 +70,11 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 			var (negative, positive) = PlotComponentResources.CalculateStackedMinMax(category);
 			// The stack span is positive minus negative, so each category's ends are expressed as
 			// fractions of its own span. Example: -20 and +80 give -0.2 and 0.8.
-			double num = positive - negative;
-			if (!num.IsCloseTo(0.0))
+			double span = positive - negative;
+			if (!span.IsCloseTo(0.0))
 			{
-				max = Math.Max(positive / num, max);
-				min = Math.Min(negative / num, min);
+				max = Math.Max(positive / span, max);
+				min = Math.Min(negative / span, min);
 			}
 			else
 			{
@@ -87,62 +87,62 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 
 	public static AuxiliarySpacing CalculateAuxiliaryHeight(PlotVectorHorizontal vector, IValueAxis axis)
 	{
-		// The running extremes start at the axis ends in pixels. num and num3 track the bar ends,
-		// while num2 and num4 track the label edges.
-		double num = (axis.MinValue * axis.Resolution);
-		double num2 = num;
-		double num3 = (axis.MaxValue * axis.Resolution);
-		double num4 = num3;
-		foreach (CategoryStacked100 item in vector.Categories.Cast<CategoryStacked100>())
+		// The running extremes start at the axis ends in pixels. barMin and barMax track the bar ends,
+		// while labelMin and labelMax track the label edges.
+		double barMin = (axis.MinValue * axis.Resolution);
+		double labelMin = barMin;
+		double barMax = (axis.MaxValue * axis.Resolution);
+		double labelMax = barMax;
+		foreach (CategoryStacked100 category in vector.Categories.Cast<CategoryStacked100>())
 		{
-			var (num5, num6) = PlotComponentResources.CalculateStackedMinMax(item);
+			var (negative, positive) = PlotComponentResources.CalculateStackedMinMax(category);
 			// The axis holds shares, so the stack ends are taken as shares of the category's span.
-			double span = num6 - num5;
+			double span = positive - negative;
 			if (!span.IsCloseTo(0.0))
 			{
-				num5 /= span;
-				num6 /= span;
+				negative /= span;
+				positive /= span;
 			}
 			// Categories whose stack end lies outside the axis beyond the tolerance add no label
 			// room on that side, because their total label is not created.
-			if (!(num5 < axis.MinValue - 1e-06))
+			if (!(negative < axis.MinValue - c_clippingThreshold))
 			{
-				double num7 = num5 * axis.Resolution;
-				double num8 = LabelRenderingResource.CalculateTotalLabelHeight(item.NegativeTotalChartLabel, 2.0);
-				double num9 = num7 - num8;
-				num = Math.Min(num, num7);
-				num2 = Math.Min(num2, num9);
+				double negativeBarEnd = negative * axis.Resolution;
+				double negativeLabelHeight = LabelRenderingResource.CalculateTotalLabelHeight(category.NegativeTotalChartLabel, 2.0);
+				double negativeLabelEnd = negativeBarEnd - negativeLabelHeight;
+				barMin = Math.Min(barMin, negativeBarEnd);
+				labelMin = Math.Min(labelMin, negativeLabelEnd);
 			}
-			if (!(num6 > axis.MaxValue + 1e-06))
+			if (!(positive > axis.MaxValue + c_clippingThreshold))
 			{
-				double num10 = (num6 * axis.Resolution);
-				double num11 = LabelRenderingResource.CalculateTotalLabelHeight(item.PositiveTotalChartLabel, 2.0);
-				double num12 = (num10 + num11);
-				num3 = Math.Max(num3, num10);
-				num4 = Math.Max(num4, num12);
+				double positiveBarEnd = (positive * axis.Resolution);
+				double positiveLabelHeight = LabelRenderingResource.CalculateTotalLabelHeight(category.PositiveTotalChartLabel, 2.0);
+				double positiveLabelEnd = (positiveBarEnd + positiveLabelHeight);
+				barMax = Math.Max(barMax, positiveBarEnd);
+				labelMax = Math.Max(labelMax, positiveLabelEnd);
 			}
 		}
 		foreach (IPlotAuxiliary auxiliary in vector.Auxiliaries)
 		{
-			if (auxiliary is StackedCagrAuxiliary auxiliary2)
+			if (auxiliary is StackedCagrAuxiliary cagrAuxiliary)
 			{
-				Dratanor.Oak.Core.Elements.SpacingData val = StackedCagrHorizontalComponent.Instance.CalculateSpacing(auxiliary2, vector, axis);
-				num4 = Math.Max(num4, val.Top);
+				Dratanor.Oak.Core.Elements.SpacingData cagrSpacing = StackedCagrHorizontalComponent.Instance.CalculateSpacing(cagrAuxiliary, vector, axis);
+				labelMax = Math.Max(labelMax, cagrSpacing.Top);
 			}
-			else if (auxiliary is StackedValueJumpAuxiliary auxiliary3)
+			else if (auxiliary is StackedValueJumpAuxiliary valueJumpAuxiliary)
 			{
-				Dratanor.Oak.Core.Elements.SpacingData val2 = StackedValueJumpHorizontalComponent.Instance.CalculateSpacing(auxiliary3, vector, axis);
-				num4 = Math.Max(num4, val2.Top);
+				Dratanor.Oak.Core.Elements.SpacingData valueJumpSpacing = StackedValueJumpHorizontalComponent.Instance.CalculateSpacing(valueJumpAuxiliary, vector, axis);
+				labelMax = Math.Max(labelMax, valueJumpSpacing.Top);
 			}
-			else if (auxiliary is ValueLineAuxiliary auxiliary4)
+			else if (auxiliary is ValueLineAuxiliary valueLineAuxiliary)
 			{
 				// The value-line spacing result is not used here.
-				ValueLineHorizontalComponent.Instance.CalculateSpacing(auxiliary4, vector, axis);
+				ValueLineHorizontalComponent.Instance.CalculateSpacing(valueLineAuxiliary, vector, axis);
 			}
 		}
 		// The extra space is how far the labels reach past the bars, never less than zero.
-		double left = Math.Max(0.0, num - num2);
-		double right = Math.Max(0.0, num4 - num3);
+		double left = Math.Max(0.0, barMin - labelMin);
+		double right = Math.Max(0.0, labelMax - barMax);
 		return new AuxiliarySpacing(left, right);
 	}
 
@@ -152,14 +152,14 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 
 	private static IPlotArrangeMap ArrangeAuxiliaries(IPlotArrangeMap arrangeMap, PlotArrangePackage plotPackage, PlotVectorArrangePackage vectorPackage, ValuePointContainerStacked<BarPoint> valuePoints)
 	{
-		if (!(vectorPackage.PlotVector is ICategoricalPlotVector arg))
+		if (!(vectorPackage.PlotVector is ICategoricalPlotVector categoricalVector))
 		{
 			return arrangeMap;
 		}
-		foreach (IEnumerable<IPlotAuxiliary> item in AuxiliaryModule.OrderAndClusterAuxiliaries(arg))
+		foreach (IEnumerable<IPlotAuxiliary> cluster in AuxiliaryModule.OrderAndClusterAuxiliaries(categoricalVector))
 		{
-			IPlotAuxiliary plotAuxiliary = item.FirstOrDefault();
-			arrangeMap = ((!(plotAuxiliary is LevelDifferenceAuxiliary plotAuxiliary2)) ? ((!(plotAuxiliary is ValueLineAuxiliary auxiliary)) ? arrangeMap : ValueLineHorizontalComponent.Instance.Arrange(auxiliary, plotPackage, vectorPackage, arrangeMap)) : LevelDifferenceHorizontalComponent.FromBarPoint(valuePoints).Arrange(plotAuxiliary2, plotPackage, vectorPackage, arrangeMap));
+			IPlotAuxiliary plotAuxiliary = cluster.FirstOrDefault();
+			arrangeMap = ((!(plotAuxiliary is LevelDifferenceAuxiliary levelDifferenceAuxiliary)) ? ((!(plotAuxiliary is ValueLineAuxiliary valueLineAuxiliary)) ? arrangeMap : ValueLineHorizontalComponent.Instance.Arrange(valueLineAuxiliary, plotPackage, vectorPackage, arrangeMap)) : LevelDifferenceHorizontalComponent.FromBarPoint(valuePoints).Arrange(levelDifferenceAuxiliary, plotPackage, vectorPackage, arrangeMap));
 		}
 		// The container's label map is replaced with the map after the auxiliaries are arranged,
 		// so later reads see the auxiliary changes.
@@ -171,16 +171,16 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 	{
 		ValuePointContainerStacked<BarPoint> valuePointContainerStacked = new ValuePointContainerStacked<BarPoint>(ValuePointOrderingMode.Category);
 		ICategoryAxis categoryAxis = space.CategoryAxis;
-		foreach (CategoryStacked100 item in vector.Categories.Cast<CategoryStacked100>())
+		foreach (CategoryStacked100 category in vector.Categories.Cast<CategoryStacked100>())
 		{
-			int index = item.Index;
-			double valueOrDefault = categoryAxis.GetPosition(index).GetValueOrDefault();
-			double valueOrDefault2 = categoryAxis.GetPosition(index + 1).GetValueOrDefault();
-			HorizontalCellGuides cellGuides = new HorizontalCellGuides(valueOrDefault, valueOrDefault2, item.Margin);
+			int index = category.Index;
+			double cellLeft = categoryAxis.GetPosition(index).GetValueOrDefault();
+			double cellRight = categoryAxis.GetPosition(index + 1).GetValueOrDefault();
+			HorizontalCellGuides cellGuides = new HorizontalCellGuides(cellLeft, cellRight, category.Margin);
 			// Categories whose cell guides are not valid produce no points and no total labels.
 			if (cellGuides.IsValid)
 			{
-				valuePointContainerStacked = CalculatePointsForCategory(space, item, cellGuides, valuePointContainerStacked);
+				valuePointContainerStacked = CalculatePointsForCategory(space, category, cellGuides, valuePointContainerStacked);
 			}
 		}
 		return valuePointContainerStacked;
@@ -196,48 +196,48 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 		// negatives included; a zero-sum category gets zero-length segments instead of dividing by
 		// zero. Example: values 30, -10, 60 give a total of 100, so the -10 segment spans 0.1 of
 		// the resolution.
-		double num = (absoluteValue.IsCloseTo(0.0) ? 0.0 : (Math.Abs(dp.DataPoint.Value) / absoluteValue));
-		double num2 = num * resolution;
+		double share = (absoluteValue.IsCloseTo(0.0) ? 0.0 : (Math.Abs(dp.DataPoint.Value) / absoluteValue));
+		double length = share * resolution;
 		// The foot is the top edge of the rectangle in screen space, where Y grows downward. A
 		// positive segment sits above the current positive mark, and a negative one hangs below
 		// the negative mark.
-		double num3 = ((dp.DataPoint >= 0.0) ? (space.Origo.Y - stack.PositiveMark - num2) : (space.Origo.Y - stack.NegativeMark));
+		double foot = ((dp.DataPoint >= 0.0) ? (space.Origo.Y - stack.PositiveMark - length) : (space.Origo.Y - stack.NegativeMark));
 		// The stack is pushed before clipping, so a later segment still starts after the full,
 		// unclipped length of this one.
 		if (dp.DataPoint >= 0.0)
 		{
-			stack.Push(num2);
+			stack.Push(length);
 		}
 		else
 		{
-			stack.Push(0.0 - num2);
+			stack.Push(0.0 - length);
 		}
-		bool item = true;
+		bool isInsideVisibleBounds = true;
 		double bottom = space.Bounds.Bottom;
 		double top = space.Bounds.Top;
 		// This clips at the bottom edge. The point only stays visible if its foot is still above
 		// the bottom.
-		if (num3 + num2 > bottom + 1E-06)
+		if (foot + length > bottom + c_clippingThreshold)
 		{
-			item = num3 < bottom;
-			num2 = bottom - num3;
+			isInsideVisibleBounds = foot < bottom;
+			length = bottom - foot;
 		}
 		// This clips at the top edge and moves the foot onto it. If both edges clip, the result of
 		// this check decides visibility.
-		if (num3 < top - 1E-06)
+		if (foot < top - c_clippingThreshold)
 		{
-			item = num3 + num2 > top;
-			num2 = num3 + num2 - top;
-			num3 = top;
+			isInsideVisibleBounds = foot + length > top;
+			length = foot + length - top;
+			foot = top;
 		}
-		return (isInsideVisibleBounds: item, foot: num3, length: num2);
+		return (isInsideVisibleBounds, foot, length);
 	}
 
 	private static ValuePointContainerStacked<BarPoint> CalculatePointsForCategory(HorizontalCategoricalPlotSpace space, CategoryStacked100 category, HorizontalCellGuides cellGuides, ValuePointContainerStacked<BarPoint> container)
 	{
 		// Absent values count as zero in the total, so they never change any other segment's
 		// share.
-		double num = category.DataPoints.Sum((ChartDataPoint x) => Math.Abs(x.DataPoint.GetValueOrDefault()));
+		double sum = category.DataPoints.Sum((ChartDataPoint x) => Math.Abs(x.DataPoint.GetValueOrDefault()));
 		double resolution = space.ValueAxis.Resolution;
 		ValueStack valueStack = new ValueStack();
 		// All bars in a category share the plot category key of the first data point. An empty
@@ -251,8 +251,8 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 			{
 				continue;
 			}
-			var (flag, pointFoot, pointLength) = CalculateDataPointLocation(dataPoint, space, num, resolution, valueStack);
-			if (flag)
+			var (isInsideVisibleBounds, pointFoot, pointLength) = CalculateDataPointLocation(dataPoint, space, sum, resolution, valueStack);
+			if (isInsideVisibleBounds)
 			{
 				double width = StackedModule.GetWidth(barPlotElementStyle.Size, cellGuides.WidthSafe);
 				// This centres the bar horizontally in the safe cell area.
@@ -267,19 +267,19 @@ public sealed class Mekko100HorizontalPlotComponent : IPlotVectorComponent, IPlo
 		double maxValue = space.ValueAxis.MaxValue;
 		// The marks are converted back to axis units so total labels are placed only when the
 		// stack end lies within the axis range, allowing 1e-6 of tolerance.
-		double num2 = valueStack.NegativeMark / resolution;
-		if (category.NegativeTotalChartLabel != null && num2 > (minValue - 1E-06) && num2 < (maxValue + 1E-06))
+		double negativeMark = valueStack.NegativeMark / resolution;
+		if (category.NegativeTotalChartLabel != null && negativeMark > (minValue - c_clippingThreshold) && negativeMark < (maxValue + c_clippingThreshold))
 		{
-			LabelMapElement labelMapElement = StackedModule.CreateHorizontalTotalLabel(category.NegativeTotalChartLabel, num2, space, cellGuides, category.Index, 2.0);
+			LabelMapElement labelMapElement = StackedModule.CreateHorizontalTotalLabel(category.NegativeTotalChartLabel, negativeMark, space, cellGuides, category.Index, 2.0);
 			if (labelMapElement != null)
 			{
 				container.Add(labelMapElement);
 			}
 		}
-		double num3 = valueStack.PositiveMark / resolution;
-		if (category.PositiveTotalChartLabel != null && num3 < (maxValue + 1E-06) && num3 > (minValue - 1E-06))
+		double positiveMark = valueStack.PositiveMark / resolution;
+		if (category.PositiveTotalChartLabel != null && positiveMark < (maxValue + c_clippingThreshold) && positiveMark > (minValue - c_clippingThreshold))
 		{
-			LabelMapElement labelMapElement2 = StackedModule.CreateHorizontalTotalLabel(category.PositiveTotalChartLabel, num3, space, cellGuides, category.Index, 2.0);
+			LabelMapElement labelMapElement2 = StackedModule.CreateHorizontalTotalLabel(category.PositiveTotalChartLabel, positiveMark, space, cellGuides, category.Index, 2.0);
 			if (labelMapElement2 != null)
 			{
 				container.Add(labelMapElement2);
