@@ -112,21 +112,21 @@ public static class ValueJumpCalculationModule
 
     public static double? GetValueJumpPercent(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
     {
-        double? num = fromNumberRuns.SumOfValues();
-        if (!num.HasValue)
+        double? fromSum = fromNumberRuns.SumOfValues();
+        if (!fromSum.HasValue)
         {
             return null;
         }
 
-        if (num.Value.IsCloseTo(0))
+        if (fromSum.Value.IsCloseTo(0))
         {
             return null;
         }
 
-        double? num3 = toNumberRuns.SumOfValues();
+        double? toSum = toNumberRuns.SumOfValues();
         // A missing "to" total counts as zero: from 200 with no "to" values gives (0 - 200) / 200
         // = -1.
-        return (num3.GetValueOrDefault() - num.Value) / System.Math.Abs(num.Value);
+        return (toSum.GetValueOrDefault() - fromSum.Value) / System.Math.Abs(fromSum.Value);
     }
 
     public static double? GetValueJumpPercent(NumberRun fromNumberRun, NumberRun toNumberRun)
@@ -138,19 +138,19 @@ public static class ValueJumpCalculationModule
             return null;
         }
 
-        double num = fromNumberRun.Number.Value;
-        if (num.IsCloseTo(0))
+        double fromValue = fromNumberRun.Number.Value;
+        if (fromValue.IsCloseTo(0))
         {
             return null;
         }
 
-        double? num3 = null;
+        double? toValue = null;
         if (toNumberRun is not null)
         {
-            num3 = toNumberRun.Number.Value;
+            toValue = toNumberRun.Number.Value;
         }
 
-        return (num3.GetValueOrDefault() - num) / System.Math.Abs(num);
+        return (toValue.GetValueOrDefault() - fromValue) / System.Math.Abs(fromValue);
     }
 
     public static IInline GetValueJumpPercentRun(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
@@ -181,17 +181,17 @@ public static class ValueJumpCalculationModule
 
     public static double GetValueJumpValue(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
     {
-        double? valueIfNone = fromNumberRuns.SumOfValues();
+        double? fromSum = fromNumberRuns.SumOfValues();
         // Missing sums on either side count as zero: "from" 120 and "to" 150 give +30; with no
         // "from" values the jump is 150.
-        return toNumberRuns.SumOfValues().GetValueOrDefault() - valueIfNone.GetValueOrDefault();
+        return toNumberRuns.SumOfValues().GetValueOrDefault() - fromSum.GetValueOrDefault();
     }
 
     public static double GetValueJumpValue(NumberRun fromNumberRun, NumberRun toNumberRun)
     {
-        double? num = ((fromNumberRun != null) ? new double?(fromNumberRun.Number.Value) : ((double?)null));
-        double? num2 = ((toNumberRun != null) ? new double?(toNumberRun.Number.Value) : ((double?)null));
-        return num2.GetValueOrDefault() - num.GetValueOrDefault();
+        double? fromValue = ((fromNumberRun != null) ? fromNumberRun.Number.Value : null);
+        double? toValue = ((toNumberRun != null) ? toNumberRun.Number.Value : null);
+        return toValue.GetValueOrDefault() - fromValue.GetValueOrDefault();
     }
 
     private static FromToCalculation? CalculateValueJumpWaterfall(StackedValueJumpAuxiliaryAnnotation annotation, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations, PlotKind? plotKind)
@@ -249,9 +249,9 @@ public static class ValueJumpCalculationModule
 
     private static (double From, double To) GetFromToValue(IEnumerable<NumberRun> fromNumberRuns, IEnumerable<NumberRun> toNumberRuns)
     {
-        double? num = fromNumberRuns.SumOfValues();
-        double? num2 = toNumberRuns.SumOfValues();
-        return (From: num.GetValueOrDefault(), To: num2.GetValueOrDefault());
+        double? fromSum = fromNumberRuns.SumOfValues();
+        double? toSum = toNumberRuns.SumOfValues();
+        return (From: fromSum.GetValueOrDefault(), To: toSum.GetValueOrDefault());
     }
 
     private static LabelFormat? ResolveLabelFormat(StackedValueJumpAuxiliaryAnnotation annotation, SyntaxNodePath<ILabelAnnotation> path, ISyntaxAmbientContext ambientContext, ISyntaxPropertyCollection properties, ISyntaxCalculationResultCollection calculations)
