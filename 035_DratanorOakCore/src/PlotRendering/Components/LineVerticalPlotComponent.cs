@@ -33,12 +33,12 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
         {
             return arrangeMap;
         }
-        IEnumerable<IEnumerable<IPlotAuxiliary>> enumerable = AuxiliaryModule.OrderAndClusterAuxiliaries(categoricalPlotVector);
+        IEnumerable<IEnumerable<IPlotAuxiliary>> clusters = AuxiliaryModule.OrderAndClusterAuxiliaries(categoricalPlotVector);
         // Each cluster is arranged from its first entry only, and only when that entry is a value
         // line; other auxiliary kinds leave the map as it is.
-        foreach (IEnumerable<IPlotAuxiliary> item in enumerable)
+        foreach (IEnumerable<IPlotAuxiliary> cluster in clusters)
         {
-            arrangeMap = ((!(item.FirstOrDefault() is ValueLineAuxiliary valueLineAuxiliary)) ? arrangeMap : ValueLineVerticalComponent.Instance.Arrange(valueLineAuxiliary, plotPackage, vectorPackage, arrangeMap));
+            arrangeMap = ((!(cluster.FirstOrDefault() is ValueLineAuxiliary valueLineAuxiliary)) ? arrangeMap : ValueLineVerticalComponent.Instance.Arrange(valueLineAuxiliary, plotPackage, vectorPackage, arrangeMap));
         }
         return arrangeMap;
     }
@@ -53,11 +53,11 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
         ClippingTracker clippingTracker = new ClippingTracker();
         // Categories with no position on the category axis are dropped, so their points never
         // reach a series.
-        foreach (IEnumerable<LinePointData> item in IndexDataPointSeries(from x in GetDataPointPositionsByCategory(space.CategoryAxis, vector)
+        foreach (IEnumerable<LinePointData> series in IndexDataPointSeries(from x in GetDataPointPositionsByCategory(space.CategoryAxis, vector)
                                                                          where x.ClippedPosition != null
                                                                          select x))
         {
-            if (!item.Any())
+            if (!series.Any())
             {
                 continue;
             }
@@ -65,45 +65,45 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
             // kept, and of those cut off above it only the first. That keeps the single
             // out-of-range neighbour each edge segment needs while dropping the rest. Unclipped
             // points all stay. The result is re-sorted by category position.
-            foreach (var item2 in item.GroupBy((LinePointData x) => x.ClippedPosition.ClippingLocation).SelectMany(delegate (IGrouping<ClippingLocation, LinePointData> group)
+            foreach (var linePointData in series.GroupBy((LinePointData x) => x.ClippedPosition.ClippingLocation).SelectMany(delegate (IGrouping<ClippingLocation, LinePointData> group)
             {
                 if (group.Key == ClippingLocation.Minimum)
                 {
                     return group.TakeLast(1);
                 }
-                return (group.Key == ClippingLocation.Maximum) ? group.Take(1) : ((IEnumerable<LinePointData>)group);
+                return (group.Key == ClippingLocation.Maximum) ? group.Take(1) : group;
             }).OrderBy((LinePointData cp) => cp.ClippedPosition.Position)
                 .Memoize())
             {
-                ChartDataPoint item3;
-                ClippedPosition item4;
+                ChartDataPoint chartDataPoint;
+                ClippedPosition clippedPosition;
                 // Index of the point within its series after ordering by category position.
-                int item5;
-                (item3, item4, item5) = item2;
-                double? dataPoint = item3?.DataPoint;
+                int indexInSeries;
+                (chartDataPoint, clippedPosition, indexInSeries) = linePointData;
+                double? dataPoint = chartDataPoint?.DataPoint;
                 // Null values make no point, which leaves a gap in the line.
                 if (dataPoint.HasValue)
                 {
                     // The position is deliberately unclipped, so the line can run past the axis
                     // limit. The clipping location is kept separately for rendering and for the
                     // tracker.
-                    double x2 = space.ValueUnclippedPosition(item3.DataPoint.Value);
-                    ClippingLocation item6 = space.ValueAxis.CalculateClippingLocation(item3.DataPoint.Value);
-                    double num = 0.0;
+                    double positionX = space.ValueUnclippedPosition(chartDataPoint.DataPoint.Value);
+                    ClippingLocation valueClippingLocation = space.ValueAxis.CalculateClippingLocation(chartDataPoint.DataPoint.Value);
+                    double positionY = 0.0;
                     // The earlier filter already removes null positions; the check only guards the
                     // addition.
-                    if (item4 != null)
+                    if (clippedPosition != null)
                     {
-                        num += item4.Position;
+                        positionY += clippedPosition.Position;
                     }
-                    Point position = new Point(x2, num);
-                    LinePlotElementStyle style = (LinePlotElementStyle)item3.Style;
-                    LinePoint value = new LinePoint(position, style, item3.Label, item6, item4?.ClippingLocation ?? ClippingLocation.None, item3.CategoryIndex, item3.SeriesIndex, item5, item3.SeriesSyntaxNodePath);
-                    if (item6 != ClippingLocation.None)
+                    Point position = new Point(positionX, positionY);
+                    LinePlotElementStyle style = (LinePlotElementStyle)chartDataPoint.Style;
+                    LinePoint linePoint = new LinePoint(position, style, chartDataPoint.Label, valueClippingLocation, clippedPosition?.ClippingLocation ?? ClippingLocation.None, chartDataPoint.CategoryIndex, chartDataPoint.SeriesIndex, indexInSeries, chartDataPoint.SeriesSyntaxNodePath);
+                    if (valueClippingLocation != ClippingLocation.None)
                     {
-                        clippingTracker.RegisterClipping(item6);
+                        clippingTracker.RegisterClipping(valueClippingLocation);
                     }
-                    valuePointContainer.Add(value);
+                    valuePointContainer.Add(linePoint);
                 }
             }
         }
@@ -117,12 +117,12 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
     /// </summary>
     private static AxisBreak? CalculateLegacyAxisBreak(PlotVectorVertical vector, AxisBreakKey key)
     {
-        double num = vector.Categories.SelectMany((Category c) => c.DataPoints).Select((ChartDataPoint x) => x.DataPoint).ExceptNulls()
+        double minValue = vector.Categories.SelectMany((Category c) => c.DataPoints).Select((ChartDataPoint x) => x.DataPoint).ExceptNulls()
             .DefaultIfEmpty()
             .Min();
-        if (num.GreaterThan(0.0))
+        if (minValue.GreaterThan(0.0))
         {
-            return new AxisBreak(key, 0.0, num, 25.0);
+            return new AxisBreak(key, 0.0, minValue, 25.0);
         }
         return null;
     }
@@ -154,25 +154,25 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
             return vectorPackage;
         }
         IPlotArrangeMap arrangeMap = vectorPackage.ArrangeMap;
-        (ValuePointContainer<LinePoint> valuePointContainer, ClippingTracker clippingTracker) tuple = CalculateAllPoints(space, vector);
-        ValuePointContainer<LinePoint> item = tuple.valuePointContainer;
-        ClippingTracker item2 = tuple.clippingTracker;
-        arrangeMap = arrangeMap.Merge(item.ArrangeMap);
+        (ValuePointContainer<LinePoint> valuePointContainer, ClippingTracker clippingTracker) allPoints = CalculateAllPoints(space, vector);
+        ValuePointContainer<LinePoint> valuePointContainer = allPoints.valuePointContainer;
+        ClippingTracker clippingTracker = allPoints.clippingTracker;
+        arrangeMap = arrangeMap.Merge(valuePointContainer.ArrangeMap);
         CategoricalPlotVertical categoricalPlotVertical = plotPackage.Plot as CategoricalPlotVertical;
         // A plain line is used when the plot is not a vertical categorical plot or has confidence
         // turned off; only a plot that uses confidence gets the confidence area.
         if (categoricalPlotVertical == null || !categoricalPlotVertical.UseConfidence)
         {
-            arrangeMap = arrangeMap.Add(new LinePlotMapElement(item, space, ChartDirection.Vertical, plotPackage.Plot.PlotDefinitionKey, vector.PrimaryIndex));
+            arrangeMap = arrangeMap.Add(new LinePlotMapElement(valuePointContainer, space, ChartDirection.Vertical, plotPackage.Plot.PlotDefinitionKey, vector.PrimaryIndex));
         }
         else
         {
-            arrangeMap = arrangeMap.Add(new LinePlotWithConfidenceAreaMapElement(item, space, ChartDirection.Vertical, plotPackage.Plot.PlotDefinitionKey, vector.PrimaryIndex));
+            arrangeMap = arrangeMap.Add(new LinePlotWithConfidenceAreaMapElement(valuePointContainer, space, ChartDirection.Vertical, plotPackage.Plot.PlotDefinitionKey, vector.PrimaryIndex));
         }
-        arrangeMap = MarkerRenderingResource.ArrangeMarkers(item, arrangeMap);
+        arrangeMap = MarkerRenderingResource.ArrangeMarkers(valuePointContainer, arrangeMap);
         // Clipping indicators are placed only for the value-axis limits the tracker recorded.
-        arrangeMap = vector.ArrangeAxisClipping(arrangeMap, item2, space.Bounds);
-        arrangeMap = LineLabelModule.ArrangeSeriesLabels(item, Vector.Down, arrangeMap);
+        arrangeMap = vector.ArrangeAxisClipping(arrangeMap, clippingTracker, space.Bounds);
+        arrangeMap = LineLabelModule.ArrangeSeriesLabels(valuePointContainer, Vector.Down, arrangeMap);
         // Breaks are taken from both the far and the near value axis.
         arrangeMap = AxisBreakModule.ArrangeAxisBreaks(arrangeMap, space, space.ValueAxis, ChartDirection.Vertical, [vector.FarValueAxis, vector.NearValueAxis]);
         arrangeMap = ArrangeAuxilliaries(arrangeMap, plotPackage, vectorPackage);
@@ -189,10 +189,10 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
     /// </summary>
     public AuxiliarySpacing CalculateAuxiliaryWidth(PlotVectorVertical vector, IValueAxis axis)
     {
-        double num = (double)(axis.MinValue * axis.Resolution);
-        double num2 = (double)(axis.MinValue * axis.Resolution);
-        double num3 = (double)(axis.MaxValue * axis.Resolution);
-        double num4 = (double)(axis.MaxValue * axis.Resolution);
+        double labelMin = (double)(axis.MinValue * axis.Resolution);
+        double axisMin = (double)(axis.MinValue * axis.Resolution);
+        double labelMax = (double)(axis.MaxValue * axis.Resolution);
+        double axisMax = (double)(axis.MaxValue * axis.Resolution);
         foreach (Category category in vector.Categories)
         {
             foreach (ChartDataPoint dataPoint in category.DataPoints)
@@ -203,22 +203,22 @@ public sealed class LineVerticalPlotComponent : IPlotVectorComponent, IAuxiliary
                     continue;
                 }
                 Size size = label.Size;
-                double? dataPoint2 = dataPoint.DataPoint;
-                if (dataPoint2.HasValue)
+                double? pointValue = dataPoint.DataPoint;
+                if (pointValue.HasValue)
                 {
-                    double value = dataPoint2.Value;
+                    double value = pointValue.Value;
                     // Only values inside the axis range, with a 1E-06 tolerance, take part, so
                     // values sitting on a limit still count.
-                    if (!(value < (double)axis.MinValue - 1E-06) && !(value > (double)axis.MaxValue + 1E-06))
+                    if (!(value < (double)axis.MinValue - c_clippingThreshold) && !(value > (double)axis.MaxValue + c_clippingThreshold))
                     {
-                        num = Math.Min(num, value * (double)axis.Resolution - size.Width);
-                        num3 = Math.Max(num3, value * (double)axis.Resolution + size.Width);
+                        labelMin = Math.Min(labelMin, value * (double)axis.Resolution - size.Width);
+                        labelMax = Math.Max(labelMax, value * (double)axis.Resolution + size.Width);
                     }
                 }
             }
         }
-        double auxiliaryWidthBefore = Math.Max(0.0, num2 - num);
-        double auxiliaryWidthAfter = Math.Max(0.0, num3 - num4);
+        double auxiliaryWidthBefore = Math.Max(0.0, axisMin - labelMin);
+        double auxiliaryWidthAfter = Math.Max(0.0, labelMax - axisMax);
         return new AuxiliarySpacing(auxiliaryWidthBefore, auxiliaryWidthAfter);
     }
 
