@@ -60,7 +60,7 @@ public class GridPanel : Panel
         ImmutableArray<DefinitionMeasureResult> definitions,
         int index,
         int span,
-        bool u,
+        bool isColumnSpan,
         double desiredSize)
     {
         if (span == 1)
@@ -70,7 +70,7 @@ public class GridPanel : Panel
         }
         else
         {
-            RegisterSpan(ref store, index, span, u, desiredSize);
+            RegisterSpan(ref store, index, span, isColumnSpan, desiredSize);
         }
     }
 
@@ -126,21 +126,21 @@ public class GridPanel : Panel
             minSizes[i] = -1;
         }
 
-        var i2 = cellsHead;
+        var cell = cellsHead;
 
         do
         {
             if (isRows)
             {
-                minSizes[cells[i2].RowIndex] = definitionsV[cells[i2].RowIndex].MinSize;
+                minSizes[cells[cell].RowIndex] = definitionsV[cells[cell].RowIndex].MinSize;
             }
             else
             {
-                minSizes[cells[i2].ColumnIndex] = definitionsU[cells[i2].ColumnIndex].MinSize;
+                minSizes[cells[cell].ColumnIndex] = definitionsU[cells[cell].ColumnIndex].MinSize;
             }
 
-            i2 = cells[i2].Next;
-        } while (i2 < cells.Length);
+            cell = cells[cell].Next;
+        } while (cell < cells.Length);
 
         return minSizes;
     }
@@ -341,9 +341,9 @@ public class GridPanel : Panel
 
             // For Auto and Star, the infinite measure size clamps down to the max size, or up to
             // the min if that is larger.
-            var tag = Math.Max(minSize, Math.Min(measureSize, maxSize));
+            var clampedMeasureSize = Math.Max(minSize, Math.Min(measureSize, maxSize));
 
-            result.Add(new DefinitionMeasureResult(definition, sizeType, minSize, tag));
+            result.Add(new DefinitionMeasureResult(definition, sizeType, minSize, clampedMeasureSize));
         }
 
         return result.MoveToImmutable();
@@ -373,10 +373,10 @@ public class GridPanel : Panel
 
         for (; start < definitionCount; start++)
         {
-            var result = definitions[start];
-            var minSize = result.MinSize;
-            var preferredSize = result.PreferredSize;
-            var maxSize = Math.Max(result.MaxSize, minSize);
+            var definition = definitions[start];
+            var minSize = definition.MinSize;
+            var preferredSize = definition.PreferredSize;
+            var maxSize = Math.Max(definition.MaxSize, minSize);
 
             minSizesSum += minSize;
             preferredSizesSum += preferredSize;
@@ -439,20 +439,20 @@ public class GridPanel : Panel
 
             for (j = 0; j < count - autoDefinitionCount; j++)
             {
-                var definition2 = definitionsToAdjust[j];
-                var preferredSize = definition2.PreferredSize;
+                var definition = definitionsToAdjust[j];
+                var preferredSize = definition.PreferredSize;
                 var partition = preferredSize + (budget / (count - autoDefinitionCount - j));
-                definition2.MinSize = Math.Min(partition, definition2.MaxSize);
-                budget -= definition2.MinSize - preferredSize;
+                definition.MinSize = Math.Min(partition, definition.MaxSize);
+                budget -= definition.MinSize - preferredSize;
             }
 
             for (; j < count; j++)
             {
-                var definition2 = definitionsToAdjust[j];
-                var minSize = definition2.MinSize;
+                var definition = definitionsToAdjust[j];
+                var minSize = definition.MinSize;
                 var partition = minSize + (budget / (count - j));
-                definition2.MinSize = Math.Min(partition, definition2.MaxSize);
-                budget -= definition2.MinSize - minSize;
+                definition.MinSize = Math.Min(partition, definition.MaxSize);
+                budget -= definition.MinSize - minSize;
             }
         }
         else
@@ -469,9 +469,9 @@ public class GridPanel : Panel
 
                 for (var k = 0; k < count; k++)
                 {
-                    var definition2 = definitionsToAdjust[k];
-                    var cachedSizeWeighted = ((maxMaxSize - definition2.MaxSize) * budget) / weightedMaxSizesSum;
-                    definition2.MinSize = definition2.MaxSize + cachedSizeWeighted;
+                    var definition = definitionsToAdjust[k];
+                    var cachedSizeWeighted = ((maxMaxSize - definition.MaxSize) * budget) / weightedMaxSizesSum;
+                    definition.MinSize = definition.MaxSize + cachedSizeWeighted;
                 }
             }
             else
@@ -570,7 +570,6 @@ public class GridPanel : Panel
         }
 
         var spanStore = null as Hashtable;
-        var forceInfinityV1 = forceInfinityV;
         var cell = cellsHead;
 
         do
@@ -593,7 +592,7 @@ public class GridPanel : Panel
 
             // When height is forced to infinity, the reported height must not become a row
             // minimum.
-            if (!forceInfinityV1)
+            if (!forceInfinityV)
             {
                 AdjustMinSize(ref spanStore, definitionsV, cellCache.RowIndex, cellCache.RowSpan, false,
                     measureResult.DesiredSize.Height);
@@ -625,11 +624,11 @@ public class GridPanel : Panel
         }
     }
 
-    private static void RegisterSpan(ref Hashtable? store, int start, int count, bool u, double value)
+    private static void RegisterSpan(ref Hashtable? store, int start, int count, bool isColumnSpan, double value)
     {
         store ??= new Hashtable();
 
-        var key = new SpanKey(start, count, u);
+        var key = new SpanKey(start, count, isColumnSpan);
         var values = store[key];
 
         // Of all cells with the same start, span and direction, only the largest desired size is
@@ -712,10 +711,10 @@ public class GridPanel : Panel
 
             do
             {
-                var starWeight2 = resolveStarList[k].StarWeight;
+                var starWeight = resolveStarList[k].StarWeight;
                 double starSize;
 
-                if (starWeight2.IsCloseTo(0))
+                if (starWeight.IsCloseTo(0))
                 {
                     // A zero-weight star gets no share of the space, only its minimum.
                     starSize = resolveStarList[k].MeasureResult.MinSize;
@@ -726,7 +725,7 @@ public class GridPanel : Panel
                     // Example: available 300, Pixel 100, weights 2 and 1 with no max → 200·2/3 ≈
                     // 133.3, then 66.7·1/1 = 66.7. Each share is clamped to the star's min and
                     // max.
-                    starSize = Math.Min(restSpace * (starWeight2 / weightsCumulativeArray[k]),
+                    starSize = Math.Min(restSpace * (starWeight / weightsCumulativeArray[k]),
                         resolveStarList[k].MeasureResult.MaxSize);
 
                     starSize = Math.Max(resolveStarList[k].MeasureResult.MinSize, starSize);
@@ -741,8 +740,8 @@ public class GridPanel : Panel
     private static ImmutableArray<DefinitionArrangeResult> SetFinalSize(
         ImmutableArray<DefinitionMeasureResult> definitions, double finalSize)
     {
-        var i = 0;
-        var j = definitions.Length;
+        var starCount = 0;
+        var nonStarIndex = definitions.Length;
         var allPreferredSizes = 0D;
         var finalSizeHelpers = new FinalSizeHelper[definitions.Length];
 
@@ -769,7 +768,7 @@ public class GridPanel : Panel
                                starWeight;
                 }
 
-                finalSizeHelpers[i++] = new FinalSizeHelper(k, measureResult, starWeight, starSize);
+                finalSizeHelpers[starCount++] = new FinalSizeHelper(k, measureResult, starWeight, starSize);
             }
             else
             {
@@ -787,18 +786,18 @@ public class GridPanel : Panel
                 }
 
                 var maxSize = measureResult.MaxSize;
-                var max2 = Math.Max(measureResult.MinSize, Math.Min(measureSize, maxSize));
+                var clampedSize = Math.Max(measureResult.MinSize, Math.Min(measureSize, maxSize));
 
-                allPreferredSizes += max2;
-                finalSizeHelpers[--j] = new FinalSizeHelper(k, measureResult, 0, max2);
+                allPreferredSizes += clampedSize;
+                finalSizeHelpers[--nonStarIndex] = new FinalSizeHelper(k, measureResult, 0, clampedSize);
             }
         }
 
-        if (i > 0)
+        if (starCount > 0)
         {
-            Array.Sort(finalSizeHelpers, 0, i, s_starDistributionOrderFinalComparer);
+            Array.Sort(finalSizeHelpers, 0, starCount, s_starDistributionOrderFinalComparer);
             var weightsCumulative = 0D;
-            var k = i - 1;
+            var k = starCount - 1;
 
             // SizeCache is reused here to hold the cumulative weight from this star to the end,
             // then overwritten with the star's final size below.
@@ -814,25 +813,25 @@ public class GridPanel : Panel
             {
                 var helper = finalSizeHelpers[k];
                 var measureSize = helper.MeasureSize;
-                double max2;
+                double starSize;
 
                 if (measureSize.IsCloseTo(0))
                 {
-                    max2 = finalSizeHelpers[k].MeasureResult.MinSize;
+                    starSize = finalSizeHelpers[k].MeasureResult.MinSize;
                 }
                 else
                 {
                     // This is the same share rule as ResolveStar, but applied to the arrange size,
                     // after every non-star size has been subtracted.
                     var starAllocation = Math.Max(finalSize - allPreferredSizes, 0) * (measureSize / helper.SizeCache);
-                    max2 = Math.Min(starAllocation, helper.MeasureResult.MaxSize);
+                    starSize = Math.Min(starAllocation, helper.MeasureResult.MaxSize);
 
-                    max2 = Math.Max(helper.MeasureResult.MinSize, max2);
+                    starSize = Math.Max(helper.MeasureResult.MinSize, starSize);
                 }
 
-                helper.SizeCache = max2;
-                allPreferredSizes += max2;
-            } while (++k < i);
+                helper.SizeCache = starSize;
+                allPreferredSizes += starSize;
+            } while (++k < starCount);
         }
 
         // When the total still exceeds the final size, definitions are sorted by slack above their
@@ -842,15 +841,15 @@ public class GridPanel : Panel
         if (allPreferredSizes > finalSize && !allPreferredSizes.IsCloseTo(finalSize))
         {
             Array.Sort(finalSizeHelpers, 0, definitions.Length, s_distributionOrderFinalComparer);
-            var num8 = finalSize - allPreferredSizes;
+            var sizeToDistribute = finalSize - allPreferredSizes;
 
             for (var k = 0; k < definitions.Length; k++)
             {
                 var sizeHelper = finalSizeHelpers[k];
-                var sizeIncrement = sizeHelper.SizeCache + (num8 / (definitions.Length - k));
+                var sizeIncrement = sizeHelper.SizeCache + (sizeToDistribute / (definitions.Length - k));
                 sizeIncrement = Math.Max(sizeIncrement, sizeHelper.MeasureResult.MinSize);
                 sizeIncrement = Math.Min(sizeIncrement, sizeHelper.SizeCache);
-                num8 -= sizeIncrement - sizeHelper.SizeCache;
+                sizeToDistribute -= sizeIncrement - sizeHelper.SizeCache;
                 sizeHelper.SizeCache = sizeIncrement;
             }
         }
@@ -928,32 +927,32 @@ public class GridPanel : Panel
             return 0D;
         }
 
-        var num = 0.0;
-        var num2 = (start + count) - 1;
+        var sizeSum = 0.0;
+        var index = (start + count) - 1;
 
         do
         {
-            num += definitions[num2].FinalSize;
-        } while (--num2 >= start);
+            sizeSum += definitions[index].FinalSize;
+        } while (--index >= start);
 
-        return num;
+        return sizeSum;
     }
 
     public static double GetMeasureSizeForRange(ImmutableArray<DefinitionMeasureResult> definitions, int start, int count)
     {
-        var num = 0.0;
-        var num2 = (start + count) - 1;
+        var sizeSum = 0.0;
+        var index = (start + count) - 1;
 
         do
         {
             // An Auto definition's measure size stays at its clamped infinity, so its current
             // minimum stands in for its size.
-            num += definitions[num2].SizeType == LayoutTimeSizeType.Auto
-                ? definitions[num2].MinSize
-                : definitions[num2].MeasureSize;
-        } while (--num2 >= start);
+            sizeSum += definitions[index].SizeType == LayoutTimeSizeType.Auto
+                ? definitions[index].MinSize
+                : definitions[index].MeasureSize;
+        } while (--index >= start);
 
-        return num;
+        return sizeSum;
     }
 
     protected internal override T CreateInstance<T>(ElementNodeArgument arg)
@@ -978,7 +977,7 @@ public class GridPanel : Panel
             throw new InvalidOperationException("Grid requires at least one row; 0 rows were supplied");
         }
 
-        var hasinfinityW = double.IsPositiveInfinity(availableSize.Width);
+        var hasInfiniteWidth = double.IsPositiveInfinity(availableSize.Width);
         var hasInfiniteHeight = double.IsPositiveInfinity(availableSize.Height);
 
         // Create the following structures for measure pass:
@@ -986,7 +985,7 @@ public class GridPanel : Panel
         //  - array of records that represent rows with Size and Constraint...
         //  - array of cell records ...
 
-        var definitionsU = CreateDefinitionsMeasureResults(ColumnDefinitions, hasinfinityW);
+        var definitionsU = CreateDefinitionsMeasureResults(ColumnDefinitions, hasInfiniteWidth);
         var definitionsV = CreateDefinitionsMeasureResults(RowDefinitions, hasInfiniteHeight);
         var data = CreateCellGroupData(definitionsU, definitionsV);
 
@@ -1068,9 +1067,9 @@ public class GridPanel : Panel
 
                 // On the final pass (count == 5), Group 2 widths are no longer written into the
                 // column minima, so the columns resolved in that pass stay as they are.
-                MeasureCellsGroup(data, results, definitionsU, definitionsV, data.CellGroup2, count == 5,
+                MeasureCellsGroup(data, results, definitionsU, definitionsV, data.CellGroup2, count == c_layoutLoopMaxCount,
                     false, out hasDesiredSizeUChanged);
-            } while (hasDesiredSizeUChanged && ++count <= 5);
+            } while (hasDesiredSizeUChanged && ++count <= c_layoutLoopMaxCount);
         }
 
         // Group 4 is measured last and against resolved star sizes in both directions, so nothing
@@ -1198,15 +1197,15 @@ public class GridPanel : Panel
             {
                 // An Auto definition's preferred size is its minimum only. Others use the larger
                 // of their minimum and their measure size.
-                var num = MinSize;
+                var preferredSize = MinSize;
 
                 if (SizeType != LayoutTimeSizeType.Auto &&
-                    num < MeasureSize)
+                    preferredSize < MeasureSize)
                 {
-                    num = MeasureSize;
+                    preferredSize = MeasureSize;
                 }
 
-                return num;
+                return preferredSize;
             }
         }
 
@@ -1235,9 +1234,9 @@ public class GridPanel : Panel
             }
 
             // The sort key is how far a size can still shrink before reaching its minimum.
-            var num = x.SizeCache - x.MeasureResult.MinSize;
-            var value = y.SizeCache - y.MeasureResult.MinSize;
-            return num.CompareTo(value);
+            var xSlack = x.SizeCache - x.MeasureResult.MinSize;
+            var ySlack = y.SizeCache - y.MeasureResult.MinSize;
+            return xSlack.CompareTo(ySlack);
         }
     }
 
@@ -1495,18 +1494,18 @@ public class GridPanel : Panel
         {
             // Equality still comes from the record's generated members, so a hash collision only
             // costs lookup time.
-            var num = StartIndex ^ (SpanCount << 2);
+            var hash = StartIndex ^ (SpanCount << 2);
 
             if (IsColumnSpan)
             {
-                num &= 134217727;
+                hash &= 134217727;
             }
             else
             {
-                num |= 134217728;
+                hash |= 134217728;
             }
 
-            return num;
+            return hash;
         }
     }
 
