@@ -24,16 +24,16 @@ public sealed class SegmentAccumulator
 	/// </summary>
 	private static bool CanActAsTrailingWhitespace(IMeasuredChunk chunk)
 	{
-		bool flag;
+		bool isTrailingWhitespace;
 		if (chunk is SoftLineBreakChunk)
 		{
-			flag = true;
+			isTrailingWhitespace = true;
 		}
 		else
 		{
-			flag = chunk is SkipChunk;
+			isTrailingWhitespace = chunk is SkipChunk;
 		}
-		return flag;
+		return isTrailingWhitespace;
 	}
 
 	/// <summary>
@@ -42,20 +42,20 @@ public sealed class SegmentAccumulator
 	/// </summary>
 	private static bool CanMerge(IMeasuredChunk first, IMeasuredChunk second)
 	{
-		IContentChunk contentChunk = first as IContentChunk;
-		if (contentChunk == null)
+		IContentChunk firstContentChunk = first as IContentChunk;
+		if (firstContentChunk == null)
 		{
 			return false;
 		}
-		IContentChunk contentChunk2 = second as IContentChunk;
-		if (contentChunk2 == null)
+		IContentChunk secondContentChunk = second as IContentChunk;
+		if (secondContentChunk == null)
 		{
 			return false;
 		}
-		if (contentChunk.Style.Font.Equals(contentChunk2.Style.Font) && 
-		    contentChunk.Style.Color.Equals(contentChunk2.Style.Color))
+		if (firstContentChunk.Style.Font.Equals(secondContentChunk.Style.Font) && 
+		    firstContentChunk.Style.Color.Equals(secondContentChunk.Style.Color))
 		{
-			return contentChunk.Style.BaselineAlignment.Equals(contentChunk2.Style.BaselineAlignment);
+			return firstContentChunk.Style.BaselineAlignment.Equals(secondContentChunk.Style.BaselineAlignment);
 		}
 		return false;
 	}
@@ -84,7 +84,7 @@ public sealed class SegmentAccumulator
 							{
 								// Any other IMeasuredChunk type fails here instead of being
 								// dropped silently.
-								throw new NotSupportedException(String.Format("Unknown chunk type: {0}", (object)measuredChunk.GetType()));
+								throw new NotSupportedException(String.Format("Unknown chunk type: {0}", measuredChunk.GetType()));
 							}
 							textFlowSegment = TextFlowSegment.Create(ellipsisChunk.Character, ellipsisChunk.Style.MeasureResult, ellipsisChunk.Style.BaselineOffset, ellipsisChunk.Style.Font, ellipsisChunk.Style.Color, lineHeight, SegmentTypeHint.None);
 						}
@@ -113,40 +113,40 @@ public sealed class SegmentAccumulator
 			return textFlowSegment;
 		}
 		StringBuilder stringBuilder = new StringBuilder();
-		double num = 0.0;
-		double num2 = 0.0;
-		double val = 0.0;
+		double textWidth = 0.0;
+		double ascent = 0.0;
+		double descent = 0.0;
 		for (int i = start; i <= end; i++)
 		{
 			// This cast holds because every chunk in the run passed CanMerge against the chunk at
 			// start.
 			IContentChunk contentChunk = (IContentChunk)queue[i];
 			stringBuilder.Append(contentChunk.Chunk.GetText().ToString());
-			num += contentChunk.Style.TextWidth;
-			num2 = Math.Max(num2, contentChunk.Style.Ascent);
-			val = Math.Max(val, contentChunk.Style.Descent);
+			textWidth += contentChunk.Style.TextWidth;
+			ascent = Math.Max(ascent, contentChunk.Style.Ascent);
+			descent = Math.Max(descent, contentChunk.Style.Descent);
 		}
 		// A merged segment takes its baseline offset, font and color from its first chunk.
-		IContentChunk contentChunk2 = (IContentChunk)queue[start];
-		TextMeasureResult measureResult = contentChunk2.Style.MeasureResult with
+		IContentChunk firstContentChunk = (IContentChunk)queue[start];
+		TextMeasureResult measureResult = firstContentChunk.Style.MeasureResult with
 		{
-			TextWidth = num,
-			Ascent = num2,
-			Descent = val
+			TextWidth = textWidth,
+			Ascent = ascent,
+			Descent = descent
 		};
 		// Runs before the trailing boundary get no hint, and runs inside the trailing boundary are
 		// marked TrailingWhitespace.
 		SegmentTypeHint hintFlag = ((whiteSpaceHint != SegmentTypeHint.Whitespace) ? SegmentTypeHint.TrailingWhitespace : SegmentTypeHint.None);
-		return TextFlowSegment.Create(stringBuilder.ToString(), measureResult, contentChunk2.Style.BaselineOffset, contentChunk2.Style.Font, contentChunk2.Style.Color, lineHeight, hintFlag);
+		return TextFlowSegment.Create(stringBuilder.ToString(), measureResult, firstContentChunk.Style.BaselineOffset, firstContentChunk.Style.Font, firstContentChunk.Style.Color, lineHeight, hintFlag);
 	}
 
 	private static int FindLastNonTrailingWhitespace(ImmutableArray<IMeasuredChunk> queue)
 	{
-		for (int num = queue.Length - 1; num >= 0; num--)
+		for (int index = queue.Length - 1; index >= 0; index--)
 		{
-			if (!SegmentAccumulator.CanActAsTrailingWhitespace(queue[num]))
+			if (!SegmentAccumulator.CanActAsTrailingWhitespace(queue[index]))
 			{
-				return num;
+				return index;
 			}
 		}
 		// Returns -1 when the queue is empty or holds only trailing-whitespace chunks.
@@ -161,15 +161,15 @@ public sealed class SegmentAccumulator
 	{
 		while (start < input.Length && start <= upperBounds)
 		{
-			int num = start;
+			int runEnd = start;
 			// Each candidate is compared with the run's first chunk, not with its neighbour.
-			while (num + 1 < input.Length && num + 1 <= upperBounds && SegmentAccumulator.CanMerge(input, start, num + 1))
+			while (runEnd + 1 < input.Length && runEnd + 1 <= upperBounds && SegmentAccumulator.CanMerge(input, start, runEnd + 1))
 			{
-				num++;
+				runEnd++;
 			}
-			TextFlowSegment textFlowSegment = SegmentAccumulator.CreateSegment(input, start, num, lineHeight, whiteSpaceHint);
+			TextFlowSegment textFlowSegment = SegmentAccumulator.CreateSegment(input, start, runEnd, lineHeight, whiteSpaceHint);
 			builder.Add(textFlowSegment);
-			start = num + 1;
+			start = runEnd + 1;
 		}
 		return start;
 	}
@@ -179,11 +179,11 @@ public sealed class SegmentAccumulator
 		// The trailing boundary is found after trimming, so chunks removed by the trimmer never
 		// shift it.
 		ImmutableArray<IMeasuredChunk> input = trimmer.ApplyTrimming(this._queue.ToImmutable());
-		int num = SegmentAccumulator.FindLastNonTrailingWhitespace(input);
+		int trailingBoundary = SegmentAccumulator.FindLastNonTrailingWhitespace(input);
 		ImmutableList<TextFlowSegment>.Builder builder = ImmutableList.CreateBuilder<TextFlowSegment>();
 		// Merging stops at the boundary, so content is never merged into the trailing whitespace
 		// that follows it. If the boundary is -1, nothing is added and 0 is returned.
-		int start = SegmentAccumulator.MergeBoundedRange(input, 0, num, builder, lineHeight, SegmentTypeHint.Whitespace);
+		int start = SegmentAccumulator.MergeBoundedRange(input, 0, trailingBoundary, builder, lineHeight, SegmentTypeHint.Whitespace);
 		// Everything from start to the end becomes trailing-whitespace segments. For example, two
 		// same-style skips become one segment.
 		SegmentAccumulator.MergeBoundedRange(input, start, this._queue.Count, builder, lineHeight, SegmentTypeHint.TrailingWhitespace);
