@@ -105,9 +105,9 @@ public sealed class StaticDataReader : IDataReader
             var listItem2 = ListItem.FromBlocks(paragraph2);
             var listItem3 = ListItem.FromBlocks(paragraph3);
             var list = ListBlock.FromItems(listItem0, listItem1, listItem2, listItem3);
-            var text01 = Text.FromBlocks([list]);
+            var listText = Text.FromBlocks([list]);
             // The last column holds a four-item bulleted list, the same in every row.
-            builder[_cols - 1, row] = new ContentCell(text01, InteriorStyle.Empty);
+            builder[_cols - 1, row] = new ContentCell(listText, InteriorStyle.Empty);
         }
 
         // MoveToImmutable throws unless exactly _cols definitions are added, so the loop adds one

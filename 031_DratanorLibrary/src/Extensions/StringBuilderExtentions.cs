@@ -81,9 +81,9 @@ public static class StringBuilderExtentions
             for (int i = 0; i < EscapeStringPairs.Length; i += 2)
             {
                 string key = EscapeStringPairs[i];
-                string val = EscapeStringPairs[i + 1];
+                string replacement = EscapeStringPairs[i + 1];
                 if (key[0] == c)
-                    return val;
+                    return replacement;
             }
             return c.ToString();
         }
