@@ -16,13 +16,13 @@ public static class ValueAxisExtensions
     /// </summary>
     public static double AbsoluteLength(this IValueAxis valueAxis)
     {
-        double num = valueAxis.MaxValue - valueAxis.MinValue;
+        double length = valueAxis.MaxValue - valueAxis.MinValue;
         if (valueAxis.AxisBreak.HasValue)
         {
-            num -= valueAxis.AxisBreak.Value.MaxValue - valueAxis.AxisBreak.Value.MinValue;
+            length -= valueAxis.AxisBreak.Value.MaxValue - valueAxis.AxisBreak.Value.MinValue;
         }
 
-        return num;
+        return length;
     }
 
     /// <summary>
@@ -31,43 +31,41 @@ public static class ValueAxisExtensions
     /// </summary>
     public static ClippedPosition CalculateClippedPosition(this IValueAxis valueAxis, double value)
     {
-        double d = valueAxis.CalculateUnclippedPosition(value);
+        double unclippedPosition = valueAxis.CalculateUnclippedPosition(value);
         ClippingLocation clippingLocation = valueAxis.CalculateClippingLocation(value);
-        ClippedPosition result = clippingLocation switch
+        return clippingLocation switch
         {
             ClippingLocation.Minimum => new ClippedPosition(valueAxis.CalculateUnclippedPosition(valueAxis.MinValue), clippingLocation), 
             ClippingLocation.Maximum => new ClippedPosition(valueAxis.CalculateUnclippedPosition(valueAxis.MaxValue), clippingLocation), 
-            _ => new ClippedPosition(d, clippingLocation), 
+            _ => new ClippedPosition(unclippedPosition, clippingLocation), 
         };
-
-        return result;
     }
 
     public static ClippingLocation CalculateClippingLocation(this IValueAxis valueAxis, double value)
     {
         // The tolerance lets values just past an end count as on the axis, so rounding does not
         // clip them.
-        double num = ValueAxisModule.ClippingThreshold(valueAxis.Resolution);
-        if (value.GreaterThan(valueAxis.MaxValue + num))
+        double threshold = ValueAxisModule.ClippingThreshold(valueAxis.Resolution);
+        if (value.GreaterThan(valueAxis.MaxValue + threshold))
         {
             return ClippingLocation.Maximum;
         }
 
-        if (value.LessThan(valueAxis.MinValue - num))
+        if (value.LessThan(valueAxis.MinValue - threshold))
         {
             return ClippingLocation.Minimum;
         }
 
         if (valueAxis.AxisBreak.HasValue)
         {
-            AxisBreak value2 = valueAxis.AxisBreak.Value;
+            AxisBreak axisBreak = valueAxis.AxisBreak.Value;
             // Breaks are only checked on the side of zero where the value lies, so a break
             // spanning zero with a positive value below its minimum falls through to None.
-            if (value.GreaterThan(0.0) && value2.MaxValue.GreaterThan(0.0))
+            if (value.GreaterThan(0.0) && axisBreak.MaxValue.GreaterThan(0.0))
             {
-                if (value.GreaterThan(value2.MinValue))
+                if (value.GreaterThan(axisBreak.MinValue))
                 {
-                    if (value.LessThan(value2.MaxValue))
+                    if (value.LessThan(axisBreak.MaxValue))
                     {
                         return ClippingLocation.Break;
                     }
@@ -75,9 +73,9 @@ public static class ValueAxisExtensions
                     return ClippingLocation.None;
                 }
             }
-            else if (value.LessThan(0.0) && value2.MinValue.LessThan(0.0) && value.LessThan(value2.MaxValue))
+            else if (value.LessThan(0.0) && axisBreak.MinValue.LessThan(0.0) && value.LessThan(axisBreak.MaxValue))
             {
-                if (value.GreaterThan(value2.MinValue))
+                if (value.GreaterThan(axisBreak.MinValue))
                 {
                     return ClippingLocation.Break;
                 }
@@ -152,20 +150,20 @@ public static class ValueAxisExtensions
 
     public static bool IsClipped(this IValueAxis valueAxis, double value)
     {
-        double num = ValueAxisModule.ClippingThreshold(valueAxis.Resolution);
-        if (value < valueAxis.MinValue - num)
+        double threshold = ValueAxisModule.ClippingThreshold(valueAxis.Resolution);
+        if (value < valueAxis.MinValue - threshold)
         {
             return true;
         }
 
-        if (value > valueAxis.MaxValue + num)
+        if (value > valueAxis.MaxValue + threshold)
         {
             return true;
         }
 
         // Unlike CalculateClippingLocation, this shrinks the break by the threshold at both ends
         // and ignores the sign of the value.
-        if (valueAxis.AxisBreak.HasValue && value > valueAxis.AxisBreak.Value.MinValue + num && value < valueAxis.AxisBreak.Value.MaxValue - num)
+        if (valueAxis.AxisBreak.HasValue && value > valueAxis.AxisBreak.Value.MinValue + threshold && value < valueAxis.AxisBreak.Value.MaxValue - threshold)
         {
             return true;
         }
