@@ -396,8 +396,8 @@ public static class PlotDefinitionResources
         switch (categoryAxisConfiguration.LineColor.Mode)
         {
             case LinkedColorMode.Manual:
-                var value2 = new ColorPropertyValue(categoryAxisConfiguration.LineColor.Value, PropertyOrigin.Modifier);
-                package = package.SetProperty<FillProperty, Color>(value2, categoryAxisSelector, new NotificationTrace(producer, "Could not resolve color"));
+                var lineColorValue = new ColorPropertyValue(categoryAxisConfiguration.LineColor.Value, PropertyOrigin.Modifier);
+                package = package.SetProperty<FillProperty, Color>(lineColorValue, categoryAxisSelector, new NotificationTrace(producer, "Could not resolve color"));
                 break;
             // Linking to the label binds the line fill to the axis node's own foreground.
             case LinkedColorMode.LinkToLabel:
@@ -431,7 +431,7 @@ public static class PlotDefinitionResources
         var nodes = GetCategoryLabelNodes(categoryAxis, owner, categoryDimension.Value, seriesDirection);
         // Date category labels hang under the category axis node; other labels hang under the plot
         // node.
-        var labelNodeSelector = categoryAxis is DateCategoryAxisSettings ? new AnnotationTypeSelector<CategoryAxisAnnotation>() : (ISyntaxNodeSelector)plotNodeSelector;
+        var labelNodeSelector = categoryAxis is DateCategoryAxisSettings ? new AnnotationTypeSelector<CategoryAxisAnnotation>() : plotNodeSelector;
         var labelNodes = labelSettings.LabelPlacementWithDefaults().GetWithExcludeSelectors();
         foreach (var customization in labelNodes)
         {
@@ -446,8 +446,8 @@ public static class PlotDefinitionResources
         foreach (var customization in labelNodes)
         {
             var value = new AxisTitleLabelAnnotation(owner, new ConcreteDataPointer(ChartConstants.DefaultAxisTitleLabelText), customization.Value);
-            var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
-            var annotatedNode = SyntaxNode.Create(value, [syntaxNode2]);
+            var textFlowNode = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
+            var annotatedNode = SyntaxNode.Create(value, [textFlowNode]);
             var labelSelector = new AllSelector(customization.Selector, new IsVisibleSelector());
             var injectionSelector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: labelSelector, new AnnotationTypeSelector<CategoryAxisAnnotation>());
             package = package.InjectNode(annotatedNode, injectionSelector, InjectionMode.Append);
@@ -463,8 +463,8 @@ public static class PlotDefinitionResources
     {
 
         var value = new ChartTitleLabelAnnotation(producer, new ConcreteDataPointer(ChartConstants.DefaultChartTitleText));
-        var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(producer));
-        var toAnnotate = SyntaxNode.Create(value, [syntaxNode2]);
+        var textFlowNode = new SyntaxNode(new TextFlowSyntaxAnnotation(producer));
+        var toAnnotate = SyntaxNode.Create(value, [textFlowNode]);
         var selector = AllSelector.Create([new AnnotationTypeSelector<ChartTitleLabelAnnotation>(), new IsVisibleSelector()]);
         var parentSelector = new FakeChildSelector(fakeChild: toAnnotate, childSelector: selector, new AnnotationTypeSelector<PiePlotSyntaxAnnotation>());
         return package.InjectNode(toAnnotate, parentSelector, InjectionMode.Append);
@@ -595,8 +595,8 @@ public static class PlotDefinitionResources
         {
             var value = new CategoryLabelAnnotation(owner, dataPointer, CategoryAxisLevel.Create(), customization.Value);
 
-            var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
-            var annotatedNode = SyntaxNode.Create(value, [syntaxNode2]);
+            var textFlowNode = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
+            var annotatedNode = SyntaxNode.Create(value, [textFlowNode]);
 
             var selector = new FakeChildSelector(fakeChild: annotatedNode, childSelector: customization.Selector, categoryNodeSelector);
             package = package.InjectNode(annotatedNode, selector, InjectionMode.Append);
@@ -604,8 +604,8 @@ public static class PlotDefinitionResources
 
         var defaultValue = new CategoryLabelAnnotation(owner, dataPointer, CategoryAxisLevel.Create(), labelPlacement: null);
 
-        var defaultSyntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
-        var defaultAnnotatedNode = SyntaxNode.Create(defaultValue, [defaultSyntaxNode2]);
+        var defaultTextFlowNode = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
+        var defaultAnnotatedNode = SyntaxNode.Create(defaultValue, [defaultTextFlowNode]);
 
         // With no manual radar placements, the default label goes under every category node;
         // otherwise only where none of those placements match, so no category gets two labels.
@@ -770,25 +770,25 @@ public static class PlotDefinitionResources
     {
         var dataPointer = new PartialDataPointer(categoryDimension, seriesDirection);
 
-        var syntaxNode2 = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
+        var textFlowNode = new SyntaxNode(new TextFlowSyntaxAnnotation(owner));
 
         // Date category axes get one label node per day, month and year level, all sharing one
         // text-flow child.
         if (categoryAxis is DateCategoryAxisSettings)
         {
-            var value = new CategoryLabelAnnotation((ISyntaxNodeProducer)owner, dataPointer, DateAxisLevel.Day);
-            var annotatedNode1 = SyntaxNode.Create(value, [syntaxNode2]);
+            var dayAnnotation = new CategoryLabelAnnotation(owner, dataPointer, DateAxisLevel.Day);
+            var dayLabelNode = SyntaxNode.Create(dayAnnotation, [textFlowNode]);
 
-            var value2 = new CategoryLabelAnnotation((ISyntaxNodeProducer)owner, dataPointer, DateAxisLevel.Month);
-            var annotatedNode2 = SyntaxNode.Create(value2, [syntaxNode2]);
+            var monthAnnotation = new CategoryLabelAnnotation(owner, dataPointer, DateAxisLevel.Month);
+            var monthLabelNode = SyntaxNode.Create(monthAnnotation, [textFlowNode]);
 
-            var value3 = new CategoryLabelAnnotation((ISyntaxNodeProducer)owner, dataPointer, DateAxisLevel.Year);
-            var annotatedNode3 = SyntaxNode.Create(value3, [syntaxNode2]);
-            return [annotatedNode1, annotatedNode2, annotatedNode3];
+            var yearAnnotation = new CategoryLabelAnnotation(owner, dataPointer, DateAxisLevel.Year);
+            var yearLabelNode = SyntaxNode.Create(yearAnnotation, [textFlowNode]);
+            return [dayLabelNode, monthLabelNode, yearLabelNode];
         }
 
-        var categoryValue = new CategoryLabelAnnotation((ISyntaxNodeProducer)owner, dataPointer, CategoryAxisLevel.Create());
-        var categoryAnnotatedNode = SyntaxNode.Create(categoryValue, [syntaxNode2]);
+        var categoryValue = new CategoryLabelAnnotation(owner, dataPointer, CategoryAxisLevel.Create());
+        var categoryAnnotatedNode = SyntaxNode.Create(categoryValue, [textFlowNode]);
 
         return [categoryAnnotatedNode];
     }
