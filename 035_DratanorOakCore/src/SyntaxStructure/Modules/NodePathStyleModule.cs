@@ -66,8 +66,8 @@ public static class NodePathStyleModule
     {
         // Only the first text flow annotation below the node is read. Without one, the input is
         // returned unchanged with an empty style.
-        var linq = nodePath.GetDescendents<TextFlowSyntaxAnnotation>().FirstOrDefault();
-        if (linq == null) {
+        var textFlowPath = nodePath.GetDescendents<TextFlowSyntaxAnnotation>().FirstOrDefault();
+        if (textFlowPath == null) {
             return (input, LabelEditTextStyle.Empty);
         }
 
@@ -76,38 +76,38 @@ public static class NodePathStyleModule
         // Reordering is harmless, but passing the original input to a later step would bring back
         // the styling an earlier step cleared.
         var (fontFamily, newInput1) = ExtractStyleProperty<ImmutableFontFamily,
-            FontFamilyProperty>(package, linq, input, x => x.WithFontFamily(default(ImmutableFontFamily)));
+            FontFamilyProperty>(package, textFlowPath, input, x => x.WithFontFamily(default(ImmutableFontFamily)));
 
-        var (fontSize, newInput2) = ExtractStyleProperty<double, FontSizeProperty>(package, linq, newInput1,
+        var (fontSize, newInput2) = ExtractStyleProperty<double, FontSizeProperty>(package, textFlowPath, newInput1,
             x => x.WithFontSize(default(double?)));
 
-        var (fontWeight, newInput3) = ExtractStyleProperty<FontWeight, FontWeightProperty>(package, linq, newInput2,
+        var (fontWeight, newInput3) = ExtractStyleProperty<FontWeight, FontWeightProperty>(package, textFlowPath, newInput2,
             x => x.WithIsBold(default(bool?)));
 
-        var (fontStyle, newInput4) = ExtractStyleProperty<FontStyle, FontStyleProperty>(package, linq, newInput3,
+        var (fontStyle, newInput4) = ExtractStyleProperty<FontStyle, FontStyleProperty>(package, textFlowPath, newInput3,
             x => x.WithIsItalic(default(bool?)));
 
-        var (foreground, newInput5) = ExtractStyleProperty<Color, ForegroundProperty>(package, linq, newInput4,
+        var (foreground, newInput5) = ExtractStyleProperty<Color, ForegroundProperty>(package, textFlowPath, newInput4,
             x => x.WithForegroundColor(default(FontColor?)));
 
-        var (underlined, output) = ExtractStyleProperty<bool, FontUnderlineProperty>(package, linq, newInput5,
+        var (underlined, output) = ExtractStyleProperty<bool, FontUnderlineProperty>(package, textFlowPath, newInput5,
             x => x.WithUnderline(default(bool?)));
 
         // The foreground is resolved again with every origin in order to inspect the value itself.
         // A high-contrast pointer becomes a high-contrast font colour instead of the resolved
         // colour.
-        var foregroundValue = package.ResolveProperty<Color, ForegroundProperty>(linq, PropertyOrigin.Everything);
+        var foregroundValue = package.ResolveProperty<Color, ForegroundProperty>(textFlowPath, PropertyOrigin.Everything);
         var useHighContrast = foregroundValue is ColorPropertyValue { Pointer: HighContrastColorPointer };
         FontColor? fontColor = useHighContrast
             ? FontColor.HighContrast()
             : FontColor.FromColor(foreground);
 
         // Alignment is resolved only on request; otherwise it stays null in the style.
-        var horizontalAlignment = withTextAlignment ? ExtractHorizontalAlignment(package, linq) : null;
+        var horizontalAlignment = withTextAlignment ? ExtractHorizontalAlignment(package, textFlowPath) : null;
 
         var backgroundColor = HighContrastValueResolver.CalculateBackgroundColor(nodePath, package);
 
-        var paragraphSpacing = package.ResolveContainer<double, ParagraphSpacingProperty>(linq,
+        var paragraphSpacing = package.ResolveContainer<double, ParagraphSpacingProperty>(textFlowPath,
             PropertyOrigin.Everything).Value;
 
         var style = new LabelEditTextStyle(
@@ -174,9 +174,9 @@ public static class NodePathStyleModule
                 childWidthConstraint = widthConstraint - childResult.Element.Margin.Left - childResult.Element.Margin.Right;   
             }
                 
-            var result1 = FindBoundsFromLabelRenderByNodePath(nodePath, childResult, childWidthConstraint);
-            if (result1 != null) {
-                return result1;
+            var childBoundary = FindBoundsFromLabelRenderByNodePath(nodePath, childResult, childWidthConstraint);
+            if (childBoundary != null) {
+                return childBoundary;
             }
         }
 
@@ -261,16 +261,16 @@ public static class NodePathStyleModule
     {
         // Resolves the property's value together with its origin; the origin decides whether
         // inline run styling is cleared.
-        var value1 = result.ResolveContainer<TValue, TProperty>(nodePath);
+        var container = result.ResolveContainer<TValue, TProperty>(nodePath);
 
         // When the value comes from static formatting or a modifier, the matching inline style on
         // every run is reset so the text does not carry a second, conflicting copy of the same
         // setting.
-        if (value1.Origin == PropertyOrigin.StaticFormatting || value1.Origin == PropertyOrigin.Modifier) {
+        if (container.Origin == PropertyOrigin.StaticFormatting || container.Origin == PropertyOrigin.Modifier) {
             content = content.TransformStyle(clearStyleTransformation);
         }
 
-        return (value1.Value, content);
+        return (container.Value, content);
     }
     
     /// <summary>
