@@ -633,26 +633,26 @@ public sealed class SelectSeriesProcess : IProcess<PlotSelectionResult, PlotSele
                     // click. Otherwise both are added.
                     if (series.Key == SeriesKey)
                     {
-                        var list2 = series.CategoryKeys;
+                        var toggledCategoryKeys = series.CategoryKeys;
                         var categoryKeys = series.CategoryKeys;
                         if (categoryKeys.Contains(CategoryKey))
                         {
-                            list2 = list2.Remove(CategoryKey);
+                            toggledCategoryKeys = toggledCategoryKeys.Remove(CategoryKey);
                             if (nextCategoryKey.HasValue)
                             {
-                                list2 = list2.Remove(nextCategoryKey.Value);
+                                toggledCategoryKeys = toggledCategoryKeys.Remove(nextCategoryKey.Value);
                             }
                         }
                         else
                         {
-                            list2 = list2.Add(CategoryKey);
-                            if (nextCategoryKey.HasValue && !list2.Contains(nextCategoryKey.Value))
+                            toggledCategoryKeys = toggledCategoryKeys.Add(CategoryKey);
+                            if (nextCategoryKey.HasValue && !toggledCategoryKeys.Contains(nextCategoryKey.Value))
                             {
-                                list2 = list2.Add(nextCategoryKey.Value);
+                                toggledCategoryKeys = toggledCategoryKeys.Add(nextCategoryKey.Value);
                             }
                         }
 
-                        selectionList.AddRange(list2.Select(x => new SeriesSegmentSelection(series.Key, x)));
+                        selectionList.AddRange(toggledCategoryKeys.Select(x => new SeriesSegmentSelection(series.Key, x)));
                     }
                     else
                     {
@@ -687,59 +687,59 @@ public sealed class SelectSeriesProcess : IProcess<PlotSelectionResult, PlotSele
             // always the newer composite type.
             case CompositeSeriesSelection composite:
                 var allSeries = composite.Selections.GroupBy(x => x.SeriesKey).Select(x => new SeriesSelectionInfo(x.Key, x.Select(y => y.CategoryKey).Distinct().ToImmutableArray())).ToImmutableArray();
-                var selectionList2 = ImmutableArray.CreateBuilder<SeriesSegmentSelection>();
+                var segmentSelectionList = ImmutableArray.CreateBuilder<SeriesSegmentSelection>();
 
                 foreach (var series in allSeries)
                 {
                     if (series.SeriesKey == SeriesKey)
                     {
-                        var list2 = series.CategoryKeys;
+                        var toggledCategoryKeys = series.CategoryKeys;
                         var categoryKeys = series.CategoryKeys;
                         if (categoryKeys.Contains(CategoryKey))
                         {
-                            list2 = list2.Remove(CategoryKey);
+                            toggledCategoryKeys = toggledCategoryKeys.Remove(CategoryKey);
                             if (nextCategoryKey.HasValue)
                             {
-                                list2 = list2.Remove(nextCategoryKey.Value);
+                                toggledCategoryKeys = toggledCategoryKeys.Remove(nextCategoryKey.Value);
                             }
                         }
                         else
                         {
-                            list2 = list2.Add(CategoryKey);
-                            if (nextCategoryKey.HasValue && !list2.Contains(nextCategoryKey.Value))
+                            toggledCategoryKeys = toggledCategoryKeys.Add(CategoryKey);
+                            if (nextCategoryKey.HasValue && !toggledCategoryKeys.Contains(nextCategoryKey.Value))
                             {
-                                list2 = list2.Add(nextCategoryKey.Value);
+                                toggledCategoryKeys = toggledCategoryKeys.Add(nextCategoryKey.Value);
                             }
                         }
 
-                        selectionList2.AddRange(list2.Select(x => new SeriesSegmentSelection(series.SeriesKey, x)));
+                        segmentSelectionList.AddRange(toggledCategoryKeys.Select(x => new SeriesSegmentSelection(series.SeriesKey, x)));
                     }
                     else
                     {
-                        selectionList2.AddRange(series.CategoryKeys.Select(x => new SeriesSegmentSelection(series.SeriesKey, x)));
+                        segmentSelectionList.AddRange(series.CategoryKeys.Select(x => new SeriesSegmentSelection(series.SeriesKey, x)));
                     }
                 }
 
                 if (!allSeries.Any(x => x.SeriesKey == SeriesKey))
                 {
-                    selectionList2.Add(new SeriesSegmentSelection(SeriesKey, CategoryKey));
+                    segmentSelectionList.Add(new SeriesSegmentSelection(SeriesKey, CategoryKey));
                     if (nextCategoryKey.HasValue)
                     {
-                        selectionList2.Add(new SeriesSegmentSelection(SeriesKey, nextCategoryKey.Value));
+                        segmentSelectionList.Add(new SeriesSegmentSelection(SeriesKey, nextCategoryKey.Value));
                     }
                 }
 
-                if (selectionList2.Count == 0)
+                if (segmentSelectionList.Count == 0)
                 {
                     return null;
                 }
 
-                if (selectionList2.Count == 1)
+                if (segmentSelectionList.Count == 1)
                 {
-                    return selectionList2.First();
+                    return segmentSelectionList.First();
                 }
 
-                return CompositeSeriesSelection2.Create(selectionList2.ToImmutable().Cast<ISeriesSelection>().ToImmutableArray());
+                return CompositeSeriesSelection2.Create(segmentSelectionList.ToImmutable().Cast<ISeriesSelection>().ToImmutableArray());
 
             default:
                 return input.PlotSelection.SeriesSelection;
