@@ -89,12 +89,12 @@ public sealed class DefaultWaterfallRunStackBaseCalculator : IWaterfallRunStackB
         var (highest, lowest) = first.ValueOffset >= second.ValueOffset ? (first, second) : (second, first);
         var connector1FromValue = highest.Connector.FromValue;
         var connector2FromValue = lowest.Connector.FromValue;
-        var value1 = highest.ValueOffset;
-        var value2 = lowest.ValueOffset;
+        var highestOffset = highest.ValueOffset;
+        var lowestOffset = lowest.ValueOffset;
         // Averages the two candidate bases, each being the connector's start value minus its
         // offset into the stack. E.g. from values 10 and 4 with offsets 6 and 1 give (10 + 4 - 6 -
         // 1) / 2 = 3.5. The high/low swap above does not change the sum.
-        return (connector1FromValue + connector2FromValue - value1 - value2) / 2;
+        return (connector1FromValue + connector2FromValue - highestOffset - lowestOffset) / 2;
     }
 
     private static double CalculateOffsetAtBottom(ImmutableArray<WaterfallStackletData> stacklets)
@@ -189,16 +189,16 @@ public sealed class DefaultWaterfallRunStackBaseCalculator : IWaterfallRunStackB
         
         var valueSign = GetSign(foundStacklet);
         var sum = 0d;
-        foreach (var i in stacklets)
+        foreach (var current in stacklets)
         {
-            if (valueSign == GetSign(i))
+            if (valueSign == GetSign(current))
             {
-                sum += i.Value ?? 0;
+                sum += current.Value ?? 0;
             }
 
             // The break comes after the add, so the found stacklet's own value is included.
             // Stacklets after it are never counted.
-            if (i == foundStacklet)
+            if (current == foundStacklet)
             {
                 break;
             }
