@@ -112,14 +112,14 @@ public static partial class ChartLegendObjectProcessor
 				// clustered column, clustered bar or radar plot, which in practice means an
 				// all-stackable chart. With no plot annotations, All is true and Any is false, so
 				// this is false.
-				var forcedLegendFontSize = !allNonStackablePlotKind && !isAnyNonStackablePlotKind;
+				var isAllStackable = !allNonStackablePlotKind && !isAnyNonStackablePlotKind;
 				switch (legendObject.SortingMode)
 				{
 					// With unspecified sorting, only horizontal charts made purely of stackable
 					// plots list their series in reverse. This lets the legend read in the same
 					// order as the stacked segments.
 					case LegendSortingMode.Unspecified:
-						if (chartDirection == ChartDirection.Horizontal && forcedLegendFontSize)
+						if (chartDirection == ChartDirection.Horizontal && isAllStackable)
 							reverseSeriesOrder = true;
 						break;
 					// With ReversedVisual sorting, any non-stackable plot forces the reverse
@@ -128,7 +128,7 @@ public static partial class ChartLegendObjectProcessor
 					case LegendSortingMode.ReversedVisual:
 						if (allNonStackablePlotKind || isAnyNonStackablePlotKind)
 							reverseSeriesOrder = true;
-						else if (chartDirection == ChartDirection.Vertical && forcedLegendFontSize)
+						else if (chartDirection == ChartDirection.Vertical && isAllStackable)
 							reverseSeriesOrder = true;
 						break;
 				}
