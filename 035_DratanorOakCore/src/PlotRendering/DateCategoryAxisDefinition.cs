@@ -63,42 +63,42 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
         // Six pixels per day is the density at which a level is drawn; multiplying by 30 treats a
         // month as 30 days.
         var forceThres = 6;
-        var z = AxisLevelCollection.Empty;
+        var levels = AxisLevelCollection.Empty;
         // Year point alignment shows only the year level and skips every density rule below.
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p0 && p0.Level.Equals(DateAxisLevel.Year)) {
-            return AxisLevelCollection.Create([p0.Level]);
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy yearStrategy && yearStrategy.Level.Equals(DateAxisLevel.Year)) {
+            return AxisLevelCollection.Create([yearStrategy.Level]);
         }
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p) {
-            z = z.Add(p.Level);
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy pointStrategy) {
+            levels = levels.Add(pointStrategy.Level);
         }
 
         // Gridlines follow the labels, but when discretization isn't required they also appear at
         // any level that is dense enough.
         if (labelVisibility.Has(DateAxisLevel.Day) || ( ! RequiresDiscretization && resolution > forceThres )) {
-            z = z.Add(DateAxisLevel.Day);
+            levels = levels.Add(DateAxisLevel.Day);
         }
 
         if (labelVisibility.Has(DateAxisLevel.Month) || ( ! RequiresDiscretization && resolution * 30 > forceThres )) {
-            z = z.Add(DateAxisLevel.Month);
+            levels = levels.Add(DateAxisLevel.Month);
         }
 
         // Years are added whenever days are unlabelled, so there is always a coarse level to fall
         // back on.
         if (labelVisibility.Has(DateAxisLevel.Year) || ! labelVisibility.Has(DateAxisLevel.Day)) {
-            z = z.Add(DateAxisLevel.Year);
+            levels = levels.Add(DateAxisLevel.Year);
         }
 
-        return z;
+        return levels;
     }
 
     private AxisLevelCollection LabelVisibility(DateAxisAlignment alignment, double resolution, ICategoryAxisVisual categoryAxis) {
-        var y = AxisLevelCollection.Empty;
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p0 && p0.Level.Equals(DateAxisLevel.Year)) {
-            return AxisLevelCollection.Create([p0.Level]);
+        var levels = AxisLevelCollection.Empty;
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy yearStrategy && yearStrategy.Level.Equals(DateAxisLevel.Year)) {
+            return AxisLevelCollection.Create([yearStrategy.Level]);
         }
 
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p) {
-            y = y.Add(p.Level);
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy pointStrategy) {
+            levels = levels.Add(pointStrategy.Level);
         }
 
         // This null check comes after the alignment checks, so year alignment still returns the
@@ -117,20 +117,20 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
             // years.
             case LegacyDateCategoryAxisGranularity: {
                     if (resolution * 30 > 5) {
-                        y = y.Add(DateAxisLevel.Month);
+                        levels = levels.Add(DateAxisLevel.Month);
                     }
-                    y = y.Add(DateAxisLevel.Year);
+                    levels = levels.Add(DateAxisLevel.Year);
                     break;
                 }
-            case ManualDateCategoryAxisGranularity n: {
-                    if (n.Days) {
-                        y = y.Add(DateAxisLevel.Day);
+            case ManualDateCategoryAxisGranularity manualGranularity: {
+                    if (manualGranularity.Days) {
+                        levels = levels.Add(DateAxisLevel.Day);
                     }
-                    if (n.Months) {
-                        y = y.Add(DateAxisLevel.Month);
+                    if (manualGranularity.Months) {
+                        levels = levels.Add(DateAxisLevel.Month);
                     }
-                    if (n.Years) {
-                        y = y.Add(DateAxisLevel.Year);
+                    if (manualGranularity.Years) {
+                        levels = levels.Add(DateAxisLevel.Year);
                     }
                     break;
                 }
@@ -139,19 +139,19 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
                         // A level finer than the alignment level is never labelled, because the
                         // data has no values between the aligned periods.
                         if (alignment.Level is null || alignment.Level <= DateAxisLevel.Day) {
-                            y = y.Add(DateAxisLevel.Day);
+                            levels = levels.Add(DateAxisLevel.Day);
                         }
                     }
                     if (resolution * 30 > forceThres) {
                         if (alignment.Level is null || alignment.Level <= DateAxisLevel.Month) {
-                            y = y.Add(DateAxisLevel.Month);
+                            levels = levels.Add(DateAxisLevel.Month);
                         }
                     }
                     // Years are labelled only when days are too dense to show, so the two levels
                     // never appear together here.
                     if (resolution <= forceThres) {
                         if (alignment.Level is null || alignment.Level <= DateAxisLevel.Year) {
-                            y = y.Add(DateAxisLevel.Year);
+                            levels = levels.Add(DateAxisLevel.Year);
                         }
                     }
 
@@ -159,7 +159,7 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
                 }
         }
 
-        return y;
+        return levels;
     }
 
     private AxisLevelCollection TickmarkVisibility(DateAxisAlignment alignment, double resolution, AxisLevelCollection labelVisibility, ICategoryAxisVisual categoryAxis) {
@@ -171,37 +171,37 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
             return AxisLevelCollection.Empty;
         }
 
-        var y = AxisLevelCollection.Empty;
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p0 && p0.Level.Equals(DateAxisLevel.Year)) {
-            return AxisLevelCollection.Create([p0.Level]);
+        var levels = AxisLevelCollection.Empty;
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy yearStrategy && yearStrategy.Level.Equals(DateAxisLevel.Year)) {
+            return AxisLevelCollection.Create([yearStrategy.Level]);
         }
 
-        if (alignment.Strategy is PointOfPeriodAlignmentStrategy p) {
-            y = y.Add(p.Level);
+        if (alignment.Strategy is PointOfPeriodAlignmentStrategy pointStrategy) {
+            levels = levels.Add(pointStrategy.Level);
         }
 
         var forceThres = 6;
 
         if (labelVisibility.Has(DateAxisLevel.Day) || ( ! RequiresDiscretization && resolution > forceThres )) {
-            y = y.Add(DateAxisLevel.Day);
+            levels = levels.Add(DateAxisLevel.Day);
         }
 
         if (labelVisibility.Has(DateAxisLevel.Month) || ( ! RequiresDiscretization && resolution * 30 > forceThres )) {
-            y = y.Add(DateAxisLevel.Month);
+            levels = levels.Add(DateAxisLevel.Month);
         }
 
         if (labelVisibility.Has(DateAxisLevel.Year) || ! labelVisibility.Has(DateAxisLevel.Day)) {
-            y = y.Add(DateAxisLevel.Year);
+            levels = levels.Add(DateAxisLevel.Year);
         }
 
         // Tick marks finer than the aligned level are dropped, because nothing on the axis sits
         // between aligned periods.
         if (alignment.Level != null) {
             // This is to be sure we aren't displaying something smaller than our aligned level
-            y = ( y.OfType<DateAxisLevel>().Where(x => x >= alignment.Level).Pipe(AxisLevelCollection.Create) );
+            levels = ( levels.OfType<DateAxisLevel>().Where(x => x >= alignment.Level).Pipe(AxisLevelCollection.Create) );
         }
 
-        return y;
+        return levels;
     }
 
     /// <summary>
@@ -209,17 +209,17 @@ public sealed class DateCategoryAxisDefinition : IAdjustableRangeCategoryAxisDef
     /// throws.
     /// </summary>
     private static double VectorSize(ICategoricalPlotVector plotVector, IMatrixInfoProvider info) {
-        var num = plotVector switch {
+        var start = plotVector switch {
             PlotVectorHorizontal => info.GetColumnLeft(0),
             PlotVectorVertical => info.GetRowTop(0),
             _ => throw new NotSupportedException()
         };
-        var num1 = plotVector switch {
+        var end = plotVector switch {
             PlotVectorHorizontal => info.GetColumnRight(info.ColumnCount - 1),
             PlotVectorVertical => info.GetRowBottom(info.RowCount - 1),
             _ => throw new NotSupportedException()
         };
-        return num1 - num;
+        return end - start;
     }
 
     public ICategoryAxis CreateAxis(ICategoricalPlotVector plotVector, IMatrixInfoProvider info) {
