@@ -25,9 +25,9 @@ public sealed class TextFlowBlock
 	{
 		// Width is the widest XOffset plus Width over all lines. With no lines, Width and Height
 		// are both 0.
-		double val = lines.Select(x => x.XOffset + (double)x.Width).DefaultIfEmpty(0.0).Max();
+		double width = lines.Select(x => x.XOffset + (double)x.Width).DefaultIfEmpty(0.0).Max();
 		double height = lines.Select(x => x.Height).DefaultIfEmpty(0.0).Sum();
-		return new TextFlowBlock(lines, val, height, textWrapping, textAlignment, listDefinition, listItemIndex, paragraphSpacing);
+		return new TextFlowBlock(lines, width, height, textWrapping, textAlignment, listDefinition, listItemIndex, paragraphSpacing);
 	}
 
 	private TextFlowBlock(ImmutableList<TextFlowLine> lines, double width, double height, TextWrapping textWrapping, TextAlignment textAlignment, ListDefinition? listDefinition, ListItemIndex listItemIndex, double paragraphSpacing)
@@ -83,8 +83,8 @@ public sealed class TextFlowBlock
 	/// </summary>
 	public double CalculateBottomSpacing()
 	{
-		double val = (this.Lines.IsEmpty ? 0.0 : this.Lines.Last().BottomSpacing());
-		return (double)this.ParagraphSpacing + val;
+		double lastLineBottomSpacing = (this.Lines.IsEmpty ? 0.0 : this.Lines.Last().BottomSpacing());
+		return (double)this.ParagraphSpacing + lastLineBottomSpacing;
 	}
 
 	public double CalculateTopSpacing()
@@ -98,24 +98,24 @@ public sealed class TextFlowBlock
 
 	public double GetLineStartingPoint(TextFlowLine line, double availableWidth)
 	{
-		double num;
+		double startingPoint;
 		switch (this.TextAlignment)
 		{
 			case TextAlignment.Right:
 				// Right alignment ignores XOffset. For example, available 100 and width 40 gives
 				// 60.
-				num = availableWidth - line.Width;
+				startingPoint = availableWidth - line.Width;
 				break;
 			case TextAlignment.Center:
 				// For example, available 100, width 40 and XOffset 10 gives (100 - 40 + 10) / 2 =
 				// 35.
-				num = (availableWidth - line.Width + (double)line.XOffset) / 2.0;
+				startingPoint = (availableWidth - line.Width + (double)line.XOffset) / 2.0;
 				break;
 			default:
-				num = line.XOffset;
+				startingPoint = line.XOffset;
 				break;
 		}
-		return num;
+		return startingPoint;
 	}
 
 	/// <summary>
@@ -133,10 +133,10 @@ public sealed class TextFlowBlock
 		{
 			return this;
 		}
-		int num = this.Lines.Count - 1;
-		ImmutableList<TextFlowLine> immutableList = this.Lines.SetItem(num, this.Lines[num].TrimBottomSpacing());
-		double height = immutableList.Select(x => x.Height).DefaultIfEmpty(0.0).Sum();
-		return new TextFlowBlock(immutableList, this.Width, height, this.TextWrapping, this.TextAlignment, this.ListDefinition, this.ListItemIndex, this.ParagraphSpacing);
+		int lastIndex = this.Lines.Count - 1;
+		ImmutableList<TextFlowLine> trimmedLines = this.Lines.SetItem(lastIndex, this.Lines[lastIndex].TrimBottomSpacing());
+		double height = trimmedLines.Select(x => x.Height).DefaultIfEmpty(0.0).Sum();
+		return new TextFlowBlock(trimmedLines, this.Width, height, this.TextWrapping, this.TextAlignment, this.ListDefinition, this.ListItemIndex, this.ParagraphSpacing);
 	}
 
 	public TextFlowBlock TrimTopSpacing()
@@ -145,8 +145,8 @@ public sealed class TextFlowBlock
 		{
 			return this;
 		}
-		ImmutableList<TextFlowLine> immutableList = this.Lines.SetItem(0, this.Lines[0].TrimTopSpacing());
-		double height = immutableList.Select(x => x.Height).DefaultIfEmpty(0.0).Sum();
-		return new TextFlowBlock(immutableList, this.Width, height, this.TextWrapping, this.TextAlignment, this.ListDefinition, this.ListItemIndex, this.ParagraphSpacing);
+		ImmutableList<TextFlowLine> trimmedLines = this.Lines.SetItem(0, this.Lines[0].TrimTopSpacing());
+		double height = trimmedLines.Select(x => x.Height).DefaultIfEmpty(0.0).Sum();
+		return new TextFlowBlock(trimmedLines, this.Width, height, this.TextWrapping, this.TextAlignment, this.ListDefinition, this.ListItemIndex, this.ParagraphSpacing);
 	}
 }
