@@ -39,16 +39,16 @@ namespace Dratanor.Oak.UI.Controls
 			}
 			MultiBindingExpression multiBindingExpression;
 			PriorityBindingExpression priorityBindingExpression;
-			ReadOnlyCollection<BindingExpressionBase> readOnlyCollection = (multiBindingExpression = (beb as MultiBindingExpression)) != null  ? multiBindingExpression.BindingExpressions : ((priorityBindingExpression = (beb as PriorityBindingExpression)) != null  ? priorityBindingExpression.BindingExpressions : null);
+			ReadOnlyCollection<BindingExpressionBase> childExpressions = (multiBindingExpression = (beb as MultiBindingExpression)) != null  ? multiBindingExpression.BindingExpressions : ((priorityBindingExpression = (beb as PriorityBindingExpression)) != null  ? priorityBindingExpression.BindingExpressions : null);
 
-			if (readOnlyCollection != null)
+			if (childExpressions != null)
 			{
-				foreach (BindingExpressionBase bindingExpressionBase in readOnlyCollection)
+				foreach (BindingExpressionBase bindingExpressionBase in childExpressions)
 				{
-					DependencyObject dependencyObject = FindContextElement(bindingExpressionBase);
-					if (dependencyObject != null)
+					DependencyObject contextElement = FindContextElement(bindingExpressionBase);
+					if (contextElement != null)
 					{
-						return dependencyObject;
+						return contextElement;
 					}
 				}
 			}
@@ -70,13 +70,13 @@ namespace Dratanor.Oak.UI.Controls
 		/// </summary>
 		private static Dictionary<DependencyProperty, bool> GetPropertyTransferEnabledMapForObject(DependencyObject d)
 		{
-			Dictionary<DependencyProperty, bool> dictionary;
-			if (!_propertyTransferEnabledMap.TryGetValue(d, out dictionary))
+			Dictionary<DependencyProperty, bool> map;
+			if (!_propertyTransferEnabledMap.TryGetValue(d, out map))
 			{
-				dictionary = new Dictionary<DependencyProperty, bool>();
-				_propertyTransferEnabledMap.Add(d, dictionary);
+				map = new Dictionary<DependencyProperty, bool>();
+				_propertyTransferEnabledMap.Add(d, map);
 			}
-			return dictionary;
+			return map;
 		}
 
 		/// <summary>
@@ -190,20 +190,20 @@ namespace Dratanor.Oak.UI.Controls
 				BaseValueSource baseValueSource = valueSource.BaseValueSource;
 				if (parentObject != null)
 				{
-					ValueSource valueSource2 = DependencyPropertyHelper.GetValueSource(parentObject, parentProperty);
-					if (valueSource2.BaseValueSource > baseValueSource)
+					ValueSource parentValueSource = DependencyPropertyHelper.GetValueSource(parentObject, parentProperty);
+					if (parentValueSource.BaseValueSource > baseValueSource)
 					{
 						result = parentObject.GetValue(parentProperty);
-						baseValueSource = valueSource2.BaseValueSource;
+						baseValueSource = parentValueSource.BaseValueSource;
 					}
 				}
 				if (grandParentObject != null)
 				{
-					ValueSource valueSource3 = DependencyPropertyHelper.GetValueSource(grandParentObject, grandParentProperty);
-					if (valueSource3.BaseValueSource > baseValueSource)
+					ValueSource grandParentValueSource = DependencyPropertyHelper.GetValueSource(grandParentObject, grandParentProperty);
+					if (grandParentValueSource.BaseValueSource > baseValueSource)
 					{
 						result = grandParentObject.GetValue(grandParentProperty);
-						baseValueSource = valueSource3.BaseValueSource;
+						baseValueSource = grandParentValueSource.BaseValueSource;
 					}
 				}
 			}
@@ -223,7 +223,7 @@ namespace Dratanor.Oak.UI.Controls
 				int length = text.Length;
 				while (i < length)
 				{
-					if (text[i] != '\u001B')
+					if (text[i] != c_escapeChar)
 					{
 						return true;
 					}
@@ -246,9 +246,9 @@ namespace Dratanor.Oak.UI.Controls
 		/// </summary>
 		internal static bool IsPropertyTransferEnabled(DependencyObject d, DependencyProperty p)
 		{
-			Dictionary<DependencyProperty, bool> dictionary;
-			bool flag;
-			return _propertyTransferEnabledMap.TryGetValue(d, out dictionary) && dictionary.TryGetValue(p, out flag) && flag;
+			Dictionary<DependencyProperty, bool> map;
+			bool isEnabled;
+			return _propertyTransferEnabledMap.TryGetValue(d, out map) && map.TryGetValue(p, out isEnabled) && isEnabled;
 		}
 
 		public static bool ShouldNotifyCellsPresenter(DataGridNotificationTarget target)
@@ -316,8 +316,8 @@ namespace Dratanor.Oak.UI.Controls
 		/// </summary>
 		public static bool ShouldNotifyRowSubtree(DataGridNotificationTarget target)
 		{
-			DataGridNotificationTarget value = DataGridNotificationTarget.Cells | DataGridNotificationTarget.CellsPresenter | DataGridNotificationTarget.DetailsPresenter | DataGridNotificationTarget.RefreshCellContent | DataGridNotificationTarget.RowHeaders | DataGridNotificationTarget.Rows;
-			return TestTarget(target, value);
+			DataGridNotificationTarget rowSubtreeTargets = DataGridNotificationTarget.Cells | DataGridNotificationTarget.CellsPresenter | DataGridNotificationTarget.DetailsPresenter | DataGridNotificationTarget.RefreshCellContent | DataGridNotificationTarget.RowHeaders | DataGridNotificationTarget.Rows;
+			return TestTarget(target, rowSubtreeTargets);
 		}
 
 		public static bool ShouldRefreshCellContent(DataGridNotificationTarget target)
@@ -365,12 +365,11 @@ namespace Dratanor.Oak.UI.Controls
 				Collection<BindingExpressionBase> bindingExpressions = bindingGroup.BindingExpressions;
 				// The loop runs over a snapshot, so changes to the group's collection during
 				// validation do not affect it.
-				BindingExpressionBase[] array = new BindingExpressionBase[bindingExpressions.Count];
-				bindingExpressions.CopyTo(array, 0);
-				BindingExpressionBase[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				BindingExpressionBase[] snapshot = new BindingExpressionBase[bindingExpressions.Count];
+				bindingExpressions.CopyTo(snapshot, 0);
+				for (int i = 0; i < snapshot.Length; i++)
 				{
-					BindingExpressionBase bindingExpressionBase = array2[i];
+					BindingExpressionBase bindingExpressionBase = snapshot[i];
 					if (DataGridHelper.BindingExpressionBelongsToElement<DataGridCell>(bindingExpressionBase, cell))
 					{
 						// The call comes before &&, so every matching expression is validated even
