@@ -18,17 +18,14 @@ public static class ModifierResults
   /// </summary>
   public static FunctionalList<IPageObjectModifierNotification> CreateNotifications(IModifierNameResolver modifierNameResolverService, IModifiablePageObjectResult modifiablePageObjectResult, IModifier modifier)
   {
-    var result =
-      FunctionalList.Create(ImmutableArray<IPageObjectModifierNotification>.Empty);
-
-    var result2 =
+    var notifications =
       Enumerable.Empty<IPageObjectModifierNotification>();
 
     if (modifier is ModifierGroup group)
     {
       // Keyed by the direct child found, so several warnings under one child still yield a single
       // notification.
-      result2 =
+      notifications =
         modifiablePageObjectResult.Warnings.OfType<IPageObjectModifierNotification>().
           Aggregate(
             ImmutableDictionary<ModifierKey, IPageObjectModifierNotification>.Empty,
@@ -40,12 +37,12 @@ public static class ModifierResults
           );
     }
 
-    result2 =
+    notifications =
       modifiablePageObjectResult.Warnings.OfType<IPageObjectModifierNotification>().
         Where(x => x.ModifierKey == modifier.GetKey()).
-        Union(result2);
+        Union(notifications);
 
-    return result2.ToFunctionalList();
+    return notifications.ToFunctionalList();
 
     ImmutableDictionary<ModifierKey, IPageObjectModifierNotification> AddGroupNotification(ImmutableDictionary<ModifierKey, IPageObjectModifierNotification> d, ModifierGroup g, ModifierKey k)
     {

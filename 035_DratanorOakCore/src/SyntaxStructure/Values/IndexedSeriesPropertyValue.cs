@@ -60,13 +60,12 @@ public class IndexedSeriesPropertyValue : ISyntaxPropertyValue<Text>
 
         if (isSameCategory)
         {
-            var value = Text.FromInline(
+            return Text.FromInline(
                 new NumberRun(
                     new Dratanor.Data.Infrastructure.Primitives.Number(
                         IndexValue,
                         currentValue.Number.CompositeFormat),
                     TextStyle.Empty));
-            return value;
         }
 
         // Finds the series with the same key in the first category.
@@ -75,21 +74,19 @@ public class IndexedSeriesPropertyValue : ISyntaxPropertyValue<Text>
         var firstValue = seriesInFirstCategory
             ?.Pipe(c =>
             {
-                var data = DataPointer.GetData(c, ambientContext);
-                return data;
+                return DataPointer.GetData(c, ambientContext);
             })
             ?.Pipe(x => x.IsSingleInline(out NumberRun run) ? run : null)
             .Pipe(x => x?.Number.Value);
         // A missing series or a non-number first value counts as 0, which Calculate turns into 0.
-        var firstValue2 = firstValue ?? 0.0;
-        var newValue = Calculate(currentValue.Number.Value, firstValue2);
-        var value2 = Text.FromInline(
+        var firstValueOrZero = firstValue ?? 0.0;
+        var newValue = Calculate(currentValue.Number.Value, firstValueOrZero);
+        return Text.FromInline(
             new NumberRun(
                 new Dratanor.Data.Infrastructure.Primitives.Number(
                     newValue,
                     currentValue.Number.CompositeFormat),
                 TextStyle.Empty));
-        return value2;
     }
 
     private Text ResolveContent(
