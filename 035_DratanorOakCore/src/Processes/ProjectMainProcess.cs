@@ -331,10 +331,9 @@ public sealed class ProjectMainProcess : IProcess<Project, ProjectIntermediaryRe
                 return lastPageObjectResult;
             }
 
-            var result1 = ResolveTableObject(
+            return ResolveTableObject(
                 tableObject, pageSettings, dataServiceResult.DataService, compositeData, project, fontResolver,
                 colorSchemeResolver, colorResolver, numberRunCache);
-            return result1;
         }
 
         if (dataDrivenPageObject is ChartObject chartObject)
