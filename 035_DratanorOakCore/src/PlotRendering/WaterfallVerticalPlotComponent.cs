@@ -207,8 +207,8 @@ namespace Dratanor.Oak.Core.PlotRendering
                     // pad the cell if needed
                     var top = verticalGuides.TopSafe + (verticalGuides.BottomSafe - verticalGuides.TopSafe - height) / 2;
 
-                    var point2 = new BarPoint(new Rectangle(point, top, size, height), style, dp.Label, dp.CategoryIndex, dp.SeriesIndex, dp.DataPoint.Value, dp.SeriesSyntaxNodePath);
-                    container.Add(point2);
+                    var barPoint = new BarPoint(new Rectangle(point, top, size, height), style, dp.Label, dp.CategoryIndex, dp.SeriesIndex, dp.DataPoint.Value, dp.SeriesSyntaxNodePath);
+                    container.Add(barPoint);
                 }
 
                 // move the stack
@@ -244,16 +244,16 @@ namespace Dratanor.Oak.Core.PlotRendering
         /// the end for a negative side and right of it otherwise, and is centered in the full cell
         /// rather than the safe area.
         /// </summary>
-        private static LabelMapElement? CreateWaterfallTotalLabel(ChartLabel label, double totalValue, double segmentValue, VerticalCategoricalPlotSpace space, VerticalCellGuides cellGuides, double labelMargin = 4.0)
+        private static LabelMapElement? CreateWaterfallTotalLabel(ChartLabel label, double totalValue, double segmentValue, VerticalCategoricalPlotSpace space, VerticalCellGuides cellGuides, double labelMargin = c_totalLabelMargin)
         {
-            var point = space.HorizontalClippedPosition(totalValue);
-            if (point.ClippingLocation != ClippingLocation.Inside)
+            var clippedPosition = space.HorizontalClippedPosition(totalValue);
+            if (clippedPosition.ClippingLocation != ClippingLocation.Inside)
             {
                 return null;
             }
 
             var size = label.Size;
-            var side = point.Position;
+            var side = clippedPosition.Position;
 
             var x = segmentValue < 0 ? side - labelMargin - size.Width : side + labelMargin;
             var y = cellGuides.Top + (cellGuides.Height - size.Height) / 2;
