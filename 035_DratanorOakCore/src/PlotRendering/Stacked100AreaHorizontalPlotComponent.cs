@@ -343,25 +343,25 @@ public sealed class Stacked100AreaHorizontalPlotComponent : IPlotVectorComponent
                 continue;
             }
 
-            var value2 = dataPoint.DataPoint.GetValueOrDefault();
+            var pointValue = dataPoint.DataPoint.GetValueOrDefault();
 
-            var proportion2 = totalValue.IsCloseTo(0) ? 0 : value2 / totalValue;
+            var pointProportion = totalValue.IsCloseTo(0) ? 0 : pointValue / totalValue;
 
             // Visibility is decided before this point is pushed, so the current mark is the bottom
             // of this point's segment.
-            var isLabelVisible = LabelIsVisible(proportion2, stack.Mark, valueAxis, dataPoint.CategoryIndex, space.CategoryAxis);
+            var isLabelVisible = LabelIsVisible(pointProportion, stack.Mark, valueAxis, dataPoint.CategoryIndex, space.CategoryAxis);
 
-            var (unclippedPosition2, clipping2) = CalculateDataPointLocation(value2, proportion2, totalUnclippedPosition, space, stack);
+            var (pointUnclippedPosition, pointClipping) = CalculateDataPointLocation(pointValue, pointProportion, totalUnclippedPosition, space, stack);
 
-            if (clipping2 is not ClippingLocation.None)
+            if (pointClipping is not ClippingLocation.None)
             {
-                clippingTracker.RegisterClipping(clipping2);
+                clippingTracker.RegisterClipping(pointClipping);
             }
 
             var label = isLabelVisible ? dataPoint.Label : null;
-            var dataPointPoint = new AreaPoint(new Point(categoryPosition.Position, unclippedPosition2), style,
+            var dataPointPoint = new AreaPoint(new Point(categoryPosition.Position, pointUnclippedPosition), style,
                 label,
-                clipping2, categoryPosition.ClippingLocation, dataPoint.CategoryIndex, dataPoint.SeriesIndex, positionInCategory, dataPoint.SeriesSyntaxNodePath, value2);
+                pointClipping, categoryPosition.ClippingLocation, dataPoint.CategoryIndex, dataPoint.SeriesIndex, positionInCategory, dataPoint.SeriesSyntaxNodePath, pointValue);
 
             container.Add(dataPointPoint);
 
