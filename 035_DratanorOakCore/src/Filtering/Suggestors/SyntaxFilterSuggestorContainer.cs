@@ -59,8 +59,8 @@ public sealed class SyntaxFilterSuggestorContainer : ISyntaxFilterSuggestorConta
 	public IEnumerable<FilterSuggestion> SuggestFilters(PageObjectKey pageObjectKey, InclusionType inclusionType)
 	{
 		// Objects without a result get no suggestions, not even the default ones.
-		var result = _resultInspector.FindPageObjectResult(pageObjectKey);
-		if (result == null)
+		var pageObjectResult = _resultInspector.FindPageObjectResult(pageObjectKey);
+		if (pageObjectResult == null)
 		{
 			return [];
 		}
@@ -68,10 +68,9 @@ public sealed class SyntaxFilterSuggestorContainer : ISyntaxFilterSuggestorConta
 		// Ranked first by descending score; equal scores fall back to name order so the output is
 		// stable between calls.
 		var suggestions = GetTopSuggestions(pageObjectKey, inclusionType).OrderByDescending(x => x.Score).ThenBy(x => x.Name);
-		var other = _filterSuggestionFactory.Suggest(pageObjectKey, inclusionType).OrderBy(s => s.Name);
+		var defaultSuggestions = _filterSuggestionFactory.Suggest(pageObjectKey, inclusionType).OrderBy(s => s.Name);
 		// Union drops any default suggestion equal to one already ranked, so each suggestion
 		// appears once, ranked entries first; equality is whatever FilterSuggestion defines.
-		var result2 = suggestions.Union(other);
-		return result2;
+		return suggestions.Union(defaultSuggestions);
 	}
 }
