@@ -14,10 +14,10 @@ namespace Dratanor.Library
         /// </summary>
         public static double ATanh(double x)
         {
-            var num = Math.Log(1 + x);
-            var den = Math.Log(1 - x);
+            var logOnePlusX = Math.Log(1 + x);
+            var logOneMinusX = Math.Log(1 - x);
 
-            return (num - den) / 2;
+            return (logOnePlusX - logOneMinusX) / 2;
         }
 
         public static double Clamp(double value, double min, double max)

@@ -82,7 +82,7 @@ public sealed class CreateTableFromClipboardCommandHandler : IAsyncCommandHandle
         }
 
         // Alignment is read with the text flags (All holds it).
-        var flag = TextStyleReadFlag.All;
+        var textStyleReadFlag = TextStyleReadFlag.All;
         var interiorStyleReadFlag = InteriorStyleReadFlag.Background | InteriorStyleReadFlag.Borders;
 
         if (advancedImports)
@@ -92,7 +92,7 @@ public sealed class CreateTableFromClipboardCommandHandler : IAsyncCommandHandle
             interiorStyleReadFlag |= InteriorStyleReadFlag.All;
         }
 
-        return readingInstruction.WithTextStyleReadFlag(flag).WithInteriorStyleReadFlag(interiorStyleReadFlag);
+        return readingInstruction.WithTextStyleReadFlag(textStyleReadFlag).WithInteriorStyleReadFlag(interiorStyleReadFlag);
     }
 
     public async Task ExecuteAsync(CreateTableFromClipboardCommand command, ICommandContext ctx)
