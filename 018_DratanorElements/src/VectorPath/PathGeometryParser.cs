@@ -101,10 +101,10 @@ public static class PathGeometryParser
 				case 'f':
 				case 'F':
 					// fill
-					double num = ReadNumber(!c_allowComma, pathString, ref curIndex, formatProvider);
+					double fillValue = ReadNumber(!c_allowComma, pathString, ref curIndex, formatProvider);
 					// Only exactly 0 selects EvenOdd. Any other value, such as 1 or -1, selects
 					// Nonzero.
-					fillRule = num == 0 ? FillRule.EvenOdd : FillRule.Nonzero;
+					fillRule = fillValue == 0 ? FillRule.EvenOdd : FillRule.Nonzero;
 					break;
 
 				case 'M':
@@ -350,9 +350,7 @@ public static class PathGeometryParser
 		}
 
 		// width and height pass through unchanged. Parsing neither scales nor clips coordinates.
-		var result = new PathGeometry(fillRule, Builder_Figures.ToImmutable(), width, height);
-
-		return result;
+		return new PathGeometry(fillRule, Builder_Figures.ToImmutable(), width, height);
 	}
 
 	private static void EnsureFigure(bool figureStarted){ /* nop */ }

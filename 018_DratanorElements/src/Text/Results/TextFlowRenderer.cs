@@ -39,10 +39,10 @@ public static class TextFlowRenderer
                                       ? Math.Max(0, settings.AvailableSize.Height - renderedHeight)
                                       : double.PositiveInfinity;
 
-            var size1 = new Size(settings.AvailableSize.Width, availableHeight);
+            var blockAvailableSize = new Size(settings.AvailableSize.Width, availableHeight);
             var renderSettings = settings with
             {
-                AvailableSize = size1,
+                AvailableSize = blockAvailableSize,
             };
 
             foreach (var flowBlock in RenderBlock(block, renderSettings, textMeasurer, ListDefinition.None, ListItemIndex.None, 0, isInVerticalClippingMode))
