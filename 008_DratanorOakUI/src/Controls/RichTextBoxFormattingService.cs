@@ -303,7 +303,7 @@ namespace Dratanor.Oak.UI.Controls
 
 			if (resource is not FontFamily family) return Maybe<ImmutableFontFamily>.Empty;
 
-			return (Maybe<ImmutableFontFamily>)FontFamilyConverter.ConvertBack(family);
+			return FontFamilyConverter.ConvertBack(family);
 		}
 		/// <summary>
 		/// Returns the size the UI should show, undoing the sub/superscript reduction, so the
@@ -363,21 +363,21 @@ namespace Dratanor.Oak.UI.Controls
 
 			// ExclusiveOrDefault yields a value only when every selected run shares one
 			// high-contrast flag; a mixed or empty selection gives null.
-			var highContrast1 = GetSelectionInlines().Select(FlowDocumentAttachedProperties.GetHighContrastProperty).Distinct().ExclusiveOrDefault();
-			if (highContrast1 == true)
+			var highContrast = GetSelectionInlines().Select(FlowDocumentAttachedProperties.GetHighContrastProperty).Distinct().ExclusiveOrDefault();
+			if (highContrast == true)
 			{
 				// The high-contrast colour is represented by the default instance, not by a
 				// concrete colour value.
 				return default(HighContrastColorPointer);
 			}
-			else if (highContrast1 == false)
+			else if (highContrast == false)
 			{
 				var foreground = _editor.Selection.GetPropertyValue(TextElement.ForegroundProperty) as System.Windows.Media.Brush;
-				var foreground2 = foreground as System.Windows.Media.SolidColorBrush;
+				var solidForeground = foreground as System.Windows.Media.SolidColorBrush;
 
-				if (foreground2 != null)
+				if (solidForeground != null)
 				{
-					return ColorPointer.FromColor(foreground2.Color.ToColor());
+					return ColorPointer.FromColor(solidForeground.Color.ToColor());
 				}
 				else
 					return null;
@@ -393,12 +393,12 @@ namespace Dratanor.Oak.UI.Controls
 		{
 			if (range.Text.Length == 0) return null;
 
-			double? size1 = range.GetPropertyValue(TextElement.FontSizeProperty) as double?;
-			if (size1 != null)
+			double? fontSize = range.GetPropertyValue(TextElement.FontSizeProperty) as double?;
+			if (fontSize != null)
 			{
 				var alignment = BaselineAlignmentConverter.FromWpf(range.GetPropertyValue(Inline.BaselineAlignmentProperty) as WpfBaselineAlignment?);
-				size1 = BaselineAmplification(size1.Value, alignment);
-				return size1;
+				fontSize = BaselineAmplification(fontSize.Value, alignment);
+				return fontSize;
 			}
 
 			// A single character cannot be split further, so recursion stops here.
@@ -444,9 +444,9 @@ namespace Dratanor.Oak.UI.Controls
 		{
 			if (_editor.IsReadOnly) return null;
 
-			var val = _editor.Selection.GetPropertyValue(Inline.TextDecorationsProperty);
+			var decorationsValue = _editor.Selection.GetPropertyValue(Inline.TextDecorationsProperty);
 
-			if (!(val is TextDecorationCollection decorations)) return null;
+			if (!(decorationsValue is TextDecorationCollection decorations)) return null;
 
 			// Only the exact underline collection counts as underlined; other decorations read as
 			// false.
