@@ -243,10 +243,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
 
             if(pageObject is IDataDrivenPageObject dataDrivenPageObject && dataService != null)
             {
-                var tuple1 = UpdateDataService(project, dataDrivenPageObject, dataService);
-                var item2 = tuple1.Item2;
-                project = tuple1.Item1;
-                pageObject = item2;
+                var updated = UpdateDataService(project, dataDrivenPageObject, dataService);
+                project = updated.Item1;
+                pageObject = updated.Item2;
             }
 
             pageObject = this.AdjustPageObjectPosition(pageObject, shape, synchronizer);

@@ -63,19 +63,19 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
             var deltaX = isLeft ? cornerSize : (-cornerSize);
 
             var start = new Point(x, y);
-            var point2 = new Point(x + deltaX, y);
+            var horizontalEdgePoint = new Point(x + deltaX, y);
             var end = new Point(x, y + deltaY);
 
             var segment1 = new LineSegment(start, isStroked: true);
             var segment2 = new LineSegment(end, isStroked: true);
 
-            var figure = new PathFigure(point2,
+            var figure = new PathFigure(horizontalEdgePoint,
                 new [] { segment1, segment2 },
                  closed: true);
 
-            var corner1 = new PathGeometry(new[] { figure });
+            var cornerTriangle = new PathGeometry(new[] { figure });
 
-            return Geometry.Combine(geometry, corner1, GeometryCombineMode.Exclude, Transform.Identity);
+            return Geometry.Combine(geometry, cornerTriangle, GeometryCombineMode.Exclude, Transform.Identity);
         }
     }
 }
