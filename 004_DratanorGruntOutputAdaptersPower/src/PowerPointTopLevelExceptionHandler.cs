@@ -63,7 +63,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint
             {
                 // Off-thread callers are queued asynchronously and return before the error is
                 // logged or shown.
-                _dispatcher.BeginInvoke((Action) (() => HandleExceptionCore(exception)));
+                _dispatcher.BeginInvoke(() => HandleExceptionCore(exception));
             }
         }
     }

@@ -23,9 +23,9 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             _projectPipeline.Subscribe(this);
         }
 
-        public Project LastInput => ((IPipelineSource<Project>)_projectPipeline).LastInput;
+        public Project LastInput => _projectPipeline.LastInput;
 
-        public ProjectResult LastResult => ((IPipelineTarget<ProjectResult>)_projectPipeline).LastResult;
+        public ProjectResult LastResult => _projectPipeline.LastResult;
 
         public void Dispose()
         {
@@ -67,7 +67,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Binders
             // Recorded before pushing so HandleBegin can compare against it when the result
             // arrives.
             _pushedProject = input;
-            ((IPipelineSource<Project>)_projectPipeline).Push(input);
+            _projectPipeline.Push(input);
         }
 
         public IDisposable Subscribe(IObserver<ProjectResult> observer) => _projectPipeline.Subscribe(observer);

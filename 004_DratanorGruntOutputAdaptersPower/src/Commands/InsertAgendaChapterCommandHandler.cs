@@ -60,7 +60,7 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
         {
             // The font size preference is pushed as a customization applied to text in all cells,
             // leaving the design's other styling untouched.
-            StaticCustomizationStack<IFontSizeValue> fontSizeCustomizations = ((ITextStaticStyle)masterResource.Style).FontSize
+            StaticCustomizationStack<IFontSizeValue> fontSizeCustomizations = masterResource.Style.FontSize
                 .Push(StaticCustomization.Create<IFontSizeValue>(
                     new TextInAllCellsCustomizationTarget(),
                     new ActualFontSizeValue(_preferences.AgendaFontSize.Value)
@@ -147,7 +147,7 @@ public sealed class InsertAgendaChapterCommandHandler : ICommandHandler<InsertAg
 
         // The new object keeps the source's key, position and positioning flag so it replaces the
         // copied chapter in place instead of adding a second object.
-        IPageObject duplicatedPageObject = ((IPageObject)agendaPageObject.WithIncludePositioning(sourceAgendaChapterObject.IncludePositioning))
+        IPageObject duplicatedPageObject = agendaPageObject.WithIncludePositioning(sourceAgendaChapterObject.IncludePositioning)
             .WithPosition(sourceAgendaChapterObject.Position)
             .WithKey(sourceAgendaChapterObject.Key);
         ctx.Run(new DictatePageObjectProcess(pageBinder.Page.Key, duplicatedPageObject));

@@ -116,7 +116,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             // one object and Ctrl; everything else is aligned item by item.
             IAlignmentService alignService =
                 slideObjects.Length > 1 && isCtrl
-                    ? (IAlignmentService)new GroupAlignmentService()
+                    ? new GroupAlignmentService()
                     : new IndividualAlignmentService();
 
             var result = alignService.Align(referenceBounds, slideObjects, alignmentAnchor);

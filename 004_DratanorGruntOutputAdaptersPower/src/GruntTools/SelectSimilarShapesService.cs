@@ -116,7 +116,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
             if (shape is ILine shapeline)
             {
                 return selectedShape is ILine selectedLine && 
-                    ((IFeatureLine)shapeline).LineFormat.Color.Equals( ((IFeatureLine)selectedLine).LineFormat.Color );
+                    shapeline.LineFormat.Color.Equals( selectedLine.LineFormat.Color );
             }
 
             if (shape is IFeatureFill shapeFillFeature)
@@ -149,7 +149,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.GruntTools
 
             if (shape is ILine line)
             {
-                return HaveSameOutlines( (IFeatureLine)line, selectedShape );
+                return HaveSameOutlines( line, selectedShape );
             }
 
             // Two shapes that both lack an outline are considered to match.

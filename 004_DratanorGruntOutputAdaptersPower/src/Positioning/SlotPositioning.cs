@@ -89,7 +89,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Positioning
 
             // A default tuple means no match was found.
             return new Slot(slot.Position, pageObjectPosition.Equals(default)
-                ? (PageObjectKey?)null
+                ? null
                 : pageObjectPosition.Key, slot.Placeholder);
         }
 

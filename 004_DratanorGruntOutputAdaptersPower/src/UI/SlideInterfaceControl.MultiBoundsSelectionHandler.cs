@@ -193,7 +193,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 						OnDragStarted(e);
 					}
 
-					System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke((Delegate)new System.Action(Action), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
+					System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(new System.Action(Action), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
 				}
 				else
 				{

@@ -24,7 +24,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI
 
         public object SlideOverlay
         {
-            get => (object)this.GetValue(SlideOverlayProperty);
+            get => this.GetValue(SlideOverlayProperty);
             set => this.SetValue(SlideOverlayProperty, value);
         }
 
