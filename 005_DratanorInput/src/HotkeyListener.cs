@@ -53,7 +53,7 @@ namespace Dratanor.Input
 
 				// A handled key press is swallowed: the host never sees it.
 				if (args.Handled)
-					return (IntPtr)1;
+					return 1;
 			}
 
 			return CallNextHookEx(_hook, nCode, wParam, lParam);
