@@ -38,7 +38,7 @@ namespace Dratanor.Oak.UI.Controls
 
         public static readonly DependencyProperty HotkeyListenerProperty =
             DependencyProperty.Register("HotkeyListener", typeof(IHotkeyListener), typeof(TextContentEditor),
-                new FrameworkPropertyMetadata((IHotkeyListener)null, OnHotkeyListenerChanged));
+                new FrameworkPropertyMetadata(null, OnHotkeyListenerChanged));
 
         public static readonly DependencyProperty SpellCheckEnabledProperty = DependencyProperty.Register(
             "SpellCheckEnabled", typeof(bool), typeof(TextContentEditor), new PropertyMetadata(false));

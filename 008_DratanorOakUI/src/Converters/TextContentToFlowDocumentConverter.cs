@@ -183,18 +183,18 @@ namespace Dratanor.Oak.UI.Converters
             Maybe<ImmutableFontFamily> fontFamily = inline.FontFamily.Equals(parent.FontFamily) ?
                 Maybe<ImmutableFontFamily>.Empty : FontFamilyConverter.ConvertBack(inline.FontFamily);
 
-            double? fontSize = inline.FontSize != parent.FontSize ? inline.FontSize : (double?)null;
-            bool? isBold = inline.FontWeight != parent.FontWeight ? inline.FontWeight == System.Windows.FontWeights.Bold : (bool?)null;
-            bool? isItalic = inline.FontStyle != parent.FontStyle ? inline.FontStyle == System.Windows.FontStyles.Italic : (bool?)null;
+            double? fontSize = inline.FontSize != parent.FontSize ? inline.FontSize : null;
+            bool? isBold = inline.FontWeight != parent.FontWeight ? inline.FontWeight == System.Windows.FontWeights.Bold : null;
+            bool? isItalic = inline.FontStyle != parent.FontStyle ? inline.FontStyle == System.Windows.FontStyles.Italic : null;
             // Underline is compared by decoration sequence against the document-level value; any
             // differing decoration other than exactly Underline yields false.
-            bool? isUnderline = !inline.TextDecorations.SequenceEqual(parent.GetValue(System.Windows.Documents.Span.TextDecorationsProperty) as System.Windows.TextDecorationCollection) ? inline.TextDecorations == System.Windows.TextDecorations.Underline : (bool?)null;
+            bool? isUnderline = !inline.TextDecorations.SequenceEqual(parent.GetValue(System.Windows.Documents.Span.TextDecorationsProperty) as System.Windows.TextDecorationCollection) ? inline.TextDecorations == System.Windows.TextDecorations.Underline : null;
             TextAlignment? textAlignment = null;
             Dratanor.Elements.Text.BaselineAlignment? baselineAlignment = inline.BaselineAlignment switch
             {
                 System.Windows.BaselineAlignment.Top => Dratanor.Elements.Text.BaselineAlignment.Superscript,
                 System.Windows.BaselineAlignment.Bottom => Dratanor.Elements.Text.BaselineAlignment.Subscript,
-                _ => (Dratanor.Elements.Text.BaselineAlignment?)null,
+                _ => null,
             };
 
             // Reverses the 0.67 shrink from ApplyStyle. For example, 8.04 / 0.67 = 12. When the

@@ -29,7 +29,7 @@ namespace Dratanor.Oak.UI.Gizmos {
             // StartWith replays the pipelines' last results, so the initial highlight and
             // selection state is applied at construction rather than waiting for the next change.
             this._subscription = StableCompositeDisposable.Create(
-                ((IObservable<PageSelectionResult>)selectionPipeline)
+                selectionPipeline
                     .StartWith(selectionPipeline.LastResult)
                     .Select(x => x.FindPageObjectResult<GanttObjectSelectionResult>(pageObjectKey))
                     .Subscribe(this.OnSelectionChanged),

@@ -144,7 +144,7 @@ namespace Dratanor.Oak.UI.Services
             // Page objects rendered as SVG are offered only the system fonts, since they take
             // the SystemFonts view of the repository; every other strategy gets the full session
             // font repository.
-            var fontSource = PageObjectMigrationModule.RenderingStrategyForPageObject(pageObject) == PageObjectRenderingStrategy.AsSvg ? (IFontRepository)_fontRepository.SystemFonts : _fontRepository;
+            var fontSource = PageObjectMigrationModule.RenderingStrategyForPageObject(pageObject) == PageObjectRenderingStrategy.AsSvg ? _fontRepository.SystemFonts : _fontRepository;
 
             // Pattern matching takes the first case whose type fits, so if one modifier type
             // derives from another, the more specific case must stay above the more general one or

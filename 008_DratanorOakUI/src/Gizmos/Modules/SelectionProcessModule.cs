@@ -49,7 +49,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
                     return new SelectCategoryLabelProcess(
                         cpp.PlotDefinitionKey,
                         plotCategoryLabel.Level,
-                        plotCategory != null ? plotCategory.StructureDimensionKey : (StructureDimensionKey?)null,
+                        plotCategory != null ? plotCategory.StructureDimensionKey : null,
                         mode);
 
                 // Series clicks need both the enclosing plot and its category key; if either is
@@ -152,7 +152,7 @@ namespace Dratanor.Oak.UI.Gizmos.Modules
 
                     return new SelectSeriesLabelProcess(
                         labelPlotDefinitionKey,
-                        labelClosestPlot != null ? labelClosestPlot.Annotation.PlotKind : (PlotKind?)null,
+                        labelClosestPlot != null ? labelClosestPlot.Annotation.PlotKind : null,
                         labelSeriesAnnotation.Key,
                         labelPlotCategoryKey,
                         mode,

@@ -21,7 +21,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataHandling
       {
         // Four sources feed one handler, so Changed fires once for every individual signal; a
         // tracker raising two of them raises Changed twice.
-        _listener.SubscribeWeak<IDataServiceTracker, EventArgs>(((IDataServiceTracker)tracker).DataServiceChanged, OnTrackerChanged);
+        _listener.SubscribeWeak<IDataServiceTracker, EventArgs>(tracker.DataServiceChanged, OnTrackerChanged);
         _listener.SubscribeWeak<IConnectedDataServiceTracker, EventArgs>(tracker.DataStateChanged, OnTrackerChanged);
         _listener.SubscribeWeak<IConnectedDataServiceTracker, EventArgs>(tracker.ErrorMessageChanged, OnTrackerChanged);
         _listener.SubscribeWeak<IConnectedDataServiceTracker, EventArgs>(tracker.FetchingStateChanged, OnTrackerChanged);
@@ -39,7 +39,7 @@ namespace Dratanor.Oak.UI.ViewModels.DataHandling
     {
       foreach (IConnectedDataServiceTracker tracker in Trackers)
       {
-        _listener.Unsubscribe<IDataServiceTracker, EventArgs>(((IDataServiceTracker)tracker).DataServiceChanged, OnTrackerChanged);
+        _listener.Unsubscribe<IDataServiceTracker, EventArgs>(tracker.DataServiceChanged, OnTrackerChanged);
         _listener.Unsubscribe<IConnectedDataServiceTracker, EventArgs>(tracker.DataStateChanged, OnTrackerChanged);
         _listener.Unsubscribe<IConnectedDataServiceTracker, EventArgs>(tracker.ErrorMessageChanged, OnTrackerChanged);
         _listener.Unsubscribe<IConnectedDataServiceTracker, EventArgs>(tracker.FetchingStateChanged, OnTrackerChanged);

@@ -135,7 +135,7 @@ namespace Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties
 					CompositeCustomizationTarget compositeCustomizationTarget => compositeCustomizationTarget.Targets.OfType<DataPointCustomizationTarget>().Select(x => x.CategoryKey).Distinct()
 						.Select(x => new CategoryTotalLabelSelector(x))
 						.Pipe(AnySelector.Create),
-					_ => (ISyntaxNodeSelector)new TotalLabelSelector(),
+					_ => new TotalLabelSelector(),
 			};
 
 			return pageObject.Value.Package.FindBySelector(selector)

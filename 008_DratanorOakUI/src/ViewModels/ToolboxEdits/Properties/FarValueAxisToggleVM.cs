@@ -93,7 +93,7 @@ public sealed class FarValueAxisToggleVM(IResultInspector resultInspector, IStat
 
 			// The axis may have settings but still be hidden, so visibility is read from the
 			// package and not inferred from the settings existing.
-			return ((IModifiablePageObjectResult)plotPageObjectResult).Package.IsValueAxisVisible(valueAxisSettings.Key);
+			return plotPageObjectResult.Package.IsValueAxisVisible(valueAxisSettings.Key);
 		}
 		else
 		{
