@@ -21,7 +21,7 @@ namespace Dratanor.PowerPoint.Augmentation {
                 // The core color is packed as BGR, so it is converted to an OfficeRGB rather than
                 // cast directly.
                 return Convert.IsDBNull(color)
-                    ? (OfficeRGB?) null
+                    ? null
                     : OfficeRGB.FromBGR((int) color);
             }
         }
@@ -31,7 +31,7 @@ namespace Dratanor.PowerPoint.Augmentation {
                 var isBold = _coreChartFont.Bold;
 
                 return Convert.IsDBNull(isBold)
-                    ? (bool?) null
+                    ? null
                     : (bool?) isBold;
             }
         }
@@ -41,7 +41,7 @@ namespace Dratanor.PowerPoint.Augmentation {
                 var isItalic = _coreChartFont.Italic;
 
                 return Convert.IsDBNull(isItalic)
-                    ? (bool?) null
+                    ? null
                     : (bool?) isItalic;
             }
         }
@@ -51,7 +51,7 @@ namespace Dratanor.PowerPoint.Augmentation {
                 var size = _coreChartFont.Size;
 
                 return Convert.IsDBNull(size)
-                    ? (double?) null
+                    ? null
                     : (double?) size;
             }
         }

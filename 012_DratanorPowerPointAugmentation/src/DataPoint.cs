@@ -17,7 +17,7 @@ namespace Dratanor.PowerPoint.Augmentation {
                     var colorSchemeIndex = _corePoint.Interior.ColorIndex;
 
                     return Convert.IsDBNull(colorSchemeIndex)
-                        ? (int?) null
+                        ? null
                         : (int) colorSchemeIndex;
                 } catch {
                     return -4142;

@@ -211,7 +211,7 @@ namespace Dratanor.PowerPoint.Augmentation
         {
             if (_activeSlide == null)
                 throw new InvalidOperationException("There is no active slide to select shapes on");
-            using (var range = (IShapeRange)_activeSlide.Shapes.Range(shapes.ToImmutableArray()))
+            using (var range = _activeSlide.Shapes.Range(shapes.ToImmutableArray()))
                 range.Select();
             OnEventSelectionChanged(_coreDocumentWindow.Selection);
         }

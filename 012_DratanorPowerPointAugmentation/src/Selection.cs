@@ -348,7 +348,7 @@ namespace Dratanor.PowerPoint.Augmentation {
 					ISelectionMessage message = null;
 					// PowerPoint has no slides but the augmented collection still lists some,
 					// which shows the last slide was just deleted and the cache is behind.
-					if (((IOfficeCollection<PowerPoint.ISlide>)presentation.CorePresentation.Slides).Count == 0 && presentation.Slides.Count > 0)
+					if (presentation.CorePresentation.Slides.Count == 0 && presentation.Slides.Count > 0)
 					{
 						message = LastSlideDeletedSelectionMessage.Instance;
 					}
