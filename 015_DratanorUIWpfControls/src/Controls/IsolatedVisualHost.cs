@@ -29,7 +29,7 @@ namespace Dratanor.UI.WpfControls.Controls {
       var dispatcherWaitEvent = new AutoResetEvent(false);
       IsolatedPresentationSource isolatedSource = null;
       // Send priority puts the creation ahead of other queued work on the rendering dispatcher.
-      _renderingDispatcher.BeginInvoke((Action)(() => CreateAndShowContent(_hostVisual, dispatcherWaitEvent, createContent, out isolatedSource)),
+      _renderingDispatcher.BeginInvoke(() => CreateAndShowContent(_hostVisual, dispatcherWaitEvent, createContent, out isolatedSource),
           DispatcherPriority.Send);
 
       // await the on-dispatcher operation to complete but time out after 1.5 second to
@@ -79,7 +79,7 @@ namespace Dratanor.UI.WpfControls.Controls {
     /// Disposal is queued on the rendering dispatcher because the source belongs to that thread.
     /// </summary>
     public void Exit() {
-      _renderingDispatcher.BeginInvoke((Action)(() => _source?.Dispose()), DispatcherPriority.Send);
+      _renderingDispatcher.BeginInvoke(() => _source?.Dispose(), DispatcherPriority.Send);
     }
 
     protected override Visual GetVisualChild(int index) {
