@@ -9,7 +9,7 @@ namespace Dratanor.WebApi.Models.Converters
         {
             // A missing field yields null; a present field that holds JSON null or a non-integer
             // is converted by Value<int>, not skipped.
-            return jsonObject.TryGetValue(fieldName, out var value) ? value.Value<int>() : (int?) null;
+            return jsonObject.TryGetValue(fieldName, out var value) ? value.Value<int>() : null;
         }
 
         public static void WriteOptionalField(JObject jsonObject, string fieldName, object fieldValue)

@@ -75,7 +75,7 @@ namespace Dratanor.WebApi.Models.Converters.Newtonsoft
             var update = (obj["update"] as JObject)?.ToObject<UpdateVersionInformation>();
 
             return update == null
-                ? new VersionUpToDateResult(track, groupPolicy) as IVersionResult
+                ? new VersionUpToDateResult(track, groupPolicy)
                 : new VersionUpdateAvailableResult(track, groupPolicy, update);
         }
 

@@ -22,7 +22,7 @@ namespace Dratanor.WebApi.Models.Metrics.v1
         {
             // Starts with no observations or measurements; they are added with WithObservation and
             // WithMeasurement.
-            return Create(eventTypeId, timeStamp, ImmutableDictionary<string, string>.Empty,  (ImmutableDictionary<string, double>)ImmutableDictionary<string, double>.Empty);
+            return Create(eventTypeId, timeStamp, ImmutableDictionary<string, string>.Empty,  ImmutableDictionary<string, double>.Empty);
         }
 
         public static SoftwareMetricEvent Create(Guid eventTypeId, DateTimeOffset timeStamp, IImmutableDictionary<string, string> observations, IImmutableDictionary<string, double> measurements)
