@@ -35,7 +35,7 @@ public static class XAttributeExtensions
         => attribute.Value == null ? null : DoubleParser.Parse(attribute.Value);
 
     public static Color? ValueAsColor(this XAttribute attribute) =>
-        attribute.Value == null ? null : (Color?)ColorConverter.Parse(attribute.Value);
+        attribute.Value == null ? null : ColorConverter.Parse(attribute.Value);
 
     /// <summary>
     /// bool.Parse takes only "True" or "False", in any case, so the "0" and "1" used by Boolean
