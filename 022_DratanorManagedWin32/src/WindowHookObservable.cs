@@ -14,7 +14,7 @@ public class WindowHookObservable : IObservable<IWindowEvent>
 
     public WindowHookObservable(HookOptions options)
     {
-        var hookType = (Win32.HookType)(options.HookType.HasValue ? (int)options.HookType.Value : (int)Win32.HookType.WH_CALLWNDPROC);
+        var hookType = (Win32.HookType)(options.HookType.HasValue ? options.HookType.Value : (int)Win32.HookType.WH_CALLWNDPROC);
         if (hookType != Win32.HookType.WH_CALLWNDPROC)
             throw new ArgumentException("Only WH_CALLWNDPROC is supported.", nameof(options));
         // RefCount installs the hook on the first subscription and removes it when the last one is
