@@ -477,7 +477,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
         static double? FromFontSizeWireFormat(double value)
         {
             return value.IsNaN()
-                ? (double?)null
+                ? null
                 : value;
         }
 
@@ -511,7 +511,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
             {
                 0 => new HighContrastFontColorDefinition(),
                 >= 1 and <= 7 => null,
-                _ => (IFontColorDefinition?)new FontColorDefinition(index.Value - 8)
+                _ => new FontColorDefinition(index.Value - 8)
             };
         }
 
@@ -1211,7 +1211,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
 
         static (bool?, bool?, bool?, bool?) ReadPackedTextDecoration(Serialization.IReader reader)
         {
-            const byte c_mask = (byte)0x03;
+            const byte c_mask = 0x03;
             var packed = reader.ReadByte();
             static bool? ToBool(byte state)
             {
@@ -1219,7 +1219,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
                 {
                     c_packedDecoration_False => false,
                     c_packedDecoration_True => true,
-                    _ => (bool?)null
+                    _ => null
                 };
             }
             // Decoration byte layout is two bits per flag: bold in bits 0-1, italic in 2-3,
@@ -1301,7 +1301,7 @@ public sealed class DenseDataStorage : IDataEquatable<DenseDataStorage, ContentC
         static (TextAlignment?, BaselineAlignment?) ReadPackedAlignment(
             Serialization.IReader reader)
         {
-            const byte c_mask = (byte)0x3;
+            const byte c_mask = 0x3;
 
             var packed = reader.ReadByte();
             var baselineState = (byte)((packed >> 3) & c_mask);

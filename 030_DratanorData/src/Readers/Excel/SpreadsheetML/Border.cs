@@ -52,7 +52,7 @@ namespace Dratanor.Data.Readers.Excel.SpreadsheetML
 
             var position = (Position)System.Enum.Parse(typeof(Position), positionStr);
             var ls = lineStyle != null ? (LineStyle?)System.Enum.Parse(typeof(LineStyle), lineStyle) : null;
-            int? w = weight != null ? (int?)int.Parse(weight) : null;
+            int? w = weight != null ? int.Parse(weight) : null;
             // Black is the fallback for an absent Color, the same result ColorConverter gives for
             // "Automatic".
             var c = Color.Black;
