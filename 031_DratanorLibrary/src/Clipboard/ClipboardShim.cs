@@ -26,7 +26,7 @@ public sealed class ClipboardShim : IClipboard
         return true;
     });
 
-    public Task<object?> GetDataAsync(string format) => Call(() => (object?)System.Windows.Clipboard.GetData(format));
+    public Task<object?> GetDataAsync(string format) => Call(() => System.Windows.Clipboard.GetData(format));
 
     public Task<IClipboardDataObject?> GetDataObjectAsync() => Call(() =>
     {
