@@ -974,7 +974,7 @@ namespace Dratanor.Serialization
 
             result = result & (1ul << 7) - 1;
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 7;
+            result |= (nextByte & (1ul << 7) - 1) << 7;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -982,7 +982,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 14;
+            result |= (nextByte & (1ul << 7) - 1) << 14;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -990,7 +990,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 21;
+            result |= (nextByte & (1ul << 7) - 1) << 21;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -998,7 +998,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 28;
+            result |= (nextByte & (1ul << 7) - 1) << 28;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -1006,7 +1006,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 35;
+            result |= (nextByte & (1ul << 7) - 1) << 35;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -1014,7 +1014,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 42;
+            result |= (nextByte & (1ul << 7) - 1) << 42;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -1022,7 +1022,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 49;
+            result |= (nextByte & (1ul << 7) - 1) << 49;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
@@ -1030,7 +1030,7 @@ namespace Dratanor.Serialization
             }
 
             nextByte = ReadByte();
-            result |= ((ulong)nextByte & (1ul << 7) - 1) << 56;
+            result |= (nextByte & (1ul << 7) - 1) << 56;
 
             if ((nextByte & 1ul << 7) == 0ul)
             {
