@@ -466,7 +466,7 @@ public sealed class XmlWriter : IWriter, IDisposable
             if (header.Kind == ObjectKind.Dynamic)
             {
                 _writer.WriteStartAttribute("typeid");
-                _writer.WriteValue((object)header.TypeInfoKey);
+                _writer.WriteValue(header.TypeInfoKey);
                 _writer.WriteEndAttribute();
             }
 

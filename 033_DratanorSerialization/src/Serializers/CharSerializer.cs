@@ -16,6 +16,6 @@ public sealed class CharSerializer : ISerializer<char>
 
     public void Write(object value, IWriter writer, IWriterServices services)
     {
-        writer.WriteInt32((int)(char)value, Int32EncodingHint.Fixed32);
+        writer.WriteInt32((char)value, Int32EncodingHint.Fixed32);
     }
 }
