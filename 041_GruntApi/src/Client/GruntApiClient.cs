@@ -32,7 +32,7 @@ public sealed class GruntApiClient : IGruntApiClient
     }
 
     public Task AssignAccessRole(IAuthenticationScheme authentication, string entityOwnerId, string entityId, IAssignAccessRoleRequest request)
-        => Send(HttpMethod.Post, $"v1/access/{Escape(entityOwnerId)}/{Escape(entityId)}", authentication, (object)request);
+        => Send(HttpMethod.Post, $"v1/access/{Escape(entityOwnerId)}/{Escape(entityId)}", authentication, request);
 
     public Task<CheckAutoLoginResponse> CheckAutoLogin(CheckAutoLoginRequest query)
         => Send<CheckAutoLoginResponse>(HttpMethod.Post, "v1/authentication/check-auto-login", null, query);
