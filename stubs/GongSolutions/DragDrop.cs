@@ -36,7 +36,7 @@ namespace GongSolutions.Wpf.DragDrop
 
         protected override void OnRender(DrawingContext drawingContext)
         {
-            var size = ((UIElement)AdornedElement).RenderSize;
+            var size = AdornedElement.RenderSize;
             var y = _after ? size.Height : 0;
             drawingContext.DrawLine(new Pen(SystemColors.HighlightBrush, 2), new Point(0, y), new Point(size.Width, y));
         }
