@@ -986,14 +986,14 @@ public sealed class DateTimeParser
         public const int offsetYear = 3; // 3rd bit + 1 bit
 
 
-        public static AmPmState GetAmPmState(int state) => (AmPmState)((state >> offsetAmPm) & 3);
+        public static AmPmState GetAmPmState(int state) => (AmPmState)((state >> offsetAmPm) & maskAmPm);
         public static DayState GetDayState(int state) => (DayState)((state >> offsetDay) & 1);
         public static HourState GetHourState(int state) => (HourState)((state >> offsetHour) & 1);
         public static MinuteState GetMinuteState(int state) => (MinuteState)((state >> offsetMinute) & 1);
         public static MillisecondState GetMillisecondState(int state) => (MillisecondState)((state >> offsetMillisecond) & 1);
-        public static MonthState GetMonthState(int state) => (MonthState)((state >> offsetMonth) & 3);
+        public static MonthState GetMonthState(int state) => (MonthState)((state >> offsetMonth) & maskMonth);
         public static SecondState GetSecondState(int state) => (SecondState)((state >> offsetSecond) & 1);
-        public static YearState GetYearState(int state) => (YearState)((state >> offsetYear) & 3);
+        public static YearState GetYearState(int state) => (YearState)((state >> offsetYear) & maskYear);
 
 
         public static Boolean HasAnyDatePart(int state)
