@@ -208,7 +208,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
             colorKey,
             1,
             MarkerKind.None,
-            4,
+            c_markerSizeDefault,
             ModableValue<IColorPointer>.Automatic(new PageColorPointer(ThemeBaseIndex.Accent1, ThemeVariationIndex.BaseColor)),
             [valueAxisSettings],
             series,
@@ -748,7 +748,7 @@ public sealed class LinePlotDefinition : IStandardPlotDefinition, ILinePlotDefin
                 // Fields 15 and 16 are read directly because they were given values earlier in
                 // this method, either by the copy from field 3 or by the default set for 16 at the
                 // top.
-                StaticPlotStyle initialStaticPlotStyle = GetInitialStaticPlotStyle(message.GetMemberValue<ImmutableArray<ValueAxisSettings>>(15),
+                StaticPlotStyle initialStaticPlotStyle = GetInitialStaticPlotStyle(message.GetMemberValue<ImmutableArray<ValueAxisSettings>>(valueAxisSettings),
                     message.GetMemberValueMaybe<LinePlotLabelSettingContainer>(labelSettings),
                     ColorPointerMigrator.Migrate(message.GetMemberValueMaybe<ModableValue<global::Grunt.Chromatics.Color>>(lineColor)),
                     message.GetMemberValue<ICategoryAxisSettings>(16));
