@@ -18,7 +18,7 @@ internal static class RadarWebStyle
     public static ChartDirection RingDirection => ChartDirection.Horizontal;
 
     public static IColorPointer DefaultColor =>
-        ColorPointer.FromRgb(191, 191, 191);
+        ColorPointer.FromRgb(DefaultGrey, DefaultGrey, DefaultGrey);
 
     public static IColorPointer DefaultRingColor =>
         new PageColorPointer(ThemeBaseIndex.Background1, ThemeVariationIndex.Variation2);
