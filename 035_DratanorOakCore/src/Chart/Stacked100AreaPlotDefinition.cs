@@ -237,7 +237,7 @@ public sealed class Stacked100AreaPlotDefinition : IStandardPlotDefinition, ISta
 				series,
 				ImmutableArray<IModifierAuxiliary>.Empty,
 				ImmutableArray<IAuxiliaryShape>.Empty,
-				MarkerKind.None, 4, s_defaultColor, s_defaultMargin, chartDirection,
+				MarkerKind.None, c_markerSizeDefault, s_defaultColor, s_defaultMargin, chartDirection,
 				CategoryAxisSettings.Create(PointDistribution.Extended, c_availablePointDistributions, AxisPlacement.Origo, false),
 				StaticPlotStyle.Empty
 					.WithLabelPlacement(StaticCustomizationStack<ILabelPlacement>.Empty
