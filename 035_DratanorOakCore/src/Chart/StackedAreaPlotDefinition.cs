@@ -688,7 +688,7 @@ public sealed class StackedAreaPlotDefinition(
                 message.OverwriteValue(styleId, style);
             }
 
-            AuxiliaryShapeMigrator.MigratePlotDefinitionAuxiliaries(8, 17, 16, ref message);
+            AuxiliaryShapeMigrator.MigratePlotDefinitionAuxiliaries(8, 17, styleId, ref message);
         }
     }
 }
