@@ -781,7 +781,7 @@ public sealed class StackedBarPlotDefinition :
             // replaces that 0.
             if ( !message.IsExplicitlySet( 12 ) )
             {
-                double borderThickness = 0;
+                double borderThickness = c_defaultBorderThickness;
 
                 if ( message.IsExplicitlySet( 7 ) )
                 {
