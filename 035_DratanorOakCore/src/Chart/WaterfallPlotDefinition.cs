@@ -611,7 +611,7 @@ public sealed partial class WaterfallPlotDefinition : IStandardPlotDefinition, I
             // migrated number is used.
             if (!message.IsExplicitlySet(14))
             {
-                var borderThickness = 0.0;
+                var borderThickness = c_defaultBorderThickness;
                 if (message.IsExplicitlySet(7))
                 {
                     borderThickness = message.GetMemberValue<BorderThicknessMode>(7).GetMigratedNumeric();
