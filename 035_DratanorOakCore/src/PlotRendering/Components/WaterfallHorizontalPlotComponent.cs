@@ -289,7 +289,7 @@ public sealed class WaterfallHorizontalPlotComponent
         double segmentValue,
         HorizontalCategoricalPlotSpace space,
         HorizontalCellGuides cellGuides,
-        double labelMargin = 2d)
+        double labelMargin = c_totalLabelMargin)
     {
         var position = space.VerticalClippedPosition(totalValue);
         // A total whose position is clipped outside the plot gets no label at all, rather than a
