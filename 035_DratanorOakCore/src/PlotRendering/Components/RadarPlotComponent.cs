@@ -57,7 +57,7 @@ public sealed class RadarPlotComponent : IPlotVectorComponent
     {
         // An open polygon (< 3 points) cannot bound a clipped data area.
         public ImmutableArray<Point> ClipBoundary =>
-            CategoryCount < 3 ? ImmutableArray<Point>.Empty : OuterVertices;
+            CategoryCount < c_minCategoriesForClipping ? ImmutableArray<Point>.Empty : OuterVertices;
 
         public static RadarArrangeContext Create(RadarPlotSpace space, RadarPlot? radarPlot, int categoryCount)
         {
