@@ -89,7 +89,7 @@ namespace Dratanor.Oak.Core.Behavior.Processes
                    (plotDefinition as Stacked100BarPlotDefinition)?.WithHeight(Value) ??
                    (plotDefinition as StackedBarWithLinePlotDefinition)?.WithSize(Value) ??
                    (plotDefinition as ClusteredBarWithLinePlotDefinition)?.WithSize(Value) ??
-                   (IPlotDefinition) plotDefinition;
+                   plotDefinition;
         }
     }
 }
