@@ -206,7 +206,7 @@ public sealed class BarGaugeDefinition : IGaugeDefinition, IEquatable<BarGaugeDe
                 // left-aligned, the only placement the flag could express.
                 var barGaugeLabelPlacement = !message.GetMemberValue<bool>(1u)
                     ? (IBarGaugeLabelPlacement)BarGaugeLabelPlacementNone.Instance
-                    : (IBarGaugeLabelPlacement)BarGaugeLabelPlacementLeftAligned.Instance;
+                    : BarGaugeLabelPlacementLeftAligned.Instance;
 
                 message.OverwriteValue(6u, barGaugeLabelPlacement);
             }

@@ -213,7 +213,7 @@ public sealed class DumbbellPlotDefinition :
             && ImmutableExtensions.IsSequenceDataEqual(Auxiliaries, other.Auxiliaries)
             && ImmutableExtensions.IsSequenceDataEqual(AuxiliaryShapes, other.AuxiliaryShapes)
             && Margin.IsDataEqual(other.Margin)
-            && Style.Equals((object)other.Style)
+            && Style.Equals(other.Style)
             && ChartDirection == other.ChartDirection
             && CategoryAxis.IsDataEqual(other.CategoryAxis)
             && MinDimension == other.MinDimension

@@ -170,7 +170,7 @@ public sealed class Mekko100PlotDefinition : IStandardPlotDefinition, ILinePlotD
             && AuxiliaryShapes.IsSequenceDataEqual(other.AuxiliaryShapes)
             && ColorKey.Equals(other.ColorKey)
             && Margin.IsDataEqual(other.Margin)
-            && Style.Equals((object)other.Style)
+            && Style.Equals(other.Style)
             && ChartDirection == other.ChartDirection
             && Size.IsDataEqual(other.Size)
             && CategoryAxis.IsDataEqual(other.CategoryAxis)

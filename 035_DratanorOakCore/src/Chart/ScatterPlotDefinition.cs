@@ -174,7 +174,7 @@ public sealed class ScatterPlotDefinition : IStandardPlotDefinition, IEquatable<
            && ImmutableExtensions.IsSequenceDataEqual(Auxiliaries, other.Auxiliaries)
            && ImmutableExtensions.IsSequenceDataEqual(AuxiliaryShapes, other.AuxiliaryShapes)
            && Margin.IsDataEqual(other.Margin)
-           && Style.Equals((object)other.Style)
+           && Style.Equals(other.Style)
            && SizeFactor == other.SizeFactor
            && PointXDimension == other.PointXDimension
            && PointYDimension == other.PointYDimension

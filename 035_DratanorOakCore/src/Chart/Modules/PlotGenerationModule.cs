@@ -48,7 +48,7 @@ public static class PlotGenerationModule
                          // its position among visible series.
                          var colorKey = item.ColorPointer.Mode != SettingMode.Automatic
                                             ? new SingleColorSchemePointer(item.ColorPointer.Value)
-                                            : (IColorSchemePointer)plotDefinition.ColorKey;
+                                            : plotDefinition.ColorKey;
 
                          return (
                              Key: key,
