@@ -157,7 +157,7 @@ public sealed class ClipboardService : IClipboardService
                 return null;
 
             // Get the object object from the grunt's IDataObject
-            var gruntData = await (Task<object?>)_clipboard.GetDataAsync("GruntObject");
+            var gruntData = await _clipboard.GetDataAsync("GruntObject");
             if (gruntData == null) return null;
 
             // Deserialization failures land in the general catch below, are logged and give null.
