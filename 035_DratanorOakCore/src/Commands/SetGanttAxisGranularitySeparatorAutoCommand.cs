@@ -31,8 +31,8 @@ public sealed class
    {
       // The processes nest from the outside in: the page object is resolved as a GanttObject, then
       // its structure, then its date-axis granularity levels, and only there is the separator flag
-      // set. The cast lets ctx.Run accept it as a Project-to-Project process.
-      ctx.Run((IProcess<Project, Project>)ChangePageObjectProcess.Create<GanttObject>(
+      // set.
+      ctx.Run(ChangePageObjectProcess.Create<GanttObject>(
             command.PageObjectKey, new SetGanttStructureProcess(
                new SetGanttDateAxisGranularityLevelsProcess(
                   new SetGanttAxisGranularitySeparatorAutoProcess(command.Auto)))));
