@@ -38,6 +38,6 @@ public sealed class DataServiceRepositoryFileWatcher : ISessionService
         // The AutoFetch setting is checked per signal, so toggling it takes effect without
         // restarting.
         _subscription.Disposable = _dataServiceDataChangeSignal.Signal().Where(_ => _configuration.IsEnabled("AutoFetch")).ObserveOn(_scheduler)
-            .Subscribe(x => _dataRequestService.FetchAsync(x, CancellationToken.None), (Action<Exception>)Logger.Log);
+            .Subscribe(x => _dataRequestService.FetchAsync(x, CancellationToken.None), Logger.Log);
     }
 }

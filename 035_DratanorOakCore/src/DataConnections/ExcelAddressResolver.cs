@@ -86,8 +86,8 @@ public sealed class ExcelAddressResolver : IExcelAddressResolver
         }
 
         var range = excelRange.Range;
-        var columnStart = ((IDimensionSpan)range.Columns).Start;
-        var rowStart = ((IDimensionSpan)range.Rows).Start;
+        var columnStart = range.Columns.Start;
+        var rowStart = range.Rows.Start;
         // References are shifted by the requested range's start, minus one for 1-based indexes.
         // For example, a start of column 3, row 5 gives an offset of (2, 4).
         resolvedRange1 = resolvedRange1.Offset(columnStart - 1, rowStart - 1);
