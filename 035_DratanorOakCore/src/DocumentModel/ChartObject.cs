@@ -315,7 +315,7 @@ public sealed class ChartObject : IModifiablePageObject, ISyntaxNodeProducer, ID
             }
 
             const uint dataTemplateConnection = 14;
-            _ = message.SetMigrationDefaultValue(dataTemplateConnection, (TemplateConnection?)null);
+            _ = message.SetMigrationDefaultValue(dataTemplateConnection, null);
 
             const uint dataAllowOverflow = 15;
             _ = message.SetMigrationDefaultValue(dataAllowOverflow, true);

@@ -320,7 +320,7 @@ public sealed class GanttObject : IModifiablePageObject, ISyntaxNodeProducer, IV
             }
 
             // Saves made before template connections existed load as not connected.
-            message.SetMigrationDefaultValue(12, null as TemplateConnection);
+            message.SetMigrationDefaultValue(12, null);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace Dratanor.Oak.Core.DocumentModel
             protected override void Migrate(IMigrationMessage message)
             {
                 // Files older than ids 4 and 5 load with no agenda section and as visible.
-                message.SetMigrationDefaultValue(4u, (ResourceItemKey?)null);
+                message.SetMigrationDefaultValue(4u, null);
                 message.SetMigrationDefaultValue(5u, true);
             }
         }

@@ -34,7 +34,7 @@ public sealed class PageSettings : IEquatable<PageSettings>, IDataEquatable<Page
             // default page colours and no template.
             message.SetMigrationDefaultValue(2u, new FontFamilyKey("Calibri"));
             message.SetMigrationDefaultValue(3u, PageSettingsMigrator.CreateDefaultPageColors());
-            message.SetMigrationDefaultValue(4u, (TemplateConnection?)null);
+            message.SetMigrationDefaultValue(4u, null);
         }
     }
 

@@ -191,7 +191,7 @@ public sealed class Project(ProjectKey key, Document document, ResourceCollectio
                                 // the initial service, so the last object processed decides the
                                 // migrated service that is kept.
                                 dataServiceMap[value.InitialService.Key] =
-                                    ((IDataService InitialService, IDataService? MigratedService))(value.InitialService, migratedService);
+                                    (value.InitialService, migratedService);
                                 // Replace works on the accumulating page, so earlier replacements
                                 // on the same page are preserved; the original pageObject is still
                                 // present because each object is replaced once.

@@ -698,8 +698,8 @@ public sealed class TableObject :
 		/// </summary>
 		protected override void Migrate(IMigrationMessage message)
 		{
-			message.SetMigrationDefaultValue((uint)5, TagCollection.Create());
-			message.SetMigrationDefaultValue((uint)7, StaticTableObjectStyle.Empty);
+			message.SetMigrationDefaultValue(5, TagCollection.Create());
+			message.SetMigrationDefaultValue(7, StaticTableObjectStyle.Empty);
 
 			// modifiers
 			const uint MemberMofifiers = 3u;
@@ -799,7 +799,7 @@ public sealed class TableObject :
 
 			// Members added later default to no template connection, the visual grid kind and an
 			// empty design, matching what Create gives a new object.
-			message.SetMigrationDefaultValue(13, (TemplateConnection?)null);
+			message.SetMigrationDefaultValue(13, null);
 			message.SetMigrationDefaultValue(14, TableObjectKind.VisualGrid);
 			message.SetMigrationDefaultValue(15, DesignKey.Empty);
 
