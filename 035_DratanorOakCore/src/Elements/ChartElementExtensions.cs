@@ -26,7 +26,7 @@ namespace Dratanor.Oak.Core.Elements
                 .DefaultIfEmpty(1)
                 .Max();
             
-            return self.WithNode<T>((IElementNode)self.ChartElementNode.WithPlots(plotControls, n));
+            return self.WithNode<T>(self.ChartElementNode.WithPlots(plotControls, n));
         }
 
         private static ImmutableArray<IPlotControl> CreatePlotControls(ImmutableArray<IPlot> plots)

@@ -56,7 +56,7 @@ public class PathShapeElement : Shape
 
     /// <inheritdoc/>
     protected override ElementNodeArgument GetNodesReplacedBy(IElementNode node) =>
-        base.GetNodesReplacedBy(node).Add((IElementNode)node as Node ?? PathShapeElementNode);
+        base.GetNodesReplacedBy(node).Add(node as Node ?? PathShapeElementNode);
 
     /// <inheritdoc/>
     protected override IEnumerable<IRenderArtifact> RenderControl(Rectangle bounds, object data)
