@@ -17,7 +17,7 @@ public sealed class HasActivePageEvaluator : IHasActivePageEvaluator
     /// each event, so the event payload is ignored. Repeats are suppressed.
     /// </summary>
     public IObservable<bool> CanExecute
-        => ((IObservable<DataEventArgs<PageKey?>>)EventObservable.From<IWindow, DataEventArgs<PageKey?>>(_window.ActivePageChanged))
+        => EventObservable.From<IWindow, DataEventArgs<PageKey?>>(_window.ActivePageChanged)
             .Select(_ => Unit.Default)
             .StartWith([Unit.Default])
             .Select(_ => _window.ActivePageKey)

@@ -27,7 +27,7 @@ public sealed class SelectedCategoryAxisCanResetEvaluator : ISelectedCategoryAxi
     /// Re-evaluates on every selection change plus once at subscription, always using LastResult
     /// instead of the emitted value.
     /// </summary>
-    public IObservable<bool> CanExecute => ((IObservable<PageSelectionResult>)_selectionPipeline)
+    public IObservable<bool> CanExecute => _selectionPipeline
         .Select(_ => Unit.Default)
         .StartWith([Unit.Default])
         .Select(_ => _selectionPipeline.LastResult)

@@ -22,7 +22,7 @@ public sealed class SelectedLabelCanPlaceEvaluator : ISelectedLabelCanPlaceEvalu
     /// Starts with the current selection so the command state is known on subscription; emits only
     /// on change.
     /// </summary>
-    public IObservable<bool> CanExecute => ((IObservable<PageSelectionResult>)_selectionPipeline)
+    public IObservable<bool> CanExecute => _selectionPipeline
         .Select(_ => Unit.Default)
         .StartWith([Unit.Default])
         .Select(_ => _selectionPipeline.LastResult)
