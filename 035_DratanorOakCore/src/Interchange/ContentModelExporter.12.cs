@@ -28,9 +28,9 @@ public sealed partial class ContentModelExporter
 	{
 		global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule();
 		Dratanor.Oak.Core.Modification.ModifierCore modifierCore = merge.ModifierCore;
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)mergeRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		mergeRule.FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		mergeRule.Include = ExportRuleTargets(modifierCore.Include, ctx);
+		mergeRule.Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		global::Grunt.Interchange.V1.ContentModel.Definitions.MergeRule mergeRule2 = mergeRule;
 		Dratanor.Oak.Core.Modification.Modifiers.MergeMode mode = merge.Mode;
 		string mode2;
@@ -100,9 +100,9 @@ public sealed partial class ContentModelExporter
 			_ => null, 
 		}));
 		global::Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule alignmentRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.AlignmentRule();
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)alignmentRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		alignmentRule.FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		alignmentRule.Include = ExportRuleTargets(modifierCore.Include, ctx);
+		alignmentRule.Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		alignmentRule.Horizontal = horizontal;
 		alignmentRule.Vertical = vertical;
 		return alignmentRule;
@@ -114,9 +114,9 @@ public sealed partial class ContentModelExporter
 		// Margins have no Manual check, so all four sides are always written.
 		Dratanor.Elements.Primitives.Thickness value = margin.Margin.Value;
 		global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule marginRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.MarginRule();
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)marginRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		marginRule.FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		marginRule.Include = ExportRuleTargets(modifierCore.Include, ctx);
+		marginRule.Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		marginRule.Left = value.Left;
 		marginRule.Top = value.Top;
 		marginRule.Right = value.Right;
@@ -131,7 +131,7 @@ public sealed partial class ContentModelExporter
 		// as the font family uses its invariant name.
 		global::Grunt.Interchange.V1.ContentModel.Definitions.RuleColor color = ((charStyle.Color.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? ExportColor(charStyle.Color.Value) : null);
 		string fontFamily = ((charStyle.FontKey.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? charStyle.FontKey.Value.InvariantName : null);
-		double? fontSize = ((charStyle.FontSize.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? new double?(charStyle.FontSize.Value) : ((double?)null));
+		double? fontSize = ((charStyle.FontSize.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? charStyle.FontSize.Value : null);
 		bool? bold = default(bool?);
 		bool? italic = default(bool?);
 		bool? underline = default(bool?);
@@ -145,15 +145,15 @@ public sealed partial class ContentModelExporter
 			// Bold is set only when the weight is at least 700. A lighter manual weight gives
 			// null, not false, so a manual non-bold style reads the same as an automatic one in
 			// the output.
-			bold = ((value.Weight.Weight < 700) ? ((bool?)null) : new bool?(true));
-			italic = ((value.Style != FontStyles.Italic) ? ((bool?)null) : new bool?(true));
-			underline = ((!value.Underline) ? ((bool?)null) : new bool?(true));
-			strikethrough = ((!value.Strikethrough) ? ((bool?)null) : new bool?(true));
+			bold = ((value.Weight.Weight < 700) ? null : true);
+			italic = ((value.Style != FontStyles.Italic) ? null : true);
+			underline = ((!value.Underline) ? null : true);
+			strikethrough = ((!value.Strikethrough) ? null : true);
 		}
 		global::Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule characterStyleRule = new global::Grunt.Interchange.V1.ContentModel.Definitions.CharacterStyleRule();
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).FilterDomains = ExportMode(modifierCore.ActiveDomains);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).Include = ExportRuleTargets(modifierCore.Include, ctx);
-		((global::Grunt.Interchange.V1.ContentModel.Definitions.Rule)characterStyleRule).Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
+		characterStyleRule.FilterDomains = ExportMode(modifierCore.ActiveDomains);
+		characterStyleRule.Include = ExportRuleTargets(modifierCore.Include, ctx);
+		characterStyleRule.Exclude = ExportRuleTargets(modifierCore.Exclude, ctx);
 		characterStyleRule.Color = color;
 		characterStyleRule.FontFamily = fontFamily;
 		characterStyleRule.FontSize = fontSize;
@@ -192,18 +192,18 @@ public sealed partial class ContentModelExporter
 		}));
 		// The remaining paragraph settings follow one rule: Manual gives the value, and anything
 		// else gives null so that the field is omitted.
-		bool? wrap = ((paragraphStyle.Wrap.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((bool?)null) : new bool?(paragraphStyle.Wrap.Value));
-		int? listLevel = ((paragraphStyle.ListLevel.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((int?)null) : new int?(paragraphStyle.ListLevel.Value));
-		double? paraSpacing = ((paragraphStyle.ParagraphSpacing.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.ParagraphSpacing.Value));
-		double? lineHeight = ((paragraphStyle.LineHeight.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.LineHeight.Value.Value));
+		bool? wrap = ((paragraphStyle.Wrap.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.Wrap.Value);
+		int? listLevel = ((paragraphStyle.ListLevel.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.ListLevel.Value);
+		double? paraSpacing = ((paragraphStyle.ParagraphSpacing.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.ParagraphSpacing.Value);
+		double? lineHeight = ((paragraphStyle.LineHeight.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.LineHeight.Value.Value);
 		// Line height is exported in points unless its hint is Percentage, so a Length hint or any
 		// other hint both give "points". The unit is null exactly when the line height itself is
 		// null, so the two fields are always present together.
 		string lhUnit = ((paragraphStyle.LineHeight.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : ((paragraphStyle.LineHeight.Value.TypeHint == DoubleTypeHint.Length) ? "points" : ((paragraphStyle.LineHeight.Value.TypeHint != DoubleTypeHint.Percentage) ? "points" : "percent")));
-		double? leftInd = ((paragraphStyle.LeftIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.LeftIndentation.Value));
-		double? rightInd = ((paragraphStyle.RightIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.RightIndentation.Value));
-		double? firstLineInd = ((paragraphStyle.FirstLineIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.FirstLineIndentation.Value));
-		double? hangingInd = ((paragraphStyle.HangingIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? ((double?)null) : new double?(paragraphStyle.HangingIndentation.Value));
+		double? leftInd = ((paragraphStyle.LeftIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.LeftIndentation.Value);
+		double? rightInd = ((paragraphStyle.RightIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.RightIndentation.Value);
+		double? firstLineInd = ((paragraphStyle.FirstLineIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.FirstLineIndentation.Value);
+		double? hangingInd = ((paragraphStyle.HangingIndentation.Mode != Dratanor.Dynamic.Settings.SettingMode.Manual) ? null : paragraphStyle.HangingIndentation.Value);
 		return new global::Grunt.Interchange.V1.ContentModel.Definitions.ParagraphStyleRule
 		{
 			FilterDomains = ExportMode(modifierCore.ActiveDomains),
@@ -233,8 +233,8 @@ public sealed partial class ContentModelExporter
 		// A manual decimal symbol is passed through as is, even when empty, unlike prefix and
 		// postfix.
 		string decimalSymbol = ((settings.DecimalSymbol.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? settings.DecimalSymbol.Value : null);
-		int? decimalCount = ((settings.DecimalCount.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? new int?(settings.DecimalCount.Value) : ((int?)null));
-		int? magnitude = ((settings.Magnitude.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? new int?(settings.Magnitude.Value) : ((int?)null));
+		int? decimalCount = ((settings.DecimalCount.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? settings.DecimalCount.Value : null);
+		int? magnitude = ((settings.Magnitude.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual) ? settings.Magnitude.Value : null);
 		// An empty manual prefix is treated like an automatic one and omitted, so the output never
 		// carries an empty string here.
 		string prefix = ((settings.Prefix.Mode == Dratanor.Dynamic.Settings.SettingMode.Manual && !string.IsNullOrEmpty(settings.Prefix.Value)) ? settings.Prefix.Value : null);
