@@ -289,7 +289,7 @@ public sealed partial class ContentModelExporter
         string? borderColor = ExportColor(wf.BorderColor) is SolidColor sc
             ? sc.Hex.Value : null;
         // Zero or negative thickness is exported as absent rather than as a value.
-        double? borderThickness = wf.BorderThickness > 0 ? wf.BorderThickness : (double?)null;
+        double? borderThickness = wf.BorderThickness > 0 ? wf.BorderThickness : null;
 
         // Build SeriesKey→index lookup from the series definition (canonical order).
         var allSeries = wf.Series.Items;

@@ -155,7 +155,7 @@ public sealed partial class ContentModelImporter
                 // A condition without a colour still produces an entry, filled with light grey
                 // RGB(217, 217, 217), so the number and order of conditions match the imported
                 // rule.
-                IColorPointer color = cond.Color is not null ? ConvertColor(cond.Color) : (IColorPointer)ColorPointer.FromRgb(217, 217, 217);
+                IColorPointer color = cond.Color is not null ? ConvertColor(cond.Color) : ColorPointer.FromRgb(217, 217, 217);
                 builder.Add(CalculatedValueCondition<IColorPointer>.Create(CalculatedValueConditionKey.CreateUnique(), color, criteria));
             }
             modifier = modifier.WithCalculatedValue(new CalculatedValue<IColorPointer>(builder.ToImmutable()));
@@ -208,7 +208,7 @@ public sealed partial class ContentModelImporter
                 ICalculatedValueCriteria criteria = ConvertCriteria(cond.Criteria);
                 // A condition without a colour falls back to dark grey RGB(51, 51, 51), keeping
                 // one entry per imported condition in the original order.
-                IColorPointer color = cond.Color is not null ? ConvertColor(cond.Color) : (IColorPointer)ColorPointer.FromRgb(51, 51, 51);
+                IColorPointer color = cond.Color is not null ? ConvertColor(cond.Color) : ColorPointer.FromRgb(51, 51, 51);
                 builder.Add(CalculatedValueCondition<IColorPointer>.Create(CalculatedValueConditionKey.CreateUnique(), color, criteria));
             }
             modifier = modifier.WithCalculatedValue(new CalculatedValue<IColorPointer>(builder.ToImmutable()));

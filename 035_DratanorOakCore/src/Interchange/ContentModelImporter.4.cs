@@ -167,7 +167,7 @@ public sealed partial class ContentModelImporter
             PlotStandard  { Axes: var axes } => axes?.Value?.LabelColor,
             PlotNumeric  { Axes: var axes2 } => axes2?.Y?.LabelColor,
             PlotWaterfall { Axes: var axes3 } => axes3?.Value?.LabelColor,
-            _ => (HexColor?)null,
+            _ => null,
         };
         // An absent label colour gives null here, and the matching font colour push below is then
         // skipped.
@@ -180,7 +180,7 @@ public sealed partial class ContentModelImporter
         {
             PlotStandard  { Axes: var axes } => axes?.Category?.LabelColor,
             PlotWaterfall { Axes: var axes2 }  => axes2?.Category?.LabelColor,
-            _ => (HexColor?)null,
+            _ => null,
         };
         // Despite its name, this holds the category label colour. It feeds only the category label
         // font colour below.

@@ -58,7 +58,7 @@ public sealed partial class ContentModelImporter
 
       // Only the first sheet is read, and only when it is a spreadsheet with dense cells; in every
       // other case the chart is returned with no data service.
-      var firstSheet = targetWorkbook.Sheets.FirstOrDefault() as global::Grunt.Interchange.V1.ContentModel.Definitions.Spreadsheet;
+      var firstSheet = targetWorkbook.Sheets.FirstOrDefault();
       if (firstSheet?.Cells is not global::Grunt.Interchange.V1.ContentModel.Definitions.DenseCells dense)
         return (result, null);
 
@@ -209,7 +209,7 @@ public sealed partial class ContentModelImporter
       // would otherwise overwrite the outline and marker settings applied inside the switch.
       // Normalize falls back to false here, not true as in the switch, so an absent Normalize ends
       // up false.
-      radarDef = (RadarPlotDefinition)radarDef.WithStyle(RadarWebStyle.Seed(radarDef.Style, RadarWebStyle.DefaultThickness, RadarWebStyle.DefaultThickness));
+      radarDef = radarDef.WithStyle(RadarWebStyle.Seed(radarDef.Style, RadarWebStyle.DefaultThickness, RadarWebStyle.DefaultThickness));
       radarDef = radarDef.WithNormalize(rPlot.Normalize ?? false);
       plotDef = ApplyRadarStyle(radarDef, rPlot);
     }

@@ -140,7 +140,7 @@ public sealed class ContentModelInterchangeConverter
             return Dratanor.Data.Infrastructure.Text.Empty;
         }
         var intValue = value.GetInt64();
-        return Dratanor.Data.Infrastructure.Text.FromInline(new NumberRun(new Dratanor.Data.Infrastructure.Primitives.Number((double)intValue, parsedNumberFormat), textStyle));
+        return Dratanor.Data.Infrastructure.Text.FromInline(new NumberRun(new Dratanor.Data.Infrastructure.Primitives.Number(intValue, parsedNumberFormat), textStyle));
     }
 
     internal static Dratanor.Data.Infrastructure.Text FormatDouble(CellValue value, string? format, TextStyle textStyle)
