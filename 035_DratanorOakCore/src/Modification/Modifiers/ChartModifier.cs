@@ -114,9 +114,7 @@ public sealed class ChartModifier : IModifier, IModifierGraphicsProducer, IPlotD
 
     public IEnumerable<ResourceItemKey> GetResourceKeys()
     {
-        // The cast assumes every plot definition also implements IResourceDependant; if one does
-        // not, this throws InvalidCastException.
-        return ((IResourceDependant)PlotDefinition).GetResourceKeys();
+        return PlotDefinition.GetResourceKeys();
     }
 
     public bool IsDataEqual(IModifier other)
