@@ -117,14 +117,14 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
                 // part stays unset in the blend.
                 int? listLevel = ListLevel.Mode == SettingMode.Manual
                     ? ListLevel.Value
-                    : (int?)null;
+                    : null;
 
                 // Example: if only ListLevel is Manual (level 2), the definition is written with
                 // level 2 and null style, colour and size. Those three are then taken from
                 // whatever list definition is already in effect.
                 BulletStyle? bulletStyle = BulletStyle.Mode == SettingMode.Manual
                     ? BulletStyle.Value
-                    : (BulletStyle?)null;
+                    : null;
 
                 IColorPointer bulletColor = BulletColor.Mode == SettingMode.Manual
                     ? BulletColor.Value
@@ -132,7 +132,7 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
 
                 double? bulletSize = BulletSize.Mode == SettingMode.Manual
                     ? BulletSize.Value
-                    : (double?)null;
+                    : null;
 
                 package = package.SetProperty<ListDefinitionProperty, IListDefinition>(
                     new BlendedListDefinitionValue(

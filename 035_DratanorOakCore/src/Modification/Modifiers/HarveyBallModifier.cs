@@ -270,7 +270,7 @@ public sealed class HarveyBallModifier : IModifier, ISyntaxModifier, IModifierGr
 	{
 		// The index becomes a fill fraction of the whole ball. Example: index 2 of five steps
 		// gives 2 / 4 = 0.5.
-		var retval = (double)FindMatchingStepIndex(value, steps) / (double)(steps.Length - 1);
+		var retval = (double)FindMatchingStepIndex(value, steps) / (steps.Length - 1);
 		return retval;
 	}
 

@@ -124,20 +124,20 @@ public sealed class NumberFormatSettingsContainer : IDataEquatable<NumberFormatS
 							   : DecimalSymbol.Value;
 			int? dcnt = DecimalCount.Mode == SettingMode.Inherit
 							? null
-							: (int?)DecimalCount.Value;
+							: DecimalCount.Value;
 			int? mag = Magnitude.Mode == SettingMode.Inherit
 						   ? null
-						   : (int?)Magnitude.Value;
+						   : Magnitude.Value;
 			string? prf = Prefix.Mode == SettingMode.Inherit ? null : Prefix.Value;
 			string? psf = Postfix.Mode == SettingMode.Inherit
 							  ? null
 							  : Postfix.Value;
 			NegativeDisplayMode? ndm = NegativeDisplay.Mode == SettingMode.Inherit
 									   ? null
-									   : (NegativeDisplayMode?)NegativeDisplay.Value;
+									   : NegativeDisplay.Value;
 			ZeroDisplayMode? zdm = ZeroDisplay.Mode == SettingMode.Inherit
 									   ? null
-									   : (ZeroDisplayMode?)ZeroDisplay.Value;
+									   : ZeroDisplay.Value;
 			BlendedNumberFormatValue property = new(
 				origin,
 				tsep,

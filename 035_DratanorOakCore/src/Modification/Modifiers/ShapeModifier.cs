@@ -116,8 +116,8 @@ namespace Dratanor.Oak.Core.Modification.Modifiers
             // The shape node wraps one text-flow child. Both carry the same owner, so results can
             // be traced back to this modifier's key.
             var shape = new SyntaxNode(
-                (ISyntaxNodeAnnotation)new ShapeSyntaxAnnotation(owner),
-                new SyntaxNode((ISyntaxNodeAnnotation)new TextFlowSyntaxAnnotation(owner, InheritDataPointer.Instance))
+                new ShapeSyntaxAnnotation(owner),
+                new SyntaxNode(new TextFlowSyntaxAnnotation(owner, InheritDataPointer.Instance))
             );
 
             // The shape is injected into every selected cell except those in Gantt plot-area

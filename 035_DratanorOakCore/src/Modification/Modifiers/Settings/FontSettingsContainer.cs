@@ -77,10 +77,10 @@ namespace Dratanor.Oak.Core.Modification.Modifiers.Settings
             // written.
             var colorPointerOwnerWrapper = this.FontColor.Mode switch
             {
-                LinkedColorMode.Automatic => (IColorPointer)new HighContrastColorPointer(),
+                LinkedColorMode.Automatic => new HighContrastColorPointer(),
                 LinkedColorMode.Manual => this.FontColor.Value,
-                LinkedColorMode.LinkToPrimary => (IColorPointer)new BindingColorPointer(new FillBindingStrategy()),
-                LinkedColorMode.LinkToSecondary => (IColorPointer)new BindingColorPointer(new SecondaryFillBindingStrategy()),
+                LinkedColorMode.LinkToPrimary => new BindingColorPointer(new FillBindingStrategy()),
+                LinkedColorMode.LinkToSecondary => new BindingColorPointer(new SecondaryFillBindingStrategy()),
                 _ => null
             };
 
