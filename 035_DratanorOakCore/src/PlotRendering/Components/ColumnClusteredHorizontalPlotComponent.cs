@@ -233,7 +233,7 @@ public sealed class ColumnClusteredHorizontalPlotComponent : IPlotVectorComponen
         switch (dataPoint.Label.LabelPlacement)
         {
             case LabelPlacementManual labelPlacementManual:
-                var desiredSize = ((Element)dataPoint.Label.Element).Measure(Size.Infinite).DesiredSize;
+                var desiredSize = dataPoint.Label.Element.Measure(Size.Infinite).DesiredSize;
                 var manualRect = ManualPlacementModule.GetBoundsLabelPlacementManual(rect, desiredSize, labelPlacementManual);
                 var manualMapElement = LabelMapElement.Create(dataPoint.Label, manualRect);
 

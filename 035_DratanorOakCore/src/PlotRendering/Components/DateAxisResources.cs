@@ -359,7 +359,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Components
         public static int NumberOfWeekendDatesBetween(DateTime d1, DateTime d2, WeekdayStateMap map)
         {
             var (minDate, maxDate) = d1 > d2
-                ? ((DateTime, DateTime))(d2, d1)
+                ? (d2, d1)
                 : (d1, d2);
 
             var diff = (maxDate - minDate).TotalDays;

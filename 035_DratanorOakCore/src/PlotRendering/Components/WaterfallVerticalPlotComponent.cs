@@ -154,7 +154,7 @@ public sealed class WaterfallVerticalPlotComponent : IPlotVectorComponent, IAuxi
 		// scaled by the resolution, is more than 25. The break then runs from 0 to the smallest
 		// dip.
 		return minmumMax > minimumMaxConstant
-			? (AxisBreak?) new AxisBreak(key, 0, minimumDip, minimumMaxConstant)
+			? new AxisBreak(key, 0, minimumDip, minimumMaxConstant)
 			: null;
 	}
 

@@ -219,7 +219,7 @@ public sealed class LabelMapElement : IRenderableMapElement, ICollidablePlotElem
         yield return new LineArtifact(
             startPoint,
             endPoint,
-            ((Dratanor.Elements.Element)Element).ZOrder,
+            Element.ZOrder,
             Line.Solid,
             AffinityLineThickness,
             AffinityLineColor);
@@ -241,7 +241,7 @@ public sealed class LabelMapElement : IRenderableMapElement, ICollidablePlotElem
         // Arranging happens on every call; only Primitives caches the result.
         ArrangeResult arrangeResult = Element.ArrangeElement(Bounds);
         // A null render result yields no artifacts instead of failing.
-        return ((Dratanor.Elements.Element)labelElement).Render(arrangeResult, (Point)offset)?.GetOrderedArtifactsRecursive()
+        return labelElement.Render(arrangeResult, (Point)offset)?.GetOrderedArtifactsRecursive()
             ?? [];
     }
 
@@ -290,7 +290,7 @@ public sealed class LabelMapElement : IRenderableMapElement, ICollidablePlotElem
         // The existing child is wrapped, and the element's z-order is copied so the fill sits on
         // the label's own layer.
         Border border = Border.Create().WithBackground(color)
-            .WithZOrder(((Dratanor.Elements.Element)Element).ZOrder)
+            .WithZOrder(Element.ZOrder)
             .WithChild(Element.Child);
 
         ChartLabel label = ChartLabel.WithElement(ChartLabel.Element.WithChild(border));

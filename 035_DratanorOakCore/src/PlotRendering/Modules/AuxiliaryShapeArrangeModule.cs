@@ -263,8 +263,8 @@ public static class AuxiliaryShapeArrangeModule
             // The sign of the bar value picks which end of the bar is used, so negative bars point
             // at the opposite face. A null value counts as zero.
             return chartDirection == ChartDirection.Horizontal
-                ? (barRect.Center + Vector.Up * (barRect.Height / 2) * (double)MathUtility.DirSign(seriesMapElement.BarPoint.Value ?? 0)).ToVector2()
-                : (barRect.Center + Vector.Right * (barRect.Width / 2) * (double)MathUtility.DirSign(seriesMapElement.BarPoint.Value ?? 0)).ToVector2();
+                ? (barRect.Center + Vector.Up * (barRect.Height / 2) * MathUtility.DirSign(seriesMapElement.BarPoint.Value ?? 0)).ToVector2()
+                : (barRect.Center + Vector.Right * (barRect.Width / 2) * MathUtility.DirSign(seriesMapElement.BarPoint.Value ?? 0)).ToVector2();
         }
         else
         {

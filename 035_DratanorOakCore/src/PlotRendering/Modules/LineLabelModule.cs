@@ -93,7 +93,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules {
             return element is IAxisMapElement || element is IAxisLineMapElement;
         }
         private static Dratanor.Oak.Core.PlotRendering.Mapping.LabelMapElement CreateLabel(Dratanor.Library.Geometry.Rectangle box, ChartLabel label, Dratanor.Library.Geometry.Vector direction, double pushOut) {
-            Dratanor.Elements.Results.MeasureResult measureResult = ((Dratanor.Elements.Element)label.Element).Measure(Dratanor.Library.Geometry.Size.Infinite);
+            Dratanor.Elements.Results.MeasureResult measureResult = label.Element.Measure(Dratanor.Library.Geometry.Size.Infinite);
             Dratanor.Library.Geometry.Size labelSize = measureResult.DesiredSize;
             (Dratanor.Library.Geometry.Rectangle bounds, Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring anchoring) = PlaceLabel(direction);
             (Dratanor.Library.Geometry.Rectangle alternateBounds, Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring alternateAnchoring) = PlaceLabel(-direction);
@@ -124,7 +124,7 @@ namespace Dratanor.Oak.Core.PlotRendering.Modules {
             return CreateLabel(Dratanor.Library.Geometry.Rectangle.CenteredOn(location, size), label, direction, 1.0);
         }
         private static Dratanor.Oak.Core.PlotRendering.Mapping.LabelMapElement CreateManualLabel(ChartLabel label, Dratanor.Library.Geometry.Point point, Dratanor.Library.Geometry.Vector offset, LinePlotElementStyle style) {
-            Dratanor.Library.Geometry.Size desiredSize = ((Dratanor.Elements.Element)label.Element).Measure(Dratanor.Library.Geometry.Size.Infinite).DesiredSize;
+            Dratanor.Library.Geometry.Size desiredSize = label.Element.Measure(Dratanor.Library.Geometry.Size.Infinite).DesiredSize;
             // The offset moves the label's centre away from the point, not its corner.
             Dratanor.Library.Geometry.Rectangle rectangle = Dratanor.Library.Geometry.Rectangle.CenteredOn(point + offset, desiredSize);
             Dratanor.Oak.Core.PlotRendering.Mapping.LabelAnchoring anchoring = CalculateManualElementAnchoring(rectangle, style, point);
