@@ -436,7 +436,7 @@ public sealed class AutomaticCategoryAxisSettings : ICategoryAxisSettings, IData
             // LegacyDateCategoryAxisGranularity instead of the automatic one.
             message.SetMigrationDefaultValue( 9u, 0 );
             message.SetMigrationDefaultValue( 10u, CategoryAxisPreferredMode.Automatic );
-            message.SetMigrationDefaultValue( 11u, (IAutomaticCategoryAxisVariant?) null );
+            message.SetMigrationDefaultValue( 11u, null );
         }
     }
 }
