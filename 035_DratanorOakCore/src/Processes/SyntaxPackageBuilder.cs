@@ -101,7 +101,7 @@ public sealed class SyntaxPackageBuilder
         // The value is wrapped with its origin so the stored property can report where it came
         // from.
         var propertyValue = new PropertyValue<TValue>(new TraceableValue<TValue>(value, origin));
-        this.SetProperty<TProperty, TValue>((ISyntaxPropertyValueBase<TValue>)propertyValue, selector);
+        this.SetProperty<TProperty, TValue>(propertyValue, selector);
     }
 
     public void PushRootNode(SyntaxNode rootNode)

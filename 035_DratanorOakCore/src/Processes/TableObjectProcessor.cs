@@ -81,7 +81,7 @@ public static class TableObjectProcessor
         // its declared type is.
         if ((object)tableObject.Structure is not Structure structure)
         {
-            throw new InvalidOperationException($"Unsupported table object structure. Expected {typeof(Structure)}. Actual: {((object)tableObject.Structure).GetType()}");
+            throw new InvalidOperationException($"Unsupported table object structure. Expected {typeof(Structure)}. Actual: {tableObject.Structure.GetType()}");
         }
 
         return structure;

@@ -37,7 +37,7 @@ public class HighlightPipeline : IHighlightPipeline
         _activeProjectResult = projectResult;
 
         // Project updates arrive through Handle until Dispose ends the subscription.
-        _subscription = ((IObservable<ProjectResult>)projectPipeline).Subscribe(Handle);
+        _subscription = projectPipeline.Subscribe(Handle);
     }
 
     public void Dispose() => _subscription.Dispose();

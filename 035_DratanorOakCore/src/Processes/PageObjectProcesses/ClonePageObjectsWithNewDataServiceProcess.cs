@@ -44,7 +44,7 @@ public sealed class ClonePageObjectsWithNewDataServiceProcess(PageObjectKey page
 
 			// Reads through the current data service, remaps dimensions with DataKeyMap against
 			// the new one, then fills the clone.
-			return new ChartObjectTabular((ChartObject) chartObject, CurrentDataService.Data as IReadableData)
+			return new ChartObjectTabular(chartObject, CurrentDataService.Data as IReadableData)
 				.WithPageObjectDataDimensionsRemapped(DataKeyMap, NewDataService.Data as IReadableData)
 				.Populate(clonedChart);
 		}

@@ -60,7 +60,7 @@ public sealed class ModifierResolvingSelectionProcess : ISelectionProcess
 		modifierSelections = [];
 
 		var selectedPaths = DistinctNodePaths(nodeSelections
-			.Select(x => (ISyntaxNodePath)x.NodePath));
+			.Select(x => x.NodePath));
 
 		// Every selected path must have a single modifier key.
 		var modifierKeys = new HashSet<ModifierKey>();

@@ -90,7 +90,7 @@ public static class CategoryAxisModule {
                     // A category with no data value stays null and is not passed to the date
                     // conversion. Null is also what fills the gaps in the dense array.
                     if (value is null) {
-                        return (DateTime?)null;
+                        return null;
                     }
                     return value.Pipe(v => CalculationModule.DateFromData(v));
                 });
