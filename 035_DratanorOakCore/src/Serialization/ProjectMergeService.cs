@@ -337,7 +337,7 @@ public partial class ProjectMergeService: IProjectMergeService {
 		public abstract ImmutableArray<IProjectMergeNotification> Notifications { get; }
 
 		public static MergeResult<TValue> Create<TValue, TFrom>(MergeResult<TFrom> other) where TFrom : TValue
-			=> new((TValue)other.Value, other.Notifications);
+			=> new(other.Value, other.Notifications);
 
 		public static MergeResult<TValue> Create<TValue>(TValue value)
 			=> new(value, ImmutableArray<IProjectMergeNotification>.Empty);
