@@ -131,7 +131,7 @@ public sealed class BorderStyleLineStyleValue : ISyntaxPropertyValue<BorderLineS
         {
             HorizontalBorderSyntaxAnnotation h => ResolveHorizontal(h),
             VerticalBorderSyntaxAnnotation v => ResolveVertical(v),
-            _ => (BorderLineStyle?)null,
+            _ => null,
         };
 
         // Falls back to the container's value only when neither neighbouring cell defines this

@@ -115,7 +115,7 @@ public sealed class BorderStyleThicknessValue : ISyntaxPropertyValue<double>
         {
             HorizontalBorderSyntaxAnnotation h => ResolveHorizontal(h),
             VerticalBorderSyntaxAnnotation v => ResolveVertical(v),
-            _ => (double?)null,
+            _ => null,
         };
 
         // A null result, meaning no neighbour defines the border, defers to the container's

@@ -87,7 +87,7 @@ public sealed class BorderStyleVisibilityValue : ISyntaxPropertyValue<bool>
         {
             HorizontalBorderSyntaxAnnotation h => ResolveHorizontal(h),
             VerticalBorderSyntaxAnnotation v => ResolveVertical(v),
-            _ => (bool?)null,
+            _ => null,
         };
 
         // Null means neither neighbour defines the border, so the container's visibility applies.

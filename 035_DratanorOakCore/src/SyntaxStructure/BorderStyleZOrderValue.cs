@@ -121,7 +121,7 @@ public sealed class BorderStyleZOrderValue : ISyntaxPropertyValue<int>
         {
             HorizontalBorderSyntaxAnnotation h => ResolveHorizontal(h),
             VerticalBorderSyntaxAnnotation v => ResolveVertical(v),
-            _ => (int?)null,
+            _ => null,
         };
 
         // Only a border that neither neighbour defines falls back to the container's drawing

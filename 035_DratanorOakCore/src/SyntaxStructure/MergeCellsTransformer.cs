@@ -478,7 +478,7 @@ public sealed class MergeCellsTransformer : ISyntaxTreeTransformer
                     toPoint =
                         new DataPointKey((StructureDimensionKey) currentCategoryKey, null);
                     var connector = new SyntaxNode(new ConnectorAuxiliaryAnnotation(producer, autoKey,
-                        (DataPointKey)previousCategory, (DataPointKey)toPoint, chartDirection));
+                        previousCategory, toPoint, chartDirection));
                     var currentPath = plotCrossNodePath.TraverseFakeChild(connector);
                     bool visibility = propertyResolver.ResolveValue<bool, VisibilityProperty>(currentPath);
                     if (visibility)

@@ -54,7 +54,7 @@ namespace Dratanor.Oak.Core.SyntaxStructure
             {
                 // When stored data lacks member 0, the flag is read as true, which selects the
                 // absolute-sum calculation.
-                message.SetMigrationDefaultValue(0u, (object)true);
+                message.SetMigrationDefaultValue(0u, true);
             }
         }
     }

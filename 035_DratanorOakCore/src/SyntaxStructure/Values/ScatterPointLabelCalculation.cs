@@ -18,7 +18,7 @@ public sealed class ScatterPointLabelCalculation : ILabelCalculation
         if( scatterDatapointPath is null ) return Text.Empty;
 
         var mode = scatterDatapointPath.Annotation.Label;
-        var label = DataPointer.GetData((ISyntaxNodePath)path, ambientContext, mode);
+        var label = DataPointer.GetData(path, ambientContext, mode);
 
         // Missing data gives empty text rather than null.
         if( label is null ) return Text.Empty;
