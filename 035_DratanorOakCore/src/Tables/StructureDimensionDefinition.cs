@@ -139,14 +139,14 @@ public sealed class StructureDimensionDefinition(
 			{
 				// An empty Maybe becomes null, which means no custom name.
 				var oldCustomName = message.GetMemberValue<Maybe<string>>(3).GetValueOrDefault();
-				message.OverwriteValue(6, (object?)oldCustomName);
+				message.OverwriteValue(6, oldCustomName);
 			}
 			if (message.IsExplicitlySet(5) && !message.IsExplicitlySet(7))
 			{
 				var visibility = message.GetMemberValue<DimensionVisibility>(5);
 				// Only Visible maps to true; every other old visibility value becomes false rather
 				// than null.
-				message.OverwriteValue(7, (object?)(visibility == DimensionVisibility.Visible));
+				message.OverwriteValue(7, visibility == DimensionVisibility.Visible);
 			}
 		}
 	}
