@@ -52,9 +52,7 @@ public static class CrossPlotModule
 					{
 						if (p.Annotation.PlotKind == crossAnnotation.PlotKind)
 						{
-							// The cast makes the comparison nullable, so a plot with no value axis
-							// key can match a cross with none.
-							if (p.Annotation.ValueAxisConfiguration.ValueAxisKey == (ValueAxisKey?)crossAnnotation.ValueAxisKey)
+							if (p.Annotation.ValueAxisConfiguration.ValueAxisKey == crossAnnotation.ValueAxisKey)
 							{
 								var vK = p.GetPlotVectorKey();
 								if (vK == null && crossAnnotation.VectorKey == null)
