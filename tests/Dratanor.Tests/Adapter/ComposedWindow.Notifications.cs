@@ -36,7 +36,7 @@ internal sealed partial class ComposedWindow
         Container.Register<IGlobalUIManager, PowerPointGlobalUIManager>(Lifestyle.Singleton);
         Container.RegisterInstance(_hostApplication = FakeHost.Create<IApplication>(("ActiveWindowChanged", _activeWindowChanged.Get())));
         var binder = FakeHost.Create<IWindowBinder>(("Window", Window),
-            ("UIHandler", (Func<IUIHandler>)Get<IUIHandler>), ("Commands", (Func<IStatefulCommandHandlerContainer>)(() => Commands)));
+            ("UIHandler", (Func<IUIHandler>)Get<IUIHandler>), ("Commands", () => Commands));
         Container.RegisterInstance(FakeHost.Create<ISessionBinderManager>(("FindWindowBinder", (Func<object, IWindowBinder>)(w => w == Host.Window ? binder : null))));
         FakeHost.Of(Get<IApplicationStateManager>()).Members["UiStateChanged"] = Observable.Never<ApplicationStateUiOperation>();
         Get<IGlobalUIManager>().Initialize();

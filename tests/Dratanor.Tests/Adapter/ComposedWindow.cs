@@ -85,7 +85,7 @@ internal sealed partial class ComposedWindow : IDisposable
         Selection = new SelectionPipeline(Pipeline, Inspector, new ApplicationLogger());
         State = new BehaviorSubject<ApplicationState>(Licensed(capabilities));
         Session = FakeHost.Create<ISession>(("Pipeline", Pipeline), ("ResultInspector", Inspector), ("History", History),
-            ("Project", (Func<Project>)(() => Pipeline.LastResult.Project)), ("Windows", FakeHost.Create<IWindowCollection>()));
+            ("Project", () => Pipeline.LastResult.Project), ("Windows", FakeHost.Create<IWindowCollection>()));
 
         // The composition's lists of handlers, and the services they are built over.
         Container.Options.DefaultScopedLifestyle = ScopedLifestyle.Flowing;
@@ -110,7 +110,7 @@ internal sealed partial class ComposedWindow : IDisposable
         Container.Register<IRuntimeConfigurationSource, RuntimeConfiguration>(Lifestyle.Singleton);
         Container.Register<IKeyValueStore, IntegrationTestKeyValueStore>(Lifestyle.Singleton);
         Container.RegisterInstance<IApplicationStateManager>(FakeHost.Create<IApplicationStateManager>(
-            ("State", (Func<ApplicationState>)(() => State.Value)), ("StateChanged", State.AsObservable())));
+            ("State", () => State.Value), ("StateChanged", State.AsObservable())));
         Container.Register<ILicenseCapabilityEvaluatorFactory, LicenseCapabilityEvaluatorFactory>(Lifestyle.Scoped);
         Container.Register<IMetricsTracker, EmptyMetricsTracker>(Lifestyle.Singleton);
         Container.Register<IProgressRecorder, ProgressHandler>(Lifestyle.Singleton);

@@ -21,7 +21,7 @@ public sealed class ExportTests
     private static (ITags Tags, List<string> Names) Tags(params string[] names)
     {
         var list = names.ToList();
-        var tags = FakeHost.Create<ITags>(("Count", (Func<int>)(() => list.Count)),
+        var tags = FakeHost.Create<ITags>(("Count", () => list.Count),
             ("GetNameByIndex", (Func<int, string>)(i => list[i])),
             ("DeleteByName", (Action<string>)(n => list.Remove(n))));
         return (tags, list);
@@ -29,16 +29,16 @@ public sealed class ExportTests
 
     private IPresentation Presentation(string name, IEnumerable<ISlide> slides, ITags tags) =>
         FakeHost.Create<IPresentation>(("Tags", tags),
-            ("Slides", FakeHost.Create<ISlideCollection>(("GetEnumerator", (Func<IEnumerator<ISlide>>)(() => slides.GetEnumerator())))),
+            ("Slides", FakeHost.Create<ISlideCollection>(("GetEnumerator", () => slides.GetEnumerator()))),
             ("SaveCopyAs", (Action<string>)(path => { _calls.Add($"{name} saved"); File.WriteAllText(path, name); })),
             ("SavePdfCopyAs", (Action<string>)(path => _calls.Add($"{name} PDF {Path.GetFileName(path)}"))),
-            ("Close", (Action)(() => _calls.Add($"{name} closed"))));
+            ("Close", () => _calls.Add($"{name} closed")));
 
     private ISlide Slide(string name, ITags slideTags, ITags shapeTags) =>
         FakeHost.Create<ISlide>(("Tags", slideTags),
-            ("Shapes", FakeHost.Create<IObjectCollection>(("GetEnumerator", (Func<IEnumerator<IObject>>)(() =>
-                new[] { FakeHost.Create<IObject>(("Tags", shapeTags)) }.AsEnumerable().GetEnumerator())))),
-            ("Delete", (Action)(() => _calls.Add($"{name} deleted"))));
+            ("Shapes", FakeHost.Create<IObjectCollection>(("GetEnumerator", () =>
+                new[] { FakeHost.Create<IObject>(("Tags", shapeTags)) }.AsEnumerable().GetEnumerator()))),
+            ("Delete", () => _calls.Add($"{name} deleted")));
 
     private PresentationExport Export(IPresentation copy, List<string> openedPaths, List<double> progress)
     {
@@ -50,7 +50,7 @@ public sealed class ExportTests
         })));
         var recording = FakeHost.Create<IProgressRecording>(("Report", (Action<ProgressState>)(p => progress.Add(p.Progress))));
         return new PresentationExport(FakeHost.Create<IApplication>(("Presentations", presentations)), new BakingOven(), _fileSystem,
-            FakeHost.Create<IProgressRecorder>(("Record", (Func<IProgressRecording>)(() => recording))));
+            FakeHost.Create<IProgressRecorder>(("Record", () => recording)));
     }
 
     [Fact]

@@ -24,14 +24,14 @@ internal sealed class HostWindow
             var inRange = ((int[])indices).Select(i => hostShapes[i - 1]).ToList();
             return FakeHost.Create<PPT.ShapeRange>(("Item", inRange), ("Count", inRange), ("Parent", slide),
                 ("Select", (Action<MSO.MsoTriState>)(_ => { _selected.Clear(); _selected.AddRange(inRange); })),
-                ("Delete", (Action)(() => { hostShapes.RemoveAll(inRange.Contains); _selected.RemoveAll(inRange.Contains); })));
+                ("Delete", () => { hostShapes.RemoveAll(inRange.Contains); _selected.RemoveAll(inRange.Contains); }));
         });
         Deck = new HostDeck(slide);
         var pane = FakeHost.Create<PPT.Pane>(("ViewType", (PPT.PpViewType)SlideView));
         var selection = FakeHost.Create<PPT.Selection>(
-            ("Type", (Func<PPT.PpSelectionType>)(() => (PPT.PpSelectionType)(_selected.Count == 0 ? SlidesSelected : ShapesSelected))),
-            ("SlideRange", (Func<PPT.SlideRange>)(() => FakeHost.Create<PPT.SlideRange>(("Item", new List<PPT.Slide> { slide }), ("Count", 1)))),
-            ("ShapeRange", (Func<PPT.ShapeRange>)(() => FakeHost.Create<PPT.ShapeRange>(("Item", _selected.ToList()), ("Count", _selected.Count), ("Parent", slide)))),
+            ("Type", () => (PPT.PpSelectionType)(_selected.Count == 0 ? SlidesSelected : ShapesSelected)),
+            ("SlideRange", () => FakeHost.Create<PPT.SlideRange>(("Item", new List<PPT.Slide> { slide }), ("Count", 1))),
+            ("ShapeRange", () => FakeHost.Create<PPT.ShapeRange>(("Item", _selected.ToList()), ("Count", _selected.Count), ("Parent", slide))),
             ("Unselect", (Action)_selected.Clear));
         var host = FakeHost.Create<PPT.DocumentWindow>(("HWND", 4711), ("Selection", selection), ("ActivePane", pane),
             ("Panes", FakeHost.Create<PPT.Panes>(("Item", new List<PPT.Pane> { pane }), ("Count", 1))),

@@ -46,7 +46,7 @@ public sealed class InsertGroupTests
         {
             var factory = (IRibbonButtonFactory)Activator.CreateInstance(typeof(TFactory),
                 typeof(TFactory).GetConstructors().Single().GetParameters().Select(x => x.ParameterType == typeof(IElementIdProvider<IIdentifiableElementFactory>)
-                    ? new ElementIdProvider() : (object)Composed.Container.GetInstance(x.ParameterType)).ToArray());
+                    ? new ElementIdProvider() : Composed.Container.GetInstance(x.ParameterType)).ToArray());
             var button = factory.Create(new StatefulCommandOfficeActionFactory(Composed.Commands));
             Assert.True(button.Enabled);
             button.Click();

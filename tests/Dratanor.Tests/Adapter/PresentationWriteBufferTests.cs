@@ -16,7 +16,7 @@ public sealed class PresentationWriteBufferTests
     {
         var states = new Subject<PresentationEditState>();
         using var buffer = new PresentationWriteBuffer(FakeHost.Create<IPresentation>(
-            ("PresentationEditStateChanged", (IObservable<PresentationEditState>)states)));
+            ("PresentationEditStateChanged", states)));
         var written = 0;
 
         buffer.Write(() => written++);

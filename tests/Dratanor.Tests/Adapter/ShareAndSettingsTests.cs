@@ -153,14 +153,14 @@ public sealed class ShareAndSettingsTests : IDisposable
         foreach (var slide in copy.Slides)
             FakeHost.Of(slide).Members["Delete"] = (Action)(() => copy.Slides.Remove(slide));
         SavesItsSlides(copy.Host, copy.Slides);
-        FakeHost.Of(copy.Host).Members["Close"] = (Action)(() => { });
+        FakeHost.Of(copy.Host).Members["Close"] = () => { };
         copySlides = copy.Slides;
         FakeHost.Of(deck.HostApplication.Presentations).Members["Open"] =
             (Func<string, MSO.MsoTriState, MSO.MsoTriState, MSO.MsoTriState, PPT.Presentation>)((_, _, _, _) => copy.Host);
 
         // The second slide is the one selected.
         FakeHost.Of(deck.Windows.Single().Selection).Members["SlideRange"] =
-            (Func<PPT.SlideRange>)(() => FakeHost.Create<PPT.SlideRange>(("Item", new List<PPT.Slide> { second }), ("Count", 1)));
+            () => FakeHost.Create<PPT.SlideRange>(("Item", new List<PPT.Slide> { second }), ("Count", 1));
         window.Host.Window.Unselect();
 
         var container = window.Container;

@@ -37,7 +37,7 @@ public class MaybeTests
 
         Assert.Equal("go!", new Maybe<string>("go").PipeMaybe(shout).Value);
         Assert.Equal(1, calls);
-        Assert.False(((object)"text").As<Uri>().HasValue);
+        Assert.False("text".As<Uri>().HasValue);
         Assert.Throws<ArgumentNullException>(() => new Maybe<string>(null));
     }
 }

@@ -48,7 +48,7 @@ public class RibbonTests
         var refreshed = new List<string>();
         var ui = FakeHost.Create<MSO.IRibbonUI>(("InvalidateControl", (Action<string>)refreshed.Add));
 
-        var xml = ((MSO.IRibbonExtensibility)ribbon).GetCustomUI("Microsoft.PowerPoint.Presentation");
+        var xml = ribbon.GetCustomUI("Microsoft.PowerPoint.Presentation");
         _buttonInvalidated.OnNext("Early");
         ribbon.RibbonLoaded(ui);
         _buttonInvalidated.OnNext("Swap");

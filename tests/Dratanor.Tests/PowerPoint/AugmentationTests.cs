@@ -48,7 +48,7 @@ internal sealed class HostDeck : IWin32Api, IMachineIdentification
             ("Windows", FakeHost.Create<PPT.DocumentWindows>(("Item", Windows), ("Count", Windows))),
             ("Guides", Empty<PPT.Guides>()), ("ExtraColors", Empty<PPT.ExtraColors>()), ("SectionProperties", Empty<PPT.SectionProperties>()),
             ("PageSetup", FakeHost.Create<PPT.PageSetup>(("SlideWidth", 960f), ("SlideHeight", 540f))),
-            ("Final", (Func<bool>)(() => Final)),
+            ("Final", () => Final),
             ("Tags", HostTags(Tags)));
         var application = FakeHost.Create<PPT.Application>(
             ("ActiveWindow", (Func<PPT.DocumentWindow>)(() => throw new System.Runtime.InteropServices.COMException("No window."))),
@@ -58,7 +58,7 @@ internal sealed class HostDeck : IWin32Api, IMachineIdentification
         var core = new ApplicationServices(Services, Services, Services, Services).Start(application);
         // The collection's constructor is internal: the application that calls it needs a WPF dispatcher.
         Presentations = (PresentationCollection)Activator.CreateInstance(typeof(PresentationCollection), BindingFlags.Instance | BindingFlags.NonPublic, null,
-            new object[] { (Func<Dratanor.PowerPoint.IPresentationCollection>)(() => core.Presentations), Services, this, this }, null);
+            new object[] { () => core.Presentations, Services, this, this }, null);
         Presentation = (Presentation)Presentations.Single();
     }
 

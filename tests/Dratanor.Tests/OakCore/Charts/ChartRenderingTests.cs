@@ -153,7 +153,7 @@ public sealed class ChartRenderingTests
         var definition = ClusteredColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromColor(s_blue)), UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique));
         // A visible value axis on the left, its steps automatic.
         var axis = ValueAxisSettings.CreateDefault(Position.Left).WithKey(ValueAxisKey.CreateUnique());
-        return (ClusteredColumnPlotDefinition)definition.WithKey(PlotDefinitionKey.CreateUnique()).WithValueAxisSettings([axis]).WithSeries(table.Series(axis.Key));
+        return definition.WithKey(PlotDefinitionKey.CreateUnique()).WithValueAxisSettings([axis]).WithSeries(table.Series(axis.Key));
     }
 
     [Fact]
