@@ -22,7 +22,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.UI.Interaction
         private Point CalculateEllipseEdgePoint(double angle, Rect boundingBox)
         {
             // convert to radians
-            var radians = 0.017453292519943295d * angle;
+            var radians = Dratanor.Library.MathUtility.DegToRad * angle;
 
             // ellipse in polar form: r = AB / sqrt((A sin(t))^2 + (B cos(t))^2)  where angle is t, A half width, B half height
             // https://math.stackexchange.com/a/432600
