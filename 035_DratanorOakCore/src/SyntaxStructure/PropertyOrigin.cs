@@ -31,7 +31,7 @@ public readonly struct PropertyOrigin : IComparable<PropertyOrigin>, IEquatable<
         0 => "Default",
         1 => "StaticFormatting",
         2 => "Modifier",
-        2147483647 => "Everything",
+        int.MaxValue => "Everything",
         _ => $"Unknown (level: {_level})"
     };
 
