@@ -92,8 +92,8 @@ namespace Dratanor.Communication.Service
             }
             catch
             {
-                Cleanup();
                 _open.CompareExchangeTo(false);
+                Cleanup();
                 throw;
             }
         }
