@@ -6,8 +6,7 @@ namespace Dratanor.Excel.Augmentation
     public static class CellValueCollectionExtensions
     {
         /// <summary>
-        /// Returns true as soon as any single cell is null or empty, not only when all of them are;
-        /// a grid with no cells returns false.
+        /// Returns true only when every cell is null or empty; a grid with no cells returns true.
         /// </summary>
         public static bool IsEmpty(this CellValueCollection self)
         {
@@ -15,11 +14,11 @@ namespace Dratanor.Excel.Augmentation
             {
                 for (int r = 0; r < self.RowCount; r++)
                 {
-                    if (CellValueCollection.IsNullOrEmpty(self.GetValue(c, r)))
-                        return true;
+                    if (!CellValueCollection.IsNullOrEmpty(self.GetValue(c, r)))
+                        return false;
                 }
             }
-            return false;
+            return true;
         }
     }
 }

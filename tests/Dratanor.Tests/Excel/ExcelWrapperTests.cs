@@ -61,4 +61,18 @@ public class ExcelWrapperTests
         Assert.Equal((255, 0, 0), (red.R, red.G, red.B));
         Assert.Null(workbook.Names.Item("Mixed").RefersToRange.Font.Color);
     }
+
+    [Fact]
+    public void ARangeWithOneBlankCellAmongFilledOnesIsNotEmpty()
+    {
+        var values = (object[,])Array.CreateInstance(typeof(object), new[] { 2, 2 }, new[] { 1, 1 });
+        values[1, 1] = "North";
+        values[1, 2] = 42.0;
+        values[2, 1] = "South";
+        var cells = FakeHost.Create<XL.Range>(("Value2", values),
+            ("Columns", FakeHost.Create<XL.Range>(("Count", 2))), ("Rows", FakeHost.Create<XL.Range>(("Count", 2))));
+        var workbook = OpenWorkbook((book, _) => new[] { FakeHost.Create<XL.Name>(("Name", "Sales"), ("Parent", book), ("RefersToRange", cells)) });
+
+        Assert.False(workbook.Names.Item("Sales").RefersToRange.IsEmpty());
+    }
 }
