@@ -42,12 +42,12 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior
 
         private bool CanPaste(Parameters input)
         {
-            // Grunt content needs both the capability and the switch; Excel content needs only the
+            // Excel content needs both the capability and the switch; Grunt content needs only the
             // capability; anything else is never pasteable.
             return input.Content switch
             {
-                ClipboardContent.Grunt => input.AllowCreate && input.PasteAsGrunt,
-                ClipboardContent.Excel => input.AllowCreate,
+                ClipboardContent.Grunt => input.AllowCreate,
+                ClipboardContent.Excel => input.AllowCreate && input.PasteAsGrunt,
                 _ => false
             };
         }

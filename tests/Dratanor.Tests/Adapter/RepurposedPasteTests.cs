@@ -3,9 +3,12 @@ using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.NumberFormatting;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.Behavior.Repurposing;
+using Dratanor.Grunt.OutputAdapters.PowerPoint.Commands;
+using Dratanor.Library;
 using Dratanor.Oak.Core;
 using Dratanor.Oak.Core.CalcEngine;
 using Dratanor.Oak.Core.Commands;
+using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.IO;
 using Dratanor.Oak.Core.Modification;
@@ -53,6 +56,27 @@ public sealed class RepurposedPasteTests
         var cells = new TableObjectTabular(window.Inspector.FindPageObjectResult<TableObjectResult>(table.Key)!);
         Assert.Equal(["North", "42"], [cells.GetCell(1, 0).Content.ToPlainText(), cells.GetCell(1, 1).Content.ToPlainText()]);
         Assert.Equal(1, window.History.CurrentCount);
+    }
+
+    [Fact]
+    public async Task With_Paste_as_Grunt_turned_off_a_range_from_Excel_is_left_to_PowerPoint_and_the_add_ins_own_objects_still_paste()
+    {
+        // The clipboard is read once, when the window's commands are made.
+        async Task<bool> CanPasteWithTheSwitchOff(string format, byte[] data)
+        {
+            using var window = new ComposedWindow(Licence);
+            // The add-in loads the stored switches at start.
+            await ((IPreloadable)window.Get<IRuntimeConfigurationSource>()).Preload(CancellationToken.None);
+            window.Clipboard.Formats[format] = data;
+            var paste = window.Commands.Bake(new PasteRepurposedOfficeCommand());
+            Assert.True(paste.CanExecute());
+
+            window.Commands.Bake(new ToggleExcelPastingOverriddenCommand()).Execute();
+            return paste.CanExecute();
+        }
+
+        Assert.False(await CanPasteWithTheSwitchOff("Link", System.Text.Encoding.Latin1.GetBytes("Excel\0C:\\Reports\\[Sales.xlsx]Sales\0R1C1:R2C2\0\0")));
+        Assert.True(await CanPasteWithTheSwitchOff(GruntClipboardDataContainer.GruntDataFormat, [1]));
     }
 
     [Fact]
