@@ -453,6 +453,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
                 case Oak.Core.Chart.PlotType.ClusteredBarWithLine:
                 case Oak.Core.Chart.PlotType.StackedBar:
                 case Oak.Core.Chart.PlotType.StackedBarWithLine:
+                case Oak.Core.Chart.PlotType.Stacked100Bar:
                     return true;
                 default:
                     return false;

@@ -1,11 +1,19 @@
 using System.Collections;
 using Dratanor.Data.DataServices;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Elements.Primitives;
 using Dratanor.Foundation;
 using Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Modification.Styling;
+using Dratanor.Office.Augmentation;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Tests.PowerPoint;
+using Dratanor.WebApi.Models;
+using SimpleInjector;
 using Xunit;
+using AxisGroup = Dratanor.PowerPoint.AxisGroup;
+using AxisType = Dratanor.PowerPoint.AxisType;
 
 namespace Dratanor.Tests.Adapter;
 
@@ -127,5 +135,35 @@ public class ChartDataConverterTests
                 ["A", "10", "1", "", "A"]
             ],
             Cells(service));
+    }
+
+    [Fact]
+    public void A_stacked_100_percent_bar_charts_value_axis_settings_land_on_its_bottom_value_axis()
+    {
+        using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
+        // The converter as 004's PowerPointCompositionRegistrator registers it.
+        window.Container.Register<IChartConverter, ChartConverter>(Lifestyle.Scoped);
+        var series = new[] { Sery("Sales", [10.0, 20.0], ["Q1", "Q2"]), Sery("Costs", [5.0, 15.0], ["Q1", "Q2"]) };
+        foreach (var sery in series)
+        {
+            FakeHost.Of(sery).Members["ChartType"] = ChartType.xlBarStacked100;
+            FakeHost.Of(sery).Members["Format"] = FakeHost.Create<IChartFormat>(("Fill", FakeHost.Create<IFillFormat>()));
+            FakeHost.Of(sery).Members["Points"] = FakeHost.Create<IPointCollection>(
+                ("GetEnumerator", (Func<IEnumerator<IPoint>>)(() => Enumerable.Empty<IPoint>().GetEnumerator())));
+        }
+        // The source's value axis shows no tick labels and no line.
+        var valueAxis = FakeHost.Create<IAxis>();
+        var chart = FakeHost.Create<IChart>(("ChartType", ChartType.xlBarStacked100), ("SeriesCollection", new Series(series)),
+            ("Axes", FakeHost.Create<IAxisCollection>(("GetAxis", (Func<AxisType, AxisGroup, IAxis?>)((type, group) =>
+                group != AxisGroup.Primary ? null : type == AxisType.Value ? valueAxis : FakeHost.Create<IAxis>())))),
+            ("ChartArea", FakeHost.Create<IChartArea>()),
+            ("PlotArea", FakeHost.Create<IPlotArea>(("InsideWidth", 300.0), ("InsideHeight", 200.0))));
+
+        var (converted, _) = window.Get<IChartConverter>().Convert(chart);
+
+        var plot = (IStaticStylePlotDefinition)converted.Structure.PlotDefinition;
+        var bottom = Assert.Single(converted.Structure.PlotDefinition.ValueAxisSettings, x => x.Position == Position.Bottom);
+        Assert.Contains(plot.Style.Visibility.Customizations, x => x.Target.Equals(new ValueAxisLabelCustomizationTarget(bottom.Key)) && !x.Value);
     }
 }
