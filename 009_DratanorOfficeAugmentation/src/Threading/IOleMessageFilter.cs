@@ -18,14 +18,14 @@ namespace Dratanor.Office.Augmentation.Threading
         [MethodImpl(MethodImplOptions.PreserveSig)]
         Int32 HandleInComingCall(Int32 dwCallType, IntPtr hTaskCaller, Int32 dwTickCount, IntPtr lpInterfaceInfo);
 
-        [MethodImpl(MethodImplOptions.PreserveSig)]
-        Int32 MessagePending(IntPtr hTaskCallee, Int32 dwTickCount, Int32 dwPendingType);
-
         /// <summary>
         /// Called when the server rejects a call as busy; the returned value tells COM whether and
         /// when to retry.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
         Int32 RetryRejectedCall(IntPtr hTaskCallee, Int32 dwTickCount, Int32 dwRejectType);
+
+        [MethodImpl(MethodImplOptions.PreserveSig)]
+        Int32 MessagePending(IntPtr hTaskCallee, Int32 dwTickCount, Int32 dwPendingType);
     }
 }
