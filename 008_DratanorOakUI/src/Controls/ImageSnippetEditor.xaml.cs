@@ -215,7 +215,7 @@ namespace Dratanor.Oak.UI.Controls {
                     break;
                 // A marker is added on any click, whatever the drag size.
                 case ToolType.NumberCounter:
-                    ImageSnippet = ImageSnippet.AddOperation(new NumberCounterEdit(_selectionArea, imageEditArea));
+                    ImageSnippet = ImageSnippet.AddOperation(new NumberCounterEdit(_selectionArea, imageEditArea, overlayCanvas.ActualWidth / ImageSnippet.Image.Width));
                     break;
             }
         }

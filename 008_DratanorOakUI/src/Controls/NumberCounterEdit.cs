@@ -13,12 +13,12 @@ namespace Dratanor.Oak.UI.Controls {
         private Point _screenEditAreaCenter;
         private double _screenEllipseRadius;
 
-        public NumberCounterEdit(Int32Rect screenEditArea, Int32Rect imageEditArea) : base(screenEditArea) {
+        public NumberCounterEdit(Int32Rect screenEditArea, Int32Rect imageEditArea, double screenPerImageScale) : base(screenEditArea) {
             _imageEllipseRadius = 15;
 
-            // The screen radius is scaled by the X ratio alone, so a marker at image X 0 divides
-            // by zero.
-            _screenEllipseRadius = _imageEllipseRadius * (screenEditArea.X / (double)imageEditArea.X);
+            // The screen radius is the image radius in screen units, by the scale the click was
+            // mapped to the image with.
+            _screenEllipseRadius = _imageEllipseRadius * screenPerImageScale;
 
             // The marker centre is the selection origin, which is the click point because a click
             // has no drag.
