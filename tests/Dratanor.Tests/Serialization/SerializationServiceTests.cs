@@ -1,5 +1,6 @@
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
+using Dratanor.Serialization.Serializers;
 using Xunit;
 
 namespace Dratanor.Tests.Serialization;
@@ -204,6 +205,20 @@ public sealed class SerializationServiceTests
         var cut = stream.ToArray()[..(int)(stream.Length / 2)];
 
         Assert.ThrowsAny<Exception>(() => service.Deserialize<Sheet>(factory, new MemoryStream(cut)));
+    }
+
+    [Fact]
+    public void A_ulong_written_by_the_fixed_64_bit_serializer_takes_eight_bytes_and_reads_back()
+    {
+        var factory = new BinarySerializationIOFactory();
+        var serializer = new UInt64AsFixed64Serializer();
+        using var stream = new MemoryStream();
+        using (var writer = factory.CreateWriter(stream))
+            serializer.Write(5ul, writer, null!);
+        stream.Position = 0;
+
+        Assert.Equal(8, stream.Length);
+        Assert.Equal(5ul, serializer.Read(factory.CreateReader(stream), null!).GetValue());
     }
 
     [Fact]
