@@ -38,7 +38,7 @@ namespace Dratanor.Oak.Core.Behavior.HistoryCommands
 			ctx.Run(
 				new ChangePlotDefinitionProcess(command.PlotDefinitionKey,
 					CompositeProcess.Create(
-						new SetSeriesLineThicknessProcess(0, command.Target),
+						new SetStaticLineThicknessProcess(0, command.Target),
 						new SetLabelPlacementProcess(LabelPlacementNone.Instance, labelTarget))
 				));
 		}
