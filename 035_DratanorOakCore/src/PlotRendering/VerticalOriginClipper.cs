@@ -350,8 +350,8 @@ public sealed class VerticalOriginClipper : IOriginClipper
             zOrder + OriginClipper.CutZOrderOffset,
             fill,
             [
-                new Point(bounds.Right, bounds.Top),
-                new Point(bounds.Right, bounds.Bottom),
+                new Point(bounds.Right - endLiftValue, bounds.Top),
+                new Point(bounds.Right - endLiftValue, bounds.Bottom),
                 cut.UpperEnd(),
                 cut.UpperStart()
             ]);
@@ -360,8 +360,8 @@ public sealed class VerticalOriginClipper : IOriginClipper
             zOrder + OriginClipper.CutZOrderOffset + OriginClipper.BehindZOrderOffset,
             fill,
             [
-                new Point(bounds.Right - endLiftValue, bounds.Top),
-                new Point(bounds.Right - endLiftValue, bounds.Bottom),
+                new Point(bounds.Right, bounds.Top),
+                new Point(bounds.Right, bounds.Bottom),
                 cut.UpperEnd(),
                 cut.UpperStart()
             ]);

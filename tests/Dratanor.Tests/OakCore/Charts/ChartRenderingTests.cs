@@ -262,4 +262,19 @@ public sealed class ChartRenderingTests
 
         Assert.Equal(18, Assert.Single(data.Categories[3].Stacklets).Value);
     }
+
+    [Fact]
+    public void A_bar_cut_by_an_axis_break_and_ending_at_the_origin_stops_its_front_fill_short_of_the_origin()
+    {
+        // A bar from x 0 to 100 ending on the origin at 100 (its line 2 thick), across a break from x 40 to 60.
+        var clipper = new VerticalOriginClipper(new PlotGuides(0, 100, 200, new PlotCutAway(40, 60)), 2);
+
+        var artifacts = clipper.RenderClipped(new Rectangle(0, 10, 100, 20), 10, new SolidColorBrush(s_blue), 0, Colors.Black, default).ToArray();
+
+        // The front fills (at the cut's z-order) stop the lift of 1 short of the origin; the fill behind them reaches it.
+        double Right(PathArtifact x) => x.Position.X + x.PathGeometry.Width * x.Scale;
+        var paths = artifacts.OfType<PathArtifact>().ToArray();
+        Assert.Equal(99, paths.Where(x => x.ZOrder == 10 + OriginClipper.CutZOrderOffset).Max(Right), 6);
+        Assert.Equal(100, paths.Where(x => x.ZOrder == 10 + OriginClipper.CutZOrderOffset + OriginClipper.BehindZOrderOffset).Max(Right), 6);
+    }
 }
