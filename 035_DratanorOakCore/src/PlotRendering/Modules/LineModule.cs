@@ -48,9 +48,9 @@ public static class LineModule
                     yield return new(new(start, y), new(rect.Left, y));
                 }
 
-                // A rectangle nested inside an earlier one can move start backwards, e.g. [10,50]
-                // then [20,30] leaves start at 30.
-                start = rect.Right;
+                // A rectangle nested inside an earlier one never moves start backwards, e.g. [10,50]
+                // then [20,30] leaves start at 50.
+                start = Math.Max(start, rect.Right);
             }
 
             // The tolerant compare keeps a tail that ends exactly at the line end despite
@@ -80,7 +80,7 @@ public static class LineModule
                     yield return new(new(start, y), new(rect.Right, y));
                 }
 
-                start = rect.Left;
+                start = Math.Min(start, rect.Left);
             }
 
             if (start.IsGreaterThanOrCloseTo(endPoint.X))
@@ -118,7 +118,7 @@ public static class LineModule
                     yield return new(new(x, start), new(x, rect.Top));
                 }
 
-                start = rect.Bottom;
+                start = Math.Max(start, rect.Bottom);
             }
 
             if (start.IsLessThanOrCloseTo(endPoint.Y))
@@ -144,7 +144,7 @@ public static class LineModule
                     yield return new(new(x, start), new(x, rect.Bottom));
                 }
 
-                start = rect.Top;
+                start = Math.Min(start, rect.Top);
             }
 
             if (start.IsGreaterThanOrCloseTo(endPoint.Y))

@@ -37,6 +37,22 @@ public sealed class ChartLayoutTests
     }
 
     [Fact]
+    public void A_line_split_by_the_line_module_stays_clear_of_a_track_that_holds_a_shorter_one()
+    {
+        // A line along y = 10 from x 0 to 100 crosses a level difference track from x 20 to 80 and, within it, a
+        // shorter one from x 40 to 50.
+        var longTrack = new LevelDifferenceTrackMapElement(new Point(20, 0), new Point(80, 0), 0, Colors.Black, 2, new VerticalPlacementInfo(10, VerticalAnchorPoint.Middle));
+        var shortTrack = new LevelDifferenceTrackMapElement(new Point(40, 0), new Point(50, 0), 0, Colors.Black, 2, new VerticalPlacementInfo(10, VerticalAnchorPoint.Middle));
+
+        var pieces = LineModule.LineSegmentSplitByCollisionsHorizontal(
+            new LineSegment(new Point(0, 10), new Point(100, 10)), PlotArrangeMap.Create([longTrack, shortTrack])).ToArray();
+
+        // No piece of the line runs over the longer track (x 20 to 80).
+        Assert.All(pieces, piece => Assert.True(piece.EndPoint.X < 20 || piece.StartPoint.X > 80, $"{piece.StartPoint.X} to {piece.EndPoint.X}"));
+        Assert.Equal(2, pieces.Length);
+    }
+
+    [Fact]
     public void A_vertical_growth_rate_line_is_pushed_past_the_rightmost_area_point_by_its_margin()
     {
         // A bar area's right edge runs from (50, 0) to (70, 100), bulging out to (80, 50) between them.
