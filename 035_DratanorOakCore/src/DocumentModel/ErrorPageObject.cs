@@ -75,8 +75,8 @@ public sealed class ErrorPageObject : IPageObject, IEquatable<ErrorPageObject>
     }
 
     /// <summary>
-    /// Position is hashed exactly while Equals uses IsCloseTo, so objects that are equal may still
-    /// hash differently.
+    /// Position is left out because Equals compares it with IsCloseTo, so objects that are equal
+    /// hash alike.
     /// </summary>
     public override int GetHashCode()
     {
@@ -84,7 +84,6 @@ public sealed class ErrorPageObject : IPageObject, IEquatable<ErrorPageObject>
         hashCode.Add(Key);
         hashCode.Add(LocalizationInfo);
         hashCode.Add(Message);
-        hashCode.Add(Position);
 
         return hashCode.ToHashCode();
     }

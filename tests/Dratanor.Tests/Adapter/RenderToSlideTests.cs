@@ -16,6 +16,7 @@ using Dratanor.Oak.Core.Configuration;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Environment;
 using Dratanor.Oak.Core.IO;
+using Dratanor.Oak.Core.NotificationSystem;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Rendering;
@@ -176,5 +177,16 @@ public sealed class RenderToSlideTests
         Assert.Equal(CustomPositionDefinition.Create(30, 40, 200, 100), error.Position);
         Assert.Empty(host.Pictures);
         Assert.Equal((30f, 40f), ((float)FakeHost.Of(shape).Members["Left"], (float)FakeHost.Of(shape).Members["Top"]));
+    }
+
+    [Fact]
+    public void Error_objects_at_positions_close_to_each_other_are_one_key_in_a_hash_set()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var first = ErrorPageObject.Create(key, CustomPositionDefinition.Create(30, 40, 200, 100), new DataErrorPageObjectNotification(), null);
+        var second = ErrorPageObject.Create(key, CustomPositionDefinition.Create(Math.BitIncrement(30.0), 40, 200, 100), new DataErrorPageObjectNotification(), null);
+
+        Assert.Equal(first, second);
+        Assert.Single(new HashSet<ErrorPageObject> { first, second });
     }
 }
