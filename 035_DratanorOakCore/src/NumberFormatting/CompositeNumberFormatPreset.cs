@@ -77,12 +77,13 @@ public sealed class CompositeNumberFormatPreset : INumberFormatPreset
   }
 
   /// <summary>
-  /// A constant hash keeps equal presets in the same bucket even across the two preset types that
-  /// can compare equal, at the cost of every preset colliding in hashed collections.
+  /// The same constant hash as NumberFormatPreset keeps equal presets in the same bucket even across
+  /// the two preset types that can compare equal, at the cost of every preset colliding in hashed
+  /// collections.
   /// </summary>
   public override int GetHashCode()
   {
-    return -277312231;
+    return -867387831;
   }
 
   public string Preview(double value)

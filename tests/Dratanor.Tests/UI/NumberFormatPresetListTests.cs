@@ -1,4 +1,5 @@
 using System.Globalization;
+using Dratanor.Data.NumberFormatting;
 using Dratanor.Oak.Core.NumberFormatting;
 using Dratanor.Oak.UI.ViewModels.ToolboxEdits.Properties;
 using Xunit;
@@ -26,5 +27,15 @@ public class NumberFormatPresetListTests
         {
             CultureInfo.CurrentCulture = culture;
         }
+    }
+
+    [Fact]
+    public void ACustomPresetWithANamedPresetsFormatIsOneKeyWithItInAHashSet()
+    {
+        var named = new NumberFormatPreset("Percent", "0.0%");
+        var custom = new CompositeNumberFormatPreset((CompositeNumberFormat)named.NumberFormat);
+
+        Assert.True(custom.Equals(named));
+        Assert.Single(new HashSet<INumberFormatPreset> { named, custom });
     }
 }
