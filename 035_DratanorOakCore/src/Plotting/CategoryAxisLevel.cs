@@ -47,6 +47,10 @@ public sealed class CategoryAxisLevel : IAxisLevel, IEquatable<IAxisLevel>, IEqu
     public sealed class Serializer : CompositeSerializer<CategoryAxisLevel>
     {
         /// <inheritdoc />
-        protected override void Configure() => SkipConstructor = true;
+        protected override void Configure()
+        {
+            SkipConstructor = true;
+            RegisterMember<int>(0, nameof(Level));
+        }
     }
 }

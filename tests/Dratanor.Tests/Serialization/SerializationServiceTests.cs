@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.Plotting;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using Dratanor.Serialization.Serializers;
@@ -228,5 +229,23 @@ public sealed class SerializationServiceTests
         _ = new SerializationService(new Provider(model));
 
         Assert.ThrowsAny<Exception>(() => model.Register<Circle.Serializer>());
+    }
+
+    // Composed as the add-in's composition registrator does it.
+    private static SerializationService ComposedService()
+    {
+        var analyser = new Dratanor.Oak.Core.Serialization.GruntTypeAnalyser();
+        return new SerializationService(new Dratanor.Oak.Core.Serialization.DratanorTypeModelRegistrator(
+            new Dratanor.Oak.Core.Serialization.RootTypeModelProvider(new TypeModel(analyser)), analyser, []));
+    }
+
+    [Fact]
+    public void A_category_axis_level_below_the_top_is_read_back_at_its_level()
+    {
+        var service = ComposedService();
+
+        var read = RoundTrip(service, new BinarySerializationIOFactory(), CategoryAxisLevel.Create(2));
+
+        Assert.Equal(CategoryAxisLevel.Create(2), read);
     }
 }
