@@ -130,12 +130,12 @@ public sealed class FontColorFromDataValue : IFontColorValue
 	public class Serializer : CompositeSerializer<FontColorFromDataValue>
 	{
 		/// <summary>
-		/// No members are registered, so the black flag is not stored and is left at false after
-		/// loading.
+		/// The black flag is stored at member id 0; data saved without it loads the flag as false.
 		/// </summary>
 		protected override void Configure()
 		{
 			SkipConstructor = true;
+			RegisterMember<bool>(0U, "_blackIsHighContrast");
 		}
 	}
 }

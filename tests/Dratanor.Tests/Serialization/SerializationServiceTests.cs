@@ -1,7 +1,17 @@
+using Dratanor.Data.Infrastructure;
+using Dratanor.Oak.Core.Modification;
+using Dratanor.Oak.Core.Modification.Modifiers;
 using Dratanor.Oak.Core.Plotting;
+using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.SyntaxStructure.Annotations;
+using Dratanor.Oak.Core.SyntaxStructure.Properties;
+using Dratanor.Oak.Core.SyntaxStructure.Selectors;
+using Dratanor.Oak.Core.Theming;
 using Dratanor.Serialization;
 using Dratanor.Serialization.Composites;
 using Dratanor.Serialization.Serializers;
+using Grunt.Chromatics;
 using Xunit;
 
 namespace Dratanor.Tests.Serialization;
@@ -247,5 +257,28 @@ public sealed class SerializationServiceTests
         var read = RoundTrip(service, new BinarySerializationIOFactory(), CategoryAxisLevel.Create(2));
 
         Assert.Equal(CategoryAxisLevel.Create(2), read);
+    }
+
+    private sealed class BlackPage : IThemeColorCollection
+    {
+        public Color BackgroundColor => Colors.Black;
+        public ThemeColor this[ThemeBaseIndex baseIndex, ThemeVariationIndex variationIndex] => throw new NotSupportedException();
+    }
+
+    [Fact]
+    public void Black_cell_text_coloured_from_the_data_still_turns_light_on_a_dark_page_after_saving_and_reading()
+    {
+        var service = ComposedService();
+        var read = RoundTrip(service, new BinarySerializationIOFactory(), new FontColorFromDataValue(true));
+
+        // One node whose data is black text, on a black page, its font colour taken from the data.
+        var blackText = Text.FromInline(new TextRun("Sales", TextStyle.Empty.WithForegroundColor(FontColor.FromColor(Colors.Black))));
+        var builder = new SyntaxPackageBuilder();
+        builder.PushRootNode(new SyntaxNode(new PlotSeriesAnnotation(SeriesKey.CreateUnique(), new PlotDefinitionProducer(PlotDefinitionKey.CreateUnique(), null!), new ConcreteDataPointer(blackText))));
+        builder.AddToAmbientContext<IExternalColorPointer, Color>(new ExternalColorResolver(new BlackPage()));
+        builder.SetProperty<ForegroundProperty, Color>(new FontColorPropertyValue(read), new AllSelector());
+        var result = builder.ToPackage().ToResult();
+
+        Assert.Equal(Colors.White, SyntaxPropertyResolver.From(result).ResolveValue<Color, ForegroundProperty>(new SyntaxNodePath(result.SyntaxTree.RootNode)));
     }
 }
