@@ -108,11 +108,11 @@ public sealed class DorbeNorNorwayColorSchemeLoader : IColorSchemeLoader
             var guid = Guid.Parse("2089E8A0-B9CB-44DF-BEED-89047FE62D9D");
             const string displayName = "DorbeNor Purple Color Scheme";
             var colors = ImmutableArray.Create(
-                Color.FromString("#111111"),
-                Color.FromString("#2d2d2d"),
-                Color.FromString("#464646"),
-                Color.FromString("#7d7d7d"),
-                Color.FromString("#dedede"));
+                Color.FromString("#4b06b2"),
+                Color.FromString("#6a1ce2"),
+                Color.FromString("#9013fe"),
+                Color.FromString("#b15afe"),
+                Color.FromString("#deb8ff"));
             yield return new CustomColorScheme(ResourceItemKey.Create(guid), displayName, colors);
         }
     }

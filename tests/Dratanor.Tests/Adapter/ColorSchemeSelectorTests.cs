@@ -1,3 +1,4 @@
+using Dratanor.Oak.Core.DocumentManagers;
 using Dratanor.Oak.Core.Processes;
 using Dratanor.Oak.Core.Processes.ProjectProcesses;
 using Dratanor.Oak.Core.Resources;
@@ -36,5 +37,18 @@ public sealed class ColorSchemeSelectorTests
         window.History.Undo();
         Assert.Equal(chart.Structure.PlotDefinition.ColorKey, ColorKey());
         Assert.Equal(ColorKey(), selector.SelectedScheme);
+    }
+
+    [Fact]
+    public void The_DorbeNor_purple_scheme_colours_a_charts_series_in_the_purples_of_the_branded_swatches()
+    {
+        // The DorbeNor layer over the limited loader, as the composition stacks them with the Customer_DorbeNor_Norway flag on.
+        var purple = new DorbeNorNorwayColorSchemeLoader(new LimitedColorSchemeLoader()).Load()
+            .OfType<CustomColorScheme>().Single(x => x.Name == "DorbeNor Purple Color Scheme");
+        // The same flag's swatches hold their purple group at 40 to 44, after the primary, grey, yellow, status, orange, rose, tangerine and red groups and the fillers.
+        var swatches = new PowerPointDorbeNorNorwayColorCollection();
+
+        Assert.Equal(Enumerable.Range(40, 5).Select(i => (IColorPointer)ColorPointer.FromColor(swatches[i])),
+            Enumerable.Range(0, 5).Select(i => purple.GetColor(i, 5)));
     }
 }
