@@ -3,7 +3,7 @@ namespace Dratanor.PowerPoint.Augmentation
     /// <summary>
     /// Pane shown while editing the slide master.
     /// </summary>
-    internal sealed class SlideMasterPane : ActivatablePane, IHandoutMasterPane
+    internal sealed class SlideMasterPane : ActivatablePane, ISlideMasterPane
     {
         #region Public Properties
 
@@ -13,7 +13,7 @@ namespace Dratanor.PowerPoint.Augmentation
         #endregion Public Properties
 
         /// <summary>
-        /// Matches any SlideMasterPane, never a HandoutMasterPane, despite the shared interface.
+        /// Matches any SlideMasterPane, never a HandoutMasterPane.
         /// </summary>
         public override bool IsSamePane( IPaneInternal other )
             => other is SlideMasterPane ;

@@ -121,4 +121,21 @@ public class AugmentationTests
         Assert.Equal(3, Assert.IsAssignableFrom<ITable>(Assert.Single(inserted)).Id);
         Assert.Equal(new[] { 2, 3 }, slide.Shapes.Select(x => x.Id));
     }
+
+    [Fact]
+    public void AWindowInSlideMasterViewShowsASlideMasterPaneNotAHandoutMasterPane()
+    {
+        const int SlideMasterView = 2;
+        var deck = new HostDeck(HostDeck.Slide(256, 1));
+        var pane = FakeHost.Create<PPT.Pane>(("ViewType", (PPT.PpViewType)SlideMasterView));
+        deck.Windows.Add(FakeHost.Create<PPT.DocumentWindow>(("HWND", 4711), ("ViewType", (PPT.PpViewType)SlideMasterView), ("ActivePane", pane),
+            ("Panes", FakeHost.Create<PPT.Panes>(("Item", new List<PPT.Pane> { pane }), ("Count", 1)))));
+        // The window collection reads the host's windows again, as the application has it do when the host opens a window.
+        var windows = ((IPresentation)deck.Presentation).Windows;
+        windows.GetType().GetMethod("Synchronize")!.Invoke(windows, null);
+
+        var shown = Assert.Single(windows.Single().ActiveView.Panes);
+        Assert.IsAssignableFrom<ISlideMasterPane>(shown);
+        Assert.False(shown is IHandoutMasterPane);
+    }
 }

@@ -1,0 +1,6 @@
+namespace Dratanor.PowerPoint.Augmentation
+{
+    public interface ISlideMasterPane : IPane
+    {
+    }
+}
