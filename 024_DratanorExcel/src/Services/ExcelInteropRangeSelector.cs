@@ -208,14 +208,14 @@ namespace Dratanor.Excel.Services
 			}
 
 
-			var rangeCandidate = ResolveSpecificRange(rangeHint, rentedWorkbook);
-
-			var windowActivated = TryActivateRange(rentedWorkbook, rangeCandidate);
-
 			object input = null;
 			Application excelApp = null;
 			try
 			{
+				var rangeCandidate = ResolveSpecificRange(rangeHint, rentedWorkbook);
+
+				var windowActivated = TryActivateRange(rentedWorkbook, rangeCandidate);
+
 				excelApp = rentedWorkbook.UnwrapUnsafe().Application;
 				var xlReferenceStyle = GetReferenceStyle(excelApp);
 
