@@ -142,7 +142,7 @@ namespace Dratanor.Excel.Services
 
 		/// <summary>
 		/// On success the caller owns the returned worksheet and must release it. On failure the
-		/// out value is a worksheet that was already released, so it must not be used.
+		/// out value is null, as each sheet that did not match was already released here.
 		/// </summary>
 		private bool TryGetWorksheetUnsafe(Workbook com_workbook, string sheetName, out Worksheet com_worksheet)
 		{
@@ -172,6 +172,7 @@ namespace Dratanor.Excel.Services
 						if(release)
 						{
 							Marshal.IfComObjectThenRelease(com_worksheet);
+							com_worksheet = null;
 						}
 					}
 				}
