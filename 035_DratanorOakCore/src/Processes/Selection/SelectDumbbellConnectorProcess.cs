@@ -48,8 +48,9 @@ public class SelectDumbbellConnectorProcess(
         IDumbbellConnectorSelection dumbbellConnectorSelection
     )
     {
-        // Clicking the connector that is already the single selection keeps it; any other click
-        // selects all connectors of the plot.
+        // Clicking the connector that is already the single selection keeps it; a single
+        // connector selected elsewhere moves to the clicked one; any other click selects all
+        // connectors of the plot.
         if (
             dumbbellConnectorSelection
                 is DumbbellConnectorSelection dumbbellConnectorSelectionFallback
@@ -59,7 +60,9 @@ public class SelectDumbbellConnectorProcess(
         {
             return dumbbellConnectorSelectionFallback;
         }
-        return new AllDumbbellConnectorSelection(plotDefinitionKey);
+        return dumbbellConnectorSelection is DumbbellConnectorSelection && categoryKey.HasValue
+            ? new DumbbellConnectorSelection(plotDefinitionKey, categoryKey.Value)
+            : new AllDumbbellConnectorSelection(plotDefinitionKey);
     }
 
     /// <summary>

@@ -222,6 +222,59 @@ public sealed class SessionPipelineTests
     }
 
     [Fact]
+    public void A_direct_click_on_another_connector_of_a_dumbbell_chart_moves_the_single_connector_selection_to_it()
+    {
+        var (pipeline, inspector) = Open();
+        // A dumbbell chart of three regions, from the low to the high sales.
+        var names = DataDimensionKey.CreateUnique();
+        var low = DataDimensionKey.CreateUnique();
+        var high = DataDimensionKey.CreateUnique();
+        string[] regions = ["Region", "North", "South", "East"];
+        double[][] values = [[0, 10, 30, 20], [0, 15, 40, 25]];
+        var rows = regions.Select(_ => DataDimensionKey.CreateUnique()).ToImmutableArray();
+        var storage = new DenseDataStorage(
+            [new DataDimensionDefinition(names, "Region", true), new DataDimensionDefinition(low, "Low", true), new DataDimensionDefinition(high, "High", true)],
+            [.. rows.Select((r, i) => new DataDimensionDefinition(r, regions[i], true))],
+            ImmutableDictionary<CellDataKey, ContentCell>.Empty);
+        for (var row = 0; row < rows.Length; row++)
+        {
+            storage = storage.SetCell(new CellDataKey(names, rows[row]), new ContentCell(Text.FromString(regions[row]), InteriorStyle.Empty, null));
+            foreach (var (column, i) in new[] { (low, 0), (high, 1) })
+                storage = storage.SetCell(new CellDataKey(column, rows[row]), new ContentCell(row == 0 ? Text.FromString(i == 0 ? "Low" : "High")
+                    : Text.FromInline(new NumberRun(new Number(values[i][row], CompositeNumberFormat.Default), TextStyle.Empty)), InteriorStyle.Empty, null));
+        }
+        var service = PushDataService.Create(DataServiceKey.CreateUnique(), new ExternalData(storage, DateTime.UtcNow));
+        var definition = DumbbellPlotDefinition.CreateVertical(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+            UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique)).WithKey(PlotDefinitionKey.CreateUnique());
+        var axis = definition.ValueAxisSettings[0].Key;
+        var structure = ChartStructure.Create(definition, DimensionDirection.Column).WithSeries([
+            new ChartSeriesDefinition(SeriesKey.CreateUnique(), axis, ModableValue<Text>.Automatic(), low, true, ModableValue<IColorPointer>.Automatic(), PlotSeriesSettings.Default),
+            new ChartSeriesDefinition(SeriesKey.CreateUnique(), axis, ModableValue<Text>.Automatic(), high, true, ModableValue<IColorPointer>.Automatic(), PlotSeriesSettings.Default)]);
+        var chart = ChartObject.Create(PageObjectKey.CreateUnique(), service.Key, CustomPositionDefinition.Create(100, 80, 400, 300),
+            ModifierCollection.Empty, structure, TagCollection.Create(), LocalizationInfo.Invariant);
+        var settings = new PageSettings(960, 540, new FontFamilyKey("Calibri"), PageSettingsMigrator.CreateDefaultPageColors(), null);
+        pipeline.Push(inspector.GetProject().WithDocument(Document.Create([Page.Create(PageKey.CreateUnique(), settings, chart)])).WithDataServices(service));
+        var plot = Assert.Single(inspector.FindPageObjectResult<ChartObjectResult>(chart.Key)!.PlotDefinitions).PlotDefinition.Key;
+        var categories = inspector.FindPageObjectResult<ChartObjectResult>(chart.Key)!.Structure.Categories.Categories.Select(x => x.StructureKey).ToArray();
+        var selection = new SelectionPipeline(pipeline, inspector, new ApplicationLogger());
+        selection.Push(new SelectPageObjectsProcess([ChartObjectSelection.Create(chart.Key)]));
+        IDumbbellConnectorSelection Click(int category, SelectionMode mode)
+        {
+            selection.Push(new PlotSelectionProcess(chart.Key, inspector,
+                new SelectDumbbellConnectorProcess(plot, ChartDirection.Vertical, null, categories[category], mode)));
+            return Assert.IsType<ChartObjectSelectionResult>(Assert.Single(selection.LastResult.PageObjectSelections))
+                .PlotSelectionResult.PlotSelection.DumbbellConnectorSelection;
+        }
+
+        // The first click takes every connector, the second narrows to the clicked one.
+        Assert.IsType<AllDumbbellConnectorSelection>(Click(0, SelectionMode.Cycle));
+        Assert.Equal(new DumbbellConnectorSelection(plot, categories[0]), Click(0, SelectionMode.Cycle));
+
+        // A direct click on the next region's connector selects that connector alone.
+        Assert.Equal(new DumbbellConnectorSelection(plot, categories[1]), Click(1, SelectionMode.Direct));
+    }
+
+    [Fact]
     public void A_category_sum_asked_after_the_grand_total_counts_the_line_series_of_a_bar_and_line_chart()
     {
         var (pipeline, inspector) = Open();
