@@ -27,7 +27,7 @@ public sealed class AutomaticCategoryAxisSettings : ICategoryAxisSettings, IData
     internal static Color DefaultColor => s_color;
 
     /// <summary>
-    /// Current serialization version. Newly created settings always use this version.
+    /// Current serialization version. Settings made by the short Create use this version.
     /// </summary>
     public const int CurrentVersion = 1;
 
@@ -96,7 +96,7 @@ public sealed class AutomaticCategoryAxisSettings : ICategoryAxisSettings, IData
             labelColor,
             lineColor,
             placement,
-            CurrentVersion,
+            version,
             preferredMode,
             variant );
 

@@ -238,4 +238,16 @@ public sealed class ChartToolboxCommandTests
             .PlotControlArrangeData.VectorPackages.Select(x => (x.Space as ICategoricalPlotSpace)?.CategoryAxis).OfType<DateCategoryAxis>().Single();
         Assert.Equal((first.AddMonths(-1), first.AddMonths(5)), (arranged.MinValue, arranged.MaxValue));
     }
+
+    [Fact]
+    public void Automatic_category_axis_settings_created_as_legacy_turn_into_a_date_axis_with_the_legacy_granularity()
+    {
+        // Settings made with version 0, as a legacy payload carries, keep that version.
+        var legacy = AutomaticCategoryAxisSettings.Create(true, GridLines.Invisible, Dratanor.Oak.Core.Enums.TickmarkPosition.Outside, true,
+            ModableValue<IColorPointer>.Inherit(ColorPointer.FromRgb(80, 80, 80)),
+            ModableValue<IColorPointer, LinkedColorMode>.Create(ColorPointer.FromRgb(80, 80, 80), LinkedColorMode.Inherit),
+            AxisPlacement.Origo, 0, CategoryAxisPreferredMode.Automatic, null);
+
+        Assert.IsType<LegacyDateCategoryAxisGranularity>(legacy.ToDateCategoryAxisSettings().Granularity);
+    }
 }
