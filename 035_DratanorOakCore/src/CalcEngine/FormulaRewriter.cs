@@ -390,11 +390,11 @@ public static class FormulaRewriter
                if (context.TryGetOldKey(start.Row + row, start.Column + column, out var oldKey) &&
                    context.TryGetNewCellRef(oldKey, out var newRef))
                {
-                  // The clear is written at the old coordinates even though the key is looked up
-                  // in the new layout.
-                  var cell = newData.GetCell(start.Row + row, start.Column + column);
+                  // The clear is written where the cell now sits in the new layout. References
+                  // are 1-based while GetCell and SetCell take 0-based indices.
+                  var cell = newData.GetCell(newRef.Row - 1, newRef.Column - 1);
                   if (!Text.Empty.IsDataEqual(cell.Content, ContentConfig.All))
-                     newData = newData.SetCell(start.Row + row, start.Column + column, cell.WithContent(Text.Empty));
+                     newData = newData.SetCell(newRef.Row - 1, newRef.Column - 1, cell.WithContent(Text.Empty));
                }
             }
       }

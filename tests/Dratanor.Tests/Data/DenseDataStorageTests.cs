@@ -1,5 +1,9 @@
 using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Tabular;
+using Dratanor.Oak.Core.CalcEngine;
+using Grunt.CalculationEngine.Evaluator;
+using Grunt.CalculationEngine.Primitives;
 using Xunit;
 
 namespace Dratanor.Tests.Data;
@@ -17,5 +21,23 @@ public sealed class DenseDataStorageTests
         var inserted = storage.WithInsertedColumns([columns[1].Key, columns[2].Key], false, [Column("X"), Column("Y")]);
 
         Assert.Equal(["A", "X", "B", "Y", "C"], inserted.Columns.Select(c => c.Name));
+    }
+
+    [Fact]
+    public void A_spill_cleaned_up_after_a_row_was_inserted_above_it_empties_only_the_cells_it_spilled_into()
+    {
+        // Column A holds an array result at A1 that spilled into A2 and A3; column B holds its own texts.
+        var data = EmbeddedData.CreateEmpty(2, 4);
+        string[][] texts = [["1", "b1"], ["2", "b2"], ["3", "b3"], ["after", "b4"]];
+        for (var row = 0; row < 4; row++)
+            for (var column = 0; column < 2; column++)
+                data = data.SetCell(new CellDataKey(data.Columns[column].Key, data.Rows[row].Key), new ContentCell(Text.FromString(texts[row][column])));
+        var inserted = data.WithInsertedRows([data.Rows[0].Key], false, [DataDimensionKey.CreateUnique()]);
+
+        var cleaned = FormulaRewriter.CleanupSpills(new TabularIDataWrapper(inserted), new TabularIDataWrapper(data),
+            [new SpreadsheetEvaluationContext.SpillArea(new CellReference(1, 1), 3, 1)]);
+
+        Assert.Equal([["", ""], ["1", "b1"], ["", "b2"], ["", "b3"], ["after", "b4"]],
+            Enumerable.Range(0, 5).Select(row => Enumerable.Range(0, 2).Select(column => cleaned.GetCell(row, column).Content.ToPlainText()).ToArray()).ToArray());
     }
 }
