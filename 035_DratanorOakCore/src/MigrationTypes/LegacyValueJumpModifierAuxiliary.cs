@@ -39,7 +39,7 @@ namespace Dratanor.Oak.Core.MigrationTypes
             ToIndex = toIndex;
         }
 
-        public AuxiliaryType AuxiliaryType => AuxiliaryType.StackedCagr;
+        public AuxiliaryType AuxiliaryType => AuxiliaryType.StackedValueJump;
 
         public string Description => "Value jump";
 

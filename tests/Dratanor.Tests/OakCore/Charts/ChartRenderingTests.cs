@@ -224,6 +224,22 @@ public sealed class ChartRenderingTests
     }
 
     [Fact]
+    public void Removing_the_value_jumps_of_a_stacked_chart_takes_an_older_files_value_jump_too_and_keeps_its_growth_rate()
+    {
+        var table = Table.Of(["Start", "Middle", "End"], [10, 12, 14]);
+        var cagr = StackedCagrModifierAuxiliary.Create(ModifierAuxiliaryKey.CreateUnique(), table.Categories[0], table.Categories[2]);
+#pragma warning disable CS0618 // an older file's value jump, as it is read before its migration
+        var olderValueJump = new Dratanor.Oak.Core.MigrationTypes.LegacyValueJumpModifierAuxiliary(ModifierAuxiliaryKey.CreateUnique(), 0, 2);
+#pragma warning restore CS0618
+        var definition = StackedColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromColor(s_blue)), UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique))
+            .WithKey(PlotDefinitionKey.CreateUnique()).WithAuxiliaries([cagr, olderValueJump]);
+
+        var removed = new RemoveAuxiliariesOfTypeProcess(AuxiliaryType.StackedValueJump).Resolve(definition);
+
+        Assert.Equal([cagr.Key], removed.Auxiliaries.Select(x => x.Key));
+    }
+
+    [Fact]
     public void A_clustered_growth_rate_to_a_bar_without_a_value_is_a_no_values_error_not_a_fall_to_zero()
     {
         var table = Table.Of(["Start", "Middle", "End"], [10, 12, null]);
