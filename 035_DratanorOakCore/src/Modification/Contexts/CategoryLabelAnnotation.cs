@@ -25,11 +25,11 @@ namespace Dratanor.Oak.Core.Modification.Contexts
 		public ISyntaxNodeProducer Producer { get; }
 
 		/// <summary>
-		/// Builds a new instance with the default level rather than this one's Level.
+		/// Builds a new instance that keeps this one's Level.
 		/// </summary>
 		public CategoryLabelAnnotation WithDataPointer(ConcreteDataPointer dataPointer)
 		{
-			return new CategoryLabelAnnotation(Producer, dataPointer);
+			return new CategoryLabelAnnotation(Producer, dataPointer, Level);
 		}
 
 		/// <summary>
