@@ -52,10 +52,10 @@ public sealed class ChartObjectCategoryPercentageUpgrading : PageObjectObjectUpg
 		if (existingVersion.IsEnabled(ObjectVersionFlag.CategoryNetPercentageCalculation))
 			return pageObject;
 
-		// Only static style plots carry a label calculation stack. Other plot definitions come
-		// back as they are, without the version flag.
+		// Only static style plots carry a label calculation stack. Other plot definitions have
+		// nothing to migrate and only get the version flag.
 		if (pageObject.Structure.PlotDefinition is not IStaticStylePlotDefinition staticStylePlot)
-			return pageObject;
+			return pageObject.WithVersion(existingVersion.Enable(ObjectVersionFlag.CategoryNetPercentageCalculation));
 
 		// Every customization in the stack keeps its own entry, and only its value is migrated.
 		// The order and count of entries are preserved.

@@ -1,8 +1,14 @@
 using Dratanor.Data.Localization;
+using Dratanor.Elements.Primitives;
+using Dratanor.Oak.Core.Chart;
+using Dratanor.Oak.Core.Cloning;
 using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Exceptions;
 using Dratanor.Oak.Core.Migration;
+using Dratanor.Oak.Core.Modification.Modifiers;
+using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Tables;
+using Dratanor.Oak.Core.Theming;
 using Dratanor.Oak.Core.Upgrades;
 using Xunit;
 
@@ -42,6 +48,22 @@ public sealed class PageObjectUpgradeTests
         Assert.True(upgraded.Structure.Version.IsEnabled(ObjectVersionFlag.VisibilityFromData));
         Assert.True(upgraded.Version.IsEnabled(ObjectVersionFlag.ShorterBulletSpacing));
         Assert.False(upgraded.Structure.Version.IsEnabled(ObjectVersionFlag.ShorterBulletSpacing));
+    }
+
+    [Fact]
+    public void An_old_clustered_column_chart_is_no_longer_offered_the_category_percentage_upgrade_once_it_ran()
+    {
+        var upgrader = Upgrader();
+        var definition = ClusteredColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+                UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique))
+            .WithKey(PlotDefinitionKey.CreateUnique());
+        IPageObject chart = ChartObject.Create(PageObjectKey.CreateUnique(), ChartStructure.Create(definition, DimensionDirection.Column), LocalizationInfo.Invariant)
+            .WithVersion(ObjectVersion.Empty);
+        var upgrade = upgrader.GetAvailableUpgrades(chart).Single(x => x.ObjectVersionFlag == ObjectVersionFlag.CategoryNetPercentageCalculation);
+
+        chart = upgrader.Upgrade(chart, upgrade);
+
+        Assert.DoesNotContain(upgrader.GetAvailableUpgrades(chart), offered => offered.ObjectVersionFlag == ObjectVersionFlag.CategoryNetPercentageCalculation);
     }
 
     [Fact]
