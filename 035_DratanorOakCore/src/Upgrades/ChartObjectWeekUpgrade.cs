@@ -40,10 +40,10 @@ public sealed class ChartObjectWeekUpgrade : PageObjectObjectUpgradeBase<ChartOb
 		if (existingVersion.IsEnabled(ObjectVersionFlag.LocalizedWeeks))
 			return pageObject;
 
-		// Plots without a static style have no date format stack. They are returned unchanged,
-		// without the version flag.
+		// Plots without a static style have no date format stack. They have nothing to migrate
+		// and only get the version flag.
 		if (pageObject.Structure.PlotDefinition is not IStaticStylePlotDefinition staticStylePlot)
-			return pageObject;
+			return pageObject.WithVersion(existingVersion.Enable(ObjectVersionFlag.LocalizedWeeks));
 
 		// Each customization keeps its position, and only its pattern value is rewritten.
 		var migratedStatic = staticStylePlot

@@ -67,6 +67,22 @@ public sealed class PageObjectUpgradeTests
     }
 
     [Fact]
+    public void An_old_clustered_column_chart_gets_localized_weeks_from_the_week_upgrade()
+    {
+        var upgrader = Upgrader();
+        var definition = ClusteredColumnPlotDefinition.CreateDefault(new SingleColorSchemePointer(ColorPointer.FromRgb(0, 0, 200)),
+                UniqueKeyGenerator.Create(ValueAxisKey.CreateUnique))
+            .WithKey(PlotDefinitionKey.CreateUnique());
+        IPageObject chart = ChartObject.Create(PageObjectKey.CreateUnique(), ChartStructure.Create(definition, DimensionDirection.Column), LocalizationInfo.Invariant)
+            .WithVersion(ObjectVersion.Empty);
+        var upgrade = upgrader.GetAvailableUpgrades(chart).Single(x => x.ObjectVersionFlag == ObjectVersionFlag.LocalizedWeeks);
+
+        var upgraded = Assert.IsType<ChartObject>(upgrader.Upgrade(chart, upgrade));
+
+        Assert.True(upgraded.Version.IsEnabled(ObjectVersionFlag.LocalizedWeeks));
+    }
+
+    [Fact]
     public void A_flag_this_release_does_not_know_is_refused_but_an_obsolete_one_is_accepted()
     {
         var upgrader = Upgrader();
