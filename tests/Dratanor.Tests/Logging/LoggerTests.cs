@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using Dratanor.Logging;
 using Dratanor.Logging.Loggers;
 using Xunit;
@@ -8,6 +9,10 @@ namespace Dratanor.Tests.Logging;
 [CollectionDefinition("Logger", DisableParallelization = true)]
 public class LoggerCollection
 {
+    // The add-in hands its log to the Logger at start (ApplicationRoot), and so do the tests. Until then the Logger
+    // queues entries in a queue that the tests running side by side would corrupt.
+    [ModuleInitializer]
+    internal static void InitializeAsTheAddInDoes() => Logger.Initialize(new DebugLog());
 }
 
 [Collection("Logger")]
