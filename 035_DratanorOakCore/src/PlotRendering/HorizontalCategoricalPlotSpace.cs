@@ -107,9 +107,9 @@ namespace Dratanor.Oak.Core.PlotRendering
         /// <inheritdoc />
         public double GetValueFromPosition(double position)
         {
-            // Origo.Y is added here, whereas GetVirtualPositionFromPageRelativePosition subtracts
-            // Origo first; the two methods expect different inputs.
-            var unclipped = Origo.Y + (position * GrowthDirection.Y);
+            // The inverse of ValueUnclippedPosition: Origo.Y is subtracted first, as in
+            // GetVirtualPositionFromPageRelativePosition.
+            var unclipped = (position - Origo.Y) * GrowthDirection.Y;
             return ValueAxis.GetValueFromPosition(unclipped);
         }
 

@@ -78,4 +78,15 @@ public sealed class ChartLayoutTests
         // The stack's bottom is the negative quarter of its span, as the stack is drawn.
         Assert.Equal(-0.25, value, 6);
     }
+
+    [Fact]
+    public void A_value_placed_on_a_downward_value_axis_with_an_offset_origin_reads_back_as_the_same_value()
+    {
+        // The space a vertical chart's value category axis is laid out in: values grow downward (direction 1, 1)
+        // from an origin at y 120, 2 points a unit.
+        var space = new HorizontalCategoricalPlotSpace(new Rectangle(0, 0, 400, 300), new Point(50, 120),
+            new LinearValueAxis(0, 100, 10, 2), null!, AuxiliarySpacing.Empty, new Vector(1, 1));
+
+        Assert.Equal(30, space.GetValueFromPosition(space.ValueUnclippedPosition(30)), 6);
+    }
 }
