@@ -95,11 +95,11 @@ public sealed record PieSegmentMapElement(
         
         builder.Add(new ArcSegment(pt0, pt1, new Size(radius, radius), 0, SweepDirection.Clockwise, false));
         builder.Add(new ArcSegment(pt1, pt0, new Size(radius, radius), 0, SweepDirection.Clockwise, false));
-        // Joins the outer ring to the inner ring at current + 180.
-        builder.Add(new LineSegment(pt0, pt2));
-        builder.Add(new ArcSegment(pt2, pt3, new Size(innerRadius, innerRadius), 0, SweepDirection.Counterclockwise, false));
+        // Joins the outer ring to the inner ring at current, so the join does not cross the hole.
+        builder.Add(new LineSegment(pt0, pt3));
         builder.Add(new ArcSegment(pt3, pt2, new Size(innerRadius, innerRadius), 0, SweepDirection.Counterclockwise, false));
-        builder.Add(new LineSegment(pt2, pt0));
+        builder.Add(new ArcSegment(pt2, pt3, new Size(innerRadius, innerRadius), 0, SweepDirection.Counterclockwise, false));
+        builder.Add(new LineSegment(pt3, pt0));
 
         var figure = new Figure(true, true, builder.MoveToImmutable());
         

@@ -293,4 +293,27 @@ public sealed class ChartRenderingTests
         Assert.Equal(99, paths.Where(x => x.ZOrder == 10 + OriginClipper.CutZOrderOffset).Max(Right), 6);
         Assert.Equal(100, paths.Where(x => x.ZOrder == 10 + OriginClipper.CutZOrderOffset + OriginClipper.BehindZOrderOffset).Max(Right), 6);
     }
+
+    [Fact]
+    public void A_donut_of_a_single_category_draws_its_full_ring_without_a_line_across_the_hole()
+    {
+        var table = Table.Of(["All"], [10]);
+        var donut = PiePlotDefinition.CreateHorizontalDonut(new SingleColorSchemePointer(ColorPointer.FromColor(s_blue)));
+        donut = donut.WithKey(PlotDefinitionKey.CreateUnique()).WithSeries(table.Series(donut.ValueAxisSettings[0].Key));
+        var result = Package(donut, table);
+
+        var plots = PlotHarvester.Harvest(result, new SyntaxTreeRenderer(new FixedWidthTextMeasurer(), null!)).Plots;
+        var element = ChartObjectSyntaxRenderer.Render(new SyntaxNodePath(result.SyntaxTree.RootNode), SyntaxPropertyResolver.From(result), plots)!;
+        static IEnumerable<IRenderArtifact> Collect(RenderResult r) => r.Artifacts.Concat(r.ChildResults.SelectMany(Collect));
+        var ring = Assert.Single(Collect(RenderingProcessor.Render(element, 400, 300)).OfType<PathArtifact>(), x => Equals(x.Fill, new SolidColorBrush(s_blue)));
+
+        // The ring's outline joins its outer and inner circles along a radius: no straight piece comes closer
+        // to the centre than the inner circle (half the radius).
+        var radius = ring.PathGeometry.Width / 2;
+        var center = new Point(radius, radius);
+        var lines = ring.PathGeometry.Figures.SelectMany(x => x.Segments).OfType<Dratanor.Elements.VectorPath.LineSegment>().ToArray();
+        Assert.NotEmpty(lines);
+        Assert.All(lines, line => Assert.True((line.StartPoint + (line.EndPoint - line.StartPoint) / 2 - center).Length() >= radius / 2 - 0.01,
+            $"{line.StartPoint} to {line.EndPoint}"));
+    }
 }
