@@ -260,7 +260,7 @@ namespace Dratanor.Oak.Core.PlotRendering
 			if (axisBreaks.Count() == 1)
 			{
 				// no point trying to select among one axis break, return it directly
-				return axisBreaks.First();
+				return axisBreakOptions.First();
 			}
 
 			// if we have more than one axis break for a given range, we will try to pick one using the configured AxisRatio
