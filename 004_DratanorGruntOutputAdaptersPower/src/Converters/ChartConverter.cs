@@ -413,7 +413,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.Converters
             // Series settings are matched by position. If the template produced a different number
             // of series, the chart is returned unchanged rather than applying settings to the
             // wrong series.
-            if (currentSeriesStructure.Items.Length != chartDataPack.SeriesCount)
+            if (currentSeriesStructure.Items.Length != series.Count)
             {
                 return chartObject;
             }
