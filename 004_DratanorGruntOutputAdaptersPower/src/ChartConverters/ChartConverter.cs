@@ -473,7 +473,7 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
             var seriesDataCollection = chartDataPack.Series;
             // When the template's series count differs from the data pack, the series are left
             // untouched because positions could not be matched by index.
-            if (seriesStructure.Items.Length != chartDataPack.SeriesCount)
+            if (seriesStructure.Items.Length != seriesDataCollection.Count)
             {
                 return chartObject;
             }

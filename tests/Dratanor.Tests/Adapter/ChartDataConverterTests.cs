@@ -166,4 +166,33 @@ public class ChartDataConverterTests
         var bottom = Assert.Single(converted.Structure.PlotDefinition.ValueAxisSettings, x => x.Position == Position.Bottom);
         Assert.Contains(plot.Style.Visibility.Customizations, x => x.Target.Equals(new ValueAxisLabelCustomizationTarget(bottom.Key)) && !x.Value);
     }
+
+    [Fact]
+    public void A_combination_chart_with_a_series_without_values_draws_its_line_series_and_not_the_next_one_as_a_line()
+    {
+        using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
+        // The converter as 004's PowerPointCompositionRegistrator registers it.
+        window.Container.Register<IChartConverter, ChartConverter>(Lifestyle.Scoped);
+        var series = new[] { Sery("Budget", null!, null!), Sery("Trend", [12.0, 18.0], ["Q1", "Q2"]), Sery("Sales", [10.0, 20.0], ["Q1", "Q2"]) };
+        foreach (var (sery, type) in series.Zip([ChartType.xlColumnClustered, ChartType.xlLine, ChartType.xlColumnClustered]))
+        {
+            FakeHost.Of(sery).Members["ChartType"] = type;
+            FakeHost.Of(sery).Members["Format"] = FakeHost.Create<IChartFormat>(("Fill", FakeHost.Create<IFillFormat>()),
+                ("Line", FakeHost.Create<ILineFormat>()));
+            FakeHost.Of(sery).Members["Points"] = FakeHost.Create<IPointCollection>(
+                ("GetEnumerator", (Func<IEnumerator<IPoint>>)(() => Enumerable.Empty<IPoint>().GetEnumerator())));
+        }
+        var chart = FakeHost.Create<IChart>(("ChartType", ChartType.xlCombination), ("SeriesCollection", new Series(series)),
+            ("Axes", FakeHost.Create<IAxisCollection>(("GetAxis", (Func<AxisType, AxisGroup, IAxis?>)((type, group) =>
+                group != AxisGroup.Primary ? null : FakeHost.Create<IAxis>())))),
+            ("ChartArea", FakeHost.Create<IChartArea>()),
+            ("PlotArea", FakeHost.Create<IPlotArea>(("InsideWidth", 300.0), ("InsideHeight", 200.0))));
+
+        var (converted, _) = window.Get<IChartConverter>().Convert(chart);
+
+        // Budget has no values, so Trend and Sales are the chart's two series.
+        Assert.IsType<CombineAsLinePlotSeriesSettings>(converted.Structure.Series[0].Settings);
+        Assert.IsNotType<CombineAsLinePlotSeriesSettings>(converted.Structure.Series[1].Settings);
+    }
 }
