@@ -95,7 +95,8 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters {
 
         public ChartObject UpdateChartColors(IChart chart, ChartObject chartObject, ChartStructure.Snapshot snapshot) {
             // Memoize keeps the series enumeration from running twice when both passes walk it.
-            var charts = chart.SeriesCollection.Select((series, seriesIndex) => GetSeriesInformation(series, seriesIndex)).Memoize()
+            // Series without values have no series in the converted data, so they are skipped.
+            var charts = chart.SeriesCollection.Where(series => series.Values.HasValue).Select((series, seriesIndex) => GetSeriesInformation(series, seriesIndex)).Memoize()
                 .Select(x => (x.SeriesIndex, x, GetSeriesBrush(x)));
 
             var firstLevel = charts

@@ -7,6 +7,7 @@ using Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters;
 using Dratanor.Oak.Core.Chart;
 using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Office.Augmentation;
+using Dratanor.Office.Augmentation.Types;
 using Dratanor.PowerPoint.Augmentation;
 using Dratanor.Tests.PowerPoint;
 using Dratanor.WebApi.Models;
@@ -194,5 +195,34 @@ public class ChartDataConverterTests
         // Budget has no values, so Trend and Sales are the chart's two series.
         Assert.IsType<CombineAsLinePlotSeriesSettings>(converted.Structure.Series[0].Settings);
         Assert.IsNotType<CombineAsLinePlotSeriesSettings>(converted.Structure.Series[1].Settings);
+    }
+
+    [Fact]
+    public void A_combination_chart_with_a_series_without_values_gives_its_line_colour_to_the_line_series()
+    {
+        using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
+        // The converter as 004's PowerPointCompositionRegistrator registers it.
+        window.Container.Register<IChartConverter, ChartConverter>(Lifestyle.Scoped);
+        var series = new[] { Sery("Budget", null!, null!), Sery("Sales", [10.0, 20.0], ["Q1", "Q2"]), Sery("Trend", [12.0, 18.0], ["Q1", "Q2"]) };
+        foreach (var (sery, type) in series.Zip([ChartType.xlColumnClustered, ChartType.xlColumnClustered, ChartType.xlLine]))
+        {
+            FakeHost.Of(sery).Members["ChartType"] = type;
+            FakeHost.Of(sery).Members["Format"] = FakeHost.Create<IChartFormat>(("Fill", FakeHost.Create<IFillFormat>()),
+                ("Line", FakeHost.Create<ILineFormat>(("Color", (OfficeRGB?)OfficeRGB.FromRGB(200, 30, 30)))));
+            FakeHost.Of(sery).Members["Points"] = FakeHost.Create<IPointCollection>(
+                ("GetEnumerator", (Func<IEnumerator<IPoint>>)(() => Enumerable.Empty<IPoint>().GetEnumerator())));
+        }
+        var chart = FakeHost.Create<IChart>(("ChartType", ChartType.xlCombination), ("SeriesCollection", new Series(series)),
+            ("Axes", FakeHost.Create<IAxisCollection>(("GetAxis", (Func<AxisType, AxisGroup, IAxis?>)((type, group) =>
+                group != AxisGroup.Primary ? null : FakeHost.Create<IAxis>())))),
+            ("ChartArea", FakeHost.Create<IChartArea>()),
+            ("PlotArea", FakeHost.Create<IPlotArea>(("InsideWidth", 300.0), ("InsideHeight", 200.0))));
+
+        var (converted, _) = window.Get<IChartConverter>().Convert(chart);
+
+        // Budget has no values, so Sales and Trend are the chart's two series.
+        var plot = (IStaticStylePlotDefinition)converted.Structure.PlotDefinition;
+        Assert.Contains(plot.Style.FillColor.Customizations, x => x.Target.Equals(new SeriesCustomizationTarget(converted.Structure.Series[1].Key)));
     }
 }
