@@ -54,14 +54,15 @@ namespace Dratanor.Grunt.OutputAdapters.PowerPoint.ChartConverters
 
         /// <summary>
         /// A series shows its labels when any of its data labels shows a value; the first data
-        /// label's font stands for the series. Series beyond the snapshot's are skipped.
+        /// label's font stands for the series. Series without values, which the converted data
+        /// leaves out, and series beyond the snapshot's are skipped.
         /// </summary>
         public ChartObject UpdateDataLabels( IChart chart, ChartObject chartObject, ChartStructure.Snapshot snapshot )
         {
             var seriesItems = snapshot.PlotDefinition.Series.Items;
             var plotDefinition = chartObject.Structure.PlotDefinition;
             var seriesIndex = 0;
-            foreach ( var series in chart.SeriesCollection )
+            foreach ( var series in chart.SeriesCollection.Where( series => series.Values.HasValue ) )
             {
                 if ( seriesIndex >= seriesItems.Length )
                     break;

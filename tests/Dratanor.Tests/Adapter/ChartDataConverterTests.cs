@@ -225,4 +225,35 @@ public class ChartDataConverterTests
         var plot = (IStaticStylePlotDefinition)converted.Structure.PlotDefinition;
         Assert.Contains(plot.Style.FillColor.Customizations, x => x.Target.Equals(new SeriesCustomizationTarget(converted.Structure.Series[1].Key)));
     }
+
+    [Fact]
+    public void A_chart_with_a_series_without_values_shows_the_labels_of_the_series_that_shows_them()
+    {
+        using var window = new ComposedWindow(LicenseCapability.Edit);
+        window.UseToolboxes();
+        // The converter as 004's PowerPointCompositionRegistrator registers it.
+        window.Container.Register<IChartConverter, ChartConverter>(Lifestyle.Scoped);
+        var series = new[] { Sery("Budget", null!, null!), Sery("Sales", [10.0, 20.0], ["Q1", "Q2"]), Sery("Costs", [5.0, 15.0], ["Q1", "Q2"]) };
+        foreach (var sery in series)
+        {
+            FakeHost.Of(sery).Members["ChartType"] = ChartType.xlColumnClustered;
+            FakeHost.Of(sery).Members["Format"] = FakeHost.Create<IChartFormat>(("Fill", FakeHost.Create<IFillFormat>()));
+            FakeHost.Of(sery).Members["Points"] = FakeHost.Create<IPointCollection>(
+                ("GetEnumerator", (Func<IEnumerator<IPoint>>)(() => Enumerable.Empty<IPoint>().GetEnumerator())));
+        }
+        // Only Sales shows its values.
+        FakeHost.Of(series[1]).Members["DataLabels"] = FakeHost.Create<IDataLabelCollection>(("Count", 2),
+            ("Item", (Func<int, IDataLabel>)(_ => FakeHost.Create<IDataLabel>(("ShowValue", true), ("Font", FakeHost.Create<IChartFont>())))));
+        var chart = FakeHost.Create<IChart>(("ChartType", ChartType.xlColumnClustered), ("SeriesCollection", new Series(series)),
+            ("Axes", FakeHost.Create<IAxisCollection>(("GetAxis", (Func<AxisType, AxisGroup, IAxis?>)((type, group) =>
+                group != AxisGroup.Primary ? null : FakeHost.Create<IAxis>())))),
+            ("ChartArea", FakeHost.Create<IChartArea>()),
+            ("PlotArea", FakeHost.Create<IPlotArea>(("InsideWidth", 300.0), ("InsideHeight", 200.0))));
+
+        var (converted, _) = window.Get<IChartConverter>().Convert(chart);
+
+        // Budget has no values, so Sales and Costs are the chart's two series.
+        var plot = (IStaticStylePlotDefinition)converted.Structure.PlotDefinition;
+        Assert.Contains(plot.Style.Visibility.Customizations, x => x.Target.Equals(new SeriesLabelCustomizationTarget(converted.Structure.Series[0].Key)) && x.Value);
+    }
 }
