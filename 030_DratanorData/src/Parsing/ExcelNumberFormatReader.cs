@@ -97,6 +97,11 @@ namespace Dratanor.Data.Parsing {
 			if (_hasDecimalSeparator || _state == ReaderState.Date) {
 				var decoratorEntity = FormattingEntity.Decorator(c_xlDecimalPoint, EntityVisibility.Visible, EntityRepeatability.Single);
 				_entityList.Add(decoratorEntity);
+				// In a date section up to three zeros after the '.' are the second's fraction, as in
+				// "ss.00", and not number placeholders.
+				for (int i = 0; i < 3 && _state == ReaderState.Date && _reader.CanPeek() && _reader.Peek() == c_xlZeroPlaceholder; i++) {
+					_entityList.Add(FormattingEntity.Decorator(_reader.Read(), EntityVisibility.Visible, EntityRepeatability.Single));
+				}
 			} else {
 				SetAndEnsureValidState(ReaderState.Number);
 				_hasDecimalSeparator = true;

@@ -92,6 +92,23 @@ public sealed class NumberFormatTests
     }
 
     [Fact]
+    public void A_cell_time_format_with_fractional_seconds_shows_the_value_as_a_time()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            var parser = new ExcelDataParser(new ExcelNumberFormatParser());
+
+            Assert.Equal("12:00:01.50", parser.ParseDouble(0.5 + 1.5 / 86400, TextStyle.Empty, "hh:mm:ss.00").ToPlainText());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
+    }
+
+    [Fact]
     public void A_new_suffix_with_negatives_in_parentheses_replaces_the_old_suffix_after_the_closing_bracket()
     {
         var source = new CompositeNumberFormatParser().Parse("0\"kg\"", NumberFormatLocalizationInfo.FromCulture(CultureInfo.InvariantCulture));
