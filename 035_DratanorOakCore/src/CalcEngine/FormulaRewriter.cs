@@ -256,7 +256,7 @@ public static class FormulaRewriter
       return inline switch
       {
          BooleanRun b => b.State ? "TRUE" : "FALSE",
-         NumberRun d => $"{d.Number.Value}",
+         NumberRun d => FormattableString.Invariant($"{d.Number.Value}"),
          TextRun t => QuoteExpressionOrError(t.Text),
          DateTimeRun dt => $"DATEVALUE(\"{dt.DateTime.Value:yyyy-MM-dd}\")",
          _ => QuoteExpressionOrError(dataCell.Content.ToPlainText())

@@ -1,5 +1,7 @@
 using System.Collections.Immutable;
+using System.Globalization;
 using Dratanor.Data.Infrastructure;
+using Dratanor.Data.Infrastructure.Primitives;
 using Dratanor.Data.Infrastructure.Tabular;
 using Dratanor.Oak.Core.CalcEngine;
 using Grunt.CalculationEngine.Evaluator;
@@ -11,6 +13,17 @@ namespace Dratanor.Tests.Data;
 public sealed class DenseDataStorageTests
 {
     private static DataDimensionDefinition Column(string name) => new(DataDimensionKey.CreateUnique(), name, true);
+
+    // The formula cell sits at A1 of a one-row table; the linked data holds the given content at A1.
+    private static string? FormulaAfterEmbeddingLinkedCell(Text linkedContent, string formula)
+    {
+        var linked = EmbeddedData.CreateEmpty(1, 1);
+        linked = linked.SetCell(new CellDataKey(linked.Columns[0].Key, linked.Rows[0].Key), new ContentCell(linkedContent));
+        var data = EmbeddedData.CreateEmpty(2, 1);
+        data = data.SetCell(new CellDataKey(data.Columns[0].Key, data.Rows[0].Key), new ContentCell(Text.Empty, InteriorStyle.Empty, formula));
+
+        return FormulaRewriter.RewriteSheetReferenceWithConstant(new TabularIDataWrapper(data), "", new TabularIDataWrapper(linked)).GetCell(0, 0).Formula;
+    }
 
     [Fact]
     public void Columns_inserted_at_once_each_land_before_their_own_point()
@@ -39,5 +52,20 @@ public sealed class DenseDataStorageTests
 
         Assert.Equal([["", ""], ["1", "b1"], ["", "b2"], ["", "b3"], ["after", "b4"]],
             Enumerable.Range(0, 5).Select(row => Enumerable.Range(0, 2).Select(column => cleaned.GetCell(row, column).Content.ToPlainText()).ToArray()).ToArray());
+    }
+
+    [Fact]
+    public void A_fraction_from_the_linked_data_is_inlined_with_a_decimal_point_under_a_culture_that_writes_a_comma()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("=1.5*RC[1]", FormulaAfterEmbeddingLinkedCell(Text.FromInline(new NumberRun(new Number(1.5))), "=!R1C1*RC[1]"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
     }
 }
