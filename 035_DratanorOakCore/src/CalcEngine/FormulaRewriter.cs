@@ -267,7 +267,7 @@ public static class FormulaRewriter
    {
       if (plainText.IsErrorCode())
          return plainText;
-      else return $"\"{plainText}\"";
+      else return $"\"{plainText.Replace("\"", "\"\"")}\"";
    }
 
    /// <summary>

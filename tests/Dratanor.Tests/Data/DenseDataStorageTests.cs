@@ -68,4 +68,10 @@ public sealed class DenseDataStorageTests
             CultureInfo.CurrentCulture = previous;
         }
     }
+
+    [Fact]
+    public void A_text_with_double_quotes_from_the_linked_data_is_inlined_with_each_quote_doubled()
+    {
+        Assert.Equal("=\"say \"\"hi\"\"\"&RC[1]", FormulaAfterEmbeddingLinkedCell(Text.FromString("say \"hi\""), "=!R1C1&RC[1]"));
+    }
 }
