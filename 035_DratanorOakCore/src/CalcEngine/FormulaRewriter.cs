@@ -258,7 +258,7 @@ public static class FormulaRewriter
          BooleanRun b => b.State ? "TRUE" : "FALSE",
          NumberRun d => FormattableString.Invariant($"{d.Number.Value}"),
          TextRun t => QuoteExpressionOrError(t.Text),
-         DateTimeRun dt => $"DATEVALUE(\"{dt.DateTime.Value:yyyy-MM-dd}\")",
+         DateTimeRun dt => FormattableString.Invariant($"DATEVALUE(\"{dt.DateTime.Value:yyyy-MM-dd}\")"),
          _ => QuoteExpressionOrError(dataCell.Content.ToPlainText())
       };
    }

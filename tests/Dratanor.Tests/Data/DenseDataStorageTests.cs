@@ -74,4 +74,21 @@ public sealed class DenseDataStorageTests
     {
         Assert.Equal("=\"say \"\"hi\"\"\"&RC[1]", FormulaAfterEmbeddingLinkedCell(Text.FromString("say \"hi\""), "=!R1C1&RC[1]"));
     }
+
+    [Fact]
+    public void A_date_from_the_linked_data_is_inlined_with_its_gregorian_year_under_a_culture_with_another_calendar()
+    {
+        var previous = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("th-TH");
+        try
+        {
+            var date = new DateTimeRun(new DateTimeInvariant(new DateTime(2024, 1, 15), DateTimeInvariantFormat.ISO8601), TextStyle.Empty);
+
+            Assert.Equal("=DATEVALUE(\"2024-01-15\")+RC[1]", FormulaAfterEmbeddingLinkedCell(Text.FromInline(date), "=!R1C1+RC[1]"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
+    }
 }
