@@ -56,10 +56,10 @@ public sealed class AgendaChapterLevelCustomizationTarget : IStaticCustomization
 
     /// <summary>
     /// A level target counts as a subset only of a chapter target that includes both active and
-    /// inactive chapters, whatever keys that target lists.
+    /// inactive chapters and has no key filter, since the level may hold chapters of any key.
     /// </summary>
     public bool IsSubsetOf(IStaticCustomizationTarget target)
     {
-        return target is AgendaChapterCustomizationTarget { IncludeActive: true, IncludeInactive: true };
+        return target is AgendaChapterCustomizationTarget { IncludeActive: true, IncludeInactive: true, TargetedKeys.IsEmpty: true };
     }
 }

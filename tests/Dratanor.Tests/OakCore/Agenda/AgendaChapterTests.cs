@@ -2,9 +2,14 @@ using System.Collections.Immutable;
 using Dratanor.Data.Infrastructure;
 using Dratanor.Data.Localization;
 using Dratanor.Oak.Core.Agenda;
+using Dratanor.Oak.Core.Behavior.Processes.Agenda;
 using Dratanor.Oak.Core.DocumentModel;
+using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Resources;
+using Dratanor.Oak.Core.Resources.ResourceItems;
+using Dratanor.Oak.Core.Theming;
+using Grunt.Chromatics;
 using Xunit;
 
 namespace Dratanor.Tests.OakCore.Agenda;
@@ -102,5 +107,19 @@ public sealed class AgendaChapterTests
         Assert.Equal(["Goals"], Titles(AgendaFilterActiveState.Active));
         Assert.Equal(["Intro", "Plan"], Titles(AgendaFilterActiveState.Inactive));
         Assert.Empty(Titles(AgendaFilterActiveState.None));
+    }
+
+    [Fact]
+    public void Filling_one_chapter_keeps_the_fill_set_for_its_whole_level()
+    {
+        var level = new AgendaChapterLevelCustomizationTarget(new ChapterLevel(1));
+        var master = AgendaMasterResource.Create(ResourceItemKey.CreateUnique(), new VerticalListAgendaDesign());
+
+        // The level is filled blue, then one chapter red, as the fill colour command pushes them.
+        master = new SetStaticFillColorProcess(ColorPointer.FromColor(Color.FromRgb(0, 60, 120)), level).Resolve(master);
+        master = new SetStaticFillColorProcess(ColorPointer.FromColor(Color.FromRgb(200, 0, 0)),
+            AgendaChapterCustomizationTarget.Chapter(AgendaStructureChapterKey.CreateFrom(PageObjectKey.CreateUnique()))).Resolve(master);
+
+        Assert.Contains(master.Style.Background.Customizations, x => x.Target.Equals(level));
     }
 }
