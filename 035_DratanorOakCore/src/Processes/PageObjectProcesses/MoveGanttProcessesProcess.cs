@@ -24,6 +24,8 @@ public sealed class MoveGanttProcessesProcess(ImmutableArray<(GanttProcessKey Ke
 
     private GanttStructure ResolveStructure(GanttStructure structure)
     {
+        var originalStructure = structure;
+
         foreach (var p in Processes)
         {
             var (activity, process) = structure.Swimlanes.SelectMany(x => x.Activities)
@@ -47,9 +49,9 @@ public sealed class MoveGanttProcessesProcess(ImmutableArray<(GanttProcessKey Ke
 
                     var globalActivityIndex = structure.GetGlobalActivityIndex(activity.StructureKey) + DeltaActivityIndex;
                     var newSwimlane = structure.ActivityFromIndex(globalActivityIndex);
-                    // An out-of-range target returns at once: the bar is lost from its old row,
-                    // and later entries are skipped.
-                    if (newSwimlane is null) return structure;
+                    // An out-of-range target refuses the whole move: the original structure
+                    // comes back, with no entry moved.
+                    if (newSwimlane is null) return originalStructure;
 
                     activity = newSwimlane.Value.Activity;
                     var newActivity = activity with { Processes = activity.Processes.Add(newProcess) };

@@ -232,4 +232,23 @@ public sealed class GanttCommandHistoryTests
             Assert.Equal([["Design"], ["Build", "Test", "Description"]], Lanes(pipeline, key));
         }
     }
+
+    [Fact]
+    public void A_gantt_process_moved_above_the_first_activity_stays_where_it_was()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var start = new DateTime(2026, 3, 2);
+        var review = new GanttProcess(GanttProcessKey.CreateUnique(), start, start.AddDays(5), Text.FromString("Review"));
+        var design = Activity("Design") with { Processes = FunctionalList.Create(review) };
+        var (pipeline, commands, container, scope) = Compose(key,
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(design, Activity("Build"))));
+        using (container)
+        using (scope)
+        {
+            // One day later and one activity up, where there is no activity: the move is refused.
+            commands.Bake(new MoveGanttElementsCommand(key, [(review.Key, start.AddDays(1), start.AddDays(6))], -1)).Execute();
+            Assert.Equal([review], Gantt(pipeline, key).Swimlanes[0].Activities[0].Processes);
+        }
+    }
 }
+
