@@ -37,6 +37,8 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
 
         private GanttStructure ResolveStructure(GanttStructure structure)
         {
+            var originalStructure = structure;
+
             foreach (var p in Processes)
             {
                 // First throws if no activity holds the key, so every listed process must exist in
@@ -54,7 +56,7 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
                 else
                 {
                     // The process is removed from its activity before the target index is
-                    // computed, so a failed move still leaves it removed.
+                    // computed, so the lookup sees the structure without it.
                     var oldActivity = activity with { Processes = activity.Processes.Remove(process) };
 
                     structure = structure with { Swimlanes = structure.Swimlanes.Select(x => MapSwimlane(x, activity, oldActivity)).ToImmutableList() };
@@ -66,9 +68,9 @@ namespace Dratanor.Oak.Core.Processes.PageObjectProcesses
 
                     if (newActivityResult == null)
                     {
-                        // An out-of-range target stops the loop, so later entries in Processes are
-                        // not applied.
-                        return structure;
+                        // An out-of-range target refuses the whole move: the original structure
+                        // comes back, with no entry in Processes applied.
+                        return originalStructure;
                     }
 
                     activity = newActivityResult.Value.Activity;

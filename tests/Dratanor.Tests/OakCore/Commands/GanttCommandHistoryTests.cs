@@ -22,6 +22,7 @@ using Dratanor.Oak.Core.Modification.Styling;
 using Dratanor.Oak.Core.Pipelines;
 using Dratanor.Oak.Core.Plotting;
 using Dratanor.Oak.Core.Processes;
+using Dratanor.Oak.Core.Processes.PageObjectProcesses;
 using Dratanor.Oak.Core.Processes.Selection;
 using Dratanor.Oak.Core.Tables;
 using Dratanor.Oak.Core.Theming;
@@ -248,6 +249,26 @@ public sealed class GanttCommandHistoryTests
             // One day later and one activity up, where there is no activity: the move is refused.
             commands.Bake(new MoveGanttElementsCommand(key, [(review.Key, start.AddDays(1), start.AddDays(6))], -1)).Execute();
             Assert.Equal([review], Gantt(pipeline, key).Swimlanes[0].Activities[0].Processes);
+        }
+    }
+
+    [Fact]
+    public void A_gantt_process_moved_below_the_last_activity_by_the_elements_process_stays_where_it_was()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var start = new DateTime(2026, 3, 2);
+        var review = new GanttProcess(GanttProcessKey.CreateUnique(), start, start.AddDays(5), Text.FromString("Review"));
+        var build = Activity("Build") with { Processes = FunctionalList.Create(review) };
+        var (pipeline, _, container, scope) = Compose(key,
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Design"), build)));
+        using (container)
+        using (scope)
+        {
+            var gantt = (GanttObject)pipeline.LastResult.Project.Document.Pages.Single().Objects.Single(x => x.Key == key);
+
+            // One activity down from the last one, where there is no activity: the move is refused.
+            var moved = new MoveGanttElementsProcess([(review.Key, start.AddDays(1), start.AddDays(6))], 1).Resolve(gantt);
+            Assert.Equal([review], moved.Structure.Swimlanes[0].Activities[1].Processes);
         }
     }
 }
