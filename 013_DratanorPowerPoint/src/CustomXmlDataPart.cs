@@ -14,7 +14,7 @@ namespace Dratanor.PowerPoint
     {
         private readonly CustomerData _collection;
 
-        internal CustomXmlDataPart(CustomerData collection, Guid id, string namespaceUri, string xml)
+        internal CustomXmlDataPart(CustomerData collection, string id, string namespaceUri, string xml)
         {
             _collection = collection;
             Id = id;
@@ -22,13 +22,22 @@ namespace Dratanor.PowerPoint
             Xml = xml;
         }
 
-        public Guid Id { get; }
+        public string Id { get; }
         public string NamespaceUri { get; }
-        public string Xml { get; }
+        public string Xml { get; private set; }
 
         /// <summary>
         /// Removes the entry from the collection passed in at construction, by its Id.
         /// </summary>
         public void Delete() => _collection.Delete(Id);
+
+        /// <summary>
+        /// Replaces the entry's content in the collection passed in at construction, found by its Id.
+        /// </summary>
+        public void LoadXml(string xml)
+        {
+            _collection.GetById(Id).LoadXml(xml);
+            Xml = xml;
+        }
     }
 }
