@@ -20,7 +20,7 @@ namespace Dratanor.Oak.Core.Commands
     /// flag, so this choice turns it off for both levels.
     /// </summary>
     [VisualizeProgress]
-    [TrackMetric("{C17B3E4F-E8A3-448E-97E0-CD078E439B05}")]
+    [TrackMetric("{860383A9-F55C-4288-B6BC-EF3CC955BE17}")]
     [RequiredLicenseCapability(LicenseCapability.Edit)]
     [AutoRegister(LifestyleType.Scoped, typeof(ICommandHandlerBase<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>), false, "CommandHandlers")]
     public sealed class SetGanttAxisGranularityQuartersSeparatorCommandHandler : ICommandHandler<SetGanttAxisGranularityQuartersSeparatorCommand, ICommandContext>

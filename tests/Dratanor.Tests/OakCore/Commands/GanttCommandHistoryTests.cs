@@ -68,6 +68,18 @@ public sealed class GanttCommandHistoryTests
         public IProgressRecording Record() => new Recording();
     }
 
+    // The usage metrics the host would send.
+    private sealed class RecordedMetrics : IMetricsTracker
+    {
+        public List<Guid> Actions { get; } = new();
+
+        public Task SendEvent(IMetricsData metricsData)
+        {
+            Actions.Add(((ActionMetricData)metricsData).Action);
+            return Task.CompletedTask;
+        }
+    }
+
     // The project's pages, results without rendering.
     private sealed class PagesOnly : IProcess<Project, ProjectResult>
     {
@@ -147,7 +159,10 @@ public sealed class GanttCommandHistoryTests
     // A Gantt object of the given swimlanes on one page, and the window's command container over it as the
     // composition joins it (its key generator and Gantt style inspector included).
     private static (ProjectPipeline Pipeline, StatefulCommandHandlerContainer<ICommandContext> Commands, Container Container, Scope Scope) Compose(
-        PageObjectKey key, params GanttSwimlane[] swimlanes)
+        PageObjectKey key, params GanttSwimlane[] swimlanes) => Compose(key, new EmptyMetricsTracker(), swimlanes);
+
+    private static (ProjectPipeline Pipeline, StatefulCommandHandlerContainer<ICommandContext> Commands, Container Container, Scope Scope) Compose(
+        PageObjectKey key, IMetricsTracker metricsTracker, params GanttSwimlane[] swimlanes)
     {
         var start = new DateTime(2026, 3, 2);
         var hidden = new DateAxisGranularityLevel(Show: false, Separator: false, Shade: false);
@@ -178,7 +193,7 @@ public sealed class GanttCommandHistoryTests
             inner => () => new PowerPointCommandContext(selectionPipeline, projectPipeline, history, inner),
             new ScopedDependencyFactory(scope),
             new NoProgressDisplay(),
-            new EmptyMetricsTracker(),
+            metricsTracker,
             new CommandEvaluatorResolver(new NoLicenceYet()),
             new AsyncCommandHandlerAdapterProvider(new Dratanor.Oak.Core.DefaultTopLevelExceptionHandler()));
         return (projectPipeline, commands, container, scope);
@@ -249,6 +264,21 @@ public sealed class GanttCommandHistoryTests
             // One day later and one activity up, where there is no activity: the move is refused.
             commands.Bake(new MoveGanttElementsCommand(key, [(review.Key, start.AddDays(1), start.AddDays(6))], -1)).Execute();
             Assert.Equal([review], Gantt(pipeline, key).Swimlanes[0].Activities[0].Processes);
+        }
+    }
+
+    [Fact]
+    public void Setting_the_quarters_separator_is_counted_under_its_own_usage_metric()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var metrics = new RecordedMetrics();
+        var (_, commands, container, scope) = Compose(key, metrics,
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Design"))));
+        using (container)
+        using (scope)
+        {
+            commands.Bake(new SetGanttAxisGranularityQuartersSeparatorCommand(true, key)).Execute();
+            Assert.Equal([new Guid("860383A9-F55C-4288-B6BC-EF3CC955BE17")], metrics.Actions);
         }
     }
 
