@@ -15,9 +15,10 @@ namespace Dratanor.Oak.Core.Commands;
 public sealed record SetGanttAxisWeeksGranularityCommand(bool Show, PageObjectKey PageObjectKey);
 
 /// <summary>
-/// Handler for weeks gradation; it has no metric-tracking attribute, unlike the sibling handlers.
+/// Handler for weeks gradation.
 /// </summary>
 [VisualizeProgress]
+[Dratanor.Analytics.TrackMetric("{29F406F9-F659-4660-BE83-3DC34201BC53}")]
 [RequiredLicenseCapability(LicenseCapability.Edit)]
 [AutoRegister(LifestyleType.Scoped)]
 public sealed class SetGanttAxisWeeksGranularityCommandHandler : ICommandHandler<SetGanttAxisWeeksGranularityCommand, ICommandContext>

@@ -283,6 +283,21 @@ public sealed class GanttCommandHistoryTests
     }
 
     [Fact]
+    public void Showing_the_weeks_level_is_counted_under_its_usage_metric()
+    {
+        var key = PageObjectKey.CreateUnique();
+        var metrics = new RecordedMetrics();
+        var (_, commands, container, scope) = Compose(key, metrics,
+            GanttSwimlane.Create(GanttSwimlaneKey.CreateUnique(), ImmutableList.Create(Activity("Design"))));
+        using (container)
+        using (scope)
+        {
+            commands.Bake(new SetGanttAxisWeeksGranularityCommand(true, key)).Execute();
+            Assert.Equal([new Guid("29F406F9-F659-4660-BE83-3DC34201BC53")], metrics.Actions);
+        }
+    }
+
+    [Fact]
     public void A_gantt_process_moved_below_the_last_activity_by_the_elements_process_stays_where_it_was()
     {
         var key = PageObjectKey.CreateUnique();
