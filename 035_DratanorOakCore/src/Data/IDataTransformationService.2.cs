@@ -18,5 +18,5 @@ public interface IDataTransformationService
     /// When clearFormulas is true, formulas are removed from the resulting cells, so that the raw
     /// data can be pasted into another place without them.
     /// </summary>
-    RawData<ContentCell> BakeFromStructure(PageObjectKey pageObjectKey, bool clearFormulas = false);
+    RawData<ContentCell>? BakeFromStructure(PageObjectKey pageObjectKey, bool clearFormulas = false);
 }
