@@ -1,16 +1,17 @@
 using System.Collections.Generic;
 using Dratanor.Foundation;
+using Dratanor.Oak.Core.DocumentModel;
 using Dratanor.Oak.Core.Filtering.Filters;
 using Dratanor.Oak.Core.Processes.Selection;
-using Dratanor.Oak.Core.SyntaxStructure;
+using Dratanor.Oak.Core.Modification;
 
 namespace Dratanor.Oak.Core.Filtering.Suggestors
 {
-	public class CellRangeFilterSuggestor : ISyntaxFilterSuggestor
+	public class CellRangeFilterSuggestor(ISelectionPipeline selectionPipeline) : ISyntaxFilterSuggestor
 	{
-		public IEnumerable<FilterSuggestion> SuggestFilters(IPageObjectSelectionResult pageObjectSelectionResult, InclusionType inclusionType, ISyntaxAmbientContext ambientContext)
+		public IEnumerable<FilterSuggestion> SuggestFilters(PageObjectKey pageObjectKey, InclusionType inclusionType)
 		{
-			if (pageObjectSelectionResult is TableObjectSelectionResult tableSelectionResult)
+			if (selectionPipeline.LastResult.FindPageObjectResult<TableObjectSelectionResult>(pageObjectKey) is { } tableSelectionResult)
 			{
 				var structure=tableSelectionResult.TableObjectResult.Structure;
 
