@@ -42,7 +42,7 @@ namespace Dratanor.Oak.Core.Modification
 		{
 			var data = DataPointer.GetData(path, ambientContext);
 			// Missing or non-numeric data shows no icons.
-			if (!data.HasValue || !(data.Value is NumberRun numeric))
+			if (data is null || !data.IsSingleInline(out NumberRun? numeric))
 				return 0.0;
 
 
