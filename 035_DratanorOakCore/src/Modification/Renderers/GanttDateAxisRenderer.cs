@@ -32,7 +32,7 @@ namespace Dratanor.Oak.Core.Modification.Renderers
 			return fontSize * multiplier + 2;
 		}
 
-		public Element Render(ISyntaxNodePath path, DateAxisAnnotation annotation, ModifierSyntaxNodeChildRenderer childRenderer, ISyntaxPropertyResolver properties)
+		public Element Render(ISyntaxNodePath path, DateAxisAnnotation annotation, IModifierSyntaxNodeChildRenderer childRenderer, ISyntaxPropertyResolver properties)
 		{
 			var granularity = annotation.DateAxisConfiguration.Levels;
 			// Base padding of 2 before any level is added.
