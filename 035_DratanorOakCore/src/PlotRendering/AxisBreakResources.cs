@@ -29,18 +29,18 @@ public static class AxisBreakResources
 
         var data = axisBreakData.Concat(valueAxisAxisBreakData).ToArray();
 
-        return ArrangeAxisBreakData(tableBounds.Size, valueAxis, origin, chartDirection, data);
+        return ArrangeAxisBreakData(tableBounds, valueAxis, origin, chartDirection, data);
     }
 
     public static IPlotArrangeMap ArrangeAxisBreaks(Rectangle tableBounds, IPlotArrangeMap arrangeMap, IValueAxis valueAxis, double origin, ChartDirection chartDirection, IEnumerable<IValueAxisVisual> visuals)
     {
         var valueAxisAxisBreakData = visuals.ExceptNulls().Select(visual => GetValueAxisAxisBreakData(valueAxis, visual, chartDirection, tableBounds.Size, origin)).ExceptNulls();
 
-        return arrangeMap.Merge(ArrangeAxisBreakData(tableBounds.Size, valueAxis, origin, chartDirection, valueAxisAxisBreakData));
+        return arrangeMap.Merge(ArrangeAxisBreakData(tableBounds, valueAxis, origin, chartDirection, valueAxisAxisBreakData));
     }
 
     private static IPlotArrangeMap ArrangeAxisBreakData(
-        Size size, IValueAxis valueAxis, double origin, ChartDirection chartDirection, IEnumerable<AxisBreakData> axisBreakData)
+        Rectangle tableBounds, IValueAxis valueAxis, double origin, ChartDirection chartDirection, IEnumerable<AxisBreakData> axisBreakData)
     {
         if (!valueAxis.AxisBreak.HasValue)
         {
@@ -56,7 +56,7 @@ public static class AxisBreakResources
         var arrangeMap = PlotArrangeMap.Empty;
         foreach (var group in groups)
         {
-            var element = new AxisBreakMapElement(group.Key, group.ToImmutableArray(), chartDirection, size, valueAxis, origin);
+            var element = AxisBreakMapElement.Create(group.Key, group.ToImmutableArray(), chartDirection, tableBounds, valueAxis, origin);
             arrangeMap = arrangeMap.Add(element);
         }
 
