@@ -37,9 +37,9 @@ public class FontSizeModule
         }
 
         var val = FontSizes[FontSizes.Length - 1];
-        // Above the largest default size the sizes run 41, 46, 51 and so on. For example, 36 and
-        // 37 both give 41, and 41 gives 46.
-        var mult = Math.Ceiling((1 + input - val) / 5);
+        // Above the largest default size the sizes run 41, 46, 51 and so on. For example, 36, 37
+        // and 40.5 all give 41, and 41 gives 46.
+        var mult = Math.Floor((input - val) / 5) + 1;
         return val + (mult * 5);
     }
 

@@ -170,6 +170,7 @@ public sealed class ResultCommandHistoryTests
             _container.Options.EnableAutoVerification = false;
             _container.Grunt_RegisterFrom_DratanorOakCoreAssembly();
             _container.Register<ICommandHandlerBase<ToggleBoldCommand, ICommandContext>, ToggleStaticBoldCommandHandler>(Lifestyle.Scoped);
+            _container.Register<ICommandHandlerBase<IncreaseStaticFontSizeCommand, ICommandContext>, IncreaseStaticFontSizeCommandHandler>(Lifestyle.Scoped);
             _container.RegisterInstance<ISelectionPipeline>(Selection);
             _container.RegisterInstance<IUniqueKeyGenerator<SeriesKey>>(UniqueKeyGenerator.Create(() => SeriesKey.CreateUnique()));
             _container.RegisterInstance<IUniqueKeyGenerator<DataDimensionKey>>(UniqueKeyGenerator.Create(() => DataDimensionKey.CreateUnique()));
@@ -246,6 +247,15 @@ public sealed class ResultCommandHistoryTests
             var package = Inspector.FindPageObjectResult<TableObjectResult>(key)!.Package;
             return package.FindBySelector(StaticCustomizationTarget.CreateTextTarget(selection.SelectionTable).GetSelector())
                 .Select(path => package.ResolveValue<FontWeight, FontWeightProperty>(path)).ToArray();
+        }
+
+        // The sizes the selected cells' text shows, as the table's package resolves them.
+        public double[] SelectedSizes(PageObjectKey key)
+        {
+            var selection = Selection.LastResult.FindPageObjectResult<TableObjectSelectionResult>(key)!;
+            var package = Inspector.FindPageObjectResult<TableObjectResult>(key)!.Package;
+            return package.FindBySelector(StaticCustomizationTarget.CreateTextTarget(selection.SelectionTable).GetSelector())
+                .Select(path => package.ResolveValue<double, FontSizeProperty>(path)).ToArray();
         }
 
         // The text of each cell, row by row, as the table's result shows it.
@@ -454,6 +464,20 @@ public sealed class ResultCommandHistoryTests
         Assert.All(session.SelectedWeights(key), weight => Assert.Equal(FontWeights.Bold, weight));
         session.History.Undo();
         Assert.Equal(before, session.SelectedWeights(key));
+    }
+
+    [Fact]
+    public void Increasing_a_font_size_just_below_a_step_above_the_default_sizes_takes_that_step()
+    {
+        var key = PageObjectKey.CreateUnique();
+        using var session = new Session(WithTable(key));
+        session.Selection.Push(new SelectPageObjectsProcess([TableObjectSelection.Create(key).SelectRows([new DimensionSelection(session.Rows(key)[1])])]));
+        var selection = session.Selection.LastResult.FindPageObjectResult<TableObjectSelectionResult>(key)!;
+        session.Commands.Bake(new SetStaticFontSizeCommand(key, StaticCustomizationTarget.CreateTextTarget(selection.SelectionTable), 40.5)).Execute();
+        Assert.All(session.SelectedSizes(key), size => Assert.Equal(40.5, size));
+
+        session.Commands.Bake(new IncreaseStaticFontSizeCommand(key)).Execute();
+        Assert.All(session.SelectedSizes(key), size => Assert.Equal(41, size));
     }
 
     [Fact]
